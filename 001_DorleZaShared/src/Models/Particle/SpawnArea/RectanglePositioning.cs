@@ -1,0 +1,11 @@
+namespace DorleZa.Shared.Models.Particle.SpawnArea;
+
+public enum RectanglePositioning
+{
+    /// <summary>
+    /// None is zero and therefore the default positioning value.
+    /// </summary>
+    None,
+    Center,
+    CenterFloorZ,
+}

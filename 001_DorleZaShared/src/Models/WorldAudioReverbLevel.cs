@@ -1,0 +1,11 @@
+namespace DorleZa.Shared.Models
+{
+    public enum WorldAudioReverbLevel
+    {
+        /// <summary>
+        /// None is zero, so an unset reverb level reads as None.
+        /// </summary>
+        None,
+        Default
+    }
+}

@@ -1,0 +1,53 @@
+using ObteRa.Data.Dungeons;
+
+namespace ObteRa.Data
+{
+    /// <summary>
+    /// Static table of the challenge dungeons and caverns, kept in code rather than loaded from
+    /// files.
+    /// </summary>
+    public static class ServerDataSetup_ChallengeDungeons
+    {
+        /// <summary>
+        /// Builds a new list on every call, so callers may change the result without touching later
+        /// calls. Entries come in pairs, a Dungeon and a Cavern sharing one theme and difficulty,
+        /// and difficulty rises down the list from 1 to 6. Both grey satyr entries use the same
+        /// dungeon config key. The volcanic entries reuse their own Id as the config key, unlike
+        /// the "cd_config:" keys above them, so whatever resolves configs must accept those Ids as
+        /// keys too.
+        /// </summary>
+        public static List<ChallengeDungeonData> SetupChallengeDungeons()
+        {
+            return [new ChallengeDungeonData() { Id = "challenge_dungeon:fallen:1", ChallengeDungeonConfig = "cd_config:fallen_dungeon:1",
+                Difficulty = 1, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:fallen:1", ChallengeDungeonConfig = "cd_config:fallen_cavern:1",
+                Difficulty = 1, DungeonType = DungeonType.Cavern},
+
+                new ChallengeDungeonData() { Id = "challenge_dungeon:grey_satyrs:0", ChallengeDungeonConfig = "cd_config:grey_satyr_dungeon:0",
+                Difficulty = 2, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:grey_satyrs:0", ChallengeDungeonConfig = "cd_config:grey_satyr_dungeon:0",
+                Difficulty = 2, DungeonType = DungeonType.Cavern},
+
+                new ChallengeDungeonData() { Id = "challenge_dungeon:satyrs:desert:0", ChallengeDungeonConfig = "cd_config:satyr_dungeon:4",
+                Difficulty = 4, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:satyrs:desert:0", ChallengeDungeonConfig = "cd_config:satyr_cavern:4",
+                Difficulty = 4, DungeonType = DungeonType.Cavern},
+
+                new ChallengeDungeonData() { Id = "challenge_dungeon:fallen:desert:0", ChallengeDungeonConfig = "cd_config:fallen_dungeon:4",
+                Difficulty = 4, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:fallen:desert:0", ChallengeDungeonConfig = "cd_config:fallen_cavern:4",
+                Difficulty = 4, DungeonType = DungeonType.Cavern},
+
+                new ChallengeDungeonData() { Id = "challenge_dungeon:fallen:volcanic:0", ChallengeDungeonConfig = "challenge_dungeon:fallen:volcanic:0",
+                Difficulty = 5, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:fallen:volcanic:0", ChallengeDungeonConfig = "challenge_cavern:fallen:volcanic:0",
+                Difficulty = 5, DungeonType = DungeonType.Cavern},
+
+                new ChallengeDungeonData() { Id = "challenge_dungeon:elite:volcanic:0", ChallengeDungeonConfig = "challenge_dungeon:elite:volcanic:0",
+                Difficulty = 6, DungeonType = DungeonType.Dungeon},
+                new ChallengeDungeonData() { Id = "challenge_cavern:elite:volcanic:0", ChallengeDungeonConfig = "challenge_cavern:elite:volcanic:0",
+                Difficulty = 6, DungeonType = DungeonType.Cavern}
+                ];
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using ObteRa.Entities.BehaviorMachine.Modules;
+using ObteRa.Entities.BehaviorMachine.Modules.Nodes.LeafNodes;
+using ObteRa.Entities.Serverside;
+
+namespace ObteRa.Entities.Controllers.Enemies;
+
+/// <summary>
+/// Idle-only variant: it never wanders, targets or attacks, it only plays the idle animation.
+/// </summary>
+public class ServerSatyrBarbarianSpectatorController : ServerBehaviorMachineController
+{
+    public static class Anim
+    {
+        public const int Idle = 0;
+    }
+
+    public override DorleZa.Shared.Models.BehaviorMachine.StateMachine CreateStateMachine()
+    {
+        var machine = new DorleZa.Shared.Models.BehaviorMachine.SMBuilder()
+            .Branch("base", out var baseState)
+                .Leaf("idle", out var idleState)
+            .End()
+            .Build();
+        // Plays idle once on entry; there is no update tree, so the entity stays idle for its
+        // whole lifetime.
+        idleState.EnterBehaviorTree = new BTBuilder()
+            .Leaf(new PlayAnimation(Anim.Idle))
+            .Build();
+        return machine;
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ObteRa.MessageModels.Citizens;
+
+public class AcquireCitizenQuestMessage
+{
+    public Guid CitizenId;
+}

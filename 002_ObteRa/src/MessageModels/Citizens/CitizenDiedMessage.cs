@@ -1,0 +1,8 @@
+using System;
+
+namespace ObteRa.MessageModels.Citizens;
+
+public class CitizenDiedMessage
+{
+    public Guid CitizenId;
+}

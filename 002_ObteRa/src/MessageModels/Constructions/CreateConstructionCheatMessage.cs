@@ -1,0 +1,16 @@
+using ObteRa.Models.Constructions;
+using Microsoft.Xna.Framework;
+using Shared.Models.Constructions;
+using System;
+
+namespace ObteRa.MessageModels.Constructions;
+
+/// <summary>
+/// TownId is required but nullable. The sender must set it, and null means no town.
+/// </summary>
+public class CreateConstructionCheatMessage
+{
+    public required string ConstructionId;
+    public required Vector2 WorldPosition;
+    public required Guid? TownId;
+}

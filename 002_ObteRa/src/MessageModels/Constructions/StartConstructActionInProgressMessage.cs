@@ -1,0 +1,8 @@
+using System;
+
+namespace ObteRa.MessageModels.Constructions;
+
+public class StartConstructActionInProgressMessage
+{
+    public Guid ConstructionSiteId;
+}

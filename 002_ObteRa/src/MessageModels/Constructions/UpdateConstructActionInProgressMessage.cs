@@ -1,0 +1,9 @@
+using System;
+
+namespace ObteRa.MessageModels.Constructions;
+
+public class UpdateConstructActionInProgressMessage
+{
+    public Guid ConstructionSiteId;
+    public float Progress;
+}

@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace ObteRa.MessageModels.Crops;
+
+public class HarvestCropMessage
+{
+    public Point TilePosition;
+}

@@ -1,0 +1,16 @@
+namespace ObteRa.MessageModels.Crops
+{
+    public struct RemoveCropMessage
+    {
+        /// <summary>
+        /// RemoveType carries one of these byte constants; keep their values stable.
+        /// </summary>
+        public const byte UnknownRemoval = 0;
+
+        public const byte HarvestedByPlayer = 1;
+        public const byte ClearedByPlayer = 2;
+
+        public required Point TilePosition;
+        public required byte RemoveType;
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ObteRa.MessageModels.Decorations;
+
+public class RemoveDecorationMessage
+{
+    public Guid DecorationId;
+}

@@ -1,0 +1,17 @@
+using ObteRa.Models.Dungeons;
+using ObteRa.Models.Worlds;
+using Microsoft.Xna.Framework;
+using Shared.Models.Dungeons;
+
+namespace ObteRa.MessageModels.Dungeons;
+
+/// <summary>
+/// WorldModel is not required and may be null. FirstTimeEntering is false unless the sender sets
+/// it.
+/// </summary>
+public class ActiveDungeonMessage
+{
+    public required ActiveDungeonModel ActiveDungeon;
+    public WorldModel WorldModel;
+    public bool FirstTimeEntering;
+}

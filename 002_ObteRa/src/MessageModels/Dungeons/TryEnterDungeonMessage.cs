@@ -1,0 +1,8 @@
+using System;
+
+namespace ObteRa.MessageModels.Dungeons;
+
+public class TryEnterDungeonMessage
+{
+    public required Guid LocationId;
+}

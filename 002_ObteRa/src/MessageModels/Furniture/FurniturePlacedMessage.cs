@@ -1,0 +1,13 @@
+using ObteRa.Entities;
+using Shared.Models.Entities.Furniture;
+
+namespace ObteRa.MessageModels.Furniture
+{
+    public struct FurniturePlacedMessage
+    {
+        /// <summary>
+        /// Full server model of the placed furniture, sent whole.
+        /// </summary>
+        public required ServerEntityModel Model;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObteRa.MessageModels.PlayerCharacters
+{
+    public struct RemovePlayersGraveMessage
+    {
+        /// <summary>
+        /// Grave entity to remove from the player's world.
+        /// </summary>
+        public required Guid GraveEntityId;
+    }
+}

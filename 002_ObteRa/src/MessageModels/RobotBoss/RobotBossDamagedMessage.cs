@@ -1,0 +1,9 @@
+using Shared.Combat;
+
+namespace ObteRa.MessageModels.RobotBoss;
+
+public class RobotBossDamagedMessage
+{
+    public float Damage;
+    public DamageVfxType DamageVfxType;
+}

@@ -1,0 +1,10 @@
+namespace ObteRa.Models;
+
+public enum PoiPriority : byte
+{
+    None,
+    /// <summary>
+    /// AtLeastOne asks for at least one instance of the poi.
+    /// </summary>
+    AtLeastOne,
+}

@@ -1,0 +1,10 @@
+namespace ObteRa.Models;
+
+public enum SourceType
+{
+    /// <summary>
+    /// Kind of source a building draws on: water or fuel.
+    /// </summary>
+    WaterSource,
+    FuelSource,
+}

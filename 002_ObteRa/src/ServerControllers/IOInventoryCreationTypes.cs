@@ -1,0 +1,21 @@
+using ObteRa.ServerManagers;
+using ObteRa.SimulationModels.Io;
+using Shared.Models.Furniture;
+
+namespace ObteRa.ServerControllers;
+
+/// <summary>
+/// Both creates the storage and the output inventory together.
+/// </summary>
+public enum IOInventoryCreationType
+{
+    Storage,
+    Output,
+    Both,
+}
+public enum IOStorageCreationType
+{
+    Storage,
+    Output,
+    Both,
+}

@@ -1,0 +1,27 @@
+namespace ObteRa.SimulationModels;
+
+public enum TradeRouteStatus
+{
+    /// <summary>
+    /// Immediately after creating one
+    /// </summary>
+    Initializing,
+    /// <summary>
+    /// Loading, travel and unloading run in this order; the cancelled states dump all cargo at one
+    /// end.
+    /// </summary>
+    WaitingToLoadAtHome,
+    TravellingToDestination,
+    WaitingToUnloadAtDestination,
+    WaitingToLoadAtDestination,
+    TravellingToHome,
+    WaitingToUnloadAtHome,
+
+    Cancelled_DumpEverythingAtHome,
+    Cancelled_DumpEverythingAtDestination,
+
+    /// <summary>
+    /// Used when deleting citizen, trying to order this has same effect as cancelling
+    /// </summary>
+    Deleting,
+}

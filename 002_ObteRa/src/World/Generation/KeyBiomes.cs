@@ -1,0 +1,26 @@
+using Candide.Db;
+using ObteRa.Database;
+using ObteRa.World.Generation.Biomes;
+using ScheduleSystem.Assets;
+using Shared.Models;
+using System.Runtime.CompilerServices;
+using Shared.Models.Maps;
+
+namespace ObteRa.World.Generation
+{
+    /// <summary>
+    /// These biomes spawn first and supersede other biomes
+    /// </summary>
+    public enum KeyBiomes
+    {
+        /// <summary>
+        /// Plain ordinals from zero, with Town first and Placeholder last.
+        /// </summary>
+        Town,
+        Desert,
+        Lake,
+        Volcano,
+        Forest,
+        Placeholder,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Shared.ActionInProgress;
+
+/// <summary>
+/// Zones of the action progress bar, with fail equal to 0.
+/// </summary>
+public enum ActionInProgressEventType
+{
+    FailArea = 0,
+    HitArea,
+    CritArea
+}

@@ -1,0 +1,24 @@
+using Shared.Aura;
+using Shared.Aura.Args;
+using Shared.Models.Auras;
+
+namespace Shared.Aura.State;
+
+/// <summary>
+/// AbilityTimer is not restored by LoadState.
+/// </summary>
+public class ControlVulturesAuraState : AuraBaseState
+{
+	public float AbilityTimer;
+    
+	public ControlVulturesAuraState(EntityAuraInfo info, ControlVulturesAuraArgs args) : 
+		base(args, info.Id, info.AuraTypeId, info.InstanceTypeId, info.AuraTriggers, 
+			info.StackableAmount, info.AuraStatusTypeId, info.RemoveIfNoOwner, info.DoNotSave)
+	{
+	}
+
+	public override void LoadState(AuraBaseState other)
+	{
+		base.LoadState(other);
+	}
+}

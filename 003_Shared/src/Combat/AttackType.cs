@@ -1,0 +1,16 @@
+namespace Shared.Combat;
+
+/// <summary>
+/// One bit per kind, so a single attack can combine several kinds.
+/// </summary>
+[Flags]
+public enum AttackType : byte
+{
+    Undefined = 0,
+    Melee = 1 << 0,
+    Magic = 1 << 1,
+    Range = 1 << 2,
+    Throwing = 1 << 3,
+    Shield = 1 << 4,
+    Siege = 1 << 5,
+}

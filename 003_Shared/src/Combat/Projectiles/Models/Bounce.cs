@@ -1,0 +1,9 @@
+namespace Shared.Combat.Projectiles.Models;
+
+/// <summary>
+/// Number of bounces allowed.
+/// </summary>
+public struct Bounce
+{
+    public int Count;
+}

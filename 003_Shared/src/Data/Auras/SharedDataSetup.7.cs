@@ -1,0 +1,7 @@
+using Shared.Repository;
+
+namespace Shared.Data.Auras;
+
+public partial class SharedDataSetup
+{
+}

@@ -1,0 +1,13 @@
+namespace Shared.Data.DataModels;
+
+/// <summary>
+/// The order decides the stored numeric values, so reordering changes saved data.
+/// </summary>
+public enum WorkOrderType
+{
+    Item,
+    Entity,
+    Scripted,
+    RewardUnlock,
+    Resource
+}

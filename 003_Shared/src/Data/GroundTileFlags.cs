@@ -1,0 +1,12 @@
+namespace Shared.Data;
+
+/// <summary>
+/// sbyte backing, so only seven bits can be used.
+/// </summary>
+[Flags]
+public enum GroundTileFlags : sbyte
+{
+    None = 0,
+    Road = 1 << 0,
+    DirtBased = 1 << 1
+}

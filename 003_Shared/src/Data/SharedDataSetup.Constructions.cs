@@ -1,0 +1,377 @@
+using System.Collections.Generic;
+using Engine.Data;
+using Microsoft.Xna.Framework;
+using MonoGame.Extended;
+using Shared.Extensions;
+using Shared.Messages;
+using Shared.Models.Construction;
+using Shared.Models.Items;
+using Shared.Utils;
+
+namespace Shared.Data
+{
+    public partial class SharedDataSetup
+    {
+        /// <summary>
+        /// Appends the furniture entries to the shared list; ids must stay unique across all setup
+        /// methods, since this method adds entries without checking for duplicates. Each entry is a
+        /// single placement area anchored at tile (0,0).
+        /// </summary>
+        private static void SetupFurnitureConstructions(List<ConstructionModel> Constructions)
+        {
+            // The bed costs nothing to build because NoMaterialRequirement is shared rather than
+            // built fresh for each entry, so later code must not change it in place for one entry.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "bed:0",
+                Name = "Bed",
+                ConstructionMaterialsRequirement = NoMaterialRequirement,
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // Width 2, height 3 in tiles, so the bed covers 6 tiles, all of which
+                            // must be free, hold no entity and lie indoors, because the three
+                            // flags are combined with a bitwise OR.
+                            TileBounds = new Rectangle(0, 0, 2, 3),
+                            Requirements =
+                                ConstructionSpaceInfo.PlacementRequirements.FreeTiles
+                                | ConstructionSpaceInfo.PlacementRequirements.NoEntities
+                                | ConstructionSpaceInfo.PlacementRequirements.InteriorOnly
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "d49fde53-18e7-48af-a747-dcbf49d54ee3",
+                SpawnOffset = new Vector3(0, 16f, 0),
+                PlaceSoundId = "event:/buildings/place_furniture",
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+            // Same 2 by 3 footprint and flags as the bed; only the display name, spawned entity
+            // and placement sound differ.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "leather_bed:0",
+                Name = "Leather Bedroll",
+                ConstructionMaterialsRequirement = NoMaterialRequirement,
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            TileBounds = new Rectangle(0, 0, 2, 3),
+                            Requirements =
+                            ConstructionSpaceInfo.PlacementRequirements.FreeTiles
+                            | ConstructionSpaceInfo.PlacementRequirements.NoEntities
+                            | ConstructionSpaceInfo.PlacementRequirements.InteriorOnly
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "7c17463d-c1b5-45ed-93c1-e6fd273140bb",
+                SpawnOffset = new Vector3(0, 16f, 0),
+                PlaceSoundId = "event:/buildings/place_bedroll",
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+            // The tent swaps InteriorOnly for ExteriorOnly and sets no PlacingStyle, so it takes
+            // whatever default ConstructionSpaceInfo gives, not the Draggable style of the two
+            // beds.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "player_tent:0",
+                Name = "Camping Tent",
+                ConstructionMaterialsRequirement = NoMaterialRequirement,
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // Same 6-tile footprint as the beds, so a tent needs the same clear
+                            // space outdoors that a bed needs indoors.
+                            TileBounds = new Rectangle(0, 0, 2, 3),
+                            Requirements =
+                                ConstructionSpaceInfo.PlacementRequirements.FreeTiles
+                                | ConstructionSpaceInfo.PlacementRequirements.NoEntities
+                                | ConstructionSpaceInfo.PlacementRequirements.ExteriorOnly
+                        }
+                    }
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "5a34399a-9a36-4447-ad3c-908ffbad824a",
+                SpawnOffset = new Vector3(0, 0, 0),
+                PlaceSoundId = "event:/buildings/place_bedroll",
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+        }
+
+        /// <summary>
+        /// Appends the utility and dummy entries; the chests and benches have zero progress and an
+        /// empty materials aggregate, so they cost nothing and need no build time.
+        /// </summary>
+        private static void SetupUtilityConstructions(List<ConstructionModel> Constructions)
+        {
+            // Each of these entries builds its own empty ConstructionMaterialsAggregate instead of
+            // using NoMaterialRequirement, so none of them shares a cost object with another
+            // entry.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "placeable_chest:0",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                UpgradeLevel = 0,
+                Name = "Chest",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // A 2 by 1 footprint. FreeTilesAndNoEntities is a named combination of
+                            // the flags used on the beds, but with no interior or exterior limit.
+                            TileBounds = new Rectangle(0, 0, 2, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = EntityIds.Chest.ToString(),
+                SpawnInventory = true,
+                SpawnInventoryParameters = new CreateNewInventoryMessage()
+                {
+                    InventorySize = 25,
+                    NameId = "Object_Chest",
+                    InventoryType = InventoryType.Default,
+                    FilteredItemFlags = ItemFlag.NoFlags
+                },
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            // The workbench limits itself to the outdoors through OnlyOutside on the model, not
+            // through an ExteriorOnly placement flag like the tent uses.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "workbench:0",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                IconId = "workbench",
+                UpgradeLevel = 0,
+                Name = "Workbench",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // Single placing style, so only one bench goes down per placement,
+                            // unlike the Draggable chest that can be laid in a run.
+                            TileBounds = new Rectangle(0, 0, 2, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single,
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "2e6101f9-e793-45b6-94ae-9054e8d63f07",
+                OnlyOutside = true,
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "cauldron:0",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                IconId = "cauldron",
+                UpgradeLevel = 0,
+                Name = "Cauldron",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // A 1 by 1 footprint, the smallest here, so the cauldron fits on any
+                            // single free tile with no entity on it.
+                            TileBounds = new Rectangle(0, 0, 1, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single,
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "e293bda6-4b78-4cb8-8287-d91b6a9129dc",
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            // This id uses a "construction:" prefix instead of the ":0" suffix the other entries
+            // use, so any lookup by id must match the string exactly as written.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "construction:wartable",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                IconId = "war_table",
+                UpgradeLevel = 0,
+                Name = "War Table",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // A 3 by 3 footprint covers 9 tiles, the largest area in this file.
+                            TileBounds = new Rectangle(0, 0, 3, 3),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "afb970c9-276f-45cf-ae70-2bb9e26138e7",
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "lightbench:0",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                IconId = "lightbench",
+                UpgradeLevel = 0,
+                Name = "Lightbench",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            TileBounds = new Rectangle(0, 0, 2, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "7c35383c-893f-4209-8218-fc0072c02f89",
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "camerabench:0",
+                RequiredConstructionProgress = 0,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                IconId = "film",
+                UpgradeLevel = 0,
+                Name = "Camerabench",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            TileBounds = new Rectangle(0, 0, 2, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single
+                },
+                Type = ConstructionType.Entity,
+                SpawnedId = "143c1d35-e3f0-4d6f-98ea-f004bfeefd2f",
+                ConstructionUiCategory = ConstructionUiCategory.Infrastructure
+            });
+            // The dummies have a real cost: 1 lumber and a required progress of 50, unlike the
+            // free chests and benches above. The chest icon is reused for all three dummies.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "target_dummy",
+                Description = "A target dummy to test attacks against.",
+                RequiredConstructionProgress = 50,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate()
+                {
+                    MaterialAmounts = new Dictionary<string, int>()
+                    {
+                        { "resource:lumber", 1 }
+                    }
+                },
+                IconId = "chest",
+                UpgradeLevel = 0,
+                Name = "Target Dummy",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            // Only the target dummy uses FreeTilesAndNoFurniture, so its placement
+                            // check differs from the other two dummies, which use
+                            // FreeTilesAndNoEntities.
+                            TileBounds = new Rectangle(0, 0, 1, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoFurniture
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                SpawnedId = "88242e93-8ea1-4805-8b7d-a05253d89f22",
+                Type = ConstructionType.Entity,
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+            // Same cost, footprint and style as the target dummy; apart from the name, description
+            // and spawned entity, only its placement requirement differs.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "aggro_dummy",
+                Description = "A target dummy that generates aggro",
+                RequiredConstructionProgress = 50,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate()
+                {
+                    MaterialAmounts = new Dictionary<string, int>()
+                    {
+                        { "resource:lumber", 1 }
+                    }
+                },
+                IconId = "chest",
+                UpgradeLevel = 0,
+                Name = "Aggro Dummy",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            TileBounds = new Rectangle(0, 0, 1, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                SpawnedId = "ec7d2e9a-564d-4b45-bff8-f0b9000bf006",
+                Type = ConstructionType.Entity,
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+            // Another dummy with the same lumber cost and 1 by 1 draggable placement, but it
+            // spawns a different entity from the other two.
+            Constructions.Add(new ConstructionModel()
+            {
+                Id = "invisible_dummy",
+                Description = "An invisible dummy for specific uses.",
+                RequiredConstructionProgress = 50,
+                ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate()
+                {
+                    MaterialAmounts = new Dictionary<string, int>()
+                    {
+                        { "resource:lumber", 1 }
+                    }
+                },
+                IconId = "chest",
+                UpgradeLevel = 0,
+                Name = "Invisible Dummy",
+                ConstructionSpaceInfo = new ConstructionSpaceInfo()
+                {
+                    Areas = new ConstructionTileArea[]
+                    {
+                        new() {
+                            TileBounds = new Rectangle(0, 0, 1, 1),
+                            Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities
+                        }
+                    },
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable
+                },
+                SpawnedId = "0de95c14-3692-411e-a716-15a20cad8ae9",
+                Type = ConstructionType.Entity,
+                ConstructionUiCategory = ConstructionUiCategory.Decorations
+            });
+        }
+    }
+}

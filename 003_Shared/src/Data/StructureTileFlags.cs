@@ -1,0 +1,30 @@
+using Shared.Data;
+
+namespace Shared.Data;
+
+/// <summary>
+/// Flags that are checked in runtime for navigation and collision
+/// </summary>
+[Flags]
+public enum StructureTileFlags : ushort
+{
+    None = 0,
+
+    BlockPlacement = 1 << 0,
+
+    BlockMovement = 1 << 1,
+
+    PitWallsMesh = 1 << 2,
+
+    SimpleAutoMesh = 1 << 3,
+
+    SquareCollision = 1 << 4,
+
+    CliffWallsMesh = 1 << 5,
+
+    Walkable = 1 << 6,
+
+    BlockReplacing = 1 << 7,
+
+    Hole = 1 << 8
+}

@@ -1,0 +1,31 @@
+namespace Shared.Entity;
+
+/// <summary>
+/// Values 7 and 17 are skipped; Finished and Replaced both equal 22, so the two cannot be told
+/// apart.
+/// </summary>
+public enum EntityRemoveType : byte
+{
+    Unknown = 0,
+    Killed = 1,
+    Unloaded = 2,
+    IncorrectPrediction = 3,
+    ConsumedResource = 4,
+    None = 5,
+    Looted = 6,
+    FallenOutOfMap = 8,
+    CorrectPrediction = 9,
+    WorldRemoved = 10,
+    ErrorDuringInitialization = 11,
+    Stored = 12,
+    Despawned = 13,
+    ChangingWorld = 14,
+    Disconnected = 15,
+    RemoveFromSimulation = 16,
+    OutOfHealth = 18,
+    ResetBossFight = 19,
+    Recruited = 20,
+    Removed = 21,
+    Finished = 22,
+    Replaced = 22
+}

@@ -1,0 +1,18 @@
+namespace Shared.Inventory.Models;
+
+/// <summary>
+/// Picks how looted items are distributed between inventories.
+/// </summary>
+public enum LootAllStrategy
+{
+    Normal,
+    OnlyPutAmmunitionInPriorityInventory
+}
+
+/// <summary>
+/// StartInEnd makes the slot search begin at the end of the inventory.
+/// </summary>
+public struct SearchStrategy
+{
+    public bool StartInEnd;
+}

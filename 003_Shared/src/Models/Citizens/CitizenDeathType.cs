@@ -1,0 +1,11 @@
+namespace Shared.Models.Citizens;
+
+/// <summary>
+/// How a citizen died.
+/// </summary>
+public enum CitizenDeathType
+{
+    Default,
+    Starvation,
+    Sacrificed
+}

@@ -1,0 +1,11 @@
+namespace Shared.Models.Gods;
+
+/// <summary>
+/// How often an offering can be made.
+/// </summary>
+public enum OfferingType
+{
+    Repeatable,
+    Daily,
+    Special
+}

@@ -1,0 +1,12 @@
+namespace Shared.Models;
+
+/// <summary>
+/// Stored as a byte; Unset is 0 and is the default value.
+/// </summary>
+public enum InteriorTile : byte
+{
+    Unset,
+    Floor,
+    Wall,
+    Plantable
+}

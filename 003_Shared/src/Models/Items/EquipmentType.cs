@@ -1,0 +1,21 @@
+namespace Shared.Models.Items;
+
+/// <summary>
+/// Values 5 and 8 are unused; explicit numbers keep stored values stable.
+/// </summary>
+public enum EquipmentType
+{
+    Invalid,
+    Helmet,
+    Armor,
+    Boots,
+    Trinket,
+    Weapon = 6,
+    Offhand,
+    LightSource = 9,
+    LumberAxe,
+    Pickaxe,
+    FishingRod,
+    Ammunition,
+    Back
+}

@@ -1,0 +1,23 @@
+namespace Shared.Models.Items;
+
+/// <summary>
+/// Members have implicit values counting up from zero, so inserting or reordering shifts every
+/// later kind.
+/// </summary>
+public enum WeaponTypeEnum
+{
+    Undefined, //0
+    Sword, //1
+    Spear, //2
+    Crossbow, //3
+    Shield, //4
+    Arrow, //5
+    SpellTome, //6
+    Dagger, //7
+    Sledgehammer, //8
+    Bow, //9
+    Unarmed, //10
+    GrapplingHook, //11
+    Javelin, //12
+    Quiver //13
+}

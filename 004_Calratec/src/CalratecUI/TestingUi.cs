@@ -1,0 +1,98 @@
+using Calratec.CalratecUI.Components;
+using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Tooltips;
+using DorleZa;
+using Calratec.Input;
+using DorleZa.Shared.Graphics;
+using FontStashSharp;
+using FontStashSharp.RichText;
+using Microsoft.Xna.Framework;
+using Shared.Text;
+
+namespace Calratec.CalratecUI
+{
+    public static class TestingUi
+    {
+        /// <summary>
+        /// Every open window is closed first, so the test window is the only one on the desktop.
+        /// </summary>
+        public static void CreateTestingUi(CalratecDesktop desktop)
+        {
+            desktop.CloseAll();
+
+            var window = new CalratecWindow()
+            {
+                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Center,
+                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center,
+                Width = 80,
+            };
+
+            var mainPanel = new CalratecVerticalStackPanel()
+            {
+                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
+            };
+
+            var listView = new CalratecListView()
+            {
+                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
+            };
+
+            // Builds three identical toggle rows, each with an icon in the auto-width column and
+            // label text in the fill column.
+            for (int i = 0; i < 3; i++)
+            {
+                var panel = new CalratecGrid()
+                {
+                    ColumnsProportions = { Proportion.Auto, Proportion.Fill },
+                    RowsProportions = { Proportion.Fill },
+                    
+                    Margin = new CalratecThickness(3, 0, 2, 0),
+                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch
+                };
+
+                CalratecIcon icon = new CalratecIcon(IconFlag.None)
+                {
+                    GridColumn = 0,
+                    Icon = "sam",
+                    VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center
+                };
+
+                var text = new TranslationCenteredTextLayout
+                {
+                    Width = null,
+                    Height = (int)CalratecIcon.GetIconSizeForFlags().Y,
+                    GridColumn = 1,
+                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                    TextAlign = TextHorizontalAlignment.Center,
+                    VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center,
+                    Padding = new(0, 0, 2, 2),
+                    StringId = StringId.Ui_Cancel,
+                };
+
+                panel.AddChild(icon, false);
+                panel.AddChild(text, false);
+
+                // The top margin of 6 keeps stacked buttons apart in the list.
+                var button = new CalratecToggleButton()
+                {
+                    Margin = new CalratecThickness(0, 6, 0, 0),
+                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                    Padding = new CalratecThickness(2, 2, 2, 2)
+                };
+
+                button.SetChild(panel);
+
+                listView.AddItem(button, false);
+            }
+
+            mainPanel.AddChild(listView, false);
+
+            window.SetChild(mainPanel);
+
+            window.Show(desktop);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using DorleZa.Shared.Helpers;
+using CalratecUI.Components.StringReferences;
+using CalratecUI.Containers;
+using FontStashSharp.RichText;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Components;
+
+namespace Calratec.CalratecUI.Tutorial;
+
+/// <summary>
+/// Right-hand pane of the journal, showing the content elements of one tutorial inside a vertical
+/// scroll view.
+/// </summary>
+public class TutorialJournalView : CalratecPanel
+{
+    private readonly CalratecVerticalStackPanel _stackPanel;
+
+    public TutorialJournalView()
+    {
+        HorizontalAlignment = HorizontalAlignment.Stretch;
+
+        _stackPanel = new CalratecVerticalStackPanel
+        {
+            HorizontalAlignment = HorizontalAlignment.Stretch,
+            DefaultColumnProportion = Proportion.Fill,
+        };
+
+        var scrollView = new CalratecVerticalScrollViewer { HorizontalAlignment = HorizontalAlignment.Stretch };
+        scrollView.SetChild(_stackPanel);
+
+        AddChild(scrollView, false);
+    }
+
+    /// <summary>
+    /// Opening an entry counts as reading it: the tutorial is finished and an event is sent before
+    /// the content is built. Old content is cleared first so entries do not pile up.
+    /// </summary>
+    public void SetTutorial(Tutorials tutorial)
+    {
+        _stackPanel.ClearChildren();
+
+        var tutorialData = TutorialsDefinitions.GetTutorial(tutorial);
+
+        NewTutorialManager.FinishTutorial(tutorial);
+        
+        Globals.Game.ClientEventBusManager.SendEvent("on-tutorial-journed-opened", tutorial, true);
+        
+        foreach (var uiElement in tutorialData.UiElements)
+        {
+            _stackPanel.AddChild(uiElement, verticalCentering: false);
+        }
+    }
+}

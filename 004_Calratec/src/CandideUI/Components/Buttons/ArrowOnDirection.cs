@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.Components.Buttons;
+
+public enum ArrowOnDirection
+{
+    Left,
+    Right,
+    Up,
+    Down
+}

@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.Components.Buttons;
+
+public enum CandideButtonStyle
+{
+    Blue,
+    Green,
+    Red,
+    DarkRed
+}

@@ -1,0 +1,24 @@
+using Calratec.CandideUI.Containers;
+
+namespace Calratec.CandideUI.Components.Displays;
+
+/// <summary>
+/// A stretched list row that wraps a single panel and stays locked once toggled on.
+/// </summary>
+public class CandideListItem : CandideListBase
+{
+    public readonly CandidePanel MainPanel;
+
+    public CandideListItem()
+    {
+        MainPanel = new()
+        {
+            HorizontalAlignment = HorizontalAlignment.Stretch,
+        };
+        SetChild(MainPanel); 
+        
+        Padding = new CandideThickness(2, 2, 6, 3);
+        HorizontalAlignment = HorizontalAlignment.Stretch;
+        LockWhenToggledOn = true;
+    }
+}

@@ -1,0 +1,8 @@
+using Candide.Shared.Models.Stats;
+
+namespace Calratec.CandideUI.Components.Displays;
+
+public interface IPlayerStatGridDisplay
+{
+    void SetStats(EntityStats stats);
+}

@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.Components;
+
+public enum HorizontalDecorationType
+{
+    Small,
+    Large,
+    None,
+    NoneBlue
+}

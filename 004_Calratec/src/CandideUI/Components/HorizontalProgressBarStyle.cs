@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.Components;
+
+public enum HorizontalProgressBarStyle
+{
+    Normal,
+    Green,
+    Red,
+    Flat
+}

@@ -1,0 +1,7 @@
+namespace Calratec.CandideUI.Components;
+
+public enum RomanNumeralVariant
+{
+    Small,
+    Medium
+}

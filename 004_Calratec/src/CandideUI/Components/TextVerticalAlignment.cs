@@ -1,0 +1,8 @@
+namespace Calratec.CandideUI.Components;
+
+public enum TextVerticalAlignment
+{
+    Top,
+    Center,
+    Bottom
+}

@@ -1,0 +1,12 @@
+namespace Calratec.CandideUI.Helpers;
+
+/// <summary>
+/// Determines which CandideUI to use for drawing, sprites.
+/// </summary>
+public enum HandControllerType
+{
+    Xbox,
+    PS,
+    BlackNintendo,
+    WhiteNintendo
+}

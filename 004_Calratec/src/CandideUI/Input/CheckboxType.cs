@@ -1,0 +1,8 @@
+namespace Calratec.CandideUI.Input;
+
+public enum CheckboxType
+{
+    Small,
+    Medium, 
+    Large
+}

@@ -1,0 +1,7 @@
+namespace Calratec.CandideUI.Input;
+
+public enum InputFocusableType
+{
+    OnlyNumbers,
+    All
+}

@@ -1,0 +1,8 @@
+namespace Calratec.CandideUI.Input;
+
+internal enum OperationType
+{
+    Insert,
+    Delete,
+    Replace
+}

@@ -1,0 +1,8 @@
+using Candide.ObteRa.Models;
+
+namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls;
+
+public interface ISourceUserControl
+{
+    void SetState(SourceModel sourceModel);
+}

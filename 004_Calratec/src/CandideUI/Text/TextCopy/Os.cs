@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.Text.TextCopy;
+
+internal enum Os
+{
+    Windows,
+    Linux,
+    MacOsx,
+    Unknown
+}

@@ -1,0 +1,7 @@
+namespace Calratec.CandideUI.Tooltip;
+
+public enum CandideTooltipGrowthDirection
+{
+    Left,
+    Right
+}

@@ -1,0 +1,10 @@
+namespace Calratec.CandideUI.Tooltip;
+
+public enum ItemTutorialContext
+{
+    None,
+    PlayerInventory,
+    PlayerEquipment,
+    PlayerCrafting,
+    OtherInventory
+}

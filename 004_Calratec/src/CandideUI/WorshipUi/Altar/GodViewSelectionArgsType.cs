@@ -1,0 +1,7 @@
+namespace Calratec.CandideUI.WorshipUi.Altar;
+
+public enum GodViewSelectionArgsType
+{
+    Overview,
+    WorldQuest
+}

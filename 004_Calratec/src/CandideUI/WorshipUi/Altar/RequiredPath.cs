@@ -1,0 +1,9 @@
+namespace Calratec.CandideUI.WorshipUi.Altar;
+
+public struct RequiredPath
+{
+    public int StartRow;
+    public int EndRow;
+    public int StartColumn;
+    public int EndColumn;
+}

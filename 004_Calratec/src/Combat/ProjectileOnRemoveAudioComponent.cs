@@ -1,0 +1,8 @@
+using Calratec.Data;
+
+namespace Calratec.Combat;
+
+public struct ProjectileOnRemoveAudioComponent
+{
+    public ProjectileAudioEventArgs AudioEventArgs;
+}

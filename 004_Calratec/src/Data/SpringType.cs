@@ -1,0 +1,6 @@
+namespace Calratec.Data;
+
+public enum SpringType
+{
+    EntityToEntity
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Dialogue;
+
+public enum LocalizationType
+{
+    YarnInternal,
+    Unity
+}

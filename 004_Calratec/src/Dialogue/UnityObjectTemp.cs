@@ -1,0 +1,6 @@
+namespace Calratec.Dialogue
+{
+    public class UnityObjectTemp
+    {
+    }
+}

@@ -1,0 +1,51 @@
+using Calratec.GameModels;
+using Calratec.Graphics.VFX;
+using Shared.Aura;
+using Shared.Aura.Args;
+using Shared.Aura.State;
+using Shared.Models.Auras;
+using Shared.Entity;
+
+namespace Calratec.Entities.Auras;
+
+public class RootAura : ClientEntityAuraBase
+{
+    private bool _immovableWasApplied;
+
+    private RootAuraArgs Args => (RootAuraArgs)BaseState.CurrentArgs;
+
+    private RootAuraState State => (RootAuraState)BaseState;
+
+
+    protected override void OnArgsUpdated(EntityWrapper target)
+    {
+        
+    }
+
+    /// <summary>
+    /// If the target is already immovable, this aura leaves the flag alone and removal will not
+    /// clear it.
+    /// </summary>
+    protected override void ApplyEffect(EntityWrapper target, bool firstApply)
+    {
+        if (target.Immovable)
+        {
+            _immovableWasApplied = false;
+            return;
+        }
+        
+        _immovableWasApplied = true;
+        target.Immovable = true;
+        // Walk distance is reset both on root and on release.
+        target.DistanceWalked = 0;
+    }
+    
+    public override void RemoveEffect(EntityWrapper target)
+    {
+        if (_immovableWasApplied)
+        {
+            target.Immovable = false;
+            target.DistanceWalked = 0;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using Calratec.Entities.Controllers.Other.BehaviorMachine;
+using Calratec.GameModels.Managers;
+using Calratec.CalratecUI;
+using Shared.Entity;
+using Calratec.Sound;
+
+namespace Calratec.Entities.Controllers.Creatures;
+
+/// <summary>
+/// A ghostly woman that opens the Minerva projection dialogue when interacted with.
+/// </summary>
+public class MinervaProjectionController : GhostlyWomanController
+{
+    public override void OnInteract(EntityWrapper otherEntity)
+    {
+        base.OnInteract(otherEntity);
+        SoundPlayer.PlayEventOneShot("event:/voiceovers/vx_minerva_interact");
+        // No citizen is tied to this dialogue and nothing runs when it closes; it is linked only
+        // to this entity's id.
+        CalratecDialogueContext currentContext = new CalratecDialogueContext
+        {
+            CurrentCitizenId = null,
+            EntityId = Entity.Id,
+            OnDialogueClosing = null
+        };
+
+        PlayerUi.ShowDialogueWindow(currentContext, "world/minerva_projection/minerva_projection", Entity);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Calratec.Entities.Controllers.LootableChestController;
+
+/// <summary>
+/// A separate controller type that adds nothing to ChestController.
+/// </summary>
+public class LootableChestController : Calratec.Entities.Controllers.Other.ChestController;

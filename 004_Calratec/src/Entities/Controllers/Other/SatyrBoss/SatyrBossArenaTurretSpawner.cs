@@ -1,0 +1,16 @@
+using DorleZa.Shared.Graphicals.Picker;
+using Calratec.Graphics;
+using Microsoft.Xna.Framework;
+using Shared.Entity.Base;
+
+namespace Calratec.Entities.Controllers.Other.SatyrBoss;
+
+/// <summary>
+/// Has no client behaviour beyond the base controller.
+/// </summary>
+public class SatyrBossArenaTurretSpawner : AbstractController
+{
+    public override void EntityInitialize()
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using DorleZa.Shared.Attributes;
+using Calratec.Graphics;
+using ObteRa.Entities.Controllers;
+using ObteRa.Models.Entities;
+using Microsoft.Xna.Framework;
+using Shared.Entity.Base;
+using Shared.Schematics.V2;
+using Frame = Calratec.Graphics.Frame;
+
+namespace Calratec.Entities.Controllers.Other;
+
+/// <summary>
+/// Has no client behaviour beyond the base controller.
+/// </summary>
+public class VulcanPotPlatformController : AbstractController
+{
+    public override void EntityInitialize()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Calratec.Entities.Controllers.Other;
+
+public enum WallMaterial
+{
+    Wood,
+    Stone,
+    Concrete,
+    Marble
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum AttackButton
+{
+    MainHandLeftClick,
+    OffHandRightClick
+}

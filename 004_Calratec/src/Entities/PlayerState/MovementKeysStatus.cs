@@ -1,0 +1,6 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum MovementKeysStatus
+{
+    Default,
+}

@@ -1,0 +1,8 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum PlayerSecondaryEntityType
+{
+    CarriedEntity,
+    Chair,
+    Unknown
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Entities.PlayerState.PlayerStates;
+
+public enum PlacingStateResult
+{
+    Success,
+    Aborted
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum SledgehammerAttackVariant
+{
+    Normal,
+    FullyCharged
+}

@@ -1,0 +1,9 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum SwordAttackVariant
+{
+    First,
+    Second,
+    Third,
+    ThirdWhirlwind
+}

@@ -1,0 +1,8 @@
+namespace Calratec.Entities.PlayerState;
+
+public enum TwoHandedPierceAttackVariant
+{
+    First,
+    Second,
+    Third
+}

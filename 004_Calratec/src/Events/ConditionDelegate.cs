@@ -1,0 +1,3 @@
+namespace Calratec.Events;
+
+public delegate bool ConditionDelegate();

@@ -1,0 +1,8 @@
+using System;
+
+namespace Calratec.GameModels.Controllers;
+
+public struct BuildingChangedArgs
+{
+    public required Guid BuildingId;
+}

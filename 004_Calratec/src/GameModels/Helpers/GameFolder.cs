@@ -1,0 +1,12 @@
+namespace Calratec.GameModels.Helpers;
+
+public enum GameFolder
+{
+    CurrentProfile,
+    Settings,
+    Characters,
+    SavedWorlds,
+    WorldMaps,
+    BasePath,
+    PortOverBasePath
+}

@@ -1,0 +1,27 @@
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using Calratec.GameModels.Controllers;
+using Calratec.GameModels.Models.Items;
+using DorleZa.Shared.Extensions;
+using ObteRa.MessageModels.Inventories;
+using ObteRa.Models.Items;
+using Shared.Data;
+using Shared.Models.Inventories;
+using Shared.Models.Items;
+using Shared.Models.Mail;
+using Shared.Text;
+using Color = Microsoft.Xna.Framework.Color;
+
+namespace Calratec.GameModels.Helpers;
+
+public static class SimpleInventoryMessagesHelper
+{
+    /// <summary>
+    /// Does nothing with the message; any many-updates message passed here has no effect on the
+    /// client.
+    /// </summary>
+    public static void SmashMessage(SimpleInventoryManyUpdatesMessage message)
+    {
+        
+    }
+}

@@ -1,0 +1,24 @@
+using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models;
+using Calratec.GameModels.Models;
+using Calratec.World;
+
+namespace Calratec.GameModels.Systems;
+
+public static class CropSystem
+{
+	public static void Update(float dt)
+	{
+		// Animates only crops within the camera view plus a one-tile margin. The view is converted
+		// to tile units to match the crop keys.
+		var rec = Globals.Game.Camera.HitBox;
+		rec *= 1f / 16f;
+		rec.Inflate(1, 1, 1, 1);
+		foreach (var (pos, crop) in GameState.Crops)
+		{
+			if (!rec.Contains(pos))
+				continue;
+			crop.Animation.Update(dt);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Calratec.Graphics;
+
+public struct CoinComponent
+{
+    public int Value;
+}

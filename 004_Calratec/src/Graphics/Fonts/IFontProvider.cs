@@ -1,0 +1,8 @@
+using FontStashSharp;
+
+namespace Calratec.Graphics.Fonts;
+
+public interface IFontProvider
+{
+    SpriteFontBase GetRenderFont(float scale);
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Graphics;
+
+public struct Friction
+{
+    public float GroundFriction;
+    public float AirFriction;
+}

@@ -1,0 +1,6 @@
+namespace Calratec.Graphics;
+
+public struct Gravity
+{
+    public float GravityScale;
+}

@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework;
+
+namespace Calratec.Graphics;
+
+public struct LightSourceComponent
+{
+    public float Radius;
+    public Vector3 Color;
+}

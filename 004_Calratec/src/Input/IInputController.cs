@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework;
+
+namespace Calratec.Input;
+
+public interface IInputController
+{
+    void Deactivate();
+    void Update(GameTime gameTime);
+}

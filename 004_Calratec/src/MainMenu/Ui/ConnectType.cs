@@ -1,0 +1,9 @@
+namespace Calratec.MainMenu.Ui;
+
+public enum ConnectType
+{
+    NotConnectedYet,
+    Offline,
+    Join,
+    Host
+}

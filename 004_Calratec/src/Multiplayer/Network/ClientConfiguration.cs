@@ -1,0 +1,7 @@
+namespace Calratec.Multiplayer.Network;
+
+public class ClientConfiguration
+{
+    public string Address; //ipv4 string
+    public int Port;
+}

@@ -1,0 +1,12 @@
+namespace Calratec.PlayerMode;
+
+public enum SubMode
+{
+    Construction,
+    Logistics,
+    Screenshot,
+    
+    Furniture,
+    
+    None
+}

@@ -1,0 +1,3 @@
+namespace Calratec.Toolkit;
+
+public delegate void AutoInterpolater<T>(T value);

@@ -1,0 +1,6 @@
+namespace Calratec.Toolkit;
+
+public enum ClockStringFormat
+{
+    HMS
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Toolkit.Getters;
+
+public interface IResponseHandler<in T>
+{
+    public bool HasData { get; set; }
+    public void OnUpdate(T model);
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Toolkit;
+
+public interface IInterpolater
+{
+    void Interpolate(double dt);
+    bool IsDone();
+}

@@ -1,0 +1,7 @@
+namespace Calratec.Toolkit;
+
+public enum InterpolateFunctions
+{
+    Linear,
+    Smoother
+}

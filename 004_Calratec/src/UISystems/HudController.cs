@@ -1,0 +1,7 @@
+namespace Calratec.UISystems;
+
+public enum HUDController
+{
+    None,
+    ConstructionFurnitureModeManager,
+}

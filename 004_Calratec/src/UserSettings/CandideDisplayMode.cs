@@ -1,0 +1,8 @@
+namespace Calratec.UserSettings;
+
+public enum CandideDisplayMode
+{
+    Windowed,
+    WindowedFullscreen,
+    Fullscreen
+}

@@ -1,0 +1,9 @@
+namespace Calratec.UserSettings;
+
+public enum KeyBindType
+{
+    KeyboardAndMouse,
+    GamePad,
+    All
+    
+}

@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace Calratec.UserSettings;
+
+public struct ScreenResolution
+{
+    public Point Resolution;
+}
