@@ -1,0 +1,118 @@
+// Stand-in for the Steam client API (Steamworks): the signed-in user, friends, apps and stats.
+// The signed-in user is the local user of this machine; the friends list is empty.
+namespace Steamworks;
+
+public static class SteamUser
+{
+    /// <summary>
+    /// The same id on every start for the same machine user: a 64-bit FNV-1a hash of the name.
+    /// </summary>
+    public static CSteamID GetSteamID()
+    {
+        ulong hash = 14695981039346656037UL;
+        foreach (char c in SteamFriends.GetPersonaName())
+        {
+            hash = (hash ^ c) * 1099511628211UL;
+        }
+
+        return new CSteamID(hash == 0 ? 1 : hash);
+    }
+}
+
+public static class SteamFriends
+{
+    private static readonly Dictionary<string, string> RichPresence = new();
+
+    public static string GetPersonaName() => Environment.UserName;
+
+    /// <summary>
+    /// Kept for the local user, who reads it back through GetFriendRichPresence.
+    /// </summary>
+    public static bool SetRichPresence(string pchKey, string pchValue)
+    {
+        RichPresence[pchKey] = pchValue;
+        return true;
+    }
+
+    public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey)
+    {
+        if (steamIDFriend.m_SteamID == SteamUser.GetSteamID().m_SteamID
+            && RichPresence.TryGetValue(pchKey, out string? value))
+        {
+            return value;
+        }
+
+        return string.Empty;
+    }
+
+    public static int GetFriendCount(EFriendFlags iFriendFlags) => 0;
+
+    /// <summary>
+    /// Every index is out of range of the empty list, so the id is the invalid one, 0.
+    /// </summary>
+    public static CSteamID GetFriendByIndex(int iFriend, EFriendFlags iFriendFlags) => default;
+
+    public static bool GetFriendGamePlayed(CSteamID steamIDFriend, out FriendGameInfo_t pFriendGameInfo)
+    {
+        pFriendGameInfo = default;
+        return false;
+    }
+
+    public static string GetFriendPersonaName(CSteamID steamIDFriend) => string.Empty;
+
+    /// <summary>
+    /// 0 means the user has no avatar.
+    /// </summary>
+    public static int GetMediumFriendAvatar(CSteamID steamIDFriend) => 0;
+
+    /// <summary>
+    /// There is no overlay to open the page in.
+    /// </summary>
+    public static void ActivateGameOverlayToWebPage(string pchURL)
+    {
+    }
+}
+
+public static class SteamApps
+{
+    /// <summary>
+    /// The game is never launched through a Steam join link here, so the command line is empty.
+    /// </summary>
+    public static int GetLaunchCommandLine(out string pszCommandLine, int cubCommandLine)
+    {
+        pszCommandLine = string.Empty;
+        return 0;
+    }
+}
+
+public static class SteamUserStats
+{
+    /// <summary>
+    /// Accepted: no stats server is there to keep it.
+    /// </summary>
+    public static bool SetStat(string pchName, int nData) => true;
+}
+
+public struct CSteamID
+{
+    public ulong m_SteamID;
+
+    public CSteamID(ulong steamId)
+    {
+        m_SteamID = steamId;
+    }
+
+    public override string ToString() => m_SteamID.ToString();
+}
+
+public readonly record struct CGameID(ulong m_GameID);
+
+public struct FriendGameInfo_t
+{
+    public CGameID m_gameID;
+}
+
+public enum EFriendFlags
+{
+    k_EFriendFlagImmediate,
+}
