@@ -3,7 +3,7 @@ using ObteRa.Data;
 using ObteRa.Exceptions;
 using ObteRa.Game;
 using ObteRa.Saving;
-using GameDescription;
+using static ObteRa.GameDescription;
 using Microsoft.Xna.Framework;
 
 namespace ObteRa.World.Generation

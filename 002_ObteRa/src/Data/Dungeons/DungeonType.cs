@@ -1,0 +1,7 @@
+namespace ObteRa.Data.Dungeons;
+
+public enum DungeonType
+{
+    Dungeon,
+    Cavern
+}
