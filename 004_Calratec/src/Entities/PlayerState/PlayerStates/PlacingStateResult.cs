@@ -1,7 +1,0 @@
-namespace Calratec.Entities.PlayerState.PlayerStates;
-
-public enum PlacingStateResult
-{
-    Success,
-    Aborted
-}
