@@ -22,6 +22,7 @@ using Shared.Interfaces;
 using MathF = System.MathF;
 using OkColorHelper = DorleZa.Shared.Helpers.OkColorHelper;
 using Math = System.Math;
+using DirectionalLight = Calratec.Graphics.DirectionalLight;
 
 namespace Calratec.GameModels.Systems
 {
