@@ -11,7 +11,7 @@ namespace Shared.Data;
 /// Builds the static raid, shop, skill and spell tables. Each method makes new lists on every call,
 /// so a caller can change what it gets back without affecting later calls.
 /// </summary>
-public class SharedDataSetup
+public partial class SharedDataSetup
 {
     /// <summary>
     /// Returns one RaidData per raid in insertion order. The drop table suffix is one lower than

@@ -5,7 +5,7 @@ using Shared.Models;
 
 namespace Shared.Data
 {
-    public class SharedDataSetup
+    public partial class SharedDataSetup
     {
         /// <summary>
         /// Builds the ground tile table from scratch on every call. Nothing is cached or shared, so

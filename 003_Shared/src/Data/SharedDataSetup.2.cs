@@ -10,7 +10,7 @@ using System.Data.Common;
 
 namespace Shared.Data
 {
-    public class SharedDataSetup
+    public partial class SharedDataSetup
     {
         /// <summary>
         /// Builds the whole building catalogue in one pass and returns a new list on every call, so

@@ -5,6 +5,7 @@ using Shared.Models.Auras;
 namespace Shared.Aura.State;
 
 /// <summary>
+/// State for the loot aura; ReapplyMask is a flag for the caller to read.
 /// ReapplyMask is not restored by LoadState, so a loaded aura will not put back the drop-table
 /// flag.
 /// </summary>

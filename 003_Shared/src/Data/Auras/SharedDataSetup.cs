@@ -9,7 +9,7 @@ namespace Shared.Data.Auras;
 /// This class only holds static factory methods and keeps no state. Citizen auras come back as a
 /// new list from SetupCitizenAuras, while boss auras are appended to a list the caller supplies.
 /// </summary>
-public class SharedDataSetup
+public partial class SharedDataSetup
 {
     /// <summary>
     /// Each call builds and returns a brand-new list. A caller that adds to it, removes from it or

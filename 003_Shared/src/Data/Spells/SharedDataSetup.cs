@@ -15,7 +15,7 @@ namespace Shared.Data.Spells;
 /// spell entries. Each entry is found by its Id string, so ChainSpells, OnFinishedSpellCastId and
 /// "spellid" parameters must spell the target Id exactly as some entry registers it.
 /// </summary>
-public class SharedDataSetup
+public partial class SharedDataSetup
 {
     /// <summary>
     /// Appends to the given list and never clears it, so calling this twice adds every Id twice.
