@@ -5,16 +5,10 @@ using System.Runtime.CompilerServices;
 using Shared.Constants;
 using Shared.Models;
 using Shared.Models.Items;
-using Shared.Models.Vfx;
-using Shared.Simulation_Manager.Abilities;
 using Microsoft.Xna.Framework;
-using DorleZa.Shared.Core;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
-using Shared.Configuration;
-using Shared.Constants.Recipes;
 using Shared.Entity;
-using Shared.Repository;
 
 namespace Shared.Combat
 {

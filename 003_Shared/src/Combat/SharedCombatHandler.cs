@@ -4,18 +4,14 @@ using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Aura;
-using Shared.Bridges;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Base.Interfaces;
 using Shared.Entity.Components;
 using Shared.Helpers;
 using Shared.Models;
 using Shared.Models.Auras;
 using Shared.Models.Spells;
 using Shared.Models.Stats;
-using Shared.Patterns;
-using Shared.Timing;
 
 namespace Shared.Combat;
 

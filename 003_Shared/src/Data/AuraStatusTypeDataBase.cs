@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Text.Tags;
 using Shared.Models;
 using Shared.Models.AuraStatusType;
-using Shared.Models.Debuffs;
 using Shared.Text;
 
 namespace Shared.Data;

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
-using Shared.Models.StructureTilemap;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 
 namespace Shared.Data;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Shared.Models.Crafting.Items;
-using Shared.Models.Crafting.Recipes;
 using Shared.Models.Items;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 using Shared.Models.Stats;
-using Shared.Objectives.StatusEffects;
 using Shared.Text;
 
 namespace Shared.Data;

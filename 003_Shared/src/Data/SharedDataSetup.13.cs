@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
-using Shared.Data.Structures.Characters;
-using Shared.Data.Structures.Structures;
 using Shared.Models;
-using Shared.Models.Attributes;
 using Shared.Models.Gods;
 using Shared.Models.Stats;
 using Shared.Text;

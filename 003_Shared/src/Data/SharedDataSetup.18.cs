@@ -6,13 +6,8 @@ using Shared.Models;
 using Shared.Models.Items;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
-using Shared.Models.Npcs;
-using static Shared.Constants;
 using Shared.Models.Quests;
 using System.Text.Json;
-using Shared.Models.Weathers.Fog;
-using Shared.Models.Weathers.Rain;
-using Shared.Models.MapConditions;
 using Shared.Models.Auras;
 using Shared.Text;
 

@@ -1,10 +1,5 @@
 using Shared.Data.DataModels;
-using Shared.Data.Modding;
-using Shared.Extensions;
 using Shared.Models.Items;
-using Shared.Models.World;
-using Shared.Network;
-using Shared.Noise;
 using Shared.Text;
 
 namespace Shared.Data;

@@ -3,7 +3,7 @@ using MonoGame.Framework;
 using Shared.Models;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

@@ -1,19 +1,12 @@
 using System;
 using System.Collections.Generic;
-using DorleZa.Shared.Security;
 using Shared;
-using Shared.Core.Interfaces;
 using Shared.Data.DataModels;
 using Shared.Messages;
 using Shared.Models;
-using Shared.Models.Animals;
 using Shared.Models.Construction;
-using Shared.Models.Experimental;
 using Shared.Models.Items;
-using Shared.Models.Professions;
 using Shared.Models.Shops;
-using Shared.Models.Sounds;
-using Shared.Models.Vfx.Structs;
 using Shared.Data;
 using Microsoft.Xna.Framework;
 using Shared.Text;
@@ -21,16 +14,8 @@ using System.Linq;
 using DorleZa.Shared.Helpers;
 using Shared.Aura.Args;
 using Shared.Entity;
-using Shared.Entity.Enemy;
-using Shared.Entity.Player.Args;
-using Shared.LevelGen.Core;
-using Shared.LevelGen.Tools;
-using Shared.Messages.Models;
 using Shared.Models.Spells;
-using Shared.Models.Structures;
-using Shared.Models.Structures.Args;
-using Shared.Models.WorldTile;
-using Shared.Models.WorldTile.Structs;
+using static Shared.Models.WorldTile;
 
 namespace Shared.Data;
 

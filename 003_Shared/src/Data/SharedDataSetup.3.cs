@@ -1,18 +1,8 @@
 using Calratec;
-using Shared.Intent;
 using Shared.Models.Citizens;
-using Shared.Models.Jobs;
-using Shared.Models.Places;
 using Shared.Models.Stats;
-using Shared.Models.Jobs.Actions;
-using Shared.Models.Conditions.WorkOrders;
-using Shared.Models.Economy;
-using Shared.Data.Loaders;
 using Shared.Models.Entities;
 using Shared.Text;
-using Shared.Models.Animations;
-using static Shared.WorkOrderProgressTests;
-using Shared.Models.Pets;
 using Shared.Models.Construction;
 
 namespace Shared.Data

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Shared.Models;
 using Shared.Models.Construction;
 using Shared.Text;
-using Shared.UI.ClassicOverlay;
 
 namespace Shared.Data
 {

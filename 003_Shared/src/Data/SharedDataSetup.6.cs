@@ -1,4 +1,3 @@
-using Shared.Database;
 using Shared.Models;
 using Shared.Models.Stats;
 using Shared.Text;

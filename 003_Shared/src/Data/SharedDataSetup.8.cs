@@ -1,8 +1,5 @@
 using Shared.Data.DataModels;
-using Shared.Data.DataModels.Requirements;
 using Shared.Data.Items;
-using Shared.Data.Quests;
-using Shared.Data.Requirements;
 using Shared.Models;
 using Shared.Models.Gods;
 using Shared.Models.Items;

@@ -1,16 +1,9 @@
 using Shared.Models;
-using Shared.Models.Automations;
 using Shared.Models.Items;
-using Shared.Models.Leaderboard;
-using Shared.Models.Policies;
-using Shared.Models.Professions;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
-using Shared.Models.Requests;
 using Shared.Models.Stats;
-using Shared.Models.Structures;
 using Shared.Text;
-using Shared.Utils;
 
 namespace Shared.Data
 {

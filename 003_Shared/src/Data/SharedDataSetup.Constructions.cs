@@ -1,12 +1,9 @@
 using System.Collections.Generic;
-using Engine.Data;
 using Microsoft.Xna.Framework;
 using MonoGame.Extended;
-using Shared.Extensions;
 using Shared.Messages;
 using Shared.Models.Construction;
 using Shared.Models.Items;
-using Shared.Utils;
 
 namespace Shared.Data
 {

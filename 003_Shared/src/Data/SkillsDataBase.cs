@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.WorldGen.DataTools;
 using Shared.Models.Items;
 using Shared.Text;
 

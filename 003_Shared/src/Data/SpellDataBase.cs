@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
-using Shared.Entity.Player;
 using Shared.Models.Spells;
 using Shared.Text;
 

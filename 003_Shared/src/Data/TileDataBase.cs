@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using DorleZa.Shared.Helpers;
 using Shared.Models;
-using Shared.Models.WorldTile;
-using Shared.Models.WorldTile.Structs;
+using static Shared.Models.WorldTile;
 
 namespace Shared.Data;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Shared.Models.Gods;
-using Shared.Models.Statuses;
 using Shared.Models.Stats;
 using Shared.Text;
 

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Models.Stats;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Aura;
@@ -11,7 +10,6 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Helpers;
 using Shared.Models;
-using Shared.Models.Enums;
 using Shared.Interfaces.Entity;
 using Shared.Interfaces.World;
 

@@ -7,7 +7,6 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Shared.Models.Spells.Managed;
 
 namespace Shared.Helpers;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Shared.Models.Auras;
 using Shared.Text;
-using Shared.Repository;
 
 namespace Shared.Aura.Args;
 

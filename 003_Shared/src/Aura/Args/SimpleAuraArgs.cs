@@ -1,4 +1,3 @@
-using Shared.Repository;
 using Shared.Text;
 using System.Text;
 using Shared.Models.Auras;

@@ -1,7 +1,6 @@
 using System;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Patterns;
 using Microsoft.Xna.Framework;
 using Shared.Combat.Projectiles;
 using Shared.Combat.Projectiles.Models;

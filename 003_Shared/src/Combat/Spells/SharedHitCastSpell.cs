@@ -5,13 +5,10 @@ using Shared.Aura.State;
 using Shared.Combat.Projectiles;
 using Shared.Combat.Projectiles.Models;
 using Shared.Combat.Spells.Casting;
-using Shared.Constant;
 using Shared.Entity;
 using Shared.Helpers;
-using Shared.Helpers.Solvers;
 using Shared.Models.Skill;
 using Shared.Models.Spells;
-using Shared.Stats.Enums;
 
 namespace Shared.Combat.Spells;
 

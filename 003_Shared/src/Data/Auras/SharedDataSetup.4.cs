@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Shared.Aura.Args;
 using Shared.Combat;
-using Shared.Extensions;
 using Shared.Helpers;
 using Shared.Models.Auras;
 using Shared.Models.Entities;
-using Shared.Models.Favours;
 using Shared.Models.Items;
-using Shared.Models.Orbs;
-using Shared.Models.Quests.Goals;
-using Shared.Models.Reputations;
 using Shared.Models.Spells;
 using Shared.Models.Stats;
-using Shared.Utils;
 
 namespace Shared.Data.Auras;
 

@@ -1,4 +1,3 @@
-using Shared.Repository;
 
 namespace Shared.Data.Auras;
 

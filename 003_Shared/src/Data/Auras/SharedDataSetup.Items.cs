@@ -1,6 +1,5 @@
 using Shared.Aura.Args;
 using Shared.Combat;
-using Shared.Data.Stats;
 using Shared.Models.Auras;
 using Shared.Text;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Shared.Models.Buildings;
-using Shared.Models.Misc;
 using Shared.Models.Stats;
 
 namespace Shared.Data.Decorations;

@@ -1,24 +1,7 @@
 using Shared.Combat.Spells.Parameters;
-using Shared.Combat.Utility;
-using Shared.CommandLine.Models;
-using Shared.Data.Models.Items;
-using Shared.Entities.Models;
-using Shared.Entities.Models.Components;
-using Shared.Extensions;
 using Shared.Models;
-using Shared.Models.Achievements;
-using Shared.Models.Animations;
-using Shared.Models.Cosmetics;
-using Shared.Models.Geometry;
 using Shared.Models.Items;
-using Shared.Models.Practicing;
 using Shared.Models.Quests;
-using Shared.Models.Skills;
-using Shared.Models.Skills.Passives.Archaeologist;
-using Shared.Models.Skills.Passives.Necromancer;
-using Shared.Models.Skills.Passives.Nomad;
-using Shared.Models.Skills.Passives.Samurai;
-using Shared.Models.Skills.Passives.Samurai.Units;
 using Shared.Text;
 using System.Numerics;
 

@@ -1,5 +1,4 @@
 using Shared.Combat.Spells.Parameters;
-using Shared.Framework;
 using Shared.Models.Items;
 using Shared.Text;
 using System.Collections.Generic;

@@ -7,8 +7,6 @@ using Shared.Data;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Stats;
-using Shared.Models.Tile;
-using Shared.Shops;
 using Shared.Text;
 
 namespace Shared.Data.Items;

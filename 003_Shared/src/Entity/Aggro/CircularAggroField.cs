@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Components;
-using Shared.Entity.Systems;
 
 namespace Shared.Entity.Aggro;
 

@@ -1,6 +1,5 @@
 using DorleZa.Shared.Annotations;
 using Shared.Combat;
-using DorleZa.Shared.Profiling;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Aura;

@@ -6,13 +6,10 @@ using DorleZa.Shared.Annotations;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Networking;
-using DorleZa.Shared.Profiling;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Aura;
-using Shared.Graphics;
 
 namespace Shared.Entity.Components;
 

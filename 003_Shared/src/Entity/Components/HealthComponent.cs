@@ -1,19 +1,10 @@
 using System;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.Combat;
-using DorleZa.Shared.Data;
-using DorleZa.Shared.Networking;
-using DorleZa.Shared.Networking.Events;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Serialization.Attributes;
-using Shared.Combat.Effects;
 using Shared.Combat.Spells.Casting;
 using Shared.Data;
-using Shared.Effect;
 using Shared.Models;
-using Shared.Models.BuffEffect;
-using Shared.Models.Debuffs;
-using Shared.Models.Status;
 
 namespace Shared.Entity.Components;
 

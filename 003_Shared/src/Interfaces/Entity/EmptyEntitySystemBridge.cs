@@ -8,7 +8,6 @@ using Shared.Entity.Base;
 using Shared.Helpers;
 using Shared.Models.Auras;
 using Shared.Models.Items;
-using Shared.Models.Reactions;
 using Shared.Models.Spells;
 using System;
 using System.Collections.Generic;

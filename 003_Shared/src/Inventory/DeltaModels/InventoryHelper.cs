@@ -3,10 +3,8 @@ using System;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
 using Shared.Helpers;
-using Shared.Inventory.DeltaModels.ItemInventory;
 using Shared.Models.Player;
 using Shared.Models.Stats;
-using Shared.Models.TimersSynchronized;
 
 namespace Shared.Inventory.DeltaModels
 {

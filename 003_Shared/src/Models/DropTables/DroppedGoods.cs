@@ -1,4 +1,3 @@
-using static Shared.Text.TextHandler; 
 
 
 namespace Shared.Models.DropTables;

@@ -1,5 +1,4 @@
 using System.Text.Json.Serialization;
-using Shared.Extensions;
 using Shared.Helpers;
 using Shared.Models.Stats;
 

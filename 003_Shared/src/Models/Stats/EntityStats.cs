@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DorleZa.Shared.Helpers.CandideExceptions;
 using DorleZa.Shared.Serialization.Attributes;
 using Shared.Combat;
 using Shared.Data;

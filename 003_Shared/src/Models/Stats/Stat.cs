@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DorleZa.Shared.Helpers.CandideExceptions;
 using Shared.Data;
 
 namespace Shared.Models.Stats;
