@@ -1,4 +1,3 @@
-using Candide.Core.Entities.ServerEntityModels;
 using ObteRa.Database;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Citizens;
@@ -6,7 +5,6 @@ using ObteRa.Models.Citizen;
 using ObteRa.ServerEntityComponents;
 using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
-using Candide.Core.Utils.Text;
 using Shared.Math;
 using Shared.Models.Citizens;
 using Shared.Models.Items;

@@ -1,4 +1,3 @@
-using Candide.Db;
 using ObteRa.Database;
 using ObteRa.World.Generation.Biomes;
 using ScheduleSystem.Assets;

@@ -1,9 +1,6 @@
-using Calratec;
 using ObteRa.Helpers;
 using Shared.Entity.Controller;
 using ObteRa.ServerServices;
-using Candide.Messages;
-using Candide.Models;
 using DorleZa.Shared.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Entity;

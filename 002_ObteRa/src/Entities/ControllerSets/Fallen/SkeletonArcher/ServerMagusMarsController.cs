@@ -1,4 +1,3 @@
-using Candide.Spells;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities.CommonTasks;
