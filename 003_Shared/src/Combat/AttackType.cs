@@ -7,6 +7,7 @@ namespace Shared.Combat;
 public enum AttackType : byte
 {
     Undefined = 0,
+    None = Undefined,
     Melee = 1 << 0,
     Magic = 1 << 1,
     Range = 1 << 2,

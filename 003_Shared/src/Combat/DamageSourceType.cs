@@ -7,5 +7,6 @@ public enum DamageSourceType : byte
 {
     Impact,
     DamagingArea,
-    Aura
+    Aura,
+    Vitals
 }

@@ -1,7 +1,7 @@
 namespace Shared.Combat;
 
 /// <summary>
-/// Impact kinds use 0 to 12; Hidden at 0x40 is a separate bit above them.
+/// Impact kinds use 0 to 13; Hidden at 0x40 is a separate bit above them.
 /// </summary>
 public enum DamageVfxType : byte
 {
@@ -19,6 +19,7 @@ public enum DamageVfxType : byte
     Sledgehammer = 10,
     Laser = 11,
     Dagger = 12,
+    PhysicalHit = 13,
     //Depth/area
     Hidden = 0x40, //64
 }

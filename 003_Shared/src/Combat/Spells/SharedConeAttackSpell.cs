@@ -10,6 +10,7 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Helpers;
 using Shared.Models.Spells;
+using ProjectileFactory = Shared.Combat.Projectiles.ProjectileFactory;
 
 namespace Shared.Combat.Spells;
 

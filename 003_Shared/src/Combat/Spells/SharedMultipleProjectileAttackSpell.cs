@@ -6,6 +6,7 @@ using Shared.Combat.Projectiles.Models;
 using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Helpers;
+using ProjectileFactory = Shared.Combat.Projectiles.ProjectileFactory;
 
 namespace Shared.Combat.Spells;
 

@@ -12,6 +12,7 @@ using Shared.Entity.Components;
 using Shared.Helpers;
 using Shared.Models;
 using Shared.Models.Spells;
+using ProjectileFactory = Shared.Combat.Projectiles.ProjectileFactory;
 using CastSpellArgs = Shared.Helpers.CastSpellArgs;
 using SpellData = Shared.Combat.Projectiles.Models.SpellData;
 

@@ -1,3 +1,4 @@
+using System.Text;
 using Shared.Aura.Args;
 
 namespace Shared.Models.Auras;
@@ -22,4 +23,12 @@ public class EntityAuraInfo
     public int StackableAmount;
     public bool RemoveIfNoOwner;
     public bool DoNotSave;
+
+    /// <summary>
+    /// Writes the description of the args this aura would be applied with.
+    /// </summary>
+    public void GetTextDescription(StringBuilder sb, ApplyAuraContext? context)
+    {
+        GetStateArgs(context ?? default).GetDescriptionText(sb, context);
+    }
 }

@@ -12,5 +12,6 @@ public enum InteractionType
     EntityGrab,
     Gravestone,
     Repair,
-    EmptyBucket
+    EmptyBucket,
+    Pickup
 }

@@ -18,6 +18,7 @@ public class EquippableItem
     public Dictionary<string, StatModificationData>? StatBonuses;
     public string? DisplayId;
     public string? EntityAuraId;
+    public string[]? ExtraEntityAuraIds;
     public EquipmentMaterial Material;
 
     public EquippableItem Clone()

@@ -10,5 +10,9 @@ public enum InventoryType
     LootOnly,
     Equipment,
     SecondaryEquipment,
-    Trash
+    Trash,
+    /// <summary>
+    /// A character's own bag, the only kind that may be sorted.
+    /// </summary>
+    Own
 }

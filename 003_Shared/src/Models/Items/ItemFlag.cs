@@ -9,6 +9,7 @@ namespace Shared.Models.Items;
 public enum ItemFlag
 {
     NoFlags = 0,
+    None = NoFlags,
     Food = 1 << 0,
     Material = 1 << 1,
     Ammunition = 1 << 2, 

@@ -44,5 +44,9 @@ public enum StatModifierType
     Food = 10,
     Biome = 11,
     Gift = 12,
-    BuildingAppeal = 13
+    BuildingAppeal = 13,
+    /// <summary>
+    /// An aura given by a blessing, kept apart from the other auras.
+    /// </summary>
+    BlessingAura = 14
 }
