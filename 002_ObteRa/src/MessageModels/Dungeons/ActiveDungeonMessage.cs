@@ -1,7 +1,6 @@
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using Microsoft.Xna.Framework;
-using Shared.Models.Dungeons;
 
 namespace ObteRa.MessageModels.Dungeons;
 

@@ -1,0 +1,38 @@
+using Shared.Text;
+
+namespace ObteRa.Models.Dungeons;
+
+/// <summary>
+/// A dungeon placed in the world. Its rooms are keyed by room id, and the entrance room's id is
+/// the location's own id. DataId names its challenge dungeon or dungeon room data.
+/// </summary>
+public class DungeonLocationModel
+{
+    public Guid Id;
+    public string DataId = "";
+    public string? PoiDataId;
+    public Guid ParentWorldId;
+    public Point EntrancePosition;
+    public StringId? Name;
+    public string NamePrefixKey = "";
+    public DungeonState State;
+    public bool IsChallengeDungeon;
+    public bool TransitionZonesChecked;
+    public string? QuestId;
+    public Dictionary<Guid, DungeonLocationRoomModel> Rooms = new();
+}
+
+/// <summary>
+/// The saved state of one dungeon room: what was killed, which chests and wild citizens its
+/// markers were given, and the stored states of its entities, by their "dsi" index.
+/// </summary>
+public class DungeonLocationRoomModel
+{
+    public Guid Id;
+    public string DataId = "";
+    public EnemyCount EnemyCount;
+    public HashSet<ushort>? KilledEntities;
+    public Dictionary<int, Guid>? ChestInventories;
+    public Dictionary<int, Guid>? WildCitizens;
+    public Dictionary<int, int>? StoredState;
+}

@@ -1,0 +1,38 @@
+using ObteRa.Entities;
+
+namespace ObteRa.Models.Worlds;
+
+/// <summary>
+/// One world of the game state: the outside world, an exterior map or an interior such as a
+/// building or a dungeon room, with the entities in it. ParentWorldId is the world it is entered
+/// from, and BuildingId the building that owns it.
+/// </summary>
+public class WorldModel
+{
+    public enum WorldType
+    {
+        Outside,
+        Exterior,
+        Interior
+    }
+
+    public enum InteriorType
+    {
+        None,
+        Building,
+        Dungeon
+    }
+
+    public Guid Id;
+    public string Name = "";
+    public string MapName = "";
+    public WorldType Type;
+    public InteriorType Interior;
+    public Guid? ParentWorldId;
+    public Guid? BuildingId;
+    /// <summary>
+    /// A temporary world is not kept when the game is saved.
+    /// </summary>
+    public bool Temporary;
+    public Dictionary<Guid, ServerEntityModel> Entities = new();
+}
