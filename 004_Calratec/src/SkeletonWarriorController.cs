@@ -1,9 +1,8 @@
 using BM;
 using Calratec.Combat;
-using Calratec.Combat.DeathHelper;
+using static Calratec.Combat.DeathHelper;
 using Calratec.Database;
 using Calratec.Entities.Animations;
-using Calratec.Entities.Controller;
 using Calratec.Graphics.VFX;
 using Candide.Networking.Packets;
 using Calratec.Particles;

@@ -1,5 +1,4 @@
 using System;
-using Calratec.Graphics.Sprites;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -8,7 +8,6 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
 using Calratec.Graphics.Fonts;
-using Calratec.Graphics.Sprites;
 using Calratec.Multiplayer;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;

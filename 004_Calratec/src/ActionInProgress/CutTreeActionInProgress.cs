@@ -1,7 +1,6 @@
 using System.Text;
 using Calratec.GameModels.Helpers;
 using Calratec.Graphics;
-using Calratec.Graphics.Sprites;
 using Calratec.Multiplayer;
 using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;

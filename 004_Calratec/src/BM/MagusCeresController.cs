@@ -1,5 +1,4 @@
 using Calratec.Combat;
-using Calratec.Combat.Factions;
 using Calratec.Database;
 using Calratec.Entities;
 using Calratec.Entities.Animations;

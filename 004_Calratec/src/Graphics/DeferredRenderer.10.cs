@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using Calratec.Entities.Animations;
-using Calratec.Entities.Managers;
 using Calratec.Graphics.Batcher;
 using Calratec.Graphics.VFX;
 using Calratec.Shared.Entity.Tilemap;

@@ -16,9 +16,7 @@ using Calratec.PlayerMode.Construction;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using DorleZa.Shared.Graphics;
-using Calratec.World.Tile;
 using Shared.Models;
-using Calratec.PlayerMode.Models;
 using Candide.Panels;
 using Calratec.PlayerMode;
 using Shared.Models.Doodad;
@@ -34,17 +32,13 @@ using Shared.Models.Construction;
 using Shared.Helpers;
 using Microsoft.Xna.Framework.Input;
 using Shared.Models.Enums;
-using CandideExtended.JsonDataStructs;
 using Shared.JsonDataStructs;
 using Shared.JsonData;
 using Shared.JsonDataStructsMainGame;
 using Shared.Models.Quests;
-using CandideExtended;
 using System.Linq.Expressions;
-using Calratec.World.Chat;
 using Shared.Models.Construction.Station;
 using Candide.StateHandlers;
-using CandideExtended.Database;
 
 namespace Calratec.Graphics;
 

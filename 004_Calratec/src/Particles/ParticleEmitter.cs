@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Calratec.Data;
-using Calratec.Entities.Entities;
 using Calratec.Graphics;
 using DorleZa.Shared.Models.Particle;
 using DorleZa.Shared.Models.Particle.SpawnArea;

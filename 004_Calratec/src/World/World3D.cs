@@ -1,4 +1,3 @@
-using Calratec.World.Entities;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.GraphicsModels;
 using DorleZa.Shared.Helpers;

@@ -1,6 +1,5 @@
 using Calratec.Graphics.Effects;
 using Calratec.Sound;
-using Calratec.World.Views;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Database;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calratec.Entities.Utility;
 using Calratec.Graphics.VFX;
 using Candide.Helpers;
 using DorleZa.Shared.Helpers;

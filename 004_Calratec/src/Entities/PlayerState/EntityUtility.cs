@@ -1,4 +1,3 @@
-using Calratec.Entities.Items.Carriable.Projectiles;
 using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Shared.Entity.Components;

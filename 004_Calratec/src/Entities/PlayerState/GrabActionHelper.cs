@@ -1,4 +1,3 @@
-using Calratec.Entities.Items.Carriable;
 using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

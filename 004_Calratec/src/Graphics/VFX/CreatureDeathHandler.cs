@@ -10,7 +10,6 @@ using Calratec.Database;
 using Calratec.Graphics;
 using Calratec.LegacyUI.CharacterSheet;
 using Candide.Sounds;
-using Calratec.Entities.GameWorldEntity;
 using Shared.Entity;
 using Shared.Protocols;
 using Shared.Servers.Models;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Candide.Audio;
 using Calratec.Combat;
-using Calratec.Combat.CommonHandlers;
 using Calratec.Data;
 using Calratec.Database;
 using Calratec.Entities;
@@ -9,7 +8,6 @@ using Calratec.Entities.Animations;
 using Calratec.GameModels;
 using Calratec.GameModels.Systems;
 using Calratec.Graphics.Fonts;
-using Calratec.Graphics.VFX.Data;
 using Candide.Utils;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -2,7 +2,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
-using Calratec.Entities.GameWorldEntity;
 using Shared.Entity;
 using Shared.Helpers;
 using Microsoft.Xna.Framework;

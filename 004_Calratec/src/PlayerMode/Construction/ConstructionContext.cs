@@ -10,7 +10,6 @@ using Calratec.GameModels.Models.Constructions;
 using Calratec.Toolkit;
 using Calratec.Toolkit.Getters;
 using DorleZa.Shared.Helpers;
-using CandideSharedNew;
 using Microsoft.Xna.Framework;
 using Shared.Models.Construction;
 

@@ -15,7 +15,6 @@ using ImGuiNET;
 using Calratec.Graphics;
 using Calratec.GameModels.Models;
 using Calratec.Graphics.Effects;
-using Calratec.Graphics.Sprites;
 using ObteRa.Database;
 using Shared.Data;
 using Shared.Data.Decorations;

@@ -11,12 +11,9 @@ using Calratec.PlayerMode.Construction;
 using DorleZa.ObteRa.Messages.Server;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
-using Graphics;
 using Microsoft.Xna.Framework;
 using MonoGame.IMEHelper;
 using System;
-using Calratec.PlayerMode.Patterns.Screens.Saving;
-using Calratec.PlayerMode.Tutorial;
 using Calratec.UserSettings;
 
 namespace Calratec.PlayerMode.Furniture

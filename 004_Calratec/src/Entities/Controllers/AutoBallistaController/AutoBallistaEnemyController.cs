@@ -1,4 +1,3 @@
-using Calratec.Graphics.Particles;
 using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Forms;

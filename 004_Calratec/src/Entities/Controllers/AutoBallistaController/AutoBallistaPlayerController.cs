@@ -4,7 +4,6 @@ using Calratec.Database;
 using Calratec.Entities.Controllers.Other;
 using Calratec.GameModels;
 using Calratec.Graphics;
-using Calratec.Graphics.Particles;
 using Calratec.Sound;
 using DorleZa.Shared;
 using DorleZa.Shared.Attributes;

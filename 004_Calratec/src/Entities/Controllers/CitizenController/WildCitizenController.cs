@@ -12,7 +12,6 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using ObteRa.Entities.ControllerSets.CitizenSet.Communication;
 using ObteRa.Helpers;
 using ObteRa.Models.Citizen;
-using CandideUI.Ui;
 using DorleZa.Shared.SpacSystem;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

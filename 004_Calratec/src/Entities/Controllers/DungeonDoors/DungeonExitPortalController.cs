@@ -6,7 +6,6 @@ using DorleZa.Shared.Attributes;
 using DorleZa.Shared.FileStructures.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DataObjects.Entities.Actions;
 using LiteNetLib;
 using Microsoft.Xna.Framework;
 using Shared;

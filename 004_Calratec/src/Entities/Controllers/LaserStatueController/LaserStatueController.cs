@@ -14,8 +14,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.Sound;
 using Calratec.World;
-using Common;
-using Common.Helpers;
 using Microsoft.Xna.Framework;
 using Guid = System.Guid;
 using Shared.Entity;

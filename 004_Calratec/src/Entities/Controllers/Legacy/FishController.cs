@@ -1,4 +1,3 @@
-using Calratec.Entities.Controllers.Legacy.Fish;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

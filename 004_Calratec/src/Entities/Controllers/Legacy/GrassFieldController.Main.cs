@@ -7,7 +7,6 @@ using Shared.Combat.Projectiles;
 using Shared.Entity.Base;
 using System;
 using System.Collections.Generic;
-using SpanTools.Source;
 using Calratec.Graphics;
 using Calratec.World;
 using Calratec.GameModels;

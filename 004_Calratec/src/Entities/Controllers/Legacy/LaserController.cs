@@ -1,6 +1,4 @@
-using Calratec.Entities.Components;
 using Calratec.Linq;
-using Calratec.PlayerMode.Main;
 using Calratec.Sound;
 using ObteRa.Entities.Controllers;
 using Steamworks;

@@ -1,4 +1,3 @@
-using Calratec.Entities.Components;
 using Calratec.Entities.Controllers.Other;
 using Calratec.Linq;
 using Calratec.PlayerMode.Construction;

@@ -1,4 +1,3 @@
-using Calratec.Entities.Models;
 using Calratec.GameModels.Managers;
 using Calratec.PlayerMode;
 using Shared.Entity;

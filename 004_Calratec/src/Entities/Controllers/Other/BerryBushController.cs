@@ -1,9 +1,7 @@
 using System;
 using ObteRa.Entities.ControllerSets;
-using Calratec.PlayerMode.Criminal;
 using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
-using Metadata.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Entity;

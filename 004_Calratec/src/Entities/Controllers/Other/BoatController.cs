@@ -1,5 +1,4 @@
 using System;
-using Calratec.Entities.ControllerSets;
 using Calratec.Graphics;
 using Calratec.GameModels;
 using Calratec.Multiplayer;

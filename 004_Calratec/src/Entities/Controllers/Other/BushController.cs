@@ -3,7 +3,6 @@ using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using Calratec;
 using Calratec.Combat;
-using Calratec.Entities.Controllers.Base;
 using Calratec.GameModels.Systems.Weather;
 using Calratec.Graphics;
 using Candide.Scripting.Wrappers;

@@ -7,7 +7,6 @@ using Calratec.Database.Doodad;
 using Calratec.Entities.Controllers;
 using Calratec.Entities.PlayerState;
 using Calratec.Entities.PlayerState.PlayerStates;
-using Calratec.Entities.Util;
 using Calratec.GameModels;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;

@@ -10,7 +10,6 @@ using static System.Windows.Forms.LinkLabel;
 using Calratec.GameModels;
 using Calratec.Sound;
 using DorleZa.Shared.GUI.Styling;
-using Calratec.Entities.Creatures.Citizens;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Maths;

@@ -13,7 +13,6 @@ using GameModels.Models.Constructions;
 using GameModels.Services;
 using GameModels.Systems;
 using Graphics;
-using CandideSentry;
 using Microsoft.Xna.Framework;
 using Multiplayer;
 using Shared.Combat;

@@ -1,11 +1,9 @@
 namespace Calratec.Entities.Controllers.Other;
 using DorleZa.Shared.Attributes;
 using ObteRa.Messages.Models;
-using CandideSentry;
 using Database;
 using Microsoft.Xna.Framework;
 using Multiplayer;
-using Romestead.Networking.NetPackages;
 using Shared.Entity.Base;
 using Sound;
 using Sound.AudioEvent;

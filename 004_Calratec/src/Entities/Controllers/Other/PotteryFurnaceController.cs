@@ -1,6 +1,5 @@
 namespace Calratec.Entities.Controllers.Other;
 
-using Attributes;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using Database;

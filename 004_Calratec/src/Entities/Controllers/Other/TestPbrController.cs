@@ -1,6 +1,5 @@
 using Calratec.GameModels;
 using DorleZa.Shared.Attributes;
-using Calratec.Graphics.Light;
 using DorleZa.Shared.Helpers;
 using ImGuiNET;
 using Microsoft.Xna.Framework;

@@ -22,7 +22,6 @@ using Shared.Entity.Base;
 using Shared.Entity.Base.ControllerSets;
 using Shared.Entity.Components;
 using ImGuiNET;
-using Calratec.Graphics.Light;
 using Calratec.Database;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Models.LightSource;

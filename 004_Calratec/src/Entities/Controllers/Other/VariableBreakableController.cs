@@ -1,6 +1,5 @@
 using DorleZa.Shared.Attributes;
 
-using Calratec.Entities.Action.Actions;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

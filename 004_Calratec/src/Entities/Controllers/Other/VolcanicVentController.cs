@@ -4,7 +4,6 @@ using Calratec.Entities.Controllers.Legacy;
 using Calratec.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using Frame = Calratec.Graphics.Frame;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -5,7 +5,6 @@ using ObteRa.Models.Entities;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
 using Shared.Schematics.V2;
-using Frame = Calratec.Graphics.Frame;
 
 namespace Calratec.Entities.Controllers.Other;
 

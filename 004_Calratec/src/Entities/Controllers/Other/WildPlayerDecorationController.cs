@@ -13,7 +13,6 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Models.Interaction;
-using Frame = Calratec.Graphics.Frame;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -8,7 +8,6 @@ using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using First;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;

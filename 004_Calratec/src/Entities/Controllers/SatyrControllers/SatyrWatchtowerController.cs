@@ -7,7 +7,6 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Models.Particles;
 using Calratec.Database;
-using First.Math;
 using Microsoft.Xna.Framework;
 using System;
 using Shared.Combat;

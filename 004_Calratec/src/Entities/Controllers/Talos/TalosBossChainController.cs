@@ -1,4 +1,3 @@
-using Calratec.Combat.Spells.Implementation.Hit;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using DorleZa.Shared.Serialization.Attributes;

@@ -1,4 +1,3 @@
-using Calratec.Combat.Spells.Base;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;

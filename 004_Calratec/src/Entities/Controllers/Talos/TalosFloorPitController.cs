@@ -1,6 +1,5 @@
 using Calratec.Audio;
 using Calratec.Database;
-using Calratec.Entities.EntityControllers.Creatures;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Models;

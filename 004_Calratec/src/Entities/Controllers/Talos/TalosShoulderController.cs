@@ -1,6 +1,4 @@
 using Calratec.Database;
-using Calratec.Entities.EntityControllers.Creatures;
-using Calratec.Entities.RenderItems;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Models;

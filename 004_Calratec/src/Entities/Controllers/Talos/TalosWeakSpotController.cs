@@ -1,7 +1,5 @@
 using Calratec.Database;
 using Calratec.Entities.Animations;
-using Calratec.Entities.EntityControllers.Creatures;
-using Calratec.Entities.RenderItems;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;

@@ -1,5 +1,4 @@
 using Calratec.CalratecUI;
-using Calratec.Entities.PlayerState.Helpers;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Input;

@@ -1,5 +1,4 @@
 using Calratec.AssetSystem;
-using Calratec.Entities.PlayerState.Helpers;
 using Calratec.Entities.PlayerState.PlayerStates;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;

@@ -6,8 +6,6 @@ using Calratec.CalratecUI;
 using Calratec.Enums;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
-using Calratec.Graphics.Particles;
-using Calratec.Graphics.TextureBase;
 using Calratec.Input;
 using Calratec.Sound;
 using Shared.Aura.Args;

@@ -3,7 +3,6 @@ using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Calratec.Graphics.TextureBase;
 using Calratec.Input;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;

@@ -1,12 +1,10 @@
 using System;
-using Calratec.Entities.Extensions;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Spells.Offensive;
 using Calratec.GameModels.Services;
 using Calratec.GameModels;
 using Calratec.Graphics.VFX;
-using Globals = Calratec.Graphics.Globals;
 using Calratec.CalratecUI;
 using Shared.Combat;
 using Shared.Models.Items;

@@ -1,5 +1,4 @@
 using Calratec.CandideUI;
-using Calratec.Entities.PlayerState.States.Combat;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;

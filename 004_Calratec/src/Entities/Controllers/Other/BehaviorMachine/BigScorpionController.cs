@@ -1,6 +1,5 @@
 using Calratec.Database;
 using Calratec.Entities.Animations;
-using Calratec.Entities.Helpers;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Candide.Services;

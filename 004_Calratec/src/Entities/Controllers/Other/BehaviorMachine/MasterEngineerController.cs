@@ -1,5 +1,5 @@
 using Calratec.Combat;
-using Calratec.Combat.DeathHelper;
+using static Calratec.Combat.DeathHelper;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;

@@ -4,7 +4,6 @@ using BM;
 using Calratec.Combat;
 using Calratec.Database;
 using Calratec.Entities.Animations;
-using Calratec.Entities.ControllerSets.Shared;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;

@@ -1,10 +1,8 @@
 using BM;
 using Calratec.Combat;
-using Calratec.Combat.Spells;
 using Calratec.Database;
 using Calratec.Database.AudioEventDatabase;
 using Calratec.Entities.Animations;
-using Calratec.Entities.Components;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;

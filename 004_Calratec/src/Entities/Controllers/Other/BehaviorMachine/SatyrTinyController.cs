@@ -1,7 +1,7 @@
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
-using Calratec.Combat.DeathHelper;
+using static Calratec.Combat.DeathHelper;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;

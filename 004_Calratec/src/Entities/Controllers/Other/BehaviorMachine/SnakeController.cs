@@ -3,7 +3,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
-using Calratec.Combat.DeathHelper;
+using static Calratec.Combat.DeathHelper;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;

@@ -1,6 +1,5 @@
 using System;
 using Calratec.Combat;
-using Calratec.Entities.Components;
 using Calratec.GameModels.Systems;
 using Calratec.GameModels.Utilities;
 using DorleZa.Shared.Attributes;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Calratec.Entities.Logic.BehaviorMachine;
 using Calratec.GameModels.Managers;
 using Calratec.Graphics.VFX;
 using Calratec.Multiplayer;

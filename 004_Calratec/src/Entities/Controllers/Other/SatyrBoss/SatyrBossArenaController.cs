@@ -14,7 +14,6 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity.Components;
 using Shared.Helpers;
-using Frame = Calratec.Graphics.Frame;
 
 namespace Calratec.Entities.Controllers.Other.SatyrBoss;
 
