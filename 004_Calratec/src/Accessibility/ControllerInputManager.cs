@@ -1,4 +1,3 @@
-using Candide.CandideWindows;
 using Calratec.CandideUI;
 using Calratec.Input;
 

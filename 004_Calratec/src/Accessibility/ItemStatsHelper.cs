@@ -3,7 +3,6 @@ using Calratec.GameModels.Managers;
 using Shared.Text;
 using Shared.Helpers;
 using System;
-using Candide.QoL.DevMenu;
 using Shared;
 using Shared.Entity;
 using Shared.Furnishings;

@@ -1,18 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calratec.CalratecUI.Input;
+using Calratec.CandideUI.Input;
 using Calratec.CalratecUI.Primitives;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Tooltip;
 using Calratec.Commands;
 using Calratec.Input;
 using Calratec.Terminal;
-using Calratec.CalratecUI.Helpers;
+using Calratec.CandideUI.Helpers;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using MonoGame.IMEHelper;
 using MouseButtons = Calratec.Input.MouseButtons;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI
 {
@@ -27,11 +28,11 @@ namespace Calratec.CalratecUI
         /// callbacks, and every button and scroll handler below iterates it after it has been
         /// synced.
         /// </summary>
-        private static readonly HashSet<CalratecUiElement> LastFrameHoveredElements = new();
-        public static readonly HashSet<CalratecUiElement> CurrentHoveredElements = new();
-        private static readonly HashSet<CalratecUiElement> EnteredElements = new();
-        private static readonly HashSet<CalratecUiElement> LeftElements = new();
-        private static readonly Queue<CalratecUiElement> SearchQueue = new();
+        private static readonly HashSet<CandideUiElement> LastFrameHoveredElements = new();
+        public static readonly HashSet<CandideUiElement> CurrentHoveredElements = new();
+        private static readonly HashSet<CandideUiElement> EnteredElements = new();
+        private static readonly HashSet<CandideUiElement> LeftElements = new();
+        private static readonly Queue<CandideUiElement> SearchQueue = new();
 
         public static event EventHandler<Vector2> MouseSecondaryPressed;
         
@@ -48,7 +49,7 @@ namespace Calratec.CalratecUI
         {
             get
             {
-                if (CalratecUiSystem.Desktop == null)
+                if (CandideUiSystem.Desktop == null)
                 {
                     return Vector2.Zero;
                 }
@@ -59,7 +60,7 @@ namespace Calratec.CalratecUI
             }
         }
 
-        public static CalratecUiElement DraggedElement => _draggedElement;
+        public static CandideUiElement DraggedElement => _draggedElement;
 
         public static bool SoftLockMouseLeft = false;
         public static bool SoftLockMouseRight = false;
@@ -68,7 +69,7 @@ namespace Calratec.CalratecUI
         private static Vector2 _clickStartedPosition;
         private static Vector2 _draggedElementStartOffset;
         private static bool _mousePressStarted = false;
-        private static CalratecUiElement _draggedElement;
+        private static CandideUiElement _draggedElement;
         private static DateTime _lastTouchDown = DateTime.Now;
         public const int DoubleClickIntervalInMs = 300;
         public const int DoubleClickRadius = 2;
@@ -86,7 +87,7 @@ namespace Calratec.CalratecUI
 
         public static void Update()
         {
-            var desktop = CalratecUiSystem.Desktop;
+            var desktop = CandideUiSystem.Desktop;
             if (desktop == null)
             {
                 return;
@@ -275,13 +276,13 @@ namespace Calratec.CalratecUI
                 if (hoveredElement is ITooltipContent tooltipContent && tooltipContent.GetTooltipContent != null)
                 {
                     tooltipContentElement = tooltipContent;
-                    CalratecTooltipWindow.Instance.BaseComponentPosition = hoveredElement.CalculateScreenPosition();
+                    CandideTooltipWindow.Instance.BaseComponentPosition = hoveredElement.CalculateScreenPosition();
                     break;
                 }
             }
             // This assignment runs every frame, so a null here hides the tooltip once nothing
             // hovered provides one.
-            CalratecTooltipWindow.Instance.TooltipContent = tooltipContentElement;
+            CandideTooltipWindow.Instance.TooltipContent = tooltipContentElement;
 
             UpdateDraggedElement();
             
@@ -420,27 +421,27 @@ namespace Calratec.CalratecUI
         /// </summary>
         private static void OnKeyboardInputOnCharPressed(KeyboardInput.CharacterEventArgs e, KeyboardState kd)
         {
-            if (CalratecUiSystem.InputFocusableElement == null)
+            if (CandideUiSystem.InputFocusableElement == null)
             {
                 WarningHelper.Warning("Focusable element was null");
                 return;
             }
-            CalratecUiSystem.InputFocusableElement.OnChar(e.Character);
+            CandideUiSystem.InputFocusableElement.OnChar(e.Character);
         }
         
         private static void OnKeyboardInputOnKeyPressed(KeyboardInput.KeyEventArgs e, KeyboardState kd)
         {
-            if (CalratecUiSystem.InputFocusableElement == null)
+            if (CandideUiSystem.InputFocusableElement == null)
             {
                 WarningHelper.Warning("Focusable element was null");
                 return;
             }
-            CalratecUiSystem.InputFocusableElement.OnKeyDown(e.KeyCode);
+            CandideUiSystem.InputFocusableElement.OnKeyDown(e.KeyCode);
         }
 
         public static void PreUpdate()
         {
-            var desktop = CalratecUiSystem.Desktop;
+            var desktop = CandideUiSystem.Desktop;
             if (desktop == null)
             {
                 return;

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Helpers;
 using DorleZa.Shared.JsonSerialization;
 using Calratec.UserSettings;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI
 {
@@ -23,11 +24,11 @@ namespace Calratec.CalratecUI
 
             public Dictionary<string, string> SavedParameters { get; set; } = new();
 
-            public readonly CalratecWindowDefaultPositioning DefaultPositioning;
+            public readonly CandideWindowDefaultPositioning DefaultPositioning;
             
             public SavedWindowPositionSetting SavedWindowPositionSetting;
 
-            public CalratecWindowSetting(string id, Point? position, CalratecWindowDefaultPositioning defaultPositioning)
+            public CalratecWindowSetting(string id, Point? position, CandideWindowDefaultPositioning defaultPositioning)
             {
                 this.Id = id;
                 this.DefaultPositioning = defaultPositioning;
@@ -45,7 +46,7 @@ namespace Calratec.CalratecUI
         /// entry keeps its original default positioning, because the argument is used only when the
         /// entry is first created.
         /// </summary>
-        public T ApplySettings<T>(T window, CalratecWindowDefaultPositioning defaultPositioning) where T : CalratecWindow
+        public T ApplySettings<T>(T window, CandideWindowDefaultPositioning defaultPositioning) where T : CandideWindow
         {
             if (string.IsNullOrWhiteSpace(window.MouseSettingsId))
             {
@@ -84,7 +85,7 @@ namespace Calratec.CalratecUI
             return window;
         }
 
-        private Point? GetWindowPosition(CalratecWindow window)
+        private Point? GetWindowPosition(CandideWindow window)
         {
             if (string.IsNullOrWhiteSpace(window.MouseSettingsId))
             {
@@ -135,41 +136,41 @@ namespace Calratec.CalratecUI
                 }
             }
             
-            var scale = CalratecUiSystem.Scale;
+            var scale = CandideUiSystem.Scale;
 
             Point position;
             switch (setting.DefaultPositioning)
             {
-                case CalratecWindowDefaultPositioning.HealthBar:
+                case CandideWindowDefaultPositioning.HealthBar:
                     position = new Point(0, 0);
                     position += new Point(30*scale, 20*scale);
                     break;
-                case CalratecWindowDefaultPositioning.NotificationWindow:
+                case CandideWindowDefaultPositioning.NotificationWindow:
                     // Defaults are in render-target units, and the fixed margins are multiplied by
                     // the UI scale. For example, at scale 2 with a 1920-wide target and a 200-wide
                     // window, x = 1920 - 200 - 60 = 1660.
                     position = new Point(renderTargetWidth - bounds.Width - 30 * scale, (renderTargetHeight - bounds.Height) / 2);
                     break;
-                case CalratecWindowDefaultPositioning.ChatWindow:
+                case CandideWindowDefaultPositioning.ChatWindow:
                     position = new Point(0, renderTargetHeight - bounds.Height);
                     position += new Point(30 * scale, -20 * scale);
                     break;
-                case CalratecWindowDefaultPositioning.Inventory:
+                case CandideWindowDefaultPositioning.Inventory:
                     // The window is centred on the first quarter of the width and raised by a
                     // quarter of its own height. For example, a width of 1920 and a window 400
                     // wide gives x = 480 - 200 = 280.
                     position = new Point(renderTargetWidth / 4 - bounds.Width / 2, (renderTargetHeight - bounds.Height) / 2 - bounds.Height / 4);
                     break;
-                case CalratecWindowDefaultPositioning.TownModeSelectionWindow:
+                case CandideWindowDefaultPositioning.TownModeSelectionWindow:
                     position = new Point(0, (renderTargetHeight - bounds.Height) / 2 - bounds.Height / 4);
                     break;
-                case CalratecWindowDefaultPositioning.SecondaryInventory:
+                case CandideWindowDefaultPositioning.SecondaryInventory:
                     position = new Point(renderTargetWidth * 5 / 8 - bounds.Width / 2, (renderTargetHeight - bounds.Height) / 2);
                     break;
-                case CalratecWindowDefaultPositioning.Equipment:
+                case CandideWindowDefaultPositioning.Equipment:
                     position = new Point(renderTargetWidth * 20 / 24 - bounds.Width / 2, (renderTargetHeight - bounds.Height) / 2);
                     break;
-                case CalratecWindowDefaultPositioning.FurnitureWindow:
+                case CandideWindowDefaultPositioning.FurnitureWindow:
                     position = new Point(renderTargetWidth - bounds.Width, (renderTargetHeight - bounds.Height) / 2);
                     break;
                 default:

@@ -1,6 +1,7 @@
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.PauseMenuUi;
+using Calratec.CandideUI.PauseMenuUi;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI
 {
@@ -11,17 +12,17 @@ namespace Calratec.CalratecUI
         /// </summary>
         public static PauseMenuWindow PauseMenuWindow;
         
-        public static void Initialize(CalratecDesktop desktop)
+        public static void Initialize(CandideDesktop desktop)
         {
             desktop.ResolutionChangedHandle = DesktopOnResolutionChanged;
             desktop.Background = new Color(Color.Black, 0.5f);
         }
 
-        private static void DesktopOnResolutionChanged(CalratecDesktop desktop)
+        private static void DesktopOnResolutionChanged(CandideDesktop desktop)
         {
         }
 
-        public static void ReopenLocalizationSettings(CalratecDesktop desktop, bool fromMainMenu)
+        public static void ReopenLocalizationSettings(CandideDesktop desktop, bool fromMainMenu)
         {
             if (fromMainMenu)
             {
@@ -44,7 +45,7 @@ namespace Calratec.CalratecUI
             }
         }
 
-        public static void ReopenDisplaySettings(CalratecDesktop desktop, PauseMenuWindow window)
+        public static void ReopenDisplaySettings(CandideDesktop desktop, PauseMenuWindow window)
         {
             if (PauseMenuWindow != null)
             {

@@ -124,10 +124,10 @@ namespace Calratec.CalratecUI
                 if (timeLeft < 0)
                     continue;
 
-                float opacity = CalratecMathHelper.From1To0Between(timeLeft, WarningMessageFadeout, 0);
+                float opacity = CandideMathHelper.From1To0Between(timeLeft, WarningMessageFadeout, 0);
                 // The message pops in at 1.15 times its size and eases to 1 over its first 0.15
                 // seconds.
-                float scale = CalratecMathHelper.From0To1Between(timeLeft, WarningMessageDuration, WarningMessageDuration - 0.15f)
+                float scale = CandideMathHelper.From0To1Between(timeLeft, WarningMessageDuration, WarningMessageDuration - 0.15f)
                             .QuadIn()
                             .InterpolateBetween(1.15f, 1);
 

@@ -1,6 +1,7 @@
 using DorleZa.Shared.Graphics;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI
 {
@@ -20,7 +21,7 @@ namespace Calratec.CalratecUI
         /// This must match the scale used in Draw, or the layout reserves space that differs from
         /// what is drawn.
         /// </summary>
-        public Point Size => new(_icon.SpriteSheet.SpriteWidth * CalratecUiSystem.Scale, _icon.SpriteSheet.SpriteHeight * CalratecUiSystem.Scale);
+        public Point Size => new(_icon.SpriteSheet.SpriteWidth * CandideUiSystem.Scale, _icon.SpriteSheet.SpriteHeight * CandideUiSystem.Scale);
 
         public void Draw(FSRenderContext context, Vector2 position, Color color)
         {
@@ -28,7 +29,7 @@ namespace Calratec.CalratecUI
                 _icon.SpriteSheet.Texture,
                 _icon.SpriteSheet.GetFrame(_icon.Frame),
                 position,
-                new Vector2(CalratecUiSystem.Scale),
+                new Vector2(CandideUiSystem.Scale),
                 color
             );
         }

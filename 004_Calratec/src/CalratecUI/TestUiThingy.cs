@@ -1,13 +1,14 @@
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.Graphics.Fonts;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI;
 
 /// <summary>
 /// Full-screen translucent overlay that draws a red reference grid with cell coordinates.
 /// </summary>
-public class TestUiThingy : CalratecWindow
+public class TestUiThingy : CandideWindow
 {
     public TestUiThingy() : base(WindowGraphics.None)
     {
@@ -61,7 +62,7 @@ public class TestUiThingy : CalratecWindow
             {
                 // Labels sit 2 UI-scaled pixels inside each cell corner, so they clear the grid
                 // lines.
-                var pos = new Vector2(x * xPer, y * yPer) + new Vector2(2) * CalratecUiSystem.Scale;
+                var pos = new Vector2(x * xPer, y * yPer) + new Vector2(2) * CandideUiSystem.Scale;
 
                 FontManager.Arial.RenderFont.DrawText(
                     context.SpriteBatch,

@@ -1,6 +1,6 @@
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Tooltips;
 using DorleZa;
 using Calratec.Input;
@@ -9,6 +9,7 @@ using FontStashSharp;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI
 {
@@ -17,24 +18,24 @@ namespace Calratec.CalratecUI
         /// <summary>
         /// Every open window is closed first, so the test window is the only one on the desktop.
         /// </summary>
-        public static void CreateTestingUi(CalratecDesktop desktop)
+        public static void CreateTestingUi(CandideDesktop desktop)
         {
             desktop.CloseAll();
 
-            var window = new CalratecWindow()
+            var window = new CandideWindow()
             {
                 HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Center,
                 VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center,
                 Width = 80,
             };
 
-            var mainPanel = new CalratecVerticalStackPanel()
+            var mainPanel = new CandideVerticalStackPanel()
             {
                 HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
                 VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
             };
 
-            var listView = new CalratecListView()
+            var listView = new CandideListView()
             {
                 HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
                 VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
@@ -44,16 +45,16 @@ namespace Calratec.CalratecUI
             // label text in the fill column.
             for (int i = 0; i < 3; i++)
             {
-                var panel = new CalratecGrid()
+                var panel = new CandideGrid()
                 {
                     ColumnsProportions = { Proportion.Auto, Proportion.Fill },
                     RowsProportions = { Proportion.Fill },
                     
-                    Margin = new CalratecThickness(3, 0, 2, 0),
+                    Margin = new CandideThickness(3, 0, 2, 0),
                     HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch
                 };
 
-                CalratecIcon icon = new CalratecIcon(IconFlag.None)
+                CandideIcon icon = new CandideIcon(IconFlag.None)
                 {
                     GridColumn = 0,
                     Icon = "sam",
@@ -63,7 +64,7 @@ namespace Calratec.CalratecUI
                 var text = new TranslationCenteredTextLayout
                 {
                     Width = null,
-                    Height = (int)CalratecIcon.GetIconSizeForFlags().Y,
+                    Height = (int)CandideIcon.GetIconSizeForFlags().Y,
                     GridColumn = 1,
                     HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
                     TextAlign = TextHorizontalAlignment.Center,
@@ -76,11 +77,11 @@ namespace Calratec.CalratecUI
                 panel.AddChild(text, false);
 
                 // The top margin of 6 keeps stacked buttons apart in the list.
-                var button = new CalratecToggleButton()
+                var button = new CandideToggleButton()
                 {
-                    Margin = new CalratecThickness(0, 6, 0, 0),
+                    Margin = new CandideThickness(0, 6, 0, 0),
                     HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
-                    Padding = new CalratecThickness(2, 2, 2, 2)
+                    Padding = new CandideThickness(2, 2, 2, 2)
                 };
 
                 button.SetChild(panel);

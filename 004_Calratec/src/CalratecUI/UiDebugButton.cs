@@ -1,4 +1,4 @@
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components.Buttons;
 using DorleZa;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace Calratec.CalratecUI
 {
-    public class UiDebugButton : CalratecLabelButton
+    public class UiDebugButton : CandideLabelButton
     {
         /// <summary>
         /// The width argument is not used; the base always gets 60.

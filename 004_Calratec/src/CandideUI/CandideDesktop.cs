@@ -4,6 +4,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI;
 

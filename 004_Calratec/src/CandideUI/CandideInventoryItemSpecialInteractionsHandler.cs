@@ -1,8 +1,10 @@
 using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.CandideUI.Windows;
 using Calratec.PlayerMode;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI;
 
@@ -26,7 +28,7 @@ public class CandideInventoryItemSpecialInteractionsHandler
         ICandideDraggableHolderContent content = slot.GetPickupContent();
 
         //Must be item to split
-        if (content is not ItemCandideDraggableHolderContent itemComponent)
+        if (content is not ItemCalratecDraggableHolderContent itemComponent)
         {
             return false;
         }

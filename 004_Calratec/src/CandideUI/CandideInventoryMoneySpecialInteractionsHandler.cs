@@ -1,7 +1,9 @@
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.CandideUI.Windows;
 using Calratec.PlayerMode;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI;
 
@@ -24,7 +26,7 @@ public class CandideInventoryMoneySpecialInteractionsHandler
         ICandideDraggableHolderContent content = slot.GetPickupContent();
 
         //Must be money to split
-        if (content is not MoneyCandideDraggableHolderContent moneyComponent)
+        if (content is not MoneyCalratecDraggableHolderContent moneyComponent)
         {
             return false;
         }

@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
@@ -35,7 +36,7 @@ namespace Calratec.CandideUI
         /// Source coin content the split was taken from. The split itself carries only the coin
         /// count, in _splitValue.
         /// </summary>
-        public readonly MoneyCandideDraggableHolderContent MoneyContent;
+        public readonly MoneyCalratecDraggableHolderContent MoneyContent;
 
         private readonly int _splitValue;
         public int SplitValue => _splitValue;
@@ -48,7 +49,7 @@ namespace Calratec.CandideUI
         /// Icon, parent and content type are copied from the source. The split draws like the
         /// source, and drop routing reads the source holder's type through Parent.
         /// </summary>
-        public CandideSplitInventoryMoneyMockComponent(MoneyCandideDraggableHolderContent moneyContent, int splitValue)
+        public CandideSplitInventoryMoneyMockComponent(MoneyCalratecDraggableHolderContent moneyContent, int splitValue)
         {
             MoneyContent = moneyContent;
             _splitValue = splitValue;
@@ -204,7 +205,7 @@ namespace Calratec.CandideUI
     /// </summary>
     public class CandideSplitInventoryItemMockComponent : ICandideDraggableHolderContent
     {
-        public readonly ItemCandideDraggableHolderContent ItemContent;
+        public readonly ItemCalratecDraggableHolderContent ItemContent;
 
         /// <summary>
         /// Set by the constructor and raised only by IncreaseSplitValue; never lowered here.
@@ -219,7 +220,7 @@ namespace Calratec.CandideUI
         /// Once set, this is never cleared, and every later drop on a holder returns false.
         /// </summary>
         private bool _isInvalid = false;
-        public CandideSplitInventoryItemMockComponent(ItemCandideDraggableHolderContent itemContent, int splitValue)
+        public CandideSplitInventoryItemMockComponent(ItemCalratecDraggableHolderContent itemContent, int splitValue)
         {
             ItemContent = itemContent;
             SplitValue = splitValue;
@@ -419,7 +420,7 @@ namespace Calratec.CandideUI
                                 CandideHolderType.InventorySlot => ShopManager.TrySellItem((Guid)ItemContent.ItemInstance.InventoryId, inventorySlot.SlotIndex, SplitValue),
                                 CandideHolderType.EquipmentSlot => ShopManager.TrySellItem((Guid)ItemContent.ItemInstance.InventoryId, inventorySlot.SlotIndex, SplitValue),
                                 CandideHolderType.StoreSlot=> false,//this does not work for buying from shop(as they dont have iteminstanceids)
-                                CandideHolderType.Undefined => throw new IxbelioDevelopmentException($"{nameof(ItemCandideDraggableHolderContent)} should never be able to have a parent with {nameof(CandideHolderType.Undefined)} type."),
+                                CandideHolderType.Undefined => throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with {nameof(CandideHolderType.Undefined)} type."),
                                 _ => throw new NotImplementedException("Implement more xD")
                             };
                         }

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calratec.CandideUI.Exceptions;
+using Calratec.CalratecUI.Exceptions;
 using Calratec.Toolkit;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
@@ -139,7 +139,7 @@ public abstract class CandideUiContainerMultipleItems : CandideUiElement, ICandi
         element.Parent = this;
         element.Desktop = Desktop;
         if (element == this)
-            throw new CandideUiException("Can't add itself as child");
+            throw new CalratecUiException("Can't add itself as child");
         OnChildrenChanged();
     }
 

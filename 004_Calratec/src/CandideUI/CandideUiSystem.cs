@@ -2,17 +2,15 @@ using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Calratec.CandideUI.Alerts;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.CandideUI.ImmediateUi;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Tooltip;
-using Calratec.CandideUI.Tutorial;
+using Calratec.CalratecUI.Tutorial;
 using Calratec.Graphics.Fonts;
-using Candide.Helpers;
-using Candide.Timing;
 using Calratec.Toolkit;
 using DorleZa.Shared;
-using Timer = Candide.Timing.Timer;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI
 {

@@ -1,7 +1,7 @@
 using Calratec.CandideUI;
 using Calratec.GameModels.Managers;
 using DorleZa.Shared.Graphics;
-using Candide.CandideWindows.CandideWindowClasses;
+using Calratec.CalratecUI.UserControls;
 
 namespace Calratec.CandideUI
 {

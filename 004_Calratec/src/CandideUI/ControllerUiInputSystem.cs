@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Tooltip;
 using Calratec.CandideUI.WindowSystem;
-using Candide.Helpers;
 using Calratec.Input;
 using Calratec.Sound;
 using DorleZa.Shared;

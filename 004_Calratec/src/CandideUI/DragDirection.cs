@@ -1,6 +1,4 @@
-using Candide.Helpers;
 using Calratec.Input;
-using Candide.QoL;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CandideUI

@@ -4,9 +4,9 @@ using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
 using Calratec.GameModels.Texts;
 using Calratec.GameModels;
-using Candide.Screens;
 using ObteRa.MessageModels.PlayerAdmin;
 using Calratec.GameModels.Models.Quests.Summary;
+using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CandideUI
 {

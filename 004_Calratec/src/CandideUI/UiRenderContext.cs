@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
 using SpriteSheet = DorleZa.Shared.Graphics.SpriteSheet;
+using Calratec.CalratecUI;
 
 public class UiRenderContext
 {

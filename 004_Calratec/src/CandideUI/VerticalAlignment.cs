@@ -1,5 +1,4 @@
 using Calratec.Input;
-using Candide.Scripting.ScriptedControls;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,5 +1,5 @@
 using System.Text;
-using Calratec.CandideUI;
+using Calratec.CalratecUI;
 using Calratec.Graphics.Fonts;
 using Calratec.Input;
 using Calratec.World;

@@ -1,4 +1,5 @@
 using Calratec.CandideUI;
+using Calratec.CalratecUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;

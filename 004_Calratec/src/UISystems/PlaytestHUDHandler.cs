@@ -8,6 +8,7 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Windows;
 using ObteRa.Server;
 using Calratec.Graphics.Fonts;
@@ -290,7 +291,7 @@ public static class PlaytestHUDHandler
             Margin = new CandideThickness(0, 6)
         }, SetLastVisible: false);
         
-        var choicesStack = new CandideHorizontalStackPanel()
+        var choicesStack = new CalratecHorizontalStackPanel()
         {
             HorizontalAlignment = HorizontalAlignment.Center
         };

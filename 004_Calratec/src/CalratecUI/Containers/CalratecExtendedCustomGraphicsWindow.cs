@@ -1,11 +1,12 @@
-using Calratec.CalratecUI.Windows;
+using Calratec.CandideUI.Windows;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Containers;
 
 /// <summary>
 /// Adds an exit button pinned to the top right that closes the window.
 /// </summary>
-public class CalratecExtendedCustomGraphicsWindow : CalratecCustomGraphicsWindow
+public class CalratecExtendedCustomGraphicsWindow : CandideCustomGraphicsWindow
 {
     public readonly WindowExitButton ExitButton = new()
     {

@@ -1,14 +1,16 @@
 using DorleZa.Shared;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Containers;
 
 namespace Calratec.CalratecUI.Containers;
 
 /// <summary>
 /// Content sits in InternalPanel after the exit button, so the child always has index 1.
 /// </summary>
-public class CalratecExtendedWindow : CalratecWindow
+public class CalratecExtendedWindow : CandideWindow
 {
     public bool CloseOnUiClosedPress;
-    public readonly CalratecPanel InternalPanel = new();
+    public readonly CandidePanel InternalPanel = new();
 
     public readonly Windows.WindowExitButton ExitButton = new()
     {
@@ -18,7 +20,7 @@ public class CalratecExtendedWindow : CalratecWindow
 
     public CalratecExtendedWindow(WindowGraphics graphics = WindowGraphics.Standard) : base(graphics)
     {
-        Padding = CalratecThickness.Zero;
+        Padding = CandideThickness.Zero;
 
         ExitButton.OnClickAction = Close;
         InternalPanel.AddChild(ExitButton);
@@ -29,7 +31,7 @@ public class CalratecExtendedWindow : CalratecWindow
 
     private bool _childIsSet = false;
 
-    public override void SetChild(CalratecUiElement child)
+    public override void SetChild(CandideUiElement child)
     {
         if (_childIsSet)
         {

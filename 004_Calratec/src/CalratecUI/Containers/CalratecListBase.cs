@@ -1,9 +1,9 @@
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components.Buttons;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CalratecUI.Containers;
 
-public class CalratecListBase : CalratecToggleButton
+public class CalratecListBase : CandideToggleButton
 {
     private const int TileSize = 4;
 

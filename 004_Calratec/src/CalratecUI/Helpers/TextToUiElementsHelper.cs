@@ -1,13 +1,14 @@
 using System;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Displays;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Displays;
+using Calratec.CandideUI.Containers;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.Graphics;
 using Calratec.Toolkit;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Helpers;
 
@@ -16,7 +17,7 @@ public static class TextToUiElementsHelper
     private static readonly UiArgs DefaultUiArgs = new()
     {
         TextColor = StyleHelper.TextNormalColor,
-        TextStyle = CalratecTextStyle.Main
+        TextStyle = CandideTextStyle.Main
     };
 
     private const string EndTag = "$r";
@@ -34,11 +35,11 @@ public static class TextToUiElementsHelper
     /// </summary>
     private static int _startIndex;
 
-    private static CalratecVerticalStackPanel _verticalStackPanel;
+    private static CandideVerticalStackPanel _verticalStackPanel;
 
     private static TextToUiMode _mode = TextToUiMode.None;
 
-    private static CalratecGrid _currentGrid;
+    private static CandideGrid _currentGrid;
     private static int _currentGridColumn;
     private static int _currentGridRow;
 
@@ -60,14 +61,14 @@ public static class TextToUiElementsHelper
     /// Example: "a$C2b$Isword$r" gives a label "a", a green label "b", then a medium icon named
     /// "sword".
     /// </summary>
-    public static CalratecUiElement ParseString(string text, UiArgs? args = null)
+    public static CandideUiElement ParseString(string text, UiArgs? args = null)
     {
         _args = args ?? DefaultUiArgs;
         _currentGrid = null;
         _currentGridColumn = 0;
         _currentGridRow = 0;
         _mode = TextToUiMode.None;
-        _verticalStackPanel = new CalratecVerticalStackPanel();
+        _verticalStackPanel = new CandideVerticalStackPanel();
         _startIndex = 0;
         _i = 0;
         while (_i < text.Length)
@@ -90,7 +91,7 @@ public static class TextToUiElementsHelper
         string textPart = text.Substring(_startIndex, _i - _startIndex);
         if (!string.IsNullOrEmpty(textPart))
         {
-            CalratecUiElement element;
+            CandideUiElement element;
             switch (_mode)
             {
                 case TextToUiMode.None:
@@ -106,7 +107,7 @@ public static class TextToUiElementsHelper
                     }
                     else
                     {
-                        element = new CalratecTextLabel
+                        element = new CandideTextLabel
                         {
                             Wrap = true,
                             Text = textPart,
@@ -119,7 +120,7 @@ public static class TextToUiElementsHelper
                 }
                 case TextToUiMode.IconMode:
                 {
-                    element = new CalratecIcon(IconFlag.Medium)
+                    element = new CandideIcon(IconFlag.Medium)
                     {
                         Icon = textPart,
                         Margin = _args.IconMargin
@@ -128,7 +129,7 @@ public static class TextToUiElementsHelper
                 }
                 case TextToUiMode.LargeIconMode:
                 {
-                    element = new CalratecIcon(IconFlag.Large)
+                    element = new CandideIcon(IconFlag.Large)
                     {
                         Scale = new Vector2(.75f),
                         Icon = textPart,
@@ -139,7 +140,7 @@ public static class TextToUiElementsHelper
                 case TextToUiMode.ImageMode:
                 {
                     SpriteSheet image = Content.SpriteSheet(textPart);
-                    element = new CalratecImage { SpriteSheet = image, Frame = 0, HorizontalAlignment = HorizontalAlignment.Center};
+                    element = new CandideImage { SpriteSheet = image, Frame = 0, HorizontalAlignment = HorizontalAlignment.Center};
                     break;
                 }
                 default:
@@ -196,7 +197,7 @@ public static class TextToUiElementsHelper
                         throw new IxbelioDevelopmentException($"Already in grid mode");
                     }
 
-                    _currentGrid = new CalratecGrid()
+                    _currentGrid = new CandideGrid()
                     {
                         DefaultColumnProportion = Proportion.Auto
                     };
@@ -361,10 +362,10 @@ public struct UiArgs
 {
     public Microsoft.Xna.Framework.Color TextColor;
 
-    public CalratecTextStyle TextStyle;
+    public CandideTextStyle TextStyle;
     public bool TranslatedCenteredTextBoxes;
 
-    public CalratecThickness IconMargin;
+    public CandideThickness IconMargin;
 
     /// <summary>
     /// Uses the same colour and style as DefaultUiArgs; only the text box kind is chosen.
@@ -372,8 +373,8 @@ public struct UiArgs
     public UiArgs(bool useTranslatedCenteredTextBoxes)
     {
         TextColor = StyleHelper.TextNormalColor;
-        TextStyle = CalratecTextStyle.Main;
+        TextStyle = CandideTextStyle.Main;
         TranslatedCenteredTextBoxes = useTranslatedCenteredTextBoxes;
-        IconMargin = CalratecThickness.Zero;
+        IconMargin = CandideThickness.Zero;
     }
 }

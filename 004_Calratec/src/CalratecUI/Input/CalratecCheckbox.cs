@@ -2,6 +2,8 @@ using System;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Input;
 
 namespace Calratec.CalratecUI.Input;
 
@@ -9,7 +11,7 @@ namespace Calratec.CalratecUI.Input;
 /// A square checkbox drawn from one of three fixed-size sprite sets. It toggles on mouse press or
 /// gamepad A, and can be set to stay on once checked.
 /// </summary>
-public class CalratecCheckbox : CalratecUiElement
+public class CalratecCheckbox : CandideUiElement
 {
     private readonly static SpriteSheet SmallBoxSheet = Content.SpriteSheet("media/interface/checkbox/menu_checkbox_16_bg", 16, 16);
 
@@ -164,16 +166,16 @@ public class CalratecCheckbox : CalratecUiElement
         {
             case CheckboxType.Small:
                 // For example, at a UI scale of 2 a small box measures 32 by 32.
-                size = new Vector2(SmallSize) * CalratecUiSystem.Scale;
+                size = new Vector2(SmallSize) * CandideUiSystem.Scale;
                 break;
 
             case CheckboxType.Medium:
-                size = new Vector2(MediumSize) * CalratecUiSystem.Scale;
+                size = new Vector2(MediumSize) * CandideUiSystem.Scale;
 
                 break;
 
             case CheckboxType.Large:
-                size = new Vector2(LargeSize) * CalratecUiSystem.Scale;
+                size = new Vector2(LargeSize) * CandideUiSystem.Scale;
 
                 break;
 

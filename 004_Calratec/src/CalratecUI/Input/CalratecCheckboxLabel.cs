@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Input;
 
 namespace Calratec.CalratecUI.Input;
 
@@ -11,11 +13,11 @@ namespace Calratec.CalratecUI.Input;
 /// A checkbox with a text label beside it that can show a tooltip. It takes focus as one element,
 /// so gamepad A reaches the inner checkbox.
 /// </summary>
-public class CalratecCheckboxLabel : CalratecGrid, ITooltipContent
+public class CalratecCheckboxLabel : CandideGrid, ITooltipContent
 {
     public readonly TranslationCenteredTextLayout Label;
     public readonly CalratecCheckbox Checkbox;
-    private Func<IEnumerable<CalratecUiElement>>? _getTooltipContent;
+    private Func<IEnumerable<CandideUiElement>>? _getTooltipContent;
 
     public string Text
     {
@@ -55,7 +57,7 @@ public class CalratecCheckboxLabel : CalratecGrid, ITooltipContent
             Width = labelWidth,
             GridColumn = (flip ? 1 : 0),
             VerticalAlignment = VerticalAlignment.Center,
-            Margin = new CalratecThickness(
+            Margin = new CandideThickness(
                 flip ? 6 : 0,
                 0,
                 flip ? 0 : 6,
@@ -77,7 +79,7 @@ public class CalratecCheckboxLabel : CalratecGrid, ITooltipContent
         AddChild(Checkbox);
     }
 
-    public override CalratecUiElement GetFocusable()
+    public override CandideUiElement GetFocusable()
     {
         // The whole row is focused as a single unit, not the inner checkbox.
         return this;
@@ -88,7 +90,7 @@ public class CalratecCheckboxLabel : CalratecGrid, ITooltipContent
         Checkbox.OnControllerAPressed();
     }
 
-    public Func<IEnumerable<CalratecUiElement>>? GetTooltipContent
+    public Func<IEnumerable<CandideUiElement>>? GetTooltipContent
     {
         get => _getTooltipContent;
         set
@@ -104,18 +106,18 @@ public class CalratecCheckboxLabel : CalratecGrid, ITooltipContent
     /// -4).
     /// </summary>
     public Vector2 LocalLeftAnchorPoint =>
-        new Vector2((-2 * CalratecUiSystem.Scale), (-2 * CalratecUiSystem.Scale));
+        new Vector2((-2 * CandideUiSystem.Scale), (-2 * CandideUiSystem.Scale));
 
     public Vector2 LocalRightAnchorPoint =>
-        new Vector2((ActualBounds.Width + 2 * CalratecUiSystem.Scale), (-2 * CalratecUiSystem.Scale));
+        new Vector2((ActualBounds.Width + 2 * CandideUiSystem.Scale), (-2 * CandideUiSystem.Scale));
 
-    public Func<IEnumerable<CalratecUiElement>>? GetComparisonTooltipContent
+    public Func<IEnumerable<CandideUiElement>>? GetComparisonTooltipContent
     {
         get;
         set;
     }
 
-    public Func<CalratecTooltipGrowthDirection>? GetPreferredTooltipGrowthDirection
+    public Func<CandideTooltipGrowthDirection>? GetPreferredTooltipGrowthDirection
     {
         get;
         set;

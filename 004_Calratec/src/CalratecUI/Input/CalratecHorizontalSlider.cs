@@ -1,7 +1,9 @@
 using System;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Input;
 
 namespace Calratec.CalratecUI.Input;
 
@@ -9,9 +11,9 @@ namespace Calratec.CalratecUI.Input;
 /// A slider whose handle is an icon button. Mouse drag moves it continuously, and when focused the
 /// gamepad moves it one step left or right.
 /// </summary>
-public class CalratecHorizontalSlider : CalratecUiContainerSingleItemFocusable
+public class CalratecHorizontalSlider : CandideUiContainerSingleItemFocusable
 {
-    private readonly CalratecIconButton _button = new CalratecIconButton("arrow:up");
+    private readonly CandideIconButton _button = new CandideIconButton("arrow:up");
 
     private bool _mousePressDown;
 

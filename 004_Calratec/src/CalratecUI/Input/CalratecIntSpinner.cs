@@ -1,8 +1,8 @@
 using System;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Components.Holder;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Exceptions;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
@@ -11,6 +11,8 @@ using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using TextCopy = Calratec.CalratecUI.Text.TextCopy;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Input;
 
 namespace Calratec.CalratecUI.Input;
 
@@ -18,12 +20,12 @@ namespace Calratec.CalratecUI.Input;
 /// An integer field with step buttons and an optional typed entry. The number being edited is kept
 /// in _userValue and is written to Value only when focus is lost or a step is made.
 /// </summary>
-public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
+public class CalratecIntSpinner : CandideUiContainerSingleItemFocusable
 {
-    private readonly CalratecIconButton _leftButton;
-    private readonly CalratecIconButton _rightButton;
-    private readonly CalratecTextLabel _textLabel;
-    private readonly CalratecHolderBase _holder;
+    private readonly CandideIconButton _leftButton;
+    private readonly CandideIconButton _rightButton;
+    private readonly CandideTextLabel _textLabel;
+    private readonly CandideHolderBase _holder;
 
     private bool _allowPlayerInput;
 
@@ -104,7 +106,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
         // The grid has auto-sized arrows on both sides and the text filling the middle column.
         MinWidth = 66;
 
-        var grid = new CalratecGrid
+        var grid = new CandideGrid
         {
             ColumnsProportions =
             {
@@ -116,7 +118,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
             HorizontalAlignment = HorizontalAlignment.Stretch
         };
 
-        _leftButton = new CalratecIconButton("arrow:left")
+        _leftButton = new CandideIconButton("arrow:left")
         {
             OnClickAction = () =>
             {
@@ -126,14 +128,14 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
                 Unfocus();
             }
         };
-        _textLabel = new CalratecTextLabel()
+        _textLabel = new CandideTextLabel()
         {
             Text = Value.ToString(),
             TextAlign = TextHorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Center,
             HorizontalAlignment = HorizontalAlignment.Stretch,
         };
-        _holder = new CalratecHolderBase()
+        _holder = new CandideHolderBase()
             { GridColumn = 1, HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch };
         _holder.SetChild(_textLabel);
 
@@ -148,7 +150,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
                 Focus();
             }
         };
-        _rightButton = new CalratecIconButton("arrow:right")
+        _rightButton = new CandideIconButton("arrow:right")
         {
             GridColumn = 2,
             OnClickAction = () =>
@@ -304,7 +306,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
                 }
                 catch (Exception)
                 {
-                    CalratecUiSystem.InternalClipboard = _userValue.ToString();
+                    CandideUiSystem.InternalClipboard = _userValue.ToString();
                 }
                 _userValue = Math.Max(0, _min);
                 _textLabel.Text = _userValue.ToString();
@@ -321,7 +323,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
                 }
                 catch (Exception)
                 {
-                    CalratecUiSystem.InternalClipboard = _userValue.ToString();
+                    CandideUiSystem.InternalClipboard = _userValue.ToString();
                 }
                 return;
             }
@@ -334,7 +336,7 @@ public class CalratecIntSpinner : CalratecUiContainerSingleItemFocusable
                 }
                 catch (Exception)
                 {
-                    txt = CalratecUiSystem.InternalClipboard;
+                    txt = CandideUiSystem.InternalClipboard;
                 }
                 // Text that is not a whole integer is ignored. Text that is valid goes through the
                 // same range check as a typed digit.

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Components;
+using Calratec.CandideUI.Components;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Tooltip;
 using Microsoft.Xna.Framework;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Input;
 
@@ -12,9 +13,9 @@ namespace Calratec.CalratecUI.Input;
 /// </summary>
 public class CalratecIntSpinnerLabel : CalratecHorizontalStackPanel, ITooltipContent
 {
-    public readonly CalratecTextLabel Label;
+    public readonly CandideTextLabel Label;
     public readonly CalratecIntSpinner IntSpinner;
-    private Func<IEnumerable<CalratecUiElement>>? _getTooltipContent;
+    private Func<IEnumerable<CandideUiElement>>? _getTooltipContent;
 
     public string Text
     {
@@ -44,11 +45,11 @@ public class CalratecIntSpinnerLabel : CalratecHorizontalStackPanel, ITooltipCon
     public CalratecIntSpinnerLabel() : base()
     {
         // The 6-unit right margin separates the label from the spinner.
-        Label = new CalratecTextLabel
+        Label = new CandideTextLabel
         {
             GridColumn = 0,
             VerticalAlignment = VerticalAlignment.Center,
-            Margin = new CalratecThickness(0, 0, 6, 0)
+            Margin = new CandideThickness(0, 0, 6, 0)
         };
 
         IntSpinner = new CalratecIntSpinner()
@@ -61,7 +62,7 @@ public class CalratecIntSpinnerLabel : CalratecHorizontalStackPanel, ITooltipCon
         AddChild(IntSpinner);
     }
 
-    public Func<IEnumerable<CalratecUiElement>>? GetTooltipContent
+    public Func<IEnumerable<CandideUiElement>>? GetTooltipContent
     {
         get => _getTooltipContent;
         set
@@ -77,18 +78,18 @@ public class CalratecIntSpinnerLabel : CalratecHorizontalStackPanel, ITooltipCon
     /// is at the width plus 4, and -4 vertically.
     /// </summary>
     public Vector2 LocalLeftAnchorPoint =>
-        new Vector2((-2 * CalratecUiSystem.Scale), (-2 * CalratecUiSystem.Scale));
+        new Vector2((-2 * CandideUiSystem.Scale), (-2 * CandideUiSystem.Scale));
 
     public Vector2 LocalRightAnchorPoint =>
-        new Vector2((ActualBounds.Width + 2 * CalratecUiSystem.Scale), (-2 * CalratecUiSystem.Scale));
+        new Vector2((ActualBounds.Width + 2 * CandideUiSystem.Scale), (-2 * CandideUiSystem.Scale));
 
-    public Func<IEnumerable<CalratecUiElement>>? GetComparisonTooltipContent
+    public Func<IEnumerable<CandideUiElement>>? GetComparisonTooltipContent
     {
         get;
         set;
     }
 
-    public Func<CalratecTooltipGrowthDirection>? GetPreferredTooltipGrowthDirection
+    public Func<CandideTooltipGrowthDirection>? GetPreferredTooltipGrowthDirection
     {
         get;
         set;

@@ -1,10 +1,13 @@
 using System;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.ProximityWindows;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.ProximityWindows;
 using Microsoft.Xna.Framework;
-using Calratec.CalratecUI.JobUiNew.State;
-using Calratec.CalratecUI.JobUiNew.UserControls;
+using Calratec.CandideUI.JobUiNew.State;
+using Calratec.CandideUI.JobUiNew.UserControls;
+using Calratec.CandideUI;
+using Calratec.CandideUI.JobUiNew;
 
 namespace Calratec.CalratecUI.JobUiNew;
 
@@ -24,13 +27,13 @@ public class NewJobWindow : ProximityExtendedWindow
     /// </summary>
     public readonly JobMiddleUserControl MiddleUserControl = new()
     {
-        Margin = new CalratecThickness(9, 0, 9, 0),
+        Margin = new CandideThickness(9, 0, 9, 0),
         Height = 32 * 16 + 12
     };
 
     private readonly JobRightUserControl _rightUserControl = new()
     {
-        Margin = new CalratecThickness(9, 0, 9, 0),
+        Margin = new CandideThickness(9, 0, 9, 0),
         Height = 32 * 16 + 12,
         ControllerContainFocus = true,
     };
@@ -50,7 +53,7 @@ public class NewJobWindow : ProximityExtendedWindow
         // as a constructor argument.
         _resourcesAndItemsUserControl = new JobResourcesAndItemsUserControl(this)
         {
-            Margin = new CalratecThickness(0, 0, 9, 0),
+            Margin = new CandideThickness(0, 0, 9, 0),
             ControllerContainFocus = true
         };
         rowPanel.AddChild(_resourcesAndItemsUserControl);
@@ -106,7 +109,7 @@ public class NewJobWindow : ProximityExtendedWindow
         JobUiContext.StateUpdated_WorkOrdersChanged -= OnUpdate_WorkOrdersChanged;
         // Drops anything the player was still dragging, so the content does not outlive the window
         // it came from.
-        CalratecExtendedInteractionsHandler.ResetDraggedContent();
+        CandideExtendedInteractionsHandler.ResetDraggedContent();
         JobUiContext.Deactivate();
     }
 

@@ -1,7 +1,8 @@
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Helpers;
+using Calratec.CandideUI.Helpers;
 using Calratec.GameModels;
 using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
@@ -18,10 +19,10 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework.Input;
 using Shared.Data;
 using Shared.Models.Quests.Objectives;
-using Shared.Text;
 using HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
 using VerticalAlignment = Calratec.CalratecUI.VerticalAlignment;
+using Calratec.CandideUI.ObjectivesUi;
 
 namespace Calratec.CalratecUI.ObjectivesUi
 {
@@ -29,7 +30,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
     /// Shows one quest's title, description, objective progress and rewards, plus either a claim
     /// button or a hint about where to turn the quest in.
     /// </summary>
-    public class QuestDescriptionComponent : CalratecPanel
+    public class QuestDescriptionComponent : CandidePanel
     {
         /// <summary>
         /// When true, world NPC quests that can be ended get the claim button here instead of the
@@ -42,34 +43,34 @@ namespace Calratec.CalratecUI.ObjectivesUi
         /// the right so their contents line up with the scrolled text.
         /// </summary>
         private readonly TranslationCenteredIconLabel _titleLabel = new(DorleZa.Shared.Graphics.IconFlag.DoubleHeight)
-            { GridRow = 0, Padding = new(0, 0, CalratecVerticalScrollViewer.ScrollbarWidth, 0), Label = { TextStyle = CalratecTextStyle.Title }, HorizontalAlignment = HorizontalAlignment.Center };
+            { GridRow = 0, Padding = new(0, 0, CandideVerticalScrollViewer.ScrollbarWidth, 0), Label = { TextStyle = CandideTextStyle.Title }, HorizontalAlignment = HorizontalAlignment.Center };
 
-        private readonly CalratecVerticalScrollViewer _scrollViewer = new()
+        private readonly CandideVerticalScrollViewer _scrollViewer = new()
             { GridRow = 2 };
 
-        private readonly CalratecVerticalStackPanel _objectivesPanel = new()
-            { GridRow = 3, Margin = new(0, 8, 0, 0), HorizontalAlignment = HorizontalAlignment.Stretch, DefaultColumnProportion = Proportion.Fill, Padding = new(0, 0, CalratecVerticalScrollViewer.ScrollbarWidth, 0)};
+        private readonly CandideVerticalStackPanel _objectivesPanel = new()
+            { GridRow = 3, Margin = new(0, 8, 0, 0), HorizontalAlignment = HorizontalAlignment.Stretch, DefaultColumnProportion = Proportion.Fill, Padding = new(0, 0, CandideVerticalScrollViewer.ScrollbarWidth, 0)};
         
-        private readonly CalratecTextLabel _turnInText = new()
-            { TextColor = StyleHelper.TextGreenColor, Visible = false, HorizontalAlignment = HorizontalAlignment.Center, Padding = new(6, 6, 6 + CalratecVerticalScrollViewer.ScrollbarWidth, 6) };
+        private readonly CandideTextLabel _turnInText = new()
+            { TextColor = StyleHelper.TextGreenColor, Visible = false, HorizontalAlignment = HorizontalAlignment.Center, Padding = new(6, 6, 6 + CandideVerticalScrollViewer.ScrollbarWidth, 6) };
 
-        private readonly CalratecVerticalStackPanel _rewardAndTurnInPanel = new()
-            { GridRow = 4, DefaultColumnProportion = Proportion.Fill, Padding = new(0, 0, CalratecVerticalScrollViewer.ScrollbarWidth, 0)};
+        private readonly CandideVerticalStackPanel _rewardAndTurnInPanel = new()
+            { GridRow = 4, DefaultColumnProportion = Proportion.Fill, Padding = new(0, 0, CandideVerticalScrollViewer.ScrollbarWidth, 0)};
 
-        private readonly CalratecLabelButton _turnInButton = new(160)
+        private readonly CandideLabelButton _turnInButton = new(160)
         {
             StringId = (StringId)"Quests_ClaimReward",
             Visible = false,
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            Margin = new(24, 4, 24 + CalratecVerticalScrollViewer.ScrollbarWidth, 0),
+            Margin = new(24, 4, 24 + CandideVerticalScrollViewer.ScrollbarWidth, 0),
             Padding = new(6),
             OnClickedSoundEvent = "event:/interface/navigate",
         };
 
-        private readonly CalratecVerticalStackPanel _contentPanel = new()
-            { Padding = new(0, 0, CalratecVerticalScrollViewer.ScrollbarWidth, 0) };
-        private readonly CalratecGrid _mainGrid;
-        private readonly QuestRewardsDisplay _rewardsDisplay = new QuestRewardsDisplay() { Margin = new(0, 12, CalratecVerticalScrollViewer.ScrollbarWidth, 0) };
+        private readonly CandideVerticalStackPanel _contentPanel = new()
+            { Padding = new(0, 0, CandideVerticalScrollViewer.ScrollbarWidth, 0) };
+        private readonly CandideGrid _mainGrid;
+        private readonly QuestRewardsDisplay _rewardsDisplay = new QuestRewardsDisplay() { Margin = new(0, 12, CandideVerticalScrollViewer.ScrollbarWidth, 0) };
         
         private QuestData _quest;
 
@@ -126,10 +127,10 @@ namespace Calratec.CalratecUI.ObjectivesUi
             // Row order: 0 title, 1 separator, 2 scrolling content (the only Fill row), 3 and 4
             // auto rows. The objectives and rewards panels are placed inside the scrolling content
             // instead of rows 3 and 4.
-            this._mainGrid = new CalratecGrid() { DefaultColumnProportion = Proportion.Fill, HorizontalAlignment = HorizontalAlignment.Stretch, RowsProportions = { Proportion.Auto, Proportion.Auto, Proportion.Fill, Proportion.Auto, Proportion.Auto, Proportion.Auto } };
+            this._mainGrid = new CandideGrid() { DefaultColumnProportion = Proportion.Fill, HorizontalAlignment = HorizontalAlignment.Stretch, RowsProportions = { Proportion.Auto, Proportion.Auto, Proportion.Fill, Proportion.Auto, Proportion.Auto, Proportion.Auto } };
             this._mainGrid.AddChild(this._titleLabel);
-            this._mainGrid.AddChild(new CalratecHorizontalSeparator()
-                { HorizontalAlignment = HorizontalAlignment.Stretch, GridRow = 1, Margin = new(0, 6, CalratecVerticalScrollViewer.ScrollbarWidth, 6)});
+            this._mainGrid.AddChild(new CandideHorizontalSeparator()
+                { HorizontalAlignment = HorizontalAlignment.Stretch, GridRow = 1, Margin = new(0, 6, CandideVerticalScrollViewer.ScrollbarWidth, 6)});
             this._scrollViewer.SetChild(this._contentPanel);
             this._mainGrid.AddChild(this._scrollViewer);
             this._mainGrid.AddChild(this._rewardAndTurnInPanel);

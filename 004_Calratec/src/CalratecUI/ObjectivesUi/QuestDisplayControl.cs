@@ -1,12 +1,12 @@
 using System;
 using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Microsoft.Xna.Framework;
 using Calratec;
-using Calratec.CalratecUI;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Helpers;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Helpers;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
@@ -29,16 +29,16 @@ namespace Calratec.CalratecUI.ObjectivesUi
     /// </summary>
     public class QuestDisplayControl : CalratecListBase
     {
-        protected readonly CalratecIcon ExtraIcon = new(IconFlag.IconRightOfText);
+        protected readonly CandideIcon ExtraIcon = new(IconFlag.IconRightOfText);
         private readonly QuestData _questData;
         private readonly QuestInstanceModel _questInstance;
         private readonly TranslationCenteredIconLabel _label = 
             new(IconFlag.IconRightOfText, null, true) { GridColumn = 1 , Padding = new(6, 6, 6, 6), VerticalAlignment = VerticalAlignment.Stretch, HideIcon = true, Icon = "magnifying_glass" };
 
-        private readonly CalratecGrid _grid = new CalratecGrid { ColumnsProportions = { Proportion.Auto, Proportion.Fill }, HorizontalAlignment = HorizontalAlignment.Stretch};
+        private readonly CandideGrid _grid = new CandideGrid { ColumnsProportions = { Proportion.Auto, Proportion.Fill }, HorizontalAlignment = HorizontalAlignment.Stretch};
 
-        private readonly CalratecIcon _icon = new(IconFlag.DoubleHeight) { GridColumn = 0 };
-        protected readonly CalratecPanel MainPanel;
+        private readonly CandideIcon _icon = new(IconFlag.DoubleHeight) { GridColumn = 0 };
+        protected readonly CandidePanel MainPanel;
         private readonly CalratecHorizontalStackPanel _iconStatusPanel = new() { HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Top, Top = -1};
         private readonly YesButton _debugTurnInButton = new YesButton(100) { Text = "Force finish" ,  Visible = false, HorizontalAlignment = HorizontalAlignment.Right};
 
@@ -80,7 +80,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
             // A selected row stays toggled on when clicked again.
             this.LockWhenToggledOn = true;
 
-            this.MainPanel = new CalratecPanel() { HorizontalAlignment = HorizontalAlignment.Stretch };
+            this.MainPanel = new CandidePanel() { HorizontalAlignment = HorizontalAlignment.Stretch };
             
             this._iconStatusPanel.AddChild(ExtraIcon);
 

@@ -1,8 +1,8 @@
 using System;
 using Calratec.CalratecUI;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.Graphics;
 using Calratec.CalratecUI.Helpers;
 using Calratec.GameModels.Managers;
@@ -13,6 +13,7 @@ using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 using Shared.Text;
 using HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment;
+using Calratec.CandideUI.ObjectivesUi;
 
 namespace Calratec.CalratecUI.ObjectivesUi
 {
@@ -20,24 +21,24 @@ namespace Calratec.CalratecUI.ObjectivesUi
     /// Content of the on-screen tracker: title, description, objective bars, a claim button for
     /// finished personal quests, and rewards.
     /// </summary>
-    public class QuestDisplayTrackingController : CalratecVerticalStackPanel
+    public class QuestDisplayTrackingController : CandideVerticalStackPanel
     {
         private QuestInstanceModel _questInstance;
-        private readonly CalratecVerticalStackPanel _mainGrid = new()
+        private readonly CandideVerticalStackPanel _mainGrid = new()
         { HorizontalAlignment = HorizontalAlignment.Stretch, DefaultColumnProportion = Proportion.Fill };
 
         private readonly TranslationCenteredTextLayout _titleLabel = new()
         {
-            TextStyle = CalratecTextStyle.Title,
+            TextStyle = CandideTextStyle.Title,
             GridRow = 0,
             Padding = new(0, 6, 0, 16)
         };
-        private readonly CalratecPanel _descriptionLabel = new() { GridRow = 1, Padding = new(0, 0, 0, 6) };
+        private readonly CandidePanel _descriptionLabel = new() { GridRow = 1, Padding = new(0, 0, 0, 6) };
 
-        private readonly CalratecVerticalStackPanel _objectivesPanel = new()
+        private readonly CandideVerticalStackPanel _objectivesPanel = new()
         { GridRow = 2, HorizontalAlignment = HorizontalAlignment.Stretch, DefaultColumnProportion = Proportion.Fill };
 
-        private readonly CalratecLabelButton _turnInButton = new(160)
+        private readonly CandideLabelButton _turnInButton = new(160)
         {
             StringId = (StringId)"Quests_ClaimReward",
             Visible = false,
@@ -122,7 +123,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
                 if (questData.Description is { } description)
                 {
                     this._descriptionLabel.AddChild(TextToUiElementsHelper.ParseString(description.GetTranslation(), new UiArgs()
-                        { TextStyle = CalratecTextStyle.Main, TextColor = StyleHelper.TextNormalColor }));
+                        { TextStyle = CandideTextStyle.Main, TextColor = StyleHelper.TextNormalColor }));
                 }
 
                 this._objectivesPanel.ClearChildren();

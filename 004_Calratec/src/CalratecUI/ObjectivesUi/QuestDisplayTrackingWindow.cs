@@ -1,4 +1,4 @@
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.Graphics;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -13,7 +13,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
     /// Semi-transparent fixed-width window that follows PlayerGameState.TrackedQuestId and hides
     /// itself when there is no valid, active quest.
     /// </summary>
-    public class QuestDisplayTrackingWindow : CalratecWindow
+    public class QuestDisplayTrackingWindow : CandideWindow
     {
         private readonly QuestDisplayTrackingController _trackingController = new();
         private bool _firstUpdate;

@@ -1,25 +1,26 @@
 using System;
 using System.Collections.Generic;
 using DorleZa.Shared.Graphics;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Windows;
 using FontStashSharp.RichText;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.JobUiNew.Components;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.JobUiNew.Components;
+using Calratec.CandideUI.Tooltip;
 using Calratec.CalratecUI.TradingPost.DisplayStates;
 using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using ObteRa.Models.Citizen;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.TradingPost
 {
-	public class TradeRouteCitizenSelectionWindow : CalratecWindow
+	public class TradeRouteCitizenSelectionWindow : CandideWindow
 	{
 		readonly Action<Guid> _onCitizenSelected;
-		private readonly CalratecListView _list = new()
+		private readonly CandideListView _list = new()
 		{
 			Height = 400,
 			HorizontalAlignment = HorizontalAlignment.Stretch,
@@ -27,7 +28,7 @@ namespace Calratec.CalratecUI.TradingPost
 
 		public TradeRouteCitizenSelectionWindow(Action<Guid> onCitizenSelected)
 		{
-			var content = new CalratecVerticalStackPanel
+			var content = new CandideVerticalStackPanel
 			{
 				Width = 160,
 				DefaultColumnProportion = Proportion.Fill,
@@ -41,10 +42,10 @@ namespace Calratec.CalratecUI.TradingPost
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				TextAlign = TextHorizontalAlignment.Center
 			});
-			content.AddChild(new CalratecHorizontalSeparator
+			content.AddChild(new CandideHorizontalSeparator
 			{
 				HorizontalAlignment = HorizontalAlignment.Stretch,
-				Margin = new CalratecThickness(0, 6),
+				Margin = new CandideThickness(0, 6),
 			});
 			content.AddChild(_list);
 
@@ -110,7 +111,7 @@ namespace Calratec.CalratecUI.TradingPost
 			{
 				Text = homeTownName,
 				Icon = "town_core",
-				Margin = new CalratecThickness(0, 12, 0, 6),
+				Margin = new CandideThickness(0, 12, 0, 6),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 			});
 
@@ -133,7 +134,7 @@ namespace Calratec.CalratecUI.TradingPost
 				Text = destinationTownName,
 				Icon = "town_core",
 				HorizontalAlignment = HorizontalAlignment.Stretch,
-				Margin = new CalratecThickness(0, 18, 0, 6),
+				Margin = new CandideThickness(0, 18, 0, 6),
 			});
 
 			foreach (var (id, citizen) in carriers)
@@ -149,10 +150,10 @@ namespace Calratec.CalratecUI.TradingPost
 
 		private void AddCitizenToList(Guid id, GameModels.Models.Citizens.Citizen citizen)
 		{
-			_list.AddItem(new CalratecRecipeListItem("ui:citizen")
+			_list.AddItem(new CandideRecipeListItem("ui:citizen")
 			{
 				Text = citizen.Model.Name.GetTranslation(),
-				GetTooltipContent = () => CalratecTooltipHelper.BuildActiveCitizenTooltipContent(citizen),
+				GetTooltipContent = () => CandideTooltipHelper.BuildActiveCitizenTooltipContent(citizen),
 				OnClickAction = () => { _onCitizenSelected.Invoke(id); },
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 			});

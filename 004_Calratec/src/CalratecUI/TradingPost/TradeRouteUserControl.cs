@@ -2,22 +2,23 @@ using System;
 using System.Text;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.TradingPost.Components;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.TradingPost.Components;
 using Calratec.CalratecUI.TradingPost.DisplayStates;
-using Calratec.CalratecUI.Windows;
+using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Managers;
 using Calratec.Toolkit;
 using Microsoft.Xna.Framework;
 using ObteRa.SimulationModels;
 using FontStashSharp.RichText;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.TradingPost
 {
-	public class TradeRouteUserControl : CalratecPanel
+	public class TradeRouteUserControl : CandidePanel
 	{
 		public static readonly SpriteSheet CartManSheet =
 			Content.SpriteSheet("media/interface/cartman");
@@ -31,7 +32,7 @@ namespace Calratec.CalratecUI.TradingPost
 		private readonly TranslationCenteredTextLayout _roundTripTime;
 		private readonly TranslationCenteredTextLayout _status;
 		private readonly TranslationCenteredTextLayout _cancelStatus;
-		private readonly CalratecIconButton _cancelBtn;
+		private readonly CandideIconButton _cancelBtn;
 
 		public TradeRouteUserControl()
 		{
@@ -41,7 +42,7 @@ namespace Calratec.CalratecUI.TradingPost
 			// SetState is called.
 			_state = new TradeRouteDisplayState(null);
 
-			var content = new CalratecVerticalStackPanel();
+			var content = new CandideVerticalStackPanel();
 
 			_sourceTownLabel = new TranslationCenteredIconLabel(IconFlag.Default, 100)
 			{
@@ -64,7 +65,7 @@ namespace Calratec.CalratecUI.TradingPost
 
 			_cancelStatus = new TranslationCenteredTextLayout
 			{
-				Margin = new CalratecThickness(0, 12, 0, 0),
+				Margin = new CandideThickness(0, 12, 0, 0),
 				TextAlign = TextHorizontalAlignment.Center,
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				Visible = false
@@ -72,18 +73,18 @@ namespace Calratec.CalratecUI.TradingPost
 
 			_status = new TranslationCenteredTextLayout
 			{
-				Margin = new CalratecThickness(0, 12, 0, 0),
+				Margin = new CandideThickness(0, 12, 0, 0),
 				TextAlign = TextHorizontalAlignment.Center,
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 			};
 
-			var panel = new CalratecGrid()
+			var panel = new CandideGrid()
 			{
 				ColumnsProportions = { Proportion.GridDefault, Proportion.Auto, Proportion.GridDefault }
 			};
 
 			panel.AddChild(_sourceTownLabel);
-			panel.AddChild(new CalratecImage
+			panel.AddChild(new CandideImage
 			{
 				SpriteSheet = CartManSheet,
 				GridColumn = 1,
@@ -96,7 +97,7 @@ namespace Calratec.CalratecUI.TradingPost
 			content.AddChild(new TranslationCenteredTextLayout
 			{
 				StringId = "TradingPost_Sending",
-				Margin = new CalratecThickness(0, 12, 0, 0),
+				Margin = new CandideThickness(0, 12, 0, 0),
 				TextAlign = TextHorizontalAlignment.Center,
 				HorizontalAlignment = HorizontalAlignment.Stretch
 			});
@@ -118,7 +119,7 @@ namespace Calratec.CalratecUI.TradingPost
 
 			content.AddChild(_status);
 
-			_cancelBtn = new CalratecIconButton("ui:no", IconFlag.Default)
+			_cancelBtn = new CandideIconButton("ui:no", IconFlag.Default)
 			{
 				OnClickAction = OnCancelClick,
 				HorizontalAlignment = HorizontalAlignment.Left,
@@ -142,7 +143,7 @@ namespace Calratec.CalratecUI.TradingPost
 				return;
 			}
 
-			CalratecModalWindow.ShowConfirmationModal(
+			CandideModalWindow.ShowConfirmationModal(
 				Desktop,
 				StringDefinitions.GetFormatString("TradingPost_CancelTradeRoute", _state.SourceTownName ?? string.Empty, _state.DestinationTownName ?? string.Empty),
 				() =>

@@ -1,18 +1,19 @@
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.TradingPost.Contexts;
-using Calratec.CalratecUI.TradingPost.Components;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.TradingPost.Components;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Helpers;
-using Calratec.CalratecUI.ProximityWindows;
-using Calratec.CalratecUI.UserControls;
-using Calratec.CalratecUI.Windows;
+using Calratec.CandideUI.ProximityWindows;
+using Calratec.CandideUI.UserControls;
+using Calratec.CandideUI.Windows;
 using Calratec.Input;
 using DorleZa.Shared.Graphics;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.TradingPost
 {
@@ -54,13 +55,13 @@ namespace Calratec.CalratecUI.TradingPost
             CitizenSelectionWindow?.Close();
             CitizenSelectionWindow = null;
             
-            CalratecPanel panel = new()
+            CandidePanel panel = new()
             {
                 HorizontalAlignment = HorizontalAlignment.Stretch,
                 VerticalAlignment = VerticalAlignment.Stretch
             };
 
-            CalratecGrid grid = new()
+            CandideGrid grid = new()
             {
                 ColumnsProportions = { Proportion.Auto, Proportion.Fill }
             };
@@ -78,15 +79,15 @@ namespace Calratec.CalratecUI.TradingPost
 
             // With a controller the window closes through input bindings, so the exit button is
             // only added for mouse play.
-            if (!CalratecUiSystem.ControllerEnabled)
+            if (!CandideUiSystem.ControllerEnabled)
             {
-                panel.AddChild(new CalratecIconButton("ui:no", IconFlag.MediumIcon)
+                panel.AddChild(new CandideIconButton("ui:no", IconFlag.MediumIcon)
                 {
                     HorizontalAlignment = HorizontalAlignment.Right,
                     VerticalAlignment = VerticalAlignment.Top,
-                    Margin = new CalratecThickness(0, 8, 8, 0),
+                    Margin = new CandideThickness(0, 8, 8, 0),
                     OnClickAction = Close,
-                    GetTooltipContent = () => new[] { new CalratecTextLabel() { StringId = "Ui_Exit" } }
+                    GetTooltipContent = () => new[] { new CandideTextLabel() { StringId = "Ui_Exit" } }
                 });
             }
             
@@ -225,7 +226,7 @@ namespace Calratec.CalratecUI.TradingPost
                 // its Closed handler exactly once.
                 if (TradeRouteModal is { Desktop: null })
                 {
-                    CalratecModalWindow.ShowCustomModal(Desktop, TradeRouteModal).Closed += (_, _) =>
+                    CandideModalWindow.ShowCustomModal(Desktop, TradeRouteModal).Closed += (_, _) =>
                     {
                         TradeRouteModal = null;
                         

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using CalratecUI.Components.Buttons;
-using CalratecUI.Components.Displays;
-using CalratecUI.Containers;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Displays;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Displays;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
 using Calratec.Entities.Components;
 using Calratec.Entities.PlayerState;
 using Calratec.GameWorld;
@@ -14,8 +12,6 @@ using Calratec.Input;
 using Calratec.World.Construction.Helpers;
 using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
-using CalratecUI.Components;
-using CalratecUI.Components.StringReferences;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Shared;
@@ -23,6 +19,8 @@ using Shared.Data;
 using Shared.Models.Items;
 using Shared.Text;
 using Shared.World.Tiles;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CalratecUI.Tutorial;
 
@@ -293,7 +291,7 @@ public static class TutorialHandler
     /// throws.
     /// </summary>
     public static void AddTutorialItemTooltip(
-        List<CalratecUiElement> elementList,
+        List<CandideUiElement> elementList,
         ItemData itemData,
         int? stackSize,
         ItemTutorialContext context
@@ -321,20 +319,20 @@ public static class TutorialHandler
                     return;
 
                 // ReSharper disable once UseCollectionExpression
-                var hints = new List<CalratecUiElement>();
+                var hints = new List<CandideUiElement>();
 
                 if (IsTutorialActive(Tutorials.PickupItem))
                 {
                     var element = TutorialsDefinitions.CreateElementTuple(
-                        new CalratecTextLabel
+                        new CandideTextLabel
                         {
                             StringId = (StringId)"Tutorial_6_Content",
                             VerticalAlignment = VerticalAlignment.Center,
-                            TextStyle = CalratecTextStyle.MainBold,
+                            TextStyle = CandideTextStyle.MainBold,
                         },
-                        new CalratecKeybindDisplay(Keybinds.UiPrimary)
+                        new CandideKeybindDisplay(Keybinds.UiPrimary)
                         {
-                            Margin = new CalratecThickness(6, 0, 0, 0),
+                            Margin = new CandideThickness(6, 0, 0, 0),
                         }
                     );
                     hints.Add(element);
@@ -347,14 +345,14 @@ public static class TutorialHandler
                     if (IsTutorialActive(Tutorials.QuickUseItem))
                     {
                         var element = TutorialsDefinitions.CreateElementTuple(
-                            new CalratecTextLabel
+                            new CandideTextLabel
                             {
-                                Margin = new CalratecThickness(6, 0, 0, 0),
+                                Margin = new CandideThickness(6, 0, 0, 0),
                                 StringId = (StringId)"Tutorial_7_Content",
                                 VerticalAlignment = VerticalAlignment.Center,
-                                TextStyle = CalratecTextStyle.MainBold,
+                                TextStyle = CandideTextStyle.MainBold,
                             },
-                            new CalratecKeybindDisplay(Keybinds.UiSecondary) { Margin = new CalratecThickness(6, 0, 0, 0) }
+                            new CandideKeybindDisplay(Keybinds.UiSecondary) { Margin = new CandideThickness(6, 0, 0, 0) }
                         );
                         hints.Add(element);
                     }
@@ -364,14 +362,14 @@ public static class TutorialHandler
                     if (IsTutorialActive(Tutorials.QuickEquipItem))
                     {
                         var element = TutorialsDefinitions.CreateElementTuple(
-                            new CalratecTextLabel
+                            new CandideTextLabel
                             {
-                                Margin = new CalratecThickness(6, 0, 0, 0),
+                                Margin = new CandideThickness(6, 0, 0, 0),
                                 StringId = (StringId)"Tutorial_8_Content",
                                 VerticalAlignment = VerticalAlignment.Center,
-                                TextStyle = CalratecTextStyle.MainBold,
+                                TextStyle = CandideTextStyle.MainBold,
                             },
-                            new CalratecKeybindDisplay(Keybinds.UiSecondary) { Margin = new CalratecThickness(6, 0, 0, 0) }
+                            new CandideKeybindDisplay(Keybinds.UiSecondary) { Margin = new CandideThickness(6, 0, 0, 0) }
                         );
                         hints.Add(element);
                     }
@@ -382,41 +380,41 @@ public static class TutorialHandler
                     // The split hint is shown only for stacks holding more than one item and only
                     // with keyboard and mouse, because it names the split modifier key. A null
                     // stack size never matches.
-                    if (stackSize is > 1 && IsTutorialActive(Tutorials.SplitStack) && !CalratecUiSystem.ControllerEnabled)
+                    if (stackSize is > 1 && IsTutorialActive(Tutorials.SplitStack) && !CandideUiSystem.ControllerEnabled)
                     {
                         var element = new CalratecHorizontalStackPanel { HorizontalAlignment = HorizontalAlignment.Center };
 
                         element.AddChild(
-                            new CalratecTextLabel
+                            new CandideTextLabel
                             {
-                                Margin = new CalratecThickness(6, 0, 0, 0),
+                                Margin = new CandideThickness(6, 0, 0, 0),
                                 StringId = (StringId)"Ui_Split",
                                 VerticalAlignment = VerticalAlignment.Center,
-                                TextStyle = CalratecTextStyle.MainBold,
+                                TextStyle = CandideTextStyle.MainBold,
                             },
                             verticalCentering: false
                         );
                         element.AddChild(
-                            new CalratecKeybindDisplay(Keybinds.SplitItemModifierKey)
+                            new CandideKeybindDisplay(Keybinds.SplitItemModifierKey)
                             {
-                                Margin = new CalratecThickness(6, 0, 6, 0),
+                                Margin = new CandideThickness(6, 0, 6, 0),
                                 VerticalAlignment = VerticalAlignment.Center,
                             },
                             verticalCentering: false
                         );
                         element.AddChild(
-                            new CalratecTextLabel
+                            new CandideTextLabel
                             {
                                 VerticalAlignment = VerticalAlignment.Center,
                                 Text = "+",
-                                TextStyle = CalratecTextStyle.MainBold,
+                                TextStyle = CandideTextStyle.MainBold,
                             },
                             verticalCentering: false
                         );
                         element.AddChild(
-                            new CalratecKeybindDisplay(Keybinds.UiPrimary)
+                            new CandideKeybindDisplay(Keybinds.UiPrimary)
                             {
-                                Margin = new CalratecThickness(6, 0, 0, 0),
+                                Margin = new CandideThickness(6, 0, 0, 0),
                                 VerticalAlignment = VerticalAlignment.Center,
                             },
                             verticalCentering: false
@@ -426,7 +424,7 @@ public static class TutorialHandler
                     }
                 }
 
-                var grid = new CalratecGrid { HorizontalAlignment = HorizontalAlignment.Right };
+                var grid = new CandideGrid { HorizontalAlignment = HorizontalAlignment.Right };
 
                 var rowCollumn = 0;
                 // Lays the hints out two per row, filled left to right. With three hints, they go

@@ -1,9 +1,8 @@
 using DorleZa.Shared.Helpers;
-using CalratecUI.Components.StringReferences;
-using CalratecUI.Containers;
 using FontStashSharp.RichText;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Components;
+using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CalratecUI.Tutorial;
 
@@ -11,21 +10,21 @@ namespace Calratec.CalratecUI.Tutorial;
 /// Right-hand pane of the journal, showing the content elements of one tutorial inside a vertical
 /// scroll view.
 /// </summary>
-public class TutorialJournalView : CalratecPanel
+public class TutorialJournalView : CandidePanel
 {
-    private readonly CalratecVerticalStackPanel _stackPanel;
+    private readonly CandideVerticalStackPanel _stackPanel;
 
     public TutorialJournalView()
     {
         HorizontalAlignment = HorizontalAlignment.Stretch;
 
-        _stackPanel = new CalratecVerticalStackPanel
+        _stackPanel = new CandideVerticalStackPanel
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             DefaultColumnProportion = Proportion.Fill,
         };
 
-        var scrollView = new CalratecVerticalScrollViewer { HorizontalAlignment = HorizontalAlignment.Stretch };
+        var scrollView = new CandideVerticalScrollViewer { HorizontalAlignment = HorizontalAlignment.Stretch };
         scrollView.SetChild(_stackPanel);
 
         AddChild(scrollView, false);

@@ -1,13 +1,12 @@
-using CalratecUI.Components;
-using CalratecUI.Components.Displays;
-using CalratecUI.Components.StringReferences;
-using CalratecUI.Containers;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Displays;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Displays;
 using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using FontStashSharp.RichText;
 using Shared.Text;
 using TextHorizontalAlignment = FontStashSharp.RichText.TextHorizontalAlignment;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CalratecUI.Tutorial;
 
@@ -17,15 +16,15 @@ namespace Calratec.CalratecUI.Tutorial;
 /// </summary>
 public class TutorialJournalWindow : CalratecExtendedWindow
 {
-    private readonly CalratecGrid _mainPanel = new CalratecGrid
+    private readonly CandideGrid _mainPanel = new CandideGrid
     {
         GridColumn = 0,
         ColumnsProportions = { Proportion.Auto, Proportion.Auto, Proportion.Fill },
-        Padding = new CalratecThickness(12),
+        Padding = new CandideThickness(12),
         Height = 420,
     };
 
-    private readonly CalratecListView _tutorialListView = new CalratecListView
+    private readonly CandideListView _tutorialListView = new CandideListView
     {
         Width = 200,
         GridRow = 2,
@@ -41,31 +40,31 @@ public class TutorialJournalWindow : CalratecExtendedWindow
 
     public TutorialJournalWindow() : base(WindowGraphics.Standard)
     {
-        var quickPanel = new CalratecGrid
+        var quickPanel = new CandideGrid
         {
             RowsProportions = { Proportion.Auto, Proportion.Auto, Proportion.Fill },
             VerticalAlignment = VerticalAlignment.Stretch,
         };
 
         quickPanel.AddChild(
-            new CalratecTextLabel
+            new CandideTextLabel
             {
                 StringId = (StringId)"StatsUi_Tutorials",
                 VerticalAlignment = VerticalAlignment.Center,
                 HorizontalAlignment = HorizontalAlignment.Center,
                 TextAlign = TextHorizontalAlignment.Center,
-                TextStyle = CalratecTextStyle.Title,
-                Margin = new CalratecThickness(0, 6, 0, 6),
+                TextStyle = CandideTextStyle.Title,
+                Margin = new CandideThickness(0, 6, 0, 6),
             },
             verticalCentering: false
         );
 
         quickPanel.AddChild(
-            new CalratecHorizontalSeparator
+            new CandideHorizontalSeparator
             {
                 HorizontalAlignment = HorizontalAlignment.Stretch,
                 GridRow = 1,
-                Padding = new CalratecThickness(0, 6),
+                Padding = new CandideThickness(0, 6),
             },
             verticalCentering: false
         );
@@ -90,10 +89,10 @@ public class TutorialJournalWindow : CalratecExtendedWindow
         // SetTutorial below. The title comes from the "Tutorial_<number>" string key.
         void AddTutorial(Tutorials tutorial)
         {
-            var listItem = new CalratecListItem
+            var listItem = new CandideListItem
             {
                 Tag = ((int)tutorial).ToString(),
-                Padding = new CalratecThickness(4),
+                Padding = new CandideThickness(4),
                 OnClickedSoundEvent = "event:/interface/navigate",
             };
 
@@ -113,11 +112,11 @@ public class TutorialJournalWindow : CalratecExtendedWindow
         _mainPanel.AddChild(quickPanel, verticalCentering: false);
 
         _mainPanel.AddChild(
-            new CalratecVerticalSeparator
+            new CandideVerticalSeparator
             {
                 VerticalAlignment = VerticalAlignment.Stretch,
                 GridColumn = 1,
-                Padding = new CalratecThickness(6, 0),
+                Padding = new CandideThickness(6, 0),
             },
             verticalCentering: false
         );

@@ -1,10 +1,13 @@
 using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Shared.Text;
 using System;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CalratecUI.Tutorial
 {
@@ -30,17 +33,17 @@ namespace Calratec.CalratecUI.Tutorial
 
 			var leftPanelHeight = 424;
 
-			var scrollView = new CalratecVerticalScrollViewer
+			var scrollView = new CandideVerticalScrollViewer
 			{
 				MaxHeight = leftPanelHeight
 			};
 
-			var window = new CalratecVerticalStackPanel
+			var window = new CandideVerticalStackPanel
 			{
-				Padding = new CalratecThickness(12)
+				Padding = new CandideThickness(12)
 			};
 
-			var pageContent = new CalratecVerticalStackPanel();
+			var pageContent = new CandideVerticalStackPanel();
 			var tutorial = TutorialsDefinitions.GetTutorial(_tutorialData.Tutorial);
 			foreach (var element in tutorial.UiElements)
 			{
@@ -57,7 +60,7 @@ namespace Calratec.CalratecUI.Tutorial
 				StringId = "Ui_Ok",
 				OnClickAction = NewTutorialManager.FinishCurrentTutorial,
 				HorizontalAlignment = HorizontalAlignment.Center,
-				Margin = new CalratecThickness(0, 9, 0, 0),
+				Margin = new CandideThickness(0, 9, 0, 0),
 				DelayedEnabledTimer = 0.5f,
 				Enabled = false
 			}, false);

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Holder;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
@@ -12,6 +12,9 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Models.Items;
+using Calratec.CandideUI;
+using Calratec.CandideUI.UserControls;
+using Calratec.CandideUI.Windows;
 
 namespace Calratec.CalratecUI.UserControls;
 
@@ -19,7 +22,7 @@ namespace Calratec.CalratecUI.UserControls;
 /// Hosts the equipment slots inside an error wrapper and keeps them in step with the local player's
 /// equipment inventory while mounted.
 /// </summary>
-public class EquipmentControl : CalratecUiContainerSingleItem
+public class EquipmentControl : CandideUiContainerSingleItem
 {
     public event EventHandler OnInventoryError;
     
@@ -45,9 +48,9 @@ public class EquipmentControl : CalratecUiContainerSingleItem
         }
     }
 
-    private readonly CalratecErrorTextWrapper _errorTextWrapper;
+    private readonly CandideErrorTextWrapper _errorTextWrapper;
 
-    private readonly List<CalratecEquipmentSlot> _slots = [];
+    private readonly List<CandideEquipmentSlot> _slots = [];
 
     private Guid? _entityId;
 
@@ -65,18 +68,18 @@ public class EquipmentControl : CalratecUiContainerSingleItem
         }
     }
     
-    readonly CalratecPanel _slotsPanel;
+    readonly CandidePanel _slotsPanel;
 
     public Func<InventoryControlOnMouseSpecialClickArgs, bool> OnMouseSpecialClickFunc;
 
     public EquipmentControl()
     {
-        _slotsPanel = new CalratecPanel
+        _slotsPanel = new CandidePanel
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             VerticalAlignment = VerticalAlignment.Stretch,
         };
-        _errorTextWrapper = new CalratecErrorTextWrapper(_slotsPanel)
+        _errorTextWrapper = new CandideErrorTextWrapper(_slotsPanel)
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             VerticalAlignment = VerticalAlignment.Stretch,
@@ -85,15 +88,15 @@ public class EquipmentControl : CalratecUiContainerSingleItem
         SetChild(_errorTextWrapper);
     }
 
-    private CalratecEquipmentSlot CreateSlot(int x, int y, int i)
+    private CandideEquipmentSlot CreateSlot(int x, int y, int i)
     {
-        return new CalratecEquipmentSlot(Inventory, i)
+        return new CandideEquipmentSlot(Inventory, i)
         {
             OnMouseRightClickFunc = Slot_OnMouseRightClick,
             OnMouseSpecialClickFunc = Slot_OnMouseSpecialClick,
-            GetPreferredTooltipGrowthDirection = () => CalratecTooltipGrowthDirection.Left,
-            Left = x * CalratecUiSystem.Scale,
-            Top = y * CalratecUiSystem.Scale,
+            GetPreferredTooltipGrowthDirection = () => CandideTooltipGrowthDirection.Left,
+            Left = x * CandideUiSystem.Scale,
+            Top = y * CandideUiSystem.Scale,
             HolderStyle = HolderStyle.Gold,
         };
     }
@@ -218,7 +221,7 @@ public class EquipmentControl : CalratecUiContainerSingleItem
     /// Right-click unequips into the local player's inventory; it is ignored on an empty slot, with
     /// no inventory, or while something is being dragged.
     /// </summary>
-    private bool Slot_OnMouseRightClick(CalratecInventorySlot slot)
+    private bool Slot_OnMouseRightClick(CandideInventorySlot slot)
     {
         var index = slot.SlotIndex;
 
@@ -233,7 +236,7 @@ public class EquipmentControl : CalratecUiContainerSingleItem
             return false;
         }
 
-        if (CalratecExtendedInteractionsHandler.DraggedContent is not null)
+        if (CandideExtendedInteractionsHandler.DraggedContent is not null)
         {
             return false;
         }
@@ -287,7 +290,7 @@ public class EquipmentControl : CalratecUiContainerSingleItem
     /// <summary>
     /// Same guards as right-click; without a handler assigned the click counts as unhandled.
     /// </summary>
-    private bool Slot_OnMouseSpecialClick(CalratecInventorySlot slot)
+    private bool Slot_OnMouseSpecialClick(CandideInventorySlot slot)
     {
         var index = slot.SlotIndex;
 
@@ -302,7 +305,7 @@ public class EquipmentControl : CalratecUiContainerSingleItem
             return false;
         }
 
-        if (CalratecExtendedInteractionsHandler.DraggedContent is not null)
+        if (CandideExtendedInteractionsHandler.DraggedContent is not null)
         {
             return false;
         }

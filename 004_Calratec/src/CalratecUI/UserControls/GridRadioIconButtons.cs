@@ -1,15 +1,16 @@
 using System;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using DorleZa.Shared.Graphics;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.UserControls;
 
 /// <summary>
 /// Lays out icon toggles one per grid column and keeps at most one toggled on.
 /// </summary>
-public class GridRadioIconButtons : CalratecGrid
+public class GridRadioIconButtons : CandideGrid
 {
     private int _currentIndex;
     public string SelectedIcon;
@@ -24,8 +25,8 @@ public class GridRadioIconButtons : CalratecGrid
         {
             GridColumn = _currentIndex,
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            CalratecIcon = { HorizontalAlignment = HorizontalAlignment.Center },
-            Padding = new CalratecThickness(2, 2, 2, 3),
+            CandideIcon = { HorizontalAlignment = HorizontalAlignment.Center },
+            Padding = new CandideThickness(2, 2, 2, 3),
 
             LockWhenToggledOn = true,
         };

@@ -9,13 +9,14 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Shared;
 using Shared.Models.Stats;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.UserControls;
 
 /// <summary>
 /// Vertical health bar drawn as three stacked layers over a background sprite.
 /// </summary>
-public class HealthBar : CalratecUiElement
+public class HealthBar : CandideUiElement
 {
     private readonly SpriteSheet _backgroundSprite = Content.SpriteSheet("media/interface/hpbar_background3");
     private readonly SpriteSheet _healthSprite = Content.SpriteSheet("media/interface/hpbar_hpbar3");
@@ -34,8 +35,8 @@ public class HealthBar : CalratecUiElement
     /// </summary>
     private void DrawBar(UiRenderContext context, SpriteSheet spriteSheet, Vector2 position, Vector2 offset, float maxValue, float currentValue, float barLength)
     {
-        int lengthShown = (int)(barLength * CalratecMathHelper.From1To0Between(currentValue, 0, maxValue));
-        Vector2 location = position + offset + new Vector2(0, lengthShown) * CalratecUiSystem.Scale;
+        int lengthShown = (int)(barLength * CandideMathHelper.From1To0Between(currentValue, 0, maxValue));
+        Vector2 location = position + offset + new Vector2(0, lengthShown) * CandideUiSystem.Scale;
         context.DrawSprite(spriteSheet,
             new Rectangle(0, lengthShown, spriteSheet.SpriteWidth, spriteSheet.SpriteHeight), 
             location, 
@@ -58,7 +59,7 @@ public class HealthBar : CalratecUiElement
         
         context.DrawSprite(_backgroundSprite, position: position);
 
-        Vector2 offset = new Vector2(3f, 5f) * CalratecUiSystem.Scale;
+        Vector2 offset = new Vector2(3f, 5f) * CandideUiSystem.Scale;
         
         // The layers are drawn widest first: the shadow covers health plus heals plus recent
         // damage, the heal layer covers health plus heals, and plain health goes on top. Each
@@ -74,13 +75,13 @@ public class HealthBar : CalratecUiElement
             FontManager.OculiTabularOutline.RenderFont.DrawText(
                 spriteBatch: context.SpriteBatch,
                 text: $"{MathF.Ceiling(healthbar.CurrentHealth)} / {MathF.Ceiling(healthbar.CurrentMaxHealth)}",
-                position: CalculateScreenPosition() + new Vector2(-16f, -16f) * CalratecUiSystem.Scale,
+                position: CalculateScreenPosition() + new Vector2(-16f, -16f) * CandideUiSystem.Scale,
                 color: Color.White);
         }
     }
 
     protected override Vector2 InternalMeasure(Vector2 availableSize)
     {
-        return new Vector2(_backgroundSprite.SpriteWidth, _backgroundSprite.SpriteHeight) * CalratecUiSystem.Scale;
+        return new Vector2(_backgroundSprite.SpriteWidth, _backgroundSprite.SpriteHeight) * CandideUiSystem.Scale;
     }
 }

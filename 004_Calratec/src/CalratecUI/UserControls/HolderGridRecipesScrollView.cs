@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.GameModels.Models.Items;
 using Shared.Data;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.UserControls;
 
@@ -12,7 +13,7 @@ namespace Calratec.CalratecUI.UserControls;
 /// Five-column scrolling grid of recipe holders, padded with empty holders to complete the last
 /// row.
 /// </summary>
-public class HolderGridRecipesScrollView : CalratecPanel
+public class HolderGridRecipesScrollView : CandidePanel
 {
     public event EventHandler<ItemRecipe> SelectedRecipeChanged;
 
@@ -56,11 +57,11 @@ public class HolderGridRecipesScrollView : CalratecPanel
         InvalidateRecipes();
     }
 
-    public readonly CalratecGrid Grid = new();
+    public readonly CandideGrid Grid = new();
 
     public HolderGridRecipesScrollView()
     {
-        var v = new CalratecVerticalScrollViewer()
+        var v = new CandideVerticalScrollViewer()
         {
             Height = 60,
             VerticalScrollBackground = Microsoft.Xna.Framework.Color.Black,
@@ -77,7 +78,7 @@ public class HolderGridRecipesScrollView : CalratecPanel
         _preSelectedRecipe = recipe;
         foreach (var child in Grid.ChildrenEnumerable)
         {
-            if (child is not CalratecItemRecipe holder || holder.ItemRecipe is null)
+            if (child is not CandideItemRecipe holder || holder.ItemRecipe is null)
             {
                 continue;
             }
@@ -114,16 +115,16 @@ public class HolderGridRecipesScrollView : CalratecPanel
         {
             _preSelectedRecipe = _selectedRecipe;
         }
-        CalratecItemRecipe firstRecipeHolder = null;
+        CandideItemRecipe firstRecipeHolder = null;
         
         int i = 0;
         foreach (var recipe in _recipes)
         {
-            var recipeHolder = new CalratecItemRecipe
+            var recipeHolder = new CandideItemRecipe
             {
                 GridColumn = i % CraftingGridColumnCount,
                 GridRow = i / CraftingGridColumnCount,
-                Margin = new CalratecThickness(1),
+                Margin = new CandideThickness(1),
 
                 ItemRecipe = recipe,
                 SourceInventory = Inventory,
@@ -160,11 +161,11 @@ public class HolderGridRecipesScrollView : CalratecPanel
         // Filler holders have no recipe and no click handler; they only complete the last row.
         for (; i < CraftingGridColumnCount * _rowCount; i++)
         {
-            Grid.AddChild(new CalratecItemRecipe
+            Grid.AddChild(new CandideItemRecipe
             {
                 GridColumn = i % CraftingGridColumnCount,
                 GridRow = i / CraftingGridColumnCount,
-                Margin = new CalratecThickness(1),
+                Margin = new CandideThickness(1),
             }, invalidate: false);
         }
 

@@ -1,10 +1,10 @@
 using System.Linq;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
-using Calratec.CalratecUI.Tutorial;
-using Calratec.CalratecUI.UserControls;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.Tutorial;
+using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
@@ -17,6 +17,8 @@ using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Text;
 using Proportion = DorleZa.Shared.Proportion;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Windows;
 
 namespace Calratec.CalratecUI.Windows;
 
@@ -24,7 +26,7 @@ namespace Calratec.CalratecUI.Windows;
 /// Main inventory window; it owns the crafting window docked below it and, in debug builds with
 /// cheats enabled, the item window docked to its right.
 /// </summary>
-public class PlayerInventoryWindow : CalratecWindow
+public class PlayerInventoryWindow : CandideWindow
 {
 	private readonly bool _showExtensions;
 	private readonly InventoryCraftingWindow _craftingWindow;
@@ -41,7 +43,7 @@ public class PlayerInventoryWindow : CalratecWindow
 	
 	public PlayerInventoryWindow(bool draggable = true, bool showExtensions = true)
 	{
-		Padding = new CalratecThickness(0);
+		Padding = new CandideThickness(0);
 		_showExtensions = showExtensions;
 		_craftingWindow = new InventoryCraftingWindow(this);
 
@@ -53,24 +55,24 @@ public class PlayerInventoryWindow : CalratecWindow
 		if (!draggable)
 			DragDirection = DragDirection.None;
 		
-		var dragAnchor = new CalratecWindowAnchorDrag(this, new Rectangle(0, 5, 165, 12))
+		var dragAnchor = new CandideWindowAnchorDrag(this, new Rectangle(0, 5, 165, 12))
 		{
 			Width = 170, 
 			Left_Pixels = 22, 
 			Height = 21, 
 			Enabled = draggable
 		 };
-		var backgroundImage = new CalratecImage
+		var backgroundImage = new CandideImage
 		{
 			SpriteSheet = TitleBarSheet,
 		};
-		var panel = new CalratecPanel
+		var panel = new CandidePanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			VerticalAlignment = VerticalAlignment.Stretch,
 		};
 
-		var sortButton = new CalratecIconButton("ui:sort")
+		var sortButton = new CandideIconButton("ui:sort")
 		{
 			HorizontalAlignment = HorizontalAlignment.Left,
 			VerticalAlignment = VerticalAlignment.Top,
@@ -79,9 +81,9 @@ public class PlayerInventoryWindow : CalratecWindow
 			OnClickAction = () => { SimpleInventoryManager.SortInventory(GameState.LocalPlayer.Inventory.InventoryId); },
 			GetTooltipContent = () =>
 			{
-				return [new CalratecTextLabel { StringId = (StringId)"Ui_SortInventory" }];
+				return [new CandideTextLabel { StringId = (StringId)"Ui_SortInventory" }];
 			},
-			GetPreferredTooltipGrowthDirection = () => CalratecTooltipGrowthDirection.Left,
+			GetPreferredTooltipGrowthDirection = () => CandideTooltipGrowthDirection.Left,
 		};
 
 		// The crafting button is only offered when extensions are shown and the local player has
@@ -89,8 +91,8 @@ public class PlayerInventoryWindow : CalratecWindow
 		_playerInventoryControl = new PlayerInventoryUserControl(_showExtensions && AnyRecipes, true, 
 			PlayerUi.EquipmentWindow?.EquipmentControl)
 		{
-			Padding = new CalratecThickness(6),
-			Margin = new CalratecThickness(0, 17, 0, 1)
+			Padding = new CandideThickness(6),
+			Margin = new CandideThickness(0, 17, 0, 1)
 		};
 
 		// Children are drawn in the order they are added, so the title bar image, title text, drag
@@ -103,7 +105,7 @@ public class PlayerInventoryWindow : CalratecWindow
 			Top_Pixels = 1,
 	        Text = StringDefinitions.GetString("Ui_INVENTORY"),
 	        TextAlign = TextHorizontalAlignment.Center,
-	        TextStyle = CalratecTextStyle.MainOutline,
+	        TextStyle = CandideTextStyle.MainOutline,
 	        TransformScale = new Vector2(0.8f),
 	        TransformOrigin = new Vector2(0.5f)
         }, false);
@@ -111,13 +113,13 @@ public class PlayerInventoryWindow : CalratecWindow
 		panel.AddChild(dragAnchor, false);
 		panel.AddChild(sortButton, false);
 
-		if (_romanyItemsWindow != null && _showExtensions && !CalratecUiSystem.ControllerEnabled)
+		if (_romanyItemsWindow != null && _showExtensions && !CandideUiSystem.ControllerEnabled)
 		{
-			var toggleRomanyItemsWindowBtn = new CalratecIconButton("bag_rmi", IconFlag.Black)
+			var toggleRomanyItemsWindowBtn = new CandideIconButton("bag_rmi", IconFlag.Black)
 			{
 				HorizontalAlignment = HorizontalAlignment.Right,
 				VerticalAlignment = VerticalAlignment.Top,
-				Margin = new CalratecThickness(0, 0),
+				Margin = new CandideThickness(0, 0),
 				OnClickAction = () =>
 				{
 					if (_romanyItemsWindow.Visible)
@@ -135,9 +137,9 @@ public class PlayerInventoryWindow : CalratecWindow
 				},
 				GetTooltipContent = () =>
 				{
-					return [new CalratecTextLabel { StringId = (StringId)"Ui_ToggleRomanyItemsWindowTooltip" }];
+					return [new CandideTextLabel { StringId = (StringId)"Ui_ToggleRomanyItemsWindowTooltip" }];
 				},
-				GetPreferredTooltipGrowthDirection = () => CalratecTooltipGrowthDirection.Left,
+				GetPreferredTooltipGrowthDirection = () => CandideTooltipGrowthDirection.Left,
 			};
 			panel.AddChild(toggleRomanyItemsWindowBtn, false);
 		}
@@ -217,7 +219,7 @@ public class PlayerInventoryWindow : CalratecWindow
 			// Same default-to-open rule as crafting, but this window is never shown when a
 			// controller is in use.
 			if ((!GetUserSettingsParameter("ShowRomanyItemsWindow", out var showRomanyItems) ||
-			     !bool.TryParse(showRomanyItems, out var showRomany) || showRomany) && !CalratecUiSystem.ControllerEnabled)
+			     !bool.TryParse(showRomanyItems, out var showRomany) || showRomany) && !CandideUiSystem.ControllerEnabled)
 			{
 				_romanyItemsWindow?.ShowAndSkipFirstVisibleFrame(Desktop);
 			}

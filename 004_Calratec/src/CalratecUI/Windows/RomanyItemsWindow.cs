@@ -1,17 +1,18 @@
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.UserControls;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.UserControls;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Windows;
 
 /// <summary>
 /// Debug item window that sits next to the inventory window that owns it.
 /// </summary>
-public class RomanyItemsWindow : CalratecWindow
+public class RomanyItemsWindow : CandideWindow
 {
-	private readonly CalratecWindow _owningParentWindow;
+	private readonly CandideWindow _owningParentWindow;
 	private readonly RomanyItemsControl _control;
 
-	public RomanyItemsWindow(CalratecWindow owningParentWindow)
+	public RomanyItemsWindow(CandideWindow owningParentWindow)
 	{
 		_owningParentWindow = owningParentWindow;
 		_control = new RomanyItemsControl();

@@ -1,7 +1,8 @@
-using Calratec.CalratecUI.Components;
+using Calratec.CandideUI.Components;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.ProximityWindows;
-using Calratec.CalratecUI.UserControls;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.ProximityWindows;
+using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
@@ -15,6 +16,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Windows;
 
@@ -28,13 +30,13 @@ public class SecondaryCraftingWindow : ProximityExtendedWindow
 
 	public SecondaryCraftingWindow(string[] craftingStations) : base(WindowGraphics.Standard)
 	{
-		var carousel = new CalratecVerticalStackPanel();
+		var carousel = new CandideVerticalStackPanel();
 
 		var panel = new CalratecHorizontalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Center
 		};
-		var wrapperPanelForCentering = new CalratecPanel
+		var wrapperPanelForCentering = new CandidePanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 		};
@@ -47,12 +49,12 @@ public class SecondaryCraftingWindow : ProximityExtendedWindow
 		{
 			var stationData = CraftingStationDataBase.GetCraftingStationOrMissing(craftingStationTypeId);
 			
-			panel.AddChild(new CalratecIcon(IconFlag.Black)
+			panel.AddChild(new CandideIcon(IconFlag.Black)
 			{
 				Icon = stationData.IconId,
 			}, false);
 			
-			carousel.AddChild(new CalratecTextLabel
+			carousel.AddChild(new CandideTextLabel
 			{
 				Text = stationData.Name.GetTranslation(),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
@@ -62,7 +64,7 @@ public class SecondaryCraftingWindow : ProximityExtendedWindow
 		
 		_control = new InventoryCraftingControl("SecondaryCraftingWindow", craftingStations)
 		{
-			Margin = new CalratecThickness(0, 12, 0, 0)
+			Margin = new CandideThickness(0, 12, 0, 0)
 		};
 		carousel.AddChild(_control, false);
 		

@@ -1,13 +1,15 @@
 using System;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
-using Calratec.CalratecUI.UserControls;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Windows;
 
@@ -25,16 +27,16 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 			Width = 500,
 			Height = 400,
 		};
-		var buffRowPanel = new CalratecVerticalStackPanel
+		var buffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
-			Padding = new CalratecThickness(6)
+			Padding = new CandideThickness(6)
 		};
-		buffRowPanel.AddChild(new CalratecTextLabel
+		buffRowPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"StatsUi_Buffs",
-			Margin = new CalratecThickness(0, 0, 0, 3)
+			Margin = new CandideThickness(0, 0, 0, 3)
 		}, false);
 		buffRowPanel.AddChild(new BuffsUserControl(true, false)
 		{
@@ -43,16 +45,16 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 			Width = 200
 		}, false);
 		
-		var debuffRowPanel = new CalratecVerticalStackPanel
+		var debuffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
-			Padding = new CalratecThickness(6)
+			Padding = new CandideThickness(6)
 		};
-		debuffRowPanel.AddChild(new CalratecTextLabel
+		debuffRowPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"StatsUi_Debuffs",
-			Margin = new CalratecThickness(0, 9, 0, 3)
+			Margin = new CandideThickness(0, 9, 0, 3)
 		}, false);
 		debuffRowPanel.AddChild(new BuffsUserControl(false, false)
 		{
@@ -63,36 +65,36 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 	
 		var panel = new CalratecHorizontalStackPanel
 		{
-			Padding = new CalratecThickness(12, 12, 12, 12)
+			Padding = new CandideThickness(12, 12, 12, 12)
 		};
-		var leftPanel = new CalratecVerticalStackPanel();
-		leftPanel.AddChild(new CalratecTextLabel
+		var leftPanel = new CandideVerticalStackPanel();
+		leftPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"Ui_CharacterStats",
 			HorizontalAlignment = HorizontalAlignment.Center
 		}, false);
-		leftPanel.AddChild(new CalratecHorizontalSeparator
+		leftPanel.AddChild(new CandideHorizontalSeparator
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			Thickness = 1,
-			Margin = new CalratecThickness(0, 6, 0, 12)
+			Margin = new CandideThickness(0, 6, 0, 12)
 		}, false);
 		leftPanel.AddChild(buffRowPanel, false);
 		leftPanel.AddChild(debuffRowPanel, false);
 		
 		panel.AddChild(leftPanel, false);
 		
-		panel.AddChild(new CalratecVerticalSeparator
+		panel.AddChild(new CandideVerticalSeparator
 		{
 			VerticalAlignment = VerticalAlignment.Stretch,
-			Margin = new CalratecThickness(6)
+			Margin = new CandideThickness(6)
 		}, false);
 
-		var rightPanel = new CalratecVerticalStackPanel();
+		var rightPanel = new CandideVerticalStackPanel();
 
 		// A grid with the tab buttons in columns 0 to 2, whose indexes also pick the first tab
 		// toggled on, Damage.
-		var tabPanel = new CalratecGrid
+		var tabPanel = new CandideGrid
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 		};
@@ -105,7 +107,7 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 		
 		panel.AddChild(rightPanel, false);
 
-		var rootPanel = new CalratecPanel();
+		var rootPanel = new CandidePanel();
 		rootPanel.AddChild(panel, false);
 		
 		SetChild(rootPanel);
@@ -113,9 +115,9 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 		// lines above it.
 		return;
 
-		CalratecToggleButton MakeTabToggleButton(int i, StringId text, StatsControl.StatsControlTab tab)
+		CandideToggleButton MakeTabToggleButton(int i, StringId text, StatsControl.StatsControlTab tab)
 		{
-			var btn = new CalratecToggleButton
+			var btn = new CandideToggleButton
 			{
 				GridColumn = i,
 				Height = 32,
@@ -124,21 +126,21 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 			};
 			
 			// Toggling one tab on switches every other tab off, so only one stays selected. This
-			// relies on every child of tabPanel being a CalratecToggleButton, because each one is
+			// relies on every child of tabPanel being a CandideToggleButton, because each one is
 			// cast.
 			btn.ToggledOn += (object? sender, EventArgs args) =>
 			{
 				foreach (var child in tabPanel.ChildrenEnumerable)
 				{
 					if (child != btn)
-						((CalratecToggleButton)child).IsToggled = false;
+						((CandideToggleButton)child).IsToggled = false;
 				}
 					
 				SoundPlayer.PlayEventOneShot("event:/interface/navigate");
 				_statsControl?.SetCurrentTab(tab);
 			};
 			
-			btn.SetChild(new CalratecTextLabel
+			btn.SetChild(new CandideTextLabel
 			{
 				StringId = text,
 				HorizontalAlignment = HorizontalAlignment.Center,

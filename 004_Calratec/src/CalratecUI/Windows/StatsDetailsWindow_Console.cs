@@ -1,10 +1,13 @@
-using Calratec.CalratecUI.Components;
+using Calratec.CandideUI.Components;
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
 using Calratec.CalratecUI.UserControls;
+using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Microsoft.Xna.Framework;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Windows;
 
@@ -43,7 +46,7 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 			GridColumn = 0,
 			InventoryControl =
 			{
-				PreferredTooltipGrowthDirection = CalratecTooltipGrowthDirection.Left
+				PreferredTooltipGrowthDirection = CandideTooltipGrowthDirection.Left
 			}
 		};
 
@@ -60,16 +63,16 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 		mainPanel.AddChild(_playerInventoryControl, false);
 		mainPanel.AddChild(_equipmentControl, false);
 		
-		var buffRowPanel = new CalratecVerticalStackPanel
+		var buffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
-			Padding = new CalratecThickness(6)
+			Padding = new CandideThickness(6)
 		};
-		buffRowPanel.AddChild(new CalratecTextLabel
+		buffRowPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"StatsUi_Buffs",
-			Margin = new CalratecThickness(0, 0, 0, 3)
+			Margin = new CandideThickness(0, 0, 0, 3)
 		}, false);
 		buffRowPanel.AddChild(new BuffsUserControl(true, true)
 		{
@@ -78,16 +81,16 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 			Width = 200
 		}, false);
 		
-		var debuffRowPanel = new CalratecVerticalStackPanel
+		var debuffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
-			Padding = new CalratecThickness(6)
+			Padding = new CandideThickness(6)
 		};
-		debuffRowPanel.AddChild(new CalratecTextLabel
+		debuffRowPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"StatsUi_Debuffs",
-			Margin = new CalratecThickness(0, 9, 0, 3)
+			Margin = new CandideThickness(0, 9, 0, 3)
 		}, false);
 		debuffRowPanel.AddChild(new BuffsUserControl(false, true)
 		{
@@ -98,19 +101,19 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 	
 		var panel = new CalratecHorizontalStackPanel
 		{
-			Padding = new CalratecThickness(12, 12, 12, 12)
+			Padding = new CandideThickness(12, 12, 12, 12)
 		};
-		var leftPanel = new CalratecVerticalStackPanel();
-		leftPanel.AddChild(new CalratecTextLabel
+		var leftPanel = new CandideVerticalStackPanel();
+		leftPanel.AddChild(new CandideTextLabel
 		{
 			StringId = (StringId)"Ui_CharacterStats",
 			HorizontalAlignment = HorizontalAlignment.Center
 		}, false);
-		leftPanel.AddChild(new CalratecHorizontalSeparator
+		leftPanel.AddChild(new CandideHorizontalSeparator
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			Thickness = 1,
-			Margin = new CalratecThickness(0, 6, 0, 12)
+			Margin = new CandideThickness(0, 6, 0, 12)
 		}, false);
 		leftPanel.AddChild(buffRowPanel, false);
 		leftPanel.AddChild(debuffRowPanel, false);
@@ -119,15 +122,15 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 		
 		panel.AddChild(leftPanel, false);
 		
-		panel.AddChild(new CalratecVerticalSeparator
+		panel.AddChild(new CandideVerticalSeparator
 		{
 			VerticalAlignment = VerticalAlignment.Stretch,
-			Margin = new CalratecThickness(6)
+			Margin = new CandideThickness(6)
 		}, false);
 		
 		panel.AddChild(_statsControl, false);
 
-		var rootPanel = new CalratecPanel();
+		var rootPanel = new CandidePanel();
 		rootPanel.AddChild(panel, false);
 		
 		SetChild(rootPanel);

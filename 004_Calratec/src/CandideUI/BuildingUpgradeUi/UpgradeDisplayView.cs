@@ -2,7 +2,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels.Models.Items;
-using Candide.Items;
 using DorleZa.Shared.Graphics;
 using ObteRa.Helpers;
 using Microsoft.Xna.Framework;

@@ -6,6 +6,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Components;
 

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
-using Candide.Core;
 using Calratec.Database;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
@@ -13,7 +12,6 @@ using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.Graphics.Primitives;
 using Calratec.Input;
-using Candide.Logging;
 using Calratec.UserSettings;
 using FontStashSharp.Base;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,5 @@
 using Calratec.Graphics;
 using Calratec.Graphics.Primitives;
-using Candide.Logging;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CandideUI.Components;

@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Containers;
 using Microsoft.Xna.Framework;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Components;
 

@@ -1,6 +1,7 @@
 using DorleZa.Shared.Helpers;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Components;
 

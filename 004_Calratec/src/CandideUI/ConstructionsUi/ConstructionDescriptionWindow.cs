@@ -3,7 +3,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Controls;
 using Calratec.CandideUI.Tooltip;
 using Calratec.PlayerMode.Construction;
-using Candide.Shared.Data;
 using Calratec.UserSettings;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;

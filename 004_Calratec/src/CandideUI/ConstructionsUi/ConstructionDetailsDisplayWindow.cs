@@ -3,7 +3,8 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
@@ -17,7 +18,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.Database;
 using ObteRa.Toolkit;
-using CandideUI.Input;
 using Shared;
 using Shared.Data;
 using Shared.Data.DataModels;
@@ -32,7 +32,7 @@ using MathHelper = Microsoft.Xna.Framework.MathHelper;
 
 namespace Calratec.CandideUI.ConstructionsUi
 {
-    public class ConstructionDetailsDisplayWindow : CandideExtendedWindow
+    public class ConstructionDetailsDisplayWindow : CalratecExtendedWindow
     {
         private readonly StringBuilder _sb = new StringBuilder();
         

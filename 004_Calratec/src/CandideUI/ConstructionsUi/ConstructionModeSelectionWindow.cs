@@ -1,6 +1,7 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.UserControls;
 using Calratec.Input;
 using Calratec.PlayerMode;
@@ -18,7 +19,7 @@ namespace Calratec.CandideUI.ConstructionsUi;
 /// the town's material totals. With a controller the mode buttons start hidden and only appear once
 /// no sub-mode is active.
 /// </summary>
-public class ConstructionModeSelectionWindow : CandideExtendedWindow
+public class ConstructionModeSelectionWindow : CalratecExtendedWindow
 {
     private readonly ResourceDisplayControl _resourceDisplay;
 

@@ -1,6 +1,6 @@
 using System.Text;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.PlayerMode.Construction;
 using Microsoft.Xna.Framework;
 using Shared.Data;

@@ -5,8 +5,9 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Helpers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.GameModels;
 using Calratec.PlayerMode.Construction;
 using DorleZa.Shared.Graphics;
@@ -28,13 +29,13 @@ public class ConstructionsOptionsControl : CandidePanel
 {
     public bool HasTown;
     private readonly CandideGrid _constructionsGrid;
-    private readonly CandideHorizontalStackPanel _categoriesPanel;
+    private readonly CalratecHorizontalStackPanel _categoriesPanel;
     private ConstructionUiCategory _tab;
     private readonly TranslationCenteredTextLayout _title;
     private const int Columns = 10;
     private const int MaxDisplayAmount = 20;
     private int _currentPage = 1;
-    private readonly CandideIntSpinner _pageSpinner;
+    private readonly CalratecIntSpinner _pageSpinner;
 
     private static readonly int TabsAmount = Enum.GetNames(typeof(ConstructionUiCategory)).Length;
 
@@ -95,7 +96,7 @@ public class ConstructionsOptionsControl : CandidePanel
             Margin = new CandideThickness(5, 0, 0, 0)
         };
 
-        _categoriesPanel = new CandideHorizontalStackPanel();
+        _categoriesPanel = new CalratecHorizontalStackPanel();
 
         _title = new TranslationCenteredTextLayout(new Point(129, 27))
         {
@@ -156,7 +157,7 @@ public class ConstructionsOptionsControl : CandidePanel
             Margin = new CandideThickness(0, 5, 0, 0), VerticalAlignment = VerticalAlignment.Center
         };
 
-        _pageSpinner = new CandideIntSpinner
+        _pageSpinner = new CalratecIntSpinner
         {
             Min = 1,
             Max = 9,

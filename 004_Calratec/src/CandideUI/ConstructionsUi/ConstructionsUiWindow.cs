@@ -2,6 +2,7 @@ using System;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.CandideUI.Windows;
 using Calratec.Graphics;
@@ -25,7 +26,7 @@ namespace Calratec.CandideUI.ConstructionsUi;
 /// Construction picker window; it owns three satellite windows (description tooltip, placement
 /// hint, sub-variant hotkeys) that it shows and closes together with itself.
 /// </summary>
-public class ConstructionsUiWindow : CandideExtendedCustomGraphicsWindow
+public class ConstructionsUiWindow : CalratecExtendedCustomGraphicsWindow
 {
     /// <summary>
     /// Background frames are 424x164 pixels; the frame index follows the selected tab.

@@ -6,6 +6,7 @@ using DorleZa.Shared.Models;
 using DorleZa.Shared.OpenGL;
 using Microsoft.Xna.Framework;
 using System;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Containers;
 

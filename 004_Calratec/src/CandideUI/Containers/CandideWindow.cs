@@ -1,5 +1,4 @@
 using System;
-using Candide.Shared.Analytics;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -3,6 +3,7 @@ using Shared.Data.DataModels;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Text;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec.CandideUI.Helpers;
 

@@ -3,6 +3,7 @@ using Shared.Data;
 using Shared.Data.DataModels;
 using Shared.Models.Items;
 using Shared.Text;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec.CandideUI.Helpers;
 

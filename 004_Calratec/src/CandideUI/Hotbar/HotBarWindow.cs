@@ -3,7 +3,6 @@ using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.Entities;
 using Calratec.Entities.PlayerState;
-using Candide.Game.Network.Instances;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using DorleZa.Shared.Graphics;

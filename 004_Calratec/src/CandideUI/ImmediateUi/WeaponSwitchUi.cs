@@ -6,6 +6,7 @@ using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using FontStashSharp;
 using Microsoft.Xna.Framework.Graphics;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.ImmediateUi;
 

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Input;
 

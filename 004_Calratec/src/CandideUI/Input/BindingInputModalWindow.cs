@@ -4,6 +4,7 @@ using Calratec.Input;
 using Calratec.Terminal;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Input;
 

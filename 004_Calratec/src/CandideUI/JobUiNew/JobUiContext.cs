@@ -11,7 +11,7 @@ using ObteRa.MessageModels.TradeRoutes;
 using ObteRa.Models;
 using ObteRa.Models.Citizen;
 using ObteRa.ServerServices;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;

@@ -4,6 +4,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using ObteRa.Models.Buildings;
 using Microsoft.Xna.Framework;
 using Shared.Models.Buildings;
@@ -27,31 +28,31 @@ public class LogisticsRouteUserControl : CandidePanel
     /// Repeating and requesting start disabled; the constructor enables them from what the two
     /// buildings can exchange.
     /// </summary>
-    private readonly CandideCheckboxLabel _repeatingCb = new(CheckboxType.Medium, 120, false)
+    private readonly CalratecCheckboxLabel _repeatingCb = new(CheckboxType.Medium, 120, false)
         { Text = StringDefinitions.GetString("Logistics_Repeating"), Enabled = false };
     
-    private readonly CandideCheckboxLabel _requestCb = new(CheckboxType.Medium, 120, false)
+    private readonly CalratecCheckboxLabel _requestCb = new(CheckboxType.Medium, 120, false)
         { Text = StringDefinitions.GetString("Logistics_Requesting"), Enabled = false };
     
-    private readonly CandideCheckboxLabel _repeatingResources = new(CheckboxType.Medium, 120, true)
+    private readonly CalratecCheckboxLabel _repeatingResources = new(CheckboxType.Medium, 120, true)
         { Text = StringDefinitions.GetString("Logistics_Resources"), Margin = new CandideThickness(12, 0, 0, 0), Enabled = false, Visible = false,
             GetTooltipContent = () => 
                 [new CandideTextLabel()
                     { StringId = StringId.Logistics_Resources_Tooltip, Wrap = true }]};
     
-    private readonly CandideCheckboxLabel _repeatingItems = new(CheckboxType.Medium, 120, true)
+    private readonly CalratecCheckboxLabel _repeatingItems = new(CheckboxType.Medium, 120, true)
         { Text = StringDefinitions.GetString("Logistics_Items"), Margin = new CandideThickness(12, 0, 0, 0), Enabled = false, Visible = false,
             GetTooltipContent = () =>
                 [new CandideTextLabel()
                     { StringId = StringId.Logistics_Items_Tooltip, Wrap = true }]};
     
-    private readonly CandideCheckboxLabel _requestingResources = new(CheckboxType.Medium, 120, true)
+    private readonly CalratecCheckboxLabel _requestingResources = new(CheckboxType.Medium, 120, true)
         { Text = StringDefinitions.GetString("Logistics_Resources"), Margin = new CandideThickness(12, 0, 0, 0), Enabled = false, Visible = false,
             GetTooltipContent = () => 
                 [new CandideTextLabel()
                     { StringId = StringId.Logistics_Resources_Tooltip, Wrap = true }]};
     
-    private readonly CandideCheckboxLabel _requestingItems = new(CheckboxType.Medium, 120, true)
+    private readonly CalratecCheckboxLabel _requestingItems = new(CheckboxType.Medium, 120, true)
         { Text = StringDefinitions.GetString("Logistics_Items"), Margin = new CandideThickness(12, 0, 0, 0), Enabled = false, Visible = false,
             GetTooltipContent = () =>
                 [new CandideTextLabel()

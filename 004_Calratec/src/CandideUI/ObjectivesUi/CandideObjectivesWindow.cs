@@ -1,4 +1,5 @@
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -11,7 +12,7 @@ using Shared.Models.Quests;
 
 namespace Calratec.CandideUI.ObjectivesUi;
 
-public class CandideObjectivesWindow : CandideExtendedCustomGraphicsWindow
+public class CandideObjectivesWindow : CalratecExtendedCustomGraphicsWindow
 {
     /// <summary>
     /// Static so the selection survives closing and reopening the window; ResetRemembered clears

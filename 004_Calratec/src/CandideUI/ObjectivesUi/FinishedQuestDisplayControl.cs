@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Shared.Models.Quests;
@@ -11,7 +12,7 @@ namespace Calratec.CandideUI.ObjectivesUi;
 /// List entry for a finished quest: dimmed label, quest icon, and the quest id in Tag for
 /// selection.
 /// </summary>
-public class FinishedQuestDisplayControl : CandideListBase
+public class FinishedQuestDisplayControl : CalratecListBase
 {
     protected readonly CandidePanel MainPanel;
 

@@ -3,7 +3,6 @@ using DorleZa.Shared.Content;
 using DorleZa.Shared.Helpers;
 using System.Text;
 using DorleZa.Shared.Graphics;
-using Candide.Content;
 using Calratec.CandideUI.Containers;
 
 namespace Calratec.CandideUI.ObjectivesUi;

@@ -2,6 +2,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Shared.Models.Quests;
 using Shared.Text;
+using Calratec.CalratecUI.ObjectivesUi;
 
 namespace Calratec.CandideUI.ObjectivesUi;
 

@@ -9,6 +9,7 @@ using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Shared.Models.Quests;
 using Shared.Text;
+using Calratec.CalratecUI.ObjectivesUi;
 
 namespace Calratec.CandideUI.ObjectivesUi;
 

@@ -1,6 +1,7 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.Graphics;
 using Shared.Models.Quests.Objectives;
 
@@ -12,7 +13,7 @@ namespace Calratec.CandideUI.ObjectivesUi;
 /// </summary>
 public class QuestObjectiveProgressBar : CandidePanel
 {
-    private readonly CandideCheckbox _checkBox;
+    private readonly CalratecCheckbox _checkBox;
     private readonly CandideTextLabel _objectiveText;
     private readonly CandideTextLabel _progressValue;
 
@@ -20,7 +21,7 @@ public class QuestObjectiveProgressBar : CandidePanel
     {
         CandideGrid container = new CandideGrid();
 
-        _checkBox = new CandideCheckbox(CheckboxType.Medium)
+        _checkBox = new CalratecCheckbox(CheckboxType.Medium)
         {
             GridColumn = 0,
             Margin = new CandideThickness(0, 0, 6, 0),

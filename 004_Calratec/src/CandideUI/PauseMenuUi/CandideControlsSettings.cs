@@ -3,7 +3,7 @@ using System.Linq;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Exceptions;
+using Calratec.CalratecUI.Exceptions;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.PauseMenuUi;
 using Calratec.CandideUI.Windows;

@@ -1,11 +1,10 @@
 using System.Linq;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Exceptions;
+using Calratec.CalratecUI.Exceptions;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.PauseMenuUi;
 using Calratec.CandideUI.Windows;
-using Candide.GameState;
 using Calratec.Graphics.Bitmap;
 using Calratec.Input;
 using Calratec.UI;
@@ -14,6 +13,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Shared.Text;
 using Color = Microsoft.Xna.Framework.Color;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.PauseMenuUi;
 
@@ -223,7 +223,7 @@ public class CandideDisplaySettings : CandideVerticalStackPanel, ISettingsCatego
 	{
 		if (Desktop == null)
 		{
-			throw new CandideUiException("Don't know what to do if we don't have a Desktop to display the modal on");
+			throw new CalratecUiException("Don't know what to do if we don't have a Desktop to display the modal on");
 		}
 		_modalHasFired = false;
 

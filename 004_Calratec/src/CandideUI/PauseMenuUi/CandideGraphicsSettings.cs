@@ -10,7 +10,6 @@ using Calratec.CandideUI.Public_Components;
 using Calratec.Sound;
 using Calratec.UserSettings;
 using DorleZa.Shared.Graphics;
-using CandideUI;
 using Microsoft.Xna.Framework.Input;
 using Shared.Text;
 

@@ -3,8 +3,8 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.Sound;
 using Calratec.UserSettings;
-using CandideUI;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.PauseMenuUi
 {

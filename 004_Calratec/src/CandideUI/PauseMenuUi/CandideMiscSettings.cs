@@ -6,7 +6,6 @@ using Calratec.UserSettings;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework.Input;
 using Shared.Text;
-using CandideUI;
 using static Calratec.UserSettings.MiscUserSettings;
 
 namespace Calratec.CandideUI.PauseMenuUi

@@ -1,7 +1,6 @@
 using Calratec.CandideUI.Containers;
 using Calratec.Sound;
 using Calratec.UserSettings;
-using CandideUI;
 using Shared.Text;
 
 

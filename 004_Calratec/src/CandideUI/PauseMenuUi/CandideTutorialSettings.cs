@@ -3,7 +3,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.Sound;
 using Calratec.UserSettings;
 using DorleZa.Shared.Graphics;
-using CandideUI;
 using Shared.Text;
 
 namespace Calratec.CandideUI.PauseMenuUi

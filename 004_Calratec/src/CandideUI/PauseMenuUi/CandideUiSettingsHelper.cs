@@ -1,7 +1,9 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.Tooltip;
 using Calratec.Sound;
 using Calratec.Toolkit;
@@ -21,8 +23,8 @@ namespace Calratec.CandideUI.PauseMenuUi;
 public static class CandideUiSettingsHelper {
 	private static readonly int DefaultMargin = 6;
 
-	public static CandideCheckboxLabel CreateCheckboxSetting(bool value, string label, string description, Action<bool> onValueChanged) {
-		var checkboxUi = new CandideCheckboxLabel(CheckboxType.Medium) {
+	public static CalratecCheckboxLabel CreateCheckboxSetting(bool value, string label, string description, Action<bool> onValueChanged) {
+		var checkboxUi = new CalratecCheckboxLabel(CheckboxType.Medium) {
 			Text = label,
 			GetTooltipContent = string.IsNullOrWhiteSpace(description)
 				? null
@@ -92,7 +94,7 @@ public static class CandideUiSettingsHelper {
 			// The delegate is copied into a local so the button's click handler keeps that
 			// reference.
 			var randomButtonClick = onRandomButtonClick;
-			var headerPanel = new CandideHorizontalStackPanel {
+			var headerPanel = new CalratecHorizontalStackPanel {
 				VerticalAlignment = VerticalAlignment.Center
 			};
 			headerPanel.AddChild(new CandideTextLabel {
@@ -116,8 +118,8 @@ public static class CandideUiSettingsHelper {
 		return container;
 	}
 
-	public static CandideIntSpinnerLabel CreateIntSpinnerSetting(int value, int min, int max, string label, string description, Action<int> onValueChanged) {
-		var spinnerUi = new CandideIntSpinnerLabel {
+	public static CalratecIntSpinnerLabel CreateIntSpinnerSetting(int value, int min, int max, string label, string description, Action<int> onValueChanged) {
+		var spinnerUi = new CalratecIntSpinnerLabel {
 			Text = label,
 			GetTooltipContent = string.IsNullOrWhiteSpace(description)
 				? null
@@ -141,7 +143,7 @@ public static class CandideUiSettingsHelper {
 		var labelWidth = 96;
 		var valueCaptionWidth = 50;
 		var contaipner = new HorizontalBar { GridColumn = 1 };
-		var slider = new CandideHorizontalSlider {
+		var slider = new CalratecHorizontalSlider {
 			Value = value * 100f,
 			Maximum = 100f,
 			Minimum = 0f,
@@ -175,7 +177,7 @@ public static class CandideUiSettingsHelper {
 	}
 
 	public static CandideUiElement CreateKeybindingInput(bool isGamePadKeybinding, PlayerKeyAction playerKeyAction, PlayerKeyBinds keyBind, Action onValueChanged) {
-		var container = new CandideHorizontalStackPanel { Margin = new CandideThickness(0, DefaultMargin) };
+		var container = new CalratecHorizontalStackPanel { Margin = new CandideThickness(0, DefaultMargin) };
 
 		container.AddChild(new TranslationCenteredTextLayout {
 			Text = playerKeyAction.GetName(),

@@ -1,12 +1,12 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using DorleZa.Shared.Graphics;
 using ObteRa;
 using ObteRa.Saving;
 using Microsoft.Xna.Framework;
-using Seo;
 using Shared;
 using Shared.Text;
 using System;
@@ -14,11 +14,10 @@ using Calratec.Multiplayer.Network;
 using Calratec.Sound;
 using Calratec.Multiplayer.Services;
 using Calratec.Toolkit;
-using static Seo.SeoMessage.Types;
 
 namespace Calratec.CandideUI.PauseMenuUi;
 
-public class PauseMenuWindow : CandideExtendedCustomGraphicsWindow {
+public class PauseMenuWindow : CalratecExtendedCustomGraphicsWindow {
 	public readonly bool FromMainMenu;
 
 	public CandideRadioListItem DisplaySettings;

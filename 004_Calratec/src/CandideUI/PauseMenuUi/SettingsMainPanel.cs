@@ -1,6 +1,7 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using DorleZa.Shared.Graphics;
 using Calratec.UserSettings;
 using Shared.Text;
@@ -17,7 +18,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 {
     private YesButton? _yesButton;
     private NoIconLabelButton? _noButton;
-    private readonly CandideHorizontalStackPanel _buttonPanel;
+    private readonly CalratecHorizontalStackPanel _buttonPanel;
     private readonly CandideIconLabel _titleIconLabel = new(IconFlag.NoIcon, false)
     {
         Padding = new(6),

@@ -5,7 +5,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Helpers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.UserControls;
-using Candide.Controls;
 using Calratec.GameModels;
 using Calratec.GameModels.Constants;
 using Calratec.GameModels.Controllers;

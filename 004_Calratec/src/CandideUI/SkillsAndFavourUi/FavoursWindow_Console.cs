@@ -5,7 +5,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
-using Candide.Localization;
 using Calratec.PlayerMode;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;

@@ -1,8 +1,8 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.Graphics;
-using Candide.ModelLoader;
 using DorleZa.Shared.Graphics;
 using Shared.Models.Skill;
 using Shared.Text;
@@ -52,5 +52,5 @@ public class NewFavoursOverheadInfoControl : CandidePanel
     }
 
     private readonly CandideTextLabel _availableFavourPoints;
-    private readonly CandideHorizontalStackPanel _mainPanel = new();
+    private readonly CalratecHorizontalStackPanel _mainPanel = new();
 }

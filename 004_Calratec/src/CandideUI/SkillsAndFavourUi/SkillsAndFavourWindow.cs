@@ -3,8 +3,8 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
-using Candide.Core;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.Graphics;
@@ -18,7 +18,7 @@ namespace Calratec.CandideUI.SkillsAndFavourUi;
 /// Window with the favour-progress bar, available points, and a toggle between skills and favours
 /// content.
 /// </summary>
-public class SkillsAndFavourWindow : CandideExtendedWindow
+public class SkillsAndFavourWindow : CalratecExtendedWindow
 {
     private enum SkillsAndFavourContentType
     {

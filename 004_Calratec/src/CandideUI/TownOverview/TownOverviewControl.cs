@@ -16,7 +16,6 @@ using Calratec.GameModels.Services;
 using Calratec.GameModels.Summaries;
 using Calratec.Graphics;
 using Calratec.Input.PlayerControllerKeyBinds;
-using Candide.Models;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -12,13 +12,13 @@ using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;
 using Calratec.Input.PlayerControllerKeyBinds;
-using Candide.Models;
 using Calratec.Multiplayer.Network;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using ObteRa.MessageModels.Towns;
 using Microsoft.Xna.Framework;
 using Color = Microsoft.Xna.Framework.Color;
+using Calratec.CandideUI.Helpers;
 
 namespace Calratec.CandideUI.TownOverview;
 

@@ -5,6 +5,7 @@ using ObteRa.MessageModels.Towns;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
@@ -17,7 +18,7 @@ namespace Calratec.CandideUI.TownReport;
 /// Lists towns that have a latest daily or raid report. Picking a town shows that report in the
 /// details view, and a separate tabs window beside this one switches between the two kinds.
 /// </summary>
-public class TownReportWindow : CandideExtendedCustomGraphicsWindow
+public class TownReportWindow : CalratecExtendedCustomGraphicsWindow
 {
     private readonly CandidePanel _mainPanel = new()
     {

@@ -5,6 +5,8 @@ using Calratec.Input;
 using Calratec.UISystems.Notification;
 using Calratec.UserSettings;
 using Microsoft.Xna.Framework;
+using Calratec.CalratecUI.Tutorial;
+using Calratec.CandideUI.Containers;
 
 namespace Calratec.CandideUI.Tutorial
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Displays;
-using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.Input;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
@@ -1221,7 +1221,7 @@ public static class TutorialsDefinitions
     {
         // The stack is centred as a whole, so a short pair of elements does not stretch to the
         // panel width.
-        var panel = new CandideHorizontalStackPanel
+        var panel = new CalratecHorizontalStackPanel
         {
             HorizontalAlignment = HorizontalAlignment.Center
         };
@@ -1235,7 +1235,7 @@ public static class TutorialsDefinitions
     /// </summary>
     public static CandideUiElement CreateMultipleHorizontal(List<CandideUiElement> elements)
     {
-        var panel = new CandideHorizontalStackPanel
+        var panel = new CalratecHorizontalStackPanel
         {
             HorizontalAlignment = HorizontalAlignment.Center
         };
@@ -1256,7 +1256,7 @@ public static class TutorialsDefinitions
     /// </summary>
     public static CandideUiElement CreateIconLabelWrapping(CandideUiElement first, CandideUiElement second)
     {
-        var panel = new CandideHorizontalStackPanel
+        var panel = new CalratecHorizontalStackPanel
         {
             HorizontalAlignment = HorizontalAlignment.Left,
             ColumnsProportions = {

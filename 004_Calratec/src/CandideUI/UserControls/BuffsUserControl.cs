@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Shared.Aura;
 using Shared.Entity;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace Calratec.CandideUI.UserControls
         {
             _buffs = buffs;
             _controllerFocusable = controllerFocusable;
-            var stackPanel = new CandideHorizontalStackPanel
+            var stackPanel = new CalratecHorizontalStackPanel
             {
                 GridRow = 0,
                 GridColumn = 1,

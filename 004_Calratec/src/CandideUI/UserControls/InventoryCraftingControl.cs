@@ -15,6 +15,7 @@ using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Models.Items;
 using Shared.Text;
+using Calratec.CalratecUI.UserControls;
 
 namespace Calratec.CandideUI.UserControls
 {

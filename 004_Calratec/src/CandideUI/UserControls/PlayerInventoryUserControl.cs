@@ -28,6 +28,7 @@ using FontStashSharp.RichText;
 using Shared.Attributes;
 using Shared.Data;
 using Shared.Text;
+using Calratec.CalratecUI.UserControls;
 
 namespace Calratec.CandideUI.UserControls
 {

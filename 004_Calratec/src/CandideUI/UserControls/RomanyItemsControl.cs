@@ -3,6 +3,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Tooltip;
 using Calratec.Graphics;
@@ -31,7 +32,7 @@ public class RomanyItemsControl : CandidePanel
     /// </summary>
     private static string _storedSearchText;
     public readonly RomanyItemsHolderGridScrollView Grid = new();
-    private CandideHorizontalStackPanel _craftBtnPanel;
+    private CalratecHorizontalStackPanel _craftBtnPanel;
     private CandideIconLabel _recipeName;
     private float _searchTimer;
     private string _lastSearch;
@@ -93,7 +94,7 @@ public class RomanyItemsControl : CandidePanel
 
         grid.AddChild(_recipeName);
        
-        _craftBtnPanel = new CandideHorizontalStackPanel
+        _craftBtnPanel = new CalratecHorizontalStackPanel
         {
             Visible = true,
             GridRow = 4

@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.JobUiNew;
@@ -189,7 +190,7 @@ public class ShopDisplayControl : CandideUiContainerSingleItem
             
             _coinsDisplay.Money = donateMoney;
         }
-        else if (CandideExtendedInteractionsHandler.DraggedContent is ItemCandideDraggableHolderContent
+        else if (CandideExtendedInteractionsHandler.DraggedContent is ItemCalratecDraggableHolderContent
                  {
                      ItemInstance.Data.Tradable: not null
                  } itemContent)

@@ -1,7 +1,8 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.UserControls;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.UserControls;
 
 namespace Calratec.CandideUI.Windows;
 
@@ -25,13 +26,13 @@ public class AuraWindow : CandideWindow
             Height = 76
         };
 
-        var buffStack = new CandideHorizontalStackPanel
+        var buffStack = new CalratecHorizontalStackPanel
         {
             GridRow = 0,
             GridColumn = 1,
             Margin = new(6, 0, 0, 3)
         };
-        var debuffStack = new CandideHorizontalStackPanel
+        var debuffStack = new CalratecHorizontalStackPanel
         {
             GridRow = 1,
             GridColumn = 1,

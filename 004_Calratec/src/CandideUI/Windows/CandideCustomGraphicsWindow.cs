@@ -1,6 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Exceptions;
+using Calratec.CalratecUI.Exceptions;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 
@@ -20,7 +20,7 @@ public class CandideCustomGraphicsWindow : CandideWindow
             if (_backgroundImage.SpriteSheet.SpriteWidth != value.SpriteWidth ||
                 _backgroundImage.SpriteSheet.SpriteHeight != value.SpriteHeight)
             {
-                throw new CandideUiException("Background image and the new background image do not have the same proportions");
+                throw new CalratecUiException("Background image and the new background image do not have the same proportions");
             }
             _backgroundImage.SpriteSheet = value;
         }

@@ -3,6 +3,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
@@ -179,7 +180,7 @@ public class CandideModalWindow : CandideWindow
             Text = errorMessage
         });
 
-        var buttonPanel = new CandideHorizontalStackPanel()
+        var buttonPanel = new CalratecHorizontalStackPanel()
         {
             HorizontalAlignment = HorizontalAlignment.Center,
             Margin = new CandideThickness(0,12,0,0)
@@ -277,7 +278,7 @@ public class CandideModalWindow : CandideWindow
         };
         panel.AddChild(rootElement);
 
-        var window = new CandideExtendedWindow(WindowGraphics.Standard)
+        var window = new CalratecExtendedWindow(WindowGraphics.Standard)
         {
             DragDirection = DragDirection.None,
             HorizontalAlignment = HorizontalAlignment.Center,
@@ -320,7 +321,7 @@ public class CandideModalWindow : CandideWindow
 
         contentPanel.AddChild(panel);
 
-        var window = new CandideExtendedWindow(WindowGraphics.Standard)
+        var window = new CalratecExtendedWindow(WindowGraphics.Standard)
         {
             DragDirection = DragDirection.None,
             HorizontalAlignment = HorizontalAlignment.Center,
@@ -364,7 +365,7 @@ public class CandideModalWindow : CandideWindow
 
         panel.AddChild(rootElement);
 
-        var buttonPanel = new CandideHorizontalStackPanel()
+        var buttonPanel = new CalratecHorizontalStackPanel()
         {
             HorizontalAlignment = HorizontalAlignment.Center,
             Margin = new CandideThickness(0,12,0,0)
@@ -449,7 +450,7 @@ public class CandideModalWindow : CandideWindow
         // the controls it created.
         var (onConfirm, onCancel, startingElement) = createContents(modal, panel);
 
-        var buttonPanel = new CandideHorizontalStackPanel()
+        var buttonPanel = new CalratecHorizontalStackPanel()
         {
             HorizontalAlignment = HorizontalAlignment.Center,
             Margin = new CandideThickness(0,12,0,0)
@@ -530,7 +531,7 @@ public class CandideModalWindow : CandideWindow
         };
         panel.AddChild(rootElement);
 
-        var window = new CandideExtendedWindow(WindowGraphics.Standard)
+        var window = new CalratecExtendedWindow(WindowGraphics.Standard)
         {
             DragDirection = DragDirection.None,
             HorizontalAlignment = HorizontalAlignment.Center,
@@ -580,7 +581,7 @@ public class CandideModalWindow : CandideWindow
             Text = errorMessage
         });
 
-        var buttonPanel = new CandideHorizontalStackPanel()
+        var buttonPanel = new CalratecHorizontalStackPanel()
         {
             HorizontalAlignment = HorizontalAlignment.Center,
             Margin = new CandideThickness(0,12,0,0)
@@ -649,7 +650,7 @@ public class CandideModalWindow : CandideWindow
         };
         panel.AddChild(rootElement);
 
-        var window = new CandideExtendedWindow(WindowGraphics.Standard)
+        var window = new CalratecExtendedWindow(WindowGraphics.Standard)
         {
             DragDirection = DragDirection.None,
             HorizontalAlignment = HorizontalAlignment.Center,

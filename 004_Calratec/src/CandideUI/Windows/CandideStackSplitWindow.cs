@@ -1,11 +1,12 @@
 using System;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.CandideUI.Windows;
 
@@ -19,7 +20,7 @@ public class CandideStackSplitWindow : CandideWindow
     private readonly int _maxValue;
     private readonly Action<int> _onOkay;
     private readonly YesButton _okayButton;
-    private readonly CandideIntSpinner _spinner;
+    private readonly CalratecIntSpinner _spinner;
     private bool _okay;
     private bool _firstUpdateDone;
 
@@ -29,7 +30,7 @@ public class CandideStackSplitWindow : CandideWindow
         _maxValue = maxValue;
         _onOkay = onOkay;
 
-        _spinner = new CandideIntSpinner
+        _spinner = new CalratecIntSpinner
         {
             Min = minValue,
             Max = maxValue,

@@ -1,10 +1,11 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Dialogue;
-using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.CandideUI.Components.Lists;
 using Calratec.CandideUI.Components.Sliders;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Controls;
 using Calratec.CandideUI.Menus;
 using Calratec.CandideUI.UserControls;
@@ -21,7 +22,6 @@ using Shared.Models.Items;
 using Shared.Text;
 using System;
 using System.Linq;
-using Candide.Tutorial;
 using Shared.Entity.Components.Citizens;
 using Shared.Models.Citizens;
 using Calratec.CandideUI.Components.CookingService;
@@ -34,7 +34,6 @@ using Calratec.GameModels.Services;
 using Shared.Models.Misc;
 using Calratec.GameModels.Models.Characters.Players;
 using Calratec.GameModels.Registries;
-using Candide.SaveSystem.Models;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Conditions;
 using Shared.Models.Quests.Rewards;
@@ -51,7 +50,7 @@ namespace Calratec.CandideUI.Windows
 	/// Modal window asking the player to place one item in a gift slot and give it to a citizen;
 	/// the result is always reported through the close callback.
 	/// </summary>
-	public class CitizenGiftWindow : CandideExtendedWindow
+	public class CitizenGiftWindow : CalratecExtendedWindow
 	{
 		private readonly Action<CitizenGiftResult> _onCloseAction;
 		public readonly ItemGiftSlot GiftSlot;

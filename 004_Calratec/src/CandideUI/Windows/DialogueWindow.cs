@@ -2,13 +2,13 @@ using System;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Dialogue;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.ProximityWindows;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels.Models.Characters.Players;
 using DorleZa.Shared;
 using Calratec.Graphics;
 using Calratec.Input;
-using Candide.StructureHandlers;
 using DorleZa.Shared.Helpers;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
@@ -34,7 +34,7 @@ namespace Calratec.CandideUI.Windows
 
 		public DialogueWindow() : base(WindowGraphics.Standard)
 		{
-			CandideHorizontalStackPanel panel = new();
+			CalratecHorizontalStackPanel panel = new();
 			_options = new CandideOptionsComponent();
 			_optionsWindow = new CandideWindow(WindowGraphics.Standard)
 			{

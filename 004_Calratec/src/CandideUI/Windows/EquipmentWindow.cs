@@ -2,7 +2,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.UserControls;
+using Calratec.CalratecUI.UserControls;
 using DorleZa.Shared;
 using Microsoft.Xna.Framework;
 using Shared.Models.Items;

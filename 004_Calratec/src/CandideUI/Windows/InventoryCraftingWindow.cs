@@ -6,7 +6,6 @@ using Calratec.CandideUI.UserControls.CreativeMenus;
 using Calratec.GameModels.Models.Crafting;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
-using Candide.Tutorial;
 using DorleZa.Shared.Helpers;
 using ImGuiNET;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,7 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.ProximityWindows;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
@@ -8,7 +9,6 @@ using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Network;
-using Candide.SaveSystem.Models;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Inventories;
 using ImGuiNET;
@@ -72,7 +72,7 @@ namespace Calratec.CandideUI.Windows
 		{
 			_getProgress = getProgress;
 			
-			CandideHorizontalStackPanel container = new CandideHorizontalStackPanel()
+			CalratecHorizontalStackPanel container = new CalratecHorizontalStackPanel()
 			{
 				HorizontalAlignment = HorizontalAlignment.Center,
 				Margin = new CandideThickness(0,12)

@@ -2,6 +2,7 @@ using System;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using ObteRa.Models.Characters;
 using ObteRa.Models.Villages;
 using ObteRa.Models.Worlds;
@@ -37,7 +38,7 @@ namespace Calratec.CandideUI.Windows
 
 		public TopPanelWindow(CandideDesktop desktop) : base(WindowGraphics.Standard)
 		{
-			var panel = new CandideHorizontalStackPanel()
+			var panel = new CalratecHorizontalStackPanel()
 			{
 				HorizontalAlignment = HorizontalAlignment.Center,
 				VerticalAlignment = VerticalAlignment.Top

@@ -1,6 +1,7 @@
 using System;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Components;
 using Calratec.GameModels;
 using Calratec.UISystems.Notification;
@@ -20,7 +21,7 @@ namespace Calratec.CandideUI.Windows
 
 		public TopPanelWindowConsole(CandideDesktop desktop) : base(WindowGraphics.Standard)
 		{
-			var panel = new CandideHorizontalStackPanel
+			var panel = new CalratecHorizontalStackPanel
 			{
 				HorizontalAlignment = HorizontalAlignment.Center,
 				VerticalAlignment = VerticalAlignment.Top

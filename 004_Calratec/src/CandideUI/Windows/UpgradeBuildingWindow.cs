@@ -2,6 +2,7 @@ using Calratec.CandideUI.BuildingUpgradeUi;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels.GameState;
 using Calratec.GameModels.Models.Constructions;
@@ -21,7 +22,7 @@ namespace Calratec.CandideUI.Windows
     /// Dialog that shows a building or decoration next to its next level, lists the upgrade cost
     /// and sends the upgrade request once the cost is covered.
     /// </summary>
-    public class UpgradeBuildingWindow : CandideExtendedWindow
+    public class UpgradeBuildingWindow : CalratecExtendedWindow
     {
         private const int WindowWidth = 220;
 

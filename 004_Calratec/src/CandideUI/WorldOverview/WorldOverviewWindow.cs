@@ -3,7 +3,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.LuaApi.Enums;
-using Calratec.CandideUI.UserControls;
+using Calratec.CalratecUI.UserControls;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -14,7 +14,6 @@ using Calratec.World;
 using DorleZa.Shared.Helpers;
 using FontStashSharp.RichText;
 using Shared.Text;
-using static FyreCore.Game.Input.Input;
 using static Microsoft.Xna.Framework.Input.Keys;
 
 namespace Calratec.CandideUI.WorldOverview;

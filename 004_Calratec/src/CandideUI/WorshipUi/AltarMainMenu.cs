@@ -5,6 +5,7 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.WorshipUi.Altar;
 using Calratec.CandideUI.WorshipUi.Altar2;
+using Calratec.CalratecUI.WorshipUi.Altar2;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;

@@ -1,7 +1,7 @@
-using Calratec.CalratecUI;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.MainMenu.Ui.Steps;
 using Calratec.Save;
 using ObteRa.Server;
@@ -13,15 +13,15 @@ namespace Calratec.MainMenu.Ui;
 /// <summary>
 /// This is a window meant for fast debugging, contains quick Single and Multiplayer buttons.
 /// </summary>
-public class DebugMainMenuWindow : CalratecWindow
+public class DebugMainMenuWindow : CandideWindow
 {
-    private readonly CalratecButtonBase _btnQuickSingleplayer;
-    private readonly CalratecButtonBase _btnQuickHostSteam;
-    private readonly CalratecButtonBase _btnQuickConnectLocal;
+    private readonly CandideButtonBase _btnQuickSingleplayer;
+    private readonly CandideButtonBase _btnQuickHostSteam;
+    private readonly CandideButtonBase _btnQuickConnectLocal;
 
     public DebugMainMenuWindow()
     {
-        CalratecVerticalStackPanel mainPanel = new CalratecVerticalStackPanel();
+        CandideVerticalStackPanel mainPanel = new CandideVerticalStackPanel();
 
         _btnQuickSingleplayer = CreateMenuButton("Quick Singleplayer", "sam");
         _btnQuickSingleplayer.OnClickAction += () =>
@@ -67,10 +67,10 @@ public class DebugMainMenuWindow : CalratecWindow
         }
         mainPanel.AddChild(_btnQuickConnectLocal);
 
-        mainPanel.AddChild(new CalratecHorizontalSeparator
+        mainPanel.AddChild(new CandideHorizontalSeparator
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            Padding = new CalratecThickness(0, 12),
+            Padding = new CandideThickness(0, 12),
         });
 
         // Same local address and port as the offline path, but hosted over Steam.
@@ -101,18 +101,18 @@ public class DebugMainMenuWindow : CalratecWindow
     /// <summary>
     /// isLastItem drops the bottom margin. Every call here leaves it false.
     /// </summary>
-    private CalratecButtonBase CreateMenuButton(string text, string iconId, bool isLastItem = false)
+    private CandideButtonBase CreateMenuButton(string text, string iconId, bool isLastItem = false)
     {
-        return new CalratecGridIconLabelButton(iconId, size: 180)
+        return new CandideGridIconLabelButton(iconId, size: 180)
         {
             Text = text,
-            Padding = new CalratecThickness(0, 3, 2, 3),
-            Margin = isLastItem ? CalratecThickness.Zero : new CalratecThickness(0, 0, 0, 6),
+            Padding = new CandideThickness(0, 3, 2, 3),
+            Margin = isLastItem ? CandideThickness.Zero : new CandideThickness(0, 0, 0, 6),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            CalratecIcon =
+            CandideIcon =
             {
-                Margin = new CalratecThickness(0,0,4,0),
-                Padding = new CalratecThickness(0,0,0,0),
+                Margin = new CandideThickness(0,0,4,0),
+                Padding = new CandideThickness(0,0,0,0),
             },
         };
     }

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Calratec.CalratecUI;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.PauseMenuUi;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.PauseMenuUi;
 using Calratec.MainMenu.Ui.Steps;
 
 namespace Calratec.MainMenu.Ui;
@@ -30,14 +31,14 @@ public static class MainMenuUi
     /// </summary>
     public static readonly MainMenuUiController Controller = new MainMenuUiController();
 
-    public static void Initialize(CalratecDesktop desktop)
+    public static void Initialize(CandideDesktop desktop)
     {
         // Assigning the handler replaces any earlier one. On every resolution change the windows
         // are rebuilt at the new size.
         desktop.ResolutionChangedHandle = DesktopOnResolutionChanged;
     }
 
-    private static void DesktopOnResolutionChanged(CalratecDesktop desktop)
+    private static void DesktopOnResolutionChanged(CandideDesktop desktop)
     {
         ShowUi(desktop);
     }
@@ -46,9 +47,9 @@ public static class MainMenuUi
     /// Maps each panel state to a factory, so every state change builds a fresh window. A state
     /// with no entry makes the controller throw on lookup.
     /// </summary>
-    public static void ShowUi(CalratecDesktop desktop)
+    public static void ShowUi(CandideDesktop desktop)
     {
-        Controller.Setup(desktop, new Dictionary<MainMenuPanelState, Func<CalratecWindow>>()
+        Controller.Setup(desktop, new Dictionary<MainMenuPanelState, Func<CandideWindow>>()
         {
             // Default Window
             {

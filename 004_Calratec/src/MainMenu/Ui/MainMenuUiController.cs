@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Containers;
 using Calratec.Multiplayer.Services;
 using Calratec.Screen;
 using Calratec.Sound;
@@ -12,7 +12,7 @@ public class MainMenuUiController
 {
     public JoinGameState JoinGameState;
 
-    private Dictionary<MainMenuPanelState, Func<CalratecWindow>> _windows = new();
+    private Dictionary<MainMenuPanelState, Func<CandideWindow>> _windows = new();
 
     /// <summary>
     /// The ordered wizard steps. Temporary entries are removed once they are left, in either
@@ -22,7 +22,7 @@ public class MainMenuUiController
 
     private int _stepIndex = 0;
 
-    private CalratecDesktop _desktop;
+    private CandideDesktop _desktop;
 
     private MainMenuPanelState _state;
     public MainMenuPanelState State
@@ -68,7 +68,7 @@ public class MainMenuUiController
         }
     }
 
-    public void Setup(CalratecDesktop desktop, Dictionary<MainMenuPanelState, Func<CalratecWindow>> windows)
+    public void Setup(CandideDesktop desktop, Dictionary<MainMenuPanelState, Func<CandideWindow>> windows)
     {
         // The old desktop is closed before switching, and the current state is shown again on the
         // new desktop.

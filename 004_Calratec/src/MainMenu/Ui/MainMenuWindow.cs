@@ -2,6 +2,7 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.Sound;
 using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
@@ -45,7 +46,7 @@ namespace Calratec.MainMenu.Ui
         /// Non-null only while the QR code window is open; the QQ button uses it to toggle that
         /// window instead of stacking copies.
         /// </summary>
-        private CandideExtendedWindow _qqWindow;
+        private CalratecExtendedWindow _qqWindow;
 
         public MainMenuWindow() : base(WindowGraphics.None)
         {
@@ -166,7 +167,7 @@ namespace Calratec.MainMenu.Ui
                         return;
                     }
 
-                    _qqWindow = new CandideExtendedWindow(WindowGraphics.Standard)
+                    _qqWindow = new CalratecExtendedWindow(WindowGraphics.Standard)
                     {
                         HorizontalAlignment = HorizontalAlignment.Left,
                         VerticalAlignment = VerticalAlignment.Center,

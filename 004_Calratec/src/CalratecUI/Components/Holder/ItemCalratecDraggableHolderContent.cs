@@ -1,6 +1,6 @@
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Text;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Text;
+using Calratec.CandideUI.Tooltip;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
@@ -20,6 +20,8 @@ using Shared.Data;
 using Shared.Helpers;
 using Shared.Models.Items;
 using System.Diagnostics.CodeAnalysis;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components.Holder;
 
 namespace Calratec.CalratecUI.Components.Holder;
 
@@ -27,13 +29,13 @@ namespace Calratec.CalratecUI.Components.Holder;
 /// Dragged item content that refers to an inventory slot by inventory id and index, not by item, so
 /// every read goes back to the live inventory in GameState.
 /// </summary>
-public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderContent
+public class ItemCalratecDraggableHolderContent : ICandideDraggableHolderContent
 {
-    public CalratecHolderContentType ContentType => CalratecHolderContentType.Item;
+    public CandideHolderContentType ContentType => CandideHolderContentType.Item;
 
     public IconData IconData { get; }
 
-    public CalratecHolderBase Parent { get; }
+    public CandideHolderBase Parent { get; }
 
     public readonly Guid InventoryId;
 
@@ -42,7 +44,7 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
     private readonly int _inventoryIndex;
 
     public ItemCalratecDraggableHolderContent(
-        CalratecHolderBase parent,
+        CandideHolderBase parent,
         SimpleInventory inventory,
         int inventoryIndex
     )
@@ -102,9 +104,9 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
 
         // A drag still in progress on content that is now invalid is cancelled, so it cannot be
         // dropped later.
-        if (CalratecExtendedInteractionsHandler.DraggedContent == this)
+        if (CandideExtendedInteractionsHandler.DraggedContent == this)
         {
-            CalratecExtendedInteractionsHandler.ResetDraggedContent();
+            CandideExtendedInteractionsHandler.ResetDraggedContent();
         }
     }
 
@@ -131,7 +133,7 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
     /// Returns true when the drop was handled. Both the inventory and the index are checked before
     /// any slot is read.
     /// </summary>
-    public bool OnDroppedOnHolder(CalratecHolderBase holder)
+    public bool OnDroppedOnHolder(CandideHolderBase holder)
     {
         GameState.ActiveInventories.TryGetValue(InventoryId, out SimpleInventory? inventory);
 
@@ -147,18 +149,18 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
 
         switch (holder.Type)
         {
-            case CalratecHolderType.InventorySlot:
+            case CandideHolderType.InventorySlot:
 
-                CalratecInventorySlot? toInventorySlot = holder as CalratecInventorySlot;
+                CandideInventorySlot? toInventorySlot = holder as CandideInventorySlot;
                 if (toInventorySlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.InventorySlot} but not {nameof(CalratecInventorySlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.InventorySlot} but not {nameof(CandideInventorySlot)}");
                     return false;
                 }
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         // The coin sound plays only for currency moved into the local player's own
                         // character inventory, before the swap changes the slot.
                         if (toInventorySlot.Inventory.Model.Id == GameState.LocalPlayer.Character.Character.CharacterInventoryModel.InventoryId)
@@ -172,31 +174,31 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
 
                         SimpleInventoryManager.ItemSwapAction(inventory.Model.Id, _inventoryIndex, toInventorySlot.Inventory.Model.Id, toInventorySlot.SlotIndex);
                         break;
-                    case CalratecHolderType.EquipmentSlot:
+                    case CandideHolderType.EquipmentSlot:
                         // The equipment slot is the source here, so its id and index go first in
                         // the arguments and the bag slot second.
                         return EquipmentManager.TryEquipAndSwapAction(toInventorySlot.Inventory.Model.Id, toInventorySlot.SlotIndex, inventory.Model.Id, _inventoryIndex, false);
 
-                    case CalratecHolderType.Undefined:
-                    case CalratecHolderType.StoreSlot:
+                    case CandideHolderType.Undefined:
+                    case CandideHolderType.StoreSlot:
                         throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }
                 return true;
-            case CalratecHolderType.EquipmentSlot:
-                CalratecEquipmentSlot? toEquipmentSlot = holder as CalratecEquipmentSlot;
+            case CandideHolderType.EquipmentSlot:
+                CandideEquipmentSlot? toEquipmentSlot = holder as CandideEquipmentSlot;
                 if (toEquipmentSlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.EquipmentSlot} but not {nameof(CalratecEquipmentSlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.EquipmentSlot} but not {nameof(CandideEquipmentSlot)}");
                     return false;
                 }
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.Undefined:
+                    case CandideHolderType.Undefined:
                         throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
-                    case CalratecHolderType.EquipmentSlot:
+                    case CandideHolderType.EquipmentSlot:
                         // A swap between two equipment slots needs matching slot types, unless the
                         // main hand and off hand special case allows it.
                         if (EquipmentSimpleInventoryHelper.EquipmentSlotType[_inventoryIndex] != EquipmentSimpleInventoryHelper.EquipmentSlotType[toEquipmentSlot.SlotIndex] && !CheckSpecialOffHandMainHandConditions(toEquipmentSlot))
@@ -207,7 +209,7 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
                         SimpleInventoryManager.ItemSwapAction(inventory.Model.Id, _inventoryIndex, toEquipmentSlot.Inventory.Model.Id, toEquipmentSlot.SlotIndex);
 
                         return true;
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
 
                         // Unlike the branch above, the result of the equip is dropped and the drop
                         // is always reported as handled.
@@ -217,35 +219,35 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
                         throw new ArgumentOutOfRangeException();
                 }
 
-            case CalratecHolderType.Undefined:
+            case CandideHolderType.Undefined:
                 return false;
-            case CalratecHolderType.StoreSlot:
+            case CandideHolderType.StoreSlot:
 
-                if (holder is not CalratecItemShopSlot and not CalratecEmptyShopSlot)
+                if (holder is not CandideItemShopSlot and not CandideEmptyShopSlot)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.StoreSlot} but not {nameof(CalratecItemShopSlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.StoreSlot} but not {nameof(CandideItemShopSlot)}");
                     return false;
                 }
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         return ShopManager.TrySellItem(inventory.Model.Id, _inventoryIndex);
-                    case CalratecHolderType.EquipmentSlot:
+                    case CandideHolderType.EquipmentSlot:
                         return ShopManager.TrySellItem(inventory.Model.Id, _inventoryIndex);
-                    case CalratecHolderType.StoreSlot:
+                    case CandideHolderType.StoreSlot:
                         return false;
-                    case CalratecHolderType.Undefined:
+                    case CandideHolderType.Undefined:
                         throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }
 
-            case CalratecHolderType.HotBarSlot:
-                CalratecHotBarSlot? hotBarSlot = holder as CalratecHotBarSlot;
+            case CandideHolderType.HotBarSlot:
+                CandideHotBarSlot? hotBarSlot = holder as CandideHotBarSlot;
                 if (hotBarSlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.HotBarSlot} but not {nameof(CalratecHotBarSlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.HotBarSlot} but not {nameof(CandideHotBarSlot)}");
                     return false;
                 }
 
@@ -258,29 +260,29 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         return HotBarManager.AssignSlot(hotBarSlot, inventory.Model.InventorySlots[_inventoryIndex]!);
-                    case CalratecHolderType.EquipmentSlot:
+                    case CandideHolderType.EquipmentSlot:
                         return false;
-                    case CalratecHolderType.StoreSlot:
+                    case CandideHolderType.StoreSlot:
                         return false;
-                    case CalratecHolderType.Undefined:
+                    case CandideHolderType.Undefined:
                         throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }
 
-            case CalratecHolderType.CoinSlot:
+            case CandideHolderType.CoinSlot:
                 CoinSlot? coinSlot = holder as CoinSlot;
                 if (coinSlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.CoinSlot} but not {nameof(CoinSlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.CoinSlot} but not {nameof(CoinSlot)}");
                     return false;
                 }
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         if (coinSlot.Inventory == null)
                         {
                             return false;
@@ -312,28 +314,28 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
                         // Returns true even when one of the inventories could not be found and
                         // nothing was converted.
                         return true;
-                    case CalratecHolderType.Undefined:
-                    case CalratecHolderType.EquipmentSlot:
-                    case CalratecHolderType.StoreSlot:
-                    case CalratecHolderType.CoinSlot:
-                    case CalratecHolderType.HotBarSlot:
-                    case CalratecHolderType.CitizenSlot:
+                    case CandideHolderType.Undefined:
+                    case CandideHolderType.EquipmentSlot:
+                    case CandideHolderType.StoreSlot:
+                    case CandideHolderType.CoinSlot:
+                    case CandideHolderType.HotBarSlot:
+                    case CandideHolderType.CitizenSlot:
                         return false;
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }
 
-            case CalratecHolderType.GiftSlot:
+            case CandideHolderType.GiftSlot:
                 ItemGiftSlot? itemGiftSlot = holder as ItemGiftSlot;
                 if (itemGiftSlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.GiftSlot} but not {nameof(ItemGiftSlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.GiftSlot} but not {nameof(ItemGiftSlot)}");
                     return false;
                 }
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         if (inventory.Model.InventorySlots[_inventoryIndex] == null)
                         {
                             return false;
@@ -343,13 +345,13 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
                         // the item.
                         itemGiftSlot.SetCommittedGift(inventory.Model.Id, inventory.Model.InventorySlots[_inventoryIndex]!, null);
                         return true;
-                    case CalratecHolderType.Undefined:
-                    case CalratecHolderType.EquipmentSlot:
-                    case CalratecHolderType.StoreSlot:
-                    case CalratecHolderType.CoinSlot:
-                    case CalratecHolderType.HotBarSlot:
-                    case CalratecHolderType.CitizenSlot:
-                    case CalratecHolderType.GiftSlot:
+                    case CandideHolderType.Undefined:
+                    case CandideHolderType.EquipmentSlot:
+                    case CandideHolderType.StoreSlot:
+                    case CandideHolderType.CoinSlot:
+                    case CandideHolderType.HotBarSlot:
+                    case CandideHolderType.CitizenSlot:
+                    case CandideHolderType.GiftSlot:
                         return false;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -393,7 +395,7 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
     /// NotNullWhen lets the callers use inventory and parent without null checks once this returns
     /// true. Rejects any index outside 0 to Length - 1.
     /// </summary>
-    private static bool IsValidComponent([NotNullWhen(true)] SimpleInventory? inventory, [NotNullWhen(true)] CalratecHolderBase? parent, int inventoryIndex)
+    private static bool IsValidComponent([NotNullWhen(true)] SimpleInventory? inventory, [NotNullWhen(true)] CandideHolderBase? parent, int inventoryIndex)
     {
         if (inventory == null)
         {
@@ -442,7 +444,7 @@ public class ItemCalratecDraggableHolderContent : ICalratecDraggableHolderConten
     /// Decides whether an item may cross between the main hand and off hand slots. It can only pass
     /// when the source item's own type is OffHand.
     /// </summary>
-    private bool CheckSpecialOffHandMainHandConditions(CalratecEquipmentSlot targetEquipmentSlot)
+    private bool CheckSpecialOffHandMainHandConditions(CandideEquipmentSlot targetEquipmentSlot)
     {
         if (!GameState.ActiveInventories.TryGetValue(InventoryId, out SimpleInventory? sourceInventory))
         {

@@ -4,9 +4,12 @@ using Shared.Data;
 using Shared.Models.Items;
 
 using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Text;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Components.Holder;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Text;
+using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
 
 namespace Calratec.CalratecUI.Components.Holder;
 
@@ -14,9 +17,9 @@ namespace Calratec.CalratecUI.Components.Holder;
 /// Holds a gift that is marked but not taken out of its inventory; only the item reference and
 /// inventory id are kept.
 /// </summary>
-public class ItemGiftSlot : CalratecHolderBase
+public class ItemGiftSlot : CandideHolderBase
 {
-    public override CalratecHolderType Type => CalratecHolderType.GiftSlot;
+    public override CandideHolderType Type => CandideHolderType.GiftSlot;
 
     public ItemInstanceModel? ItemInstance;
 
@@ -24,11 +27,11 @@ public class ItemGiftSlot : CalratecHolderBase
 
     public Guid? CommittedInventoryId { get; private set; }
 
-    private readonly CalratecIcon _icon;
+    private readonly CandideIcon _icon;
 
-    private readonly CalratecTextLabel _label;
+    private readonly CandideTextLabel _label;
 
-    protected readonly CalratecPanel Panel;
+    protected readonly CandidePanel Panel;
 
     private ItemData? _currentItemData;
 
@@ -52,7 +55,7 @@ public class ItemGiftSlot : CalratecHolderBase
             }
 
             // The tooltip keeps this item instance until the next call sets or clears it.
-            GetTooltipContent = () => CalratecTooltipHelper.BuildItemTooltipContent(_currentItemData, itemInstance);
+            GetTooltipContent = () => CandideTooltipHelper.BuildItemTooltipContent(_currentItemData, itemInstance);
         }
         else
         {
@@ -74,16 +77,16 @@ public class ItemGiftSlot : CalratecHolderBase
     {
         AcceptsDrop = true;
 
-        _icon = new CalratecIcon();
-        Vector2 iconSize = CalratecIcon.GetIconSizeForFlags(IconFlag.Defaults);
+        _icon = new CandideIcon();
+        Vector2 iconSize = CandideIcon.GetIconSizeForFlags(IconFlag.Defaults);
 
-        Panel = new CalratecPanel { Width = (int)iconSize.X, Height = (int)iconSize.Y, Padding = new(2) };
-        _label = new CalratecTextLabel()
+        Panel = new CandidePanel { Width = (int)iconSize.X, Height = (int)iconSize.Y, Padding = new(2) };
+        _label = new CandideTextLabel()
         {
-            TextStyle = CalratecTextStyle.ItemStackText,
+            TextStyle = CandideTextStyle.ItemStackText,
             HorizontalAlignment = HorizontalAlignment.Right,
             VerticalAlignment = VerticalAlignment.Bottom,
-            Padding = new CalratecThickness(0, 0, 0, -2),
+            Padding = new CandideThickness(0, 0, 0, -2),
             ShadowColor = Color.Transparent
         };
 

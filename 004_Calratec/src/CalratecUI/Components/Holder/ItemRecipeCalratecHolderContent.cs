@@ -5,26 +5,27 @@ using Calratec.GameModels.Models.Items;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
+using Calratec.CandideUI.Components.Holder;
 
 namespace Calratec.CalratecUI.Components.Holder;
 
 /// <summary>
 /// A recipe dragged from a list; dropping it onto a bag slot crafts one batch into that slot.
 /// </summary>
-public class ItemRecipeCalratecHolderContent : ICalratecDraggableHolderContent
+public class ItemRecipeCalratecHolderContent : ICandideDraggableHolderContent
 {
-    public CalratecHolderContentType ContentType => CalratecHolderContentType.ItemRecipe;
+    public CandideHolderContentType ContentType => CandideHolderContentType.ItemRecipe;
 
     public IconData IconData { get; }
 
-    public CalratecHolderBase Parent { get; }
+    public CandideHolderBase Parent { get; }
 
     private readonly SimpleInventory _inventory;
 
     private readonly ItemRecipe _recipe;
 
     public ItemRecipeCalratecHolderContent(
-        CalratecHolderBase parent,
+        CandideHolderBase parent,
         SimpleInventory inventory,
         ItemRecipe recipe
     )
@@ -37,7 +38,7 @@ public class ItemRecipeCalratecHolderContent : ICalratecDraggableHolderContent
         IconData = IconDataBase.GetIconOrMissing(ItemDataBase.GetIconForItem(_recipe.CraftedItemId));
     }
 
-    public bool OnDroppedOnHolder(CalratecHolderBase holder)
+    public bool OnDroppedOnHolder(CandideHolderBase holder)
     {
         if (!IsValidComponent(Parent))
         {
@@ -46,20 +47,20 @@ public class ItemRecipeCalratecHolderContent : ICalratecDraggableHolderContent
 
         switch (holder.Type)
         {
-            case CalratecHolderType.InventorySlot:
+            case CandideHolderType.InventorySlot:
 
-                CalratecInventorySlot? toInventorySlot = holder as CalratecInventorySlot;
+                CandideInventorySlot? toInventorySlot = holder as CandideInventorySlot;
                 if (toInventorySlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.InventorySlot} but not {nameof(CalratecInventorySlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.InventorySlot} but not {nameof(CandideInventorySlot)}");
                     return false;
                 }
 
                 // Always crafts one batch; the crafted amount per batch comes from the recipe.
                 return ItemRecipeManager.TryCraftItem(_inventory, _recipe, toInventorySlot.SlotIndex, 1);
-            case CalratecHolderType.EquipmentSlot:
+            case CandideHolderType.EquipmentSlot:
                 return false;
-            case CalratecHolderType.Undefined:
+            case CandideHolderType.Undefined:
                 return false;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -80,7 +81,7 @@ public class ItemRecipeCalratecHolderContent : ICalratecDraggableHolderContent
         return true;
     }
 
-    private static bool IsValidComponent([NotNullWhen(true)] CalratecHolderBase? parent)
+    private static bool IsValidComponent([NotNullWhen(true)] CandideHolderBase? parent)
     {
         if (parent == null)
         {

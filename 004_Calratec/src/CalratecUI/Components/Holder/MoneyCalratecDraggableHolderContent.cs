@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using Calratec.CalratecUI.Components.Displays;
+using Calratec.CandideUI.Components.Displays;
 using Calratec.Database;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Items;
@@ -7,6 +7,7 @@ using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Helpers;
+using Calratec.CandideUI.Components.Holder;
 
 namespace Calratec.CalratecUI.Components.Holder;
 
@@ -14,13 +15,13 @@ namespace Calratec.CalratecUI.Components.Holder;
 /// A fixed number of coins of one coin type dragged out of a money display. The amount is fixed
 /// when the drag starts and is not read again.
 /// </summary>
-public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderContent
+public class MoneyCalratecDraggableHolderContent : ICandideDraggableHolderContent
 {
-    public CalratecHolderContentType ContentType => CalratecHolderContentType.Coin;
+    public CandideHolderContentType ContentType => CandideHolderContentType.Coin;
 
     public IconData IconData { get; }
 
-    public CalratecHolderBase Parent { get; }
+    public CandideHolderBase Parent { get; }
 
     public readonly SimpleInventory Inventory;
 
@@ -29,7 +30,7 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
     public readonly int CoinType;
 
     public MoneyCalratecDraggableHolderContent(
-        CalratecHolderBase parent,
+        CandideHolderBase parent,
         SimpleInventory inventory,
         ulong coinAmount,
         int coinType
@@ -44,7 +45,7 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
         IconData = IconDataBase.GetIconOrMissing(MoneyHelper.GetCoinIcon(coinType));
     }
 
-    public bool OnDroppedOnHolder(CalratecHolderBase holder)
+    public bool OnDroppedOnHolder(CandideHolderBase holder)
     {
         if (!IsValidComponent(Inventory, Parent, CoinAmount))
         {
@@ -53,12 +54,12 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
 
         switch (holder.Type)
         {
-            case CalratecHolderType.InventorySlot:
+            case CandideHolderType.InventorySlot:
 
-                CalratecInventorySlot? toInventorySlot = holder as CalratecInventorySlot;
+                CandideInventorySlot? toInventorySlot = holder as CandideInventorySlot;
                 if (toInventorySlot == null)
                 {
-                    WarningHelper.Warning($"Target holder was of type {CalratecHolderType.InventorySlot} but not {nameof(CalratecInventorySlot)}");
+                    WarningHelper.Warning($"Target holder was of type {CandideHolderType.InventorySlot} but not {nameof(CandideInventorySlot)}");
                     return false;
                 }
 
@@ -71,7 +72,7 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
 
                 switch (Parent.Type)
                 {
-                    case CalratecHolderType.CoinSlot:
+                    case CandideHolderType.CoinSlot:
                         if (SimpleInventoryManager.MoneySwapAction(Inventory.Model.Id, CoinAmount, CoinType, toInventorySlot.Inventory.Model.Id, toInventorySlot.SlotIndex))
                         {
                             // The display is found two levels up from the holder; if the layout
@@ -85,25 +86,25 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
                         }
 
                         return false;
-                    case CalratecHolderType.InventorySlot:
+                    case CandideHolderType.InventorySlot:
                         return false;
-                    case CalratecHolderType.EquipmentSlot:
+                    case CandideHolderType.EquipmentSlot:
                         return false;
-                    case CalratecHolderType.StoreSlot:
+                    case CandideHolderType.StoreSlot:
                         return false;
-                    case CalratecHolderType.Undefined:
+                    case CandideHolderType.Undefined:
                         throw new IxbelioDevelopmentException($"{nameof(MoneyCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }
 
-            case CalratecHolderType.EquipmentSlot:
+            case CandideHolderType.EquipmentSlot:
                 return false;
-            case CalratecHolderType.Undefined:
+            case CandideHolderType.Undefined:
                 return false;
-            case CalratecHolderType.StoreSlot:
+            case CandideHolderType.StoreSlot:
                 return false;
-            case CalratecHolderType.HotBarSlot:
+            case CandideHolderType.HotBarSlot:
                 return false;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -129,7 +130,7 @@ public class MoneyCalratecDraggableHolderContent : ICalratecDraggableHolderConte
         return true;
     }
 
-    private static bool IsValidComponent([NotNullWhen(true)] SimpleInventory? inventory, [NotNullWhen(true)] CalratecHolderBase? parent, ulong coinAmount)
+    private static bool IsValidComponent([NotNullWhen(true)] SimpleInventory? inventory, [NotNullWhen(true)] CandideHolderBase? parent, ulong coinAmount)
     {
         if (inventory == null)
         {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Components;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Components;
 using Calratec.CalratecUI.Input;
-using Calratec.CalratecUI.JobUiNew.State;
+using Calratec.CandideUI.JobUiNew.State;
 using Calratec.Database.Doodad;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Constructions;
@@ -18,32 +18,34 @@ using Microsoft.Xna.Framework.Graphics;
 using Shared.Data.Furniture;
 using Shared.Models.Items;
 using Shared.Text;
-using Calratec.CalratecUI.Components.Displays;
-using Calratec.CalratecUI.Tooltip;
+using Calratec.CandideUI.Components.Displays;
+using Calratec.CandideUI.Tooltip;
 using Calratec.CalratecUI.Configuration.SettingsUi;
 using Calratec.CalratecUI.JobUiNew.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using ObteRa.Models.Logistics;
 using FontStashSharp.RichText;
+using Calratec.CandideUI;
+using Calratec.CandideUI.JobUiNew;
 
 namespace Calratec.CalratecUI.JobUiNew.UserControls;
 
 /// <summary>
 /// Class that shows details for the selected furniture option crafting and allows to add new crafting orders
 /// </summary>
-public class FurnitureRecipeDetailsUserControl : CalratecPanel
+public class FurnitureRecipeDetailsUserControl : CandidePanel
 {
     private string _furnitureId;
-    public readonly CalratecGrid RequirementsGrid;
-    private readonly CalratecLabelButton _addButton;
+    public readonly CandideGrid RequirementsGrid;
+    private readonly CandideLabelButton _addButton;
     private readonly TranslationCenteredLabel _recipeTitle;
-    private readonly CalratecVerticalStackPanel _verticalStackPanel;
-    public readonly CalratecGrid OrderPanel;
+    private readonly CandideVerticalStackPanel _verticalStackPanel;
+    public readonly CandideGrid OrderPanel;
     private readonly CalratecIntSpinner _spinner;
-    private readonly CalratecHorizontalProgressBar _craftingBar;
-    private readonly CalratecTextLabel _craftingBarLabel;
-    private readonly CalratecIconButton _craftStopButton;
+    private readonly CandideHorizontalProgressBar _craftingBar;
+    private readonly CandideTextLabel _craftingBarLabel;
+    private readonly CandideIconButton _craftStopButton;
 
     private float _craftingTimer;
     private int _queuedAmount;
@@ -69,7 +71,7 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
     {
         HorizontalAlignment = HorizontalAlignment.Stretch;
 
-        var grid = new CalratecGrid
+        var grid = new CandideGrid
         {
             RowsProportions = { Proportion.Fill, Proportion.Auto },
             DefaultColumnProportion = Proportion.Fill,
@@ -78,7 +80,7 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
 
         MinHeight = 32 * 4 + 10;
 
-        OrderPanel = new CalratecGrid()
+        OrderPanel = new CandideGrid()
         {
             ColumnsProportions = { Proportion.Fill, Proportion.Auto },
             HorizontalAlignment = HorizontalAlignment.Stretch,
@@ -96,14 +98,14 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
             StepValue = 1,
             VerticalAlignment = VerticalAlignment.Center
         };
-        _addButton = new CalratecLabelButton(130)
+        _addButton = new CandideLabelButton(130)
         {
             Text = StringDefinitions.GetString(StringId.Buildings_FurnitureCraft),
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            Padding = new CalratecThickness(2, 6),
+            Padding = new CandideThickness(2, 6),
             GridColumn = 0,
             Enabled = false,
-            Margin = new CalratecThickness(2, 0, 2, 0),
+            Margin = new CandideThickness(2, 0, 2, 0),
             OnClickedSoundEvent = "event:/interface/crafting/ui_crafting_button_craft",
             OnClickAction = () =>
             {
@@ -120,48 +122,48 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
                 AddCrafts(_spinner.Value);
             }
         };
-        RequirementsGrid = new CalratecGrid
+        RequirementsGrid = new CandideGrid
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
         };
         _recipeTitle = new TranslationCenteredLabel(null, false)
         {
-            Margin = new CalratecThickness(0, 0, 4, 0),
+            Margin = new CandideThickness(0, 0, 4, 0),
         };
 
-        var orderLayout = new CalratecGrid()
+        var orderLayout = new CandideGrid()
         {
             ColumnsProportions = { Proportion.Fill, Proportion.Auto },
             HorizontalAlignment = HorizontalAlignment.Stretch,
             VerticalAlignment = VerticalAlignment.Bottom,
             Top = 2,
             Width = 207,
-            Margin = new CalratecThickness(0, 0, 0, 2),
+            Margin = new CandideThickness(0, 0, 0, 2),
         };
 
-        _craftingBar = new CalratecHorizontalProgressBar()
+        _craftingBar = new CandideHorizontalProgressBar()
         {
             Style = HorizontalProgressBarStyle.Flat,
             HorizontalAlignment = HorizontalAlignment.Stretch,
             VerticalAlignment = VerticalAlignment.Center,
-            Margin = new CalratecThickness(2, 0, 2, 0),
+            Margin = new CandideThickness(2, 0, 2, 0),
             Height = 28,
         };
-        _craftingBarLabel = new CalratecTextLabel()
+        _craftingBarLabel = new CandideTextLabel()
         {
             HorizontalAlignment = HorizontalAlignment.Right,
             VerticalAlignment = VerticalAlignment.Center,
-            Padding = new CalratecThickness(16, 0, 8, 0),
+            Padding = new CandideThickness(16, 0, 8, 0),
             TextColor = StyleHelper.TextNormalColor,
         };
         _craftingBar.SetChild(_craftingBarLabel);
 
-        _craftStopButton = new CalratecIconButton("ui:no")
+        _craftStopButton = new CandideIconButton("ui:no")
         {
             HorizontalAlignment = HorizontalAlignment.Right,
             VerticalAlignment = VerticalAlignment.Center,
             Enabled = false,
-            GetTooltipContent = () => new[] { new CalratecTextLabel { StringId = StringId.Ui_Cancel } },
+            GetTooltipContent = () => new[] { new CandideTextLabel { StringId = StringId.Ui_Cancel } },
             OnClickedSoundEvent = "event:/interface/cancel",
             OnClickAction = () => { StopCrafting(); },
             GridColumn = 1,
@@ -169,14 +171,14 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
         orderLayout.AddChild(_craftingBar);
         orderLayout.AddChild(_craftStopButton);
 
-        var bottomAddLayout = new CalratecVerticalStackPanel
+        var bottomAddLayout = new CandideVerticalStackPanel
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             VerticalAlignment = VerticalAlignment.Bottom,
             GridRow = 1,
         };
 
-        _verticalStackPanel = new CalratecVerticalStackPanel();
+        _verticalStackPanel = new CandideVerticalStackPanel();
         _verticalStackPanel.AddChild(_recipeTitle);
         _verticalStackPanel.AddChild(RequirementsGrid);
 
@@ -232,9 +234,9 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
 
         // The speed rises with the count crafted in this run, from 1x at 0 pieces to 4x at 10 or
         // more, on a quadratic curve. For example, 5 pieces gives 1 + 3 * 0.25 = 1.75x.
-        var animSpeed = CalratecMathHelper.InterpolateBetween(
+        var animSpeed = CandideMathHelper.InterpolateBetween(
             InterpolationHelperExtemsion.QuadIn(
-                CalratecMathHelper.From0To1Between(
+                CandideMathHelper.From0To1Between(
                     _crafted, 0, 10)),
             1f, 4f);
         _ghostTimer += animSpeed * (float)Globals.GameTime.ElapsedGameTime.TotalSeconds;
@@ -266,12 +268,12 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
             barProgressEnd,
             listEnd,
             InterpolationHelperExtemsion.QuadOut(
-                CalratecMathHelper.From0To1Between(
+                CandideMathHelper.From0To1Between(
                     _ghostTimer, 0, _ghostTime))) - CalculateScreenPosition();
 
-        var alpha = (int)CalratecMathHelper.InterpolateBetween(
+        var alpha = (int)CandideMathHelper.InterpolateBetween(
             InterpolationHelperExtemsion.QuadOut(
-                CalratecMathHelper.From0To1Between(
+                CandideMathHelper.From0To1Between(
                     _ghostTimer, 0, _ghostTime * 0.25f)),
             128, 255);
 
@@ -304,9 +306,9 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
 
         _craftStopButton.Enabled = true;
         float delta = (float)Globals.GameTime.ElapsedGameTime.TotalSeconds;
-        var animSpeed = CalratecMathHelper.InterpolateBetween(
+        var animSpeed = CandideMathHelper.InterpolateBetween(
             InterpolationHelperExtemsion.QuadIn(
-                CalratecMathHelper.From0To1Between(
+                CandideMathHelper.From0To1Between(
                     _crafted, 0, 10)),
             1f, 4f);
         _craftingTimer += delta * animSpeed;
@@ -409,7 +411,7 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
         //Set up tooltip
         if (furnitureData.DescriptionKey.HasValue)
         {
-            _recipeTitle.GetTooltipContent = () => CalratecTooltipHelper.BuildFurnitureRecipeOutputTooltip(furnitureData);
+            _recipeTitle.GetTooltipContent = () => CandideTooltipHelper.BuildFurnitureRecipeOutputTooltip(furnitureData);
         }
         else
         {
@@ -417,7 +419,7 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
             _recipeTitle.GetTooltipContent = null;
         }
 
-        _recipeTitle.GetPreferredTooltipGrowthDirection = () => CalratecTooltipGrowthDirection.Left;
+        _recipeTitle.GetPreferredTooltipGrowthDirection = () => CandideTooltipGrowthDirection.Left;
 
         SimpleInventory inventory = null;
         SimpleInventory outputInventory = null;
@@ -454,8 +456,8 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
                     ItemIngredient = ingredient,
                     StorageInventoryId = outputInventory?.Model.Id,
                     CharacterInventoryId = inventory?.Model.Id,
-                    Padding = new CalratecThickness(2, 2, 2, 1),
-                    Margin = new CalratecThickness(2, 0),
+                    Padding = new CandideThickness(2, 2, 2, 1),
+                    Margin = new CandideThickness(2, 0),
                 };
 
                 RequirementsGrid.AddChild(widget);
@@ -477,8 +479,8 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
                     GridColumn = index % 2,
                     ResourceAmount = amount,
                     ResourceStorageId = resourceStorage?.Model.Id,
-                    Padding = new CalratecThickness(2, 2, 2, 1),
-                    Margin = new CalratecThickness(2, 0),
+                    Padding = new CandideThickness(2, 2, 2, 1),
+                    Margin = new CandideThickness(2, 0),
                 };
 
                 RequirementsGrid.AddChild(widget);
@@ -512,7 +514,7 @@ public class FurnitureRecipeDetailsUserControl : CalratecPanel
         JobResourceStorageState resourceStorageState,
         JobPlayerInventoryState playerInventoryState)
     {
-        foreach (CalratecUiElement child in RequirementsGrid.ChildrenEnumerable)
+        foreach (CandideUiElement child in RequirementsGrid.ChildrenEnumerable)
         {
             if (child is WorkRecipeItemIngredientDisplay item)
             {

@@ -1,5 +1,6 @@
-using Calratec.CalratecUI.TradingPost.Components;
+using Calratec.CandideUI.TradingPost.Components;
 using Calratec.CalratecUI.TradingPost.DisplayStates;
+using Calratec.CandideUI.TradingPost.DisplayStates;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Helpers;

@@ -1,5 +1,5 @@
 using ObteRa.SimulationModels;
-using Calratec.CalratecUI.TradingPost.Components;
+using Calratec.CandideUI.TradingPost.Components;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.TradeRoutes;
 using System;

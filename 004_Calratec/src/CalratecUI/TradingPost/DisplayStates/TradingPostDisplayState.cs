@@ -2,6 +2,7 @@ using Calratec.GameModels.Models;
 using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
+using Calratec.CandideUI.TradingPost.DisplayStates;
 
 namespace Calratec.CalratecUI.TradingPost.DisplayStates
 {

@@ -1,15 +1,16 @@
 using System;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltip;
-using Calratec.CalratecUI.Windows;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Holder;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
 using Shared.Models.Gods;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar;
 
@@ -17,17 +18,17 @@ namespace Calratec.CalratecUI.WorshipUi.Altar;
 /// A gold holder for one worship unlock; clicking it asks for confirmation and buys the unlock with
 /// worship points.
 /// </summary>
-public class WorshipUnlockHolder : CalratecHolderBase
+public class WorshipUnlockHolder : CandideHolderBase
 {
 	public readonly WorshipUnlock WorshipUnlock;
 
 	private bool _isAcquired;
 
-	private readonly CalratecIcon _icon;
+	private readonly CandideIcon _icon;
 
 	private readonly bool _locked;
 
-	private readonly CalratecPanel _panel;
+	private readonly CandidePanel _panel;
 
 	public WorshipUnlockHolder(WorshipUnlock worshipUnlock, bool locked)
 	{
@@ -46,27 +47,27 @@ public class WorshipUnlockHolder : CalratecHolderBase
 			// its cost, so a cost of 0 always passes the points check.
 			if (WorshipManager.IsWorshipUnlockAvailable(WorshipUnlock) && GameState.WorshipPoints >= WorshipUnlock.WorshipPointCost)
 			{
-				CalratecModalWindow.ShowConfirmationModal(Desktop, StringDefinitions.GetFormatString("Gods_BuyWorshipConfirmation", WorshipUnlock.Name.GetTranslation(), WorshipUnlock.WorshipPointCost.ToString()), delegate
+				CandideModalWindow.ShowConfirmationModal(Desktop, StringDefinitions.GetFormatString("Gods_BuyWorshipConfirmation", WorshipUnlock.Name.GetTranslation(), WorshipUnlock.WorshipPointCost.ToString()), delegate
 				{
 					// The buy can still fail after confirming, because the state may change while
 					// the modal is open.
 					if (!WorshipManager.TryBuyWorshipUnlock(WorshipUnlock))
 					{
-						CalratecModalWindow.ShowErrorModal(Desktop, StringDefinitions.GetString("Gods_BuyWorshipError"));
+						CandideModalWindow.ShowErrorModal(Desktop, StringDefinitions.GetString("Gods_BuyWorshipError"));
 					}
 				});
 			}
 		};
-		GetTooltipContent = () => CalratecTooltipHelper.BuildWorshipUnlockTooltipContent(WorshipUnlock);
-		Padding = new CalratecThickness(2f, 2f, 3f, 3f);
+		GetTooltipContent = () => CandideTooltipHelper.BuildWorshipUnlockTooltipContent(WorshipUnlock);
+		Padding = new CandideThickness(2f, 2f, 3f, 3f);
 		HolderStyle = HolderStyle.Gold;
-		_icon = new CalratecIcon(IconFlag.Right)
+		_icon = new CandideIcon(IconFlag.Right)
 		{
 			Icon = WorshipUnlock.IconId,
 			HorizontalAlignment = HorizontalAlignment.Center,
 			VerticalAlignment = VerticalAlignment.Center
 		};
-		_panel = new CalratecPanel();
+		_panel = new CandidePanel();
 		_panel.AddChild(_icon);
 		SetChild(_panel);
 		UpdateState();
@@ -79,7 +80,7 @@ public class WorshipUnlockHolder : CalratecHolderBase
 		if (!_isAcquired && GameState.AcquiredWorshipUnlocks.Contains(WorshipUnlock.Id))
 		{
 			_isAcquired = true;
-			CalratecIcon element = new CalratecIcon(IconFlag.Left)
+			CandideIcon element = new CandideIcon(IconFlag.Left)
 			{
 				Icon = "ui:yes",
 				IsHud = true,

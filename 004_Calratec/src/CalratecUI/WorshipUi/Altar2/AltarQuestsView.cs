@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.ObjectivesUi;
-using Calratec.CalratecUI.WorshipUi.Altar;
+using Calratec.CandideUI.ObjectivesUi;
+using Calratec.CandideUI.WorshipUi.Altar;
 using Calratec.GameModels;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
@@ -12,6 +13,8 @@ using FontStashSharp.RichText;
 using Shared.Data;
 using Shared.Models.Quests;
 using Shared.Text;
+using Calratec.CandideUI;
+using Calratec.CandideUI.WorshipUi;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar2;
 
@@ -19,34 +22,34 @@ namespace Calratec.CalratecUI.WorshipUi.Altar2;
 /// Altar page that lists active world quests, Minerva's first and then the other gods', with a
 /// description pane for the selected quest.
 /// </summary>
-public class AltarQuestsView : CalratecPanel, IAltarContext
+public class AltarQuestsView : CandidePanel, IAltarContext
 {
-	public SpriteSheet GetBackground => CalratecAltarWindow.AltarLevellingSheet;
+	public SpriteSheet GetBackground => CandideAltarWindow.AltarLevellingSheet;
 
-	private readonly CalratecListView _questListView = new CalratecListView
+	private readonly CandideListView _questListView = new CandideListView
 	{
 		GridColumn = 0,
-		Padding = new CalratecThickness(6f, 6f, 0f, 6f),
+		Padding = new CandideThickness(6f, 6f, 0f, 6f),
 		Width = 250
 	};
 
 	private readonly QuestDescriptionView _descriptionView = new QuestDescriptionView(showInAltar: true)
 	{
 		GridColumn = 2,
-		Padding = new CalratecThickness(6f),
+		Padding = new CandideThickness(6f),
 		HorizontalAlignment = HorizontalAlignment.Stretch,
 		VerticalAlignment = VerticalAlignment.Stretch
 	};
 
 	public AltarQuestsView()
 	{
-		CalratecPanel element = new CalratecPanel
+		CandidePanel element = new CandidePanel
 		{
 			GridRow = 0,
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			VerticalAlignment = VerticalAlignment.Stretch
 		};
-		CalratecGrid calratecGrid = new CalratecGrid
+		CandideGrid calratecGrid = new CandideGrid
 		{
 			ColumnsProportions = 
 			{
@@ -55,13 +58,13 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 				Proportion.Fill
 			},
 			DefaultRowProportion = Proportion.Fill,
-			Top = 166f * CalratecUiSystem.Scale,
+			Top = 166f * CandideUiSystem.Scale,
 			Height = 310,
 			Width = 616
 		};
 		// Only quests still in ActiveWorldQuests can be shown; a missing tag, instance or quest
 		// definition only logs a warning and keeps the old description.
-		_questListView.SelectedChanged += delegate(object _, CalratecUiElement element)
+		_questListView.SelectedChanged += delegate(object _, CandideUiElement element)
 		{
 			string text = element?.Tag;
 			if (text == null)
@@ -87,10 +90,10 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 			}
 		};
 		calratecGrid.AddChild(_questListView);
-		calratecGrid.AddChild(new CalratecVerticalSeparator
+		calratecGrid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 1,
-			Padding = new CalratecThickness(6f, 0f),
+			Padding = new CandideThickness(6f, 0f),
 			VerticalAlignment = VerticalAlignment.Stretch
 		});
 		calratecGrid.AddChild(_descriptionView);
@@ -195,18 +198,18 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 			return;
 		}
 		string selectedQuestId2 = _descriptionView.SelectedQuestId;
-		int scrollbarWidth = CalratecVerticalScrollViewer.ScrollbarWidth;
+		int scrollbarWidth = CandideVerticalScrollViewer.ScrollbarWidth;
 		_questListView.ClearAllItems();
 		Dictionary<string, QuestInstanceModel>.ValueCollection values = GameState.ActiveWorldQuests.Values;
 		// With no active quests the list shows only the empty label and skips both god sections.
 		if (values.Count == 0)
 		{
-			_questListView.AddNonItem(new CalratecTextLabel
+			_questListView.AddNonItem(new CandideTextLabel
 			{
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				TextAlign = TextHorizontalAlignment.Center,
 				StringId = "Ui_Empty",
-				Margin = new CalratecThickness(0f, 0f, scrollbarWidth, 0f)
+				Margin = new CandideThickness(0f, 0f, scrollbarWidth, 0f)
 			});
 			return;
 		}
@@ -214,7 +217,7 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 		_questListView.AddNonItem(new TranslationCenteredTextLayout
 		{
 			StringId = name,
-			Margin = new CalratecThickness(0f, 0f, scrollbarWidth, 4f)
+			Margin = new CandideThickness(0f, 0f, scrollbarWidth, 4f)
 		});
 		int num = 0;
 		foreach (QuestInstanceModel item in values)
@@ -230,7 +233,7 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 				}
 				_questListView.AddItem(new QuestDisplayControl(questOrMissing2, item)
 				{
-					Margin = new CalratecThickness(0f, 0f, scrollbarWidth, 0f)
+					Margin = new CandideThickness(0f, 0f, scrollbarWidth, 0f)
 				}, questOrMissing2.Id == selectedQuestId2);
 			}
 		}
@@ -239,10 +242,10 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 		{
 			_questListView.ClearAllItems();
 		}
-		CalratecTextLabel calratecTextLabel = new CalratecTextLabel
+		CandideTextLabel calratecTextLabel = new CandideTextLabel
 		{
 			StringId = "Gods_Other",
-			Margin = new CalratecThickness(0f, 16f, scrollbarWidth, 4f)
+			Margin = new CandideThickness(0f, 16f, scrollbarWidth, 4f)
 		};
 		_questListView.AddNonItem(calratecTextLabel);
 		int num2 = 0;
@@ -254,7 +257,7 @@ public class AltarQuestsView : CalratecPanel, IAltarContext
 				num2++;
 				_questListView.AddItem(new QuestDisplayControl(questOrMissing3, item2)
 				{
-					Margin = new CalratecThickness(0f, 0f, scrollbarWidth, 0f)
+					Margin = new CandideThickness(0f, 0f, scrollbarWidth, 0f)
 				}, questOrMissing3.Id == selectedQuestId2);
 			}
 		}

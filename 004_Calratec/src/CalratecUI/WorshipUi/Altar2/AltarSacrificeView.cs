@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.JobUiNew.Components;
-using Calratec.CalratecUI.TownOverview.DisplayData;
-using Calratec.CalratecUI.WorshipUi.Altar;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.JobUiNew.Components;
+using Calratec.CandideUI.TownOverview.DisplayData;
+using Calratec.CandideUI.WorshipUi.Altar;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
@@ -17,6 +17,10 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Towns;
 using Shared.Text;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Windows;
+using Calratec.CandideUI.WorshipUi;
+using Calratec.CandideUI.WorshipUi.Altar2;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar2;
 
@@ -24,21 +28,21 @@ namespace Calratec.CalratecUI.WorshipUi.Altar2;
 /// Altar page for sacrificing a citizen of one town; it listens for that town's updates only while
 /// mounted.
 /// </summary>
-public class AltarSacrificeView : CalratecPanel, IAltarContext
+public class AltarSacrificeView : CandidePanel, IAltarContext
 {
-	public SpriteSheet GetBackground => CalratecAltarWindow.AltarLevellingSheet;
+	public SpriteSheet GetBackground => CandideAltarWindow.AltarLevellingSheet;
 
-	private readonly CalratecListView _citizenListView = new CalratecListView
+	private readonly CandideListView _citizenListView = new CandideListView
 	{
 		GridColumn = 0,
 		Width = 150,
-		Padding = new CalratecThickness(6f, 6f, 0f, 6f)
+		Padding = new CandideThickness(6f, 6f, 0f, 6f)
 	};
 
 	private readonly SacrificeCitizenView _descriptionView = new SacrificeCitizenView
 	{
 		GridColumn = 2,
-		Padding = new CalratecThickness(6f),
+		Padding = new CandideThickness(6f),
 		HorizontalAlignment = HorizontalAlignment.Stretch,
 		VerticalAlignment = VerticalAlignment.Stretch
 	};
@@ -64,7 +68,7 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 			// selection does nothing.
 			if ((Desktop != null) && !(citizenId == Guid.Empty) && _displayData.Citizens.TryGetValue(citizenId, out var value))
 			{
-				CalratecModalWindow.ShowConfirmationModal(Desktop, StringDefinitions.GetFormatString("Gods_Sacrifice_Confirm", citizenName), delegate
+				CandideModalWindow.ShowConfirmationModal(Desktop, StringDefinitions.GetFormatString("Gods_Sacrifice_Confirm", citizenName), delegate
 				{
 					if (OfferingsManager.TryDoSacrifice(value, _displayData.TownId))
 					{
@@ -76,13 +80,13 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 				});
 			}
 		};
-		CalratecPanel calratecPanel = new CalratecPanel
+		CandidePanel calratecPanel = new CandidePanel
 		{
 			GridRow = 0,
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			VerticalAlignment = VerticalAlignment.Stretch
 		};
-		CalratecGrid calratecGrid = new CalratecGrid
+		CandideGrid calratecGrid = new CandideGrid
 		{
 			ColumnsProportions = 
 			{
@@ -93,11 +97,11 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 				Proportion.Auto
 			},
 			DefaultRowProportion = Proportion.Fill,
-			Top = 166f * CalratecUiSystem.Scale,
+			Top = 166f * CandideUiSystem.Scale,
 			Height = 310,
 			Width = 616
 		};
-		_citizenListView.SelectedChanged += delegate(object _, CalratecUiElement element)
+		_citizenListView.SelectedChanged += delegate(object _, CandideUiElement element)
 		{
 			string text = element?.Tag;
 			Guid result;
@@ -115,16 +119,16 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 			}
 		};
 		calratecGrid.AddChild(_citizenListView);
-		calratecGrid.AddChild(new CalratecVerticalSeparator
+		calratecGrid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 1,
-			Padding = new CalratecThickness(0f, 0f, 6f, 0f)
+			Padding = new CandideThickness(0f, 0f, 6f, 0f)
 		});
 		calratecGrid.AddChild(_descriptionView);
-		calratecGrid.AddChild(new CalratecVerticalSeparator
+		calratecGrid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 3,
-			Padding = new CalratecThickness(6f, 0f, 6f, 0f),
+			Padding = new CandideThickness(6f, 0f, 6f, 0f),
 			VerticalAlignment = VerticalAlignment.Stretch
 		});
 		calratecGrid.AddChild(_worshipChangeDisplay);
@@ -211,15 +215,15 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 		}
 		_displayData = displayData;
 		_citizenListView.ClearAllItems();
-		CalratecRecipeListItem calratecRecipeListItem = null;
+		CandideRecipeListItem calratecRecipeListItem = null;
 		foreach (var (key, citizenTownOverviewData) in _displayData.Citizens)
 		{
-			CalratecRecipeListItem calratecRecipeListItem2 = new CalratecRecipeListItem("ui:citizen", IconFlag.Left)
+			CandideRecipeListItem calratecRecipeListItem2 = new CandideRecipeListItem("ui:citizen", IconFlag.Left)
 			{
 				Text = citizenTownOverviewData.Name.GetTranslation(),
 				Tag = key.ToString(),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
-				Margin = new CalratecThickness(0f, 0f, 9f, 0f)
+				Margin = new CandideThickness(0f, 0f, 9f, 0f)
 			};
 			_citizenListView.AddItem(calratecRecipeListItem2);
 			// The earlier selection is restored after the rebuild if that citizen is still in the
@@ -231,10 +235,10 @@ public class AltarSacrificeView : CalratecPanel, IAltarContext
 		}
 		if (_displayData.TotalCitizens == 0)
 		{
-			_citizenListView.AddNonItem(new CalratecTextLabel
+			_citizenListView.AddNonItem(new CandideTextLabel
 			{
 				StringId = "Town_Overview_NoCitizens",
-				Margin = new CalratecThickness(0f, 12f, 0f, 0f),
+				Margin = new CandideThickness(0f, 12f, 0f, 0f),
 				Wrap = true,
 				VerticalAlignment = VerticalAlignment.Center,
 				HorizontalAlignment = HorizontalAlignment.Center,

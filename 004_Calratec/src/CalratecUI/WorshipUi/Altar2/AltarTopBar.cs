@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.WorshipUi.Altar;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -14,6 +15,7 @@ using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Models.Gods;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar2;
 
@@ -21,7 +23,7 @@ namespace Calratec.CalratecUI.WorshipUi.Altar2;
 /// Top bar of the altar: worship point counter, the worship title and one toggle button per god,
 /// including departed gods.
 /// </summary>
-public class AltarTopBar : CalratecPanel
+public class AltarTopBar : CandidePanel
 {
 	public readonly HolderIconLabel WorshipPointsIconLabel;
 
@@ -33,19 +35,19 @@ public class AltarTopBar : CalratecPanel
 	{
 		ButtonPanel = new CalratecHorizontalStackPanel
 		{
-			Left = 220f * CalratecUiSystem.Scale
+			Left = 220f * CandideUiSystem.Scale
 		};
 		WorshipPointsIconLabel = new HolderIconLabel(IconFlag.Left, TextHorizontalAlignment.Right)
 		{
 			Text = GameState.WorshipPoints.ToString(),
-			Left = 140f * CalratecUiSystem.Scale,
+			Left = 140f * CandideUiSystem.Scale,
 			VerticalAlignment = VerticalAlignment.Center,
-			Padding = new CalratecThickness(2f, 2f, 2f, 1f),
+			Padding = new CandideThickness(2f, 2f, 2f, 1f),
 			Width = 50,
 			Icon = "worship_point",
-			GetTooltipContent = () => new CalratecUiElement[1]
+			GetTooltipContent = () => new CandideUiElement[1]
 			{
-				new CalratecTextLabel
+				new CandideTextLabel
 				{
 					StringId = "Gods_AvailableWorshipPoints",
 					Wrap = true
@@ -60,8 +62,8 @@ public class AltarTopBar : CalratecPanel
 			{
 				Level = godProgression.Level,
 				Progress = ((godProgression.Level < 20) ? (godProgression.CurrentExperience / godProgression.ExperienceRequiredToLevelUp(godProgression.Level)) : 1f),
-				Margin = new CalratecThickness(4f, 1f),
-				Padding = new CalratecThickness(1f, 1f, 1f, 3f),
+				Margin = new CandideThickness(4f, 1f),
+				Padding = new CandideThickness(1f, 1f, 1f, 3f),
 				LockWhenToggledOn = true,
 				IsGodUnlocked = ((godProgression.GodId == "minerva") ? GameState.UnlockedRewards.Contains("reward:minerva:tier:1") : (godProgression.Level > 0))
 			};
@@ -73,9 +75,9 @@ public class AltarTopBar : CalratecPanel
 				}
 				// Untoggling every button first keeps exactly one god selected; all children of
 				// ButtonPanel must be toggle buttons.
-				foreach (CalratecUiElement children in ButtonPanel.ChildrenEnumerable)
+				foreach (CandideUiElement children in ButtonPanel.ChildrenEnumerable)
 				{
-					((CalratecToggleButton)children).IsToggled = false;
+					((CandideToggleButton)children).IsToggled = false;
 				}
 				view.IsToggled = true;
 				this.GodChanged?.Invoke(view, god);
@@ -86,18 +88,18 @@ public class AltarTopBar : CalratecPanel
 				// object holds when opened.
 				if (godProgression.Level >= 20)
 				{
-					CalratecUiElement[] obj = new CalratecUiElement[1]
+					CandideUiElement[] obj = new CandideUiElement[1]
 					{
-						new CalratecTextLabel
+						new CandideTextLabel
 						{
 							Text = StringDefinitions.GetString("Constructions_MaxPerTownReached")
 						}
 					};
-					return new List<CalratecUiElement>(obj);
+					return new List<CandideUiElement>(obj);
 				}
-				return new List<CalratecUiElement>(new CalratecUiElement[1]
+				return new List<CandideUiElement>(new CandideUiElement[1]
 				{
-					new CalratecTextLabel
+					new CandideTextLabel
 					{
 						Text = StringDefinitions.GetFormatString("Citizens_XP", MathF.Floor(godProgression.CurrentExperience).ToString(CultureInfo.CurrentCulture), MathF.Ceiling(godProgression.ExperienceRequiredToLevelUp(godProgression.Level)).ToString(CultureInfo.CurrentCulture))
 					}
@@ -113,11 +115,11 @@ public class AltarTopBar : CalratecPanel
 		AddChild(new TranslationCenteredTextLayout(new Point(130, 50))
 		{
 			Text = StringDefinitions.GetString("Gods_Worship").ToUpper(CultureInfo.CurrentCulture),
-			TextStyle = CalratecTextStyle.Title,
+			TextStyle = CandideTextStyle.Title,
 			TextColor = Color.Black,
 			ShadowColor = Color.Transparent,
 			TextAlign = TextHorizontalAlignment.Center,
-			Margin = new CalratecThickness(0f, 2f, 0f, 0f)
+			Margin = new CandideThickness(0f, 2f, 0f, 0f)
 		});
 	}
 
@@ -155,9 +157,9 @@ public class AltarTopBar : CalratecPanel
 
 	public void ResetSelection()
 	{
-		foreach (CalratecUiElement children in ButtonPanel.ChildrenEnumerable)
+		foreach (CandideUiElement children in ButtonPanel.ChildrenEnumerable)
 		{
-			((CalratecToggleButton)children).IsToggled = false;
+			((CandideToggleButton)children).IsToggled = false;
 		}
 	}
 }

@@ -1,24 +1,26 @@
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Overworld.Overlay;
 using DorleZa.Shared.Graphics;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Shared.Models.Gods;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar2;
 
 /// <summary>
 /// Toggle button for one god; gods with NoUnlocks show only the icon and are always enabled.
 /// </summary>
-public class GodProgressView : CalratecToggleButton
+public class GodProgressView : CandideToggleButton
 {
-	private readonly CalratecVerticalProgressBar _progressBar;
+	private readonly CandideVerticalProgressBar _progressBar;
 
-	private readonly CalratecTextLabel _textLabel;
+	private readonly CandideTextLabel _textLabel;
 
-	private readonly CalratecIcon _icon;
+	private readonly CandideIcon _icon;
 
 	private readonly bool _noUnlocks;
 
@@ -69,12 +71,12 @@ public class GodProgressView : CalratecToggleButton
 		_noUnlocks = godData.NoUnlocks;
 		// Until IsGodUnlocked is set, a god with unlocks starts disabled with a greyed icon.
 		base.Enabled = _noUnlocks;
-		_icon = new CalratecIcon(_noUnlocks ? IconFlag.IsHoverable : (IconFlag.Disabled | IconFlag.IsHoverable))
+		_icon = new CandideIcon(_noUnlocks ? IconFlag.IsHoverable : (IconFlag.Disabled | IconFlag.IsHoverable))
 		{
 			Icon = godData.IconId,
 			Scale = new Vector2(0.5f)
 		};
-		CalratecGrid calratecGrid = new CalratecGrid
+		CandideGrid calratecGrid = new CandideGrid
 		{
 			RowsProportions = 
 			{
@@ -83,17 +85,17 @@ public class GodProgressView : CalratecToggleButton
 			},
 			VerticalAlignment = VerticalAlignment.Stretch
 		};
-		_progressBar = new CalratecVerticalProgressBar
+		_progressBar = new CandideVerticalProgressBar
 		{
 			VerticalAlignment = VerticalAlignment.Stretch,
 			Progress = 0.05f,
 			GridRow = 1,
 			Width = 17
 		};
-		_textLabel = new CalratecTextLabel
+		_textLabel = new CandideTextLabel
 		{
 			Text = "",
-			TextStyle = CalratecTextStyle.ItemStackText,
+			TextStyle = CandideTextStyle.ItemStackText,
 			HorizontalAlignment = HorizontalAlignment.Center,
 			TextAlign = TextHorizontalAlignment.Center,
 			VerticalAlignment = VerticalAlignment.Center

@@ -1,4 +1,5 @@
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
@@ -9,7 +10,7 @@ namespace Calratec.CandideUI.Components.Buttons;
 /// List entry that acts as one option of a radio group: turning it on turns off its sibling radio
 /// items.
 /// </summary>
-public class CandideRadioListItem : CandideListBase, ITooltipContent
+public class CandideRadioListItem : CalratecListBase, ITooltipContent
 {
     private readonly TranslationCenteredIconLabel _iconLabel;
     protected readonly CandidePanel MainPanel;
@@ -42,7 +43,7 @@ public class CandideRadioListItem : CandideListBase, ITooltipContent
         set => _extraIcon.Icon = value;
     }
 
-    private readonly CandideHorizontalStackPanel _iconStatusPanel = new CandideHorizontalStackPanel()
+    private readonly CalratecHorizontalStackPanel _iconStatusPanel = new CalratecHorizontalStackPanel()
     {
         HorizontalAlignment = HorizontalAlignment.Right,
         VerticalAlignment = VerticalAlignment.Top,

@@ -1,6 +1,7 @@
 namespace Calratec.CandideUI.Components.Dialogue;
 
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using DorleZa.Shared.Graphics;
 using Calratec.Graphics;
 using Microsoft.Xna.Framework;
@@ -19,7 +20,7 @@ public class CandideAltarDialogueComponent : CandidePanel
 	private readonly CandidePanel _actorPanel;
 	private readonly TranslationCenteredTextLayout _nameTextLabel;
 
-	private readonly CandideHorizontalStackPanel _panel;
+	private readonly CalratecHorizontalStackPanel _panel;
 
 	private readonly CandideImage _bgImage = new()
 	{
@@ -29,7 +30,7 @@ public class CandideAltarDialogueComponent : CandidePanel
 
 	public CandideAltarDialogueComponent(int? setTextBoxHeight = null)
 	{
-		_panel = new CandideHorizontalStackPanel{VerticalAlignment = VerticalAlignment.Stretch, DefaultRowProportion = Proportion.Fill};
+		_panel = new CalratecHorizontalStackPanel{VerticalAlignment = VerticalAlignment.Stretch, DefaultRowProportion = Proportion.Fill};
 
 		_actorPanel = new CandidePanel
 		{

@@ -9,6 +9,7 @@ using Calratec.Input;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Calratec.CalratecUI.Exceptions;
 
 /// <summary>
 /// Drives a YarnSpinner dialogue runner: shows its text, forwards actor changes as events and
@@ -100,7 +101,7 @@ public class CandideDialogueComponent : CandidePanel
 				_scrollViewer.Padding = new CandideThickness(0, 0, 0, 0);
 
 				// Frame -1 is the "no actor" marker, so a negative frame is refused here.
-				if (_currentActor.Frame < 0) throw new CandideUiException("Frame on current actor is not a positive integer");
+				if (_currentActor.Frame < 0) throw new CalratecUiException("Frame on current actor is not a positive integer");
 				_currentActorFrame = _currentActor.Frame;
 				_currentActorSheet = _currentActor.SpriteSheetPath;
 				ShowActorImage?.Invoke(this, new ActorImageArgs

@@ -1,11 +1,12 @@
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 
 namespace Calratec.CandideUI.Components.Displays;
 
 /// <summary>
 /// A stretched list row that wraps a single panel and stays locked once toggled on.
 /// </summary>
-public class CandideListItem : CandideListBase
+public class CandideListItem : CalratecListBase
 {
     public readonly CandidePanel MainPanel;
 

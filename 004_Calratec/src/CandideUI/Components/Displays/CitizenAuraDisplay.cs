@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.Graphics;
 using DorleZa.Shared.Graphics;
 using Shared.Data;

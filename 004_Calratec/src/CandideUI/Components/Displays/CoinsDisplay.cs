@@ -1,4 +1,5 @@
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Helpers;
@@ -8,7 +9,7 @@ namespace Calratec.CandideUI.Components.Displays;
 /// <summary>
 /// Shows money split across four coin denominations, each shown only when it has a value.
 /// </summary>
-public class CoinsDisplay : CandideHorizontalStackPanel
+public class CoinsDisplay : CalratecHorizontalStackPanel
 {
     private readonly CoinDisplay _coin1Display;
     private readonly CoinDisplay _coin2Display;

@@ -1,12 +1,12 @@
 using Calratec.CandideUI.Components.Holder;
-using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 
 namespace Calratec.CandideUI.Components.Displays;
 
 /// <summary>
 /// Same layout as CoinsDisplay but built from CoinSlot holders, which are exposed publicly.
 /// </summary>
-public class CoinsHolderDisplay : CandideHorizontalStackPanel
+public class CoinsHolderDisplay : CalratecHorizontalStackPanel
 {
     public readonly CoinSlot Coin1Holder;
     public readonly CoinSlot Coin2Holder;

@@ -1,4 +1,3 @@
-using Candide.Shared.Models.Stats;
 
 namespace Calratec.CandideUI.Components.Displays;
 

@@ -1,4 +1,4 @@
-using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.Input;
 using Shared.Text;
 
@@ -7,7 +7,7 @@ namespace Calratec.CandideUI.Components.Displays;
 /// <summary>
 /// A translated label followed by its key sprite, both centred vertically.
 /// </summary>
-public class KeybindLabelDisplay : CandideHorizontalStackPanel
+public class KeybindLabelDisplay : CalratecHorizontalStackPanel
 {
     public KeybindLabelDisplay(SuperKeybind keybind, StringId text)
     {

@@ -1,6 +1,6 @@
 using System.Text;
 using DorleZa.Shared.Graphics;
-using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
@@ -13,7 +13,7 @@ namespace Calratec.CandideUI.Components.Displays;
 /// Shows several stats as one comma-joined value next to the icon and name of a single display
 /// stat.
 /// </summary>
-public class PlayerStatGridCombinedDisplay : CandideHorizontalStackPanel, ITooltipContent, IPlayerStatGridDisplay
+public class PlayerStatGridCombinedDisplay : CalratecHorizontalStackPanel, ITooltipContent, IPlayerStatGridDisplay
 {
     private readonly CandideTextLabel _label;
     private readonly string[] _statIds;
@@ -112,7 +112,7 @@ public class PlayerStatGridCombinedDisplay : CandideHorizontalStackPanel, IToolt
 /// <summary>
 /// Shows one stat as a right-aligned value, an optional icon and a translated name.
 /// </summary>
-public class PlayerStatGridDisplay : CandideHorizontalStackPanel, ITooltipContent, IPlayerStatGridDisplay
+public class PlayerStatGridDisplay : CalratecHorizontalStackPanel, ITooltipContent, IPlayerStatGridDisplay
 {
     private readonly StatDescription _info;
     private readonly CandideTextLabel _label;

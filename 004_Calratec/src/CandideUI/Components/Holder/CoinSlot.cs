@@ -12,6 +12,7 @@ using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.Tasks;
 using Calratec.Input;
 using Calratec.UI;
+using Calratec.CalratecUI.Components.Holder;
 
 namespace Calratec.CandideUI.Components.Holder;
 
@@ -110,7 +111,7 @@ public class CoinSlot : CandideHolderBase
         // cannot be dragged out of them.
         if (Inventory?.Model.IsLootOnly ?? true) return null;
         if (ValueForCoin == 0) return null;
-        return new MoneyCandideDraggableHolderContent(this, Inventory, ValueForCoin, CoinType);
+        return new MoneyCalratecDraggableHolderContent(this, Inventory, ValueForCoin, CoinType);
     }
 
     protected override bool OnSpecialAction()

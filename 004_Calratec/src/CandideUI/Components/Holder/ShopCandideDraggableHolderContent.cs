@@ -7,6 +7,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
 using Shared.Models.Items;
+using Calratec.CalratecUI.Components.Holder;
 
 namespace Calratec.CandideUI.Components.Holder;
 
@@ -65,7 +66,7 @@ public class ShopCandideDraggableHolderContent : ICandideDraggableHolderContent
                         // index come from the slot it was dropped on.
                         return ShopManager.TryBuyItem(_jobId, _storeId, Item.Id, candideInventorySlot.Inventory.Model.Id, candideInventorySlot.SlotIndex, Amount);
                     case CandideHolderType.Undefined:
-                        throw new IxbelioDevelopmentException($"{nameof(ItemCandideDraggableHolderContent)} should never be able to have a parent with Undefined type.");
+                        throw new IxbelioDevelopmentException($"{nameof(ItemCalratecDraggableHolderContent)} should never be able to have a parent with Undefined type.");
                     default:
                         throw new NotImplementedException("Implement more xD");
                 }

@@ -1,4 +1,5 @@
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
 using ObteRa;
@@ -15,7 +16,7 @@ namespace Calratec.CandideUI.JobUiNew.Components;
 /// List row for one recipe: an icon with a translated label, plus a small extra icon pinned to the
 /// top right for status.
 /// </summary>
-public class CandideRecipeListItem : CandideListBase
+public class CandideRecipeListItem : CalratecListBase
 {
     private readonly TranslationCenteredIconLabel _iconLabel;
     public readonly CandidePanel MainPanel;
@@ -52,7 +53,7 @@ public class CandideRecipeListItem : CandideListBase
         get => _extraIcon.Icon;
         set => _extraIcon.Icon = value;
     }
-    private readonly CandideHorizontalStackPanel _iconStatusPanel = new(){HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Top, Top = -1};
+    private readonly CalratecHorizontalStackPanel _iconStatusPanel = new(){HorizontalAlignment = HorizontalAlignment.Right, VerticalAlignment = VerticalAlignment.Top, Top = -1};
     protected readonly CandideIcon _extraIcon = new(IconFlag.Size24AndLower);
 
     /// <summary>

@@ -1,4 +1,4 @@
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.GameModels.Models.Jobs;
 using ObteRa.Models;
 using System;

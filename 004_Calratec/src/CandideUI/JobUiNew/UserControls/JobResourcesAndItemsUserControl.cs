@@ -10,6 +10,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Text;
 using static Calratec.CandideUI.JobUiNew.UserControls.SubControls.JobInventoryStorageControl;
+using Calratec.CalratecUI.JobUiNew;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls;
 

@@ -1,7 +1,7 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Helpers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.JobUiNew.UserControls.SubControls;
@@ -25,6 +25,7 @@ using Shared.JobStorages.Common.Models;
 using Shared.JobStorages.WorkOrders;
 using Shared.Text;
 using StringExtensions = Shared.Text.StringExtensions;
+using Calratec.CalratecUI.JobUiNew.UserControls;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls;
 
@@ -172,7 +173,7 @@ public class MiddleFurnitureUserControl : CandidePanel
     {
         CandideUiElement? focusable = RecipeDetails.GetFocusable();
         // Returning false lets the spinner handle the close press itself.
-        if (focusable is CandideIntSpinner { HasFocus: true })
+        if (focusable is CalratecIntSpinner { HasFocus: true })
         {
             return false;
         }

@@ -4,7 +4,7 @@ using System.Linq;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.JobUiNew.UserControls.SubControls;

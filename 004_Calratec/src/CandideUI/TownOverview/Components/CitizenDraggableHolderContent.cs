@@ -12,11 +12,6 @@ using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.Database;
-using CandideUI.TownOverview.Components;
-using Ubiquity;
-using Ubiquity.Models.Companies;
-using Ubiquity.Models.Interfaces;
-using Ubiquity.Models.Traits;
 
 namespace Calratec.CandideUI.TownOverview.Components;
 

@@ -8,8 +8,6 @@ using Calratec.GameModels.Models.Citizens;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using ObteRa.Database;
-using CandideUI.Components;
-using CandideUI.TownOverview.Components;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Data.DataModels;

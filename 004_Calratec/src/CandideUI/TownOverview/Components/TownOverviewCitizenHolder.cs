@@ -16,18 +16,11 @@ using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using ObteRa.Database;
 using ObteRa.MessageModels.Towns;
-using CandideUI.Components;
-using CandideUI.TownOverview.Components;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Data.DataModels;
 using Shared.Models.Construction;
 using Shared.Text;
-using Ubiquity;
-using Ubiquity.Extensions;
-using Ubiquity.Models.Companies;
-using Ubiquity.Models.Interfaces;
-using Ubiquity.Models.Traits;
 
 namespace Calratec.CandideUI.TownOverview.Components;
 

@@ -14,11 +14,7 @@ using Calratec.Toolkit;
 using Calratec.World;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using CandideUI.TownOverview.Components;
 using Microsoft.Xna.Framework;
-using Ubiquity;
-using Ubiquity.Behaviours.Navigation;
-using Ubiquity.Models.Companies;
 
 namespace Calratec.CandideUI.TownOverview.Components;
 

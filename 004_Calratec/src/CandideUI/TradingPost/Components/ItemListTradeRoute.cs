@@ -1,6 +1,7 @@
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.Multiplayer.Components;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
@@ -23,6 +24,7 @@ using Calratec.Input;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI;
+using Calratec.CalratecUI.TradingPost;
 
 namespace Calratec.CandideUI.TradingPost.Components
 {
@@ -121,9 +123,9 @@ namespace Calratec.CandideUI.TradingPost.Components
     }
 
 
-    public class ItemResourceAmountInput : CandideHorizontalStackPanel
+    public class ItemResourceAmountInput : CalratecHorizontalStackPanel
     {
-        public readonly CandideIntSpinner Spinner;
+        public readonly CalratecIntSpinner Spinner;
 
         public ItemResourceAmountInput(ItemTradeRouteUserAmount amount, Action<string> onRemove)
         {
@@ -134,7 +136,7 @@ namespace Calratec.CandideUI.TradingPost.Components
             var icon = new CandideIcon();
             // The amount is held between 1 and 99; zero is never stored, as removal goes through
             // the remove button instead.
-            Spinner = new CandideIntSpinner
+            Spinner = new CalratecIntSpinner
             {
                 Min = 1, 
                 Max = 99, 

@@ -2,6 +2,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
@@ -35,7 +36,7 @@ namespace Calratec.CandideUI.TradingPost.Components
         private readonly List<ItemTradeRouteAmount> _itemTradeRouteAmounts;
         public readonly CandideTextInputBox SearchTextInput;
         public readonly ItemSearchControlHolderGridScrollView Grid = new ItemSearchControlHolderGridScrollView();
-        private CandideHorizontalStackPanel _craftBtnPanel;
+        private CalratecHorizontalStackPanel _craftBtnPanel;
         private CandideIconLabel _recipeName;
         private float _searchTimer = 0;
         private string? _lastSearch;
@@ -88,7 +89,7 @@ namespace Calratec.CandideUI.TradingPost.Components
             };
 
             panel.AddChild(_recipeName);
-            _craftBtnPanel = new CandideHorizontalStackPanel
+            _craftBtnPanel = new CalratecHorizontalStackPanel
             {
                 Visible = true,
                 GridRow = 4,

@@ -11,10 +11,12 @@ using ObteRa.ServerManagers;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Pin;
 using Calratec.CandideUI.TradingPost.DisplayStates;
-using Calratec.CandideUI.TradingPost.Contexts;
+using Calratec.CalratecUI.TradingPost.DisplayStates;
+using Calratec.CalratecUI.TradingPost.Contexts;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models.Citizens;
 using Calratec.GameModels.Services;
@@ -27,6 +29,7 @@ using Shared.Models.Political;
 using Shared.Models.TradeRoutes;
 using Shared.Text;
 using FontStashSharp.RichText;
+using Calratec.CalratecUI.TradingPost;
 
 namespace Calratec.CandideUI.TradingPost.Components
 {
@@ -348,7 +351,7 @@ namespace Calratec.CandideUI.TradingPost.Components
         {
             if(Desktop == null)
                 return;
-            if (Parent?.Parent?.Parent is CandideExtendedWindow window)
+            if (Parent?.Parent?.Parent is CalratecExtendedWindow window)
                 window.ExitButton.OnClickAction?.Invoke();
             else
                 throw new IxbelioDevelopmentException("Unexpected in TradeRouteModal");

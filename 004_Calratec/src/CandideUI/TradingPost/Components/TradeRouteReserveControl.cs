@@ -1,7 +1,8 @@
 using DorleZa.Shared;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Input;
 using Shared.Models.Items;
 using Shared.Text;
 using FontStashSharp.RichText;
@@ -14,8 +15,8 @@ namespace Calratec.CandideUI.TradingPost.Components
     /// </summary>
     public class TradeRouteReserveControl : CandidePanel
     {
-        public readonly CandideIntSpinner SourceReserveSpinner;
-        public readonly CandideIntSpinner DestinationReserveSpinner;
+        public readonly CalratecIntSpinner SourceReserveSpinner;
+        public readonly CalratecIntSpinner DestinationReserveSpinner;
 
         public TradeRouteReserveControl()
         {
@@ -28,7 +29,7 @@ namespace Calratec.CandideUI.TradingPost.Components
                 HorizontalAlignment = HorizontalAlignment.Stretch
             };
             
-            var sourcePanel = new CandideHorizontalStackPanel()
+            var sourcePanel = new CalratecHorizontalStackPanel()
             {
                 GridColumn = 0,
                 VerticalAlignment = VerticalAlignment.Center,
@@ -46,13 +47,13 @@ namespace Calratec.CandideUI.TradingPost.Components
 
             // A minimum of 0 allows no reserve. That value also empties the matching reserve
             // summary, because UpdateData returns early when units is 0.
-            SourceReserveSpinner = new CandideIntSpinner
+            SourceReserveSpinner = new CalratecIntSpinner
                 { Min = 0, Max = 999, AllowPlayerInput = true };
             
             sourcePanel.AddChild(SourceReserveSpinner);
 
             
-            var destinationPanel = new CandideHorizontalStackPanel()
+            var destinationPanel = new CalratecHorizontalStackPanel()
             {
                 GridColumn = 1,
                 VerticalAlignment = VerticalAlignment.Center,
@@ -68,7 +69,7 @@ namespace Calratec.CandideUI.TradingPost.Components
                 HorizontalAlignment = HorizontalAlignment.Center
             });
 
-            DestinationReserveSpinner = new CandideIntSpinner
+            DestinationReserveSpinner = new CalratecIntSpinner
                 { Min = 0, Max = 999, AllowPlayerInput = true };
             
             destinationPanel.AddChild(DestinationReserveSpinner);

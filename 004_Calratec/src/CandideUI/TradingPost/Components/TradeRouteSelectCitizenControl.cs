@@ -4,13 +4,14 @@ using DorleZa.Shared.Helpers;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.TradingPost.Contexts;
+using Calratec.CalratecUI.TradingPost.Contexts;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Constructions;
 using ObteRa.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Text;
 using FontStashSharp.RichText;
+using Calratec.CalratecUI.TradingPost;
 
 namespace Calratec.CandideUI.TradingPost.Components
 {

@@ -1,7 +1,9 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Containers;
+using Calratec.CalratecUI.Input;
 using Shared.Text;
+using Calratec.CandideUI.Components.Displays;
 
 namespace Calratec.CandideUI.TradingPost.Components;
 
@@ -10,11 +12,11 @@ namespace Calratec.CandideUI.TradingPost.Components;
 /// </summary>
 public class TradeRouteUnitsControl : CandidePanel
 {
-    public readonly CandideIntSpinner Spinner;
+    public readonly CalratecIntSpinner Spinner;
 
     public TradeRouteUnitsControl()
     {
-        var horizontalStackPanel = new CandideHorizontalStackPanel();
+        var horizontalStackPanel = new CalratecHorizontalStackPanel();
         horizontalStackPanel.AddChild(new CandideTextLabel
         {
             StringId = (StringId)"TradingPost_HowManyUnitsToTrade",
@@ -22,7 +24,7 @@ public class TradeRouteUnitsControl : CandidePanel
             VerticalAlignment = VerticalAlignment.Center,
         });
         // The range is 1 to 9, so a unit count of zero can never be chosen here.
-        Spinner = new CandideIntSpinner
+        Spinner = new CalratecIntSpinner
         {
             Min = 1,
             Max = 9,

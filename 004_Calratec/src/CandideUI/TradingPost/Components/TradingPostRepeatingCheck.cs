@@ -1,6 +1,7 @@
 using System;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Shared.Text;
 
 namespace Calratec.CandideUI.TradingPost.Components;
@@ -10,14 +11,14 @@ namespace Calratec.CandideUI.TradingPost.Components;
 /// </summary>
 public class TradingPostRepeatingCheck : CandidePanel
 {
-    private readonly CandideCheckboxLabel _checkBox;
+    private readonly CalratecCheckboxLabel _checkBox;
 
     public bool IsChecked => _checkBox.Checkbox.IsToggledOn;
 
     public TradingPostRepeatingCheck(Action<bool> onToggled)
     {
         HorizontalAlignment = HorizontalAlignment.Stretch;
-        _checkBox = new CandideCheckboxLabel(CheckboxType.Medium)
+        _checkBox = new CalratecCheckboxLabel(CheckboxType.Medium)
         {
             Text = StringDefinitions.GetString("Buildings_Repeating"),
             HorizontalAlignment = HorizontalAlignment.Center,

@@ -1,6 +1,5 @@
 using System;
 using Calratec.CandideUI.Camera;
-using Candide.Components.Rendering;
 using Calratec.Database;
 using Calratec.Graphics;
 using DorleZa.Shared.Graphics;
@@ -8,6 +7,8 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Input;
 using ObteRa.SimulationModels;
 using Microsoft.Xna.Framework;
+using Calratec.CalratecUI;
+using Calratec.CalratecUI.TradingPost;
 
 namespace Calratec.CandideUI.TradingPost.Components;
 

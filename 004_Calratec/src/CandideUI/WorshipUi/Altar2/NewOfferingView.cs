@@ -28,6 +28,7 @@ using Shared.Data;
 using Shared.Models.Gods;
 using Shared.Models.Items;
 using Shared.Text;
+using Calratec.CandideUI.Components.Holder;
 
 namespace Calratec.CandideUI.WorshipUi.Altar2;
 

@@ -2,6 +2,7 @@ namespace Calratec.MainMenu.Ui.Components;
 
 using System;
 using Calratec.CandideUI;
+using Calratec.CalratecUI;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;

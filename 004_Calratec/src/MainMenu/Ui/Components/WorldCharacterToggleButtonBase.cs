@@ -2,12 +2,13 @@ namespace Calratec.MainMenu.Ui.Components;
 
 using Calratec.CandideUI;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 
 /// <summary>
 /// Toggle list item with four columns. Subclasses fill StackPanel0 to StackPanel3, where the first
 /// column sizes to its content and the last is right-aligned.
 /// </summary>
-public class WorldCharacterToggleButtonBase : CandideListBase
+public class WorldCharacterToggleButtonBase : CalratecListBase
 {
     protected readonly CandideVerticalStackPanel StackPanel0 = new CandideVerticalStackPanel
     {

@@ -9,7 +9,6 @@ using ObteRa;
 using ObteRa.Server.Save;
 using Microsoft.Xna.Framework;
 using System.IO;
-using Candide.Save;
 
 namespace Calratec.MainMenu.Ui.Components
 {

@@ -5,13 +5,14 @@ using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.GameModels.Managers;
 using Calratec.MainMenu.Ui.Components;
-using Candide.Save;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Helpers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.Tooltip;
 using Calratec.CandideUI.Windows;
 using System.Linq;
@@ -68,7 +69,7 @@ public class CreateCharacterWindow : AbstractStepsWindow
     private readonly PlayerAppearanceData _data;
 
     private readonly CandideTextInputBox _characterNameInput;
-    private readonly CandideCheckboxLabel _softcoreCheckbox;
+    private readonly CalratecCheckboxLabel _softcoreCheckbox;
     private readonly CandideIconLabelButton _saveBtn;
 
     private readonly AnimationStateMachine _animationStateMachine;
@@ -80,7 +81,7 @@ public class CreateCharacterWindow : AbstractStepsWindow
         StepsTitle = StringDefinitions.GetString("CreateCharacter_Title");
 
         // Content
-        CandideHorizontalStackPanel contentHorizStackPanel = new();
+        CalratecHorizontalStackPanel contentHorizStackPanel = new();
         CandideVerticalStackPanel htmlPanel = new()
         {
             Width = 180,
@@ -195,7 +196,7 @@ public class CreateCharacterWindow : AbstractStepsWindow
 
         // Character name entry
 
-        CandideHorizontalStackPanel nameStackPanel = new()
+        CalratecHorizontalStackPanel nameStackPanel = new()
         {
             Margin = new CandideThickness(0, 16, 0, 16),
             HorizontalAlignment = HorizontalAlignment.Center
@@ -274,7 +275,7 @@ public class CreateCharacterWindow : AbstractStepsWindow
 
         _contentPanel.AddChild(nameStackPanel);
 
-        _softcoreCheckbox = new CandideCheckboxLabel(CheckboxType.Medium)
+        _softcoreCheckbox = new CalratecCheckboxLabel(CheckboxType.Medium)
         {
             Text = StringDefinitions.GetString("CreateCharacter_Softcore"),
             HorizontalAlignment = HorizontalAlignment.Center,

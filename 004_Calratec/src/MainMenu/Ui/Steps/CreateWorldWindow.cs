@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Calratec.CalratecUI;
-using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Input;
+using Calratec.CandideUI.Input;
 using Calratec.GameModels.Helpers;
 using Calratec.Graphics;
 using Calratec.Input;
@@ -40,56 +41,56 @@ public class CreateWorldWindow : AbstractStepsWindow {
     /// </summary>
     private bool _isGeneratingWorld;
 
-    private readonly CalratecTextInputBox _worldNameInput;
-    private readonly CalratecValueSpinner<GameDescription.WorldSize> _worldSizeSpinner;
-    private readonly CalratecTextInputBox _seedInput;
+    private readonly CandideTextInputBox _worldNameInput;
+    private readonly CandideValueSpinner<GameDescription.WorldSize> _worldSizeSpinner;
+    private readonly CandideTextInputBox _seedInput;
     private readonly CalratecCheckboxLabel _skipWorldGenCheckbox;
     private readonly CalratecCheckboxLabel _singleBiomeGenCheckbox;
-    private readonly CalratecValueSpinner<string> _singleBiomeSelect;
+    private readonly CandideValueSpinner<string> _singleBiomeSelect;
     private readonly CalratecCheckboxLabel _proceduralEntityGenCheckbox;
-    private readonly CalratecHorizontalProgressBar _progressBar = new() {
+    private readonly CandideHorizontalProgressBar _progressBar = new() {
         Width = 200, 
         HorizontalAlignment = HorizontalAlignment.Center, 
-        Margin = new CalratecThickness(0, 12, 0, 16), 
+        Margin = new CandideThickness(0, 12, 0, 16), 
     };
-    private readonly CalratecTextLabel _progressText = new() {Width = 400, TextAlign = FontStashSharp.RichText.TextHorizontalAlignment.Center, Margin = new CalratecThickness(0, 8, 0, 0)};
-    private readonly CalratecIconLabelButton _saveBtn;
-    private readonly CalratecIconLabelButton _backButton;
-    private readonly CalratecVerticalStackPanel _createMenuPanel;
+    private readonly CandideTextLabel _progressText = new() {Width = 400, TextAlign = FontStashSharp.RichText.TextHorizontalAlignment.Center, Margin = new CandideThickness(0, 8, 0, 0)};
+    private readonly CandideIconLabelButton _saveBtn;
+    private readonly CandideIconLabelButton _backButton;
+    private readonly CandideVerticalStackPanel _createMenuPanel;
 
     public CreateWorldWindow() : base(false) {
         StepsTitle = StringDefinitions.GetString("MainMenu_Process_CreateAWorld");
-        _backButton = new CalratecIconLabelButton("arrow:left", IconFlag.Default, 50) {
+        _backButton = new CandideIconLabelButton("arrow:left", IconFlag.Default, 50) {
             StringId = "Ui_Back", 
-            Margin = new CalratecThickness(0, 12, 0, 0), 
+            Margin = new CandideThickness(0, 12, 0, 0), 
             OnClickAction = MainMenuUi.Controller.Back
         };
 
-        _createMenuPanel = new CalratecVerticalStackPanel {
+        _createMenuPanel = new CandideVerticalStackPanel {
             HorizontalAlignment = HorizontalAlignment.Stretch, 
             DefaultColumnProportion = Proportion.Fill, 
             Width = 240, 
-            Margin = new CalratecThickness(0, 12, 0, 0),
+            Margin = new CandideThickness(0, 12, 0, 0),
         };
 
-        _saveBtn = new CalratecIconLabelButton("save", IconFlag.Default, 80) {
+        _saveBtn = new CandideIconLabelButton("save", IconFlag.Default, 80) {
             StringId = "CreateWorld_Create", 
             HorizontalAlignment = HorizontalAlignment.Center, 
             OnClickAction = SaveNewWorld, 
             OnClickedSoundEvent = "event:/interface/main menu/ui_mainmenu_click",
         };
         
-        CalratecGrid worldNameGrid = new CalratecGrid {
+        CandideGrid worldNameGrid = new CandideGrid {
             HorizontalAlignment = HorizontalAlignment.Stretch
         };
         worldNameGrid.ColumnsProportions.Add(new Proportion(ProportionType.Fill));
         worldNameGrid.ColumnsProportions.Add(new Proportion(ProportionType.Auto));
 
-        _worldNameInput = new CalratecTextInputBox {
+        _worldNameInput = new CandideTextInputBox {
             Background = Color.Black, 
             HorizontalAlignment = HorizontalAlignment.Stretch, 
-            Padding = new CalratecThickness(4, 2),
-            Margin = new CalratecThickness(0, 4),
+            Padding = new CandideThickness(4, 2),
+            Margin = new CandideThickness(0, 4),
             MaxLength = 32,
             Text = CitizenNameServerManager.GetRandomName("town").GetTranslation(),
         };
@@ -109,8 +110,8 @@ public class CreateWorldWindow : AbstractStepsWindow {
         };
         
         worldNameGrid.AddChild(_worldNameInput);
-        var worldNameRandomBtn = new CalratecIconButton("dice", IconFlag.None) {
-            Margin = new CalratecThickness(2, 0, 0, 0), 
+        var worldNameRandomBtn = new CandideIconButton("dice", IconFlag.None) {
+            Margin = new CandideThickness(2, 0, 0, 0), 
             VerticalAlignment = VerticalAlignment.Center, 
             HorizontalAlignment = HorizontalAlignment.Right, 
             GridColumn = 1, 
@@ -123,7 +124,7 @@ public class CreateWorldWindow : AbstractStepsWindow {
         worldNameGrid.AddChild(worldNameRandomBtn);
         _createMenuPanel.AddChild(worldNameGrid);
 
-        _createMenuPanel.AddChild(new CalratecTextLabel { StringId = "CreateWorld_SizeField" });
+        _createMenuPanel.AddChild(new CandideTextLabel { StringId = "CreateWorld_SizeField" });
 
         ValueSpinnerValue<GameDescription.WorldSize> worldSizeTiny = new() { Name = StringDefinitions.GetString("CreateWorld_Tiny"), Value = GameDescription.WorldSize.Tiny };
         ValueSpinnerValue<GameDescription.WorldSize> worldSizeSmall = new() { Name = StringDefinitions.GetString("CreateWorld_Small"), Value = GameDescription.WorldSize.Small };
@@ -134,10 +135,10 @@ public class CreateWorldWindow : AbstractStepsWindow {
         IReadOnlyCollection<ValueSpinnerValue<GameDescription.WorldSize>> worldSizes = Globals.Debug ? 
             new []{worldSizeTiny, worldSizeSmall, worldSizeMedium, worldSizeLarge} : 
             new []{worldSizeSmall, worldSizeMedium, worldSizeLarge};
-        _worldSizeSpinner = new CalratecValueSpinner<GameDescription.WorldSize>(worldSizes) {
+        _worldSizeSpinner = new CandideValueSpinner<GameDescription.WorldSize>(worldSizes) {
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            Padding = new CalratecThickness(4, 2),
-            Margin = new CalratecThickness(0, 4),
+            Padding = new CandideThickness(4, 2),
+            Margin = new CandideThickness(0, 4),
             OnClickLeftOrRightSoundEvent = "event:/interface/main menu/ui_mainmenu_click",
         };
         _createMenuPanel.AddChild(_worldSizeSpinner);
@@ -145,15 +146,15 @@ public class CreateWorldWindow : AbstractStepsWindow {
         // entries.
         _worldSizeSpinner.Value = worldSizeMedium;
         
-        _createMenuPanel.AddChild(new CalratecTextLabel { StringId = "CreateWorld_SeedField" });
+        _createMenuPanel.AddChild(new CandideTextLabel { StringId = "CreateWorld_SeedField" });
         // Default seed hashes the current Unix time and masks off the top bit, so the text is
         // always a non-negative number that fits in an int and the parse in SaveNewWorld keeps it.
-        _seedInput = new CalratecTextInputBox {
+        _seedInput = new CandideTextInputBox {
             Text = (0x7FFFFFFFu & TileRandom.Hash((uint) DateTimeOffset.UtcNow.ToUnixTimeSeconds())).ToString(), 
             Background = Color.Black, 
             HorizontalAlignment = HorizontalAlignment.Stretch, 
-            Padding = new CalratecThickness(4, 2),
-            Margin = new CalratecThickness(0, 4),
+            Padding = new CandideThickness(4, 2),
+            Margin = new CandideThickness(0, 4),
             MaxLength = 32,
         };
         _createMenuPanel.AddChild(_seedInput);
@@ -164,8 +165,8 @@ public class CreateWorldWindow : AbstractStepsWindow {
             _skipWorldGenCheckbox = new CalratecCheckboxLabel(CheckboxType.Small) {
                 Text = StringDefinitions.GetString("CreateWorld_FlatWorld"), 
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                Padding = new CalratecThickness(4, 2),
-                Margin = new CalratecThickness(0, 4),
+                Padding = new CandideThickness(4, 2),
+                Margin = new CandideThickness(0, 4),
 
             };
             _createMenuPanel.AddChild(_skipWorldGenCheckbox);
@@ -173,14 +174,14 @@ public class CreateWorldWindow : AbstractStepsWindow {
             _singleBiomeGenCheckbox = new CalratecCheckboxLabel(CheckboxType.Small) {
                 Text = StringDefinitions.GetString("CreateWorld_SingleBiome"), 
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                Padding = new CalratecThickness(4, 2),
-                Margin = new CalratecThickness(0, 4),
+                Padding = new CandideThickness(4, 2),
+                Margin = new CandideThickness(0, 4),
             };
             _createMenuPanel.AddChild(_singleBiomeGenCheckbox);
-            _singleBiomeSelect = new CalratecValueSpinner<string>(BiomeDataBase.Data.Select(pair => new ValueSpinnerValue<string> { Name = pair.Key, Value = pair.Key }).ToArray()) {
+            _singleBiomeSelect = new CandideValueSpinner<string>(BiomeDataBase.Data.Select(pair => new ValueSpinnerValue<string> { Name = pair.Key, Value = pair.Key }).ToArray()) {
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                Padding = new CalratecThickness(4, 2),
-                Margin = new CalratecThickness(0, 4),
+                Padding = new CandideThickness(4, 2),
+                Margin = new CandideThickness(0, 4),
                 Visible = false,
                 OnClickLeftOrRightSoundEvent = "event:/interface/main menu/ui_mainmenu_click",
             };
@@ -192,8 +193,8 @@ public class CreateWorldWindow : AbstractStepsWindow {
             _proceduralEntityGenCheckbox = new CalratecCheckboxLabel(CheckboxType.Small) {
                 Text = StringDefinitions.GetString("CreateWorld_ProceduralWorldGeneration"), 
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                Padding = new CalratecThickness(4, 2),
-                Margin = new CalratecThickness(0, 4),
+                Padding = new CandideThickness(4, 2),
+                Margin = new CandideThickness(0, 4),
                 Checkbox = {IsToggledOn = false},
                 Enabled = false
             };
@@ -220,7 +221,7 @@ public class CreateWorldWindow : AbstractStepsWindow {
         MainPanel.AddChild(_progressText);
         MainPanel.AddChild(_progressBar);
         
-        MainPanel.AddChild(new CalratecIconLabelButton("ui:no", IconFlag.Default, 60) {
+        MainPanel.AddChild(new CandideIconLabelButton("ui:no", IconFlag.Default, 60) {
             StringId = "Ui_Cancel", 
             OnClickAction = CancelWorldGeneration
         });

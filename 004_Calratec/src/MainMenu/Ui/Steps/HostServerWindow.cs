@@ -1,8 +1,9 @@
-using Calratec.CalratecUI;
+using Calratec.CandideUI;
 using Calratec.CalratecUI.Components;
-using Calratec.CalratecUI.Components.Buttons;
-using Calratec.CalratecUI.Containers;
+using Calratec.CandideUI.Components.Buttons;
+using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Input;
+using Calratec.CandideUI.Input;
 using Calratec.Graphics;
 using Calratec.UserSettings;
 using DorleZa.Shared.Graphics;
@@ -17,37 +18,37 @@ namespace Calratec.MainMenu.Ui.Steps;
 /// in the user settings.
 /// </summary>
 public class HostServerWindow : AbstractStepsWindow {
-    private readonly CalratecVerticalStackPanel _createMenuPanel = new() {
+    private readonly CandideVerticalStackPanel _createMenuPanel = new() {
         Width = 300, 
         DefaultColumnProportion = Proportion.Fill,
     };
-    private readonly CalratecTextInputBox _serverPort;
-    private readonly CalratecLabelButton _startButton;
+    private readonly CandideTextInputBox _serverPort;
+    private readonly CandideLabelButton _startButton;
     private readonly CalratecCheckboxLabel _usePassword;
-    private readonly CalratecTextInputBox _password;
+    private readonly CandideTextInputBox _password;
     
     public HostServerWindow() : base(true) {
         StepsTitle = StringDefinitions.GetString("HostServer_HostSettings");
-        CalratecIconLabelButton backButton = new("arrow:left", IconFlag.Default, 50) {
+        CandideIconLabelButton backButton = new("arrow:left", IconFlag.Default, 50) {
             StringId = "Ui_Back", 
             OnClickAction = MainMenuUi.Controller.Back
         };
         
-        _serverPort = new CalratecTextInputBox {
+        _serverPort = new CandideTextInputBox {
             Background = Color.Black, 
-            Padding = new CalratecThickness(4),
+            Padding = new CandideThickness(4),
             HorizontalAlignment = HorizontalAlignment.Stretch,
         };
-        _startButton = new CalratecLabelButton(120) {
+        _startButton = new CandideLabelButton(120) {
             OnClickAction = OnStartGameClicked, 
-            Margin = new CalratecThickness(0, 10, 0, 0),
-            Padding = new CalratecThickness(7, 5, 7, 7),
+            Margin = new CandideThickness(0, 10, 0, 0),
+            Padding = new CandideThickness(7, 5, 7, 7),
             HorizontalAlignment = HorizontalAlignment.Center,
             StringId = "HostServer_Host",
         };
-        _password = new CalratecTextInputBox {
+        _password = new CandideTextInputBox {
             Background = Color.Black, 
-            Padding = new CalratecThickness(4),
+            Padding = new CandideThickness(4),
             HorizontalAlignment = HorizontalAlignment.Stretch,
             DisabledTextColor = StyleHelper.TextDisabledColor,
             Enabled = false,
@@ -60,7 +61,7 @@ public class HostServerWindow : AbstractStepsWindow {
             MainMenuUi.Controller.JoinGameState.Password = args.NewValue;
         });
         _usePassword = new CalratecCheckboxLabel(CheckboxType.Medium) {
-            Margin = new CalratecThickness(0, 10, 0, 0),
+            Margin = new CandideThickness(0, 10, 0, 0),
             Text = StringDefinitions.GetString("HostServer_UsePassword")
         };
         // Turning the checkbox on copies the current text into the join state, even if empty;

@@ -9,7 +9,6 @@ using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.MainMenu.Ui.Components;
-using Candide.Save;
 using Shared.Text;
 using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;

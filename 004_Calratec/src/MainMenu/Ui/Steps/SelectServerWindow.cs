@@ -7,7 +7,6 @@ using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Helpers;
 using Calratec.MainMenu.Ui.Components;
-using Candide.Save;
 using Calratec.Steam;
 using Calratec.UserSettings;
 using DorleZa.Shared.Content;

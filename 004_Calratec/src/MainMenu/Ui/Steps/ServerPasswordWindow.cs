@@ -11,6 +11,7 @@ using Shared;
 using Shared.Text;
 using Color = Microsoft.Xna.Framework.Color;
 using HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment;
+using Calratec.CandideUI;
 
 namespace Calratec.MainMenu.Ui.Steps
 {

@@ -1,6 +1,6 @@
 using ObteRa.MessageModels.Buildings;
 using ObteRa.Models;
-using Calratec.CandideUI.Components.Holder;
+using Calratec.CalratecUI.Components.Holder;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;

@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
@@ -16,7 +17,7 @@ namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls;
 /// Fuel source row: the drop slot on the left and a fire icon with a progress bar and a whole-unit
 /// count on the right.
 /// </summary>
-public class FuelSourceUserControl : CandideHorizontalStackPanel, ISourceUserControl
+public class FuelSourceUserControl : CalratecHorizontalStackPanel, ISourceUserControl
 {
     private readonly Guid _jobId;
     private readonly Guid _sourceId;

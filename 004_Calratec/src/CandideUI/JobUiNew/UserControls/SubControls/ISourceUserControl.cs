@@ -1,4 +1,3 @@
-using Candide.ObteRa.Models;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls;
 

@@ -8,6 +8,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
+using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
@@ -40,7 +41,7 @@ public class RecipeDetailsUserControl : CandidePanel
     private readonly CandideIconLabelButton _addButton;
     private readonly TranslationCenteredIconLabel _recipeTitle;
     private readonly CandideVerticalStackPanel _verticalStackPanel;
-    private readonly CandideCheckboxLabel _repeat;
+    private readonly CalratecCheckboxLabel _repeat;
 
     public readonly CandideGrid OrderPanel;
 
@@ -54,7 +55,7 @@ public class RecipeDetailsUserControl : CandidePanel
         
         OrderPanel = new CandideGrid { ColumnsProportions = { Proportion.Fill, Proportion.Auto }, HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Bottom, Top = 2, GridRow = 1, Width = 207 };
 
-        _repeat = new CandideCheckboxLabel(CheckboxType.Medium) { GridColumn = 1, Text = StringDefinitions.GetString("Buildings_Repeat"), Label = { TextAlign = FontStashSharp.RichText.TextHorizontalAlignment.Right }, Enabled = false, Visible = false, Margin = new CandideThickness(6, 2, 4, 0), GetTooltipContent = () => [new CandideTextLabel { StringId = "Buildings_RepeatTooltip", Wrap = true }] };
+        _repeat = new CalratecCheckboxLabel(CheckboxType.Medium) { GridColumn = 1, Text = StringDefinitions.GetString("Buildings_Repeat"), Label = { TextAlign = FontStashSharp.RichText.TextHorizontalAlignment.Right }, Enabled = false, Visible = false, Margin = new CandideThickness(6, 2, 4, 0), GetTooltipContent = () => [new CandideTextLabel { StringId = "Buildings_RepeatTooltip", Wrap = true }] };
         _repeat.Checkbox.OnClickedSoundEvent = "event:/interface/navigate";
         _addButton = new CandideIconLabelButton("anvil") { StringId = "Buildings_Order", HorizontalAlignment = HorizontalAlignment.Stretch, Padding = new CandideThickness(2, 6), GridColumn = 0, Enabled = false, Margin = new CandideThickness(2, 0, 2, 0), OnClickAction = () =>
         {
