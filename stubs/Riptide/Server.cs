@@ -14,6 +14,8 @@ public class Server
     private readonly Dictionary<EndPoint, Connection> _byEndPoint = new();
     private readonly Dictionary<ushort, Connection> _clients = new();
     private readonly HashSet<Connection> _pending = new();
+    private bool _running;
+    private ushort _maxClientCount;
 
     public Server(IServer transport)
     {
@@ -30,10 +32,6 @@ public class Server
     /// </summary>
     public Action<Connection, Message>? HandleConnection;
 
-    public bool IsRunning { get; private set; }
-
-    public ushort MaxClientCount { get; private set; }
-
     /// <summary>
     /// The accepted clients.
     /// </summary>
@@ -48,21 +46,21 @@ public class Server
     {
         Stop();
         _transport.Start(port);
-        MaxClientCount = maxClientCount;
-        IsRunning = true;
+        _maxClientCount = maxClientCount;
+        _running = true;
         RiptideLogger.Log($"Server started on port {port}.");
     }
 
     public void Update()
     {
-        if (!IsRunning)
+        if (!_running)
         {
             return;
         }
 
         long now = Environment.TickCount64;
         int length;
-        while (IsRunning && (length = _transport.Receive(_buffer, out EndPoint? from)) > 0)
+        while (_running && (length = _transport.Receive(_buffer, out EndPoint? from)) > 0)
         {
             Handle(length, from!, now);
         }
@@ -137,7 +135,7 @@ public class Server
     /// </summary>
     public void Stop()
     {
-        if (!IsRunning)
+        if (!_running)
         {
             return;
         }
@@ -151,7 +149,7 @@ public class Server
         _pending.Clear();
         _byEndPoint.Clear();
         _transport.Shutdown();
-        IsRunning = false;
+        _running = false;
         RiptideLogger.Log("Server stopped.");
     }
 
@@ -193,7 +191,7 @@ public class Server
 
     private void Attempt(int length, EndPoint from, long now)
     {
-        if (_clients.Count + _pending.Count >= MaxClientCount)
+        if (_clients.Count + _pending.Count >= _maxClientCount)
         {
             SendDatagram([Protocol.Reject], 1, from);
             return;
