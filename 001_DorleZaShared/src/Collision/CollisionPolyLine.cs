@@ -1,5 +1,4 @@
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Entities;
 using Microsoft.Xna.Framework;
 
 namespace DorleZa.Shared.Collision;

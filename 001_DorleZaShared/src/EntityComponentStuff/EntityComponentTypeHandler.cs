@@ -17,6 +17,11 @@ public class EntityComponentTypeHandler : AbstractDynamicTypeHandler
 
     public EntityComponentTypeHandler() { }
 
+    public override object? Clone(CandideReflection reflection, object? source)
+    {
+        return ((EntityComponent?)source)?.Copy();
+    }
+
     public override object? CustomDeserialize(CandideReflection reflection, CandideDeserializer deserializer, object? target, int version)
     {
         if (version != 0)

@@ -68,4 +68,36 @@ public static class PrimitiveRenderer {
     public static void DrawRectCentered(this SpriteBatch spriteBatch, Vector2 point, float width, float height, Color color) {
         DrawRect(spriteBatch, point - new Vector2(width * 0.5f, height * 0.5f), width, height, color);
     }
+
+    /// <summary>
+    /// The outline of a circle as a closed chain of sides lines.
+    /// </summary>
+    public static void DrawCircle(this SpriteBatch spriteBatch, Vector2 center, float radius, int sides, Color color, float thickness = 1f) {
+        var previous = center + new Vector2(radius, 0f);
+        for (int i = 1; i <= sides; i++) {
+            float angle = MathF.Tau * i / sides;
+            var next = center + new Vector2(MathF.Cos(angle), MathF.Sin(angle)) * radius;
+            DrawLine(spriteBatch, previous, next, color, thickness);
+            previous = next;
+        }
+    }
+
+    /// <summary>
+    /// Lines through the points, moved by offset, without joining the last point to the first.
+    /// </summary>
+    public static void DrawLines(this SpriteBatch spriteBatch, Vector2 offset, IReadOnlyList<Vector2> points, Color color, float thickness = 1f) {
+        for (int i = 1; i < points.Count; i++) {
+            DrawLine(spriteBatch, offset + points[i - 1], offset + points[i], color, thickness);
+        }
+    }
+
+    /// <summary>
+    /// Like DrawLines, with the last point joined back to the first.
+    /// </summary>
+    public static void DrawPolygon(this SpriteBatch spriteBatch, Vector2 offset, IReadOnlyList<Vector2> points, Color color, float thickness = 1f) {
+        DrawLines(spriteBatch, offset, points, color, thickness);
+        if (points.Count > 2) {
+            DrawLine(spriteBatch, offset + points[^1], offset + points[0], color, thickness);
+        }
+    }
 }

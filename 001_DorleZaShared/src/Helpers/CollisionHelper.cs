@@ -3,6 +3,7 @@ using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using System;
 using System.Linq;
+using BoundingBox = DorleZa.Shared.Collision.BoundingBox;
 
 namespace DorleZa.Shared.Helpers
 {

@@ -26,7 +26,7 @@ namespace DorleZa.Shared.Helpers {
         /// </summary>
         private static readonly Dictionary<int, List<int>> vertexEdges = new();
 
-        public static (List<List<IndexedFace>> Surfaces, List<List<int>> Hulls) FindSurfaces(
+        public static (List<List<IndexedFace>> surfaces, List<List<int>> hulls) FindSurfaces(
             List<IndexedFace> faces) {
             SimilarFaces.Clear();
             Hulls.Clear();

@@ -107,7 +107,7 @@ public static class ReflectionHelper
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static ConstructorInfo? GetEmptyConstructor(Type type)
+    public static ConstructorInfo? GetEmptyConstructor(this Type type)
     {
         // Includes non-public constructors, so types with private parameterless constructors can
         // be built too.

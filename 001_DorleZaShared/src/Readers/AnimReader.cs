@@ -1,4 +1,3 @@
-using DorleZa.Shared.Anim.Nonograms;
 using Microsoft.Xna.Framework.Content;
 
 namespace DorleZa.Shared.Readers;

@@ -1,4 +1,3 @@
-using DorleZa.Shared.Anim.Nonograms;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Tiled;

@@ -76,7 +76,7 @@ public class CandideDeserializer
         // This header means a string table follows; the other accepted header means there is none.
         if (header == 0x1626563)
         {
-            var strings = (string[]?) reflection.Serializers[(int) TypeCode.Array]
+            var strings = (string[]?) reflection.Serializers[CandideFormat.Array]
                 .Read(reflection, this, typeof(string[]));
             // Shifted up by one so ids start at 1, matching the serializer; slot 0 stays null,
             // which is what id 0 stands for.

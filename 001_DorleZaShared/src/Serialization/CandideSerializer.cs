@@ -136,7 +136,7 @@ public class CandideSerializer
                 // Keys are sorted by id so that position i holds id i + 1, which the reader relies
                 // on when it shifts the table by one.
                 MemoryExtensions.Sort(CollectionsMarshal.AsSpan(_stringMapValues), CollectionsMarshal.AsSpan(_stringMapKeys));
-                reflection.Serializers[(int) TypeCode.Array]
+                reflection.Serializers[CandideFormat.Array]
                     .Write(reflection, this, writer, _stringMapKeys);
                 Properties.CompactStrings = compactStrings;
             }

@@ -17,7 +17,7 @@ public static class ParticleEmitterWriter
 		// strings.
 		serializer.Properties.CompactStrings = false;
 		
-		using var root = serializer.Serialize(reflection, stream, model);
+		using var root = serializer.Serialize(reflection, stream, model, true);
 		// An empty serialization leaves any existing file on disk untouched.
 		if (stream.Length <= 0)
 			return;

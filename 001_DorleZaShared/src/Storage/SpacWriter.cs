@@ -15,7 +15,7 @@ public static class SpacWriter
 		// Spac files are written with compact strings, unlike particle emitter files.
 		serializer.Properties.CompactStrings = true;
 		
-		using var root = serializer.Serialize(reflection, stream, model);
+		using var root = serializer.Serialize(reflection, stream, model, true);
 		if (stream.Length <= 0)
 			return;
 

@@ -26,7 +26,7 @@ public class TileEffectEnum
         {
             // The empty suffix loads the base texture through a different helper. The other
             // effects load the path plus their suffix.
-            var texture = effect.Suffix == System.String.Empty ? Helpers.Content.Texture(path) : Helpers.Content.Load<Texture2D>(path + effect.Suffix);
+            var texture = effect.Suffix == System.String.Empty ? Shared.Content.Texture(path) : Shared.Content.Load<Texture2D>(path + effect.Suffix);
             // A missing variant is left out of the dictionary instead of being stored as null.
             if (texture != null)
                 dict.Add(effect, new TiledImage(texture));

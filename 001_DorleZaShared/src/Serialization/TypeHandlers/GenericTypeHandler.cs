@@ -316,6 +316,33 @@ public class GenericTypeHandler : ITypeHandler
     writer.Write(bytes);
   }
 
+  /// <summary>
+  /// A new instance, built without running a constructor, whose managed fields hold clones of the
+  /// source's values; unmanaged fields (back references, delegates) keep the same reference.
+  /// </summary>
+  public object? Clone(CandideReflection reflection, object source)
+  {
+    var clone = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(HandledType);
+    foreach (var info in Info.Values)
+    {
+      var value = info.Field.GetValue(source);
+      info.Field.SetValue(clone, info.IsManaged ? reflection.Clone(value) : value);
+    }
+
+    return clone;
+  }
+
+  /// <summary>
+  /// Copies every field value of the source into the target, sharing references.
+  /// </summary>
+  public void CopyFields(CandideReflection candideReflection, object target, object source)
+  {
+    foreach (var info in Info.Values)
+    {
+      info.Field.SetValue(target, info.Field.GetValue(source));
+    }
+  }
+
   public bool CanHandle(CandideReflection reflection, Type type)
   {
     return true;

@@ -8,6 +8,9 @@ namespace DorleZa.Shared.Models.Particle.SpawnArea
     /// </summary>
     public interface ISpawnArea
     {
+        /// <summary>
+        /// The caller supplies the Random, so it controls seeding and sharing.
+        /// </summary>
         Vector3 GetRandomPosition(Random randomSource);
     }
 }
