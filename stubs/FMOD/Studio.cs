@@ -50,30 +50,16 @@ public struct System
     /// <summary>
     /// Accepted: a silent engine has no command queue or sample pool to size.
     /// </summary>
-    public RESULT setAdvancedSettings(ADVANCEDSETTINGS settings)
-    {
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT setAdvancedSettings(ADVANCEDSETTINGS settings) => Handle.Change(_state, _ => { });
 
     public RESULT getCoreSystem(out FMOD.System coreSystem)
     {
         coreSystem = default;
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
+        return Handle.Change(_state, _ => { });
     }
 
-    public RESULT initialize(int maxChannels, INITFLAGS studioFlags, FMOD.INITFLAGS flags, IntPtr extraDriverData)
-    {
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT initialize(int maxChannels, INITFLAGS studioFlags, FMOD.INITFLAGS flags, IntPtr extraDriverData) =>
+        Handle.Change(_state, _ => { });
 
     /// <summary>
     /// The file must exist; its content is not read, as the events are made on demand.
@@ -101,117 +87,59 @@ public struct System
         }
     }
 
-    public RESULT getBankList(out Bank[] array)
-    {
-        lock (Handle.Sync)
-        {
-            array = _state?.Alive == true ? _state.Banks.Select(b => new Bank(b)).ToArray() : [];
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getBankList(out Bank[] array) => Handle.Read(_state, s => s.Banks.Select(b => new Bank(b)).ToArray(), [], out array);
 
+    /// <summary>
+    /// Every "bus:/" path names a bus, made on first use.
+    /// </summary>
     public RESULT getBus(string path, out Bus bus)
     {
-        bus = default;
-        lock (Handle.Sync)
-        {
-            RESULT result = Handle.Check(_state);
-            if (result != RESULT.OK)
-            {
-                return result;
-            }
-
-            if (!path.StartsWith("bus:/", StringComparison.Ordinal))
-            {
-                return RESULT.ERR_EVENT_NOTFOUND;
-            }
-
-            if (!_state!.Buses.TryGetValue(path, out BusState? state))
-            {
-                state = new BusState(_state);
-                _state.Buses[path] = state;
-            }
-
-            bus = new Bus(state);
-            return RESULT.OK;
-        }
+        RESULT result = Lookup(path, "bus:/", s => s.Buses, s => new BusState(s), out BusState? state);
+        bus = state == null ? default : new Bus(state);
+        return result;
     }
 
+    /// <summary>
+    /// Every "event:/" path names a silent event, made on first use.
+    /// </summary>
     public RESULT getEvent(string path, out EventDescription description)
     {
-        description = default;
-        lock (Handle.Sync)
-        {
-            RESULT result = Handle.Check(_state);
-            if (result != RESULT.OK)
-            {
-                return result;
-            }
-
-            if (!path.StartsWith("event:/", StringComparison.Ordinal))
-            {
-                return RESULT.ERR_EVENT_NOTFOUND;
-            }
-
-            if (!_state!.Events.TryGetValue(path, out DescriptionState? state))
-            {
-                state = new DescriptionState(_state, path);
-                _state.Events[path] = state;
-            }
-
-            description = new EventDescription(state);
-            return RESULT.OK;
-        }
+        RESULT result = Lookup(path, "event:/", s => s.Events, s => new DescriptionState(s, path), out DescriptionState? state);
+        description = state == null ? default : new EventDescription(state);
+        return result;
     }
 
-    public RESULT setListenerAttributes(int listener, ATTRIBUTES_3D attributes)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Listeners[listener] = attributes;
-            }
+    public RESULT setListenerAttributes(int listener, ATTRIBUTES_3D attributes) => Handle.Change(_state, s => s.Listeners[listener] = attributes);
 
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, s => s.Parameters[name] = value);
 
-    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Parameters[name] = value;
-            }
-
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT update()
-    {
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT update() => Handle.Change(_state, _ => { });
 
     /// <summary>
     /// Ends the system: every bank, bus, event and instance handle from it stops being valid.
     /// </summary>
-    public RESULT release()
+    public RESULT release() => Handle.Change(_state, s => s.Released = true);
+
+    private RESULT Lookup<T>(string path, string prefix, Func<StudioState, Dictionary<string, T>> all,
+        Func<StudioState, T> create, out T? found) where T : Handle
     {
+        found = null;
         lock (Handle.Sync)
         {
             RESULT result = Handle.Check(_state);
-            if (result == RESULT.OK)
+            if (result != RESULT.OK || !path.StartsWith(prefix, StringComparison.Ordinal))
             {
-                _state!.Released = true;
+                return result != RESULT.OK ? result : RESULT.ERR_EVENT_NOTFOUND;
             }
 
-            return result;
+            Dictionary<string, T> states = all(_state!);
+            if (!states.TryGetValue(path, out found))
+            {
+                found = create(_state!);
+                states[path] = found;
+            }
+
+            return RESULT.OK;
         }
     }
 }
@@ -225,14 +153,7 @@ public struct Bank
         _state = state;
     }
 
-    public RESULT getPath(out string path)
-    {
-        lock (Handle.Sync)
-        {
-            path = _state?.Alive == true ? _state.Path : string.Empty;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getPath(out string path) => Handle.Read(_state, s => s.Path, string.Empty, out path);
 
     /// <summary>
     /// Empty: a bank here holds no event.
@@ -240,10 +161,7 @@ public struct Bank
     public RESULT getEventList(out EventDescription[] array)
     {
         array = [];
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
+        return Handle.Change(_state, _ => { });
     }
 }
 
@@ -256,91 +174,29 @@ public struct Bus
         _state = state;
     }
 
-    public RESULT getVolume(out float volume)
-    {
-        lock (Handle.Sync)
-        {
-            volume = _state?.Alive == true ? _state.Volume : 0;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getVolume(out float volume) => Handle.Read(_state, s => s.Volume, 0, out volume);
 
-    public RESULT setVolume(float volume)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Volume = volume;
-            }
+    public RESULT setVolume(float volume) => Handle.Change(_state, s => s.Volume = volume);
 
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getMute(out bool mute) => Handle.Read(_state, s => s.Mute, false, out mute);
 
-    public RESULT getMute(out bool mute)
-    {
-        lock (Handle.Sync)
-        {
-            mute = _state?.Alive == true && _state.Mute;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT setMute(bool mute) => Handle.Change(_state, s => s.Mute = mute);
 
-    public RESULT setMute(bool mute)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Mute = mute;
-            }
+    public RESULT getPaused(out bool paused) => Handle.Read(_state, s => s.Paused, false, out paused);
 
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT getPaused(out bool paused)
-    {
-        lock (Handle.Sync)
-        {
-            paused = _state?.Alive == true && _state.Paused;
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT setPaused(bool paused)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Paused = paused;
-            }
-
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT setPaused(bool paused) => Handle.Change(_state, s => s.Paused = paused);
 
     /// <summary>
     /// Stops every playing instance: events carry no routing here, so each bus reaches them all.
     /// A silent event has no fade-out, so both modes stop at once.
     /// </summary>
-    public RESULT stopAllEvents(STOP_MODE mode)
+    public RESULT stopAllEvents(STOP_MODE mode) => Handle.Change(_state, s =>
     {
-        lock (Handle.Sync)
+        foreach (InstanceState instance in s.Studio.Events.Values.SelectMany(e => e.Instances))
         {
-            if (_state?.Alive == true)
-            {
-                foreach (InstanceState instance in _state.Studio.Events.Values.SelectMany(e => e.Instances))
-                {
-                    instance.Playing = false;
-                }
-            }
-
-            return Handle.Check(_state);
+            instance.Playing = false;
         }
-    }
+    });
 }
 
 public struct EventDescription
@@ -360,14 +216,7 @@ public struct EventDescription
         }
     }
 
-    public RESULT getPath(out string path)
-    {
-        lock (Handle.Sync)
-        {
-            path = _state?.Alive == true ? _state.Path : string.Empty;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getPath(out string path) => Handle.Read(_state, s => s.Path, string.Empty, out path);
 
     /// <summary>
     /// False: the events here have no spatializer.
@@ -375,10 +224,7 @@ public struct EventDescription
     public RESULT is3D(out bool is3D)
     {
         is3D = false;
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
+        return Handle.Change(_state, _ => { });
     }
 
     public RESULT createInstance(out EventInstance instance)
@@ -398,43 +244,23 @@ public struct EventDescription
         }
     }
 
-    public RESULT getInstanceList(out EventInstance[] array)
+    public RESULT getInstanceList(out EventInstance[] array) =>
+        Handle.Read(_state, s => s.Instances.Select(i => new EventInstance(i)).ToArray(), [], out array);
+
+    public RESULT releaseAllInstances() => Handle.Change(_state, s =>
     {
-        lock (Handle.Sync)
+        foreach (InstanceState instance in s.Instances)
         {
-            array = _state?.Alive == true ? _state.Instances.Select(i => new EventInstance(i)).ToArray() : [];
-            return Handle.Check(_state);
+            instance.Released = true;
         }
-    }
 
-    public RESULT releaseAllInstances()
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                foreach (InstanceState instance in _state.Instances)
-                {
-                    instance.Released = true;
-                }
-
-                _state.Instances.Clear();
-            }
-
-            return Handle.Check(_state);
-        }
-    }
+        s.Instances.Clear();
+    });
 
     /// <summary>
     /// Nothing to unload: no sample data is ever loaded.
     /// </summary>
-    public RESULT unloadSampleData()
-    {
-        lock (Handle.Sync)
-        {
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT unloadSampleData() => Handle.Change(_state, _ => { });
 }
 
 public struct EventInstance
@@ -456,125 +282,39 @@ public struct EventInstance
 
     public bool hasHandle() => _state != null;
 
-    public RESULT start()
+    public RESULT start() => Handle.Change(_state, s =>
     {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Playing = true;
-                _state.StartedAt = Environment.TickCount64;
-            }
+        s.Playing = true;
+        s.StartedAt = Environment.TickCount64;
+    });
 
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT stop(STOP_MODE mode)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Playing = false;
-            }
-
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT stop(STOP_MODE mode) => Handle.Change(_state, s => s.Playing = false);
 
     /// <summary>
     /// Ends the instance, playing or not; its handle stops being valid.
     /// </summary>
-    public RESULT release()
+    public RESULT release() => Handle.Change(_state, s =>
     {
-        lock (Handle.Sync)
-        {
-            RESULT result = Handle.Check(_state);
-            if (result == RESULT.OK)
-            {
-                _state!.Released = true;
-                _state.Description.Instances.Remove(_state);
-            }
+        s.Released = true;
+        s.Description.Instances.Remove(s);
+    });
 
-            return result;
-        }
-    }
-
-    public RESULT getPlaybackState(out PLAYBACK_STATE state)
-    {
-        lock (Handle.Sync)
-        {
-            state = _state?.Alive == true && _state.Playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getPlaybackState(out PLAYBACK_STATE state) =>
+        Handle.Read(_state, s => s.Playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED, PLAYBACK_STATE.STOPPED, out state);
 
     /// <summary>
     /// Milliseconds since start while playing, else 0.
     /// </summary>
-    public RESULT getTimelinePosition(out int position)
-    {
-        lock (Handle.Sync)
-        {
-            position = _state?.Alive == true && _state.Playing
-                ? (int)Math.Min(int.MaxValue, Environment.TickCount64 - _state.StartedAt)
-                : 0;
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT getTimelinePosition(out int position) => Handle.Read(_state,
+        s => s.Playing ? (int)Math.Min(int.MaxValue, Environment.TickCount64 - s.StartedAt) : 0, 0, out position);
 
-    public RESULT setVolume(float volume)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Volume = volume;
-            }
+    public RESULT setVolume(float volume) => Handle.Change(_state, s => s.Volume = volume);
 
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT setPitch(float pitch) => Handle.Change(_state, s => s.Pitch = pitch);
 
-    public RESULT setPitch(float pitch)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Pitch = pitch;
-            }
+    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, s => s.Parameters[name] = value);
 
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Parameters[name] = value;
-            }
-
-            return Handle.Check(_state);
-        }
-    }
-
-    public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
-    {
-        lock (Handle.Sync)
-        {
-            if (_state?.Alive == true)
-            {
-                _state.Attributes = attributes;
-            }
-
-            return Handle.Check(_state);
-        }
-    }
+    public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => Handle.Change(_state, s => s.Attributes = attributes);
 }
 
 /// <summary>
@@ -590,6 +330,34 @@ internal abstract class Handle
     public abstract bool Alive { get; }
 
     public static RESULT Check(Handle? handle) => handle?.Alive == true ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
+
+    /// <summary>
+    /// Applies change when the handle is valid.
+    /// </summary>
+    public static RESULT Change<T>(T? handle, Action<T> change) where T : Handle
+    {
+        lock (Sync)
+        {
+            if (handle?.Alive == true)
+            {
+                change(handle);
+            }
+
+            return Check(handle);
+        }
+    }
+
+    /// <summary>
+    /// Reads through a valid handle; an invalid one gives empty.
+    /// </summary>
+    public static RESULT Read<T, TValue>(T? handle, Func<T, TValue> read, TValue empty, out TValue value) where T : Handle
+    {
+        lock (Sync)
+        {
+            value = handle?.Alive == true ? read(handle) : empty;
+            return Check(handle);
+        }
+    }
 }
 
 internal sealed class StudioState : Handle
