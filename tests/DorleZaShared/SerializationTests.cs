@@ -1,0 +1,110 @@
+using DorleZa.Shared.Models;
+using DorleZa.Shared.Serialization;
+using Microsoft.Xna.Framework;
+
+namespace Tests.DorleZaShared;
+
+public class SerializationTests
+{
+    public enum Kind { None, Stone, Wood }
+
+    public class Part
+    {
+        public string Name = "";
+        public Vector3 Size;
+    }
+
+    public class Sample
+    {
+        public int Count;
+        public string Title = "";
+        public Vector2 Position;
+        public Guid Id;
+        public Matrix Transform;
+        public Kind Kind;
+        public List<int> Numbers = new();
+        public Part? Child;
+        public Color Tint;
+        public IndexedMesh? Mesh;
+    }
+
+    private static Sample RoundTrip(Sample source, bool compactStrings)
+    {
+        using var stream = new MemoryStream();
+        var serializer = new CandideSerializer { Properties = { CompactStrings = compactStrings } };
+        using (serializer.Serialize(CandideReflection.Instance, stream, source, true))
+        {
+        }
+
+        stream.Position = 0;
+        return new CandideDeserializer(null!, null!).Deserialize<Sample>(CandideReflection.Instance, stream);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnObjectGraphReadsBackAsWritten(bool compactStrings)
+    {
+        var source = new Sample
+        {
+            Count = 42,
+            Title = "stone wall",
+            Position = new Vector2(1.5f, -2f),
+            Id = Guid.NewGuid(),
+            Transform = Matrix.CreateRotationZ(0.5f) * Matrix.CreateTranslation(1, 2, 3),
+            Kind = Kind.Wood,
+            Numbers = [3, 1, 4],
+            Child = new Part { Name = "door", Size = new Vector3(1, 2, 3) },
+            Tint = Color.CornflowerBlue,
+        };
+
+        var copy = RoundTrip(source, compactStrings);
+
+        Assert.Equal(source.Count, copy.Count);
+        Assert.Equal(source.Title, copy.Title);
+        Assert.Equal(source.Position, copy.Position);
+        Assert.Equal(source.Id, copy.Id);
+        Assert.Equal(source.Transform, copy.Transform);
+        Assert.Equal(source.Kind, copy.Kind);
+        Assert.Equal(source.Numbers, copy.Numbers);
+        Assert.Equal("door", copy.Child!.Name);
+        Assert.Equal(source.Child.Size, copy.Child.Size);
+        Assert.Equal(source.Tint, copy.Tint);
+    }
+
+    [Fact]
+    public void CloneCopiesTheGraphDeeply()
+    {
+        var source = new Sample { Numbers = [1, 2], Child = new Part { Name = "a" } };
+
+        var clone = CandideReflection.Instance.Clone(source);
+
+        Assert.NotSame(source.Child, clone.Child);
+        Assert.NotSame(source.Numbers, clone.Numbers);
+        Assert.Equal("a", clone.Child!.Name);
+        Assert.Equal(source.Numbers, clone.Numbers);
+    }
+
+    [Fact]
+    public void AMeshReadsBackWithItsFacesAndSurfaces()
+    {
+        var mesh = new IndexedMesh
+        {
+            Verts = [new(0, 0, 0), new(1, 0, 0), new(1, 1, 0), new(0, 1, 0)],
+            Uvs = [new(0, 0), new(1, 0), new(1, 1), new(0, 1)],
+            Faces = [],
+        };
+        mesh.Faces.Add(new IndexedFace(0, 1, 2, mesh));
+        mesh.Faces.Add(new IndexedFace(0, 2, 3, mesh));
+        mesh.Surfaces = [new IndexedSurface(mesh.Faces, [0, 1, 2, 3], mesh)];
+
+        var copy = RoundTrip(new Sample { Mesh = mesh }, true).Mesh!;
+
+        Assert.Equal(mesh.Verts, copy.Verts);
+        Assert.Equal(mesh.Uvs, copy.Uvs);
+        Assert.Equal([2, 3], copy.Faces.Select(f => f.I3));
+        var surface = Assert.Single(copy.Surfaces);
+        Assert.Equal([0, 1, 2, 3, 0], surface.Hull);
+        Assert.Same(copy.Faces[1], surface.Faces[1]);
+    }
+}
