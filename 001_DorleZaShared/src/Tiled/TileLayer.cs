@@ -103,7 +103,7 @@ public class TileLayer : TiledLayer
                     else if (dataCompression == "zlib")
                     {
                         using var ms = new MemoryStream(real);
-                        using var gz = new ZlibStream(ms, MonoGame.Framework.Utilities.CompressionMode.Decompress);
+                        using var gz = new ZLibStream(ms, System.IO.Compression.CompressionMode.Decompress);
                         using var inflated = new MemoryStream();
                         gz.CopyTo(inflated);
                         real = inflated.ToArray();
