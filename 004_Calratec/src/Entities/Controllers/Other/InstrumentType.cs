@@ -1,0 +1,10 @@
+namespace Calratec.Entities.Controllers.Other;
+
+/// <summary>
+/// The instrument an instrument entity plays, set by its "instrument" parameter.
+/// </summary>
+public enum InstrumentType
+{
+    Drum,
+    Lyre,
+}
