@@ -1,0 +1,18 @@
+namespace DorleZa.Shared.Models.VFX;
+
+/// <summary>
+/// A line that an aura draws while it lasts, and how long it takes to pull back when it ends.
+/// </summary>
+public class VfxSpringData
+{
+    public SpringType Type;
+    public float RetractingTime;
+}
+
+public enum SpringType
+{
+    /// <summary>
+    /// From the entity that applied the aura to the entity that has it.
+    /// </summary>
+    EntityToEntity,
+}
