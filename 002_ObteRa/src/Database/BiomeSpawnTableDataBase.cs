@@ -8,7 +8,7 @@ namespace ObteRa.Database;
 public class BiomeEntitySpawnTable
 {
     public required string BiomeId;
-    public required Dictionary<int, TimeSpawnTable> DifficultyToSpawnTables;
+    public Dictionary<int, TimeSpawnTable> DifficultyToSpawnTables = new();
 }
 
 public class DifficultySpawnTable

@@ -1,0 +1,69 @@
+using System.Diagnostics.CodeAnalysis;
+using DorleZa.Shared.Helpers;
+using ObteRa.Entities;
+using ObteRa.Game;
+using ObteRa.Models;
+using ObteRa.Models.Boss;
+using ObteRa.Models.Dungeons;
+using ObteRa.Models.Worlds;
+using Shared.Models;
+using Shared.Models.Gods;
+using Shared.Models.Weather;
+
+namespace ObteRa;
+
+/// <summary>
+/// The state of the running game that is saved with it: the worlds and what stands in them. Only
+/// the server thread reads and writes it.
+/// </summary>
+public static class ServerGameState
+{
+    public static GameConfig Config = new();
+    /// <summary>
+    /// The time of day of the game world.
+    /// </summary>
+    public static DateTime Time = DateTime.MinValue;
+    public static bool HadDebugActivated;
+
+    public static Point SpawnTile;
+    public static string[,] BiomeIds = new string[1, 1];
+    public static float[,] Difficulties = new float[1, 1];
+
+    public static Dictionary<Guid, WorldModel> Worlds = new(); // Id to world
+    public static Dictionary<Guid, ServerEntityModel> Entities = new(); // Id to entity
+    public static Dictionary<Guid, DungeonLocationModel> DungeonLocations = new(); // Id to dungeon location
+    public static Dictionary<Guid, BossLocationModel> BossLocations = new(); // Id to boss location
+    public static Dictionary<Guid, FoodSourceModel> FoodSources = new(); // Id to food source
+    public static Dictionary<Guid, WeatherInstanceModel> Weathers = new(); // Id to weather
+    public static Dictionary<Point, FarmlandStatusModel> WetFarmlands = new(); // Tile to watered farmland
+    public static Dictionary<string, WorldFlag> WorldFlags = new(); // Id to world flag
+    public static Dictionary<string, GodProgression> GodProgression = new(); // God id to progression
+    public static HashSet<string> FinishedWorldQuests = new(); // Ids of the world quests completed
+    public static HashSet<string> UnlockedRewards = new(); // Ids of the rewards unlocked
+
+    /// <summary>
+    /// Hours this world has been played, across all its sessions.
+    /// </summary>
+    public static double GetWorldPlayTimeHours()
+    {
+        return ServerGlobals.CurrentGameDescription.TimePlayed / 3600d;
+    }
+
+    /// <summary>
+    /// Warns, naming the caller, when the entity is not in the game state.
+    /// </summary>
+    public static bool TryGetServerEntity(Guid id, [NotNullWhen(true)] out ServerEntityModel? entity, string caller)
+    {
+        return TryGet(Entities, id, out entity, "Entity", caller);
+    }
+
+    private static bool TryGet<TKey, TValue>(Dictionary<TKey, TValue> map, TKey id, [NotNullWhen(true)] out TValue? value, string what, string caller)
+        where TKey : notnull
+    {
+        if (map.TryGetValue(id, out value))
+            return true;
+
+        ServerWarningHelper.Warning($"{caller}: {what} doesn't exist in the server game state. Id: {id}");
+        return false;
+    }
+}
