@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.Batcher;
 using Calratec.Graphics.VFX;
-using Calratec.Shared.Entity.Tilemap;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

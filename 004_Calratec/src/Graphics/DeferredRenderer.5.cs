@@ -1,4 +1,3 @@
-using Calratec.Core;
 using Calratec.GameModels;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Systems;

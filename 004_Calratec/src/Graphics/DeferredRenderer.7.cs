@@ -1,10 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Calratec.BitmapFonts;
 using Calratec.GameModels;
-using Calratec.Tiles;
-using Calratec.Tiles.Layers;
-using Calratec.Tiles.Tilemaps;
 using Calratec.UserSettings;
 using Calratec.World;
 using DorleZa.Shared.Helpers;

@@ -2,14 +2,12 @@ using Calratec.GameModels;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Tiled;
-using Calratec.Shared;
 using Microsoft.Xna.Framework;
 using Shared.Collision;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Helpers;
 using Shared.Interfaces.World;
-using Globals = Calratec.Shared.Globals;
 
 namespace Calratec.World;
 

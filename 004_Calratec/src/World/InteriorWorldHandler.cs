@@ -1,7 +1,6 @@
 using System;
 using DorleZa.Shared.Tiled;
 using ObteRa.Models.Dungeons;
-using Calratec.Collision;
 using Calratec.GameModels;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
@@ -10,7 +9,6 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Constructions;
 using Calratec.Multiplayer.Services;
 using Calratec.UserSettings;
-using Calratec.Utilities;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Analytics;
 using Shared.Text;

@@ -1,6 +1,5 @@
 using Calratec.Graphics.Effects;
 using Calratec.Sound;
-using Calratec.Tracking;
 using Calratec.UI;
 using Calratec.World.AutoTile;
 using Microsoft.Xna.Framework;

@@ -1,4 +1,3 @@
-using Calratec.Commands;
 using Calratec.World;
 
 namespace Calratec.Graphics.Effects;

@@ -15,7 +15,6 @@ using Shared.Protocols;
 using Shared.Servers.Models;
 using Calratec.Entities;
 using DorleZa.Shared.Audio;
-using SpacRenderingArgs = DorleZa.Shared.Graphics.SpacRenderingArgs;
 
 namespace Calratec.Graphics.VFX;
 

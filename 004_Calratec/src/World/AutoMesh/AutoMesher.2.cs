@@ -1,4 +1,3 @@
-using Calratec.Shared;
 using DorleZa.Shared;
 using DorleZa.Shared.GraphicsModels;
 using DorleZa.Shared.Helpers;

@@ -12,7 +12,6 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Maps;
-using Direction8 = DorleZa.Shared.Helpers.Direction8;
 
 namespace Calratec.Entities.Controllers.FrogController;
 

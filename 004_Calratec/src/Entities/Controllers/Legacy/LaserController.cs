@@ -1,4 +1,3 @@
-using Calratec.Linq;
 using Calratec.Sound;
 using ObteRa.Entities.Controllers;
 using Steamworks;

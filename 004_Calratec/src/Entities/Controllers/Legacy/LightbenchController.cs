@@ -1,5 +1,4 @@
 using Calratec.Entities.Controllers.Other;
-using Calratec.Linq;
 using Calratec.PlayerMode.Construction;
 
 namespace Calratec.Entities.Controllers.Legacy;

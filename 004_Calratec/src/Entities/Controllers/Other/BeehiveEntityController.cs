@@ -42,7 +42,6 @@ using Shared.Mapping;
 using Shared.Models.Interaction;
 using Steamworks.Data;
 using Color = Microsoft.Xna.Framework.Color;
-using ILogger = Quartz.Logging.ILogger;
 
 namespace Calratec.Entities.Controllers.Other;
 

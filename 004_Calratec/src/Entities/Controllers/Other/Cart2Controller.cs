@@ -42,7 +42,6 @@ using Shared.Models.Interaction;
 using Shared.Models.Palette;
 using Shared.Models.Zones;
 using Shared.Network;
-using InputHelper = Calratec.Input.InputHelper;
 
 namespace Calratec.Entities.Controllers.Other;
 

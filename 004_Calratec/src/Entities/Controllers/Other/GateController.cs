@@ -1,5 +1,4 @@
 using System.Numerics;
-using Calratec.Audio.SoundEffects;
 using Calratec.Graphics;
 using Calratec.Sound;
 using DorleZa.Shared;

@@ -18,7 +18,6 @@ using DorleZa.Shared.GUI;
 using Calratec.GameModels.Models.Zones;
 using ObteRa.Interfaces;
 using Calratec.CalratecUI;
-using Calratec.GUI.Widgets;
 using DorleZa.Shared.Helpers.HexTile;
 using ObteRa.Helpers;
 using ImGuiNET;

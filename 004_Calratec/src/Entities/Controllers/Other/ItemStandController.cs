@@ -16,7 +16,6 @@ using Color = Microsoft.Xna.Framework.Color;
 using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Shared;
-using Calratec.GUI.WidgetHelpers.ContextHelpers;
 using Shared.Data;
 using DorleZa.Shared.GUI.Widgets;
 

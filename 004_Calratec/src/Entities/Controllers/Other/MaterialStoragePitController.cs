@@ -8,7 +8,6 @@ using DorleZa.Shared.Models;
 using ObteRa;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using KeyboardInput = Candide.Utils.KeyboardInput;
 
 namespace Calratec.Entities.Controllers.Other
 {

@@ -7,7 +7,6 @@ using Calratec.GameModels.Systems.Weather;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Multiplayer;
-using Calratec.ToolMaterials;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Tools;

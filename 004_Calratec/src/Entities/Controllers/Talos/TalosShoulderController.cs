@@ -2,7 +2,6 @@ using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Models;
-using Calratec.Network.Steam;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared.EntityBase.Toolkit;

@@ -1,9 +1,7 @@
-using Calratec.Audio;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Models;
-using Calratec.Network.Steam;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared.Graphics;

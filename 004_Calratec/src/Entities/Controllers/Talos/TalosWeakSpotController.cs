@@ -4,7 +4,6 @@ using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Models;
-using Calratec.Network.Steam;
 using Calratec.Sound;
 using Calratec.Toolkit;
 using DorleZa.Shared.EntityBase.Toolkit;

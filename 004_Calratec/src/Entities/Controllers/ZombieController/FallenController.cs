@@ -15,7 +15,6 @@ using MathExtension = DorleZa.Shared.Helpers.MathExtension;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Direction8 = DorleZa.Shared.Helpers.Direction8;
 
 namespace Calratec.Entities.Controllers.ZombieController;
 

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Direction8 = DorleZa.Shared.Helpers.Direction8;
 
 namespace Calratec.Entities.Controllers.ZombieController;
 

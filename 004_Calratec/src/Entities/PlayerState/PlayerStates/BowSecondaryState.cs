@@ -1,4 +1,3 @@
-using Calratec.AssetSystem;
 using Calratec.Entities.PlayerState.PlayerStates;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;

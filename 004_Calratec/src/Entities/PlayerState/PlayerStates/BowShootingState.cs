@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
 using Calratec.CalratecUI;
-using Calratec.Enums;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.Input;

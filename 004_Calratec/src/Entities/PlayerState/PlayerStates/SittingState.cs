@@ -4,7 +4,6 @@ using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Helpers;
-using Entity = ECS.Entity;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -5,7 +5,6 @@ using Calratec.GameModels.Services;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Calratec.GameModels.Helpers;
-using Entity = ECS.Entity;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Services;
-using Entity = ECS.Entity;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -10,7 +10,6 @@ using Shared.Combat.Spells.Casting;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Entity = ECS.Entity;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -17,7 +17,6 @@ using Shared.Models;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;
-using Entity = ECS.Entity;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

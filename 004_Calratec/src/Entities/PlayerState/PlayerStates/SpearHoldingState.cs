@@ -1,13 +1,6 @@
-using Calratec.CalratecEcs;
-using Calratec.ECS.Components;
-using Calratec.ECS.Entities.Projectiles;
-using Calratec.GameApi;
-using Calratec.GameApi.Vfx;
-using Calratec.Infrastructure;
 using Calratec.Models;
 using Calratec.UI;
 using Calratec.UI.Hud.CharacterHud;
-using Calratec.Utilities;
 using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using Microsoft.Extensions.Primitives;

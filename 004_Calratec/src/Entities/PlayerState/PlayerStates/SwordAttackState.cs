@@ -1,4 +1,3 @@
-using Calratec.Audio;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;

@@ -10,7 +10,6 @@ using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Direction8 = DorleZa.Shared.Helpers.Direction8;
 
 namespace Calratec.Entities.Controllers.ZombieController.SkeletonArcher;
 
