@@ -22,6 +22,10 @@ public struct VertexPositionColorNormal : IVertexType
         Normal = normal;
     }
 
+    public VertexPositionColorNormal(Vector3 position, Vector4 color, Vector3 normal) : this(position, new Color(color), normal)
+    {
+    }
+
     VertexDeclaration IVertexType.VertexDeclaration => VertexDeclaration;
 
     /// <summary>

@@ -169,4 +169,12 @@ public struct AxisAlignedBox
             MaxCorner.Z = point.Z;
         }
     }
+
+    /// <summary>
+    /// How far the point lies outside the box, 0 inside or on it.
+    /// </summary>
+    public readonly float Distance(Vector3 point)
+    {
+        return Vector3.Distance(point, Vector3.Clamp(point, MinCorner, MaxCorner));
+    }
 }

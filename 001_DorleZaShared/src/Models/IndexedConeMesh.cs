@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using VertexPositionColorNormal = DorleZa.Shared.GraphicsModels.VertexPositionColorNormal;
 
 namespace DorleZa.Shared.Models
 {

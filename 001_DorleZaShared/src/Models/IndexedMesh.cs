@@ -108,7 +108,7 @@ public class IndexedMesh {
         else if (VertexBuffer.VertexDeclaration == VertexPositionColorNormal.VertexDeclaration) {
             VertexPositionColorNormal[] verts = new VertexPositionColorNormal[Verts.Count];
             for (int i = 0;i < Verts.Count;i++) {
-                verts[i] = new VertexPositionColorNormal(Verts[i], new Color(new Vector4(1f, 1f, 1f, 1f)), Vector3.One);
+                verts[i] = new VertexPositionColorNormal(Verts[i], new Vector4(1f, 1f, 1f, 1f), Vector3.One);
             }
             VertexBuffer.SetData(verts);
             vertexPositionColorNormal = verts;

@@ -12,7 +12,7 @@ namespace DorleZa.Shared.Storage
             // Serialized into memory so an empty result leaves the existing file untouched.
             using var stream = new MemoryStream(512);
             var writer = new CandideSerializer() {Properties = {CompactStrings = true}};
-            using (writer.Serialize<BaseDoodad>(reflection, stream, doodad))
+            using (writer.Serialize<BaseDoodad>(reflection, stream, doodad, true))
             {
                 if (stream.Length <= 0)
                     return;
