@@ -5,6 +5,8 @@ using Microsoft.Xna.Framework;
 
 namespace Tests.DorleZaShared;
 
+// CandideReflection.Instance fills its maps lazily and is not thread-safe, so these run one at a time.
+[Collection("CandideReflection")]
 public class SpacTests
 {
     [Fact]
