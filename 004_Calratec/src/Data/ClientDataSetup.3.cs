@@ -5,8 +5,6 @@ namespace Calratec.Data;
 
 public partial class ClientDataSetup
 {
-  public readonly List<JobDisplayData> JobDisplayData;
-
   /// <summary>
   /// Kept separate from SetupClientData so particles can be loaded on their own; SetupClientData
   /// calls it first, so the particle table is filled before the other client tables.

@@ -8,7 +8,7 @@ namespace Calratec.Data.Icons;
 /// Fills icon lists with one IconData per id, mapping each combination of size, color and outline
 /// flags to a sprite sheet and frame index.
 /// </summary>
-public class ClientDataSetup
+public partial class ClientDataSetup
 {
 	/// <summary>
 	/// Adds the general interface icons; each id uses the same frame index in all nine sheets, so

@@ -1,0 +1,8 @@
+namespace ObteRa.MessageModels.Auras;
+
+public class RemoveAuraFromEntity
+{
+    public Guid EntityId;
+    public string AuraId;
+    public Guid? OwnerEntityId;
+}

@@ -1,0 +1,8 @@
+namespace ObteRa.MessageModels.Bosses;
+
+public class RemoveBossFightMessage
+{
+    public Guid BossFightId;
+    public bool Defeated;
+    public bool Despawned;
+}

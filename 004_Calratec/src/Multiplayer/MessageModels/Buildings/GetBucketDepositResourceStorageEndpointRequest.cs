@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class GetBucketDepositResourceStorageEndpointRequest
+{
+    public Guid BuildingId;
+    public Guid BucketEntityId;
+}

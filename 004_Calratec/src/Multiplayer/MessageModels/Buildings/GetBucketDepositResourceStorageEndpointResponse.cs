@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class GetBucketDepositResourceStorageEndpointResponse
+{
+    public int AmountLeft;
+}

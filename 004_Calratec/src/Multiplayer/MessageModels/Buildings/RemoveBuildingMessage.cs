@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class RemoveBuildingMessage
+{
+    public Guid BuildingId;
+}

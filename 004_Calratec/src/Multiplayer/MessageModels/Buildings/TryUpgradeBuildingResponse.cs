@@ -1,0 +1,5 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class TryUpgradeBuildingResponse
+{
+}

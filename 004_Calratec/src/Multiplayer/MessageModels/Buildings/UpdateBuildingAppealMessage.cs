@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class UpdateBuildingAppealMessage
+{
+    public Guid BuildingId;
+    public float CalculatedAppeal;
+}

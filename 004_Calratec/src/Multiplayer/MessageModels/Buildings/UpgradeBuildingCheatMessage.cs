@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Buildings;
+
+public class UpgradeBuildingCheatMessage
+{
+    public Guid BuildingId;
+    public string ConstructionId;
+}

@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace ObteRa.MessageModels.Chunks;
+
+public class GetChunkEntitiesRequest
+{
+    public Point[] Chunks;
+}

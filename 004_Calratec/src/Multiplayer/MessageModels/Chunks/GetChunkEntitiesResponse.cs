@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Chunks;
+
+public class GetChunkEntitiesResponse
+{
+    public List<Guid> Entities = new();
+}

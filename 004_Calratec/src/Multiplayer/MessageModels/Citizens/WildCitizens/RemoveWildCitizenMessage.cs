@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Citizens.WildCitizens;
+
+public class RemoveWildCitizenMessage
+{
+    public Guid WildCitizenId;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Inventories;
+
+public class GetSimpleInventoryMessage
+{
+    public Guid InventoryId;
+}

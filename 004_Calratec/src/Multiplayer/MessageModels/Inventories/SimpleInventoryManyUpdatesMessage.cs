@@ -1,0 +1,5 @@
+namespace ObteRa.MessageModels.Inventories;
+
+public class SimpleInventoryManyUpdatesMessage
+{
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Inventories;
+
+public class StopListeningOnSimpleInventoryMessage
+{
+    public Guid InventoryId;
+}

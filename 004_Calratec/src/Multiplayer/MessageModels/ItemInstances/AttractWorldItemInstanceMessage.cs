@@ -1,0 +1,5 @@
+namespace ObteRa.MessageModels.ItemInstances;
+
+public class AttractWorldItemInstanceMessage
+{
+}

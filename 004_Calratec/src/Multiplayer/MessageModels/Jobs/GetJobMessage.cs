@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Jobs;
+
+public class GetJobMessage
+{
+    public Guid JobId;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Jobs;
+
+public class StopListeningOnJobMessage
+{
+    public Guid JobId;
+    public bool StopListeningOnCitizen;
+}

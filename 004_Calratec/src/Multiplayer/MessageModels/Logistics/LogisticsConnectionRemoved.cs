@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Logistics;
+
+public class LogisticsConnectionRemoved
+{
+    public Guid Id;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Logistics;
+
+public class LogisticsRemoveConnection
+{
+    public Guid ConnectionId;
+}

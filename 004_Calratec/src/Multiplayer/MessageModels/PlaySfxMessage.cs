@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels;
+
+public class PlaySfxMessage
+{
+    public string? FmodEventName;
+}

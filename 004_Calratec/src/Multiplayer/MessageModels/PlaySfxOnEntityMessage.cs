@@ -1,0 +1,9 @@
+namespace ObteRa.MessageModels;
+
+public class PlaySfxOnEntityMessage
+{
+    public Guid EntityId;
+    public string FmodEventName;
+    public float? Volume;
+    public float? Pitch;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels;
+
+public class PlayVfxOnEntityMessage
+{
+    public Guid EntityId;
+    public string SpacVfxId;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.PlayerCharacters.ComplexActions;
+
+public class GetDepleteResourceStorageEndpointResponse
+{
+    public int StackCountRemaining;
+}

@@ -1,0 +1,10 @@
+namespace ObteRa.MessageModels.PlayerCharacters;
+
+public class CraftItemMessage
+{
+    public string CraftingRecipeId;
+    public Guid PlayerCharacterId;
+    public int CraftAmount;
+    public int? SlotIndex;
+    public float DropOnGroundDirection;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.PlayerCharacters;
+
+public class ForcePlayerLiftingMessage
+{
+    public Guid CharacterId;
+    public Guid? CarryingId;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.PlayerCharacters;
+
+public class GetCharacterInventoryMessage
+{
+    public Guid PlayerCharacterId;
+}

@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework;
+
+namespace ObteRa.MessageModels.Players;
+
+public class EnterRoomMessage
+{
+    public Guid NewWorldId;
+    public Vector3 Position;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Players;
+
+public class PlayerSetFurnitureMode
+{
+    public bool FurnitureMode;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Players;
+
+public class PlayerUpdatesMessage
+{
+    public List<PlayerUpdateMessage> Messages = new();
+    public TimeSpan UpdateTime;
+}

@@ -1,0 +1,8 @@
+using Microsoft.Xna.Framework;
+
+namespace ObteRa.MessageModels.Players;
+
+public class SetPlayerViewAreaMessage
+{
+    public Point ViewArea;
+}

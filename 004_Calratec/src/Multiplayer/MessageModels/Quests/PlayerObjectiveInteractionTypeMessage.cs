@@ -1,0 +1,8 @@
+using Shared.Models.Quests.Objectives;
+
+namespace ObteRa.MessageModels.Quests;
+
+public class PlayerObjectiveInteractionTypeMessage
+{
+    public PlayerObjectiveInteractionType Type;
+}

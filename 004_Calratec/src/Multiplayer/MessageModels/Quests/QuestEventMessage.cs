@@ -1,0 +1,5 @@
+namespace ObteRa.MessageModels.Quests;
+
+public class QuestEventMessage
+{
+}

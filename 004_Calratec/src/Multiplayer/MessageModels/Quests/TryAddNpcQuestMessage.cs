@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Quests;
+
+public class TryAddNpcQuestMessage
+{
+    public string QuestId;
+}

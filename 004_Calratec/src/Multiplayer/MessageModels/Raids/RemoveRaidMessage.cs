@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Raids;
+
+public class RemoveRaidMessage
+{
+    public Guid RaidId;
+    public byte Message;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Raids;
+
+public class SpawnRaidCheatMessage
+{
+    public string RaidDataId;
+    public Guid TargetTownId;
+}

@@ -1,0 +1,9 @@
+namespace ObteRa.MessageModels.Raids;
+
+public class UpdateRaidMessage
+{
+    public Guid RaidId;
+    public byte Message;
+    public float Progress;
+    public byte RaidState;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Raids;
+
+public class UseWarDeclarationMessage
+{
+    public Guid ItemInstanceId;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels;
+
+public class RewardWasUnlockedMessage
+{
+    public string Id;
+    public RewardUnlockType UnlockType;
+}

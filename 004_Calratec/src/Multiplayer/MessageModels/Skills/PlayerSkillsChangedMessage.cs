@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Skills;
+
+public class PlayerSkillsChangedMessage
+{
+    public string SkillId;
+    public int CurrentSkillLevel;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels;
+
+public class TimeMessage
+{
+    public DateTime Time;
+}

@@ -1,0 +1,8 @@
+namespace ObteRa.MessageModels.Towns;
+
+public class SetNewTownNameMessage
+{
+    public Guid TownId;
+    public string Name;
+    public Guid? CharacterId;
+}

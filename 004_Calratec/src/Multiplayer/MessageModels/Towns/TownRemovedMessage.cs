@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Towns;
+
+public class TownRemovedMessage
+{
+    public Guid TownId;
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class GetAndListenOnTradeRoutesForTownRequest
+{
+    public Guid TownId;
+    public bool ResetListener;
+}

@@ -1,0 +1,8 @@
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class GetAvailableStuffForTradingPostRequest
+{
+    public Guid TradingPostBuildingId;
+    public bool CheckInternalItems;
+    public bool CheckInternalResources;
+}

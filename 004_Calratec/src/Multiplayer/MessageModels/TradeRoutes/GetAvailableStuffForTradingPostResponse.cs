@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class GetAvailableStuffForTradingPostResponse
+{
+    public Dictionary<string, int> AvailableItemIds = new();
+    public Dictionary<string, int> AvailableResources = new();
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class TradeRouteRemovedMessage
+{
+    public Guid TradeRouteId;
+}

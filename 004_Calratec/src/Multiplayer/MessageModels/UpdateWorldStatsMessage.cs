@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels;
+
+public class UpdateWorldStatsMessage
+{
+    public Dictionary<string, float> WorldStats = new();
+}

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Vehicles;
+
+public class LeaveVehicleMessage
+{
+    public Guid VehicleEntityId;
+    public Guid LeavingEntityId;
+}

@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.WorldItems;
+
+public class RemoveWorldItemMessage
+{
+    public Guid WorldItemId;
+}

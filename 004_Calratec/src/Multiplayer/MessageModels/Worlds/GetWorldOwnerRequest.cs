@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Worlds;
+
+public class GetWorldOwnerRequest
+{
+    public Guid WorldId;
+}

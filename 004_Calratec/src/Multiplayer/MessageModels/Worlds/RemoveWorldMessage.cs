@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Worlds;
+
+public class RemoveWorldMessage
+{
+    public Guid WorldId;
+}

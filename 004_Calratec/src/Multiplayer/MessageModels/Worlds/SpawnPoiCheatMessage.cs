@@ -1,0 +1,10 @@
+using Microsoft.Xna.Framework;
+
+namespace ObteRa.MessageModels.Worlds;
+
+public class SpawnPoiCheatMessage
+{
+    public string PoiId;
+    public int Difficulty;
+    public Rectangle Area;
+}
