@@ -224,6 +224,24 @@ public struct RectangleF : IEquatable<RectangleF>
     }
 
     /// <summary>
+    /// The closest point on the rectangle's outline, also for a point inside it.
+    /// </summary>
+    public readonly Vector2 GetClosestPointOnRectEdge(Vector2 point)
+    {
+        var clamped = GetClosestPointOnRect(point);
+        if (clamped != point) return clamped;
+        var toLeft = point.X - X;
+        var toRight = X + Width - point.X;
+        var toTop = point.Y - Y;
+        var toBottom = Y + Height - point.Y;
+        var nearest = MathF.Min(MathF.Min(toLeft, toRight), MathF.Min(toTop, toBottom));
+        if (nearest == toLeft) return new Vector2(X, point.Y);
+        if (nearest == toRight) return new Vector2(X + Width, point.Y);
+        if (nearest == toTop) return new Vector2(point.X, Y);
+        return new Vector2(point.X, Y + Height);
+    }
+
+    /// <summary>
     /// The gap between the two, 0 when they touch or overlap.
     /// </summary>
     public readonly float DistanceToOtherRectangle(RectangleF other)
