@@ -186,6 +186,24 @@ public struct RectangleF : IEquatable<RectangleF>
     }
 
     /// <summary>
+    /// Grows the rectangle just enough to cover the point.
+    /// </summary>
+    public void Include(Vector2 point)
+    {
+        var other = new RectangleF(point);
+        Union(ref this, ref other, out this);
+    }
+
+    /// <summary>
+    /// Moves the rectangle by the amount.
+    /// </summary>
+    public void Offset(Vector2 amount)
+    {
+        X += amount.X;
+        Y += amount.Y;
+    }
+
+    /// <summary>
     /// Grows this rectangle to also cover other.
     /// </summary>
     public void Union(RectangleF other)
