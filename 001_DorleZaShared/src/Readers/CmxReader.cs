@@ -26,7 +26,7 @@ public class CmxReader : ContentTypeReader<World>
         XmlDocument xmlDocument = new XmlDocument();
         xmlDocument.LoadXml(data);
         TiledMapParser tiledMapParser = new TiledMapParser(contentManager);
-        World world = deserializer.Deserialize<World>(reflection, input.BaseStream, leaveOpen: false);
+        World world = deserializer.Deserialize<World>(reflection, input.BaseStream, leaveOpen: true);
         // Any map held by the deserialized World is replaced by the map parsed from the XML.
         world.Map = tiledMapParser.ParseXml(xmlDocument, graphicsDevice);
         return world;
