@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Calratec.CandideUI.Input;
-using Calratec.CalratecUI.Primitives;
 using Calratec.CandideUI.Tooltip;
-using Calratec.Commands;
 using Calratec.Input;
 using Calratec.Terminal;
 using Calratec.CandideUI.Helpers;
@@ -383,7 +381,7 @@ namespace Calratec.CalratecUI
             var focusType = element.GetFocusableType;
             switch (focusType)
             {
-                case InputFocusableType.None:
+                case InputFocusableType.OnlyNumbers:
                     break;
                 case InputFocusableType.All:
                     // The "All" focus type registers a named input blocker; the same string is

@@ -1,5 +1,4 @@
 using Calratec.CalratecUI.Containers;
-using Calratec.CalratecUI.Tooltips;
 using DorleZa.Shared.Helpers;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;

@@ -1,7 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CalratecUI.Tooltips;
 using DorleZa;
 using Calratec.Input;
 using DorleZa.Shared.Graphics;

@@ -1,7 +1,6 @@
 using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Calratec.CandideUI.Alerts;
 using Calratec.CalratecUI.Helpers;
 using Calratec.CandideUI.ImmediateUi;
 using Calratec.CandideUI.Input;

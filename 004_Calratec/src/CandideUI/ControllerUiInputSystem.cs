@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.Tooltip;
-using Calratec.CandideUI.WindowSystem;
 using Calratec.Input;
 using Calratec.Sound;
 using DorleZa.Shared;
@@ -372,7 +371,8 @@ namespace Calratec.CandideUI
         
         public static void CreateImgui()
         {
-            ImGui.SeparatorText("Controller");
+            ImGui.Separator();
+            ImGui.Text("Controller");
             ImGui.Text(FocusedElement?.ToString()??"null");
             ImGui.Text(CandideUiSystem.Desktop?.GetControllerFocusContainerElement()?.ToString()??"null");
             ImGui.Text($"{nameof(DisableUiTemporarily)}: {DisableUiTemporarily}");

@@ -196,6 +196,9 @@ public class UiRenderContext
             GetFrame(8), color, actualScale, 1f, 1f);
     }
 
+    public void DrawSprite9Box(float actualWidth, float actualHeight, SpriteSheet spriteSheet, Vector2 offset) =>
+        DrawSprite9Box(actualWidth, actualHeight, spriteSheet, offset, Vector2.One);
+
     /// <summary>
     /// Width and height are final screen pixels, not scaled again. The sheet's frames 0..8 are the
     /// nine parts. For example, tiles of 16 px at scale 1 in a 64 px box give repeatX 4.00001, so
@@ -584,13 +587,13 @@ public class UiRenderContext
             actualScale, color);
     }
 
-    public void DrawIcon(Icon icon, Vector2 offset, Vector2 scale, float rotation)
+    public void DrawIcon(Icon icon, Vector2 offset, Vector2 scale, float rotation = 0f)
     {
         DrawIcon(icon, offset, scale, rotation, Color.White);
     }
 
     public void DrawSprite(SpriteSheet spriteSheet, Rectangle? sourceRectangle, Vector2 offset, Vector2 scale,
-        float rotation)
+        float rotation = 0f)
     {
         DrawSprite(spriteSheet.Texture, sourceRectangle, offset, scale, rotation);
     }
@@ -679,7 +682,7 @@ public class UiRenderContext
         position = Transform.Apply(position);
         scale *= Transform.Scale;
         rotation += Transform.Rotation;
-        font.DrawText(SpriteBatch, text, position, color, rotation, Vector2.Zero, scale, layerDepth, maxChars: maxChars);
+        font.DrawText(SpriteBatch, maxChars < text.Length ? text.Substring(0, Math.Max(maxChars, 0)) : text, position, color, rotation, Vector2.Zero, scale, layerDepth);
         SetTextureFiltering(old);
     }
 
@@ -704,15 +707,47 @@ public class UiRenderContext
             // and +3 px, giving a solid shadow three pixels deep.
             for (int i = 0; i < CandideUiSystem.Scale; i++)
             {
-                richText.Draw(SpriteBatch, position + new Vector2(i + 1), shadowColor, rotation, Vector2.Zero, scale,
-                    layerDepth, horizontalAlignment, maxChars);
+                DrawLayout(richText, position + new Vector2(i + 1), shadowColor, rotation, scale, layerDepth,
+                    horizontalAlignment, maxChars);
             }
 
             richText.IgnoreColorCommand = previous;
         }
 
-        richText.Draw(SpriteBatch, position, color, rotation, Vector2.Zero, scale, layerDepth, horizontalAlignment, maxChars);
+        DrawLayout(richText, position, color, rotation, scale, layerDepth, horizontalAlignment, maxChars);
         SetTextureFiltering(old);
+    }
+
+    /// <summary>
+    /// Draws a rich text layout showing only its first maxChars visible characters; the layout's
+    /// commands (a '/' and a letter, with an optional [argument]) count for none, and "//" is one
+    /// slash. The layout's text is put back afterwards.
+    /// </summary>
+    private void DrawLayout(RichTextLayout layout, Vector2 position, Color color, float rotation, Vector2 scale,
+        float layerDepth, TextHorizontalAlignment horizontalAlignment, int maxChars)
+    {
+        string text = layout.Text ?? string.Empty;
+        int end = 0;
+        for (int visible = 0; end < text.Length && visible < maxChars; visible++)
+        {
+            if (text[end] == '/' && end + 1 < text.Length && char.IsLetter(text[end + 1]))
+            {
+                end++;
+                while (end < text.Length && char.IsLetter(text[end]))
+                    end++;
+                if (end < text.Length && text[end] == '[')
+                    end = Math.Max(text.IndexOf(']', end) + 1, end + 1);
+                visible--;
+                continue;
+            }
+            end += text[end] == '/' && end + 1 < text.Length && text[end + 1] == '/' ? 2 : 1;
+        }
+
+        if (end < text.Length)
+            layout.Text = text.Substring(0, end);
+        layout.Draw(SpriteBatch, position, color, rotation, Vector2.Zero, scale, layerDepth, horizontalAlignment);
+        if (end < text.Length)
+            layout.Text = text;
     }
 
     public void DrawString(RichTextLayout layout, Vector2 position, Color color, Vector2 scale,
@@ -724,7 +759,7 @@ public class UiRenderContext
         position = Transform.Apply(position);
         scale *= Transform.Scale;
         rotation += Transform.Rotation;
-        layout.Draw(SpriteBatch, position, color, rotation, Vector2.Zero, scale, layerDepth, maxChars: maxChars);
+        DrawLayout(layout, position, color, rotation, scale, layerDepth, TextHorizontalAlignment.Left, maxChars);
         SetTextureFiltering(old);
     }
 
@@ -765,7 +800,7 @@ public class UiRenderContext
         Vector2 actualPosition = Transform.Apply(actualPosition1);
         Vector2 actualDifference = actualPosition2 - actualPosition1;
         color.A = GetOpacityMultipliedAlpha(color.A);
-        SpriteBatch.DrawLine(actualPosition, actualPosition + actualDifference, color, thickness * actualScale.X, layerDepth, actualRotation);
+        SpriteBatch.DrawLine(actualPosition, actualPosition + actualDifference, color, thickness * actualScale.X);
     }
     
     /// <summary>

@@ -1,4 +1,3 @@
-using Calratec.CandideUI.MasteryUi;
 using Calratec.CandideUI.WorldOverview;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;

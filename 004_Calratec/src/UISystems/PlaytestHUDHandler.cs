@@ -259,13 +259,13 @@ public static class PlaytestHUDHandler
             Text = "Romestead Pre-Alpha - Terms",
 
             Wrap = true
-        }, SetLastVisible: false);
+        });
         
         stack.AddChild(new CandideHorizontalSeparator
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             Margin = new CandideThickness(0, 6)
-        }, SetLastVisible: false);
+        });
         
         stack.AddChild(new CandideTextLabel
         {
@@ -283,13 +283,13 @@ public static class PlaytestHUDHandler
             Wrap = true,
             Margin = new CandideThickness(0, 12, 0, 12),
             Padding = new CandideThickness(6, 0),
-        }, SetLastVisible: false);
+        });
         
         stack.AddChild(new CandideHorizontalSeparator
         {
             HorizontalAlignment = HorizontalAlignment.Stretch,
             Margin = new CandideThickness(0, 6)
-        }, SetLastVisible: false);
+        });
         
         var choicesStack = new CalratecHorizontalStackPanel()
         {

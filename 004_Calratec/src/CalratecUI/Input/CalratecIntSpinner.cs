@@ -10,7 +10,7 @@ using DorleZa.Shared.Helpers;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using TextCopy = Calratec.CalratecUI.Text.TextCopy;
+using TextCopy = Calratec.CandideUI.Text.TextCopy;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Input;
 

@@ -19,10 +19,11 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework.Input;
 using Shared.Data;
 using Shared.Models.Quests.Objectives;
-using HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment;
+using HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
-using VerticalAlignment = Calratec.CalratecUI.VerticalAlignment;
+using VerticalAlignment = Calratec.CandideUI.VerticalAlignment;
 using Calratec.CandideUI.ObjectivesUi;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.ObjectivesUi
 {
@@ -91,13 +92,13 @@ namespace Calratec.CalratecUI.ObjectivesUi
                 {
                     // God portraits are drawn at one third of their size so they fit the
                     // double-height title row.
-                    this._titleLabel.CalratecIcon.Scale = new Vector2(0.33333f);
-                    this._titleLabel.CalratecIcon.IconFlags = IconFlag.GodPortrait;
+                    this._titleLabel.CandideIcon.Scale = new Vector2(0.33333f);
+                    this._titleLabel.CandideIcon.IconFlags = IconFlag.GodPortrait;
                 }
                 else
                 {
-                    this._titleLabel.CalratecIcon.Scale = Vector2.One;
-                    this._titleLabel.CalratecIcon.IconFlags = IconFlag.IconRightOfText;
+                    this._titleLabel.CandideIcon.Scale = Vector2.One;
+                    this._titleLabel.CandideIcon.IconFlags = IconFlag.IconRightOfText;
                 }
                 
                 this._titleLabel.Icon = value;

@@ -17,9 +17,9 @@ using ObteRa.MessageModels.Quests;
 using Microsoft.Xna.Framework.Input;
 using Shared.Models.Quests;
 using Shared.Text;
-using HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment;
+using HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
-using VerticalAlignment = Calratec.CalratecUI.VerticalAlignment;
+using VerticalAlignment = Calratec.CandideUI.VerticalAlignment;
 
 namespace Calratec.CalratecUI.ObjectivesUi
 {

@@ -12,8 +12,9 @@ using Shared.Data;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 using Shared.Text;
-using HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment;
+using HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment;
 using Calratec.CandideUI.ObjectivesUi;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.ObjectivesUi
 {

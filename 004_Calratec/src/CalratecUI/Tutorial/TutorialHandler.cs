@@ -391,34 +391,26 @@ public static class TutorialHandler
                                 StringId = (StringId)"Ui_Split",
                                 VerticalAlignment = VerticalAlignment.Center,
                                 TextStyle = CandideTextStyle.MainBold,
-                            },
-                            verticalCentering: false
-                        );
+                            });
                         element.AddChild(
                             new CandideKeybindDisplay(Keybinds.SplitItemModifierKey)
                             {
                                 Margin = new CandideThickness(6, 0, 6, 0),
                                 VerticalAlignment = VerticalAlignment.Center,
-                            },
-                            verticalCentering: false
-                        );
+                            });
                         element.AddChild(
                             new CandideTextLabel
                             {
                                 VerticalAlignment = VerticalAlignment.Center,
                                 Text = "+",
                                 TextStyle = CandideTextStyle.MainBold,
-                            },
-                            verticalCentering: false
-                        );
+                            });
                         element.AddChild(
                             new CandideKeybindDisplay(Keybinds.UiPrimary)
                             {
                                 Margin = new CandideThickness(6, 0, 0, 0),
                                 VerticalAlignment = VerticalAlignment.Center,
-                            },
-                            verticalCentering: false
-                        );
+                            });
 
                         hints.Add(element);
                     }
@@ -434,7 +426,7 @@ public static class TutorialHandler
                     hint.GridColumn = rowCollumn % 2;
                     hint.GridRow = rowCollumn / 2;
                     rowCollumn++;
-                    grid.AddChild(hint, verticalCentering: false);
+                    grid.AddChild(hint);
                 }
 
                 elementList.Add(grid);

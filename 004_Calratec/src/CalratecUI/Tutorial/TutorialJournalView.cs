@@ -3,6 +3,7 @@ using FontStashSharp.RichText;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Components;
 using Calratec.CandideUI.Tutorial;
+using Calratec.CandideUI;
 
 namespace Calratec.CalratecUI.Tutorial;
 
@@ -46,7 +47,7 @@ public class TutorialJournalView : CandidePanel
         
         foreach (var uiElement in tutorialData.UiElements)
         {
-            _stackPanel.AddChild(uiElement, verticalCentering: false);
+            _stackPanel.AddChild(uiElement);
         }
     }
 }

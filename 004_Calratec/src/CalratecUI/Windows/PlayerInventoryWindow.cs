@@ -16,7 +16,7 @@ using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Text;
-using Proportion = DorleZa.Shared.Proportion;
+using Proportion = Calratec.CandideUI.Proportion;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Windows;
 

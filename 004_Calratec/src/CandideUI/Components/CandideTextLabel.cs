@@ -266,7 +266,7 @@ public class CandideTextLabel : CandideUiElement
             xPos += actualBounds.Width;
 
         // The highlight is sized from the full text, not the shortened layout.
-        var stringMeasure = _richText.Measure();
+        var stringMeasure = _richText.Measure(null);
 
         var offset = Vector2.Zero;
 
@@ -315,7 +315,7 @@ public class CandideTextLabel : CandideUiElement
         }
 
         textPos += offset;
-        context.DrawRichText(toDraw, textPos, color, ShadowColor, maxChars: MaxChars, align: TextAlign);
+        context.DrawRichText(toDraw, textPos, color, ShadowColor, maxChars: MaxChars, horizontalAlignment: TextAlign);
     }
 
     protected static string BuildRtlError(Exception ex)

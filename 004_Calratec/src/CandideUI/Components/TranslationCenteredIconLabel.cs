@@ -99,7 +99,7 @@ public class TranslationCenteredIconLabel : CandideGrid, ITooltipContent
         }
     }
 
-    public TranslationCenteredIconLabel(IconFlag sizeFlags, int? labelWidth = null, bool flipOrientation = false)
+    public TranslationCenteredIconLabel(IconFlag sizeFlags = default, int? labelWidth = null, bool flipOrientation = false)
     {
         CandideIcon = new CandideIcon(sizeFlags)
         {

@@ -14,7 +14,7 @@ public class TranslationCenteredTextLayout : CandideTextLabel
     {
     }
 
-    public TranslationCenteredTextLayout(Point size) : this(size.X, size.Y)
+    public TranslationCenteredTextLayout(Point expectedSize) : this(expectedSize.X, expectedSize.Y)
     {
     }
 
@@ -75,22 +75,18 @@ public class TranslationCenteredTextLayout : CandideTextLabel
         int y;
         switch (TextStyle)
         {
-            case CandideTextStyle.Default:
+            case CandideTextStyle.Main:
+            case CandideTextStyle.MainBold:
+            case CandideTextStyle.MainSmall:
+            case CandideTextStyle.MainBig:
+            case CandideTextStyle.Title:
+            case CandideTextStyle.TitleBold:
+            case CandideTextStyle.Subtitle:
             case CandideTextStyle.ItemStackText:
-            case CandideTextStyle.NumberReachText:
-            case CandideTextStyle.NumberReachMessageText:
-            case CandideTextStyle.QuestText:
-            case CandideTextStyle.VeryLargeText:
-            case CandideTextStyle.LargeText:
-            case CandideTextStyle.MediumText:
-            case CandideTextStyle.MediumMediumBoldText:
-            case CandideTextStyle.MediumBoldText:
-            case CandideTextStyle.SmallText:
-            case CandideTextStyle.TooltipText:
-            case CandideTextStyle.TooltipTextBrimstone:
-            case CandideTextStyle.TooltipTextChrome:
-            case CandideTextStyle.LudicrouslySmallText:
-            case CandideTextStyle.OtherLudicrouslySmallText:
+            case CandideTextStyle.MainOutline:
+            case CandideTextStyle.TitleOutline:
+            case CandideTextStyle.MainItalic:
+            case CandideTextStyle.MainBoldItalic:
                 y = actualBounds.Y;
                 // Centres one line vertically. A 20 px box with an 18 px line height gives y + 1.
                 y += (int)Math.Ceiling(actualBounds.Height / 2f - _richText.Font.LineHeight / 2f);

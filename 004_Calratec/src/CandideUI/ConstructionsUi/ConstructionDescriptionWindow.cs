@@ -1,6 +1,5 @@
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Controls;
 using Calratec.CandideUI.Tooltip;
 using Calratec.PlayerMode.Construction;
 using Calratec.UserSettings;

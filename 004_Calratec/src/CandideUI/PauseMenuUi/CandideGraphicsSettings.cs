@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
-using Calratec.CandideUI.Components.Images;
-using Calratec.CandideUI.Components.Input;
-using Calratec.CandideUI.Components.Visualizers;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
-using Calratec.CandideUI.Public_Components;
 using Calratec.Sound;
 using Calratec.UserSettings;
 using DorleZa.Shared.Graphics;

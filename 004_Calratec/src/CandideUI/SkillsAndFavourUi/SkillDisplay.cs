@@ -3,7 +3,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.MainMenuUi;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;

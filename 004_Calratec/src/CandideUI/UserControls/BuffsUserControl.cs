@@ -4,7 +4,6 @@ using Calratec.CalratecUI.Containers;
 using Shared.Aura;
 using Shared.Entity;
 using System.Collections.Generic;
-using Calratec.CandideUI.Utils;
 using Shared.Data;
 using Calratec.GameModels.GameState;
 using Calratec.Database;

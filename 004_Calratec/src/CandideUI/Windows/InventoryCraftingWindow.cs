@@ -1,8 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Menus;
 using Calratec.CandideUI.UserControls;
-using Calratec.CandideUI.UserControls.CreativeMenus;
 using Calratec.GameModels.Models.Crafting;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;

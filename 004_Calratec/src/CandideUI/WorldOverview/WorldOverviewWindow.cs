@@ -2,7 +2,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
-using Calratec.CandideUI.LuaApi.Enums;
 using Calratec.CalratecUI.UserControls;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;

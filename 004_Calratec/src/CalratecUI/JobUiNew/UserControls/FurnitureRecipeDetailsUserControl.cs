@@ -20,8 +20,6 @@ using Shared.Models.Items;
 using Shared.Text;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Tooltip;
-using Calratec.CalratecUI.Configuration.SettingsUi;
-using Calratec.CalratecUI.JobUiNew.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using ObteRa.Models.Logistics;

@@ -2,7 +2,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Containers;
-using Calratec.CalratecUI.Overworld.Overlay;
 using DorleZa.Shared.Graphics;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;

@@ -51,6 +51,10 @@ public class CandideRadioListItem : CalratecListBase, ITooltipContent
     };
     private readonly CandideIcon _extraIcon = new CandideIcon(IconFlag.Size16);
 
+    public CandideRadioListItem(string iconId, int width) : this(iconId, default, width)
+    {
+    }
+
     public CandideRadioListItem(string iconId, IconFlag sizeFlag, int labelWidth)
     {
         Padding = new CandideThickness(2, 2, 6, 3);

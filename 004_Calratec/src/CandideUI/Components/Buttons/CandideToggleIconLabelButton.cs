@@ -44,6 +44,10 @@ public class CandideToggleIconLabelButton : CandideToggleButton
     #endregion
     #region Functions
 
+    public CandideToggleIconLabelButton(string iconId, int? size) : this(iconId, default, size)
+    {
+    }
+
     public CandideToggleIconLabelButton(string iconId, IconFlag sizeFlag, int? labelWidth = null)
     {
         Padding = new CandideThickness(2, 2, 2,2);

@@ -1,5 +1,4 @@
 using System;
-using Calratec.CandideUI.Commands.CommandProviders;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Tooltip;
 using Calratec.Input;

@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Calratec.CandideUI.Components.Holder.Inventory;
-using Calratec.CandideUI.Components.Holder.Store;
 using Calratec.GameModels.Managers;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;

@@ -6,7 +6,6 @@ using ObteRa;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Graphics;
-using Calratec.CandideUI.Components.Windows;
 using Shared.Text;
 using Shared;
 

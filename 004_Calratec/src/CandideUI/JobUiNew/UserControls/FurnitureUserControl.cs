@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CandideUI.Adapters.Input;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.Input;
 using Calratec.PlayerMode.Furniture;
 using Microsoft.Xna.Framework;
-using static Calratec.CandideUI.Adapters.Input.ControllerNavigation;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Calratec.CandideUI.Adapters.Input;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
@@ -10,7 +9,6 @@ using Calratec.Sound;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Text;
-using static Calratec.CandideUI.Adapters.Input.ControllerNavigation;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls;
 

@@ -1,5 +1,4 @@
 using System;
-using Calratec.CandideUI.Adapters.Input;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
@@ -11,7 +10,6 @@ using Calratec.GameModels;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
-using static Calratec.CandideUI.Adapters.Input.ControllerNavigation;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls;
 

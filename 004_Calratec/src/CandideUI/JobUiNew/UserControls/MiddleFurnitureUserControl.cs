@@ -5,7 +5,6 @@ using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.JobUiNew.UserControls.SubControls;
-using Calratec.CandideUI.Layout;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Citizens;

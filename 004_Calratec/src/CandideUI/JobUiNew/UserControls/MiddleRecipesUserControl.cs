@@ -8,7 +8,6 @@ using Calratec.CalratecUI.Helpers;
 using Calratec.CandideUI.JobUiNew.Components;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.JobUiNew.UserControls.SubControls;
-using Calratec.CandideUI.Layout;
 using Calratec.CandideUI.Tooltip;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;

@@ -3,7 +3,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Helpers;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.CandideUI.JobUiNew.UserControls.SubControls;
-using Calratec.CandideUI.Layout;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Citizens;

@@ -1,12 +1,8 @@
 using System;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
-using Calratec.CandideUI.Components.Modals;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Controllers;
-using Calratec.CandideUI.Extensions;
 using Calratec.CandideUI.TownOverview.Components;
-using Calratec.CandideUI.TravelerOverview.Components;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;

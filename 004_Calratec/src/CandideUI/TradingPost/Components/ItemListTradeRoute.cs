@@ -2,7 +2,6 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.CalratecUI.Input;
-using Calratec.CandideUI.Multiplayer.Components;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
 using Microsoft.Xna.Framework;

@@ -9,7 +9,6 @@ using ObteRa.MessageModels.TradeRoutes;
 using Calratec.Graphics;
 using Calratec.Input;
 using Calratec.Multiplayer.Network;
-using Calratec.CandideUI.Workspace;
 using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Services;
 using DorleZa.Shared.Graphics;

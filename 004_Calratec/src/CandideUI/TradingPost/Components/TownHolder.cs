@@ -1,7 +1,6 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Multiplayer;
 using Calratec.GameModels;
 using Microsoft.Xna.Framework;
 using Shared.Models.Items;

@@ -13,7 +13,6 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Input;
-using Calratec.CandideUI.Pin;
 using Calratec.CandideUI.TradingPost.DisplayStates;
 using Calratec.CalratecUI.TradingPost.DisplayStates;
 using Calratec.CalratecUI.TradingPost.Contexts;

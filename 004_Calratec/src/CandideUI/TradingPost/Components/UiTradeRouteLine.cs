@@ -1,5 +1,4 @@
 using System;
-using Calratec.CandideUI.Camera;
 using Calratec.Database;
 using Calratec.Graphics;
 using DorleZa.Shared.Graphics;

@@ -7,7 +7,6 @@ using Calratec.CalratecUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.Events;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Helpers;
 using Calratec.Graphics;

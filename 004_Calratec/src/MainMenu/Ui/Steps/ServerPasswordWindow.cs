@@ -2,7 +2,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
-using Calratec.CandideUI.Input.Keys;
 using Calratec.Multiplayer.Services;
 using Calratec.UserSettings;
 using DorleZa.Shared.Content;

@@ -3,7 +3,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.JobUiNew.Components;
-using Calratec.CandideUI.Layout;
 using Calratec.CandideUI.Tooltip;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Jobs;

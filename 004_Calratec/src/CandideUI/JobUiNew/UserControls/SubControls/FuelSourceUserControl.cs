@@ -5,7 +5,6 @@ using Calratec.CandideUI.Components.Displays;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
 using ObteRa.Models;
-using Calratec.CandideUI.JobUiNew.Models.Sources;
 using Calratec.GameModels.Models.Jobs;
 using Microsoft.Xna.Framework;
 using Shared.Text;
