@@ -30,4 +30,9 @@ public static class AuraIds
     public const string MagicusMinervaLaserSlow = "aura:npc:magicus_minerva:laser_slow";
 
     public const string CitizenWellDefended = "citizen_aura:buff:town_defence";
+
+    public static class General
+    {
+        public const string Burning = "aura:general:burning";
+    }
 }

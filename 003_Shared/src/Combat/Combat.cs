@@ -208,7 +208,7 @@ namespace Shared.Combat
     ///  Necro = 8
     /// </summary>
     [DuplicatesOk]
-    public class DamageTypesArray
+    public class DamageTypesArray : System.Collections.IEnumerable
     {
         /// <summary>
         /// This is a shared instance with a mutable backing array; indexer writes, Scale or Add on
@@ -266,9 +266,48 @@ namespace Shared.Combat
         }
 
         /// <summary>
+        /// The damages under the names that the older spell tables use (see DamageType).
+        /// </summary>
+        public DamageTypesArray(float physicalDmg = 0, float fireDmg = 0, float coldDmg = 0, float lightningDmg = 0, float reflectDmg = 0)
+        {
+            Types[DamageType.Physical] = physicalDmg;
+            Types[DamageType.Fire] = fireDmg;
+            Types[DamageType.Cold] = coldDmg;
+            Types[DamageType.Lightning] = lightningDmg;
+            Types[DamageType.Reflect] = reflectDmg;
+        }
+
+        /// <summary>
+        /// The damages under the element names that the aura tables use.
+        /// </summary>
+        public DamageTypesArray(float bludgeoning, float piercing, float slashing, float arctic, float fire, float nature, float shadow, float holy)
+            : this(0, slashing, piercing, bludgeoning, fire, nature, arctic, holy, shadow)
+        {
+        }
+
+        public float Bash { get => Types[DamageType.Bash]; set => Types[DamageType.Bash] = value; }
+        public float Cut { get => Types[DamageType.Cut]; set => Types[DamageType.Cut] = value; }
+        public float Thrust { get => Types[DamageType.Thrust]; set => Types[DamageType.Thrust] = value; }
+        public float Fire { get => Types[DamageType.Fire]; set => Types[DamageType.Fire] = value; }
+        public float Earth { get => Types[DamageType.Earth]; set => Types[DamageType.Earth] = value; }
+        public float Poison { get => Types[DamageType.Poison]; set => Types[DamageType.Poison] = value; }
+        public float Magical { get => Types[DamageType.Magical]; set => Types[DamageType.Magical] = value; }
+
+        /// <summary>
         /// Returns a reference, so callers can assign into a slot in place.
         /// </summary>
         public ref float this[int index] => ref Types[index];
+
+        /// <summary>
+        /// Adds to one damage type, so tables can list { type, amount } pairs.
+        /// </summary>
+        public void Add(byte type, float amount) => Types[type] += amount;
+
+        /// <summary>
+        /// The damages in type order; the serializer stores the array as this sequence and rebuilds
+        /// it through the IEnumerable constructor.
+        /// </summary>
+        public System.Collections.IEnumerator GetEnumerator() => Types.GetEnumerator();
 
         public static DamageTypesArray operator *(DamageTypesArray a, DamageTypesArray b)
         {

@@ -20,6 +20,12 @@ public enum DamageVfxType : byte
     Laser = 11,
     Dagger = 12,
     PhysicalHit = 13,
+    // The same impacts under the names that the spell tables use.
+    Physical = PhysicalHit,
+    Fire = Incinerating, FireBurn = Incinerating,
+    Lightning = Enchanting, Cold = Enchanting, AcidBurn = Enchanting, AcidIce = Enchanting, Confusion = Enchanting,
+    Explosion = Explosive, ExplosionRecoil = Explosive, SiegeRecoil = Explosive,
+    CriticalFucker = Slashing,
     //Depth/area
     Hidden = 0x40, //64
 }

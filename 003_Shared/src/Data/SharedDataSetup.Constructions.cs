@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using MonoGame.Extended;
 using Shared.Messages;
 using Shared.Models.Construction;
 using Shared.Models.Items;

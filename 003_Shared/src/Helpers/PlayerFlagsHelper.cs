@@ -13,7 +13,7 @@ public static class PlayerFlagsHelper
         return character.Flags.ContainsKey(id);
     }
 
-    public static float GetFlagValue1(PlayerCharacterModel character, string id, float defaultValue)
+    public static float GetFlagValue1(this PlayerCharacterModel character, string id, float defaultValue = 0f)
     {
         return character.Flags.TryGetValue(id, out var value) ? value.Value1 : defaultValue;
     }

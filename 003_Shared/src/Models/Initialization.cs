@@ -152,6 +152,14 @@ public struct WorldTile : IEquatable<WorldTile>
         GhostTownRoomTileSmallSquares = 69,
         GhostTownGrass = 70,
         GhostTownTallGrass = 71,
+        // The road laid over sand and over desert stone, as BasaltRoad is over basalt.
+        SandRoad = 37,
+        DesertStoneRoad = 38,
+        // The same tiles under the names that the tile and building tables use.
+        GrassVar2 = Grass,
+        GrassRoad = DirtRoad,
+        FarmlandWell = FarmlandWet,
+        ClayWell = ClayDesert,
         VariableGround = 253,
         VariableRoad = 254,
         None = 255,

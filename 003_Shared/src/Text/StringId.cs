@@ -28,6 +28,11 @@ public struct StringId : IEquatable<StringId>
         return new StringId { Id = id };
     }
 
+    public static StringId From(string id)
+    {
+        return new StringId(id);
+    }
+
     public static bool operator ==(StringId obj1, StringId obj2)
     {
         return obj1.Id == obj2.Id;

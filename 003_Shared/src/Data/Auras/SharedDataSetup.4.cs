@@ -50,8 +50,8 @@ public partial class SharedDataSetup
                 var baseDamage = context.SpellBridge.GetWeaponTypeBaseDamage(
                     entityId,
                     WeaponTypeEnum.Sword,
-                    attackTypeFilter: AttackType.Melee,
-                    scalingBonus: WeaponScalingHelper.GetAttackBonusScaleForType(WeaponTypeEnum.Sword));
+                    scale: 1f, attackType: AttackType.Melee,
+                    attackTypeBonusScale: WeaponScalingHelper.GetAttackBonusScaleForType(WeaponTypeEnum.Sword));
 
                 // With no sword damage to scale from, the aura gets zero duration and no damage
                 // array, so it carries no damage ticks.

@@ -1,6 +1,7 @@
 using Shared.Aura.Args;
 using Shared.Models.Auras;
 using Shared.Models.Stats;
+using Stat = Shared.Models.Stats.StatId;
 
 namespace Shared.Data.Auras;
 

@@ -45,6 +45,25 @@ public partial class SharedDataSetup {
         var startConsumeSpell = "food:start";
         var eatSpell = "food:eat";
         var drinkSpell = "food:drink";
+
+        // The item builders of this partial class, with the ids above and the caller's list.
+        var ctx = new Ctx
+        {
+            startConsumeSpell = startConsumeSpell, drinkSpell = drinkSpell, eatSpell = eatSpell,
+            wellFedAuraIds = wellFedAuraIds, potionCooldownAura = potionCooldownAura, items = items
+        };
+        UsableItem Health(float instantHeal, float slowHeal, float slowHealTime, float eatTime, int wellFedTier, string? bonusAura = null) =>
+            UsableItemPartialFillEnhanced(instantHeal, slowHeal, slowHealTime, eatTime, wellFedTier, bonusAura, false, UsableItem.UsableType.Healing, ref ctx);
+        UsableItem Drink(float instantHeal, float slowHeal, float slowHealTime, float eatTime, int wellFedTier) =>
+            UsableItemDrink(instantHeal, slowHeal, slowHealTime, eatTime, wellFedTier, null, UsableItem.UsableType.Healing, ref ctx);
+        UsableItem HealthPotion(float amount, float slowHeal = 0f, float cd = -1f) => UsableItemPotion(amount, slowHeal, cd, ref ctx);
+        UsableItem Damage(UsableItem.UsableType type, float eatTime, string aura) => UsableItemPartialFill(type, eatTime, aura, false, ref ctx);
+        CitizenConsumableItem ConsumeBuff(float? amount = null, string? auraOverride = null) => CitizenConsumableItemPartialFill(amount, auraOverride);
+        ItemWorshipData Veneration(string godId, float value = 0, float materialTier = 0, bool valuable = false) =>
+            ItemWorshipDataPartialFill(godId, value, materialTier, valuable);
+        void CreateItem(string id, string name, string? icon, UsableItem? usable, CitizenConsumableItem? consume = null, ulong voidValue = 0,
+            int stackSize = 1, int minTier = 0, ItemFlag flags = ItemFlag.NoFlags, ItemWorshipData? worshipData = null, string? description = null) =>
+            AddItem(id, name, icon, usable, consume, description, voidValue, stackSize, minTier, flags, worshipData, ref ctx);
         // This is computed once and passed to every basic item that uses it, instead of calling
         // ConsumeBuff(0.5f) at each item. The items that pass their own ConsumeBuff argument, such
         // as apple (2), bread (6) or the premium dishes (7 to 10), do not use it.

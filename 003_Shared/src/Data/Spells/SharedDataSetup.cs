@@ -1841,7 +1841,7 @@ public partial class SharedDataSetup
                         {
                             StatsToAdd = new Dictionary<string, StatModificationData>()
                             {
-                                {StatTypeId.MovementSpeed, new()
+                                {StatId.MovementSpeed, new()
                                 {
                                     Multiplier = -0.5f
                                 }}
@@ -2101,7 +2101,7 @@ public partial class SharedDataSetup
                 SpellTypeId = SpellType.Weather,
                 SpellTypeArgs = new Shared.Combat.Spells.Parameters.WeatherSpellArgs()
                 {
-                    WeatherId = Shared.Models.Weather.WeatherId.Rainy,
+                    WeatherId = Shared.Constants.WeatherIds.Rainy,
                     Duration = 1200f,
                     Radius = 1600f
                 },

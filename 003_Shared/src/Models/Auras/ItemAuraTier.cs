@@ -10,5 +10,10 @@ public enum ItemAuraTier
     Normal,
     Good,
     Great,
-    Master
+    Master,
+
+    // The same six tiers under the names that the recipe and drop tables use.
+    Weak = VeryBad, Refined = Bad, Superior = Good, Exquisite = Great, Best = Master,
+    Common = Good, Uncommon = Great, Rare = Master,
+    Damaged = Bad, Tier2 = Normal, Tier3 = Great, Maximum = Master,
 }

@@ -40,7 +40,7 @@ public class ItemData
 
 public class TradableItem
 {
-    public int Price;
+    public ulong Price;
 }
 
 public class FuelItem

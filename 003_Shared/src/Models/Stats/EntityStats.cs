@@ -12,6 +12,11 @@ namespace Shared.Models.Stats;
 /// </summary>
 public struct EntityStats
 {
+    // Stat ids under the names that callers take with nameof.
+    public const string Armor = StatId.Armor, CritChance = StatId.CritChance, CritDamage = StatId.CritDamage,
+        KnockbackResistance = StatId.KnockbackResistance, LightSource = StatId.LightSource, MovementSpeed = StatId.MovementSpeed,
+        SiegeDamageTakenModifier = StatId.SiegeDamageTakenModifier;
+
     [Unmanaged]
     public Dictionary<string, Stat> Stats;
     /// <summary>
