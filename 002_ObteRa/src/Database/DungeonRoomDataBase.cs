@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using DorleZa.Shared.Helpers;
 using ObteRa.Data.DataModels;
-using ObteRa.Extensions;
 using ObteRa.Models.Dungeons;
 using ObteRa.World;
 

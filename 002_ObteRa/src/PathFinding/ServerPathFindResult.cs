@@ -1,4 +1,3 @@
-using Shared.PathFinding;
 using System.Collections.Generic;
 
 namespace ObteRa.PathFinding

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using ObteRa.Messageables;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Favour;
 using ObteRa.Server;
