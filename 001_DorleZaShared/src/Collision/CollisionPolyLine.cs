@@ -135,6 +135,6 @@ public class CollisionPolyLine : CollisionShape
     public override bool Collide(ref Vector2 position, ref Vector3 velocity, Vector2 nextPosition,
         Vector2 collisionVector, CollisionCircle circle, CollisionRules rules)
     {
-        return circle.Collide(ref position, ref velocity, nextPosition, -collisionVector, circle, rules);
+        return circle.Collide(ref position, ref velocity, nextPosition, -collisionVector, this, rules);
     }
 }
