@@ -1,7 +1,6 @@
 using Calratec.DebugTools;
 using Calratec.GameModels;
 using ObteRa;
-using ObteRa.Citizens;
 using ObteRa.Citizens.Base;
 using ObteRa.Entities;
 using ImGuiNET;

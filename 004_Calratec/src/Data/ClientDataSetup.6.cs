@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
-using Romestead.Game;
-using Candide.Client.Graphics;
 
 namespace Calratec.Data
 {

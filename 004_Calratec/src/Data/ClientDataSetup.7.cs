@@ -1,13 +1,9 @@
 using Calratec.Entities.Auras;
-using Candide.GUI;
-using Candide.GUI.UI.Widgets;
 using ImGuiNET;
 using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Data;
 using Shared.Entity;
-using Shared.GUI.Patchers;
-using Shared.GUI.UI.Widgets;
 using Shared.Models.Auras;
 using System.Diagnostics.CodeAnalysis;
 

@@ -1,24 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Calratec.Client.Graphics;
 using Calratec.Graphics.VFX;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Text;
-using CalratecShared.Data;
 using DorleZa.Shared.Helpers;
-using CalratecShared;
-using Calratec.Client.Constants;
 using Shared;
-using Calratec.Client.Graphics.ParticleEmitters.BuiltIn;
-using Calratec.Client.Graphics.VFX;
 using DorleZa.Shared;
-using DorleZa.Shared.Constants;
-using DorleZa.Shared.Logics;
 using DorleZa.Shared.Models;
-using CalratecShared.Models;
-using Calratec.Client.Client;
-using Calratec.Client.Logics;
 
 namespace Calratec.Data
 {

@@ -3,7 +3,6 @@ using DorleZa.Shared.Models.Particle.SpawnArea;
 using Calratec.Graphics;
 using Calratec.Particles;
 using Microsoft.Xna.Framework;
-using Shared.Models.Enums.Seasons;
 
 namespace Calratec.Data;
 

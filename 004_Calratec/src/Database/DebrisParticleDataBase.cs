@@ -1,6 +1,5 @@
 using Calratec.Data;
 using Calratec.Graphics;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

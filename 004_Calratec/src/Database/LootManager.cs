@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Calratec.Graphics;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Calratec.Graphics;

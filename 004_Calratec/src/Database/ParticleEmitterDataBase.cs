@@ -1,7 +1,6 @@
 using Calratec.Data;
 using Calratec.Graphics;
 using Calratec.Particles;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.Particle;
 using DorleZa.Shared.Models.Particle.SpawnArea;

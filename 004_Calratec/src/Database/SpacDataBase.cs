@@ -1,4 +1,3 @@
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using System.Collections.Generic;

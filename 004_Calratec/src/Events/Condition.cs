@@ -1,4 +1,3 @@
-using Candide.jalvino.Helpers;
 
 namespace Calratec.Events;
 

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Tiled;
-using Candide.jalvino.Helpers;
 using Calratec.Scripts;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;

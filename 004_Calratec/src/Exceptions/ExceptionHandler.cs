@@ -1,24 +1,15 @@
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.Bounties;
-using Calratec.GameModels.Models.Citizens.WildCitizens;
 using Calratec.GameModels.Models.Constructions;
-using Calratec.GameModels.Models.Entities.EntityStats;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.TradeRoutes;
 using ObteRa.MessageModels;
 using ObteRa.Models.Entities;
-using ObteRa.Models.PlatformInterop;
-using ObteRa.Models.Resources;
 using ObteRa.SimulationModels;
 using System;
 using Calratec.Entities;
 using Calratec.GameModels.Models.Citizens;
-using Calratec.GameModels.Models.Entities;
-using Calratec.GameModels.Models.Entities.Npc;
-using Calratec.GameModels.Models.Event;
-using ObteRa.Models.Citizens;
 using ObteRa.ServerServices;
 using Shared.Entity;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Calratec.Accessibility;
-using Calratec.Actions;
 using Calratec.Entities;
 using Calratec.Graphics;
 using DorleZa.Shared.Helpers;

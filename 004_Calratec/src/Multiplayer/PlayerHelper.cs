@@ -1,7 +1,5 @@
 using DorleZa;
-using Calratec.Entities.Entities;
 using Calratec.GameModels;
-using Calratec.GameModels.Models.Chat;
 using Calratec.GameModels.Models.Items;
 using ImGuiNET;
 using Shared;

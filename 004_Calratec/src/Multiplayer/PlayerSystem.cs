@@ -7,12 +7,10 @@ using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Models;
 using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
-using Candide.Save;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using ObteRa;
 using ObteRa.EventBus;
-using ObteRa.EventBus.Bus;
 using ObteRa.Extensions;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.PlayerCharacters;
@@ -21,18 +19,9 @@ using Calratec.World;
 using Microsoft.Xna.Framework.Graphics;
 
 using Shared.Data;
-using Shared.Data.Models;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Entity.Systems;
-using Shared.Globals;
 using Shared.Helpers;
-using Shared.Localization;
-using Shared.Models.Entity;
-using Shared.Quests;
-using Shared.Quests.Conditions;
-using Shared.Quests.Objectives;
-using Shared.Quests.Rewards;
 using Shared.Text;
 
 

@@ -4,7 +4,7 @@ using Calratec.CalratecUI;
 using Calratec.CalratecUI.Windows;
 using Calratec.MainMenu;
 using Calratec.MainMenu.Ui;
-using Calratec.Scene.GameSceneManager;
+using static Calratec.Scene.GameSceneManager;
 using ObteRa.Server;
 using Shared.Steam;
 using Steamworks;

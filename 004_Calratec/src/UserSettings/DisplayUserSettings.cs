@@ -6,7 +6,6 @@ using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.Multiplayer;
 using Calratec.Scene;
-using Calratec.Shared.Steam;
 using Calratec.World;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

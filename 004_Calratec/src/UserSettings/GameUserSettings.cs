@@ -3,7 +3,6 @@ using System.Linq;
 using DorleZa.Shared.JsonSerialization;
 using Calratec.CalratecUI;
 using System.Diagnostics;
-using Calratec.Npcs;
 using Calratec.Scene;
 using Calratec.World;
 using System.Text.Json;

@@ -1,7 +1,4 @@
 using Calratec.Graphics;
-using Calratec.Idols;
-using Calratec.Life;
-using Calratec.Npcs.Island;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework.Graphics;
 using SharpDX.Direct3D11;

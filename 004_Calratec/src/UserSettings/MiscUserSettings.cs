@@ -4,7 +4,6 @@ using Calratec.LegacyUI;
 using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Microsoft.Xna.Framework;
-using Calratec.Life;
 
 namespace Calratec.UserSettings;
 

@@ -1,29 +1,11 @@
 using System.Collections.Generic;
-using Candide.Players;
-using RiptideNetworking;
-using Candide.Items;
-using Candide.Properties;
-using Candide.Network;
-using Candide.Mobiles;
 using Calratec.Text;
 using Calratec.Particles;
 using DorleZa.Shared;
-using DorleZa.Shared.EntryCreation;
-using DorleZa.Shared.Interface;
 using DorleZa.Shared.Graphics;
 using Calratec.Graphics;
 using Microsoft.Xna.Framework;
-using DorleZa.Shared.Items;
-using Candide.Templates.Furnishing;
-using Candide.Weather;
 using System.Transactions;
-using Candide.Mobiles.Info;
-using Candide.Map;
-using Candide.Sounds;
-using Candide.Templates;
-using Candide.Effects;
-using DorleZa.Shared.EntryCreation.Load;
-using Candide.Templates.Text;
 
 namespace Calratec.Data.Icons
 {

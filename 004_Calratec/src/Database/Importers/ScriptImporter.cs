@@ -1,5 +1,4 @@
 using Calratec.Scripts;
-using DorleZa.Shared.Extensions;
 using Shared.Entity;
 
 namespace Calratec.Database.Importers

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Calratec.Graphics.VFX;
 using Calratec.Multiplayer.Services;
 using DorleZa.Shared;
-using DorleZa.Shared.Extensions;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Bosses;
 using ObteRa.Models;

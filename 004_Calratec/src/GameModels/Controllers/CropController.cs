@@ -3,7 +3,6 @@ using Calratec.Database;
 using Calratec.GameModels.Models;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Models.Decoration;
 using ObteRa.Data.DataModels;
 using ObteRa.Database;
 using ObteRa.MessageModels.Crops;

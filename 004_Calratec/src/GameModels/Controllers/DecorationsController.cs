@@ -2,7 +2,6 @@ using Calratec.Data;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Constructions;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Models.Decoration;
 using ObteRa.Database;
 using ObteRa.MessageModels.Decorations;
 using ObteRa.Models.Decorations;

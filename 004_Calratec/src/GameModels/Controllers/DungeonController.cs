@@ -1,11 +1,5 @@
 using Calratec.CandideUI;
-using Calratec.CandideUI.DungeonIndicatorUi;
-using Calratec.CandideUI.WindowedUi;
-using Calratec.CandideUI.WindowedUi.FullScreenMap;
-using Candide.ClientServices;
-using Candide.Configuration;
 using Calratec.Graphics.VFX;
-using Candide.SystemControl;
 using ObteRa.Database;
 using ObteRa.Models.Dungeons;
 using ObteRa.ServerServices;

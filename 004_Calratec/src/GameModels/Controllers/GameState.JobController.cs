@@ -10,9 +10,7 @@ using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Data.DataModels;
-using Shared.Models.Jobs;
 using Shared.Models.Town;
-using Shared.Models.Work;
 
 namespace Calratec.GameModels.Controllers
 {

@@ -3,7 +3,6 @@ using ObteRa.MessageModels.TradeRoutes;
 using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
 using Calratec.GameModels.Models.TradeRoutes;
-using Shared.Models.Inventory.Storage;
 using Shared.Models.TradeRoutes;
 using System;
 using System.Collections.Generic;

@@ -1,18 +1,14 @@
 using ObteRa.MessageModels.Citizens.WildCitizens;
-using ObteRa.Models.Castle;
 using ObteRa.Models.Citizen;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using System.Collections.Generic;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.Citizens.WildCitizens;
-using Candide.Helpers;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.Database;
 using Calratec.PlayerMode;
-using Calratec.PlayerMode.Building;
 using ImGuiNET;
 using Shared.Text;
 

@@ -1,14 +1,7 @@
-using Candide.jalvino.CrumbyEngine.Res.UnserializedTypes;
-using Candide.jalvino.CrumbyEngine.Res.Validation.Copying;
-using Candide.jalvino.Helpers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
-using Candide.Helpers;
-using Candide.Network.MessageTypes;
-using Candide.PathFinding;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels;
-using ObteRa.Models.Critters;
 using ObteRa.Models.Items;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerServices;
@@ -18,7 +11,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Calratec.GameModels.Models.Citizens;
-using DorleZa.Shared.Data.Loaders;
 using Calratec.World;
 
 namespace Calratec.GameModels.Controllers;

@@ -1,23 +1,12 @@
 using ObteRa.MessageModels;
 using ObteRa.ServerServices;
-using Calratec.GameModels.Models.Quests.Scrapped;
-using ObteRa.Models.Quests;
 using ObteRa.MessageModels.Quests;
-using ObteRa.Models.Quests.Scrapped;
 using DorleZa.Shared.Helpers;
-using ObteRa.GameServerLogic.Challenges;
-using ObteRa.Models.Challenges;
-using ObteRa.Models.Knowledges;
-using ObteRa.Models.Recipes;
-using ObteRa.Models.Recipes.Instances;
-using Calratec.GameModels.Models.Recipes;
-using Calratec.GameModels.Models.Recipes.Instances;
 using Calratec.GameModels.Models;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
 using Shared.Models;
-using Shared.Models.Achievements;
 
 namespace Calratec.GameModels.Controllers;
 

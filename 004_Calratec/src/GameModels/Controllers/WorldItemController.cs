@@ -5,9 +5,6 @@ using ObteRa.SimulationModels;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Citizens;
 using Calratec.GameModels.Models.Items;
-using Candide.jalvino.Helpers;
-using Calratec.GameModels.Models.Entities;
-using Candide.Helpers;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
@@ -16,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Calratec.Database;
 using Shared.Data;
-using Shared.Entity.Pathfinding;
 using Shared.Models;
 using Shared.Models.Items;
 

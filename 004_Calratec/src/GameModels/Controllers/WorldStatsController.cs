@@ -1,10 +1,7 @@
 using Calratec.GameModels.Models;
 using ObteRa.ServerServices;
-using Shared.Models.Entity.Stats;
 using Shared.Models.Quests;
-using Shared.Models.Quests.Challenges;
 using System.Collections.Generic;
-using Candide.jalvino.Helpers;
 
 namespace Calratec.GameModels.Controllers;
 

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Shared.Models;
 using Calratec.GameModels.Models;
 using ObteRa.ServerControllers;
-using Candide.Helpers;
 
 namespace Calratec.GameModels.Controllers;
 

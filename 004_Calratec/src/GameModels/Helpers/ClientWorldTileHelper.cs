@@ -1,7 +1,4 @@
 using ObteRa.Toolkit;
-using ObteRa.World.Generation.WorldGeneratorContext;
-using Calratec.Camera;
-using Calratec.Controllers;
 using Calratec.Graphics;
 using Calratec.World;
 using DorleZa.Shared.Graphics;

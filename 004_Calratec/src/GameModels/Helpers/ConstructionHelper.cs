@@ -9,7 +9,6 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models;
 using Shared.Models.Construction;
-using SharedCrossPlatform;
 
 namespace Calratec.GameModels.Helpers;
 

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
-using Candide.Configuration;
 using Calratec.UserSettings;
 using Calratec.World;
-using SharedCrossPlatform.Models;
 
 namespace Calratec.GameModels.Helpers;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Candide.Configuration;
 using Calratec.Multiplayer.Models;
 using Calratec.UserSettings;
 using Calratec.World;

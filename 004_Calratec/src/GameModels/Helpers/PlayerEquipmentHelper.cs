@@ -3,10 +3,8 @@ using Calratec.GameModels.Models.Items;
 using Calratec.Multiplayer.Models;
 using ObteRa.MessageModels.Items;
 using ObteRa.MessageModels.Towns;
-using ObteRa.Models.Characters;
 using ObteRa.Models.Items;
 using Shared.Models.Items;
-using Shared.Models.Mail;
 
 namespace Calratec.GameModels.Helpers;
 

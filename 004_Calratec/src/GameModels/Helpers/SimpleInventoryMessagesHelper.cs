@@ -2,13 +2,10 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models.Items;
-using DorleZa.Shared.Extensions;
 using ObteRa.MessageModels.Inventories;
 using ObteRa.Models.Items;
 using Shared.Data;
-using Shared.Models.Inventories;
 using Shared.Models.Items;
-using Shared.Models.Mail;
 using Shared.Text;
 using Color = Microsoft.Xna.Framework.Color;
 

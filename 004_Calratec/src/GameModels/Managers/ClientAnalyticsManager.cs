@@ -3,8 +3,6 @@ using ObteRa.ServerServices;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Services;
-using Common.Analytics.Models;
-using CPG.Components.PixelGame.Worlds;
 using Microsoft.Xna.Framework;
 using Shared.Analytics;
 using System;

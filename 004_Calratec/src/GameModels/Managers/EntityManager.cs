@@ -27,13 +27,10 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Entity.Systems;
 using Shared.Entity.Base;
-using Shared.Entity.Systems.Helpers;
 using Shared.Helpers;
 using Shared.Models;
 using Shared.Models.Auras;
-using Shared.Models.Effects;
 using Shared.Models.Spells;
 
 namespace Calratec.GameModels.Managers;

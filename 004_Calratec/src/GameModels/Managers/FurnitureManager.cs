@@ -11,14 +11,9 @@ using Shared.Entity;
 using Shared.Helpers;
 using Shared.Inventory.DeltaModels;
 using Shared.Text;
-using DorleZa.Shared.Services;
 using Calratec.Graphics;
 using Calratec.Multiplayer.Models;
 using DorleZa.Shared.Helpers;
-using Shared.Entity.EntityAi.Jobs;
-using Shared.Models.FurnitureAi;
-using Shared.Position;
-using Shared.Simulation.Helpers;
 
 namespace Calratec.GameModels.Managers;
 

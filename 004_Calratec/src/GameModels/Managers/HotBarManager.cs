@@ -1,7 +1,6 @@
 using Calratec.Entities.PlayerState;
 using Shared.Models.Player;
 using Calratec.CalratecUI.Components.Holder;
-using Calratec.CalratecUI.PlayerUi;
 using Shared.Models.Items;
 
 namespace Calratec.GameModels.Managers;

@@ -1,5 +1,4 @@
 using ImGuiNET;
-using Calratec.CalratecUI.Text;
 using DorleZa.Shared.Helpers;
 using Calratec.Data;
 using Calratec.Database;

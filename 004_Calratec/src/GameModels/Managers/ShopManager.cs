@@ -4,7 +4,6 @@ using Calratec.Sound;
 using DorleZa.Shared.Helpers;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Shop;
-using ObteRa.MessageModels.Store;
 using ObteRa.Models;
 using Shared.Data;
 using Shared.Inventory;

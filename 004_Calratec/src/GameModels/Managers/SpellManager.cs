@@ -5,7 +5,6 @@ using ObteRa.MessageModels.Spell;
 using Calratec.Combat;
 using Calratec.Database;
 using Calratec.GameModels.Services;
-using Calratec.Graphics.Renderers.Spells.Renderers;
 using Calratec.Multiplayer.Models;
 using Microsoft.Xna.Framework;
 using Shared.Aura.Args;
@@ -16,7 +15,6 @@ using Shared.Entity;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Shared.Projectiles;
 using Shared.Analytics;
 using static Calratec.GameModels.Managers.SkillsManager;
 

@@ -8,14 +8,11 @@ using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.Graphics.VisualDebug;
 using Calratec.Input;
-using Candide.Settings;
 using Calratec.World;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Entity.Component;
-using Shared.Entity.Components.Type;
 
 namespace Calratec.GameModels.Managers;
 

@@ -2,7 +2,6 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Constructions;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.Models;
-using ObteRa.Models.Building.Stores;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Models;
 

@@ -4,7 +4,6 @@ using Calratec.Multiplayer.Network;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
-using ObteRa.ExternalModels;
 using ObteRa.MessageModels.Dungeons;
 using Microsoft.Xna.Framework;
 

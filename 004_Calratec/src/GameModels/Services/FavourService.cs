@@ -1,9 +1,7 @@
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Favour;
-using Calratec.Logger;
 using Calratec.GameModels.Managers;
 using Calratec.Multiplayer.Network;
-using DorleZa.Shared.OperationResults;
 
 namespace Calratec.GameModels.Services;
 

@@ -1,5 +1,4 @@
 using Calratec.Multiplayer.Network;
-using ObteRa.Entities.Components;
 using ObteRa.EventBus;
 using ObteRa.Game;
 using Shared.Analytics;

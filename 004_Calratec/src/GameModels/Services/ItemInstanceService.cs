@@ -2,7 +2,6 @@ using Calratec.GameModels.Controllers;
 using Calratec.Multiplayer.Network;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Inventories;
-using Shared.ItemInstances;
 
 namespace Calratec.GameModels.Services;
 

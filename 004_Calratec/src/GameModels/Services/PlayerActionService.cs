@@ -4,7 +4,6 @@ using Calratec.Entities.PlayerState;
 using Calratec.Entities.PlayerState.PlayerStates;
 using ObteRa.EventBus;
 using ObteRa.MessageModels;
-using ObteRa.MessageModels.PlayerCharacters.Actions;
 using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;

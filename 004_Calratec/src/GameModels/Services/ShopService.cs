@@ -1,7 +1,6 @@
 using Calratec.GameModels.Controllers;
 using Calratec.Multiplayer.Network;
 using ObteRa.MessageModels.Shop;
-using ObteRa.MessageModels.Store;
 
 namespace Calratec.GameModels.Services
 {

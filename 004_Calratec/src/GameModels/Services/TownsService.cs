@@ -7,7 +7,6 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models;
-using ObteRa.Models.Towns;
 
 namespace Calratec.GameModels.Services;
 

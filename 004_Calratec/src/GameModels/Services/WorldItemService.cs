@@ -3,7 +3,6 @@ using Calratec.GameModels.Managers;
 using Calratec.Multiplayer.Network;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.WorldItems;
-using ObteRa.Models.Stores;
 
 namespace Calratec.GameModels.Services;
 

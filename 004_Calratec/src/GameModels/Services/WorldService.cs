@@ -4,7 +4,6 @@ using Calratec.Multiplayer.Network;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using ObteRa.MessageModels;
-using Calratec.GameModels.Models.Combat;
 using ObteRa.MessageModels.Gods;
 using ObteRa.MessageModels.Worlds;
 

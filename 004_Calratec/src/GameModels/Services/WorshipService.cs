@@ -3,7 +3,6 @@ using Calratec.Multiplayer.Network;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Gods;
 using ObteRa.MessageModels.Gods.Worship;
-using Shared.Core;
 using Shared.Data;
 
 namespace Calratec.GameModels.Services;

@@ -8,7 +8,6 @@ using Calratec.GameModels.Systems.Weather;
 using Calratec.Graphics;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using Calratec.Sound.AudioEvent.Logic;
 using Calratec.World;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

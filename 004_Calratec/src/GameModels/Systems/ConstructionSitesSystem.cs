@@ -4,7 +4,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Calratec.CalratecUI;
-using Calratec.CalratecUI.ImmediateUi;
 using Calratec.Database;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Models;

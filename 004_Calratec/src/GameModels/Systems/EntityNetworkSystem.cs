@@ -11,7 +11,6 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Chunks;
 using ObteRa.MessageModels.Entities;
-using ObteRa.ModelExtensions;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 

@@ -1,6 +1,5 @@
 using Calratec.GameModels.Managers;
 using Calratec.Graphics;
-using Candide.Save;
 using Calratec.World;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

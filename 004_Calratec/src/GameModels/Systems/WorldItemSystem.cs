@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Candide.Collision;
 using Calratec.Data;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels.Managers;

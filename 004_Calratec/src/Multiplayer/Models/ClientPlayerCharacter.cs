@@ -5,7 +5,6 @@ using Calratec.GameModels;
 using Microsoft.Xna.Framework;
 using Shared.Aura.State;
 using Shared.Entity;
-using Shared.Models.CreateCharacter;
 using Shared.Models.Player;
 
 namespace Calratec.Multiplayer.Models;

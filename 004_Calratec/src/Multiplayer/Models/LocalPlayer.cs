@@ -4,10 +4,8 @@ using Calratec.Scene;
 using DorleZa.Shared.Serialization;
 using ObteRa.EventBus;
 using Shared.Aura;
-using Shared.DependencyInjection;
 using Shared.Entity;
 using Shared.Models.Player;
-using Shared.Savable;
 
 namespace Calratec.Multiplayer.Models;
 

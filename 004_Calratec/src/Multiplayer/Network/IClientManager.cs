@@ -1,4 +1,3 @@
-using Candide.ObteRa.Server;
 
 namespace Calratec.Multiplayer.Network;
 

@@ -1,15 +1,11 @@
 using System;
 using System.IO;
-using Calratec.CalratecUI.Text;
-using Calratec.CalratecUI.Toasts;
-using Calratec.GameModels.Multiplayer;
 using ObteRa.Server;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization;
 using Calratec.Multiplayer.Services;
 using Calratec.Multiplayer.Network;
 using ObteRa.Server.Network;
-using ObteRa.Server.Messages.ClientMessages;
 using LiteNetLib;
 using LiteNetLib.Utils;
 using Steamworks;

@@ -16,7 +16,6 @@ using ObteRa.Data.ServerDataSetups;
 using ObteRa.Saving;
 using ObteRa.Server;
 using ObteRa.Server.Network;
-using ObteRa.Server.ServerSettings;
 using Shared.Analytics;
 using Shared.Text;
 

@@ -15,7 +15,6 @@ using ObteRa.Server.Network;
 using Microsoft.Xna.Framework;
 using Riptide;
 using Shared.Analytics;
-using Shared.DependencyInjection;
 using Shared.Text;
 using DisconnectReason = Riptide.DisconnectReason;
 

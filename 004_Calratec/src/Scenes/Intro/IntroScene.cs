@@ -1,11 +1,9 @@
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
-using Calratec.Graphics.V3;
 using Calratec.Input;
 using Calratec.Scene;
 using Calratec.Scenes.LoadingScreen;
 using Calratec.Sound;
-using Candide.Time;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

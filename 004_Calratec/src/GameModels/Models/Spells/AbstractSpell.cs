@@ -3,7 +3,6 @@ using ObteRa.Models.Spells;
 using Shared.Models;
 using Shared.Helpers;
 using Shared.Combat.Spells;
-using Shared.Combat.Spells.DamageMethods;
 using Calratec.Sound;
 using Shared.Combat.Spells.Casting;
 using Calratec.Combat;

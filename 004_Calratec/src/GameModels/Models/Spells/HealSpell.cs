@@ -1,13 +1,8 @@
 using Calratec.Combat;
 using Calratec.Combat.Projectiles;
-using Calratec.CandideUI.CharacterInfo;
 using Calratec.GameModels.Managers;
 using Calratec.Graphics;
-using Candide.Models.Spells;
-using Candide.Networking;
-using ObteRa.Interfaces;
 using Calratec.Sound;
-using Candide.TileEngine;
 using Microsoft.Xna.Framework;
 using Shared.ActionInProgress;
 using Shared.Combat.Projectiles;
@@ -24,7 +19,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Calratec.Database;
-using Calratec.GameModels.Models.Auras;
 using Calratec.Multiplayer;
 using DorleZa.Shared.Helpers;
 

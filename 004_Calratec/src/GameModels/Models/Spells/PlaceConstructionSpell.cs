@@ -1,9 +1,7 @@
 using Calratec.Combat;
 using Calratec.Entities.PlayerState;
 using Calratec.Entities.PlayerState.PlayerStates;
-using Candide.Mechanics.Placing;
 using Calratec.Multiplayer;
-using DorleZa.Shared.GridPlacement;
 using System;
 using System.Text;
 using Calratec.CandideUI;

@@ -6,7 +6,6 @@ using Calratec.Ambience.WeatherAmbienceHandlers;
 using ObteRa.ServerServices;
 using Calratec.Database;
 using Calratec.GameModels.Models.Weather;
-using Candide.Simulators.ScriptObjects.Models;
 using Shared.Models.Weather;
 
 namespace Calratec.GameModels.Systems.Weather;

@@ -1,17 +1,14 @@
 using Calratec.Ambience;
 using System.Collections.Generic;
 using Calratec.Ambience.WeatherAmbienceHandlers;
-using Calratec.Textures;
 using Calratec.World;
 using DorleZa.Shared.Helpers;
-using Calratec.Sounds;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
-using Calratec.Ambience.WeatherAmbienceHandlers.CloudsAmbience;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Weather;
 using ObteRa.Models.Worlds;

@@ -1,5 +1,4 @@
 using System;
-using Calratec.Time;
 using DorleZa.Shared.Helpers;
 
 namespace Calratec.GameModels.Systems.Weather;

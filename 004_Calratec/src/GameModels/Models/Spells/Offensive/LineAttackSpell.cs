@@ -4,7 +4,6 @@ using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Entity;
 using Calratec.Database;
-using Calratec.GameModels.Models.Spells.Abstract;
 using Calratec.Particles;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using Calratec.Combat;

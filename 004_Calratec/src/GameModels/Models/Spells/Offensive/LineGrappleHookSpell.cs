@@ -4,10 +4,6 @@ using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Entity;
 using Calratec.Graphics;
-using Calratec.GameStates.GameStatePlaying.Gui.Inventory;
-using Calratec.GameModels.Models.Spells.Abstract;
-using Calratec.GameModels.Models.Entities.Commands;
-using Calratec.GameModels.Models.Spells.Delegates;
 using Shared.Helpers;
 using Calratec.World;
 using Calratec.Helpers;
@@ -15,7 +11,6 @@ using Microsoft.Xna.Framework;
 using Calratec.Combat;
 using Calratec.Combat.Projectiles;
 using Calratec.Graphics.VFX;
-using Calratec.Screen.ScreenFilters;
 
 namespace Calratec.GameModels.Models.Spells.Offensive;
 

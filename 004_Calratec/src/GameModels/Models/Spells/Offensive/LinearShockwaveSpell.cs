@@ -14,7 +14,6 @@ using Calratec.Combat.Projectiles;
 using Shared.Helpers;
 using DorleZa.Shared.Graphics;
 using Calratec.Graphics.VFX;
-using Calratec.Screen.ScreenFilters;
 using Position = Calratec.Graphics.Position;
 using General = Calratec.Graphics.General;
 using Drawable = Calratec.Graphics.Drawable;

@@ -1,5 +1,4 @@
 using BM;
-using BMDataBase.Types;
 using Calratec;
 using Calratec.Combat;
 using Calratec.Database;
@@ -8,8 +7,6 @@ using Calratec.Entities.Animations;
 using Calratec.Entities.Controllers;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Candide.ItemPool;
-using Candide.LuaScripting;
 using Calratec.Particles;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;

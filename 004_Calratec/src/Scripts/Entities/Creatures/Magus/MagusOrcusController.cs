@@ -5,8 +5,6 @@ using Calratec.Entities;
 using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Candide.ItemPool;
-using Candide.LuaScripting;
 using Calratec.Particles;
 using Calratec.Sound;
 using BM;
