@@ -5,7 +5,9 @@ namespace ObteRa.Models;
 /// biomes it may stand in, and how likely it is to be picked. DifficultyWeights, when set, give
 /// its weight per area difficulty; otherwise Weight applies at every difficulty. Entries sharing a
 /// Tag can be kept from being picked together. TypeDataId names the dungeon or room data that its
-/// PoiType refers to.
+/// PoiType refers to; a random dungeon draws it from TypeDataIds, and a cluster is made of the pois
+/// named there. Priority asks for a number of them in every world, and PossibleDescriptions are the
+/// drop tables whose recipes a dungeon's description may name.
 /// </summary>
 public class PoiData
 {
@@ -21,4 +23,9 @@ public class PoiData
     public List<(int Difficulty, float Weight)>? DifficultyWeights;
     public float Weight;
     public string? Tag;
+    public List<string>? TypeDataIds;
+    public PoiPriority Priority;
+    public bool FindRadius;
+    public string? PuzzleReward;
+    public string[]? PossibleDescriptions;
 }

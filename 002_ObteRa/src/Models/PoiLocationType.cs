@@ -15,4 +15,9 @@ public enum PoiLocationType : byte
     WetOnly = 8,
     Hidden = 16,
     Dungeon = 32,
+    /// <summary>
+    /// Open ground wide enough for the large camps of the desert; WideWater is the same near water.
+    /// </summary>
+    Wide = 64,
+    WideWater = 128,
 }

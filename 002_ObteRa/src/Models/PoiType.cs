@@ -11,4 +11,8 @@ public enum PoiType : byte
     ExteriorMap,
     ScatteredPois,
     RandomDungeons,
+    // The client names three of them so.
+    outside = ExteriorMap,
+    dungeon = HandcraftedDungeon,
+    challengeDungeon = ChallengeDungeon,
 }

@@ -15,7 +15,7 @@ using Shared.Entity;
 using Shared.Helpers;
 using Shared.Models.DropTables;
 using Shared.Models.Items;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 using ObteRa.MessageModels.Crops;
 using Shared.Models.Player;
 

@@ -15,7 +15,7 @@ using Shared.Data.Decorations;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Player;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 
 namespace ObteRa.ServerManagers;
 

@@ -1,4 +1,5 @@
 using System.Numerics;
+using Vector3 = System.Numerics.Vector3;
 using Shared.Models;
 using Shared.Models.DropTables;
 

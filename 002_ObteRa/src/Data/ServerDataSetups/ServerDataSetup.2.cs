@@ -1,10 +1,6 @@
 using Shared;
-using DorleZa.Shared.Data;
-using DorleZa.Shared.Presenters;
-using ObteRa.StaticData;
 using Shared.Models.Auras;
 using Shared.Models.DropTables;
-using ItemCategory = Shared.Models.ItemCategory;
 
 namespace ObteRa.Data.ServerDataSetups{
     public partial class ServerDataSetup{
@@ -17,8 +13,8 @@ namespace ObteRa.Data.ServerDataSetups{
         private static ServerDropTableData DropTable(string name,List<DropTableItemSpawnModel> items){
             ServerDropTableData data = new();
 
-            data.name = name;
-            data.items = new(items);
+            data.Id = name;
+            data.DropTable = DropTableSystem.FromDropTableModel(new DropTableModel { DropTableItemSpawns = new(items) });
 
             return data;
         }

@@ -32,7 +32,7 @@ public partial class SharedDataSetup {
         // startAnyAdder is built from a fresh GetAdder call with the same prefixes, biomes and
         // drop tables as startAdder. Its difficulty-0 weight is 9000 instead of 100, so anything
         // added through it is weighted 90 times higher than the other start entries.
-        var startPlainsAdder = startAdder.ForDifficulty(0, 100f),
+        PoiAdder startPlainsAdder = startAdder.ForDifficulty(0, 100f),
             startAnyAdder = GetAdder("start:", "maps/poi/", [ "biome:plains_dry", "biome:plains" ], startDropTables).ForDifficulty(0, 9000f);
 
         startPlainsAdder.Poi(PoiSize.Small, "ruins_pond", "plains_dry/s_ruins_pond");

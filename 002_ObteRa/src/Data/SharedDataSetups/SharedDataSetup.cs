@@ -1,11 +1,9 @@
 using System.Numerics;
+using Vector3 = System.Numerics.Vector3;
 using ObteRa.Data.DataModels;
 using Shared;
-using Shared.Models.AudioModels;
 using Shared.Models.DropTables;
-using Shared.Models.ElementModels;
-using Shared.Models.Placeables;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 
 namespace ObteRa.Data.SharedDataSetups;
 
@@ -853,7 +851,7 @@ public partial class SharedDataSetup
         });
         
         // Generic sapling with no drop tables. On completion it spawns TreeEntityGuid at offset
-        // (8,8,0) and the tile takes StructureType.DirtHole. All five sapling entries share 120
+        // (8,8,0) and the tile takes StructureType.Hole. All five sapling entries share 120
         // dry and 60 wet minutes, that offset and CanPlantOnAnyKindOfDirt.
         Crops.Add(new CropData
         {
@@ -870,7 +868,7 @@ public partial class SharedDataSetup
             EntitySpawnOffset = new Vector3(8,8,0),
 
             CanPlantOnAnyKindOfDirt = true,
-            SetStructureTypeOnComplete = StructureType.DirtHole,
+            SetStructureTypeOnComplete = StructureType.Hole,
         });
         // Apple sapling, forest only; spawns AppleTreeEntityGuid instead of yielding items the way
         // olive does.
@@ -891,7 +889,7 @@ public partial class SharedDataSetup
             EntitySpawnOffset = new Vector3(8,8,0),
 
             CanPlantOnAnyKindOfDirt = true,
-            SetStructureTypeOnComplete = StructureType.DirtHole,
+            SetStructureTypeOnComplete = StructureType.Hole,
         });
         // Apricot sapling, desert only, the same biome as palm.
         Crops.Add(new CropData
@@ -909,7 +907,7 @@ public partial class SharedDataSetup
             EntitySpawnOffset = new Vector3(8,8,0),
 
             CanPlantOnAnyKindOfDirt = true,
-            SetStructureTypeOnComplete = StructureType.DirtHole,
+            SetStructureTypeOnComplete = StructureType.Hole,
         });
         // Palm has StageCount 6 where the other saplings have 5. Over 60 wet minutes that averages
         // 10 minutes per stage against 12.
@@ -929,7 +927,7 @@ public partial class SharedDataSetup
             EntitySpawnOffset = new Vector3(8,8,0),
 
             CanPlantOnAnyKindOfDirt = true,
-            SetStructureTypeOnComplete = StructureType.DirtHole,
+            SetStructureTypeOnComplete = StructureType.Hole,
         });
         // Pine sapling; it uses the same biome set as the generic tree, listed in a different
         // order.
@@ -948,7 +946,7 @@ public partial class SharedDataSetup
             EntitySpawnOffset = new Vector3(8,8,0),
 
             CanPlantOnAnyKindOfDirt = true,
-            SetStructureTypeOnComplete = StructureType.DirtHole,
+            SetStructureTypeOnComplete = StructureType.Hole,
         });
         // Aloe vera, desert only. Its farmed table has no bonus seed entry: 1 to 2 aloe and one
         // seed at 100.

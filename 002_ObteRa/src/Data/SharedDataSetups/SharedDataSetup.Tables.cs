@@ -1,0 +1,19 @@
+using ObteRa.Data.DataModels;
+using ObteRa.Models;
+using ObteRa.Models.SpawnSystem;
+
+namespace ObteRa.Data.SharedDataSetups;
+
+/// <summary>
+/// What the setup methods fill: the crops and the spawn tables.
+/// </summary>
+public partial class SharedDataSetup
+{
+    public readonly List<CropData> Crops = new();
+    public readonly List<SpawnTable> SpawnTables = new();
+
+    private static DropTables CreateDropTables(string minor, string major, string supplies, string poi)
+    {
+        return new DropTables { Minor = minor, Major = major, Supplies = supplies, Poi = poi };
+    }
+}
