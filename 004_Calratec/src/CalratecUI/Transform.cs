@@ -9,7 +9,7 @@ public struct Transform
     public float Rotation;
     public Matrix Matrix;
 
-    public Transform(Vector2 offset, Vector2 origin, Vector2 scale, float rotation)
+    public Transform(Vector2 offset, Vector2 origin, Vector2 scale, float rotation = 0f)
     {
         BuildTransform(offset, origin, scale, rotation, out var matrix);
         Matrix = matrix;

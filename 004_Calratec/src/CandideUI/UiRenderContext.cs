@@ -687,6 +687,10 @@ public class UiRenderContext
     }
 
     public void DrawRichText(RichTextLayout richText, Vector2 position, Color color, Color shadowColor,
+        TextHorizontalAlignment horizontalAlignment = TextHorizontalAlignment.Left, int maxChars = Int32.MaxValue) =>
+        DrawRichText(richText, position, color, shadowColor, Vector2.One, 0f, true, 0f, horizontalAlignment, maxChars);
+
+    public void DrawRichText(RichTextLayout richText, Vector2 position, Color color, Color shadowColor,
         Vector2 scale,
         float rotation, bool smoothText, float layerDepth = 0f, TextHorizontalAlignment horizontalAlignment = TextHorizontalAlignment.Left,int maxChars = Int32.MaxValue)
     {
