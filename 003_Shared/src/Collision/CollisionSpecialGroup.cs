@@ -619,7 +619,7 @@ public class CollisionSpecialGroup
 
     public void GetEntitiesTouchingRectangleArea(RectangleF queryRect, float bottomHeight, float topHeight, List<EntityWrapper> outList)
     {
-        _reuseCollisionRectangle.SetSize(queryRect.Width, queryRect.Height);
+        _reuseCollisionRectangle.SetSize(queryRect.Width, queryRect.Height, 0f, 0f);
         var queryRectTopLeft = queryRect.TopLeft;
 
         _searching = true;

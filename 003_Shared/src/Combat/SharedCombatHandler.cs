@@ -379,8 +379,8 @@ public static class SharedCombatHandler
         return DoDamage(damageInfo);
     }
 
-    public static float ApplyTrueDamage(EntityWrapper victim, float damage, Vector3? hitPosition,
-        Vector3? hitVelocity, DamageSourceType damageSourceType, EntityWrapper? source = null, DamageVfxType damageVfxType = DamageVfxType.Default,
+    public static float ApplyTrueDamage(EntityWrapper victim, float damage, Vector3? hitPosition = null,
+        Vector3? hitVelocity = null, DamageSourceType damageSourceType = DamageSourceType.Impact, EntityWrapper? attacker = null, DamageVfxType damageVfxType = DamageVfxType.Default,
         DamageVfxModifier damageVfxModifier = DamageVfxModifier.Normal, AttackType attackType = AttackType.Undefined)
     {
         var damageVfx = new DamageVfx { Modifier = damageVfxModifier, Type = damageVfxType };
@@ -392,7 +392,7 @@ public static class SharedCombatHandler
                 Damage = new DamageTypesArray(damage, 0, 0, 0, 0, 0, 0, 0, 0),
                 Resisted = new DamageTypesArray()
             },
-            source, hitPosition, hitVelocity, attackType, null, null));
+            attacker, hitPosition, hitVelocity, attackType, null, null));
     }
     
     /// <summary>
@@ -480,7 +480,7 @@ public static class SharedCombatHandler
 
         // Blocked damage is subtracted only when health is reduced; bridge callbacks still receive
         // the unblocked total.
-        if (!health.DoDamage(damageTaken - blockedDamage, impact: impact))
+        if (!health.DoDamage(damageTaken - blockedDamage, impact))
             return 0f;
 
         var roundedHealthPost = (int)Math.Ceiling(health.Health);

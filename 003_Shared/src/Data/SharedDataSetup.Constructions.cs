@@ -9,6 +9,18 @@ namespace Shared.Data
     public partial class SharedDataSetup
     {
         /// <summary>
+        /// Every construction of the setup pieces, in the order the pieces add them.
+        /// </summary>
+        public static List<ConstructionModel> SetupConstructions()
+        {
+            var constructions = new List<ConstructionModel>();
+            SetupFurnitureConstructions(constructions);
+            SetupUtilityConstructions(constructions);
+            SetupDecorationsConstructions(constructions);
+            return constructions;
+        }
+
+        /// <summary>
         /// Appends the furniture entries to the shared list; ids must stay unique across all setup
         /// methods, since this method adds entries without checking for duplicates. Each entry is a
         /// single placement area anchored at tile (0,0).

@@ -842,7 +842,7 @@ public class EntitySystem
                 {
                     var remove = true;
                     if (Mask[i].HasFlags(Component.Controller))
-                        remove = ControllerComponent[i].Controller.OnOutOfHealth();
+                        remove = ControllerComponent[i].Controller.OnOutOfHealth(null);
                     if (remove)
                         RemoveEntity(i, new EntityRemoveInfo
                         {

@@ -29,7 +29,7 @@ namespace Shared.Helpers
             throw new ArgumentException($"GetCoinIcon: Invalid coin type");
         }
 
-        public static string GetCoinItemId(int coinType)
+        public static string GetCoinItemId(this int coinType)
         {
             switch (coinType)
             {
@@ -46,7 +46,7 @@ namespace Shared.Helpers
             throw new ArgumentException($"GetCoinItemId: Invalid coin type");
         }
 
-        public static ulong GetMultiplierForCoinType(int coinType)
+        public static ulong GetMultiplierForCoinType(this int coinType)
         {
             switch (coinType)
             {

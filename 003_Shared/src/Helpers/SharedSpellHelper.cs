@@ -231,5 +231,5 @@ public class CastSpellArgs
     public required ushort CastId;
     public required SpellSnapshotData SnapShotData;
     public required string SpellId;
-    public required (SpellEvent, CastSpellArgs, Target)[] SpellChains;
+    public required (SpellEvent Event, CastSpellArgs Args, Target Target)[] SpellChains;
 }

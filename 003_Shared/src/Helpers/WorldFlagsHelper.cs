@@ -17,11 +17,11 @@ public static class WorldFlagsHelper
     /// </summary>
     public static float GetFloatValue(Dictionary<string, WorldFlag> worldFlags, string id, float defaultValue)
     {
-        return worldFlags.TryGetValue(id, out WorldFlag? worldFlag) ? worldFlag.FloatValue1 : defaultValue;
+        return worldFlags.TryGetValue(id, out WorldFlag worldFlag) ? worldFlag.FloatValue1 : defaultValue;
     }
 
     public static int GetIntValue(Dictionary<string, WorldFlag> worldFlags, string id, int defaultValue)
     {
-        return worldFlags.TryGetValue(id, out WorldFlag? worldFlag) ? worldFlag.IntValue1 : defaultValue;
+        return worldFlags.TryGetValue(id, out WorldFlag worldFlag) ? worldFlag.IntValue1 : defaultValue;
     }
 }

@@ -10,6 +10,12 @@ namespace Shared.Data.Furniture;
 public static partial class FurnitureDataSetup
 {
 	/// <summary>
+	/// The furniture table. Its entries (the AddFurniture calls) are not in this source, so the
+	/// table is empty.
+	/// </summary>
+	public static List<FurnitureData> SetupFurniture() => [];
+
+	/// <summary>
 	/// Cost and unlock settings for one furniture recipe, filled by WorkRecipe and copied into a
 	/// FurnitureRecipe when the furniture is added.
 	/// </summary>

@@ -13,6 +13,13 @@ public partial class SharedDataSetup {
     private const int MassiveStack = 100;
 
     /// <summary>
+    /// The armour and tool table. Its entries are not in this source, so it adds nothing.
+    /// </summary>
+    public static void SetupEquipmentItems(List<ItemData> items)
+    {
+    }
+
+    /// <summary>
     /// This appends the developer and test items to the shared list in a fixed order. It also adds
     /// one placeable item for each non-placeholder ground tile and each non-placeholder structure
     /// tile. Ids are written as literals or built from tile names, and this method does not check

@@ -1,3 +1,5 @@
+using Shared.Models.Spells;
+
 namespace Shared.Data.Spells;
 
 /// <summary>
@@ -6,6 +8,13 @@ namespace Shared.Data.Spells;
 /// </summary>
 public partial class SharedDataSetup
 {
+    /// <summary>
+    /// The spell table of the creatures. Its entries are not in this source, so it adds nothing.
+    /// </summary>
+    public static void SetupNpcSpells(List<SpellDataModel> spells)
+    {
+    }
+
     private abstract class SpellType
     {
         public const string ActionInProgress = "spelltype:action_in_progress";

@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Shared.Data;
+using Shared.Helpers;
 using Shared.Inventory.DeltaModels;
 using Shared.Inventory.Exceptions;
 using Shared.Inventory.InventoryApplyBridge;
@@ -35,7 +36,7 @@ public class DeltaTransaction
     /// <summary>
     /// Every index argument below refers to this array, which keeps the order of the passed array.
     /// </summary>
-    public DeltaTransaction(SharedInventoryModel[] inventories)
+    public DeltaTransaction(params SharedInventoryModel[] inventories)
     {
         Actions = new List<DeltaAction>();
         Length = inventories.Length;
@@ -185,6 +186,91 @@ public class DeltaTransaction
             return false;
         
         return restMoneyAmount == 0 || allowPartialStack;
+    }
+
+    /// <summary>
+    /// Moves up to moneyAmount from the source to the target, between money fields and coin items
+    /// as each inventory holds its money. Coins are moved whole, largest first, so an amount that
+    /// only a larger coin could pay (50 with only a coin of 100) stays in the rest. On an engine
+    /// error the full amount is reported as rest; what was recorded before stays in Actions.
+    /// </summary>
+    public (ulong restMoneyAmount, bool isValid) MoveMoney_ReturnRest(int sourceInventoryIndex, ulong moneyAmount, SearchStrategy sourceSearchStrategy, int targetInventoryIndex)
+    {
+        SharedInventoryModel sourceInventory = Inventories[sourceInventoryIndex];
+        SharedInventoryModel targetInventory = Inventories[targetInventoryIndex];
+        ulong restMoneyAmount = moneyAmount;
+
+        if (sourceInventory.HasMoneyField())
+        {
+            ulong available = Math.Min(restMoneyAmount, sourceInventory.Money!.Value);
+
+            if (targetInventory.HasMoneyField())
+            {
+                if (available > 0)
+                {
+                    Actions.Add(DeltaAction.MoveMoney(sourceInventory, targetInventory, available));
+                    restMoneyAmount -= available;
+                }
+            }
+            else
+            {
+                Span<int> coins = stackalloc int[SharedGlobals.MaxCoinTypes];
+                MoneyHelper.CreateCoinsArrayForMoney(available, coins);
+
+                for (int coinType = SharedGlobals.MaxCoinTypes - 1; coinType >= 0; coinType--)
+                {
+                    if (coins[coinType] == 0)
+                        continue;
+
+                    _result = InventoryDeltaEngine.MoveCoinTypeIntoItems(Actions, sourceInventory, coinType, coins[coinType], targetInventory, out ulong movedMoneyAmount);
+
+                    if (_result != InventoryResult.Success)
+                        return (moneyAmount, false);
+
+                    restMoneyAmount -= movedMoneyAmount;
+                    ApplyActions();
+                }
+            }
+
+            ApplyActions();
+            return (restMoneyAmount, true);
+        }
+
+        for (int coinType = SharedGlobals.MaxCoinTypes - 1; coinType >= 0 && restMoneyAmount > 0; coinType--)
+        {
+            ulong multiplier = coinType.GetMultiplierForCoinType();
+            ulong coinsWanted = restMoneyAmount / multiplier;
+
+            if (coinsWanted == 0)
+                continue;
+
+            ulong movedMoneyAmount;
+
+            if (targetInventory.HasMoneyField())
+            {
+                _result = InventoryDeltaEngine.MoveMoneyItemsIntoMoney_Coin(Actions, sourceInventory, sourceSearchStrategy, coinType,
+                    coinsWanted * multiplier, targetInventory, out movedMoneyAmount, out _);
+
+                if (_result != InventoryResult.Success)
+                    return (moneyAmount, false);
+
+                ApplyActions();
+            }
+            else
+            {
+                int coinsToMove = (int)Math.Min(coinsWanted, int.MaxValue);
+                (int restCoins, bool isValid) = Move_ReturnRest(sourceInventoryIndex, coinsToMove, coinType.GetCoinItemId(), sourceSearchStrategy, targetInventoryIndex);
+
+                if (!isValid)
+                    return (moneyAmount, false);
+
+                movedMoneyAmount = (ulong)(coinsToMove - restCoins) * multiplier;
+            }
+
+            restMoneyAmount -= movedMoneyAmount;
+        }
+
+        return (restMoneyAmount, true);
     }
 
     /// <summary>

@@ -18,8 +18,8 @@ public class BossData
     public bool ManualHealthUpdates;
     public string? IntroTopSheet;
     public string? IntroBottomSheet;
-    public StringId DespawnMessage;
-    public StringId BossDiscoverChatMessage;
+    public StringId? DespawnMessage;
+    public StringId? BossDiscoverChatMessage;
     public StringId LocationName;
     public ChestStyle ChestStyle;
     public string? BossMusicEventName;

@@ -11,7 +11,7 @@ public class ConstructionModel
 {
     public string Id = string.Empty;
     public StringId Name;
-    public StringId Description;
+    public StringId? Description;
     public string? IconId;
     public ConstructionType Type;
     public string? SpawnedId;

@@ -17,5 +17,11 @@ public enum EquipmentType
     Pickaxe,
     FishingRod,
     Ammunition,
-    Back
+    Back,
+
+    // The same kinds under the names that the item tables use.
+    Axe = LumberAxe,
+    Shovel = Pickaxe,
+    QuiverAmmo = Ammunition,
+    AmmoBox = Ammunition,
 }

@@ -10,4 +10,6 @@ public enum QuestType
     World,
     Npc,
     CitizenGenerated,
+
+    Personal = PlayerCharacter,
 }

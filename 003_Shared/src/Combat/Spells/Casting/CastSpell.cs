@@ -174,7 +174,7 @@ public class CastSpell
                             CastSpellArgs.SnapShotData.MinDamage,
                             CastSpellArgs.SnapShotData.MaxDamage,
                             Parameters.DamageMultiplier * damageMultiplier,
-                            ArmorPiercing: CastSpellArgs.SnapShotData.ArmorPiercing);
+                            armorPiercing: CastSpellArgs.SnapShotData.ArmorPiercing);
 
                         // This uses the multiplier OnHit set, times the backstab and world
                         // modifiers.
@@ -331,7 +331,7 @@ public class CastSpell
                     CastSpellArgs.SnapShotData.AttackType,
                     CastSpellArgs.SnapShotData.MinDamage,
                     CastSpellArgs.SnapShotData.MaxDamage,
-                    ArmorPiercing: 0);
+                    armorPiercing: 0);
 
                 float appliedDamage = SharedCombatHandler.ApplyDamage(victim, hitInfo,
                     Owner,
@@ -443,7 +443,7 @@ public class CastSpell
                     throw new ArgumentOutOfRangeException();
             }
 
-            SpellDataModel? spell = System.SpellManager.GetSpellAndSanityCheck(chain.Args.SpellId);
+            SpellDataModel? spell = System.SpellManager.GetSpellAndSanityCheck(chain.Args.SpellId, null);
             if (spell != null)
             {
                 Vector3 position = castPosition;
@@ -472,7 +472,7 @@ public class CastSpell
                     SpellTypeArgs = spell.SpellTypeArgs,
                     Target = entityId,
                 };
-                System.SpellManager.CastSnapshotSpell(childContext, chain.Args, CanHit, System.WorldId, cast: true);
+                System.SpellManager.CastSnapshotSpell(childContext, chain.Args, CanHit, System.WorldId, sendOnlineSync: true);
             }
         }
     }
