@@ -8,6 +8,7 @@ using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using Shared.Models;
 using Shared.Models.Gods;
+using Shared.Models.Quests;
 using Shared.Models.Weather;
 
 namespace ObteRa;
@@ -26,6 +27,7 @@ public static class ServerGameState
     public static bool HadDebugActivated;
 
     public static Point SpawnTile;
+    public static WorldTile[,] WorldTiles = new WorldTile[1, 1];
     public static string[,] BiomeIds = new string[1, 1];
     public static float[,] Difficulties = new float[1, 1];
 
@@ -38,6 +40,7 @@ public static class ServerGameState
     public static Dictionary<Point, FarmlandStatusModel> WetFarmlands = new(); // Tile to watered farmland
     public static Dictionary<string, WorldFlag> WorldFlags = new(); // Id to world flag
     public static Dictionary<string, GodProgression> GodProgression = new(); // God id to progression
+    public static Dictionary<string, QuestInstanceModel> ActiveWorldQuests = new(); // Id to world quest under way
     public static HashSet<string> FinishedWorldQuests = new(); // Ids of the world quests completed
     public static HashSet<string> UnlockedRewards = new(); // Ids of the rewards unlocked
 
