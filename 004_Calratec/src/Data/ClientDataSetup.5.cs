@@ -2,7 +2,6 @@ using ObteRa;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
 using System.Linq;
-using static ObteRa.DataSetup;
 using DorleZa.Shared;
 
 namespace Calratec.Data;

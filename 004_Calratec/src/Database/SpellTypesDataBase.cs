@@ -17,7 +17,7 @@ public static class SpellTypesDataBase
     /// <summary>
     /// Fallback spell that warns and refuses to cast, so an unknown id never runs anything.
     /// </summary>
-    public static readonly AbstractSpell MissingData = new SimpleSpell(castable: context =>
+    public static readonly AbstractSpell MissingData = new SimpleSpell(canCastCheck: context =>
     {
         WarningHelper.Warning("Tried to cast missing spell");
         return CanCastSpellResult.False;

@@ -17,7 +17,6 @@ using ObteRa.MessageModels.Inventories;
 using Microsoft.Xna.Framework.Input;
 using Shared;
 using DorleZa;
-using static Shared.Constants;
 using NLua;
 using Calratec.Multiplayer.Services;
 using ObteRa.MessageModels.Worlds;

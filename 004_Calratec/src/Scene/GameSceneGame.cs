@@ -122,7 +122,7 @@ namespace Calratec.Scene
 			}
 		}
 
-		protected override void OnExiting(object sender, EventArgs args)
+		protected override void OnExiting(object sender, ExitingEventArgs args)
 		{
 			CurrentScene?.OnExiting(sender, args);
 			base.OnExiting(sender, args);

@@ -344,8 +344,7 @@ namespace Calratec.Toolkit
         {
             // AnyWindow checks every overlay window, not just the current one.
             // AllowWhenBlockedByActiveItem keeps this true while a widget is being dragged.
-            // Stationary counts hover only after the mouse has paused over a window.
-            return ImGui.IsWindowHovered(ImGuiHoveredFlags.AnyWindow | ImGuiHoveredFlags.AllowWhenBlockedByActiveItem | ImGuiHoveredFlags.Stationary);
+            return ImGui.IsWindowHovered(ImGuiHoveredFlags.AnyWindow | ImGuiHoveredFlags.AllowWhenBlockedByActiveItem);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Calratec.Toolkit
                 reader.Read();
                 reader.Read();
                 var displayforGamePad = reader.GetBoolean();
-                var playerKeyBinds = new PlayerKeyBinds(displayForMouse: displayforMouse, displayForGamePad: displayforGamePad, reset: false);
+                var playerKeyBinds = new PlayerKeyBinds(displayForMouse: displayforMouse, displayForGamePad: displayforGamePad, canBeNull: false);
 
                 // Steps past the end of the previous value, the array name and the array start, so
                 // the reader lands on the first slot.

@@ -45,11 +45,11 @@ namespace Calratec.Toolkit
             if (!HasBeenInitialized)
                 return "-";
 
-            // Only Combined is handled; any other format throws.
+            // Only HMS is handled; any other format throws.
             return format switch
             {
-                ClockStringFormat.Combined =>
-                    TimeTextHelper.GetTimeLeftDisplayCombined(seconds: _currentTime),
+                ClockStringFormat.HMS =>
+                    TimeTextHelper.GetTimeLeftDisplayCombined(totalSeconds: _currentTime),
                 _ => throw new ArgumentOutOfRangeException(paramName: nameof(format), actualValue: format, message: null)
             };
         }

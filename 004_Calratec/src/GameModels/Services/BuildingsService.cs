@@ -93,7 +93,7 @@ namespace Calratec.GameModels.Services
 			Action onError)
 		{
 			// onResponse is dereferenced here, so it must not be null. onError may be null.
-			NetworkManager.Get("buildings-try-deplete-into-bucket", new GetBucketDepleteResourceStorageEndpointRequest
+			NetworkManager.Get<GetBucketDepleteResourceStorageEndpointResponse>("buildings-try-deplete-into-bucket", new GetBucketDepleteResourceStorageEndpointRequest
 			{
 				BucketEntityId = bucketEntityId,
 				BuildingId = buildingId,
@@ -112,7 +112,7 @@ namespace Calratec.GameModels.Services
 			Action onError)
 		{
 			// onResponse must not be null. The error byte is discarded as above.
-			NetworkManager.Get("buildings-bucket-try-deposit", new GetBucketDepositResourceStorageEndpointRequest
+			NetworkManager.Get<GetBucketDepositResourceStorageEndpointResponse>("buildings-bucket-try-deposit", new GetBucketDepositResourceStorageEndpointRequest
 			{
 				BucketEntityId = bucketEntityId,
 				BuildingId = buildingId

@@ -2,7 +2,7 @@ using Calratec.Multiplayer.Network;
 using ObteRa.EventBus;
 using ObteRa.Game;
 using Shared.Analytics;
-using PlayerGameState = Calratec.GameModels.Models.PlayerGameState;
+using PlayerGameState = Calratec.GameModels.PlayerGameState;
 using Shared.Entity;
 
 namespace Calratec.GameModels.Services;

@@ -48,6 +48,6 @@ public static class InternalResourceStorageService
 	public static void OnReceive_UpdateOneInternalResourceStorages(UpdateInternalResourceStorageChangedMessage msg)
 	{
 		// Single updates also refresh player-specific data, which the batch path does not request.
-		InternalResourceStorageController.UpdateActiveStorage(msg, updatePlayerSpecificInformation: true);
+		InternalResourceStorageController.UpdateActiveStorage(msg, sendInvokeStorageChanged: true);
 	}
 }

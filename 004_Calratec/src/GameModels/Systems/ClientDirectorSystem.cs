@@ -15,7 +15,6 @@ using Shared.Models.Gods;
 using SharpDX.DXGI;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
-using static Calratec.CandideUI.WorshipUi.World.WorldOffers;
 
 namespace Calratec.GameModels.Systems;
 

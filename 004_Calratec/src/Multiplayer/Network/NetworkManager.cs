@@ -326,7 +326,7 @@ public static class NetworkManager
     /// LocalTimeOut. Returns the shared Default handler without sending when the client is
     /// inactive.
     /// </summary>
-    public static GetResponseHandler Get<T>(string key, object message, Action<T> onResponse, float timeOutSeconds = 1f, Action<byte> onError = null, bool ignorePreviousResponses = false)
+    public static GetResponseHandler Get<T>(string key, object message, Action<T> onResponse, float timeOutSeconds = 1f, Action<byte> onError = null, bool ignorePreviousResponses = false, bool silence = false)
     {
         if (!ClientActive)
         {
@@ -354,7 +354,7 @@ public static class NetworkManager
         ushort id = ++_nextGetHandlerId;
         if (ResponseHandlers.TryGetValue(id, out GetResponseHandler oldHandler))
         {
-            WarningHelper.Warning($"Old response handler found at id {oldHandler.Id}, with timeout {oldHandler.TimeOut}. Make sure your timeouts are not too long!");
+            if (!silence) WarningHelper.Warning($"Old response handler found at id {oldHandler.Id}, with timeout {oldHandler.TimeOut}. Make sure your timeouts are not too long!");
             // The old handler is replaced silently apart from this error callback, and its late
             // reply would go to the new handler.
             oldHandler.OnError?.Invoke((byte)ErrorType.LocalTimeOut);
