@@ -4,6 +4,7 @@ using Shared.Models.Stats;
 
 namespace Tests.Shared;
 
+[Collection(SharedDataCollection.Name)]
 public class CitizenStatsTests
 {
     static CitizenStatsTests()

@@ -1,7 +1,9 @@
 using System.Runtime.CompilerServices;
+using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Combat;
 using Shared.Entity;
+using Shared.Models.Auras;
 
 namespace Shared.Aura;
 
@@ -29,6 +31,17 @@ public abstract class AbstractAura<T>
 	    {
 		    BaseState.ForceDone = true;
 	    }
+    }
+
+    /// <summary>
+    /// A plain base state from the aura's definition, with the args its context gave and the
+    /// context's owner.
+    /// </summary>
+    public AbstractAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs args)
+	    : this(new AuraBaseState(args, info.Id, info.AuraTypeId, info.InstanceTypeId, info.AuraTriggers, info.StackableAmount,
+		    info.AuraStatusTypeId, info.RemoveIfNoOwner, info.DoNotSave))
+    {
+	    BaseState.CurrentArgs.OwnerEntityId = context.OwnerEntityId;
     }
 
     public virtual void Update(T target, float dt)

@@ -64,12 +64,13 @@ public class ItemInstanceModel
     }
 
     /// <summary>
-    /// True when amount more of itemData fit on this stack; remainingAmount is the room left.
+    /// True when some of amount more of itemData fit on this stack; remainingAmount is how many of
+    /// them fit.
     /// </summary>
     public bool CanStack(ItemData itemData, int amount, out int remainingAmount)
     {
-        remainingAmount = GetStackableAmount(itemData);
-        return remainingAmount > 0 && remainingAmount >= amount;
+        remainingAmount = Math.Min(GetStackableAmount(itemData), amount);
+        return remainingAmount > 0;
     }
 
     /// <summary>

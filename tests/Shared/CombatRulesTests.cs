@@ -1,0 +1,39 @@
+using Shared.Combat;
+using Shared.Models.Stats;
+
+namespace Tests.Shared;
+
+[Collection(SharedDataCollection.Name)]
+public class CombatRulesTests(SharedDataFixture _)
+{
+    [Fact]
+    public void ArmorIsSplitOverThePhysicalTypesHitThenPercentResistsApply()
+    {
+        var stats = new EntityStats();
+        stats.SetBaseStats(new Dictionary<string, float> { [StatId.Armor] = 8, [StatId.SlashingResistance] = 0.25f });
+        var damage = new DamageTypesArray(slashing: 20, piercing: 4, pyro: 10);
+        var resisted = new DamageTypesArray();
+
+        stats.DoResistCalculations_Destructive(damage, resisted, armorPiercing: 0);
+
+        // Armor 8 takes 8 * 0.5 / 2 = 2 off each physical type hit; then a quarter of the 18
+        // slashing left is resisted. Pyro meets no magic resistance.
+        Assert.Equal(13.5f, damage[DamageTypes.Slashing]);
+        Assert.Equal(2f, damage[DamageTypes.Piercing]);
+        Assert.Equal(10f, damage[DamageTypes.Pyro]);
+        Assert.Equal(4.5f, resisted[DamageTypes.Slashing]);
+    }
+
+    [Fact]
+    public void DamageEveryResistSwallowsStillDealsOnePoint()
+    {
+        var stats = new EntityStats();
+        stats.SetBaseStats(new Dictionary<string, float> { [StatId.Armor] = 100 });
+        var damage = new DamageTypesArray(bludgeoning: 3);
+
+        stats.DoResistCalculations_Destructive(damage, new DamageTypesArray(), armorPiercing: 0);
+
+        Assert.Equal(1f, damage.GetTotalDamage());
+        Assert.Equal(1f, damage[DamageTypes.Bludgeoning]);
+    }
+}

@@ -1,0 +1,22 @@
+using Shared.Data;
+
+namespace Tests.Shared;
+
+/// <summary>
+/// The game data as the loading screen loads it, loaded once for the tests that read the shared
+/// databases; the collection keeps those tests from running beside each other.
+/// </summary>
+public sealed class SharedDataFixture
+{
+    public SharedDataFixture()
+    {
+        if (ItemDataBase.DataMap.Count == 0)
+            SharedDataSetup.Setup();
+    }
+}
+
+[CollectionDefinition(Name)]
+public sealed class SharedDataCollection : ICollectionFixture<SharedDataFixture>
+{
+    public const string Name = "Shared data";
+}

@@ -1,0 +1,30 @@
+using Shared.Data;
+using Shared.Models.Buildings;
+using Shared.Models.Quests;
+
+namespace Tests.Shared;
+
+[Collection(SharedDataCollection.Name)]
+public class SharedDataSetupTests(SharedDataFixture _)
+{
+    [Fact]
+    public void SetupRegistersTheGameData()
+    {
+        Assert.Equal(100UL, ItemDataBase.GetItemDataOrMissing("money:1").Tradable!.Price);
+        Assert.Equal("cauldron", CraftingStationDataBase.GetCraftingStationOrMissing("cauldron").Id);
+
+        var blacksmith = BuildingDataBase.GetBuildingOrMissing("building:blacksmith:0");
+        Assert.Equal("job:blacksmith", Assert.Single(blacksmith.CitizenSlots).JobId);
+        Assert.True(BuildingDataBase.GetBuildingOrMissing("building:town_core:0").CanStartTown);
+
+        // The tutorial chain starts with the flint quest; its objective counts what the quest
+        // instance recorded under the objective's id.
+        var flint = QuestsDataBase.GetQuestOrMissing("sharpen_flint");
+        Assert.Contains(flint, QuestsDataBase.GetAllQuestsOfType(QuestType.Personal));
+        var (objectiveId, objective) = Assert.Single(flint.Objectives);
+        var instance = QuestInstanceModel.FromQuestData(flint);
+        instance.ObjectivesState[objectiveId] = 4;
+        Assert.Equal(4, objective.GetAmount(instance, objectiveId));
+        Assert.Equal(6, objective.TargetAmount);
+    }
+}
