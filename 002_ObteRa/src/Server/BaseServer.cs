@@ -261,7 +261,7 @@ public class BaseServer
 
     public void SendHostMessageToPlayersWithLoadedChunks(string key, object message, RectangleF area, SyncStrategy syncStrategy, Guid worldId)
     {
-        SendToPlayers(key, message, syncStrategy, player => HasLoaded(player, area, worldId));
+        SendToPlayers(key, message, syncStrategy, player => PlayerServerService.HasLoaded(player, area, worldId));
     }
 
     public void SendGetResponseMessage(EventBusArgs args, object response)
@@ -368,28 +368,6 @@ public class BaseServer
 
             SendMessage(SerializationStream.GetBuffer(), length, player.Peer, true, (byte)MessageType.Message);
         }
-    }
-
-    private bool HasLoaded(ServerJoinedPlayerModel player, RectangleF area, Guid worldId)
-    {
-        if (player.EntityId is not { } entityId || !ServerGameState.Entities.TryGetValue(entityId, out var entity) || entity.WorldId != worldId)
-        {
-            return false;
-        }
-
-        // Interiors and other small worlds are loaded whole.
-        if (ServerRunState.OutsideWorld == null || worldId != ServerRunState.OutsideWorld.Id)
-        {
-            return true;
-        }
-
-        Point tileSize = ServerGameState.Config.TileSize;
-        Point chunkSize = ServerGameState.Config.ChunkSize;
-        var halfView = new Vector2(
-            player.ViewArea.X * tileSize.X / 2f + chunkSize.X * tileSize.X,
-            player.ViewArea.Y * tileSize.Y / 2f + chunkSize.Y * tileSize.Y);
-        var loaded = new RectangleF(new Vector2(entity.Position.X, entity.Position.Y) - halfView, halfView * 2);
-        return loaded.Intersects(area) || loaded.Contains(area.Position);
     }
 
     private void WriteLiteNetLibType(MessageType type)

@@ -1,3 +1,4 @@
+using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using ObteRa.Server.Network;
 
@@ -9,6 +10,49 @@ namespace ObteRa.ServerServices;
 public static class PlayerServerService
 {
     public static readonly Dictionary<int, ServerJoinedPlayerModel> JoinedPlayers = new();
+
+    /// <summary>
+    /// True when some joined player has the point of the world loaded.
+    /// </summary>
+    public static bool IsInAnyPlayersView(Guid worldId, Vector2 position)
+    {
+        var area = new RectangleF(position);
+        foreach (ServerJoinedPlayerModel player in JoinedPlayers.Values)
+        {
+            if (HasLoaded(player, area, worldId))
+            {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Whether the player has the area of the world loaded: it stands in that world and, in the
+    /// outside world, its view (with a chunk around it) takes the area in; interiors and other
+    /// small worlds are loaded whole.
+    /// </summary>
+    public static bool HasLoaded(ServerJoinedPlayerModel player, RectangleF area, Guid worldId)
+    {
+        if (player.EntityId is not { } entityId || !ServerGameState.Entities.TryGetValue(entityId, out var entity) || entity.WorldId != worldId)
+        {
+            return false;
+        }
+
+        if (ServerRunState.OutsideWorld == null || worldId != ServerRunState.OutsideWorld.Id)
+        {
+            return true;
+        }
+
+        Point tileSize = ServerGameState.Config.TileSize;
+        Point chunkSize = ServerGameState.Config.ChunkSize;
+        var halfView = new Vector2(
+            player.ViewArea.X * tileSize.X / 2f + chunkSize.X * tileSize.X,
+            player.ViewArea.Y * tileSize.Y / 2f + chunkSize.Y * tileSize.Y);
+        var loaded = new RectangleF(new Vector2(entity.Position.X, entity.Position.Y) - halfView, halfView * 2);
+        return loaded.Intersects(area) || loaded.Contains(area.Position);
+    }
 
     [EventBus("peer-disconnected", true, "server-bus")]
     private static void OnPeerDisconnected(ConnectedPeer peer)
