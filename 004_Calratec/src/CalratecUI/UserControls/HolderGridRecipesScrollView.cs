@@ -67,7 +67,7 @@ public class HolderGridRecipesScrollView : CandidePanel
             VerticalScrollBackground = Microsoft.Xna.Framework.Color.Black,
         };
         v.SetChild(Grid);
-        AddChild(v, invalidate: false);
+        AddChild(v);
     }
 
     /// <summary>
@@ -154,7 +154,7 @@ public class HolderGridRecipesScrollView : CandidePanel
             }
             
 
-            Grid.AddChild(recipeHolder, invalidate: false);
+            Grid.AddChild(recipeHolder);
             i++;
         }
         
@@ -166,7 +166,7 @@ public class HolderGridRecipesScrollView : CandidePanel
                 GridColumn = i % CraftingGridColumnCount,
                 GridRow = i / CraftingGridColumnCount,
                 Margin = new CandideThickness(1),
-            }, invalidate: false);
+            });
         }
 
         // The wanted id is missing, so the first child gets the click instead, and the stale id

@@ -8,6 +8,7 @@ using FontStashSharp.Interfaces;
 using FontStashSharp.RichText;
 using Calratec.CandideUI.Text;
 using Calratec.CandideUI.Text.Renderables;
+using Calratec.CalratecUI;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.Graphics.Primitives;
@@ -149,7 +150,7 @@ public class CandideTextLabel : CandideUiElement
         {
             if (s.StartsWith("i_"))
             {
-                return new IconRenderable(IconDataBase.GetIconOrMissing(s[2..]), IconFlag.S);
+                return new RenderableIcon(IconDataBase.GetIconOrMissing(s[2..]).GetIcon(IconFlag.Small));
             }
 
             // An unknown action or an action with no binding falls through to the texture lookup

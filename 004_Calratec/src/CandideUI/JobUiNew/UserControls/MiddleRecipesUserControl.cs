@@ -229,7 +229,7 @@ public class MiddleRecipesUserControl : CandidePanel
             return;
         }
 
-        JobUiState? uiState = JobUiContext.State;
+        JobDisplayState? uiState = JobUiContext.State;
         if (!GameState.ActiveJobs.TryGetValue(uiState.JobId, out Job? job))
         {
             return;
