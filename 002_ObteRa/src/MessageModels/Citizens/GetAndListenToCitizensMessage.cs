@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using System;
 using System.Collections.Generic;
 using ObteRa.Entities;
-using ObteRa.InternalLogic;
 using ObteRa.Models.Citizen;
 using Shared.Models.Stats;
 using ObteRa.Models.Worlds;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using ObteRa.Entities;
-using ObteRa.Models.Assignment;
 using ObteRa.Models.Citizen;
 using Shared.Models.Stats;
 using ObteRa.Models.Worlds;
 using Microsoft.Xna.Framework;
 using Shared.Models.Auras;
-using Shared.Models.Transition;
 using Shared.Text;
 
 namespace ObteRa.MessageModels.Citizens;

@@ -1,0 +1,67 @@
+using Shared.Models.Auras;
+using Shared.Models.Citizens;
+using Shared.Models.Stats;
+using Shared.Text;
+
+namespace ObteRa.Models.Citizen;
+
+/// <summary>
+/// A citizen of a town: who it is and how it looks, its home and slot there, where its entity
+/// stands, its needs, stats and auras, the jobs it has learned and the one it does.
+/// </summary>
+public class CitizenModel
+{
+    public Guid Id;
+    public string CitizenBaseId;
+    public Guid BaseEntityGuid;
+    public StringId Name;
+    public string CharacterPersonality;
+    public string CharacterBackground;
+    public CitizenAppearance Appearance = new();
+
+    public CitizenStatus Status;
+    public Guid? HomeBuildingId;
+    public Guid? CitizenSlotId;
+
+    public Guid EntityId;
+    public Vector3 SpawnPosition;
+    public Guid SpawnWorldId;
+    public Guid CurrentWorldId;
+
+    public float CurrentHunger;
+    public float TimeSinceLastMeal;
+    public float Loyalty;
+    public int LoyaltyLevel;
+    public CitizenStats CitizenStats = new() { Stats = new() };
+    public List<CitizenAuraModel> Auras = [];
+
+    public string? CurrentJob;
+    public Dictionary<string, JobProgress> JobExperience = new();
+
+    public PersonalQuestStatus PersonalQuestStatus;
+    public CitizenRequestState ActiveRequestState;
+
+    public bool IsDead => Status == CitizenStatus.Dead;
+
+    public CitizenModel(CitizenArgs args)
+    {
+        Id = args.Id;
+        CitizenBaseId = args.CitizenBaseId;
+        BaseEntityGuid = args.BaseEntityGuid;
+        HomeBuildingId = args.HomeBuildingId;
+        Name = args.Name;
+        CurrentHunger = args.CurrentHunger;
+        TimeSinceLastMeal = args.TimeSinceLastMeal;
+        CharacterPersonality = args.CitizenPersonality;
+        CharacterBackground = args.CitizenBackground;
+    }
+}
+
+/// <summary>
+/// A citizen's level in one job, and the experience it gathered toward the next.
+/// </summary>
+public class JobProgress
+{
+    public int Level;
+    public float Experience;
+}
