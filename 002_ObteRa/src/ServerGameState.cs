@@ -1,9 +1,11 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities;
 using ObteRa.Game;
 using ObteRa.Models;
 using ObteRa.Models.Boss;
+using ObteRa.Models.Citizen;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using Shared.Models;
@@ -33,6 +35,8 @@ public static class ServerGameState
 
     public static Dictionary<Guid, WorldModel> Worlds = new(); // Id to world
     public static Dictionary<Guid, ServerEntityModel> Entities = new(); // Id to entity
+    public static Dictionary<Guid, CitizenModel> Citizens = new(); // Id to citizen of a town
+    public static Dictionary<Guid, WildCitizenInstanceModel> WildCitizens = new(); // Id to citizen met in the wild
     public static Dictionary<Guid, DungeonLocationModel> DungeonLocations = new(); // Id to dungeon location
     public static Dictionary<Guid, BossLocationModel> BossLocations = new(); // Id to boss location
     public static Dictionary<Guid, FoodSourceModel> FoodSources = new(); // Id to food source
@@ -58,6 +62,11 @@ public static class ServerGameState
     public static bool TryGetServerEntity(Guid id, [NotNullWhen(true)] out ServerEntityModel? entity, string caller)
     {
         return TryGet(Entities, id, out entity, "Entity", caller);
+    }
+
+    public static bool TryGetCitizen(Guid id, [NotNullWhen(true)] out CitizenModel? citizen, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Citizens, id, out citizen, "Citizen", caller);
     }
 
     private static bool TryGet<TKey, TValue>(Dictionary<TKey, TValue> map, TKey id, [NotNullWhen(true)] out TValue? value, string what, string caller)
