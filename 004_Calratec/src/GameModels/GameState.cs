@@ -585,7 +585,7 @@ public static class GameState
             int width = building.Model.TileBounds.Width * 16;
             int height = building.Model.TileBounds.Height * 16;
 
-            if (CalratecMathHelper.RectangleIntersectsCircle(buildingCenterPos, width, height, circlePos, radius))
+            if (CandideMathHelper.RectangleIntersectsCircle(buildingCenterPos, width, height, circlePos, radius))
             {
                 yield return building;
             }

@@ -167,11 +167,11 @@ namespace Calratec.Steam
             
             // Inside a running game, the player gets an error modal. Any other scene that is not
             // the main menu is ignored without a message.
-            if (scene is CalratecEngine)
+            if (scene is CandideEngine)
             {
-                if (CalratecUiSystem.Desktop is not null)
+                if (CandideUiSystem.Desktop is not null)
                 {
-                    CalratecModalWindow.ShowErrorModal(CalratecUiSystem.Desktop, "You can only join another game while in the main menu");
+                    CandideModalWindow.ShowErrorModal(CandideUiSystem.Desktop, "You can only join another game while in the main menu");
                 }
 
                 return;

@@ -77,7 +77,7 @@ namespace Calratec.Toolkit
             ImGuiWindows.Add(new ImGuiWindow(name: "Logistics", windowCreate: LogisticsManager.CreateImGui));
             ImGuiWindows.Add(new ImGuiWindow(name: "Fonts", windowCreate: FontDebugManager.CreateImGui));
             ImGuiWindows.Add(new ImGuiWindow(name: "WorldItems", windowCreate: WorldItemManager.CreateImGui));
-            ImGuiWindows.Add(new ImGuiWindow(name: "UI", windowCreate: CalratecUiSystem.CreateImGui));
+            ImGuiWindows.Add(new ImGuiWindow(name: "UI", windowCreate: CandideUiSystem.CreateImGui));
             ImGuiWindows.Add(new ImGuiWindow(name: "Cinema", windowCreate: CinemaTool.CreateImgui));
             ImGuiWindows.Add(new ImGuiWindow(name: "Weather", windowCreate: WeatherSystem.CreateImgui));
             ImGuiWindows.Add(new ImGuiWindow(name: "Favour", windowCreate: FavourManager.CreateImgui));

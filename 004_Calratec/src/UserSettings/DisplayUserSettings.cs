@@ -29,7 +29,7 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
     /// </summary>
     public static readonly List<ScreenResolution> AvailableResolutions = [];
 
-    private CalratecDisplayMode _displayMode;
+    private CandideDisplayMode _displayMode;
     private int? _uiScale;
     private int? _cursorScale;
     private Point _gameResolution;
@@ -66,7 +66,7 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
         }
     }
 
-    public CalratecDisplayMode DisplayMode
+    public CandideDisplayMode DisplayMode
     {
         get => _displayMode;
         set
@@ -136,11 +136,11 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
 
         // The desktop UI is told before the device changes, and told again at the end once every
         // scale has been recomputed.
-        CalratecUiSystem.Desktop?.OnResolutionChanging();
+        CandideUiSystem.Desktop?.OnResolutionChanging();
 
         GraphicsDeviceManager graphicsDeviceManager = Globals.Game.Game.GraphicsDeviceManager;
 
-        if (DisplayMode == CalratecDisplayMode.Windowed)
+        if (DisplayMode == CandideDisplayMode.Windowed)
         {
             Point position;
 
@@ -188,7 +188,7 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
             graphicsDeviceManager.IsFullScreen = true;
             // Only exclusive Fullscreen switches the hardware mode. WindowedFullscreen takes the
             // desktop size without switching.
-            graphicsDeviceManager.HardwareModeSwitch = DisplayMode == CalratecDisplayMode.Fullscreen;
+            graphicsDeviceManager.HardwareModeSwitch = DisplayMode == CandideDisplayMode.Fullscreen;
         }
 
         try
@@ -302,13 +302,13 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
 
         GameSceneManager.GameSceneGame.CurrentScene.OnDisplaySettingsChanged();
 
-        if (DisplayMode == CalratecDisplayMode.Windowed)
+        if (DisplayMode == CandideDisplayMode.Windowed)
         {
-            CalratecUiSystem.Desktop?.OnResolutionChanged();
+            CandideUiSystem.Desktop?.OnResolutionChanged();
         }
         else
         {
-            CalratecUiSystem.Desktop?.OnResolutionChanged();
+            CandideUiSystem.Desktop?.OnResolutionChanged();
         }
     }
 
@@ -316,8 +316,8 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
     {
         // Windowed mode measures limits against the chosen resolution. Fullscreen modes use the
         // monitor size.
-        return DisplayHelper.GetDisplayDataForResolution(DisplayMode == CalratecDisplayMode.Windowed ? GameResolution.X : Globals.GraphicsDevice.DisplayMode.Width,
-            DisplayMode == CalratecDisplayMode.Windowed ? GameResolution.Y : Globals.GraphicsDevice.DisplayMode.Height);
+        return DisplayHelper.GetDisplayDataForResolution(DisplayMode == CandideDisplayMode.Windowed ? GameResolution.X : Globals.GraphicsDevice.DisplayMode.Width,
+            DisplayMode == CandideDisplayMode.Windowed ? GameResolution.Y : Globals.GraphicsDevice.DisplayMode.Height);
     }
 
     protected override DisplayUserSettings CreateDefault()
@@ -338,7 +338,7 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
         _uiScale = null;
         _cameraScale = null;
         _cursorScale = null;
-        _displayMode = CalratecDisplayMode.WindowedFullscreen;
+        _displayMode = CandideDisplayMode.WindowedFullscreen;
     }
 
     public override DisplayUserSettings Clone()

@@ -78,7 +78,7 @@ public static class GameUserSettings
             _updatingFullScreenSettings = true;
 
             // Only exclusive Fullscreen is reapplied when focus returns.
-            if (DisplayUserSettings.DisplayMode == CalratecDisplayMode.Fullscreen)
+            if (DisplayUserSettings.DisplayMode == CandideDisplayMode.Fullscreen)
             {
                 DisplayUserSettings.ApplySettings();
             }

@@ -24,11 +24,11 @@ public class LiteNetLibClientManager : IClientManager
     public NetManager Client;
 
     public NetPeer Server;
-    public CalratecDeserializer Deserializer;
+    public CandideDeserializer Deserializer;
 
     public void StartClient(MultiplayerConfiguration config, ClientConfiguration clientConfig)
     {
-        Deserializer = new CalratecDeserializer(Globals.GraphicsDevice, Globals.ContentManager);
+        Deserializer = new CandideDeserializer(Globals.GraphicsDevice, Globals.ContentManager);
         var listener = new EventBasedNetListener();
         Client = new NetManager(listener)
         {

@@ -139,14 +139,14 @@ public static class LocalHostServerManager
         }
         catch (Exception e)
         {
-            var isTampered = TamperChecker.IsGameLikelyTamperedWith(e);
+            var isTampered = (int)TamperChecker.IsGameLikelyTamperedWith(e);
             // The crash is reported to analytics only when the tamper result is outside 1 to 4.
             if (isTampered is < 1 or > 4)
             {
                 AnalyticsManager.TrackError($"Server crash:\r\n" +
                                             $"{e}\r\n" +
                                             $"Info:\r\n" +
-                                            $"Controller: {CalratecUiSystem.ControllerEnabled}\r\n" +
+                                            $"Controller: {CandideUiSystem.ControllerEnabled}\r\n" +
                                             $"Player Count: {ObteRa.ServerServices.PlayerServerService.JoinedPlayers.Count}\r\n" +
                                             $"World Played Time: {ServerGameState.GetWorldPlayTimeHours():F2} (hours)\r\n" +
                                             $"Server Up Time: {BaseServer.Instance.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\n" +

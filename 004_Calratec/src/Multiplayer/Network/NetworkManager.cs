@@ -41,7 +41,7 @@ public static class NetworkManager
     /// CompactStrings is also set to true again before every send, so a change made elsewhere
     /// cannot leak into outgoing messages.
     /// </summary>
-    private static readonly CalratecSerializer Serializer = new()
+    private static readonly CandideSerializer Serializer = new()
     {
         Properties =
         {

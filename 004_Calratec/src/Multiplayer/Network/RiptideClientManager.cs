@@ -30,7 +30,7 @@ public class RiptideClientManager : IClientManager
 
     public Connection Server;
     private readonly Riptide.Transports.IClient _transport;
-    public CalratecDeserializer Deserializer;
+    public CandideDeserializer Deserializer;
     public MultiplayerConfiguration Config;
     /// <summary>
     /// 1 MiB starting capacity for decompressed payloads; reused for every message received.
@@ -45,7 +45,7 @@ public class RiptideClientManager : IClientManager
 
     public void StartClient(MultiplayerConfiguration config, ClientConfiguration clientConfig)
     {
-        Deserializer = new CalratecDeserializer(Globals.GraphicsDevice, Globals.ContentManager);
+        Deserializer = new CandideDeserializer(Globals.GraphicsDevice, Globals.ContentManager);
         Config = config;
         Client = new Client(_transport);
         // The receive buffers are sized to the largest Riptide message and allocated once, then
@@ -302,13 +302,13 @@ public class RiptideClientManager : IClientManager
             WarningHelper.Warning(
                 $"Error on received network message:\n{ex}"
             );
-            int tamperedCheck = TamperChecker.IsGameLikelyTamperedWith(ex);
+            int tamperedCheck = (int)TamperChecker.IsGameLikelyTamperedWith(ex);
             if (tamperedCheck is >= 1 and <= 4)
             {
                 return;
             }
 
-            string additionalInfo = $"Info:\r\nController: {CalratecUI.CalratecUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
+            string additionalInfo = $"Info:\r\nController: {CalratecUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
             // ToArray copies the whole stream whatever its Position, so the reset only affects
             // later readers.
             messageBytes.Position = 0;
@@ -345,10 +345,10 @@ public class RiptideClientManager : IClientManager
             // Reports only the compressed part, from after the header to the end of the message.
             string base64 = Convert.ToBase64String(memoryStream.ToArray().AsSpan(startPosition, messageSize - startPosition));
 
-            int tamperedCheck = TamperChecker.IsGameLikelyTamperedWith(ex);
+            int tamperedCheck = (int)TamperChecker.IsGameLikelyTamperedWith(ex);
             if (tamperedCheck is < 1 or > 4)
             {
-                string additionalInfo = $"Info:\r\nController: {CalratecUI.CalratecUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
+                string additionalInfo = $"Info:\r\nController: {CalratecUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
                 AnalyticsManager.TrackError(
                     $"Context: Key '{key}', Message Type: {type}, MessageSize: {ByteSizeHelper.GetBytesReadable(messageSize)}, StartPosition: {startPosition}\n \nData: ```{base64}```\nError: ```{ex}```\n{additionalInfo}"
                 );

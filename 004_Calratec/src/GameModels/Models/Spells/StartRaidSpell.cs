@@ -66,28 +66,28 @@ namespace Calratec.GameModels.Models.Spells
             // From here on every requirement has passed; the question and warning are shown in a
             // panel capped at 300 wide.
             var msg = StringDefinitions.GetFormatString("Raid_StartRaidQuestion", raidData.NameIndefiniteFormKey.GetTranslation());
-            var vp = new CalratecVerticalStackPanel
+            var vp = new CandideVerticalStackPanel
             {
                 MaxWidth = 300,
             };
-            vp.AddChild(new CalratecTextLabel
+            vp.AddChild(new CandideTextLabel
             {
                 Text = msg,
                 Wrap = true,
                 HorizontalAlignment = HorizontalAlignment.Center,
                 TextAlign = TextHorizontalAlignment.Center,
             }, false);
-            vp.AddChild(new CalratecTextLabel
+            vp.AddChild(new CandideTextLabel
             {
                 StringId = "Raid_StartRaidQuestion_Warning",
                 Wrap = true,
-                Margin = new CalratecThickness(0, 12, 0, 12),
+                Margin = new CandideThickness(0, 12, 0, 12),
                 HorizontalAlignment = HorizontalAlignment.Center,
                 TextAlign = TextHorizontalAlignment.Center,
             }, false);
 
             // Confirming sends the item's instance id to the server; cancelling does nothing.
-            CalratecModalWindow.ShowCustomModal(Globals.Game.ModeManager.CalratecDesktop, vp, () =>
+            CandideModalWindow.ShowCustomModal(Globals.Game.ModeManager.CandideDesktop, vp, () =>
             {
                 RaidsService.Send_UseWarDeclaration(context.ItemData.Value.ItemInstance.Id);
             }, () =>

@@ -105,13 +105,13 @@ public static class WeatherSystem
 
                     // Strength starts as the circle's area inside the camera rectangle, in world
                     // units squared, not as a 0..1 value.
-                    float weatherStrength = CalratecMathHelper.GetCircleRectangleIntersectingArea(left, right, top, bottom, weather.Position.X, weather.Position.Y, weather.Size.X);
+                    float weatherStrength = CandideMathHelper.GetCircleRectangleIntersectingArea(left, right, top, bottom, weather.Position.X, weather.Position.Y, weather.Size.X);
                     
                     // The zone fades in over its first 10 seconds and fades out over its last 10.
                     // For example, at Timer 5 of a 100 second life, the fade-in factor is
                     // Smooth(0.5).
-                    weatherStrength *= CalratecMathHelper.Smooth(CalratecMathHelper.From0To1Between(weather.Timer, 0f, 10f));
-                    weatherStrength *= CalratecMathHelper.Smooth(CalratecMathHelper.From1To0Between(weather.Timer, weather.LifeLength - 10f, weather.LifeLength));
+                    weatherStrength *= CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(weather.Timer, 0f, 10f));
+                    weatherStrength *= CandideMathHelper.Smooth(CandideMathHelper.From1To0Between(weather.Timer, weather.LifeLength - 10f, weather.LifeLength));
 
                     // This cutoff is an absolute area, so it only drops overlaps that are almost
                     // nothing.
@@ -120,7 +120,7 @@ public static class WeatherSystem
                     // The bounds are reversed so that closeness gives weight: 0 at 1.2 times the
                     // radius or farther, 1 at 0.65 times the radius or nearer. For a radius of
                     // 100, a camera center 92.5 away gets 0.5.
-                    var areaMultiplier = CalratecMathHelper.From0To1Between(Vector2.Distance(cameraCenter, weather.Position), weather.Size.X * 1.2f,
+                    var areaMultiplier = CandideMathHelper.From0To1Between(Vector2.Distance(cameraCenter, weather.Position), weather.Size.X * 1.2f,
                         weather.Size.X * 0.65f);
                     weatherStrength *= areaMultiplier;
                     

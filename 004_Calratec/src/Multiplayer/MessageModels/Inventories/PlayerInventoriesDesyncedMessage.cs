@@ -1,0 +1,8 @@
+using Shared.Models.Items;
+
+namespace ObteRa.MessageModels.Inventories;
+
+public class PlayerInventoriesDesyncedMessage
+{
+    public List<SharedInventoryModel> Inventories = new();
+}

@@ -1,0 +1,8 @@
+using Shared.Inventory.DeltaModels;
+
+namespace ObteRa.MessageModels.Inventories;
+
+public class PlayerTrashItemAndApplyDeltaMessage
+{
+    public List<DeltaAction> DeltaActions = new();
+}

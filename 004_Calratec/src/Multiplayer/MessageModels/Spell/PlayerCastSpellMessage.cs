@@ -1,0 +1,10 @@
+using Shared.Helpers;
+
+namespace ObteRa.MessageModels.Spell;
+
+public class PlayerCastSpellMessage
+{
+    public CastSpellArgs CastSpellArgs;
+    public SpellCastingArgs CastingContext;
+    public Guid? Target;
+}

@@ -1,0 +1,8 @@
+using ObteRa.Models.Town;
+
+namespace ObteRa.MessageModels.Towns;
+
+public class TownUpdatedMessage
+{
+    public TownModel Town;
+}
