@@ -592,6 +592,12 @@ public class UiRenderContext
         DrawIcon(icon, offset, scale, rotation, Color.White);
     }
 
+    public void DrawSprite(SpriteSheet spriteSheet, Rectangle? sourceRectangle, Vector2 offset) =>
+        DrawSprite(spriteSheet, sourceRectangle, offset, Vector2.One);
+
+    public void DrawSprite(SpriteSheet spriteSheet, int frame, Vector2 offset) =>
+        DrawSprite(spriteSheet, frame, offset, Vector2.One, 0f);
+
     public void DrawSprite(SpriteSheet spriteSheet, Rectangle? sourceRectangle, Vector2 offset, Vector2 scale,
         float rotation = 0f)
     {

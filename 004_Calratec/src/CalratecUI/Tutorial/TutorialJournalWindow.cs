@@ -55,9 +55,7 @@ public class TutorialJournalWindow : CalratecExtendedWindow
                 TextAlign = TextHorizontalAlignment.Center,
                 TextStyle = CandideTextStyle.Title,
                 Margin = new CandideThickness(0, 6, 0, 6),
-            },
-            verticalCentering: false
-        );
+            });
 
         quickPanel.AddChild(
             new CandideHorizontalSeparator
@@ -65,11 +63,9 @@ public class TutorialJournalWindow : CalratecExtendedWindow
                 HorizontalAlignment = HorizontalAlignment.Stretch,
                 GridRow = 1,
                 Padding = new CandideThickness(0, 6),
-            },
-            verticalCentering: false
-        );
+            });
 
-        quickPanel.AddChild(_tutorialListView, verticalCentering: false);
+        quickPanel.AddChild(_tutorialListView);
 
         // List items carry the tutorial's enum value as an int string in Tag. A missing or
         // non-numeric tag logs a warning and leaves the content unchanged.
@@ -98,7 +94,7 @@ public class TutorialJournalWindow : CalratecExtendedWindow
 
             listItem.SetChild(new TranslationCenteredTextLayout { Text = StringDefinitions.GetString($"Tutorial_{(int)tutorial}") });
 
-            _tutorialListView.AddItem(listItem, verticalCentering: false);
+            _tutorialListView.AddItem(listItem);
         }
 
         // The list is built once, here in the constructor, so tutorials found while the window
@@ -109,7 +105,7 @@ public class TutorialJournalWindow : CalratecExtendedWindow
                 AddTutorial(tutorial);
         }
 
-        _mainPanel.AddChild(quickPanel, verticalCentering: false);
+        _mainPanel.AddChild(quickPanel);
 
         _mainPanel.AddChild(
             new CandideVerticalSeparator
@@ -117,11 +113,9 @@ public class TutorialJournalWindow : CalratecExtendedWindow
                 VerticalAlignment = VerticalAlignment.Stretch,
                 GridColumn = 1,
                 Padding = new CandideThickness(6, 0),
-            },
-            verticalCentering: false
-        );
+            });
 
-        _mainPanel.AddChild(_contentView, verticalCentering: false);
+        _mainPanel.AddChild(_contentView);
         SetChild(_mainPanel);
 
         // Controller left/right moves focus between the list and the content pane.

@@ -76,7 +76,7 @@ public class CandideVerticalProgressBar : CandideUiContainerSingleItem
                         fillPosition + new Vector2(0, trueHeight - fill),
                         Vector2.One,
                         fillWidth / (FillSheetVerticalStart.SpriteWidth * CandideUiSystem.Scale), 
-                        repeatY: 1);
+                        yRepeat: 1);
 
                     context.DrawSpriteRepeating(
                         FillSheetVerticalEnd,
@@ -84,7 +84,7 @@ public class CandideVerticalProgressBar : CandideUiContainerSingleItem
                         fillPosition + new Vector2(0, trueHeight - fill - FillSheetVerticalEnd.SpriteHeight * CandideUiSystem.Scale),
                         Vector2.One,
                         fillWidth / (FillSheetVerticalEnd.SpriteWidth * CandideUiSystem.Scale), 
-                        repeatY: 1);
+                        yRepeat: 1);
                 }
                 else
                 {

@@ -79,7 +79,7 @@ namespace Calratec.CandideUI.ConstructionsUi
             var output = CandideTooltipHelper.BuildConstructionTooltip(ConstructionDataBase.GetConstructionOrMissing(constructionId), true);
             foreach (var element in output)
             {
-                _stackPanel.AddChild(element, canReceiveFocus: false);
+                _stackPanel.AddChild(element);
             }
         }
     }

@@ -97,7 +97,7 @@ public class CandideListView : CandideVerticalScrollViewer
 	public void AddNonItem(CandideUiElement item)
 	{
 		item.GridRow = MainGrid.ChildrenCount;
-		MainGrid.AddChild(item, canReceiveFocus: false);
+		MainGrid.AddChild(item);
 	}
 
 	/// <summary>
@@ -125,7 +125,7 @@ public class CandideListView : CandideVerticalScrollViewer
 	public void AddItem(CandideToggleButton item, bool isSelected = false)
 	{
 		item.GridRow = MainGrid.ChildrenCount;
-		MainGrid.AddChild(item, canReceiveFocus: false);
+		MainGrid.AddChild(item);
 		Items.Add(item);
 		// These handlers capture the item and are never unsubscribed by this class.
 		item.ToggledOn += delegate

@@ -126,7 +126,7 @@ public class TownOverviewControl : CandideVerticalStackPanel
         };
         right.AddChild(_citizenDetailsPanel);
 
-        _townDisplay = new CandideIconLabel(IconFlag.Default, largeText: false)
+        _townDisplay = new CandideIconLabel(IconFlag.Default)
         {
             Margin = new CandideThickness(0, 8, 2, 4),
             HorizontalAlignment = HorizontalAlignment.Center
@@ -522,7 +522,7 @@ public class TownOverviewControl : CandideVerticalStackPanel
                 HorizontalAlignment = HorizontalAlignment.Stretch,
                 Padding = new CandideThickness(6)
             };
-            var townHolder = new CandideIconLabel(IconFlag.Default, largeText: false)
+            var townHolder = new CandideIconLabel(IconFlag.Default)
             {
                 Icon = town.Model.IconId,
                 Text = town.Model.GetLocalizedName(),

@@ -35,7 +35,7 @@ public class CandideIconButton : CandideButtonBase, ITooltipContent
         }
     }
 
-    public CandideIconButton(string iconId, IconFlag sizeFlag)
+    public CandideIconButton(string iconId, IconFlag sizeFlag = IconFlag.Medium)
     {
         Padding = new CandideThickness(2);
         CandideIcon = new CandideIcon(sizeFlag)

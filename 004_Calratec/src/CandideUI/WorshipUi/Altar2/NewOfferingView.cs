@@ -441,7 +441,7 @@ public class OfferingsWorshipChangeDisplay : CandidePanel
                 TextStyle = CandideTextStyle.MainBold,
                 TextAlign = TextHorizontalAlignment.Center,
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-            }, forceInsertInFront: true);
+            }, putFirst: true);
         }
     }
 }
@@ -621,7 +621,7 @@ public class SacrificesWorshipChangeDisplay : CandidePanel
                 TextStyle = CandideTextStyle.MainBold,
                 TextAlign = TextHorizontalAlignment.Center,
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-            }, forceInsertInFront: true);
+            }, putFirst: true);
         }
     }
 }
