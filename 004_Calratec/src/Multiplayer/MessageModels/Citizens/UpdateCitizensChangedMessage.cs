@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Citizens;
+
+public class UpdateCitizensChangedMessage
+{
+    public List<UpdateCitizenMessage> Updates = new();
+}

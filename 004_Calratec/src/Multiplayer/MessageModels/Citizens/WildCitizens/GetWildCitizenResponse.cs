@@ -1,0 +1,8 @@
+using ObteRa.Models.Citizen;
+
+namespace ObteRa.MessageModels.Citizens.WildCitizens;
+
+public class GetWildCitizenResponse
+{
+    public WildCitizenInstanceModel WildCitizen;
+}

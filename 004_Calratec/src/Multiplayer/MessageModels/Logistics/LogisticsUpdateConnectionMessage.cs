@@ -1,0 +1,9 @@
+using Shared.Models.Buildings;
+
+namespace ObteRa.MessageModels.Logistics;
+
+public class LogisticsUpdateConnectionMessage
+{
+    public Guid ConnectionId;
+    public BuildingLogisticsConfig Config;
+}

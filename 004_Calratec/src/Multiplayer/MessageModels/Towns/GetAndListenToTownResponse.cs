@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Towns;
+
+public class GetAndListenToTownResponse
+{
+    public TownOverviewListeningData Town;
+}

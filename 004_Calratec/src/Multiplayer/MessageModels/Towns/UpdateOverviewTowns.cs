@@ -1,0 +1,6 @@
+namespace ObteRa.MessageModels.Towns;
+
+public class UpdateOverviewTowns
+{
+    public List<TownOverviewListeningData> Updates = new();
+}
