@@ -6,6 +6,7 @@ using ObteRa.Game;
 using ObteRa.Models;
 using ObteRa.Models.Boss;
 using ObteRa.Models.Citizen;
+using ObteRa.Models.Decorations;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using Shared.Models;
@@ -37,6 +38,7 @@ public static class ServerGameState
     public static Dictionary<Guid, ServerEntityModel> Entities = new(); // Id to entity
     public static Dictionary<Guid, CitizenModel> Citizens = new(); // Id to citizen of a town
     public static Dictionary<Guid, WildCitizenInstanceModel> WildCitizens = new(); // Id to citizen met in the wild
+    public static Dictionary<Guid, DecorationInstanceModel> Decorations = new(); // Id to decoration built
     public static Dictionary<Guid, DungeonLocationModel> DungeonLocations = new(); // Id to dungeon location
     public static Dictionary<Guid, BossLocationModel> BossLocations = new(); // Id to boss location
     public static Dictionary<Guid, FoodSourceModel> FoodSources = new(); // Id to food source
@@ -67,6 +69,11 @@ public static class ServerGameState
     public static bool TryGetCitizen(Guid id, [NotNullWhen(true)] out CitizenModel? citizen, [CallerMemberName] string caller = "")
     {
         return TryGet(Citizens, id, out citizen, "Citizen", caller);
+    }
+
+    public static bool TryGetDecoration(Guid id, [NotNullWhen(true)] out DecorationInstanceModel? decoration, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Decorations, id, out decoration, "Decoration", caller);
     }
 
     private static bool TryGet<TKey, TValue>(Dictionary<TKey, TValue> map, TKey id, [NotNullWhen(true)] out TValue? value, string what, string caller)

@@ -10,11 +10,12 @@ namespace ObteRa.EventBus;
 /// </summary>
 public class EventBusManager
 {
-    private sealed class Receiver(MethodInfo? method, Delegate? handler, bool receiveFromLocalhost)
+    private sealed class Receiver(MethodInfo? method, Delegate? handler, bool receiveFromLocalhost, bool ignoreRemote = false)
     {
         public readonly MethodInfo? Method = method;
         public readonly Delegate? Handler = handler;
         public readonly bool ReceiveFromLocalhost = receiveFromLocalhost;
+        public readonly bool IgnoreRemote = ignoreRemote;
         public readonly ParameterInfo[] Parameters = (method ?? handler!.Method).GetParameters();
     }
 
@@ -35,7 +36,7 @@ public class EventBusManager
                 {
                     if (attribute.Bus == bus)
                     {
-                        Add(attribute.Key, new Receiver(method, null, attribute.ReceiveFromLocalhost));
+                        Add(attribute.Key, new Receiver(method, null, attribute.ReceiveFromLocalhost, attribute.IgnoreRemote));
                     }
                 }
             }
@@ -61,7 +62,8 @@ public class EventBusManager
 
     /// <summary>
     /// Hands the message to the receivers of the key. An event sent from this machine
-    /// (receiveFromLocalhost) reaches only the receivers that take such events.
+    /// (receiveFromLocalhost) reaches only the receivers that take such events, and the others
+    /// only those that do not ignore remote ones.
     /// </summary>
     public void SendEvent(string key, object? message = null, bool receiveFromLocalhost = false)
     {
@@ -78,7 +80,7 @@ public class EventBusManager
         // A copy, so that a handler may subscribe or unsubscribe while the event goes round.
         foreach (Receiver receiver in receivers.ToArray())
         {
-            if (receiveFromLocalhost && !receiver.ReceiveFromLocalhost)
+            if (receiveFromLocalhost ? !receiver.ReceiveFromLocalhost : receiver.IgnoreRemote)
             {
                 continue;
             }

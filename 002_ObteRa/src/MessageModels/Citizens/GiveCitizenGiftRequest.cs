@@ -1,6 +1,5 @@
 using System;
 using Shared.Models.Citizens;
-using Shared.Models.Inventory;
 
 namespace ObteRa.MessageModels.Citizens;
 

@@ -1,6 +1,4 @@
-using ObteRa.Models.Constructions;
 using Microsoft.Xna.Framework;
-using Shared.Models.Constructions;
 using System;
 
 namespace ObteRa.MessageModels.Constructions;

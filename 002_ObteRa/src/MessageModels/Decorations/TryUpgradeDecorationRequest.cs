@@ -1,5 +1,4 @@
 using System;
-using Shared.Models.Inventory;
 
 namespace ObteRa.MessageModels.Decorations;
 

@@ -1,7 +1,5 @@
 using ObteRa.Entities;
 using ObteRa.ServerControllers;
-using ObteRa.ServerEntityComponents;
-using ObteRa.Server.Net.HandlerGroups;
 
 namespace ObteRa.MessageModels.Furniture
 {

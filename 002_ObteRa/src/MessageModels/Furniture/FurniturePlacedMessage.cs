@@ -1,5 +1,4 @@
 using ObteRa.Entities;
-using Shared.Models.Entities.Furniture;
 
 namespace ObteRa.MessageModels.Furniture
 {

@@ -1,4 +1,3 @@
-using Shared.Models.Entities.Furniture;
 
 namespace ObteRa.MessageModels.Furniture
 {

@@ -1,4 +1,5 @@
 using ObteRa.Entities;
+using ObteRa.World;
 
 namespace ObteRa.Models.Worlds;
 
@@ -35,4 +36,9 @@ public class WorldModel
     /// </summary>
     public bool Temporary;
     public Dictionary<Guid, ServerEntityModel> Entities = new();
+    /// <summary>
+    /// The map the world is made from, as the server loaded it; not saved.
+    /// </summary>
+    [DorleZa.Shared.Serialization.Attributes.Unmanaged]
+    public ServerWorldData? WorldData;
 }
