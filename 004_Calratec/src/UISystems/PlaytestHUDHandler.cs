@@ -12,7 +12,7 @@ using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Windows;
 using ObteRa.Server;
 using Calratec.Graphics.Fonts;
-using Calratec.Scene.GameSceneManager;
+using static Calratec.Scene.GameSceneManager;
 using Calratec.UISystems.HUDControllers;
 using Calratec.World;
 using FontStashSharp.RichText;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Calratec.CalratecUI.Components.Holder;
+using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.GameModels.Models.Items;
 using Shared.Data;

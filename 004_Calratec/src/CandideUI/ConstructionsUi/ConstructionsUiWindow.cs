@@ -10,7 +10,7 @@ using Calratec.Input;
 using Calratec.PlayerMode.Construction;
 using Calratec.Sound;
 using ObteRa.Toolkit;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

@@ -47,10 +47,10 @@ public class SubConstructionsWindow : CandideWindow
             // logged.
             var kb = i switch
             {
-                0 => Input.Keybinds.HotKey1,
-                1 => Input.Keybinds.HotKey2,
-                2 => Input.Keybinds.HotKey3,
-                3 => Input.Keybinds.HotKey4,
+                0 => Calratec.Input.Keybinds.HotKey1,
+                1 => Calratec.Input.Keybinds.HotKey2,
+                2 => Calratec.Input.Keybinds.HotKey3,
+                3 => Calratec.Input.Keybinds.HotKey4,
                 _ => null,
             };
             if (kb == null)

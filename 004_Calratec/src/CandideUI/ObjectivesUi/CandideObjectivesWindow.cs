@@ -3,7 +3,7 @@ using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

@@ -1,5 +1,5 @@
 using Calratec.CandideUI.Components;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Helpers;
 using System.Text;
 using DorleZa.Shared.Graphics;

@@ -1,6 +1,6 @@
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Components;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using Shared.Text;
 using ObteRa;
 using DorleZa.Shared.Models;

@@ -12,7 +12,7 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Network;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Inventories;

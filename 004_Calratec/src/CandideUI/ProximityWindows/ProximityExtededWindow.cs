@@ -2,7 +2,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Windows;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 
 namespace Calratec.CandideUI.ProximityWindows;
 

@@ -7,7 +7,7 @@ namespace Calratec.CandideUI.SkillsAndFavourUi;
 
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.DataModels.Items;
 using DorleZa.Shared.Graphics;
 using Shared.Models.Character;

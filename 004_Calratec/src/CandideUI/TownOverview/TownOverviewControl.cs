@@ -15,7 +15,7 @@ using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
 using Calratec.GameModels.Summaries;
 using Calratec.Graphics;
-using Calratec.Input.PlayerControllerKeyBinds;
+using static Calratec.Input.PlayerControllerKeyBinds;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -11,7 +11,7 @@ using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;
-using Calratec.Input.PlayerControllerKeyBinds;
+using static Calratec.Input.PlayerControllerKeyBinds;
 using Calratec.Multiplayer.Network;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;

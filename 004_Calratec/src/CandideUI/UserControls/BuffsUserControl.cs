@@ -5,7 +5,7 @@ using Shared.Aura;
 using Shared.Entity;
 using System.Collections.Generic;
 using Shared.Data;
-using Calratec.GameModels.GameState;
+using static Calratec.GameModels.GameState;
 using Calratec.Database;
 namespace Calratec.CandideUI.UserControls
 {

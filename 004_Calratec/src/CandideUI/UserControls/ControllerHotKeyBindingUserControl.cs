@@ -2,7 +2,7 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Displays;
 using Calratec.CandideUI.Containers;
 using Calratec.GameModels;
-using Calratec.GameModels.GameState;
+using static Calratec.GameModels.GameState;
 using Calratec.Input;
 using DorleZa.Shared.Graphics;
 using Shared.Text;

@@ -4,7 +4,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.UserControls;
-using Calratec.GameModels.GameState;
+using static Calratec.GameModels.GameState;
 using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Services;
 using Calratec.PlayerMode.Construction;

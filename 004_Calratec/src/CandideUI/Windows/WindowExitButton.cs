@@ -3,7 +3,7 @@ using System;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using DorleZa.Shared.Graphics;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 
 namespace Calratec.CandideUI.Windows
 {

@@ -4,7 +4,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.Sound;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using ObteRa;
 using ObteRa.Server;

@@ -21,6 +21,7 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Windows;
 using Calratec.CandideUI.WorshipUi;
 using Calratec.CandideUI.WorshipUi.Altar2;
+using FontStashSharp.RichText;
 
 namespace Calratec.CalratecUI.WorshipUi.Altar2;
 

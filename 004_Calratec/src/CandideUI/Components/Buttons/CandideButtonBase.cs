@@ -26,11 +26,6 @@ public class CandideButtonBase : CandideUiContainerSingleItem
 
     public System.Action OnClickAction;
 
-    /// <summary>
-    /// Played on every full click; an empty or null name plays no sound.
-    /// </summary>
-    public string OnClickedSoundEvent = "";
-
     private static readonly DorleZa.Shared.Graphics.SpriteSheet DisabledSheet = DorleZa.Shared.Content.SpriteSheet("media/interface/new_ui_parts/button_disabled_silver", 13, 13, Vector2.Zero);
 
     private static readonly DorleZa.Shared.Graphics.SpriteSheet NormalSheet = DorleZa.Shared.Content.SpriteSheet("media/interface/new_ui_parts/button_default_silver", 13, 13, Vector2.Zero);
@@ -68,7 +63,6 @@ public class CandideButtonBase : CandideUiContainerSingleItem
     public override void OnMouseFullClick()
     {
         base.OnMouseFullClick();
-        PlayClickedSound();
         // The base handler runs first, then the action; a null action is skipped.
         OnClickAction?.Invoke();
     }
@@ -76,16 +70,7 @@ public class CandideButtonBase : CandideUiContainerSingleItem
     public override void OnControllerAFullClick()
     {
         base.OnControllerAFullClick();
-        PlayClickedSound();
         OnClickAction?.Invoke();
-    }
-
-    private void PlayClickedSound()
-    {
-        if (!string.IsNullOrEmpty(OnClickedSoundEvent))
-        {
-            SoundPlayer.PlayEventOneShot(OnClickedSoundEvent);
-        }
     }
 
     public override void Update(GameTime gameTime)

@@ -1,5 +1,6 @@
 using Calratec.CandideUI.Tooltip;
 using DorleZa.Shared.Graphics;
+using Calratec.Input;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CandideUI.Components.Buttons;

@@ -1,7 +1,7 @@
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.GameModels.Helpers;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using System;
 using Calratec.Graphics;
 using Shared.Text;

@@ -4,7 +4,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.Toolkit;
 using Calratec.MainMenu.Ui.Components;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Text;

@@ -10,7 +10,7 @@ using Calratec.MainMenu.Ui.Components;
 using Calratec.Multiplayer.Models;
 using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.Saving;

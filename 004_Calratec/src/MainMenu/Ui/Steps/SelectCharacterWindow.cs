@@ -10,7 +10,7 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.MainMenu.Ui.Components;
 using Shared.Text;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 
 namespace Calratec.MainMenu.Ui.Steps;

@@ -9,7 +9,7 @@ using Calratec.GameModels.Helpers;
 using Calratec.MainMenu.Ui.Components;
 using Calratec.Steam;
 using Calratec.UserSettings;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa;

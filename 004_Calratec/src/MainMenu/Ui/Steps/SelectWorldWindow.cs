@@ -11,7 +11,7 @@ using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Helpers;
 using Calratec.Graphics;
 using Calratec.MainMenu.Ui.Components;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa;

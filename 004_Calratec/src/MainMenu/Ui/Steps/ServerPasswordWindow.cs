@@ -4,7 +4,7 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Input;
 using Calratec.Multiplayer.Services;
 using Calratec.UserSettings;
-using DorleZa.Shared.Content;
+using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using Shared;
 using Shared.Text;

@@ -1,0 +1,8 @@
+namespace Calratec.CandideUI;
+
+/// <summary>
+/// The picture a Style names.
+/// </summary>
+public class Sprite
+{
+}
