@@ -39,7 +39,6 @@ using Shared;
 using Shared.Entity;
 using Shared.Models.Citizens;
 using Shared.Models.Quests.Objectives;
-using Shared.Models.UI;
 
 namespace Calratec.CandideUI;
 

@@ -1,11 +1,7 @@
-using Calratec.GameModels.GameObjects.WindowStateSystem;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
-using Calratec.GameModels.Texts;
 using Calratec.GameModels;
-using ObteRa.MessageModels.PlayerAdmin;
-using Calratec.GameModels.Models.Quests.Summary;
 using Calratec.CandideUI.Tutorial;
 
 namespace Calratec.CandideUI

@@ -4,7 +4,6 @@ using Calratec.GameModels.Managers;
 using DorleZa.Shared.Graphics;
 using Shared.Data;
 using Shared.Helpers;
-using Shared.Models.Town.Buildings;
 using Shared.Text;
 
 namespace Calratec.CandideUI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Calratec.Screen;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 

@@ -1,6 +1,5 @@
 using System;
 using Calratec.CalratecUI.Containers;
-using Calratec.GameModels.HUD;
 using Calratec.Graphics.Fonts;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;

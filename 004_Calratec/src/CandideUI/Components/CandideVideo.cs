@@ -1,5 +1,4 @@
 using Calratec.Graphics;
-using Calratec.Graphics.Primitives;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CandideUI.Components;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
-using DorleZa.Shared.Interface;
 using Calratec.CandideUI.Components.Buttons;
 using Microsoft.Xna.Framework;
 

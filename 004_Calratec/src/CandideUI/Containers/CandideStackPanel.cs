@@ -1,4 +1,3 @@
-using DorleZa.Shared.Interface;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.CandideUI.Containers;

@@ -1,9 +1,7 @@
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Interface;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.OpenGL;
 using Microsoft.Xna.Framework;
 using System;
 using Calratec.CalratecUI;

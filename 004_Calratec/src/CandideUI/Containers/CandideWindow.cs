@@ -2,13 +2,10 @@ using System;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Interface;
-using DorleZa.Shared.OpenGL;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Calratec.Input;
 using Calratec.UserSettings;
-using DorleZa.Shared.Concurrency;
 
 namespace Calratec.CandideUI.Containers;
 

@@ -7,7 +7,6 @@ using Calratec.CalratecUI.Exceptions;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.PauseMenuUi;
 using Calratec.CandideUI.Windows;
-using Calratec.Graphics.Bitmap;
 using Calratec.Input;
 using Calratec.UserSettings;
 using Microsoft.Xna.Framework;

@@ -5,7 +5,6 @@ using Calratec.CalratecUI.Exceptions;
 using Calratec.CandideUI.Input;
 using Calratec.CandideUI.PauseMenuUi;
 using Calratec.CandideUI.Windows;
-using Calratec.Graphics.Bitmap;
 using Calratec.Input;
 using Calratec.UI;
 using Calratec.UserSettings;

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Input;
 using Shared;
 using Shared.Analytics;
 using Shared.Data;
-using Shared.Graphics;
 using Shared.Models.Skill;
 
 namespace Calratec.CandideUI.SkillsAndFavourUi;

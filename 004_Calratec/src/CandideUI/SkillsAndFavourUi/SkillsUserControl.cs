@@ -1,4 +1,3 @@
-using ObteRa.MessageModels.SkillsAndAttributes;
 using Shared.Models.Items;
 using Shared.Models.Skill;
 using System.Collections.Immutable;
@@ -8,10 +7,8 @@ namespace Calratec.CandideUI.SkillsAndFavourUi;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using static DorleZa.Shared.Content;
-using DorleZa.Shared.DataModels.Items;
 using DorleZa.Shared.Graphics;
 using Shared.Models.Character;
-using Shared.Models.Factions;
 using Shared.Models.Player;
 using Shared.Text;
 

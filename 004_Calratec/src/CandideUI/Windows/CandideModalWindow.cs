@@ -9,7 +9,6 @@ using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Calratec.Input;
-using Calratec.Input.Buttons;
 using FontStashSharp.RichText;
 using Shared.Text;
 

@@ -6,7 +6,6 @@ using Calratec.GameModels.Controllers;
 using DorleZa.Shared.Helpers;
 using ObteRa.Models.Citizen;
 using Shared.Models;
-using Shared.Print;
 using Shared.Text;
 
 namespace Calratec.CandideUI.Windows;

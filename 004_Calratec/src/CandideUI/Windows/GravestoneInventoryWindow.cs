@@ -4,7 +4,6 @@ using Calratec.CandideUI.ProximityWindows;
 using Calratec.CandideUI.UserControls;
 using DorleZa.Shared;
 using Microsoft.Xna.Framework;
-using Shared.Models.Inventories.Items.Interactables;
 using Shared.Models.Items;
 using Shared.Text;
 

@@ -1,15 +1,12 @@
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.UserControls;
-using Calratec.GameModels.Models.Crafting;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
 using DorleZa.Shared.Helpers;
 using ImGuiNET;
 using Microsoft.Xna.Framework;
-using Shared.Entity.Helpers;
 using Shared.Models.Items;
-using Shared.Models.Misc;
 
 namespace Calratec.CandideUI.Windows
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Containers;
 using Calratec.Multiplayer.Services;
-using Calratec.Screen;
 using Calratec.Sound;
 
 namespace Calratec.MainMenu.Ui;

@@ -23,7 +23,6 @@ using Calratec.Input;
 using Calratec.Multiplayer;
 using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
-using ObteRa.Server.Gameplay;
 using Calratec.Toolkit;
 using Shared.Steam;
 

@@ -5,11 +5,9 @@ using ObteRa.MessageModels.Towns;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Tutorial;
 using Calratec.GameModels;
-using Calratec.Multiplayer.Events;
 using Calratec.Toolkit;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Data;
-using Shared.Models.Game;
 using Shared.Models.Quests;
 using Shared.Text;
 

@@ -6,7 +6,6 @@ using ObteRa.MessageModels.Towns;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Tutorial;
 using Calratec.GameModels;
-using Calratec.Multiplayer.Events;
 using Calratec.Text;
 using Calratec.Toolkit;
 using Microsoft.Xna.Framework.Graphics;

@@ -4,7 +4,6 @@ using Calratec.Sound;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Shared.Graphics.UI;
 
 namespace Calratec.CandideUI.Components.Buttons;
 

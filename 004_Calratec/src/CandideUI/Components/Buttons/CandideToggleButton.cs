@@ -1,7 +1,6 @@
 using Calratec.CandideUI.Tooltip;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
-using Shared.Audio;
 
 namespace Calratec.CandideUI.Components.Buttons;
 

@@ -9,7 +9,6 @@ using Shared.Helpers;
 using Shared.Models.Items;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
-using Calratec.GameModels.Models.Tasks;
 using Calratec.Input;
 using Calratec.UI;
 using Calratec.CalratecUI.Components.Holder;

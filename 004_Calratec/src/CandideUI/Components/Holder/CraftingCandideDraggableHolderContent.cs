@@ -4,7 +4,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
 using Shared.Models.Items;
-using Shared.Models.Tasks;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;

@@ -6,8 +6,6 @@ using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Citizens;
-using Calratec.GameModels.Models.Towns;
-using Calratec.GameModels.Models.Towns.Caravans;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

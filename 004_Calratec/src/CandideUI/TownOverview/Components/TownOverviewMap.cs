@@ -9,7 +9,6 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Citizens;
 using Calratec.GameModels.Models.Constructions;
-using Calratec.GameModels.Models.Towns;
 using Calratec.Toolkit;
 using Calratec.World;
 using DorleZa.Shared.Graphics;

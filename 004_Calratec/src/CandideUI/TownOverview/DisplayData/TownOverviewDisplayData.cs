@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
-using Calratec.GameModels.Models.Towns;
 using ObteRa.MessageModels.Towns;
 
 namespace Calratec.CandideUI.TownOverview.DisplayData;

@@ -13,7 +13,6 @@ using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa;
-using ObteRa.Saving;
 using ObteRa.Server;
 using Microsoft.Xna.Framework;
 using Shared;

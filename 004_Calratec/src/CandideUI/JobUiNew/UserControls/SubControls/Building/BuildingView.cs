@@ -1,7 +1,6 @@
 namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls.Building;
 
 using System;
-using DorleZa.Shared.Base62;
 using DorleZa.Shared.Graphics;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
