@@ -139,7 +139,7 @@ namespace Calratec.CalratecUI
                 // The black shadow is drawn first, one pixel down and right, so the red text lands
                 // on top of it.
                 font.DrawText(batch, text, p + Vector2.One, new Color(Color.Black, opacity), 0, default, s);
-                font.DrawText(batch, text, p, new Color(Graphics.StyleHelper.RedWarningText, opacity), 0, default, s);
+                font.DrawText(batch, text, p, new Color(Calratec.Graphics.StyleHelper.RedWarningText, opacity), 0, default, s);
             }
         }
     }

@@ -292,7 +292,7 @@ public static class PlayerUi
         /// pressed, and false when this is called from the tab bar. Nothing happens while the local
         /// player is dead or removed.
         /// </summary>
-        public static void OpenInventory(CandideDesktop desktop, bool openInventoryPressed)
+        public static void OpenInventory(CandideDesktop desktop, bool openInventoryPressed = true)
         {
             if (Globals.IsLocalPlayerDeadOrRemoved)
             {
@@ -905,7 +905,7 @@ public static class PlayerUi
         UiTab = PlayerUiTab.Quests;
     }
 
-    public static void ShowTownReportWindow(TownsReportType type, Guid? targetTownId)
+    public static void ShowTownReportWindow(TownsReportType type, Guid? targetTownId = null)
     {
         if (Globals.Game.ModeManager != StandardModeManager.Instance)
         {

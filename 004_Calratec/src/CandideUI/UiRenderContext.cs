@@ -651,7 +651,7 @@ public class UiRenderContext
     /// Filtering is switched for this one draw and restored afterwards. When it differs from the
     /// current mode, each switch restarts the batch, which costs two flushes per call.
     /// </summary>
-    public void DrawSprite(SpriteSheet spriteSheet, int frame, Vector2 offset, Vector2 scale, float rotation, bool drawSmooth = false)
+    public void DrawSprite(SpriteSheet spriteSheet, int frame, Vector2 offset, Vector2 scale, float rotation = 0f, bool drawSmooth = false)
     {
         TextureFiltering old = _textureFiltering;
         SetTextureFiltering(drawSmooth ? TextureFiltering.Linear : TextureFiltering.Nearest);
@@ -798,6 +798,9 @@ public class UiRenderContext
     {
         Opacity *= opacity;
     }
+
+    public void DrawLine(Vector2 actualPosition1, Vector2 actualPosition2, float thickness, Color color) =>
+        DrawLine(actualPosition1, actualPosition2, thickness, color, Vector2.One);
 
     public void DrawLine(Vector2 actualPosition1, Vector2 actualPosition2, float thickness, Color color,
         Vector2 scale, float rotation = 0f, float layerDepth = 0f)

@@ -85,7 +85,7 @@ public class CandideAboutPanel : CandideUiContainerSingleItem
 				Text = text,
 				TextAlign = FontStashSharp.RichText.TextHorizontalAlignment.Center,
 				HorizontalAlignment = HorizontalAlignment.Stretch,
-				TextStyle    = isTitle ? (CandideTextStyle.MainOutline | CandideTextStyle.UnderlineOutline) : CandideTextStyle.OutlineOnly,
+				TextStyle    = isTitle ? CandideTextStyle.TitleOutline : CandideTextStyle.MainOutline,
 				Margin = isTitle ? new CandideThickness(0, 12, 0, 3) : new CandideThickness(0, 0, 0, 6),
 			});
 		};

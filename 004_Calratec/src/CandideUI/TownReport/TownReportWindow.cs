@@ -26,8 +26,8 @@ public class TownReportWindow : CalratecExtendedCustomGraphicsWindow
         HorizontalAlignment = HorizontalAlignment.Stretch
     };
 
-    private readonly CandideToggleButton     _dailyReportsBtn;
-    private readonly CandideToggleButton     _defenseReportsBtn;
+    private readonly CandideToggleIconLabelButton _dailyReportsBtn;
+    private readonly CandideToggleIconLabelButton _defenseReportsBtn;
     private readonly CandideListView         _listView = new() { Width = 291, Height = 384, Padding = new CandideThickness(12, 12, 4, 12) };
     private readonly TownReportDetailsView   _descriptionView = new() { HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Stretch, Left_Pixels = 296, Width = 318, Height = 384, Padding = new CandideThickness(12, 12, 4, 12) };
     private          TownsReportType         _type;

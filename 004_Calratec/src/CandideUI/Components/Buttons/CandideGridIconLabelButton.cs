@@ -43,6 +43,10 @@ public class CandideGridIconLabelButton : CandideButtonBase
         }
     }
 
+    public CandideGridIconLabelButton(string iconId, int? size) : this(iconId, IconSet.DefaultIconFlag, size)
+    {
+    }
+
     public CandideGridIconLabelButton(string iconId, IconFlag sizeFlag, int? labelWidth = null)
     {
         var mainGrid = new CandideGrid()

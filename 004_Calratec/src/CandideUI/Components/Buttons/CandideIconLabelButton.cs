@@ -32,6 +32,10 @@ public class CandideIconLabelButton : CandideButtonBase
         set => _iconLabel.StringId = value;
     }
 
+    public CandideIconLabelButton(string iconId, int? width) : this(iconId, IconSet.DefaultIconFlag, width)
+    {
+    }
+
     public CandideIconLabelButton(string iconId, IconFlag sizeFlag, int? labelWidth = null)
     {
         // The wider right padding leaves room after the label.

@@ -51,7 +51,7 @@ public class CandideRadioListItem : CalratecListBase, ITooltipContent
     };
     private readonly CandideIcon _extraIcon = new CandideIcon(IconFlag.Size16);
 
-    public CandideRadioListItem(string iconId, int width) : this(iconId, default, width)
+    public CandideRadioListItem(string iconId, int width) : this(iconId, IconSet.DefaultIconFlag, width)
     {
     }
 

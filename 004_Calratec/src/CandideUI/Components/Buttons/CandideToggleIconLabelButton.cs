@@ -44,7 +44,7 @@ public class CandideToggleIconLabelButton : CandideToggleButton
     #endregion
     #region Functions
 
-    public CandideToggleIconLabelButton(string iconId, int? size) : this(iconId, default, size)
+    public CandideToggleIconLabelButton(string iconId, int? size) : this(iconId, IconSet.DefaultIconFlag, size)
     {
     }
 

@@ -75,8 +75,8 @@ public class CitizenHungerDisplay : ProgressBarIconDisplay
     {
         // Hunger 0.3 gives a bar that is 0.7 full.
         ProgressBar.Progress = 1 - currentCitizenHunger;
-        // The red style starts at the same 0.5 as Starving; exactly 0 uses the Collected style.
-        ProgressBar.Style = currentCitizenHunger == 0 ? HorizontalProgressBarStyle.Collected : currentCitizenHunger >= 0.5 ? HorizontalProgressBarStyle.RedWarning : HorizontalProgressBarStyle.Yellow;
+        // The red style starts at the same 0.5 as Starving; exactly 0 uses the green style.
+        ProgressBar.Style = currentCitizenHunger == 0 ? HorizontalProgressBarStyle.Green : currentCitizenHunger >= 0.5 ? HorizontalProgressBarStyle.Red : HorizontalProgressBarStyle.Normal;
 
         // The closure captures this hunger value, so each update replaces the tooltip.
         GetTooltipContent = () =>

@@ -1,3 +1,4 @@
+using Shared.Models.Stats;
 
 namespace Calratec.CandideUI.Components.Displays;
 

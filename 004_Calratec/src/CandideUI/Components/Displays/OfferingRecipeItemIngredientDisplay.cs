@@ -113,7 +113,7 @@ public class OfferingRecipeItemIngredientDisplay : HolderIconLabel
         // colour.
         string text = $"{storageInventoryCount + countInCharacter}/{ItemIngredient.Amount}";
         int totalCount = countInCharacter + storageInventoryCount;
-        TextColor = totalCount >= ItemIngredient.Amount ? Graphics.StyleHelper.TextNormalColor : Graphics.StyleHelper.TextWarningColor;
+        TextColor = totalCount >= ItemIngredient.Amount ? Calratec.Graphics.StyleHelper.TextNormalColor : Calratec.Graphics.StyleHelper.TextWarningColor;
         Text = text;
         Icon = itemData.Icon;
 

@@ -75,7 +75,7 @@ public class PostGameWindow : AbstractStepsWindow
             TextAlign = TextHorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Stretch,
             HorizontalAlignment = HorizontalAlignment.Stretch,
-            TextColor = Graphics.StyleHelper.TextWarningColor
+            TextColor = Calratec.Graphics.StyleHelper.TextWarningColor
         };
 
         MainPanel.AddChild(_errorText);
