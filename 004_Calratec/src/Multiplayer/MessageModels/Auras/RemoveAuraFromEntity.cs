@@ -4,5 +4,5 @@ public class RemoveAuraFromEntity
 {
     public Guid EntityId;
     public string AuraId;
-    public Guid? OwnerEntityId;
+    public string? InstanceTypeId;
 }

@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Players;
+
+public class ServerPlayerMessage
+{
+    public int PlayerId;
+    public ServerPlayerModel Model;
+}
