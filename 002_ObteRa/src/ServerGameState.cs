@@ -61,7 +61,7 @@ public static class ServerGameState
     /// <summary>
     /// Warns, naming the caller, when the entity is not in the game state.
     /// </summary>
-    public static bool TryGetServerEntity(Guid id, [NotNullWhen(true)] out ServerEntityModel? entity, string caller)
+    public static bool TryGetServerEntity(Guid id, [NotNullWhen(true)] out ServerEntityModel? entity, [CallerMemberName] string caller = "")
     {
         return TryGet(Entities, id, out entity, "Entity", caller);
     }

@@ -1,3 +1,4 @@
+using ObteRa.Models;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 
@@ -12,6 +13,10 @@ public static class ServerRunState
     /// The world outside, which holds the tiles.
     /// </summary>
     public static WorldModel? OutsideWorld;
+    /// <summary>
+    /// The outside world's chunks, with the entities and crops on each.
+    /// </summary>
+    public static ServerChunkedWorld ServerChunkedWorld = new(new Point(1, 1), new Point(1, 1), new Point(1, 1), new Point(16, 16));
     public static sbyte[,] TileHeights = new sbyte[1, 1];
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
 }

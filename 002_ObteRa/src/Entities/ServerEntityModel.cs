@@ -1,3 +1,7 @@
+using DorleZa.Shared.Serialization.Attributes;
+using Shared.Aura.State;
+using Shared.Combat;
+using Shared.Helpers;
 using Shared.Entity;
 
 namespace ObteRa.Entities;
@@ -27,4 +31,18 @@ public class ServerEntityModel
     public bool IsThrown;
     public Guid? ThrowerId;
     public bool KillWhenThrowHit;
+    public CastSpellArgs? ThrownCastSpellArgs;
+    public EntityAttachPriority CarriedAttachPriority;
+    /// <summary>
+    /// The id, in its map, of an entity the map placed; 0 for the others.
+    /// </summary>
+    public ushort MapUniqueId;
+    public List<(string AuraId, AuraBaseState State)> AuraList = new();
+
+    /// <summary>
+    /// The entity as the server simulates it, in its world's entity system; null while it has
+    /// none (no template for its base id, or its world not loaded).
+    /// </summary>
+    [Unmanaged]
+    public EntityWrapper? EntityWrapper;
 }

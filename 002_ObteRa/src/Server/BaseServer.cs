@@ -1,3 +1,4 @@
+using ObteRa.Entities;
 using System.Diagnostics;
 using System.IO.Compression;
 using System.Text;
@@ -142,6 +143,7 @@ public class BaseServer
         try
         {
             ServerEventBusManager.SendEvent("servergamestate-loaded", ServerGlobals.CurrentGameDescription, true);
+            ServerTempState.ServerIsStartingUp = false;
 
             var clock = Stopwatch.StartNew();
             TimeSpan step = TimeSpan.FromSeconds(1d / UpdatesPerSecond);
@@ -202,6 +204,7 @@ public class BaseServer
         GameTime = new GameTime(GameTime.TotalGameTime + elapsed, elapsed);
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
+        ServerEntitySystemManager.Update(GameTime);
     }
 
     #region Network statistics

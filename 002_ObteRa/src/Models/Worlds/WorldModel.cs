@@ -14,7 +14,15 @@ public class WorldModel
     {
         Outside,
         Exterior,
-        Interior
+        Interior,
+        Building,
+        Dungeon,
+        City,
+        Village,
+        Region,
+        Model,
+        Outdoor = Outside,
+        Overworld = Outside,
     }
 
     public enum InteriorType

@@ -1,0 +1,42 @@
+using BehaviorMachine;
+
+namespace Tests.ObteRa;
+
+public class BehaviorMachineTests
+{
+    [Fact]
+    public void TransitionsFollowTheBlackboardAndALockedStateLetsOnlyItsWhitelistThrough()
+    {
+        var machine = new Machine();
+        machine.StateMachine = new SMBuilder()
+            .Branch("Root", out State root)
+            .Leaf("Idle", out State idle, 2)
+            .Leaf("Attack", out State attack)
+            .Leaf("Flee", out State flee)
+            .End()
+            .Build();
+        idle.AddTransition(attack).Condition = ConditionHelper.Leaf(new BoolCondition("enemy"));
+        ref Transition toFlee = ref attack.AddTransition(flee);
+        toFlee.Condition = ConditionHelper.Leaf(new BoolCondition("hurt"));
+        attack.IsInterruptible = false;
+        var context = new BTUpdateContext { Machine = machine };
+
+        machine.Update(context);
+        Assert.Same(idle, machine.StateMachine.CurrentState);
+        machine.Update(context);
+        Assert.Same(idle, machine.StateMachine.CurrentState);
+
+        machine.Blackboard.SetValue("enemy", true);
+        machine.Update(context);
+        Assert.Same(attack, machine.StateMachine.CurrentState);
+        Assert.True(machine.IsCurrentState(root));
+
+        machine.Blackboard.SetValue("hurt", true);
+        machine.Update(context);
+        Assert.Same(attack, machine.StateMachine.CurrentState);
+
+        attack.WhiteListedTransitions.Add(ref toFlee);
+        machine.Update(context);
+        Assert.Same(flee, machine.StateMachine.CurrentState);
+    }
+}
