@@ -45,7 +45,7 @@ namespace Calratec.CalratecUI
             }
         }
 
-        public static void ReopenDisplaySettings(CandideDesktop desktop, PauseMenuWindow window)
+        public static void ReopenDisplaySettings(CandideDesktop desktop, PauseMenuWindow window = null)
         {
             if (PauseMenuWindow != null)
             {

@@ -74,7 +74,7 @@ namespace Calratec.CandideUI
         /// <summary>
         /// Every holder animation uses the animated "fire" icon, drawn at the area's top-left.
         /// </summary>
-        public static void PlayHolderAnimation(Vector2 startPos, Vector2 size, HolderAnimationType type, float time)
+        public static void PlayHolderAnimation(Vector2 startPos, Vector2 size, HolderAnimationType type, float time = 1f)
         {
             HolderAnimations.Add(new HolderAnimationData
             {

@@ -238,7 +238,7 @@ public static class PlayerUi
             }
 
             // Tracking Quest Window
-            QuestDisplayTrackingWindow = new QuestDisplayTrackingWindow(windowGraphics: WindowGraphics.None)
+            QuestDisplayTrackingWindow = new QuestDisplayTrackingWindow(graphics: WindowGraphics.None)
             {
                 HorizontalAlignment = HorizontalAlignment.Left,
                 VerticalAlignment = VerticalAlignment.Center,
@@ -250,13 +250,13 @@ public static class PlayerUi
             OverlayWindows.Add(QuestDisplayTrackingWindow);
 
             // Chat Window
-            ChatWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new CandideChatWindow(windowGraphics: WindowGraphics.None)
+            ChatWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new CandideChatWindow(graphics: WindowGraphics.None)
             {
                 MouseSettingsId = "CandideChatWindow",
             }, CandideWindowDefaultPositioning.ChatWindow);
 
             // Health Bar
-            AuraWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new AuraWindow(windowGraphics: WindowGraphics.None)
+            AuraWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new AuraWindow(graphics: WindowGraphics.None)
             {
                 MouseSettingsId = "AuraWindow",
             }, CandideWindowDefaultPositioning.HealthBar);
@@ -604,7 +604,7 @@ public static class PlayerUi
                 return;
             }
 
-            ItemProcessingWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new ItemProcessingWindow(windowGraphics: WindowGraphics.Standard, getProgressFunc: getProgressFunc)
+            ItemProcessingWindow = GameUserSettings.MouseUiAutoSettings.ApplySettings(new ItemProcessingWindow(graphics: WindowGraphics.Standard, getProgress: getProgressFunc)
             {
                 MouseSettingsId = "ItemProcessingWindow",
             }, CandideWindowDefaultPositioning.SecondaryInventory);

@@ -3,6 +3,7 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.Windows;
 using DorleZa.Shared.Graphics;
 using ObteRa;
 using ObteRa.Saving;
@@ -29,6 +30,36 @@ public class PauseMenuWindow : CalratecExtendedCustomGraphicsWindow {
 	private readonly CandideListView _listView;
 	public readonly SettingsMainPanel SettingsPanel;
 	private bool _isInitialized;
+
+	/// <summary>
+	/// The frame of the settings window; its pixel offsets keep the content inside the frame.
+	/// </summary>
+	private static readonly SpriteSheet BackgroundSheet = DorleZa.Shared.Content.SpriteSheet("media/interface/pause_menu/pause_menu_background");
+
+	/// <summary>
+	/// The tab list on the left, the page of the picked tab on the right.
+	/// </summary>
+	public PauseMenuWindow(bool fromMainMenu) : base(new CustomBackgroundArgs { SpriteSheet = BackgroundSheet }) {
+		FromMainMenu = fromMainMenu;
+		_listView = new CandideListView {
+			GridColumn = 0,
+			VerticalAlignment = VerticalAlignment.Stretch,
+		};
+		SettingsPanel = new SettingsMainPanel {
+			GridColumn = 1,
+			HorizontalAlignment = HorizontalAlignment.Stretch,
+			VerticalAlignment = VerticalAlignment.Stretch,
+		};
+		_panel = new CandideGrid {
+			ColumnsProportions = { Proportion.Auto, Proportion.Fill },
+			HorizontalAlignment = HorizontalAlignment.Stretch,
+			VerticalAlignment = VerticalAlignment.Stretch,
+		};
+		_panel.AddChild(_listView);
+		_panel.AddChild(SettingsPanel);
+		SetChild(_panel);
+		BuildUi();
+	}
 
 	public void BuildUi() {
 		// The list is cleared first so calling this again rebuilds the entries instead of

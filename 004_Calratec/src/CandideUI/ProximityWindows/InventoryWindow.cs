@@ -101,7 +101,7 @@ public class InventoryWindow : CustomGraphicsProximityExtendedWindow
 			Height = 18,
 		};
 
-		_inventoryControl = new InventoryControl(touchSensitive: false, increasePadding: true)
+		_inventoryControl = new InventoryControl()
 		{
 			ColumnCount = columnCount,
 			OnMouseRightClickFunc = OnMouseRightClickFunc,

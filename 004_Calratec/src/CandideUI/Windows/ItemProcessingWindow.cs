@@ -82,13 +82,13 @@ namespace Calratec.CandideUI.Windows
 				Width = 174,
 			};
 
-			_storageInventoryControl = new InventoryControl(useSwap: false, forProcessingStorage: true)
+			_storageInventoryControl = new InventoryControl()
 			{
 				ColumnCount = 6,
 				OnMouseRightClickFunc = InventoryWindow.OnMouseRightClickFunc,
 				OnMouseSpecialClickFunc = args => CandideExtendedInteractionsHandler.InventoryItemSpecialHandler
 					.SpecialAction(args.Slot)			};
-			_outputInventoryControl = new InventoryControl(useSwap: false, forProcessingStorage: true)
+			_outputInventoryControl = new InventoryControl()
 			{
 				ColumnCount = 6,
 				OnMouseRightClickFunc = InventoryWindow.OnMouseRightClickFunc,

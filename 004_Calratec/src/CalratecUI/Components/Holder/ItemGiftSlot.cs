@@ -39,7 +39,7 @@ public class ItemGiftSlot : CandideHolderBase
     /// Both the inventory id and the item are needed to show a gift; if either is null the slot is
     /// cleared. A null stack amount means the item's live stack count is shown.
     /// </summary>
-    public virtual void SetCommittedGift(Guid? inventoryId, ItemInstanceModel? itemInstance, int? stackAmount)
+    public virtual void SetCommittedGift(Guid? inventoryId, ItemInstanceModel? itemInstance = null, int? stackAmount = null)
     {
         if (itemInstance != null && inventoryId != null)
         {

@@ -32,7 +32,7 @@ public class CandideIconLabelButton : CandideButtonBase
         set => _iconLabel.StringId = value;
     }
 
-    public CandideIconLabelButton(string iconId, int? width) : this(iconId, IconSet.DefaultIconFlag, width)
+    public CandideIconLabelButton(string iconId, int? width = null) : this(iconId, IconSet.DefaultIconFlag, width)
     {
     }
 

@@ -105,7 +105,7 @@ public class JobMiddleUserControl : CandidePanel
 						throw new ArgumentOutOfRangeException();
 				}
 
-				var btn = new CandideToggleIconLabelButton(iconId, IconFlag.L, columnSpan: null)
+				var btn = new CandideToggleIconLabelButton(iconId, IconFlag.L, labelWidth: null)
 				{
 					GridColumn = y,
 					IsToggled = possibleTab == _currentTab,

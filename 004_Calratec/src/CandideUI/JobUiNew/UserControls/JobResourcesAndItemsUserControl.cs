@@ -72,7 +72,7 @@ public class JobResourcesAndItemsUserControl: CandidePanel
 		};
 
 		var playerInventoryScrollViewer = new CandideVerticalScrollViewer();
-		PlayerInventoryControl = new InventoryControl(highlightOtherSlots: false, showTooltip: true)
+		PlayerInventoryControl = new InventoryControl()
 		{
 			OnMouseRightClickFunc = OnMouseRightClickFunc,
 			OnMouseSpecialClickFunc = args => CandideExtendedInteractionsHandler.InventoryItemSpecialHandler.SpecialAction(args.Slot),

@@ -28,7 +28,7 @@ public class JobInventoryStorageControl : CandideVerticalStackPanel
 
     public JobInventoryStorageControl()
     {
-        _inventoryControl = new InventoryControl(disableRightClickInteraction: false);
+        _inventoryControl = new InventoryControl();
         _quickActionsPanel = new InventoryQuickActionsPanel(_inventoryControl);
         // Controller navigation is handled by the children rather than the default stack order.
         ControllerUseDefaultNavigation = false;

@@ -19,7 +19,7 @@ public class JobOutputInventoryUserControl : CandidePanel
     
     public JobOutputInventoryUserControl()
     {
-        _inventoryControl = new InventoryControl(disableRightClickInteraction: false)
+        _inventoryControl = new InventoryControl()
         {
             OnMouseRightClickFunc = OnMouseRightClickFunc,
             ColumnCount = 6,
