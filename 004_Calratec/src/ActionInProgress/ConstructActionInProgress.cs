@@ -14,8 +14,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.ActionInProgress;
 using Shared.Entity;
-using Shared.Network;
-using Shared.Network.Packets;
 using Shared.Text;
 
 namespace Calratec.ActionInProgress;

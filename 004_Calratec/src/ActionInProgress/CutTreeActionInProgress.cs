@@ -2,7 +2,6 @@ using System.Text;
 using Calratec.GameModels.Helpers;
 using Calratec.Graphics;
 using Calratec.Multiplayer;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -2,7 +2,6 @@ using System.Text;
 using Calratec.CandideUI;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

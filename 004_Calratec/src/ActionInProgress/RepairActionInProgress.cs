@@ -8,7 +8,6 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.Multiplayer;
 using Calratec.Sound;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,22 +1,16 @@
 using Calratec.CandideUI;
 using Calratec.Graphics.Fonts;
-using Candide.CandideWindows;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.ActionInProgress;
-using Shared.Combat.MeleeEffects;
-using Shared.Constructions;
 using Microsoft.Xna.Framework.Graphics;
-using Shared.Functionality;
-using Shared.Materials;
 using Shared;
 using Shared.Combat.Spells;
 using Shared.Models;
 using Shared.Helpers;
-using Shared.Profession;
 using Shared.Entity;
 
 namespace Calratec.ActionInProgress

@@ -6,7 +6,6 @@ using Calratec.GameModels.Services;
 using ObteRa.MessageModels.Constructions;
 using Shared.ActionInProgress;
 using Shared.Helpers;
-using Shared.Profession;
 using System;
 using Calratec.GameModels.Helpers;
 

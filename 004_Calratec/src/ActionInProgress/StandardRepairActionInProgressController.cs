@@ -1,16 +1,12 @@
 using System;
 using Calratec.GameModels;
-using Calratec.GameModels.GameObjects.EntityTypes;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.ActionInProgress;
 using Shared.Entity;
-using Shared.EntityModels;
-using Shared.Furnishings;
 using Shared.Helpers;
-using Shared.Profession;
 
 namespace Calratec.ActionInProgress
 {

@@ -1,7 +1,6 @@
 using Calratec.ActionInProgress;
 using Calratec.CandideUI;
 using Calratec.Graphics;
-using Candide.Screens;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

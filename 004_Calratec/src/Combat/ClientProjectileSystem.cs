@@ -4,7 +4,6 @@ using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
 using Calratec.Data;
-using Candide.Globals;
 using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Calratec.Particles;

@@ -1,5 +1,4 @@
 using Calratec.Entities.Ai;
-using Candide.jalvino.Helpers;
 using Shared.Entity;
 using DorleZa.Shared.Helpers;
 using Shared.Entity.Base;

@@ -12,7 +12,6 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Entities.CommonTasks;
 using DorleZa.Shared.Graphics;
 using Calratec.DebugTools;
-using DorleZa.Shared.Constants;
 using ObteRa;
 using ObteRa.ServerManagers;
 using Calratec.GameModels.Services;

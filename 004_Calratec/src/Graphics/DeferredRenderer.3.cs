@@ -1,10 +1,7 @@
 using System;
-using Candide.Core;
 using Calratec.Graphics;
-using Candide.Utils;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Resources;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Entity;

@@ -11,11 +11,8 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Graphics;
 using Calratec.Graphics.Fonts;
-using DorleZa.Shared.Graphics.Animations.TextureImports;
 using Calratec.World;
 using Shared.Combat.Projectiles;
-using Shared.Entity.EntitySystem;
-using Shared.Scripting;
 
 namespace Calratec.Graphics;
 

@@ -2,7 +2,6 @@ using Calratec.Ambience.WeatherAmbienceHandlers;
 using Calratec.Graphics.Batcher;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
-using Candide.TheLogic.WorldHandling;
 using Calratec.UserSettings;
 using Calratec.World;
 using DorleZa.Shared.Graphics;

@@ -2,7 +2,6 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.ConstructionsUi;
 using Calratec.CandideUI.Components;
 using Calratec.Input;
-using Calratec.Input.Signals;
 using Calratec.PlayerMode.Furniture;
 using Calratec.PlayerMode.Construction;
 using Calratec.Scene;

@@ -9,7 +9,6 @@ using Calratec.PlayerMode.Furniture;
 using Calratec.PlayerMode.Construction;
 using Calratec.PlayerMode.Logistics;
 using ObteRa.Models.Town;
-using Calratec.Input.Signals;
 using Calratec.UISystems;
 using Shared.Combat;
 

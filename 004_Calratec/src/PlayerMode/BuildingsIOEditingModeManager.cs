@@ -1,6 +1,5 @@
 using Calratec.CandideUI;
 using Calratec.Input;
-using Calratec.Input.Signals;
 using Calratec.PlayerMode.Construction;
 using Calratec.Scene;
 using Microsoft.Xna.Framework;

@@ -2,7 +2,6 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.GameModels;
 using Calratec.Input;
-using Calratec.Input.Signals;
 using Calratec.Scene;
 using Calratec.UserSettings;
 using Microsoft.Xna.Framework;

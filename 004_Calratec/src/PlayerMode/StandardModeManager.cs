@@ -3,7 +3,6 @@ using Calratec.CandideUI.ImmediateUi;
 using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Systems;
 using Calratec.Input;
-using Calratec.Input.Signals;
 using Calratec.PlayerMode.Construction;
 using Calratec.Scripts;
 using Calratec.Scene;

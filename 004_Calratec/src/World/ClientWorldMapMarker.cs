@@ -1,9 +1,7 @@
 using Calratec.Sound;
-using Calratec.UI.InGameUi;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Shared.Database;
 using Shared.Models;
 using System;
 

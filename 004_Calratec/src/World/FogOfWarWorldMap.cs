@@ -1,6 +1,5 @@
 using Calratec.GameModels;
 using Microsoft.Xna.Framework.Graphics;
-using Shared.Game;
 
 namespace Calratec.World;
 

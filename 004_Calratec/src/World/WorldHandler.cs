@@ -14,7 +14,6 @@ using Shared.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Candide.Models.Worlds;
 
 namespace Calratec.World;
 

@@ -2,7 +2,6 @@ using Calratec.Graphics.Effects;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
-using Shared.Database;
 using Shared.Models;
 using System.Diagnostics.CodeAnalysis;
 using static System.Net.Mime.MediaTypeNames;

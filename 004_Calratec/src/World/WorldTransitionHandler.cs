@@ -4,7 +4,6 @@ using Calratec.UI;
 using Calratec.World.AutoTile;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Riptide.Demos.Steam.PlayerHosted;
 using Shared.Models;
 using System.Data.Common;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Calratec.Entities.Ai;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Candide.Helpers;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;

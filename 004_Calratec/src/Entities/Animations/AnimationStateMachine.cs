@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Calratec.Graphics.VFX;
-using Candide.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization.Attributes;

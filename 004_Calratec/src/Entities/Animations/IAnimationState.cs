@@ -1,4 +1,3 @@
-using Candide.Shared.Entity;
 
 namespace Calratec.Entities.Animations;
 

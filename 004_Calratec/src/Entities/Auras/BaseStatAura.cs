@@ -5,8 +5,6 @@ using Shared.Constants;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Auras;
-using Shared.Models.Particles;
-using Shared.Primitive;
 
 namespace Calratec.Entities.Auras;
 

@@ -13,7 +13,6 @@ using Shared.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Shared.Primitive;
 
 namespace Calratec.Entities.Auras;
 

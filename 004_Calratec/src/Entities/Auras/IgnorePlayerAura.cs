@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Shared.Aura;
-using Shared.Primitive;
 using Component = Shared.Entity.Components.Component;
 using Shared.Entity;
 using Shared.Models.Auras;

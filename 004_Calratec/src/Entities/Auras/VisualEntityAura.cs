@@ -1,11 +1,9 @@
-using Candide.Core;
 using Calratec.Data;
 using Calratec.Database;
 using Calratec.Entities.Ai;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Candide.Network;
 using Calratec.Particles;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
@@ -13,7 +11,6 @@ using DorleZa.Shared.Models.Particle.SpawnArea;
 using DorleZa.Shared.Models.VFX;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
-using Shared.Maths;
 using System;
 
 namespace Calratec.Entities.Auras

@@ -28,7 +28,6 @@ using Shared.Interfaces.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Shared.Models.Worlds;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Calratec.Entities.Bridge;

@@ -1,5 +1,4 @@
 using Calratec.CandideUI;
-using Candide.Collision;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -13,9 +12,6 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity.Base;
 using Shared.Helpers;
-using Shared.Helpers.Pooling;
-using Shared.Models.Entity.Npc.Legacy;
-using Shared.Models.Flags;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 

@@ -1,4 +1,3 @@
-using Candide.Crops;
 using Calratec.Database;
 using Calratec.Entities.PlayerState.PlayerStates;
 using Calratec.GameModels;
@@ -7,9 +6,7 @@ using Calratec.LegacyUI;
 using Calratec.Multiplayer;
 using Calratec.Sound;
 using DorleZa.Shared.Collision;
-using DorleZa.Shared.Common.Interfaces;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Models.Animation;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Data.Events;
 using ObteRa.MessageModels;
@@ -20,13 +17,9 @@ using Shared;
 using Shared.ActionInProgress;
 using Shared.Combat;
 using Shared.Combat.Projectiles;
-using Shared.Combat.Projectiles.Entity;
-using Shared.Combat.Spells.Augments;
 using Shared.Combat.Spells.Casting;
 using Shared.Data;
 using Shared.Entity.Components;
-using Shared.Level;
-using Shared.Multiplayer.PlayerCharacters;
 using Message = ObteRa.MessageModels.Message;
 
 namespace Calratec.Entities.PlayerState;

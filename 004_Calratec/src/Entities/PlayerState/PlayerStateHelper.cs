@@ -1,5 +1,4 @@
 using DorleZa.Shared.Collision;
-using DorleZa.Shared.Events;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI.Helpers;

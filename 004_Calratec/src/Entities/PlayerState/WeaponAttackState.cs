@@ -1,6 +1,5 @@
 using Calratec.GameModels.Managers;
 using Shared.Models.Items;
-using Shared.Types;
 
 namespace Calratec.Entities.PlayerState;
 

@@ -1,6 +1,4 @@
 using Calratec.Graphics.Fonts;
-using Candide.KeyboardS;
-using Candide.Mouses;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

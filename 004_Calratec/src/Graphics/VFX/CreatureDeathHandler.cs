@@ -8,13 +8,8 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Calratec.Database;
 using Calratec.Graphics;
-using Calratec.LegacyUI.CharacterSheet;
-using Candide.Sounds;
 using Shared.Entity;
-using Shared.Protocols;
-using Shared.Servers.Models;
 using Calratec.Entities;
-using DorleZa.Shared.Audio;
 
 namespace Calratec.Graphics.VFX;
 

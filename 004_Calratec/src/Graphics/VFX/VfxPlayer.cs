@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Candide.Audio;
 using Calratec.Combat;
 using Calratec.Data;
 using Calratec.Database;
@@ -8,7 +7,6 @@ using Calratec.Entities.Animations;
 using Calratec.GameModels;
 using Calratec.GameModels.Systems;
 using Calratec.Graphics.Fonts;
-using Candide.Utils;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

@@ -15,7 +15,6 @@ using Shared.Data;
 using Shared.Data.Decorations;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
-using Shared.Models.WorldTile;
 using Shared.Text;
 
 namespace Calratec.PlayerMode.Construction;

@@ -18,8 +18,6 @@ using Calratec.Graphics.Effects;
 using ObteRa.Database;
 using Shared.Data;
 using Shared.Data.Decorations;
-using Shared.Data.EntitySpawnDatum;
-using Shared.Text.TextTags;
 using DorleZa.Shared.Helpers;
 using FontStashSharp;
 

@@ -1,5 +1,4 @@
 using Calratec.GameModels.Models.Constructions;
-using Candide.Shared.Models.Construction;
 
 namespace Calratec.PlayerMode.Construction;
 

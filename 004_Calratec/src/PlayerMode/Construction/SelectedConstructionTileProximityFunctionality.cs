@@ -9,7 +9,6 @@ using System.Text;
 using Calratec.World;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
-using Shared.Models.WorldTile;
 using Shared.Text;
 
 namespace Calratec.PlayerMode.Construction

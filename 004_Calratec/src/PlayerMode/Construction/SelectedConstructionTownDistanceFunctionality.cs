@@ -4,7 +4,6 @@ using Calratec.GameModels;
 using DorleZa.Shared.Graphics;
 using System;
 using System.Text;
-using Calratec.GameModels.Models.Constructions;
 using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Text;

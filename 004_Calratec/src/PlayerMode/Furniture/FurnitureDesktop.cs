@@ -8,7 +8,6 @@ using Calratec.CandideUI.ConstructionsUi;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.TextAssets.Providers;
 using Calratec.PlayerMode.Construction;
-using DorleZa.ObteRa.Messages.Server;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;

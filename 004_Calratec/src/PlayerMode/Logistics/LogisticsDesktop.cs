@@ -1,12 +1,9 @@
 using System;
 using Calratec.CandideUI;
 using Calratec.CandideUI.ConstructionsUi;
-using Calratec.CandideUI.Other;
 using Calratec.GameModels.Services;
 using Calratec.PlayerMode.Construction;
-using Candide.VisualsProvider.View;
 using Microsoft.Xna.Framework;
-using Shared.World.Towns;
 
 namespace Calratec.PlayerMode.Logistics;
 

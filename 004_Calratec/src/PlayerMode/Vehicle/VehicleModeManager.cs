@@ -5,8 +5,6 @@ using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Calratec.Input;
-using Candide.VisualsProvider.View;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities.ControllerSets.Catapult;

@@ -9,7 +9,6 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Data.DataModels;
 using ObteRa.Database;
 using ObteRa.Models.Worlds;
-using ObteRa.Toolkit;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.Sound.MusicAmbienceSystems;

@@ -5,7 +5,6 @@ using Calratec.Graphics.Batcher;
 using DorleZa.Shared.Algorithms;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Struct;
 using DorleZa.Shared.Tiled;
 using ObteRa.Helpers;
 using Microsoft.Xna.Framework;

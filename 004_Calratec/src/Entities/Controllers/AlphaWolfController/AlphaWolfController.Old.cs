@@ -15,7 +15,6 @@ using Calratec.GameModels.Services;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
-using Candide.Utilities;
 using ObteRa.Entities.ControllerSets.AlphaWolf;
 using ObteRa.Entities.ControllerSets.Guardian;
 using ObteRa.Entities.ControllerSets.Leonid;
@@ -27,7 +26,6 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Entity.Controller;
 using Calratec.Particles;
 using SpriteSheet = DorleZa.Shared.Graphics.SpriteSheet;
 

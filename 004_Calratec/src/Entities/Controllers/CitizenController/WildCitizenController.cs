@@ -9,7 +9,6 @@ using Calratec.Toolkit;
 using Calratec.Toolkit.Getters;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
-using ObteRa.Entities.ControllerSets.CitizenSet.Communication;
 using ObteRa.Helpers;
 using ObteRa.Models.Citizen;
 using DorleZa.Shared.SpacSystem;
@@ -17,7 +16,6 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
-using Shared.Entity.EntityTypes;
 using Shared.Models.Citizens;
 using Calratec.CandideUI;
 

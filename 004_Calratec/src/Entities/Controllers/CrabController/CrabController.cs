@@ -17,7 +17,6 @@ using ObteRa.Entities.Controllers.Enemies;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.InitData;
 
 namespace Calratec.Entities.Controllers.CrabController;
 

@@ -16,7 +16,6 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Graphics;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 

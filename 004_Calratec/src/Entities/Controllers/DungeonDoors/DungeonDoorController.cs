@@ -1,21 +1,15 @@
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.WorldStructure;
-using Candide.Weapons;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.FileStructures.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.ActionInProgress;
-using Shared.Dtos.Entities.ServerToClient;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Calratec.ActionInProgress;
-using Candide.LiteDb;
-using Shared.Entity.ComponentSystem;
 
 namespace Calratec.Entities.Controllers.DungeonDoors;
 

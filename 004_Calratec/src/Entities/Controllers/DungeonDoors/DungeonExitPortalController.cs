@@ -1,22 +1,18 @@
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.WorldStructure;
 using Calratec.Sound;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.FileStructures.Helpers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using LiteNetLib;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.ActionInProgress;
-using Shared.Dtos.Entities.ServerToClient;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Calratec.ActionInProgress;
 using Calratec.Sound.AudioEvent;
-using Candide.LiteDb;
 
 namespace Calratec.Entities.Controllers.DungeonDoors;
 

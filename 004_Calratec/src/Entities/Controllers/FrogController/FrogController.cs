@@ -3,7 +3,6 @@ using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
-using Candide.Stats;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
@@ -11,7 +10,6 @@ using Shared;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Maps;
 
 namespace Calratec.Entities.Controllers.FrogController;
 

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.SpacSystem.SystemInterface;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage.CvsConverter;
 using Calratec.Data;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
-using Candide.ParticleSystem;
 using Calratec.Particles;
 using Calratec.Sound;
 using ObteRa.Entities.BehaviorMachine;
@@ -18,7 +14,6 @@ using Guid = System.Guid;
 using Shared.Entity;
 using Shared.Combat;
 using Shared.Entity.Base;
-using Shared.Entity.Data;
 
 namespace Calratec.Entities.Controllers.GoatController;
 

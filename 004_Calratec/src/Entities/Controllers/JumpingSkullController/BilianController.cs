@@ -1,5 +1,4 @@
 using Calratec.Database;
-using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Services;
 using Calratec.Graphics.VFX;
 using Calratec.Multiplayer;
@@ -7,7 +6,6 @@ using Calratec.Particles;
 using DorleZa.Shared.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
-using Shared.Extensions;
 
 namespace Calratec.Entities.Controllers.JumpingSkullController;
 

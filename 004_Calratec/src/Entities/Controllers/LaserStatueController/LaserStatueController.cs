@@ -1,9 +1,6 @@
 using System;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.SpacSystem.SystemInterface;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage.CvsConverter;
 using Calratec.Combat;
 using Calratec.Data;
 using Calratec.Database;
@@ -18,7 +15,6 @@ using Microsoft.Xna.Framework;
 using Guid = System.Guid;
 using Shared.Entity;
 using Shared.Combat;
-using Shared.Entity.Data;
 using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.LaserStatueController;

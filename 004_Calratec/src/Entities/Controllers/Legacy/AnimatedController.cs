@@ -15,8 +15,6 @@ using DorleZa.Shared.Models.Particle.SpawnArea;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
-using Shared.Particle;
-using Shared.Render;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -12,7 +12,6 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Enums;
 
 namespace Calratec.Entities.Controllers.Legacy
 {

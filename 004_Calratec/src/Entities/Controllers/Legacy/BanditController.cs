@@ -11,7 +11,6 @@ using Shared.Combat.Projectiles;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Enums;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -2,7 +2,6 @@ using System;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Calratec.Graphics;
-using Candide.Assets;
 using Calratec.Combat;
 using Calratec.GameModels;
 using Calratec.Sound.AudioEvent;
@@ -10,11 +9,9 @@ using Calratec.Graphics.VFX;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Runtime;
 using Shared.Combat.Projectiles;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Entity.Systems;
 
 namespace Calratec.Entities.Controllers.Legacy
 {

@@ -22,7 +22,6 @@ using Shared;
 using Shared.ActionInProgress;
 using Shared.Combat;
 using Shared.Combat.Spells.Casting;
-using Shared.Combat.Spells.Colors;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;

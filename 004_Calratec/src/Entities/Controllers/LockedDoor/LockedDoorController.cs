@@ -1,10 +1,6 @@
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.WorldStructure.Rooms;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
-using Calratec.UI.DialogueSystem.HardCodedScripts.Examples;
-using Candide.Weapons;
-using DorleZa.Shared.FileStructures.Helpers;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;

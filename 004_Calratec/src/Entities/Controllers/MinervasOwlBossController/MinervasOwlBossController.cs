@@ -10,7 +10,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.Sound;
 using DorleZa.Shared.Collision;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;

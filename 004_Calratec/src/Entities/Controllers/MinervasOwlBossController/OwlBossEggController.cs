@@ -1,6 +1,5 @@
 using System;
 using Calratec.Graphics;
-using Calratec.Models;
 using Calratec.Multiplayer;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;
@@ -9,9 +8,6 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;
 using Shared.Entity;
-using Shared.Number;
-using Shared.Render;
-using Shared.SoundSystem;
 
 namespace Calratec.Entities.Controllers.MinervasOwlBossController;
 

@@ -1,11 +1,8 @@
 using System;
 using Calratec.CandideUI;
 using Calratec.GameModels;
-using Calratec.GameModels.Models.Constructions;
 using Calratec.UserSettings;
-using Candide.Utility;
 using Calratec.World;
-using ObteRa.Entities.ControllerSets.AltarInteractionArea;
 using ObteRa.Entities.Controllers;
 using Shared;
 using Shared.Entity;

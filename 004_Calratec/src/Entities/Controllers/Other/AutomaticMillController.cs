@@ -9,7 +9,6 @@ using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using Candide.Utility;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

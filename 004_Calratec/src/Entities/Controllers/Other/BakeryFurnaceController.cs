@@ -2,7 +2,6 @@ using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.Constructions;
 using Calratec.Particles;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Graphics;

@@ -7,7 +7,6 @@ using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Items;
-using Shared.Pickups;
 
 namespace Calratec.Entities.Controllers.Other;
 

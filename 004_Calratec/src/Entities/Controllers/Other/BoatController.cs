@@ -9,7 +9,6 @@ using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Mapping;
 using Shared.Models.Interaction;
 using Shared.Models.Vehicles;
 

@@ -3,7 +3,6 @@ using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.Constructions;
 using Calratec.Particles;
 using Calratec.Toolkit.Getters;
 using DorleZa.Shared.Attributes;

@@ -5,7 +5,6 @@ using Calratec;
 using Calratec.Combat;
 using Calratec.GameModels.Systems.Weather;
 using Calratec.Graphics;
-using Candide.Scripting.Wrappers;
 using Calratec.Sound;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Immutable;
-using Candide.Audio;
 using Calratec.CandideUI;
 using Calratec.Database.Doodad;
 using Calratec.Entities.Controllers;
@@ -15,7 +14,6 @@ using Calratec.Input.Semantic;
 using Calratec.Multiplayer;
 using Calratec.Multiplayer.Models;
 using Calratec.PlayerMode;
-using Candide.Scripting.Wrappers;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared.Attributes;
@@ -39,9 +37,6 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Helpers;
 using Shared.Models.Interaction;
-using Shared.Models.Palette;
-using Shared.Models.Zones;
-using Shared.Network;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -13,7 +13,6 @@ using Calratec.Multiplayer;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared;
-using DorleZa.Shared.Enums;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
@@ -24,7 +23,6 @@ using Shared.ActionInProgress;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Models.Audio;
 using Shared.Models.Entities;
 using Shared.Text;
 

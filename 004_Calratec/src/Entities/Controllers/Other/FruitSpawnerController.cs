@@ -4,7 +4,6 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using DorleZa.Shared.Graphics;
-using ObteRa.Multiplayer.Sync;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.Entities.Controllers.Other;

@@ -1,6 +1,5 @@
 using Calratec.Database;
 using Calratec.GameModels;
-using Calratec.GameModels.Static;
 using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Shared.Combat;
@@ -11,7 +10,6 @@ using Shared.Entity.Components;
 using Shared.Models.Buildings;
 using Shared.Models.Interaction;
 using DorleZa.Shared.Graphics;
-using Shared.Entity.Controllers;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Helpers;
 

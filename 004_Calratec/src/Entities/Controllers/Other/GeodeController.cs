@@ -4,7 +4,6 @@ using DorleZa.Shared;
 using ObteRa.Entities.Controllers;
 using Shared.Combat;
 using Shared.Entity;
-using Shared.Spawners;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -1,11 +1,9 @@
 using Calratec.Database;
 using Calratec.Graphics;
 using DorleZa.Shared;
-using DorleZa.Shared.GUI.Styling;
 using DorleZa.Shared.Models;
 using Calratec.GameModels.Models.Inventories;
 using Calratec.Helpers;
-using DorleZa.Shared.GUI;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
@@ -17,7 +15,6 @@ using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Shared;
 using Shared.Data;
-using DorleZa.Shared.GUI.Widgets;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -1,7 +1,6 @@
 using ObteRa.Models;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Item;
 using Shared.Models.Interaction;
 using Microsoft.Xna.Framework;
 using System.Runtime.CompilerServices;

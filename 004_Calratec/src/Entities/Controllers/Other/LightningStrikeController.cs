@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Random;
 using DorleZa.Shared;
 using Calratec.GameModels;
 using Calratec.GameModels.Systems;

@@ -17,7 +17,6 @@ using DorleZa.Shared.Models;
 using ObteRa.Entities.ControllerSets.ManualMill;
 using ObteRa.MessageModels.Entities;
 using Microsoft.Xna.Framework;
-using Shared.Darkness;
 using Shared.Entity;
 using Shared.Entity.Base;
 

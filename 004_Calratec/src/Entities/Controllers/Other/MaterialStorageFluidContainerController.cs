@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Candide.Audio;
 using Calratec.Entities.Controllers.Legacy;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels;
@@ -13,7 +12,6 @@ using Calratec.Sound;
 using Calratec.Toolkit.Getters;
 using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using ObteRa.Models;
 using Microsoft.Xna.Framework;

@@ -1,7 +1,6 @@
 using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Calratec.Sound;
-using DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;

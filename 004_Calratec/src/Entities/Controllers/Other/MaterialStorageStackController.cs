@@ -9,7 +9,6 @@ using Database;
 using GameModels;
 using GameModels.Controllers;
 using GameModels.Models;
-using GameModels.Models.Constructions;
 using GameModels.Services;
 using GameModels.Systems;
 using Graphics;

@@ -1,6 +1,5 @@
 namespace Calratec.Entities.Controllers.Other;
 using DorleZa.Shared.Attributes;
-using ObteRa.Messages.Models;
 using Database;
 using Microsoft.Xna.Framework;
 using Multiplayer;

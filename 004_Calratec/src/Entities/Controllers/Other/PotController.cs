@@ -1,6 +1,5 @@
 namespace Calratec.Entities.Controllers.Other;
 using Graphics;
-using Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;

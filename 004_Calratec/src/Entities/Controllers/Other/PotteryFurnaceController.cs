@@ -4,7 +4,6 @@ using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using Database;
 using GameModels;
-using Helpers;
 using Microsoft.Xna.Framework;
 using Particles;
 

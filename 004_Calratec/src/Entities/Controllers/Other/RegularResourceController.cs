@@ -5,7 +5,6 @@ using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using Database;
 using Graphics;
-using Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Spells.Casting;

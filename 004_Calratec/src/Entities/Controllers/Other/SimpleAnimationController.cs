@@ -1,5 +1,4 @@
 using DorleZa.Shared.Attributes;
-using Calratec.Helpers;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.Entities.Controllers.Other;

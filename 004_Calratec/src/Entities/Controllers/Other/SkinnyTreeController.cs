@@ -9,7 +9,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Multiplayer;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
-using Shared.Combat.Tools;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;

@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.ResourceTracking.StatisticsTracking;
 using ObteRa.Entities.Controllers;
 
 namespace Calratec.Entities.Controllers.Other;

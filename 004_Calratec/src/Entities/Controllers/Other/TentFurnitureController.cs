@@ -1,6 +1,5 @@
 using Calratec.World;
 using Calratec.Multiplayer;
-using DorleZa.Shared.Models.Interaction;
 using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;

@@ -5,7 +5,6 @@ using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Models.Particle;
 
 namespace Calratec.Entities.Controllers.Other
 {

@@ -3,7 +3,6 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Base.ControllerSets;
 using Shared.Entity.Components;
 using Shared.Models;
 using Shared.Models.Interaction;

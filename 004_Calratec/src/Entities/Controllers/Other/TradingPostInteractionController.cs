@@ -5,7 +5,6 @@ using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Base.ControllerSets;
 using Shared.Entity.Components;
 using Shared.Models;
 using Shared.Models.Interaction;

@@ -1,6 +1,5 @@
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.Particle;
-using DorleZa.Shared.Particles;
 using Calratec.Database;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;

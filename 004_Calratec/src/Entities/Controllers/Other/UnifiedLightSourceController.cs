@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Calratec.Combat;
 using Calratec.Database;
-using Calratec.GameModels.Entities.Direction;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Systems;
 using Calratec.Graphics;

@@ -1,4 +1,3 @@
-using Calratec.GameModels.Models.Constructions;
 using Calratec.PlayerMode;
 using DorleZa.Shared.Attributes;
 using Object = Shared.Entity.Base.VariableTemplates.Object;

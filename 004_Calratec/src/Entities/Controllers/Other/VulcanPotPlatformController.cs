@@ -1,10 +1,8 @@
 using DorleZa.Shared.Attributes;
 using Calratec.Graphics;
 using ObteRa.Entities.Controllers;
-using ObteRa.Models.Entities;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using Shared.Schematics.V2;
 
 namespace Calratec.Entities.Controllers.Other;
 

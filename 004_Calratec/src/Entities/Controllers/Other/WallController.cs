@@ -15,8 +15,6 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Entity.Packets;
-using Shared.Markets;
 using Shared.Models.Interaction;
 
 namespace Calratec.Entities.Controllers.Other;

@@ -4,8 +4,6 @@ using Shared;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Entity.EntitySystem;
-using Shared.Entity.Packets;
 using Shared.Helpers;
 using Shared.Models.Interaction;
 

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Helpers;
-using Shared.Markets;
 using Shared.Models.Interaction;
 
 namespace Calratec.Entities.Controllers.Other;

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.Models.RenderablePoints;
 using Calratec.CandideUI;
 using Calratec.Combat;
 using Calratec.Entities.Controllers.Other.BehaviorMachine;
@@ -11,7 +10,6 @@ using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.EntitySystem;
 using Shared.Models.Interaction;
 
 namespace Calratec.Entities.Controllers.Other;

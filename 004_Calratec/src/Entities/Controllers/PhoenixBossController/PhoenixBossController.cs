@@ -8,10 +8,8 @@ using ObteRa.Entities.ControllerSets.MinervasOwl.Messages;
 using ObteRa.Entities.ControllerSets.PhoenixBoss;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
-using Shared.Console;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.IO.Text;
 using System;
 using Calratec;
 using Calratec.Database;
@@ -21,13 +19,11 @@ using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.GameModels.Systems.Weather;
-using DorleZa.ShaderSystem;
 using Calratec.Sound.AudioEvent;
 using Calratec.Sound;
 using Calratec.Combat;
 using Shared.Entity.Components;
 using Microsoft.Xna.Framework.Graphics;
-using Candide.Orchestration;
 
 namespace Calratec.Entities.Controllers.PhoenixBossController;
 

@@ -17,9 +17,7 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Base.Components;
 using Shared.Entity.Components;
-using Shared.Match;
 
 namespace Calratec.Entities.Controllers.PotController;
 

@@ -13,9 +13,7 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Base.Components;
 using Shared.Entity.Components;
-using Shared.Match;
 
 namespace Calratec.Entities.Controllers.PotController;
 

@@ -10,11 +10,9 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Projectiles;
 using Shared.Combat.Spells.Casting;
-using Shared.Core;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Entity.Controllers;
 using Shared.Models.Interaction;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;

@@ -3,7 +3,6 @@ using Calratec.GameModels.Managers;
 using Calratec.Sound;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

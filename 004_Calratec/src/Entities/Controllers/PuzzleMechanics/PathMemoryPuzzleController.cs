@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Candide.Core;
 using Calratec.Graphics;
-using DorleZa.Abstractions;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
@@ -11,7 +9,6 @@ using ObteRa.Entities.ControllerSets.PuzzleMechanics;
 using ObteRa.MessageModels.Entities;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

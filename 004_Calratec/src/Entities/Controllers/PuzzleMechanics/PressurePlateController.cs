@@ -1,9 +1,7 @@
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
-using Shared.Core;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

@@ -3,7 +3,6 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

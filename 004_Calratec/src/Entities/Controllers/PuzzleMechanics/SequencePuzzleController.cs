@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Candide.Core;
 using Calratec.Graphics;
 using Calratec.Sound;
 using DorleZa.Shared;
@@ -11,7 +10,6 @@ using ObteRa.Entities.ControllerSets.PuzzleMechanics;
 using ObteRa.MessageModels.Entities;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

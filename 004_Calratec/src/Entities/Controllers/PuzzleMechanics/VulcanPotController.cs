@@ -1,16 +1,12 @@
-using Candide.Core;
 using Calratec.Database;
 using Calratec.Entities.Controllers.Legacy;
 using Calratec.Graphics.VFX;
-using Candide.Services;
 using Calratec.Sound;
 using DorleZa.Shared.Models;
 using ObteRa.Entities.ControllerSets.PuzzleMechanics;
 using Microsoft.Xna.Framework;
-using Shared.Core;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

@@ -1,7 +1,5 @@
 using Calratec.Sound;
-using Shared.Core;
 using Shared.Entity.Base;
-using Shared.Entity.Controllers;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

@@ -8,7 +8,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.Sound;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.Extensions;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
@@ -16,7 +15,6 @@ using Shared;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Systems;
 
 /// <summary>
 /// The palette row defaults to 0 and selects the colour row applied to the lizard sprites.

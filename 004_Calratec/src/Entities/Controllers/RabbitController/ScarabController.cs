@@ -1,34 +1,21 @@
 using System;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.SpacSystem.SystemInterface;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage;
-using DorleZa.Shared.SpacSystem.SystemInterface.NetworkingAndStorage.CvsConverter;
 using Calratec.Combat;
 using Calratec.Data;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Candide.ParticleSystem;
-using Candide.ParticleSystem.Modules.Collision;
-using Candide.ParticleSystem.Modules.Emitters;
-using Candide.ParticleSystem.Modules.Init;
-using Candide.ParticleSystem.Modules.Update;
-using Candide.ParticleSystem.Sequences;
 using Calratec.Scene;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using Calratec.UI.Notifications;
-using ObteRa.Entities.BehaviorMachine.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Guid = System.Guid;
 using Shared.Entity;
 using Shared.Combat;
 using Calratec.Entities.Controllers.Legacy;
-using Candide.Enums;
-using Shared.Entity.Data;
 using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.RabbitController

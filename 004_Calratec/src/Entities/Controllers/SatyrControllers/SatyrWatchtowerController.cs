@@ -5,7 +5,6 @@ using DorleZa.Shared.Collision;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Models.Particles;
 using Calratec.Database;
 using Microsoft.Xna.Framework;
 using System;

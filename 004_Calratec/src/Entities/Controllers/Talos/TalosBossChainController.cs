@@ -1,7 +1,6 @@
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using DorleZa.Shared.Serialization.Attributes;
-using ObteRa.Entities.ControllerSets.Talos;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity.Base;

@@ -2,14 +2,11 @@ using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
-using Candide.Utils;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.SpacSystem.Expresions;
 using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
-using Shared.Utility;
 
 namespace Calratec.Entities.Controllers.Talos;
 

@@ -1,10 +1,8 @@
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.Graphics;
-using Calratec.Models;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using DorleZa.Shared.EntityBase.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;

@@ -6,7 +6,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Models;
 using Calratec.Sound;
 using Calratec.Toolkit;
-using DorleZa.Shared.EntityBase.Toolkit;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;

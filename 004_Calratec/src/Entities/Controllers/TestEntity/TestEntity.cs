@@ -1,7 +1,6 @@
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
-using DorleZa.Shared.Spaths;
 using ImGuiNET;
 using MathF = System.MathF;
 using System;
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.SpacSystem.Expresions;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;

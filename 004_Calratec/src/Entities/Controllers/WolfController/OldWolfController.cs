@@ -5,7 +5,6 @@ using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.Sound;
-using DorleZa.Shared.Extensions;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
 using ObteRa.Entities.CommonTasks;

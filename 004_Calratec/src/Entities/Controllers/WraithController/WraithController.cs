@@ -4,11 +4,9 @@ using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
-using Candide.Weapons;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.SpacSystem;
 using Calratec.GameModels.Managers;
-using DorleZa.Shared.FileStructures.Helpers;
 using DorleZa.Shared.Helpers;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
@@ -17,7 +15,6 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Calratec.GameModels.InventoryItems.Weapon;
 
 namespace Calratec.Entities.Controllers.WraithController;
 

@@ -4,7 +4,6 @@ using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using Candide.Tiles;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -7,7 +7,6 @@ using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.StatsArgs;
 using Calratec.GameModels.Services;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
@@ -18,13 +17,11 @@ using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Entity;
-using Shared.Entity.Wrappers;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;
 using DorleZa.Shared.Helpers;
-using Shared.Graphics;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -9,7 +9,6 @@ using Calratec.GameModels.Services;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using Shared.Models.Items;
-using Shared.Models.StatusEffects;
 using Shared.Text;
 using DorleZa.Shared.Helpers;
 

@@ -7,7 +7,6 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Services;
 using Calratec.Sound;
 using Shared.Models.Items;
-using Shared.Models.StatusEffects;
 using Shared.Text;
 using DorleZa.Shared.Helpers;
 

@@ -15,12 +15,9 @@ using Shared.Combat.Spells;
 using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Entity;
-using Shared.Entity.Wrappers;
-using Shared.Graphics;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Spells;
-using Shared.Values;
 using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Calratec.Input;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
-using Calratec.Utils;
 using Calratec.GameModels.Services;
 using Shared.Combat;
 using Math = System.Math;

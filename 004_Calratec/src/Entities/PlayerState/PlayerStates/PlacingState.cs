@@ -25,7 +25,6 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Models.Construction;
 using Shared.Models.Items;
-using Shared.Models.WorldTile;
 using Shared.Text;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;

@@ -9,7 +9,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
-using Shared.Combat.Spells.Parameters.Projectiles;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Items;

@@ -5,7 +5,6 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Calratec.GameModels;
-using Calratec.GameModels.Models.Sound;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using Component = Shared.Entity.Components.Component;

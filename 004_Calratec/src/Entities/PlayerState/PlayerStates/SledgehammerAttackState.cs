@@ -1,5 +1,4 @@
 using DorleZa.Shared.Helpers;
-using Calratec.CandideUI.Components.HUDPlayer;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;

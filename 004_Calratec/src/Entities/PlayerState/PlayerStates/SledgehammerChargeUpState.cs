@@ -1,6 +1,5 @@
 using Calratec.GameModels.Managers;
 using Calratec.Input;
-using Candide.Globals;
 using Calratec.GameModels.Services;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

@@ -1,6 +1,5 @@
 using DorleZa.Shared.Helpers;
 using Calratec.GameModels.Managers;
-using Candide.Globals;
 using Calratec.Input;
 using Microsoft.Xna.Framework;
 using Calratec.GameModels;

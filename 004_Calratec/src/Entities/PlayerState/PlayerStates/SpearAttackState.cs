@@ -1,7 +1,6 @@
 using System;
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI;
-using Calratec.CandideUI.Components.HUDPlayer;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;

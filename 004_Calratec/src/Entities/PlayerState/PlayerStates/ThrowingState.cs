@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Models.Entity.Player;
 using Shared.Models.Items;
 using System.Collections.Generic;
 

@@ -10,7 +10,6 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Combat.Spells.Parameters;
 using Shared.Helpers;
-using Shared.Models.Flags;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;

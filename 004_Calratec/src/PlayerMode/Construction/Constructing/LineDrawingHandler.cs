@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Calratec.GameModels.Generic;
 using Calratec.GameModels.Helpers;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;

@@ -2,20 +2,17 @@ using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
-using Candide.Services;
 using Calratec.Sound;
 using Calratec.World;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Forms;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.SpacSystem;
-using Candide.Spatial;
 using ObteRa.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Entity.Modules;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 

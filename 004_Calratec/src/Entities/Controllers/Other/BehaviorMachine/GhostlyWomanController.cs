@@ -3,7 +3,6 @@ using Calratec.Combat;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
-using DorleZa.Shared.Constants;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
@@ -11,7 +10,6 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Utils;
 using AnimationState = DorleZa.Shared.SpacSystem.State;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;

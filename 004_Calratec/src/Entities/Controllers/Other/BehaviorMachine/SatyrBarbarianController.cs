@@ -1,6 +1,5 @@
 using Calratec.Combat;
 using Calratec.Database;
-using Calratec.Database.AudioEventDatabase;
 using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
@@ -12,7 +11,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
-using ObteRa.Entities.Controllers.Npcs;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;

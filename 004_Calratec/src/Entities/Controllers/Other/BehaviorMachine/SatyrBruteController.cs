@@ -1,7 +1,6 @@
 using BM;
 using Calratec.Combat;
 using Calratec.Database;
-using Calratec.Database.AudioEventDatabase;
 using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
@@ -13,9 +12,6 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
-using DorleZa.Shared.Systems.Disasters.Other;
-using ObteRa.Entities.Controllers.Npcs;
-using ObteRa.Entities.ControllerSets.SatyrBoss;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;

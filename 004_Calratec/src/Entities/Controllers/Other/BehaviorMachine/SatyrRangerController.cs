@@ -8,7 +8,6 @@ using DorleZa.Shared.Attributes;
 using Shared.Combat;
 using Shared.Entity.Base;
 using Microsoft.Xna.Framework;
-using Candide.Projectiles;
 using Calratec.Sound;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;

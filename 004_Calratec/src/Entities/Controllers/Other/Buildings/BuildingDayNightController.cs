@@ -1,7 +1,6 @@
 using System;
 using Calratec.Combat;
 using Calratec.GameModels.Systems;
-using Calratec.GameModels.Utilities;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Forms;
 using DorleZa.Shared.Graphics;

@@ -1,5 +1,4 @@
 using Calratec.Entities.Controllers.Legacy;
-using Candide.Services;
 using ObteRa.Entities.ControllerSets.Cyclops;
 
 namespace Calratec.Entities.Controllers.Other.Cyclops;

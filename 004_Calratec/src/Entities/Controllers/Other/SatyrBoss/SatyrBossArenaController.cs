@@ -1,5 +1,4 @@
 using System.Drawing;
-using DorleZa.Shared.Graphicals.Picker;
 using DorleZa.Shared.Serialization.Attributes;
 using Calratec.CandideUI;
 using Calratec.Graphics;

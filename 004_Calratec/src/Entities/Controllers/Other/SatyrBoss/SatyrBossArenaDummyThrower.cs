@@ -1,4 +1,3 @@
-using DorleZa.Shared.Graphicals.Picker;
 using Calratec.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;

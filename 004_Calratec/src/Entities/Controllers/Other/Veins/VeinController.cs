@@ -15,7 +15,6 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
-using Shared.Player.Object;
 
 namespace Calratec.Entities.Controllers.Other.Veins;
 

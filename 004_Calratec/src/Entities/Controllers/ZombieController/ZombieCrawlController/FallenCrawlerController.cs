@@ -1,31 +1,17 @@
 using static Calratec.Combat.DeathHelper;
 using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
-using Candide.Map.Tiles.FloorTile;
-using Candide.Map.Tiles.WallTile;
-using Candide.Networking;
-using Candide.PathFinding;
-using Candide.Physics.ParticlePhysics;
-using Candide.Physics.ParticlePhysics.DirectionalParticle;
-using Candide.Save;
 using Calratec.Scene;
 using Calratec.Sound;
-using Candide.SubtitleSystem;
-using Candide.Upg.ECS.Systems.CombatSystems;
-using Candide.Weapons.MeleeRework;
 using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
-using DorleZa.Shared.EntityProperty;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.ImGui;
 using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Shared.Enums;
-using Shared.Helper;
 
 namespace Calratec.Entities.Controllers.ZombieController.ZombieCrawlController
 {

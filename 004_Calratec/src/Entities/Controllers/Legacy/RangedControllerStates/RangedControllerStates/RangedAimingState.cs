@@ -1,13 +1,11 @@
 using Calratec.Combat;
 using Calratec.Entities.Controllers.Legacy.ControllerState;
-using Candide.Weapons;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Entity.ComponentSystem;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 
 namespace Calratec.Entities.Controllers.Legacy.RangedControllerStates.RangedControllerStates;
