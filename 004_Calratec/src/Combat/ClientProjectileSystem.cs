@@ -15,6 +15,7 @@ using DorleZa.Shared.Models.Particle;
 using Microsoft.Xna.Framework;
 using Shared.Combat.Projectiles;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Position = Shared.Combat.Projectiles.Position;
 
 namespace Calratec.Combat;
 

@@ -57,7 +57,7 @@ public static partial class DeferredRenderer
 			projectileSystem.SortDrawableOrderList(ProjectilesSortList);
 			foreach (int projectilesSortList in ProjectilesSortList)
 			{
-				ref Drawable reference = ref projectileSystem.Drawable[projectilesSortList];
+				ref Shared.Combat.Projectiles.Drawable reference = ref projectileSystem.Drawable[projectilesSortList];
 				Vector4 color = reference.Color;
 				effect.Parameters["TintColor"]?.SetValue(color);
 				Texture2D texture = reference.Sprite.Texture;

@@ -11,6 +11,7 @@ using Shared.Combat.Projectiles;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
+using Drawable = Calratec.Graphics.Drawable;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -12,6 +12,10 @@ using DorleZa.Shared.Helpers;
 using Shared.Combat.Projectiles;
 using Shared.Entity;
 using Shared.Entity.Components;
+using General = Calratec.Graphics.General;
+using Position = Calratec.Graphics.Position;
+using Velocity = Calratec.Graphics.Velocity;
+using Drawable = Calratec.Graphics.Drawable;
 
 namespace Calratec.Entities.Controllers.Legacy
 {

@@ -15,6 +15,7 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using LightSourceComponent = Shared.Entity.Components.LightSourceComponent;
 
 namespace Calratec.Entities.Controllers.WraithController;
 
