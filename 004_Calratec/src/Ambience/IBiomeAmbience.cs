@@ -24,9 +24,9 @@ public interface IBiomeAmbience
 	/// </summary>
 	public Vector3 GetAmbientColor(float hour) => StandardBiomeAmbienceHandler.GetAmbientColor(hour);
 
-	public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour) => StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
+	public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour) => StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
 
-	public (Vector3 color, Vector3 direction) GetMoonColorAndDirection(float hour) => StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
+	public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour) => StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
 	
 	public float GetTimeBasedLightCurve(float hour) => StandardBiomeAmbienceHandler.GetTimeBasedLightCurve(hour);
 	

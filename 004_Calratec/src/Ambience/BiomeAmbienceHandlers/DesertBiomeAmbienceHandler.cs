@@ -100,7 +100,7 @@ public class DesertBiomeAmbienceHandler : IBiomeAmbience
         return (ColorHelper.Hsl2RgbVector3(ambient.X, ambient.Y, ambient.Z) + new Vector3(0.7f)) * 0.4f;
     }
 
-    public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         (Vector3 color, Vector3 direction) = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
         // Warms the standard sun and brightens it by half.

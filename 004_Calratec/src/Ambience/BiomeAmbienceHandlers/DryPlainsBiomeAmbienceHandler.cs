@@ -101,13 +101,13 @@ public class DryPlainsBiomeAmbienceHandler : IBiomeAmbience
         return ColorHelper.Hsl2RgbVector3(ambient.X, ambient.Y, ambient.Z);
     }
 
-    public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         (Vector3 color, Vector3 direction) = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
         return (color, direction);
     }
 
-    public (Vector3 color, Vector3 direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         (Vector3 color, Vector3 direction) = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
         return (color, direction);

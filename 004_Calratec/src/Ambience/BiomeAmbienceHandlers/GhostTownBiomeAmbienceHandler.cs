@@ -30,17 +30,17 @@ public class GhostTownBiomeAmbienceHandler : IBiomeAmbience
         return new Vector3(0.255f, 0.213f, 0.395f);
     }
 
-    public (Vector3 sunColor, Vector3 sunDirection) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         // Only the standard direction is kept. The colour is a fixed dim tint, so the light never
         // fades out at night.
-        var dir = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour).sunDirection;
+        var dir = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour).SunDirection;
         return (new Vector3(0f, 0.912f, 0.483f) * 0.3f, dir);
     }
 
-    public (Vector3 moonColor, Vector3 moonDirection) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
-        var direction = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour).moonDirection;
+        var direction = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour).MoonDirection;
         return (new Vector3(0f, 0.912f, 0.483f) * 0.3f, direction);
     }
 

@@ -39,7 +39,7 @@ public class InteriorAmbienceHandler : IBiomeAmbience
         // Outside interior mode this is a flat grey, whatever the hour.
         return new Vector3(0.7f, 0.7f, 0.7f);
     }
-    public (Vector3 sunColor, Vector3 sunDirection) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         // A zero colour means no sunlight indoors.
         return (Vector3.Zero, Vector3.One);

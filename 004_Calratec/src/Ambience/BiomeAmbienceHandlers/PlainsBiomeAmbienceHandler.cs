@@ -76,22 +76,22 @@ public class PlainsBiomeAmbienceHandler : IBiomeAmbience
         return (col.Hsl2RgbVector3());
     }
 
-    public (Vector3 sunColor, Vector3 sunDirection) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         var lol = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
             
-        var color = lol.sunColor;
-        var direction = lol.sunDirection;
+        var color = lol.Color;
+        var direction = lol.SunDirection;
 
         return (color, direction);
     }
 
-    public (Vector3 moonColor, Vector3 moonDirection) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         var lol = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
             
-        var color = lol.moonColor;
-        var direction = lol.moonDirection;
+        var color = lol.Color;
+        var direction = lol.MoonDirection;
 
         return (color, direction);
     }

@@ -58,7 +58,7 @@ public static class StandardBiomeAmbienceHandler
         return (col.Hsl2RgbVector3());
     }
         
-    public static (Vector3 sunColor, Vector3 sunDirection) GetSunColorAndDirection(float hour)
+    public static (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         #region Formulas
 
@@ -101,7 +101,7 @@ public static class StandardBiomeAmbienceHandler
 
         // The middle point is doubled to pull the curve toward it. If the result cannot be
         // normalised, the bottom direction is used and a warning is logged.
-        if (!CalratecMathHelper.QuadraticInterpolation(topSunDir, middleSunDir * 2, bottomSunDir, fade).TryNormalize(out Vector3 sunDirection))
+        if (!CandideMathHelper.QuadraticInterpolation(topSunDir, middleSunDir * 2, bottomSunDir, fade).TryNormalize(out Vector3 sunDirection))
         {
             sunDirection = bottomSunDir;
             WarningHelper.Warning("Invalid sun direction");
@@ -110,7 +110,7 @@ public static class StandardBiomeAmbienceHandler
         return (color, sunDirection);
     }
 
-    public static (Vector3 moonColor, Vector3 moonDirection) GetMoonColorAndDirection(float hour)
+    public static (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         #region Formulas
 

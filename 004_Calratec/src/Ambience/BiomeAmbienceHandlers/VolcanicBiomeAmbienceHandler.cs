@@ -73,22 +73,22 @@ public class VolcanicBiomeAmbienceHandler : IBiomeAmbience
         return Vector3.Lerp(col.Hsl2RgbVector3(), new Vector3(199, 51, 62) / 255, 0.75f)*0.75f;
     }
 
-    public (Vector3 sunColor, Vector3 sunDirection) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         var lol = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
             
-        var color = lol.sunColor;
-        var direction = lol.sunDirection;
+        var color = lol.Color;
+        var direction = lol.SunDirection;
 
         return (color, direction);
     }
 
-    public (Vector3 moonColor, Vector3 moonDirection) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         var lol = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
             
-        var color = lol.moonColor;
-        var direction = lol.moonDirection;
+        var color = lol.Color;
+        var direction = lol.MoonDirection;
 
         return (color, direction);
     }

@@ -78,7 +78,7 @@ public class VolcanicCenterBiomeAmbienceHandler : IBiomeAmbience
         return ColorHelper.Hsl2RgbVector3(hsl.X, hsl.Y, hsl.Z) * (v * new Vector3(0x80, 0x33, 0x3e) / 255);
     }
 
-    public (Vector3 Color, Vector3 Direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         var (color, direction) = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
 
@@ -86,7 +86,7 @@ public class VolcanicCenterBiomeAmbienceHandler : IBiomeAmbience
     }
 
 
-    public (Vector3 Color, Vector3 Direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         var (color, direction) = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
         return (color, direction);

@@ -79,7 +79,7 @@ public class VolcanicEdgeBiomeAmbienceHandler : IBiomeAmbience
         return Vector3.Lerp(ColorHelper.Hsl2RgbVector3(hsl.X, hsl.Y, hsl.Z), new Vector3(199, 51, 62) / 255, 0.5f) * .75f;
     }
 
-    public (Vector3 Color, Vector3 Direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         var (color, direction) = StandardBiomeAmbienceHandler.GetSunColorAndDirection(hour);
 
@@ -87,7 +87,7 @@ public class VolcanicEdgeBiomeAmbienceHandler : IBiomeAmbience
     }
 
 
-    public (Vector3 Color, Vector3 Direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         var (color, direction) = StandardBiomeAmbienceHandler.GetMoonColorAndDirection(hour);
         return (color, direction);

@@ -17,12 +17,12 @@ public class NormalWeatherAmbienceHandler : IBiomeAmbience
         return Vector3.One;
     }
 
-    public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         return (Vector3.One, Vector3.Zero);
     }
 
-    public (Vector3 color, Vector3 direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         return (Vector3.One, Vector3.Zero);
     }

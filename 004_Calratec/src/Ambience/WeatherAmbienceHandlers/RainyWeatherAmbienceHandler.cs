@@ -53,12 +53,12 @@ public class RainyWeatherAmbienceHandler : IBiomeAmbience
         return new Vector3(0.9f, 0.9f, 1f);
     }
 
-    public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         return (new Vector3(0.6f), Vector3.Zero);
     }
 
-    public (Vector3 color, Vector3 direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         return (new Vector3(0.6f), Vector3.Zero);
     }

@@ -50,12 +50,12 @@ public class ThunderWeatherAmbienceHandler : IBiomeAmbience
         return new Vector3(0.6f, 0.6f, 0.8f);
     }
 
-    public (Vector3 color, Vector3 direction) GetSunColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 SunDirection) GetSunColorAndDirection(float hour)
     {
         return (new Vector3(0.5f), Vector3.Zero);
     }
 
-    public (Vector3 color, Vector3 direction) GetMoonColorAndDirection(float hour)
+    public (Vector3 Color, Vector3 MoonDirection) GetMoonColorAndDirection(float hour)
     {
         return (new Vector3(0.5f), Vector3.Zero);
     }

@@ -110,7 +110,7 @@ public abstract class CrabController : AbstractController
                 // other way, so the two attacks appear on opposite sides of the crab.
                 var dirMult = vfx == (uint)CrabAnim.Attack1 ? 1f : -1f;
                 const float angleOffset = 0.5f;
-                var angle = CalratecMathHelper.TurnAngle(directionAngle, dirMult * angleOffset);
+                var angle = CandideMathHelper.TurnAngle(directionAngle, dirMult * angleOffset);
                 var yPos = Vector3.Down * 10f;
 
                 // The snap effect sits 24 units out along the turned angle and 10 units down,

@@ -341,8 +341,8 @@ public class FruitTreeController : VariableTextureControllerBase
             {
                 // The angle eases from the wind sway angle to 90 degrees, to the right in state 1
                 // and to the left in state 2, over 1.2 seconds.
-                var timerPercentage = CalratecMathHelper.From0To1Between(Timer, 0, SwayTime + .2f);
-                var lerpedAngle = CalratecMathHelper.InterpolateBetween(CalratecMathHelper.Smooth(timerPercentage), MathHelper.ToRadians(baseRotation)
+                var timerPercentage = CandideMathHelper.From0To1Between(Timer, 0, SwayTime + .2f);
+                var lerpedAngle = CandideMathHelper.InterpolateBetween(CandideMathHelper.Smooth(timerPercentage), MathHelper.ToRadians(baseRotation)
                     , State == 1 ? MathHelper.PiOver2 : -MathHelper.PiOver2);
 
                 var position = Entity.Position.ToXzy() + new Vector3(0, -5, floatOffsetY + 5);

@@ -49,7 +49,7 @@ public class LightningStrikeController : AbstractController
         if (State == 0)
         {
             // Radius shrinks from 10 to 2 over the first 0.7 s of the warning.
-            light.Radius = CalratecMathHelper.From1To0Between(Timer, 0, 0.7f).BounceIn() * 8f + 2f;
+            light.Radius = CandideMathHelper.From1To0Between(Timer, 0, 0.7f).BounceIn() * 8f + 2f;
             // Each of the 4 target frames lasts 0.1 s. After 0.4 s the sprite is no longer drawn.
             var frame = (int) (Timer / 0.1f);
             if (frame > 3) return;

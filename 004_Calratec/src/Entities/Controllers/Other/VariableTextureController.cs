@@ -55,10 +55,10 @@ public class VariableTextureController : VariableTextureControllerBase
 
     public void SpawnParticles(DamageResult damageResult)
     {
-        float t = CalratecMathHelper.Limit0To1(damageResult.TotalDamageTaken / Entity.MaxHealth);
+        float t = CandideMathHelper.Limit0To1(damageResult.TotalDamageTaken / Entity.MaxHealth);
         // Debris scales with the share of max health lost, from 1 to 16 pieces, e.g. losing half
         // gives about 8.
-        var particleCount = (int)CalratecMathHelper.InterpolateBetween(t, 1, 16);
+        var particleCount = (int)CandideMathHelper.InterpolateBetween(t, 1, 16);
 
         var violence = DamageResultHelper.GetViolenceVector(damageResult, Entity.MaxHealth);
         // Pushes debris along the hit direction, at least the knockback; without hit velocity 5 is

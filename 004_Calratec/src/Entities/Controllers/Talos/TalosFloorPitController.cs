@@ -34,7 +34,7 @@ namespace Calratec.Entities.Controllers.Talos
         private static int _movingBridgeTilesCount;
 
         // Current 3D height of the floor pit platform (interpolated from lift progress, quad-out easing).
-        public float LiftHeight => CalratecMathHelper.InterpolateBetween(Lift.QuadOut(), IsSuper ? ServerTalosFloorPitController.SuperLiftBottom : ServerTalosFloorPitController.LiftBottom, 0f);
+        public float LiftHeight => CandideMathHelper.InterpolateBetween(Lift.QuadOut(), IsSuper ? ServerTalosFloorPitController.SuperLiftBottom : ServerTalosFloorPitController.LiftBottom, 0f);
 
         /// <summary>
         /// Bit 4 marks a super (bridge) tile. The phase is held separately in State % 4.
@@ -64,7 +64,7 @@ namespace Calratec.Entities.Controllers.Talos
                 Timer -= Entity.Fdt;
                 // Lift climbs from 0 to 1 as Timer counts down from transitionTime to 0, so the
                 // platform rises.
-                Lift = CalratecMathHelper.From0To1Between(Timer, transitionTime, 0f);
+                Lift = CandideMathHelper.From0To1Between(Timer, transitionTime, 0f);
             }
             else if (normalizedState == 2)
             {
@@ -72,7 +72,7 @@ namespace Calratec.Entities.Controllers.Talos
                 // The platform drops during the first half of the countdown. For example, with a
                 // transition time of 2 it is down once Timer reaches 1, and it stays down for the
                 // rest.
-                Lift = CalratecMathHelper.From1To0Between(Timer, transitionTime, transitionTime / 2f);
+                Lift = CandideMathHelper.From1To0Between(Timer, transitionTime, transitionTime / 2f);
             }
             else if (normalizedState == 1)
             {
@@ -205,7 +205,7 @@ namespace Calratec.Entities.Controllers.Talos
                 {
                     // The warning light fades in over the first 0.25 s of the warning countdown.
                     // Super tiles get no warning light.
-                    var lightStrength = CalratecMathHelper.Smooth(CalratecMathHelper.From0To1Between(Timer, ServerTalosFloorPitController.WarningTime, ServerTalosFloorPitController.WarningTime - 0.25f));
+                    var lightStrength = CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Timer, ServerTalosFloorPitController.WarningTime, ServerTalosFloorPitController.WarningTime - 0.25f));
                     SetLightProperties(lightStrength);
                 }
             }
@@ -214,7 +214,7 @@ namespace Calratec.Entities.Controllers.Talos
                 if (!isSuper)
                 {
                     // The light fades out over the first second of the transition.
-                    var lightStrength = CalratecMathHelper.Smooth(CalratecMathHelper.From1To0Between(Timer, transitionTime, transitionTime - 1.0f));
+                    var lightStrength = CandideMathHelper.Smooth(CandideMathHelper.From1To0Between(Timer, transitionTime, transitionTime - 1.0f));
                     SetLightProperties(lightStrength);
                 }
             }
@@ -265,7 +265,7 @@ namespace Calratec.Entities.Controllers.Talos
             {
                 // A super tile fades out over its whole transition with quad-out easing. When
                 // alpha reaches 0, drawing is skipped.
-                color.W = CalratecMathHelper.From1To0Between(Timer, ServerTalosFloorPitController.SuperTransitionTime, 0f).QuadOut();
+                color.W = CandideMathHelper.From1To0Between(Timer, ServerTalosFloorPitController.SuperTransitionTime, 0f).QuadOut();
             }
 
             if (color.W <= 0f)

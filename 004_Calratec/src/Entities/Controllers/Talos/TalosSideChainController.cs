@@ -35,7 +35,7 @@ namespace Calratec.Entities.Controllers.Talos
         /// <summary>
         /// Lift 0 maps to LiftBottom and lift 1 maps to 0, eased with quad-out.
         /// </summary>
-        public float LiftHeight => CalratecMathHelper.InterpolateBetween(Lift.QuadOut(), ServerTalosSideChainController.LiftBottom, 0f);
+        public float LiftHeight => CandideMathHelper.InterpolateBetween(Lift.QuadOut(), ServerTalosSideChainController.LiftBottom, 0f);
 
         public override void EntityInitialize()
         {
@@ -48,13 +48,13 @@ namespace Calratec.Entities.Controllers.Talos
             if (State == -1)
             {
                 Timer -= Entity.Fdt;
-                Lift = CalratecMathHelper.From0To1Between(Timer, ServerTalosSideChainController.TransitionTime, 0f);
+                Lift = CandideMathHelper.From0To1Between(Timer, ServerTalosSideChainController.TransitionTime, 0f);
             }
             else if (State == 1)
             {
                 Timer -= Entity.Fdt;
                 // Lowering is the reverse, running Lift from 1 to 0 over the same time.
-                Lift = CalratecMathHelper.From1To0Between(Timer, ServerTalosSideChainController.TransitionTime, 0f);
+                Lift = CandideMathHelper.From1To0Between(Timer, ServerTalosSideChainController.TransitionTime, 0f);
             }
 
             // Once the countdown ends, the movement loop stops. This check runs every frame after

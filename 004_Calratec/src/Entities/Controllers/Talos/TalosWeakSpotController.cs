@@ -278,7 +278,7 @@ namespace Calratec.Entities.Controllers.Talos
                 else
                 {
                     // After steam ends, the light fades out over 0.3 s.
-                    var lightStrength = CalratecMathHelper.From1To0Between(Timer, 0, 0.3f).CubeOut(); //0.3 seconds
+                    var lightStrength = CandideMathHelper.From1To0Between(Timer, 0, 0.3f).CubeOut(); //0.3 seconds
                     SetLightProperties(lightStrength);
                 }
             }
@@ -301,11 +301,11 @@ namespace Calratec.Entities.Controllers.Talos
 
                 if (IsLit)
                 {
-                    strength *= CalratecMathHelper.Smooth(CalratecMathHelper.From0To1Between(LitTimer, 0, 0.3f)); //0.3 seconds
+                    strength *= CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(LitTimer, 0, 0.3f)); //0.3 seconds
                 }
                 else
                 {
-                    strength *= CalratecMathHelper.From1To0Between(LitTimer, 0.3f, 0).CubeOut(); //0.3 seconds
+                    strength *= CandideMathHelper.From1To0Between(LitTimer, 0.3f, 0).CubeOut(); //0.3 seconds
                 }
 
                 SetLightProperties(strength);

@@ -125,8 +125,8 @@ public class SpellTomeState : PlayerState
     {
         // Movement ramps from the weapon factor to full over the first 0.3s, e.g. start 0.8 gives
         // factor at 0.8 and full at 0.5.
-        var motionValue = CalratecMathHelper.InterpolateBetween(
-            CalratecMathHelper.From0To1Between(Timer, _timerStartValue, Math.Max(0f, _timerStartValue - 0.3f)),
+        var motionValue = CandideMathHelper.InterpolateBetween(
+            CandideMathHelper.From0To1Between(Timer, _timerStartValue, Math.Max(0f, _timerStartValue - 0.3f)),
             Controller.WeaponAttackState.WeaponStats.MovementFactor,
             1);
         // Below 0.25 the player receives no movement input at all.
