@@ -6,6 +6,7 @@ namespace DorleZa.Shared.Models
         /// None is zero, so an unset reverb level reads as None.
         /// </summary>
         None,
-        Default
+        Default,
+        Indoor
     }
 }
