@@ -348,7 +348,7 @@ public sealed class World
 
         World3D = new World3D();
 
-        AudioWorld = new AudioWorld(null, null, null, WorldAudioReverbLevel.Standard);
+        AudioWorld = new AudioWorld(null, null, null, WorldAudioReverbLevel.Default);
 
         TerrainCollisions = new CollisionTerrainGroup(0);
 

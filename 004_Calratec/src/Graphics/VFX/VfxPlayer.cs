@@ -69,6 +69,11 @@ public static class VfxPlayer
         AddSpacAnimation(new VfxSpacAnimation(data.SpacId, data.AnimationName, position, data.SpacRenderingArgs, false, 1f));
     }
 
+    public static void PlaySpacAnimation(VfxSpacAnimationData data, Vector3 position)
+    {
+        AddSpacAnimation(new VfxSpacAnimation(data.SpacId, data.AnimationName, position, data.SpacRenderingArgs, false, data.TimeScale ?? 1f));
+    }
+
     public static void PlaySpacAnimation(VfxSpacAnimationData data, Vector3 position, float overrideAngle)
     {
         var renderingArgs = data.SpacRenderingArgs;

@@ -18,7 +18,7 @@ internal class AudioEvent3D : AudioEvent
     {
         // Adds the current interior world offset so positions inside interiors match the
         // listener's space.
-        EventAttributes.position = (position + OldInteriorWorldHandler.CurrentWorld.Position.ToVector3Xy())
+        EventAttributes.position = (position + OldInteriorWorldHandler.CurrentWorld.Position.ToVector2().ToVector3Xy())
             .ToFmodScreenSpace();
     }
 
