@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using DorleZa.Shared.Helpers;
+using ObteRa.Entities.CommonTasks;
 using Shared.Entity;
 
 namespace BehaviorMachine;
@@ -10,13 +11,6 @@ public enum PatrolMode
     Loop,
     /// <summary>To the last point of the route and back the same way.</summary>
     PingPong,
-}
-
-/// <summary>
-/// How a path is looked for; the entities here walk straight toward their goal.
-/// </summary>
-public class PathFindTaskArgs
-{
 }
 
 public class WanderBTSettings

@@ -78,5 +78,5 @@ public static class ConditionHelper
 
 public static class BTHelper
 {
-    public static IBaseCondition InvertLeaf(Node node) => ConditionHelper.InvertLeaf(node);
+    public static Node InvertLeaf(Node node) => node.InvertLeaf();
 }

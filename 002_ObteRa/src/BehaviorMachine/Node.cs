@@ -24,9 +24,10 @@ public class EntityBTUpdateContext : BTUpdateContext
 /// <summary>
 /// One node of a behaviour tree. Each tick it answers Success, Failure or InProgress (Running);
 /// a node that keeps state between ticks clears it in Reset, which its tree calls before it runs
-/// the node again after the node finished.
+/// the node again after the node finished. A node is a condition too: it holds when it succeeds,
+/// and starts over once it finished.
 /// </summary>
-public abstract class Node
+public abstract class Node : IBaseCondition
 {
     public enum Status
     {
@@ -48,9 +49,20 @@ public abstract class Node
     public IBaseCondition Leaf() => ConditionHelper.Leaf(this);
 
     /// <summary>
-    /// A condition that holds when this node fails.
+    /// A node (and condition) that succeeds when this node fails.
     /// </summary>
-    public IBaseCondition InvertLeaf() => ConditionHelper.InvertLeaf(this);
+    public Node InvertLeaf() => new Inverter(this);
+
+    public bool Evaluate(BTUpdateContext context, Blackboard blackboard)
+    {
+        Status status = Update(context, blackboard, []);
+        if (status != Status.InProgress)
+        {
+            Reset();
+        }
+
+        return status == Status.Success;
+    }
 }
 
 /// <summary>

@@ -2,8 +2,6 @@ using BehaviorMachine;
 using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities.Controllers;
-using ObteRa.Entities.Messages;
-using ObteRa.Services;
 using Microsoft.Xna.Framework;
 using static BehaviorMachine.BTBuilderPool;
 using static BehaviorMachine.BTFactory;

@@ -1,15 +1,12 @@
+using BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
-using ObteRa.Entities.BehaviorMachine;
-using ObteRa.Entities.BehaviorMachine.Modules.BehaviorTreeNodes;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Schmovement;
 using ObteRa.Entities.CommonTasks;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Entity.Utils;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 
@@ -234,7 +231,7 @@ public class ServerFallenCenturionController : ServerBehaviorMachineController
             new BehaviorTreeSucceeded(),
             new NumericalCondition<float>(
                 WanderDurationTimer,
-                NumericalCondition.ComparisonOperators.GreaterThanOrEqual,
+                ComparisonOperators.GreaterThanOrEqual,
                 10f
             ),
             new CustomBool(() => _isPatroller)
@@ -295,7 +292,7 @@ public class ServerFallenCenturionController : ServerBehaviorMachineController
                 new BehaviorTreeTerminated(),
                 new NumericalCondition<float>(
                     CurrentPatrolPointStopTime,
-                    NumericalCondition.ComparisonOperators.GreaterThan,
+                    ComparisonOperators.GreaterThan,
                     0
                 )
             );

@@ -1,11 +1,9 @@
+using BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using DorleZa.Shared.Attributes;
-using ObteRa.Entities.BehaviorMachine;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Schmovement;
 using ObteRa.Entities.CommonTasks;
-using ObteRa.Util;
 using Microsoft.Xna.Framework;
-using Shared.Util;
-using BM = ObteRa.Entities.BehaviorMachine;
+using BM = BehaviorMachine;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Combat;
@@ -226,15 +224,15 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
         // A patroller that ended up in wander returns to patrol after a finished idle once the
         // wander timer reaches 10 seconds. A non-patroller never takes this path.
         t7.Condition = ConditionHelper.Sequence(
-            new Nodes.BehaviorTreeSucceeded(),
+            new BehaviorTreeSucceeded(),
             WanderDurationTimer.NumericalExpr(ComparisonOperators.GreaterThanOrEqual, 10f),
             new CustomBool(() => _isPatroller)
         );
         
-        t8.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeSucceeded());
+        t8.Condition = ConditionHelper.Leaf(new BehaviorTreeSucceeded());
         
-        t9.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeSucceeded());
-        t10.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeSucceeded());
+        t9.Condition = ConditionHelper.Leaf(new BehaviorTreeSucceeded());
+        t10.Condition = ConditionHelper.Leaf(new BehaviorTreeSucceeded());
 
         // Leaving patrol while walking stores the current position. On the next entry, t17 sees a
         // non-null point and walks back to it before resuming the route.
@@ -276,8 +274,8 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
         ref var t18 = ref patrolWalkHomeState.AddTransition(wanderBranch);
         
         // If patrolling fails, for example on a bad route, the entity falls back to wandering.
-        t12.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeFailed());
-        t18.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeFailed());
+        t12.Condition = ConditionHelper.Leaf(new BehaviorTreeFailed());
+        t18.Condition = ConditionHelper.Leaf(new BehaviorTreeFailed());
         
         ref var t11 = ref patrolWalkState.AddTransition(patrolIdleState);
         ref var t13 = ref patrolIdleState.AddTransition(patrolWalkState);
@@ -286,11 +284,11 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
         // The walker pauses only at points whose stop time is above zero. Points with zero stop
         // time are passed without entering idle.
         t11.Condition = ConditionHelper.Sequence(
-            new Nodes.BehaviorTreeTerminated(),
+            new BehaviorTreeTerminated(),
             CurrentPatrolPointStopTime.NumericalExpr(ComparisonOperators.GreaterThan, 0f));
         
-        t13.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeSucceeded());
-        t14.Condition = ConditionHelper.Leaf(new Nodes.BehaviorTreeSucceeded());
+        t13.Condition = ConditionHelper.Leaf(new BehaviorTreeSucceeded());
+        t14.Condition = ConditionHelper.Leaf(new BehaviorTreeSucceeded());
         
         aggroIdleState.EnterBehaviorTree = BM.BTBuilderPool.Get()
             .Leaf(new PlayAnimation(Anim.Idle))
@@ -310,7 +308,7 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
             .Composite(new Sequence())
                 .Leaf(new PlayAnimation(Anim.Idle))
                 .Leaf(new LookAt<EntityWrapper>(TargetEntity))
-                .Composite(new ParallelSequence(forceCompleteOnSuccess: false))
+                .Composite(new ParallelSequence(requireAll: false))
                     .Leaf(new Wait(_attackChargeDuration))
                     .Composite(new Sequence())
                         .Leaf(new GetDirection<EntityWrapper, EntityWrapper>("targetEntityDirection", Entity, TargetEntity))
@@ -368,13 +366,13 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
         // t22 sends it to idle until the cooldown ends.
         t21.Condition = ConditionHelper.Sequence(
             new BoolCondition(AttackOnCooldown, true),
-            new Nodes.BehaviorTreeSucceeded(),
+            new BehaviorTreeSucceeded(),
             new IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _attackRange, true, true).InvertLeaf()
         );
         
         t22.Condition = ConditionHelper.Sequence(
             new BoolCondition(AttackOnCooldown, true),
-            new Nodes.BehaviorTreeSucceeded(),
+            new BehaviorTreeSucceeded(),
             new IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _attackRange, true, true)
         );
         

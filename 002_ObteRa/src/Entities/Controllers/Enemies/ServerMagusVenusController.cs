@@ -3,17 +3,14 @@ using ObteRa.Entities.CommonTasks;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using DorleZa.Shared.Helpers;
 using Shared.Entity.Components;
 using ObteRa.Entities;
-using ObteRa.Entities.CommonTasks.Spell.Node;
 using Shared.Combat;
 using Microsoft.Xna.Framework.Audio;
 using Steamworks;
-using ObteRa.Entities.CommonTasks.Spell.Messages;
-using Shared.Misc;
-using static ServerBehaviorMachineController;
-using ObteRa.Predefines;
+using static ObteRa.Entities.Controllers.ServerBehaviorMachineController;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 

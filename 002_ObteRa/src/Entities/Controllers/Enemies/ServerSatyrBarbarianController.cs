@@ -1,16 +1,10 @@
+using BehaviorMachine;
 using System;
 using Microsoft.Xna.Framework;
-using DorleZa.Shared.Maths;
 using DorleZa.Shared.Models;
-using ObteRa.Entities.BehaviorMachine.Model;
 using DorleZa.Shared.Attributes;
-using ObteRa.Entities.BehaviorMachine.Modules;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.LeafNodes;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Schmovement;
 using ObteRa.Entities.ControllerSets.SatyrBoss;
-using ObteRa.Entities.Serverside;
 using Shared.Entity;
-using ComparisonOperators = ObteRa.Entities.BehaviorMachine.Modules.Nodes.LeafNodes.ComparisonOperators;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 
@@ -37,7 +31,7 @@ namespace ObteRa.Entities.Controllers.Enemies;
 [ControllerParameter("is_patroller", false)]
 [ControllerParameter("patrol_route", "0-1-2")]
 [ControllerParameter("patrol_route_start_index", 0)]
-[ControllerParameter("patrol_mode", ObteRa.Entities.BehaviorMachine.Modules.Nodes.Schmovement.PatrolMode.PingPong)]
+[ControllerParameter("patrol_mode", PatrolMode.PingPong)]
 [ControllerParameter("pause_duration_after_losing_aggro", 0.7f)]
 public class ServerSatyrBarbarianController : ServerBehaviorMachineController
 {

@@ -1,6 +1,4 @@
-using ObteRa.Entities.BehaviorMachine.Modules;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.LeafNodes;
-using ObteRa.Entities.Serverside;
+using BehaviorMachine;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 
@@ -14,9 +12,9 @@ public class ServerSatyrBarbarianSpectatorController : ServerBehaviorMachineCont
         public const int Idle = 0;
     }
 
-    public override DorleZa.Shared.Models.BehaviorMachine.StateMachine CreateStateMachine()
+    public override StateMachine CreateStateMachine()
     {
-        var machine = new DorleZa.Shared.Models.BehaviorMachine.SMBuilder()
+        var machine = new SMBuilder()
             .Branch("base", out var baseState)
                 .Leaf("idle", out var idleState)
             .End()

@@ -1,11 +1,9 @@
+using BehaviorMachine;
 using DorleZa.Shared.Attributes;
-using ObteRa.Entities.BehaviorMachine.Controllers;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Schmovement;
 using ObteRa.Entities.ControllerSets;
 using ObteRa.Entities.ControllerSets.SatyrBoss;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
-using static BehaviorMachine.BehaviorTreeNodes;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 
@@ -124,7 +122,7 @@ public class ServerSatyrBruteController : ServerBehaviorMachineController
     
     public override BehaviorMachine.StateMachine CreateStateMachine()
     {
-        var stateMachine = new BehaviorTreeNodes.SMBuilder()
+        var stateMachine = new SMBuilder()
             .Branch("base", out var baseState, 0, 1)
                 .Branch("passive", out var passiveState, 1, 2)
                     .Branch("wander", out var wanderState, 0, 1)
@@ -162,7 +160,7 @@ public class ServerSatyrBruteController : ServerBehaviorMachineController
 
         // state:base = { UpdateBehaviorTree }
         baseState.UpdateBehaviorTree = BTBuilderPool.Get()
-            .Composite(new ParallelSequence(freezeOnChildFinish: false))
+            .Composite(new ParallelSequence(requireAll: false))
                 .Leaf(new TryGetThreateningEntity(TargetEntity))
                 .Leaf(new CooldownTimer(BehaviorMachine.Blackboard, _attackCooldown, AttackCooldownTimer, 
                     AttackOnCooldown))
@@ -300,7 +298,7 @@ public class ServerSatyrBruteController : ServerBehaviorMachineController
             .Composite(new Sequence())
                 .Leaf(new PlayAnimation(Anim.Idle))
                 .Leaf(new LookAt<EntityWrapper>(TargetEntity))
-                .Composite(new ParallelSequence(freezeOnChildFinish: false))
+                .Composite(new ParallelSequence(requireAll: false))
                     .Leaf(new Wait(_attackChargeDuration))
                     .Composite(new Sequence())
                         .Leaf(new GetDirection<EntityWrapper, EntityWrapper>("targetEntityDirection", Entity, TargetEntity))

@@ -1,6 +1,5 @@
+using BehaviorMachine;
 using DorleZa.Shared.Attributes;
-using ObteRa.Entities.BehaviorMachine.Controllers;
-using static BehaviorMachine.BehaviorTreeNodes;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 

@@ -2,6 +2,7 @@ using ObteRa;
 using ObteRa.Entities;
 
 using Microsoft.Xna.Framework;
+using BM = BehaviorMachine;
 
 namespace ObteRa.Entities.Controllers.Enemies;
 

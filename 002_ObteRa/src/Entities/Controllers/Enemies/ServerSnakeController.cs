@@ -1,14 +1,9 @@
 using DorleZa.Shared.Attributes;
-using ObteRa.Databases;
-using ObteRa.Entities.Components.Human;
-using ObteRa.Entities.SpellActions;
-using ObteRa.Status;
-using ObteRa.Utils;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
-using Shared.Util;
 using static BehaviorMachine.BTFactory;
 using static BehaviorMachine.ConditionHelper;
+using BehaviorMachine;
 using BM = BehaviorMachine;
 
 namespace ObteRa.Entities.Controllers.Enemies;

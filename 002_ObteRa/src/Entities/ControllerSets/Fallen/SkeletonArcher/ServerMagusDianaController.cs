@@ -1,15 +1,15 @@
+using BehaviorMachine;
 using Microsoft.Xna.Framework;
 
 using DorleZa.Shared.Attributes;
 
-using BM = ObteRa.Entities.BehaviorMachine;
+using BM = BehaviorMachine;
 using ObteRa.Entities.Controllers;
 using Shared;
 using Shared.Entity.Components;
 using Shared.Combat;
 using DorleZa.Shared.Helpers;
 using Shared.Entity;
-using ObteRa.Entities.BehaviorMachine.Contexts;
 
 namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher;
 

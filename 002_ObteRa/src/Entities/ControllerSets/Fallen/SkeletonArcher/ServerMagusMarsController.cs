@@ -2,13 +2,13 @@ using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities.CommonTasks;
 using ObteRa.Entities.Controllers;
-using ObteRa.Servers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Helpers;
 using System.Text;
+using BM = BehaviorMachine;
 
 namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 {
@@ -218,7 +218,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
             // The root tree runs in parallel in every state. It refreshes the threatening target
             // and ticks both cooldown timers, so cooldowns keep running while wandering, fleeing
             // or stunned.
-            root.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            root.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.ParallelSequence())
 
@@ -245,7 +245,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
             // The stun waits a moment, cancels any cast or channel in progress, plays the hit
             // animation, then waits until the body has fallen and landed. Only then does it finish
             // and allow the return to "mobile".
-            stunned.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            stunned.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
 
@@ -294,7 +294,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Aggro
 
-            aggroed.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            aggroed.EnterBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
 
@@ -311,14 +311,14 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Wander
 
-            wanderIdle.UpdateBehaviorTree = BehaviorMachine.BTFactory.IdleWithRange(
+            wanderIdle.UpdateBehaviorTree = BM.BTFactory.IdleWithRange(
                 Anim.Idle,
                 _wanderIdleDuration.MinIdleDuration,
                 _wanderIdleDuration.MaxIdleDuration);
 
             // Wandering moves at walk speed and uses the spawn position as the home for the
             // settings.
-            wanderWalk.UpdateBehaviorTree = BehaviorMachine.BTFactory.Wander(new BehaviorMachine.WanderBTSettings
+            wanderWalk.UpdateBehaviorTree = BM.BTFactory.Wander(new BehaviorMachine.WanderBTSettings
             {
                 MoveAnim = Anim.Walk,
                 ShouldWanderHome = _shouldWanderHome,
@@ -331,34 +331,34 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // On entering wander, this goes straight to "player_nearby" when the entity is inside
             // a player's fog-of-war view.
-            wander.AddStartChildTransition(playerNearby).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.CustomBool(() =>
+            wander.AddStartChildTransition(playerNearby).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.CustomBool(() =>
             {
-                return !BehaviorMachine.EnemyUtil.IsOutsideFoW(Entity);
+                return !BM.EnemyUtil.IsOutsideFoW(Entity);
             }));
 
             // The 30/60 s (0.5 s) wait in these two transitions debounces flipping between the fog
             // states when near the edge.
-            playerNearby.AddTransition(noPlayerNearby).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            playerNearby.AddTransition(noPlayerNearby).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.Wait(30f / 60f),
                 new BehaviorMachine.CustomBool(() =>
                 {
-                    return BehaviorMachine.EnemyUtil.IsOutsideFoW(Entity);
+                    return BM.EnemyUtil.IsOutsideFoW(Entity);
                 }));
 
-            noPlayerNearby.AddTransition(playerNearby).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            noPlayerNearby.AddTransition(playerNearby).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.Wait(30f / 60f),
                 new BehaviorMachine.CustomBool(() =>
                 {
-                    return !BehaviorMachine.EnemyUtil.IsOutsideFoW(Entity);
+                    return !BM.EnemyUtil.IsOutsideFoW(Entity);
                 }));
 
             // Idle and walk alternate, each switching when its own tree succeeds.
-            wanderIdle.AddTransition(wanderWalk).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
+            wanderIdle.AddTransition(wanderWalk).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
 
-            wanderWalk.AddTransition(wanderIdle).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
+            wanderWalk.AddTransition(wanderIdle).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
 
             // Walking home runs at run speed and uses the same radius that triggers it.
-            replenish.UpdateBehaviorTree = BehaviorMachine.BTFactory.WanderWalkHome(new BehaviorMachine.WanderWalkHomeBTSettings
+            replenish.UpdateBehaviorTree = BM.BTFactory.WanderWalkHome(new BehaviorMachine.WanderWalkHomeBTSettings
             {
                 HomePosition = SpawnPosition,
                 MoveAnim = Anim.Run,
@@ -368,19 +368,19 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // This starts walking home only when the option is on and the entity is beyond
             // wander_home_radius of spawn, including height.
-            passive.AddStartChildTransition(replenish).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            passive.AddStartChildTransition(replenish).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.CustomBool(() =>
                 {
                     return _shouldWanderHome;
                 }),
-                BehaviorMachine.BTHelper.InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, Vector2>(Entity, SpawnPosition, _wanderHomeRadius, includeZ: true)));
+                BM.BTHelper.InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, Vector2>(Entity, SpawnPosition, _wanderHomeRadius, includeZ: true)));
 
             // After reaching home, wandering resumes with an idle pause.
-            replenish.AddTransition(wanderIdle).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
+            replenish.AddTransition(wanderIdle).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
 
             // Chase
 
-            chase.UpdateBehaviorTree = BehaviorMachine.BTFactory.Chase(new BehaviorMachine.ChaseBTSettings
+            chase.UpdateBehaviorTree = BM.BTFactory.Chase(new BehaviorMachine.ChaseBTSettings
             {
                 TargetEntity = TargetEntity,
                 MoveAnim = Anim.Run,
@@ -389,7 +389,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Normal Attack
 
-            normalAttack.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            normalAttack.EnterBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Leaf(new BehaviorMachine.CustomVoid(() =>
                 {
@@ -403,7 +403,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // The target position is refreshed in parallel with the whole attack. The aim follows
             // the target until the cast, then stays frozen on the last valid position.
-            normalAttack.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            normalAttack.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.ParallelSequence())
 
@@ -417,7 +417,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                         return;
                     }
 
-                    if (!BehaviorMachine.EnemyUtil.IsEntityOk(Entity.System, targetEntity.Id, out var _))
+                    if (!BM.EnemyUtil.IsEntityOk(Entity.System, targetEntity.Id, out var _))
                     {
                         return;
                     }
@@ -484,7 +484,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Special Attack
 
-            specialAttack.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            specialAttack.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
 
@@ -530,14 +530,14 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Idle
 
-            idle.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            idle.EnterBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Leaf(new BehaviorMachine.PlayAnimation(Anim.Idle))
 
                 .Build();
 
             // While idling, the entity keeps turning to face the target.
-            idle.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            idle.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Leaf(new BehaviorMachine.LookAt<EntityWrapper>(TargetEntity))
 
@@ -545,11 +545,11 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Fleeing
 
-            fleeing.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
+            fleeing.UpdateBehaviorTree = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.ParallelSequence())
 
-                .SubTree(BehaviorMachine.BTFactory.Flee(new BehaviorMachine.FleeBTSettings
+                .SubTree(BM.BTFactory.Flee(new BehaviorMachine.FleeBTSettings
                 {
                     Entity = Entity,
                     PathFindArgs = new PathFindTaskArgs(),
@@ -569,10 +569,10 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // A stun only happens when a qualifying knockback landed this frame and the entity
             // faces against the knockback direction, meaning it was hit from the front.
-            var knockbackCondition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.CustomBool(() =>
+            var knockbackCondition = BM.ConditionHelper.Leaf(new BehaviorMachine.CustomBool(() =>
             {
                 return _wasKnockbackedThisFrame
-                && BehaviorMachine.EnemyUtil.IsFacingDirection(Entity, -_knockBackDirection.ToVector2(), _isFacingKnockBackDirectionAngleThresholdDeg);
+                && BM.EnemyUtil.IsFacingDirection(Entity, -_knockBackDirection.ToVector2(), _isFacingKnockBackDirectionAngleThresholdDeg);
             }));
 
             // This is stored by ref so the same transition can be whitelisted on the
@@ -583,19 +583,19 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
             stunned.AddTransition(stunned).Condition = knockbackCondition;
 
             // This returns to "mobile" only after the stun tree has fully finished.
-            stunned.AddTransition(alive).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
+            stunned.AddTransition(alive).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.BehaviorTreeSucceeded());
 
             // Transition Passive BT
 
-            passive.AddTransition(aggroed).Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.HasThreateningEntity(BehaviorMachine.Node.Status.Failure));
+            passive.AddTransition(aggroed).Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.HasThreateningEntity(BM.Node.Status.Failure));
 
             // This drops aggro as soon as the target blackboard entry is null. It then stops,
             // plays idle, and pauses for pause_duration_after_losing_aggro.
             ref var aggroedToPassive = ref aggroed.AddTransition(passive);
 
-            aggroedToPassive.Condition = BehaviorMachine.ConditionHelper.Leaf(new BehaviorMachine.IsNull<EntityWrapper>(TargetEntity));
+            aggroedToPassive.Condition = BM.ConditionHelper.Leaf(new BehaviorMachine.IsNull<EntityWrapper>(TargetEntity));
 
-            aggroedToPassive.OnTransitionBT = BehaviorMachine.BTBuilderPool.Get()
+            aggroedToPassive.OnTransitionBT = BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
 
@@ -611,7 +611,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // Transition Aggroed BT
 
-            chase.AddTransition(specialAttack).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            chase.AddTransition(specialAttack).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, false),
 
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -625,7 +625,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // The normal attack uses the same range and line-of-sight checks as the special one.
             // It also requires its own cooldown to be ready.
-            chase.AddTransition(normalAttack).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            chase.AddTransition(normalAttack).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, false),
 
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -640,7 +640,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // When the normal attack is on cooldown but the target is close (idle_range) and
             // visible, the entity stands and faces the target instead of running in.
-            chase.AddTransition(idle).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            chase.AddTransition(idle).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, true),
 
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -655,7 +655,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // This leaves the special attack for chase only after the cast tree finished and the
             // cooldown restarted, and only if the target is out of range or out of sight.
-            specialAttack.AddTransition(chase).Condition = BehaviorMachine.ConditionHelper.Tree(BehaviorMachine.BTBuilderPool.Get()
+            specialAttack.AddTransition(chase).Condition = BM.ConditionHelper.Tree(BM.BTBuilderPool.Get()
                 .Composite(new BehaviorMachine.Sequence())
 
                 .Leaf(new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, true))
@@ -682,7 +682,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
             // After a finished cast with the target within flee_range, this may flee at random.
             // With the defaults, the initial chance is 0.25, the step is 0.15 and the cap is 3
             // attacks.
-            specialAttack.AddTransition(fleeing).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            specialAttack.AddTransition(fleeing).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BehaviorTreeSucceeded(),
 
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -692,7 +692,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                     includeZ: true
                     ),
 
-                BehaviorMachine.BTFactory.ExitOnChanceCondition(BehaviorMachine.Blackboard,
+                BM.BTFactory.ExitOnChanceCondition(BehaviorMachine.Blackboard,
                 specialAttack.UpdateBehaviorTree,
                 _initialFleeChance,
                 _fleeChanceProgression,
@@ -701,7 +701,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // When the target is still in range after the cast, the entity waits in idle until a
             // cooldown allows another attack.
-            specialAttack.AddTransition(idle).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            specialAttack.AddTransition(idle).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, true),
 
                 new BehaviorMachine.BehaviorTreeSucceeded(),
@@ -715,7 +715,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // This mirrors the special attack's return to chase, using the normal attack's
             // cooldown and range.
-            normalAttack.AddTransition(chase).Condition = BehaviorMachine.ConditionHelper.Tree(BehaviorMachine.BTBuilderPool.Get()
+            normalAttack.AddTransition(chase).Condition = BM.ConditionHelper.Tree(BM.BTBuilderPool.Get()
                 .Composite(new BehaviorMachine.Sequence())
 
                 .Leaf(new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, true))
@@ -741,7 +741,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // This is the same random flee as after the special attack, with its own tree passed
             // in so it tracks completions of this attack.
-            normalAttack.AddTransition(fleeing).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            normalAttack.AddTransition(fleeing).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BehaviorTreeSucceeded(),
 
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -751,13 +751,13 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                     includeZ: true
                     ),
 
-                BehaviorMachine.BTFactory.ExitOnChanceCondition(BehaviorMachine.Blackboard,
+                BM.BTFactory.ExitOnChanceCondition(BehaviorMachine.Blackboard,
                 normalAttack.UpdateBehaviorTree,
                 _initialFleeChance,
                 _fleeChanceProgression,
                 _maxAttacksInARow));
 
-            normalAttack.AddTransition(idle).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            normalAttack.AddTransition(idle).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, true),
 
                 new BehaviorMachine.BehaviorTreeSucceeded(),
@@ -772,7 +772,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
             // Fleeing ends in an attack only after at least min_flee_duration. It then needs
             // either distance beyond stop_fleeing_range or max_flee_duration reached. With the
             // defaults, that is 1 s at the earliest and 2.5 s at the latest.
-            fleeing.AddTransition(specialAttack).Condition = BehaviorMachine.ConditionHelper.Tree(BehaviorMachine.BTBuilderPool.Get()
+            fleeing.AddTransition(specialAttack).Condition = BM.ConditionHelper.Tree(BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
                 .Leaf(new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, false))
@@ -794,7 +794,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
                 .Build());
 
-            fleeing.AddTransition(normalAttack).Condition = BehaviorMachine.ConditionHelper.Tree(BehaviorMachine.BTBuilderPool.Get()
+            fleeing.AddTransition(normalAttack).Condition = BM.ConditionHelper.Tree(BM.BTBuilderPool.Get()
 
                 .Composite(new BehaviorMachine.Sequence())
                 .Leaf(new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, false))
@@ -818,18 +818,18 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
             // This only checks range. A target beyond the normal attack range sends the entity
             // back to chasing.
-            idle.AddTransition(chase).Condition = BehaviorMachine.ConditionHelper.Sequence(
-                BehaviorMachine.BTHelper.InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _normalAttackRange, includeZ: true))
+            idle.AddTransition(chase).Condition = BM.ConditionHelper.Sequence(
+                BM.BTHelper.InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _normalAttackRange, includeZ: true))
                 );
 
             // Unlike the transitions from chase, attacks started from idle do not check line of
             // sight.
-            idle.AddTransition(specialAttack).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            idle.AddTransition(specialAttack).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, false),
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _specialAttackRange, includeZ: true)
                 );
 
-            idle.AddTransition(normalAttack).Condition = BehaviorMachine.ConditionHelper.Sequence(
+            idle.AddTransition(normalAttack).Condition = BM.ConditionHelper.Sequence(
                 new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, false),
                 new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _normalAttackRange, includeZ: true)
                 );
