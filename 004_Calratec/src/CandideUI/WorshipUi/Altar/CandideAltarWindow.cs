@@ -1,0 +1,88 @@
+using System;
+using Calratec.CalratecUI.WorshipUi.Altar2;
+using Calratec.CandideUI.Components.Dialogue;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.ProximityWindows;
+using Calratec.CandideUI.Windows;
+using Calratec.GameModels.Models;
+using DorleZa.Shared;
+using DorleZa.Shared.Graphics;
+
+namespace Calratec.CandideUI.WorshipUi.Altar;
+
+/// <summary>
+/// The altar of a town: the god bar on top, the altar menu on the left, the view the menu picked
+/// beside it, and the god's dialogue below. The window takes the background of the view it shows
+/// (IAltarContext.GetBackground); all backgrounds have the same size. It closes when the player
+/// walks away from the altar.
+/// </summary>
+public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
+{
+    public static readonly SpriteSheet AltarOfferingSheet = Content.SpriteSheet("media/interface/altar/altar_offering_background");
+
+    public static readonly SpriteSheet AltarLevellingSheet = Content.SpriteSheet("media/interface/altar/altar_levelling_background");
+
+    public readonly AltarTopBar AltarTopBar = new() { HorizontalAlignment = HorizontalAlignment.Stretch };
+
+    public readonly CandideAltarDialogueComponent Dialogue = new() { HorizontalAlignment = HorizontalAlignment.Stretch };
+
+    public readonly AltarMainMenu MainMenu;
+
+    private readonly CandidePanel _content = new()
+    {
+        GridColumn = 1,
+        HorizontalAlignment = HorizontalAlignment.Stretch,
+        VerticalAlignment = VerticalAlignment.Stretch,
+    };
+
+    public CandideAltarWindow(Guid buildingId, ClientTownModel town)
+        : base(new CustomBackgroundArgs { SpriteSheet = AltarOfferingSheet })
+    {
+        MainMenu = new AltarMainMenu(buildingId, town);
+        MainMenu.ContextChanged += (_, view) => ShowContext(view);
+
+        var middle = new CandideGrid
+        {
+            GridRow = 1,
+            ColumnsProportions = { Proportion.Auto, Proportion.Fill },
+            HorizontalAlignment = HorizontalAlignment.Stretch,
+            VerticalAlignment = VerticalAlignment.Stretch,
+        };
+        middle.AddChild(MainMenu);
+        middle.AddChild(_content);
+
+        var layout = new CandideGrid
+        {
+            RowsProportions = { Proportion.Auto, Proportion.Fill, Proportion.Auto },
+            DefaultColumnProportion = Proportion.Fill,
+            HorizontalAlignment = HorizontalAlignment.Stretch,
+            VerticalAlignment = VerticalAlignment.Stretch,
+        };
+        Dialogue.GridRow = 2;
+        layout.AddChild(AltarTopBar);
+        layout.AddChild(middle);
+        layout.AddChild(Dialogue);
+        SetChild(layout);
+
+        ShowContext(MainMenu.Offerings);
+    }
+
+    /// <summary>
+    /// Shows the view the altar menu picked, on that view's background.
+    /// </summary>
+    private void ShowContext(CandideUiElement view)
+    {
+        _content.ClearChildren();
+        _content.AddChild(view);
+        if (view is IAltarContext context)
+            SpriteSheet = context.GetBackground;
+    }
+
+    /// <summary>
+    /// Plays a god's reaction from a dialogue file: its node, in the given dialogue context.
+    /// </summary>
+    public void PlayDialogueReaction(Guid? dialogueContextId, string dialogueSubPath, string nodeName)
+    {
+        Dialogue.StartDialog(dialogueContextId, dialogueSubPath, nodeName);
+    }
+}
