@@ -11,6 +11,7 @@ using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using Shared.Models;
 using Shared.Models.Gods;
+using Shared.Models.Items;
 using Shared.Models.Quests;
 using Shared.Models.Weather;
 
@@ -39,6 +40,9 @@ public static class ServerGameState
     public static Dictionary<Guid, CitizenModel> Citizens = new(); // Id to citizen of a town
     public static Dictionary<Guid, WildCitizenInstanceModel> WildCitizens = new(); // Id to citizen met in the wild
     public static Dictionary<Guid, DecorationInstanceModel> Decorations = new(); // Id to decoration built
+    public static Dictionary<Guid, SharedInventoryModel> Inventories = new(); // Id to inventory
+    public static Dictionary<Guid, ItemInstanceModel> ItemInstances = new(); // Id to item
+    public static Dictionary<Point, CropServerModel> Crops = new(); // Tile to crop growing there
     public static Dictionary<Guid, DungeonLocationModel> DungeonLocations = new(); // Id to dungeon location
     public static Dictionary<Guid, BossLocationModel> BossLocations = new(); // Id to boss location
     public static Dictionary<Guid, FoodSourceModel> FoodSources = new(); // Id to food source
@@ -74,6 +78,16 @@ public static class ServerGameState
     public static bool TryGetDecoration(Guid id, [NotNullWhen(true)] out DecorationInstanceModel? decoration, [CallerMemberName] string caller = "")
     {
         return TryGet(Decorations, id, out decoration, "Decoration", caller);
+    }
+
+    public static bool TryGetInventory(Guid id, [NotNullWhen(true)] out SharedInventoryModel? inventory, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Inventories, id, out inventory, "Inventory", caller);
+    }
+
+    public static bool TryGetItemInstance(Guid id, [NotNullWhen(true)] out ItemInstanceModel? itemInstance, [CallerMemberName] string caller = "")
+    {
+        return TryGet(ItemInstances, id, out itemInstance, "Item instance", caller);
     }
 
     private static bool TryGet<TKey, TValue>(Dictionary<TKey, TValue> map, TKey id, [NotNullWhen(true)] out TValue? value, string what, string caller)

@@ -1,3 +1,4 @@
+using ObteRa.Saving;
 using ObteRa.Entities;
 using System.Diagnostics;
 using System.IO.Compression;
@@ -205,6 +206,7 @@ public class BaseServer
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
         ServerEntitySystemManager.Update(GameTime);
+        GameSaveManager.Update(elapsed);
     }
 
     #region Network statistics

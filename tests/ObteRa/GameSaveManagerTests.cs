@@ -1,0 +1,46 @@
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.Entities;
+using ObteRa.Models.Worlds;
+using ObteRa.Saving;
+using Shared.Entity;
+
+namespace Tests.ObteRa;
+
+public class GameSaveManagerTests
+{
+    [Fact]
+    public void ANewWorldSavedToItsFolderLoadsBackIntoTheGameState()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "obtera-save-" + Guid.NewGuid());
+        var worldId = Guid.NewGuid();
+        var entityId = Guid.NewGuid();
+        ServerGameState.Worlds = new() { [worldId] = new WorldModel { Id = worldId, Name = "Outside", Type = WorldModel.WorldType.Outside } };
+        ServerGameState.Entities = new() { [entityId] = new ServerEntityModel { Id = entityId, WorldId = worldId, EntityType = EntityType.Player, Position = new Vector3(1, 2, 3) } };
+        ServerGameState.Difficulties = new float[,] { { 1, 2 }, { 3, 4 } };
+        var description = new GameDescription { Name = "Saved", GameId = Guid.NewGuid(), Size = GameDescription.WorldSize.Tiny };
+
+        try
+        {
+            GameSaveManager.SaveNewGameToDirectory(folder, description, GameSaveManager.SaveGameState(false), () => Assert.Fail("not saved"));
+            ServerGameState.Worlds = new();
+            ServerGameState.Entities = new();
+            ServerGameState.Difficulties = new float[1, 1];
+
+            GameDescription? loaded = GameSaveManager.LoadGameDescriptionFromDirectory(folder);
+            Assert.NotNull(loaded);
+            Assert.Equal("Saved", loaded.Name);
+            Assert.False(loaded.LoadedFromBackup);
+            Assert.True(GameSaveManager.LoadGameFromFile(loaded, Path.Combine(folder, GameSaveManager.GameStateFileName)));
+
+            Assert.Equal("Outside", ServerGameState.Worlds[worldId].Name);
+            Assert.Equal(new Vector3(1, 2, 3), ServerGameState.Entities[entityId].Position);
+            Assert.Equal(4, ServerGameState.Difficulties[1, 1]);
+            Assert.False(GameSaveManager.LoadGameFromFile(loaded, Path.Combine(folder, "missing")));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+}
