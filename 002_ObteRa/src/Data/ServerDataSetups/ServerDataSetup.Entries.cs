@@ -42,11 +42,11 @@ public partial class ServerDataSetup
     }
 
     /// <summary>
-    /// Another drop table, rolled as a part of this one.
+    /// Another drop table, rolled as a part of this one; the entry itself drops no item ("(empty)").
     /// </summary>
     private static DropTableItemSpawnModel Droptable(string dropTableId, float chance = 100, int minAmount = 1, int maxAmount = 1)
     {
-        return new DropTableItemSpawnModel { DropTableId = dropTableId, SpawnChance = chance, MinAmount = minAmount, MaxAmount = maxAmount };
+        return new DropTableItemSpawnModel { ItemId = "(empty)", DropTableId = dropTableId, SpawnChance = chance, MinAmount = minAmount, MaxAmount = maxAmount };
     }
 
     private static DropTableItemSpawnModel DroptableSlotted(string dropTableId, int slot = 1, float chance = 100, int minAmount = 1, int maxAmount = 1)

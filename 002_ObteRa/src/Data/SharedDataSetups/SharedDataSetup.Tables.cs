@@ -1,4 +1,5 @@
 using ObteRa.Data.DataModels;
+using ObteRa.Database;
 using ObteRa.Models;
 using ObteRa.Models.SpawnSystem;
 
@@ -11,6 +12,17 @@ public partial class SharedDataSetup
 {
     public readonly List<CropData> Crops = new();
     public readonly List<SpawnTable> SpawnTables = new();
+
+    /// <summary>
+    /// Fills the databases that the client and the server both read: the crops and the places of
+    /// interest.
+    /// </summary>
+    public void SharedSetup()
+    {
+        SetupCrops();
+        CropDataBase.AddCrops(Crops);
+        PoiDataBase.AddPoiData(SetupPoiData());
+    }
 
     private static DropTables CreateDropTables(string minor, string major, string supplies, string poi)
     {

@@ -1,7 +1,5 @@
 using ObteRa.MessageModels;
-using ObteRa.Server.Net;
 using ObteRa.ServerManagers;
-using Shared.Math;
 using System.Text;
 
 namespace ObteRa.Models.Rewards
