@@ -2,10 +2,8 @@ using ObteRa.Database;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.Models.Citizen;
-using ObteRa.ServerEntityComponents;
 using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
-using Shared.Math;
 using Shared.Models.Citizens;
 using Shared.Models.Items;
 

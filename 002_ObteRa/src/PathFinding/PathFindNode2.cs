@@ -1,5 +1,3 @@
-using ObteRa.Constants;
-using Shared.Utils;
 
 namespace ObteRa.PathFinding
 {

@@ -5,9 +5,6 @@ using ObteRa.SimulationModels;
 using ObteRa.Toolkit;
 using Shared.Data.Decorations;
 using Shared.Models.Construction;
-using Shared.Models.Construction.ConstructionPosition;
-using Shared.NetworksModels;
-using Shared.NetworksServerModels;
 using Microsoft.Xna.Framework;
 
 namespace ObteRa.ServerControllers;

@@ -1,6 +1,4 @@
 using ObteRa.ServerManagers;
-using ObteRa.SimulationModels.Io;
-using Shared.Models.Furniture;
 
 namespace ObteRa.ServerControllers;
 

@@ -11,7 +11,6 @@ using Shared.Helpers;
 using Shared.Inventory.DeltaModels;
 using Shared.Messages;
 using Shared.Models.Items;
-using Shared.Networking;
 using Shared.Text;
 using System;
 using System.Collections.Generic;

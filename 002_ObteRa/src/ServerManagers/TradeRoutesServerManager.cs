@@ -12,7 +12,6 @@ using ObteRa.Toolkit;
 using ObteRa.Server.Network;
 using Microsoft.Xna.Framework;
 using Shared.Messages;
-using Shared.Messages.LogisticsNetwork;
 using Shared.Models.Items;
 using Shared.Models.TradeRoutes;
 

@@ -12,7 +12,6 @@ using ObteRa.SyncStrategies;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models.Vehicles;
-using Shared.Procedures;
 
 namespace ObteRa.ServerManagers;
 

@@ -1,5 +1,4 @@
 using ObteRa.Entities;
-using ObteRa.ServerControllers.Spells;
 using Shared.Combat.Spells.Casting;
 
 namespace ObteRa.Models.Spells;

@@ -45,8 +45,17 @@ public class WorldModel
     public bool Temporary;
     public Dictionary<Guid, ServerEntityModel> Entities = new();
     /// <summary>
+    /// The world's own flags (a lever's, a pressure plate's, a boss fight's phase) by name; a flag
+    /// never set is 0.
+    /// </summary>
+    public Dictionary<string, int> Flags = new();
+    /// <summary>
     /// The map the world is made from, as the server loaded it; not saved.
     /// </summary>
     [DorleZa.Shared.Serialization.Attributes.Unmanaged]
     public ServerWorldData? WorldData;
+
+    public int Get(string flagName) => Flags.GetValueOrDefault(flagName);
+
+    public void Set(string flagName, int value) => Flags[flagName] = value;
 }

@@ -4,7 +4,6 @@ using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
-using Shared.Models.Graphics;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using DorleZa.Shared.Graphics;

@@ -1,5 +1,3 @@
-using DorleZa.Shared.Controllers.Collider;
-using DorleZa.Shared.Entity;
 using DorleZa.Shared.Helpers;
 using ObteRa.SyncStrategies;
 using Microsoft.Xna.Framework;

@@ -1,5 +1,3 @@
-using DorleZa.Shared.Controllers.Collider;
-using DorleZa.Shared.Entity;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;

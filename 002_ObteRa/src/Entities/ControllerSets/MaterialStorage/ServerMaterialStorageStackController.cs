@@ -1,7 +1,6 @@
 using System;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
-using ObteRa.ExtensionHelpers;
 using ObteRa.Helpers;
 using ObteRa.Models;
 using ObteRa.ServerManagers;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities.Controllers;
-using ObteRa.Entities.ControllerSets.GreenKoriSwarm.Messages;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;

@@ -4,7 +4,6 @@ using ObteRa.Models.Worlds;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Structs;
 
 namespace ObteRa.Entities.ControllerSets.PuzzleMechanics;
 

@@ -1,11 +1,9 @@
-using ObteRa.WorldDimensions;
 using ObteRa.SyncStrategies;
 using Microsoft.Xna.Framework;
 using ObteRa.Helpers;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
-using Shared.Entity.Controller;
 using DorleZa.Shared.Attributes;
 using Shared.Combat;
 using Shared.Entity.Components;

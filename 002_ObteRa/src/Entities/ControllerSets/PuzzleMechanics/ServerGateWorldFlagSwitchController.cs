@@ -1,5 +1,4 @@
 using ObteRa.Helpers;
-using Shared.Entity.Controller;
 using ObteRa.ServerServices;
 using DorleZa.Shared.Attributes;
 using Microsoft.Xna.Framework;

@@ -1,4 +1,3 @@
-using ObteRa.WorldDimensions;
 using ObteRa.SyncStrategies;
 using Microsoft.Xna.Framework;
 using ObteRa.Helpers;

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Attributes;
-using ObteRa.WorldDimensions;
 using ObteRa.Entities.Controllers;
 using ObteRa.Helpers;
 using ObteRa.Models.Worlds;

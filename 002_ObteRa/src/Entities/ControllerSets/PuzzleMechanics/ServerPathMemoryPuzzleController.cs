@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using ObteRa.WorldDimensions;
 using ObteRa.SyncStrategies;
 using DorleZa.Shared.Attributes;
 using ObteRa.Entities;

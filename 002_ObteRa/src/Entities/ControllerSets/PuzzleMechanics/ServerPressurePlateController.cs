@@ -3,7 +3,6 @@ using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Models.Worlds;
 using Microsoft.Xna.Framework;
-using Shared.Debug;
 using Shared.Entity;
 using Shared.Entity.Base;
 

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Helpers;
-using ObteRa.Extensions;
 using Shared.Models;
 
 namespace ObteRa.World.Generation.BiomeGenerators

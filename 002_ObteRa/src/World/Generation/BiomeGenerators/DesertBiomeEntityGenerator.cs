@@ -1,5 +1,4 @@
 using DorleZa.Shared.Helpers;
-using ObteRa.Extensions;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Models;

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Helpers;
-using ObteRa.Extensions;
 using ObteRa.Models;
 using Microsoft.Xna.Framework;
 using Shared.Models;

@@ -1,4 +1,3 @@
-using ObteRa.Shared.Models;
 using System.Collections.Generic;
 
 namespace ObteRa.World.Generation.BiomeGenerators
