@@ -13,6 +13,7 @@ using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
+using EnemyUtil = BehaviorMachine.EnemyUtil;
 
 public class SkeletonWarriorController : AbstractController
 {

@@ -13,6 +13,7 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using DeathPartsArgs = Calratec.Combat.DeathHelper.DeathPartsArgs;
+using EnemyUtil = BehaviorMachine.EnemyUtil;
 
 namespace BM;
 

@@ -7,6 +7,7 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
+using DorleZa.Shared.Graphics;
 
 namespace Calratec.Entities.Animations
 {

@@ -1,4 +1,5 @@
 
+using Shared.Entity;
 namespace Calratec.Entities.Animations;
 
 public interface IAnimationState

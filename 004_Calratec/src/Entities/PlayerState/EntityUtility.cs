@@ -1,6 +1,7 @@
 using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Shared.Entity.Components;
+using Shared.Entity;
 
 namespace Calratec.Entities.PlayerState;
 

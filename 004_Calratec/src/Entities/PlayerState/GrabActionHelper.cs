@@ -2,6 +2,7 @@ using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Components;
+using Shared.Entity;
 
 namespace Calratec.Entities.PlayerState;
 

@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Shared;
 using Shared.Collision;
 using Shared.Models.Interaction;
+using Shared.Entity;
 
 namespace Calratec.Entities.PlayerState;
 

@@ -14,6 +14,7 @@ using ObteRa.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
+using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.AutoBallistaController;
 

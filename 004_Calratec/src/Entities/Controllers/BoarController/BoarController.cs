@@ -16,6 +16,8 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.SpacSystem;
+using EnemyUtil = BehaviorMachine.EnemyUtil;
 
 namespace Calratec.Entities.Controllers.BoarController;
 
@@ -23,7 +25,7 @@ public class BoarController : AbstractController
 {
     private EntitySpacAnimationStateMachine _bodyAnimationStateMachine = null!;
     private EntitySpacAnimationStateMachine _headAnimationStateMachine = null!;
-    private FootstepHandler _footstepHandler = null!;
+    private FootstepHandler _footstepHandler;
     public ParticleEmitter DustParticleEmitter = null!;
     private float _chargeVfxInterval = 0.15f;
     private float _chargeVfxTimer;

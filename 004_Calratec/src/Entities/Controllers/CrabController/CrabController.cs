@@ -38,7 +38,7 @@ public abstract class CrabController : AbstractController
     private float _normalAttackAnimationTimeScale;
     private float _sneakAttackAnimationTimeScale;
     private float _particleTimer;
-    private FootstepHandler _footstepHandler = null!;
+    private FootstepHandler _footstepHandler;
     private readonly float _footstepTime = 35f;
     private readonly float _footstepVolume = 1f;
     public abstract Spac GetSpac();

@@ -16,7 +16,7 @@ namespace Calratec.Entities.Controllers.FrogController;
 public class FrogController : AbstractController
 {
     private EntitySpacAnimationStateMachine _animationStateMachine = null!;
-    private FootstepHandler _footstepHandler = null!;
+    private FootstepHandler _footstepHandler;
 
     /// <summary>
     /// Sets up the frog's animation states from the "frog_new_animations" asset and starts it idle;

@@ -8,7 +8,6 @@ using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Particles;
 using Calratec.Sound;
-using ObteRa.Entities.BehaviorMachine;
 using Microsoft.Xna.Framework;
 using Guid = System.Guid;
 using Shared.Entity;
@@ -16,6 +15,8 @@ using Shared.Combat;
 using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.GoatController;
+
+using BM = global::BehaviorMachine;
 
 /// <summary>
 /// Client-side controller for the goat: separate body and head animations kept in step, dust while

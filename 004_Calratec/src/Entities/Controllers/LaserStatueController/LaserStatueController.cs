@@ -19,6 +19,8 @@ using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.LaserStatueController;
 
+using BM = global::BehaviorMachine;
+
 /// <summary>
 /// Client-side controller for the laser statue: maps State 0 to 8 to eye and mouth animations and
 /// drives a LaserBeam whose length and sparks follow State.

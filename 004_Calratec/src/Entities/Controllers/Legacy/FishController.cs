@@ -1,4 +1,6 @@
 
+using Shared.Entity;
+using Shared.Entity.Base;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

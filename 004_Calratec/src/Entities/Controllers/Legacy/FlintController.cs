@@ -1,3 +1,6 @@
+using Shared.Combat;
+using Shared.Entity;
+using Shared.Entity.Base;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Shared.Entity.Base;
 namespace Calratec.Entities.Controllers.Legacy;
 
 public class FogController : AbstractController

@@ -1,4 +1,6 @@
 using System;
+using DorleZa.Shared.Graphics;
+using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

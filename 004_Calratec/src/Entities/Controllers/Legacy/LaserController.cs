@@ -1,6 +1,8 @@
 using Calratec.Sound;
 using ObteRa.Entities.Controllers;
 using Steamworks;
+using Shared.Entity;
+using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -1,5 +1,6 @@
 using Calratec.Entities.Controllers.Other;
 using Calratec.PlayerMode.Construction;
+using Shared.Entity;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -7,6 +7,7 @@ using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Items;
+using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -2,6 +2,7 @@ using Calratec.CalratecUI;
 using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Sound;
+using Shared.Entity;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -6,6 +6,7 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models;
 using Shared.Models.Interaction;
+using Shared.Entity;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -4,6 +4,7 @@ using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Helpers;
+using Shared.Combat;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -16,6 +16,8 @@ using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 
+using BM = global::BehaviorMachine;
+
 /// <summary>
 /// Animation states follow State values 0 to 6 through the transitions set up below.
 /// </summary>

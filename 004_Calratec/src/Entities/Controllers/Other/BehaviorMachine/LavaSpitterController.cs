@@ -5,7 +5,6 @@ using Calratec.Entities.Animations;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Other;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
@@ -13,6 +12,7 @@ using Shared.Entity.Base;
 using AnimationState = DorleZa.Shared.SpacSystem.State;
 using AnimationTransition = DorleZa.Shared.SpacSystem.Transition;
 using ObteRa.Entities.Controllers;
+using BehaviorMachine;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 

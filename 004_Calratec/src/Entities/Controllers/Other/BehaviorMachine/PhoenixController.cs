@@ -15,6 +15,8 @@ using AnimationState = DorleZa.Shared.SpacSystem.State;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 
+using BM = global::BehaviorMachine;
+
 /// <summary>
 /// Client controller for the phoenix: flies or attacks from the server State, trails a fire
 /// particle emitter, and shows a stun effect on VFX message 0.

@@ -22,6 +22,8 @@ using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using Shared.Combat;
+using EnemyUtil = BehaviorMachine.EnemyUtil;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 

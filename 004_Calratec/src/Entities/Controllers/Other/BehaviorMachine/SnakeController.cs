@@ -15,6 +15,8 @@ using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 
+using BM = global::BehaviorMachine;
+
 [ControllerParameter("is_lava_snake", false)]
 public class SnakeController : AbstractController
 {

@@ -12,6 +12,8 @@ using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 
+using BM = global::BehaviorMachine;
+
 public class VultureController : AbstractController
 {
     private EntitySpacAnimationStateMachine _animationStateMachine = null!;

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using Shared.Combat;
 
 namespace Calratec.Entities.Controllers.Other.Buildings;
 

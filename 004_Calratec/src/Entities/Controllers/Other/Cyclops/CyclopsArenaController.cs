@@ -9,7 +9,6 @@ using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Other;
 using ObteRa.Entities.ControllerSets.Cyclops;
 using ObteRa.Entities.Controllers;
 using ObteRa.MessageModels.RobotBoss;
@@ -18,9 +17,12 @@ using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using BehaviorMachine;
 
 namespace Calratec.Entities.Controllers.Other.Cyclops
 {
+    using BM = global::BehaviorMachine;
+
     /// <summary>
     /// Client controller for the cyclops arena. It follows the phase states sent by the server,
     /// finds and links the eye, body, arms and pop-out eye, and drives music, sounds, particles and
@@ -61,9 +63,9 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 			base.EntityInitialize();
 	    }
 
-	    public override BehaviorMachine.StateMachine CreateStateMachine()
+	    public override BM.StateMachine CreateStateMachine()
         {
-            var sm = new BehaviorMachine.SMBuilder()
+            var sm = new BM.SMBuilder()
 				.Branch("base", out var active, 0, 0)
 				.Leaf("inactive", out var inactive, 1, 0)
 				.Branch("active", out var unactive, 0, 0)
@@ -85,57 +87,57 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 
 
             //---------------------------------------------------------------
-            unactive.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-				.Leaf(new BehaviorMachine.Custom(((context, blackboard, _) =>
+            unactive.EnterBehaviorTree = BM.BTBuilderPool.Get()
+				.Leaf(new BM.Custom(((context, blackboard, _) =>
 				{
 					Reset();
 					SetUpEye();
 				
-					return BehaviorMachine.Node.Status.Success;
+					return BM.Node.Status.Success;
 				})))
 			.Build();
-            phase1A.AddTransition(phase1B).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1B));
-            phase1B.AddTransition(phase1C).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1C));
-            phase1C.AddTransition(phase1A).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1A));
+            phase1A.AddTransition(phase1B).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1B));
+            phase1B.AddTransition(phase1C).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1C));
+            phase1C.AddTransition(phase1A).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase1A));
 
 
 			//---------------------------------------------------------------
-			phase2.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-				.Leaf(new BehaviorMachine.Custom(((context, blackboard, _) =>
+			phase2.EnterBehaviorTree = BM.BTBuilderPool.Get()
+				.Leaf(new BM.Custom(((context, blackboard, _) =>
 				{
 					SetUpBody();
 				
-					return BehaviorMachine.Node.Status.Success;
+					return BM.Node.Status.Success;
 				})))
 				.Build();
 
 
             //---------------------------------------------------------------
-			phase3.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-				.Leaf(new BehaviorMachine.Custom(((context, blackboard, _) =>
+			phase3.EnterBehaviorTree = BM.BTBuilderPool.Get()
+				.Leaf(new BM.Custom(((context, blackboard, _) =>
 				{
 					SetUpPopOutEye();
 
-					return BehaviorMachine.Node.Status.Success;
+					return BM.Node.Status.Success;
 				})))
 				.Build();
-            phase4A.AddTransition(phase4B).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4B));
-            phase4B.AddTransition(phase4A).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4A));
+            phase4A.AddTransition(phase4B).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4B));
+            phase4B.AddTransition(phase4A).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4A));
             
             
             //--------------------------------------------------
-            phase5.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-	            .Leaf(new BehaviorMachine.Custom((((context, blackboard, _) =>
+            phase5.UpdateBehaviorTree = BM.BTBuilderPool.Get()
+	            .Leaf(new BM.Custom((((context, blackboard, _) =>
 		            {
-			            return BehaviorMachine.Node.Status.Success;
+			            return BM.Node.Status.Success;
 		            }))))
 	            .Build();
 
 
 
 	        //---------------------------------------------------------------
-	        dead.EnterBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-		        .Leaf(new BehaviorMachine.CustomVoid((((context, blackboard, _) =>
+	        dead.EnterBehaviorTree = BM.BTBuilderPool.Get()
+		        .Leaf(new BM.CustomVoid((((context, blackboard, _) =>
 			        {
 				        Entity.EmitSoundOneShot("event:/creature/cyclops/cyclops_death");
 				        // Which arm had less health is recorded on the body before both arms are
@@ -154,32 +156,32 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 			            RightArm = null;
 			        }))))
 		        .Build();
-	        dead.UpdateBehaviorTree = BehaviorMachine.BTBuilderPool.Get()
-		        .Leaf(new BehaviorMachine.Custom((((context, blackboard, _) =>
+	        dead.UpdateBehaviorTree = BM.BTBuilderPool.Get()
+		        .Leaf(new BM.Custom((((context, blackboard, _) =>
 			        {
 				       UpdateDeathExplosions();
 			
-				        return BehaviorMachine.Node.Status.Success;
+				        return BM.Node.Status.Success;
 			        }))))
 		        .Build();
 
 
 			//---------------------------------------------------------------
 			ref var activationTransition = ref inactive.AddTransition(unactive);
-			activationTransition.Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(unactive));
+			activationTransition.Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(unactive));
             ref var phase1ToPhase2Transition = ref phase1.AddTransition(phase2);
-            phase1ToPhase2Transition.Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase2));
-            phase2.AddTransition(phase3).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase3));
+            phase1ToPhase2Transition.Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase2));
+            phase2.AddTransition(phase3).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase3));
             ref var phase3ToPhase4Transition = ref phase3.AddTransition(phase4);
-            phase3ToPhase4Transition.Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4));
-            phase4.AddTransition(phase5).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase5));
-            phase5.AddTransition(dead).Condition = BehaviorMachine.ConditionHelper.Leaf(new IsServerStateTransitionPending(dead));
+            phase3ToPhase4Transition.Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase4));
+            phase4.AddTransition(phase5).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(phase5));
+            phase5.AddTransition(dead).Condition = BM.ConditionHelper.Leaf(new IsServerStateTransitionPending(dead));
 
 			//---------------------------------------------------- Transitions ------------------------------------
 			// ActivationEvent
 			activationTransition.OnTransitionBT =
-		        BehaviorMachine.BTBuilderPool.Get()
-					.Leaf(new BehaviorMachine.CustomVoid((() =>
+		        BM.BTBuilderPool.Get()
+					.Leaf(new BM.CustomVoid((() =>
 			        {
 			            Entity.EmitSoundOneShot("event:/creature/cyclops/cyclops_roar_intro");
 				        VfxPlayer.PlayScreenShake(0.1f, 0.5f);
@@ -188,9 +190,9 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 
 
 			phase1ToPhase2Transition.OnTransitionBT =
-				BehaviorMachine.BTBuilderPool.Get()
-				       .Composite(new BehaviorMachine.Sequence())
-					          .Leaf(new BehaviorMachine.Custom(((context, blackboard, _) =>
+				BM.BTBuilderPool.Get()
+				       .Composite(new BM.Sequence())
+					          .Leaf(new BM.Custom(((context, blackboard, _) =>
 					          {
 						          SetUpBody();
 						          TrySetUpLeftArm();
@@ -199,24 +201,24 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 						          // The sequence keeps running until both arms are found, because
 						          // arms may appear some frames after the server asks for phase 2;
 						          // a missing body alone does not hold the transition.
-						          return LeftArm == null || RightArm == null ? BehaviorMachine.Node.Status.Running : BehaviorMachine.Node.Status.Success;
+						          return LeftArm == null || RightArm == null ? BM.Node.Status.Running : BM.Node.Status.Success;
 					          })))
-			                  .Leaf(new BehaviorMachine.Custom((context, blackboard, _) =>
+			                  .Leaf(new BM.Custom((context, blackboard, _) =>
 			                  {
 				                  // Phase 2 is only entered once the server-synced State reaches
 				                  // 3, so the body and both arms are all found before phase 2
 				                  // logic runs.
 				                  return State == 3
-					                  ? BehaviorMachine.Node.Status.Success
-					                  : BehaviorMachine.Node.Status.Running;
+					                  ? BM.Node.Status.Success
+					                  : BM.Node.Status.Running;
 			                  }))
 			                  .End()
 			       .Build();
 
 			phase3ToPhase4Transition.OnTransitionBT =
-				BehaviorMachine.BTBuilderPool.Get()
-				       .Composite(new BehaviorMachine.Sequence())
-					          .Leaf(new BehaviorMachine.Custom(((context, blackboard, _) =>
+				BM.BTBuilderPool.Get()
+				       .Composite(new BM.Sequence())
+					          .Leaf(new BM.Custom(((context, blackboard, _) =>
 					          {
 						          // Phase 4 waits for server State 5 and a live, not removed eye
 						          // entity, so Setup is never run on an eye that has not spawned
@@ -230,12 +232,12 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 								          if (entity != null && !entity.Removed)
 								          {
 									          SetUpEye();
-									          return BehaviorMachine.Node.Status.Success;
+									          return BM.Node.Status.Success;
 								          }
 							          }
 						          }
 
-						          return BehaviorMachine.Node.Status.Running;
+						          return BM.Node.Status.Running;
 					          })))
 			                  .End()
 			                  .Build();

@@ -9,7 +9,6 @@ using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization.Attributes;
-using ObteRa.Entities.BehaviorMachine.Modules.Nodes.Other;
 using ObteRa.Entities.ControllerSets.Cyclops;
 using ObteRa.Entities.Controllers;
 using Microsoft.Xna.Framework;
@@ -17,10 +16,12 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using BM = Calratec.Entities.Logic.BehaviorMachine;
+using BehaviorMachine;
 using ServerCyclopsArmController = ObteRa.Entities.ControllerSets.Cyclops.ServerCyclopsArmController;
 
 namespace Calratec.Entities.Controllers.Other.Cyclops;
+
+using BM = global::BehaviorMachine;
 
 [ControllerParameter("side", "left")]
 public class CyclopsArmController : ServerBehaviorMachineController

@@ -13,6 +13,7 @@ using Shared.Entity;
 using DorleZa.Shared.Helpers;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
+using BehaviorMachine;
 
 namespace Calratec.Entities.Controllers.Other.Cyclops;
 
