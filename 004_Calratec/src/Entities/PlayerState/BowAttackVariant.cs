@@ -4,5 +4,6 @@ public enum BowAttackVariant
 {
     Normal,
     FullyCharged,
+    FullCharge = FullyCharged,
     Cone
 }

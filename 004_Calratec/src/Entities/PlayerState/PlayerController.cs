@@ -436,7 +436,7 @@ public partial class PlayerController : PlayerAnimationController
         // disappear before the reset.
         if (Entity.StandingOnEntityId >= 0) return;
 
-        if (Entity.FloorHeight <= -WorldInformation.WorldTileSize) return; //void
+        if (Entity.FloorHeight <= -SharedGlobals.TileSize) return; //void
         
         // Records a point only after moving at least 2 units from the last one, so standing still
         // does not fill all 16 slots with the same spot.
@@ -584,7 +584,7 @@ public partial class PlayerController : PlayerAnimationController
                     
                     // The direction vector gets z = -3 and is scaled by 8 tiles, so the bucket is
                     // thrown forward and downward.
-                    TrySendThrowing(bucketController.Entity, bucketController.Entity.Position, (VectorExtension.DirectionToVector2(Entity.Direction).ToVector3Xyz(-3) * WorldInformation.WorldTileSize * 8));
+                    TrySendThrowing(bucketController.Entity, bucketController.Entity.Position, (VectorExtension.DirectionToVector2(Entity.Direction).ToVector3Xyz(-3) * SharedGlobals.TileSize * 8));
                     
                     OnThrowing();
                     
@@ -617,7 +617,7 @@ public partial class PlayerController : PlayerAnimationController
         }
         
         // Interaction-area switches are matched only when the player stands inside them.
-        foreach (var entity in WorldHandler.GetEntitiesTouchingCircleArea(Entity.Position2, 1, Entity.Position.Z - WorldInformation.WorldTileSize/2f, Entity.Position.Z + (WorldInformation.WorldTileSize + WorldInformation.WorldTileSize/2f)))
+        foreach (var entity in WorldHandler.GetEntitiesTouchingCircleArea(Entity.Position2, 1, Entity.Position.Z - SharedGlobals.TileSize/2f, Entity.Position.Z + (SharedGlobals.TileSize + SharedGlobals.TileSize/2f)))
         {
             if (entity.Mask.HasFlags(Component.InteractableComponent) && entity.InteractionType == InteractionType.Switch && entity.IsInteractionArea)
             {
@@ -641,9 +641,9 @@ public partial class PlayerController : PlayerAnimationController
         var nextTileV2 = Vector2.Round(direction);
         var nextTile = nextTileV2.ToPoint();
 
-        var meleePos = Entity.Position.ToVector2() + direction * (WorldInformation.WorldTileSize / 2);
+        var meleePos = Entity.Position.ToVector2() + direction * (SharedGlobals.TileSize / 2);
 
-        var playerTile = (Entity.Position.ToVector2() / WorldInformation.WorldTileSize).ToPoint();
+        var playerTile = (Entity.Position.ToVector2() / SharedGlobals.TileSize).ToPoint();
 
         var nextTile2 = playerTile + nextTile;
         var bucketController = Entity.CarriedEntity?.Controller as BucketController;
@@ -709,7 +709,7 @@ public partial class PlayerController : PlayerAnimationController
             }
         }
         
-        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(Entity.Position.ToVector2() + direction * 16, 32, Entity.Position.Z - WorldInformation.WorldTileSize*3, Entity.Position.Z + (WorldInformation.WorldTileSize + WorldInformation.WorldTileSize / 2)))
+        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(Entity.Position.ToVector2() + direction * 16, 32, Entity.Position.Z - SharedGlobals.TileSize*3, Entity.Position.Z + (SharedGlobals.TileSize + SharedGlobals.TileSize / 2)))
         {
             // Fake interactables on or above the player's height are dropped once they are more
             // than 24 units away horizontally. Lower ones are allowed in the full 32-unit radius.
@@ -730,7 +730,7 @@ public partial class PlayerController : PlayerAnimationController
         List<(EntityWrapper Entity, Interaction Interaction, float Score)> interactionsToAdjustHighlightWith = ReuseInteractionsList;
         interactionsToAdjustHighlightWith.Clear();
 
-        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(meleePos, 10, Entity.Position.Z, Entity.Position.Z + (WorldInformation.WorldTileSize + WorldInformation.WorldTileSize / 2)))
+        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(meleePos, 10, Entity.Position.Z, Entity.Position.Z + (SharedGlobals.TileSize + SharedGlobals.TileSize / 2)))
         {
             if (entity.Mask.HasFlags(Component.InteractableComponent) && entity.InteractionType != InteractionType.Switch && !entity.IsInteractionArea)
             {
@@ -760,7 +760,7 @@ public partial class PlayerController : PlayerAnimationController
             }
         }
 
-        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(Entity.Position.ToVector2(), 1, Entity.Position.Z - 8, Entity.Position.Z + (WorldInformation.WorldTileSize + 8)))
+        foreach (var (entity, worldId) in WorldHandler.GetEntitiesTouchingCircleAreaForInteract(Entity.Position.ToVector2(), 1, Entity.Position.Z - 8, Entity.Position.Z + (SharedGlobals.TileSize + 8)))
         {
             if (entity.Mask.HasFlags(Component.InteractableComponent) && entity.InteractionType != InteractionType.Switch && entity.IsInteractionArea)
             {
@@ -973,7 +973,7 @@ public partial class PlayerController : PlayerAnimationController
 
     public void CreatePlayerImGui()
     {
-        Vector3 p = Entity.System.General[Entity.Eid].Position / WorldInformation.WorldTileSize;
+        Vector3 p = Entity.System.General[Entity.Eid].Position / SharedGlobals.TileSize;
         ImGui.PushItemWidth(300);
         ImGui.Text("State: " + StateMachine.CurrentStateName);
         ImGui.Text("Animation State: " + AnimationStateMachine.CurrentState.StateName);
@@ -1160,7 +1160,7 @@ public partial class PlayerController : PlayerAnimationController
         // Scores each point by its distance from one world tile away. Points closer than a tile
         // count double, so a point 0.25 tiles short of one tile loses to a point 0.4 tiles past
         // it. Ties keep list order, which is newest first.
-        var closest = safevectorlist.OrderBy((spot) => { float dist = Vector3.Distance(comparisonPoint, spot); float distFromSixteen = Math.Abs(dist - WorldInformation.WorldTileSize); if (dist < WorldInformation.WorldTileSize / 1) distFromSixteen *= 2; return distFromSixteen; }).FirstOrDefault();
+        var closest = safevectorlist.OrderBy((spot) => { float dist = Vector3.Distance(comparisonPoint, spot); float distFromSixteen = Math.Abs(dist - SharedGlobals.TileSize); if (dist < SharedGlobals.TileSize / 1) distFromSixteen *= 2; return distFromSixteen; }).FirstOrDefault();
         //Get the closest point who is at least sixteen units away from the players current position. This prevents the player from getting any less hurt by walking back a couple units.
         if (closest != default) return closest;
 
@@ -1268,6 +1268,18 @@ public partial class PlayerController : PlayerAnimationController
         return false;
     }
 
+    /// <summary>
+    /// The body animates first, then the current state moves the player. Over the void the fall
+    /// timer runs after the state, so the state's input cannot steer the fall.
+    /// </summary>
+    public override void Update(GameTime gameTime)
+    {
+        base.Update(gameTime);
+        if (WeaponSwitchCooldown > 0) WeaponSwitchCooldown -= Entity.Fdt;
+        StateMachine.CurrentState.Update(gameTime);
+        if (Entity.FloorHeight <= -SharedGlobals.TileSize) UpdatePlayerResetTimer();
+    }
+
     public override void BeforeRender()
     {
         base.BeforeRender();
@@ -1286,8 +1298,8 @@ public partial class PlayerController : PlayerAnimationController
             var strBounds = font.TextBounds(str, Vector2.Zero, new Vector2(thickness, thickness));
             strBounds.X2 += 4; //Space
             strBounds.Y2 += 2; //Space
-            PrimitiveRenderer.DrawRect(batch, Entity.Position.ToScreenSpace() + new Vector2(0, -WorldInformation.WorldTileSize * 2 - font.LineHeight * thickness) - new Vector2(strBounds.X2 / 2, 1), strBounds.X2, strBounds.Y2, new Color(Color.DimGray, ShouldPlayStopAnimationRunningTimerThreshold));
-            font.DrawHorizontallyCentered(batch, str, Entity.Position.ToScreenSpace() + new Vector2(0, -WorldInformation.WorldTileSize * 2 - font.LineHeight * thickness), thickness, Color.YellowGreen);
+            PrimitiveRenderer.DrawRect(batch, Entity.Position.ToScreenSpace() + new Vector2(0, -SharedGlobals.TileSize * 2 - font.LineHeight * thickness) - new Vector2(strBounds.X2 / 2, 1), strBounds.X2, strBounds.Y2, new Color(Color.DimGray, ShouldPlayStopAnimationRunningTimerThreshold));
+            font.DrawHorizontallyCentered(batch, str, Entity.Position.ToScreenSpace() + new Vector2(0, -SharedGlobals.TileSize * 2 - font.LineHeight * thickness), thickness, Color.YellowGreen);
         }
 
     }

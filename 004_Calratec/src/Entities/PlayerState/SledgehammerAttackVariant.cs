@@ -3,5 +3,7 @@ namespace Calratec.Entities.PlayerState;
 public enum SledgehammerAttackVariant
 {
     Normal,
-    FullyCharged
+    FullyCharged,
+    Half = Normal,
+    Full = FullyCharged
 }
