@@ -10,5 +10,17 @@ public enum ActionInProgressAnimation
     OpeningObject,
     Repair,
     ConstructingFail,
-    Eating
+    Eating,
+    // The same values under the names that the client uses.
+    PUNCH = Constructing,
+    Hammering = Constructing,
+    CHOP = WoodChopping,
+    SLASH_AND_HIT = OpeningObject,
+    MiningKneeled = OpeningObject,
+    SIMPLE = OpeningObject,
+    ENGINE = Repair,
+    Repairing = Repair,
+    SWEAT = ConstructingFail,
+    // Values that only the client tells apart.
+    Spell = 7
 }

@@ -8,5 +8,27 @@ public enum DamageSourceType : byte
     Impact,
     DamagingArea,
     Aura,
-    Vitals
+    Vitals,
+    // The same values under the names that the client uses.
+    Attack = Impact,
+    Melee = Impact,
+    EntityMeleeHit = Impact,
+    Entity = Impact,
+    Player = Impact,
+    Physical = Impact,
+    Regular = Impact,
+    SWING = Impact,
+    Weapon = Impact,
+    Weapons = Impact,
+    Tool = Impact,
+    Satchel = Impact,
+    MonsterAggro = Impact,
+    Other = Impact,
+    Structure = DamagingArea,
+    Environment = DamagingArea,
+    SPELL = DamagingArea,
+    HEAL = Vitals,
+    // Values that only the client tells apart.
+    Ranged = 4,
+    UserActionBlocked = 5
 }

@@ -8,4 +8,10 @@ public enum DamageVfxModifier : byte
     Normal = 0,
     Small = 1,
     None = 2,
+    // Modifiers that the client's blood rules tell apart.
+    Accurate = 3,
+    Critical = 4,
+    Large = 5,
+    // The same modifier under the name that the client uses.
+    Actual = Normal
 }

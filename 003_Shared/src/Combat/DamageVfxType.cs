@@ -1,7 +1,7 @@
 namespace Shared.Combat;
 
 /// <summary>
-/// Impact kinds use 0 to 13; Hidden at 0x40 is a separate bit above them.
+/// Impact kinds use 0 to 21; Hidden at 0x40 is a separate bit above them.
 /// </summary>
 public enum DamageVfxType : byte
 {
@@ -28,4 +28,53 @@ public enum DamageVfxType : byte
     CriticalFucker = Slashing,
     //Depth/area
     Hidden = 0x40, //64
+    // The same impacts under the names that the client uses.
+    Slash = Slashing,
+    Edge = Slashing,
+    Crit = Slashing,
+    Pierce = Piercing,
+    Stab = Piercing,
+    SpikeTrap = Piercing,
+    Blunt = Bludgeoning,
+    blunt = Bludgeoning,
+    WoodMelee = Bludgeoning,
+    Knockback = Bludgeoning,
+    HammerClang = Sledgehammer,
+    Explode = Explosive,
+    BombBreakableObject = Explosive,
+    HazardousBarrel = Explosive,
+    Burn = Incinerating,
+    Magic = Enchanting,
+    Shock = Enchanting,
+    Freeze = Enchanting,
+    Poison = Enchanting,
+    Acid = Enchanting,
+    Slime = Enchanting,
+    Spark = Enchanting,
+    Hit = PhysicalHit,
+    Unarmed = PhysicalHit,
+    Swords = Sword,
+    SpearThrust = Spear,
+    SpearSpecial = Spear,
+    Lazer = Laser,
+    BackStab = Dagger,
+    meleeAttackBasic = Default,
+    gore_small = Default,
+    Blood = Default,
+    BloodNoDecal = Default,
+    FadingDamage = Default,
+    Heal = Default,
+    PowerDown = Default,
+    Pure = Default,
+    Red = Default,
+    Summon = Default,
+    // Impacts that only the client's blood rules tell apart.
+    Bullet = 14,
+    Sweep = 15,
+    Cleave = 16,
+    Decay = 17,
+    None = 18,
+    PierceInfantryScope = 19,
+    MotorBlunt = 20,
+    MapCrumble = 21
 }

@@ -27,5 +27,19 @@ public enum EntityRemoveType : byte
     Recruited = 20,
     Removed = 21,
     Finished = 22,
-    Replaced = 22
+    Replaced = 22,
+    // The same values under the names that the client uses.
+    Broken = Killed,
+    Death = Killed,
+    Collected = Looted,
+    DuplicateOnLoad = IncorrectPrediction,
+    NotFound = Unknown,
+    Orphaned = Removed,
+    WArpedOrDeleted = Removed,
+    VOID = FallenOutOfMap,
+    WorldChange = ChangingWorld,
+    WorldMapSwap = ChangingWorld,
+    // Values that only the client tells apart.
+    EntityCollision = 23,
+    TerrainCollision = 24
 }

@@ -15,5 +15,23 @@ public enum Material
     Stone, // Also serves as leather
     Bone,
     Ethereal, // Pyzifax
-    ControllerHandled
+    ControllerHandled,
+    // The same materials under the names that the client uses.
+    None = Undefined,
+    MetalArmour = Armor,
+    MetalShield = Metal,
+    Wooden = Wood,
+    WoodThin = Wood,
+    WoodThick = ThickWood,
+    Shrubbery = Grass,
+    FleshBone = Flesh,
+    LooseBone = Bone,
+    IntangibleInteractable = Ethereal,
+    // Materials that only the client tells apart.
+    Glass = 11,
+    Clayish = 12,
+    UndergroundStone = 13,
+    SandStone = 14,
+    Leafy = 15,
+    Cloth = 16
 }

@@ -16,5 +16,15 @@ public enum ChestStyle
     Owl,
     Phoenix,
     Pyzifax,
-    Talos
+    Talos,
+    // The same values under the names that the client uses.
+    Castle = Dungeon,
+    GoldRwone = Desert,
+    Generic = Furniture,
+    Siceno = Plains,
+    Reekon = Volcano,
+    People = Building,
+    // Values that only the client tells apart.
+    Satyr = 12,
+    None = 13
 }

@@ -13,5 +13,29 @@ public enum InteractionType
     Gravestone,
     Repair,
     EmptyBucket,
-    Pickup
+    Pickup,
+    // The same kinds under the names that the client uses.
+    Container = FillBucket,
+    BucketTarget = FillBucket,
+    WaterBucket = FillBucket,
+    ThrowContainer = EmptyBucket,
+    Interact = Entity,
+    Use = Entity,
+    OpenChest = Entity,
+    Examine = Entity,
+    Sit = Entity,
+    Rotation = Entity,
+    Damage = Entity,
+    Attach = EntityGrab,
+    // Kinds that the client tells apart.
+    Fake = 9,
+    Switch = 10,
+    PLACE_BLUEPRINT = 11,
+    CRAFTING_STATION = 12,
+    SHOP = 13,
+    CORPSE = 14,
+    LANDFILL_CHEST = 15,
+    BLUEPRINT_SHRINE = 16,
+    BLACKSMITH = 17,
+    SHIP_RESOURCE_CHEST = 18
 }

@@ -19,5 +19,15 @@ public enum WeaponTypeEnum
     Unarmed, //10
     GrapplingHook, //11
     Javelin, //12
-    Quiver //13
+    Quiver, //13
+    // The same values under the names that the client uses.
+    SPEAR = Spear,
+    Hammer = Sledgehammer,
+    Tome = SpellTome,
+    Arrows = Arrow,
+    BowCone = Bow,
+    JavelinThrower = Javelin,
+    // Values that only the client tells apart.
+    Staff = 14,
+    Sling = 15
 }

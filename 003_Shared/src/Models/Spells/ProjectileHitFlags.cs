@@ -36,4 +36,14 @@ public enum ProjectileHitFlags
     /// Everything but the caster: bits 1 and 2 give the value 3.
     /// </summary>
     EveryoneElse = NoSharedFaction | SharedFaction,
+    // The same values under the names that the client uses.
+    Enemy = NoSharedFaction,
+    Enemies = NoSharedFaction,
+    NotHostile = NoSharedFaction,
+    NoPlayerHit = NoSharedFaction,
+    Physical = Default,
+    CheckSelfCast = Caster,
+    // Flags that only the client's casts set.
+    CheckStats = 8,
+    AcceptsOwnerOverride = 16
 }
