@@ -198,7 +198,7 @@ namespace Calratec.Scenes.LoadingScreen
 			if (InputManager.Down(Keys.LeftAlt) && InputManager.Pressed(Keys.Enter) && !Globals.CreatorMode)
 			{
 				DisplayUserSettings displayUserSettings = GameUserSettings.DisplayUserSettings;
-					displayUserSettings.DisplayMode = displayUserSettings.DisplayMode == CandideDisplayMode.Fullscreen ? CandideDisplayMode.Borderless : CandideDisplayMode.Fullscreen;
+					displayUserSettings.DisplayMode = displayUserSettings.DisplayMode == CandideDisplayMode.Fullscreen ? CandideDisplayMode.WindowedFullscreen : CandideDisplayMode.Fullscreen;
 				displayUserSettings.ApplySettings();
 			}
 
