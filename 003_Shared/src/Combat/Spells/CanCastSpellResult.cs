@@ -7,5 +7,18 @@ public enum CanCastSpellResult
 {
     CanCast,
     FailSilent,
-    FailWithWarning
+    FailWithWarning,
+
+    // The names the client's spells give the outcomes: success is CanCast, each of the others
+    // rejects the cast.
+    Ok = CanCast,
+    Success = CanCast,
+    Fail,
+    False,
+    Error,
+    CouldNotCast,
+    CooldownNotReady,
+    NotCastRequirementsMet,
+    EntityDoesntExist,
+    EntityBlocked
 }
