@@ -11,6 +11,34 @@ public static class StringDefinitions
     /// <summary>
     /// The ordinal comparer makes key lookups case-sensitive and culture-independent.
     /// </summary>
+    // Text keys the client names in code; each key is its own name.
+    public const string Citizens_SendToTown_Full = nameof(Citizens_SendToTown_Full);
+    public const string ConnectionError_Character = nameof(ConnectionError_Character);
+    public const string ConnectionError_ConnectionRejected = nameof(ConnectionError_ConnectionRejected);
+    public const string ConnectionError_Content = nameof(ConnectionError_Content);
+    public const string ConnectionError_Disconnected = nameof(ConnectionError_Disconnected);
+    public const string ConnectionError_InvalidAddress = nameof(ConnectionError_InvalidAddress);
+    public const string ConnectionError_InvalidProtocol = nameof(ConnectionError_InvalidProtocol);
+    public const string ConnectionError_InvalidState = nameof(ConnectionError_InvalidState);
+    public const string ConnectionError_Kicked = nameof(ConnectionError_Kicked);
+    public const string ConnectionError_NetworkUnreachable = nameof(ConnectionError_NetworkUnreachable);
+    public const string ConnectionError_NeverConnected = nameof(ConnectionError_NeverConnected);
+    public const string ConnectionError_Password = nameof(ConnectionError_Password);
+    public const string ConnectionError_PoorConnection = nameof(ConnectionError_PoorConnection);
+    public const string ConnectionError_Response = nameof(ConnectionError_Response);
+    public const string ConnectionError_ServerError = nameof(ConnectionError_ServerError);
+    public const string ConnectionError_ServerStopped = nameof(ConnectionError_ServerStopped);
+    public const string ConnectionError_TimeOut = nameof(ConnectionError_TimeOut);
+    public const string ConnectionError_TransportError = nameof(ConnectionError_TransportError);
+    public const string ConnectionError_Unknown = nameof(ConnectionError_Unknown);
+    public const string ConnectionError_UnknownHost = nameof(ConnectionError_UnknownHost);
+    public const string Town_Overview_CitizenSendToAnotherTown = nameof(Town_Overview_CitizenSendToAnotherTown);
+    public const string Town_Overview_NoCitizenSlots = nameof(Town_Overview_NoCitizenSlots);
+    public const string Town_Overview_NoCitizens = nameof(Town_Overview_NoCitizens);
+    public const string Town_Overview_NoCitizens_Tips = nameof(Town_Overview_NoCitizens_Tips);
+    public const string Ui_Cancel = nameof(Ui_Cancel);
+    public const string Ui_Exit = nameof(Ui_Exit);
+
     public static readonly Dictionary<string, StringDefinition> Strings = new(StringComparer.Ordinal);
     public static string? CurrentLanguageCode;
 
