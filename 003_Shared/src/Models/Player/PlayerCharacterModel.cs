@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using Shared.Models.Quests;
 using Shared.Models.Skill;
 
@@ -18,6 +19,14 @@ public class PlayerCharacterModel
     public double TimePlayed;
     public PlayerAppearanceData Appearance = new();
     public Guid EntityId;
+    /// <summary>
+    /// Where the character is while it plays: its player id in the session, its world, and its
+    /// position and facing there.
+    /// </summary>
+    public int PlayerId;
+    public Guid WorldId;
+    public Vector3 Position;
+    public float Direction;
     public CharacterInventoryModel CharacterInventoryModel;
     public Skills Skills = new();
     public Difficulty Difficulty;
