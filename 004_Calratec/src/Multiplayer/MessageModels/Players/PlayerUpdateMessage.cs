@@ -8,7 +8,7 @@ public class PlayerUpdateMessage
     public Vector3 Position;
     public Vector3 Velocity;
     public Vector3 Acceleration;
-    public Vector2 Direction;
+    public float Direction;
     public float Health;
     public TimeSpan UpdateTime;
 }
