@@ -23,7 +23,6 @@ using Calratec.Sound;
 using Calratec.UserSettings;
 using Shared.Entity;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
-using Resolution = Candide.Resolution;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Calratec.CandideUI;
 using Draw = System.Drawing;
@@ -39,16 +38,12 @@ using DorleZa.Shared.Models;
 using Calratec.CandideUI.Text;
 using Game = Microsoft.Xna.Framework.Game;
 using Array = System.Array;
-using YarnSpinner;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using Shared.Text;
 using Shared.Analytics;
-using Shared.Entity.Controller;
 using Calratec.Entities.Controllers;
 using Color = Microsoft.Xna.Framework.Color;
-using Packet = Shared.Network.Packet;
 using Point = Microsoft.Xna.Framework.Point;
-using SharpDX.Direct3D11;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 
 namespace Calratec
@@ -392,7 +387,7 @@ namespace Calratec
         {
             // In windowed mode the configured resolution is used because the viewport may not
             // match it yet.
-            int screenHeight = GameUserSettings.DisplayUserSettings.DisplayMode == DisplayMode.Window
+            int screenHeight = GameUserSettings.DisplayUserSettings.DisplayMode == CandideDisplayMode.Window
                 ? (int)GameUserSettings.DisplayUserSettings.GameResolution.Y
                 : GraphicsDevice.Viewport.Height;
             int idealScale = screenHeight / 360;

@@ -1,3 +1,4 @@
+using Calratec.CalratecUI.Exceptions;
 using Calratec.DebugTools;
 using Calratec.Entities.Controllers;
 using Calratec.GameModels;

@@ -125,7 +125,7 @@ public static class TestAndDebug
         // through properties.
         List<ItemData> itemDatas = ItemDataBase.DataMap.Values.ToList();
         string text = JsonSerializer.Serialize(itemDatas, options);
-        TextCopy.Clipboard.SetText(text);
+        CandideUI.Text.TextCopy.Clipboard.SetText(text);
     }
 
     private static void ExportDropTables()
@@ -159,7 +159,7 @@ public static class TestAndDebug
         }
 
         string text = JsonSerializer.Serialize(list, options);
-        TextCopy.Clipboard.SetText(text);
+        CandideUI.Text.TextCopy.Clipboard.SetText(text);
     }
 
     /// <summary>

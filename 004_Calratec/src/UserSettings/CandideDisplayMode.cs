@@ -4,5 +4,10 @@ public enum CandideDisplayMode
 {
     Windowed,
     WindowedFullscreen,
-    Fullscreen
+    Fullscreen,
+
+    // The names some callers give the same modes.
+    Window = Windowed,
+    BorderlessFullscreen = WindowedFullscreen,
+    OSExclusiveFullscreen = Fullscreen
 }

@@ -480,7 +480,7 @@ public static class PlayerSkinImgui
 
         sb.Append("   });");
 
-        TextCopy.Clipboard.SetText(sb.ToString());
+        CandideUI.Text.TextCopy.Clipboard.SetText(sb.ToString());
     }
 
     private static string GetPaletteIdString(string paletteId)

@@ -80,7 +80,7 @@ public class LiteNetLibClientManager : IClientManager
     /// </summary>
     public void DebugClipboardMessage()
     {
-        var data = Convert.FromBase64String(TextCopy.Clipboard.GetText());
+        var data = Convert.FromBase64String(CandideUI.Text.TextCopy.Clipboard.GetText());
         var count = data.Length;
         using var stream = new BetterMemoryStream(data, 0, count);
         using var reader = new BinaryReader(stream);

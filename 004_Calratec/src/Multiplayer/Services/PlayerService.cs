@@ -11,6 +11,7 @@ using ObteRa.MessageModels.Equipment;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Models;
+using ObteRa.Server;
 using ObteRa.Server.Network;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
@@ -208,7 +209,7 @@ public static class PlayerService
 
     public static void SendSetDisplayName(string newName)
     {
-        NetworkManager.SendMessage("player-changed-name", newName, MessageType.ReliableUnordered);
+        NetworkManager.SendMessage("player-changed-name", newName, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendPlayerUpdate(EntityWrapper localPlayer)
@@ -224,7 +225,7 @@ public static class PlayerService
             Acceleration = localPlayer.Acceleration,
             UpdateTime = Globals.GameTime.TotalGameTime,
             Health = localPlayer.Health
-        }, MessageType.ReliableUnordered);
+        }, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendLocalPlayerDied()
@@ -233,7 +234,7 @@ public static class PlayerService
         {
             PlayerId = GameState.LocalPlayerId,
             DeathPosition = Globals.Game.PlayerController.LastSafeResetPoint
-        }, MessageType.ReliableUnordered);
+        }, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendSetFurnitureMode(bool furnitureMode)
@@ -241,22 +242,22 @@ public static class PlayerService
         NetworkManager.SendMessage("player-set-furniture-mode", new PlayerSetFurnitureMode
         {
             FurnitureMode = furnitureMode
-        }, MessageType.ReliableUnordered);
+        }, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendPlayerDieCheat(byte mode)
     {
-        NetworkManager.SendMessage("player-die-cheat", new PlayerDieCheatMessage { Type = mode }, MessageType.ReliableUnordered);
+        NetworkManager.SendMessage("player-die-cheat", new PlayerDieCheatMessage { Type = mode }, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendSetPlayerViewArea(Point viewArea)
     {
-        NetworkManager.SendMessage("player-set-view-area", new SetPlayerViewAreaMessage() { ViewArea = viewArea }, MessageType.ReliableUnordered);
+        NetworkManager.SendMessage("player-set-view-area", new SetPlayerViewAreaMessage() { ViewArea = viewArea }, (byte)RiptideServer.MessageType.Event);
     }
 
     public static void SendTeleport(TeleportMessage teleportMessage)
     {
-        NetworkManager.SendMessage("player-teleport", teleportMessage, MessageType.ReliableUnordered);
+        NetworkManager.SendMessage("player-teleport", teleportMessage, (byte)RiptideServer.MessageType.Event);
     }
 
     #endregion

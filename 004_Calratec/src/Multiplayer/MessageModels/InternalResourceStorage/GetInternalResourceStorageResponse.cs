@@ -1,0 +1,9 @@
+using ObteRa.InternalResourceStorages;
+
+namespace ObteRa.MessageModels.InternalResourceStorage;
+
+public class GetInternalResourceStorageResponse
+{
+    public Guid? BuildingId;
+    public InternalResourceStorageModel Model;
+}

@@ -1,0 +1,10 @@
+using ObteRa.MessageModels.Citizens;
+
+namespace ObteRa.MessageModels.Jobs;
+
+public class JobChangedWithNewCitizenMessage
+{
+    public UpdateJobMessage JobUpdateMessage;
+    public UpdateJobRecipesMessage JobRecipesUpdate;
+    public GetCitizenResponse NewCitizen;
+}

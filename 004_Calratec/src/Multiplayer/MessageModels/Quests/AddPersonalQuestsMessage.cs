@@ -1,0 +1,7 @@
+namespace ObteRa.MessageModels.Quests;
+
+public class AddPersonalQuestsMessage
+{
+    public Guid CharacterId;
+    public AddQuestsMessage AddQuestsMessage;
+}

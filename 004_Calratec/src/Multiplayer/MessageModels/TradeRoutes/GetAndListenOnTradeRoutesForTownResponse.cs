@@ -1,0 +1,8 @@
+using ObteRa.SimulationModels;
+
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class GetAndListenOnTradeRoutesForTownResponse
+{
+    public List<TradeRouteSimulationModel> TradeRoutes = new();
+}

@@ -1,0 +1,8 @@
+using ObteRa.SimulationModels;
+
+namespace ObteRa.MessageModels.TradeRoutes;
+
+public class NewTradeRouteCreatedAndListenerAdded
+{
+    public TradeRouteSimulationModel Model;
+}
