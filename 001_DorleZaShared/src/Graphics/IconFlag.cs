@@ -40,6 +40,11 @@ namespace DorleZa.Shared.Graphics
         LockAspectRatio = 1 << 18,
         
         // Specific flag combos to access in code
-        MediumOutline = Huge | WhiteOutline
+        MediumOutline = Huge | WhiteOutline,
+        // The same size under the name that the client uses.
+        None = Small,
+        // Flags that only the client's icon labels read.
+        Alone = 1 << 6,
+        MirrorX = 1 << 7
     }
 }

@@ -8,4 +8,8 @@ public enum RectanglePositioning
     None,
     Center,
     CenterFloorZ,
+    // The same positions under the names that the client uses.
+    Centered = Center,
+    Volume = Center,
+    BottomMiddle = CenterFloorZ
 }
