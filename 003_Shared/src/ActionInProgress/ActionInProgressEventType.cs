@@ -7,5 +7,9 @@ public enum ActionInProgressEventType
 {
     FailArea = 0,
     HitArea,
-    CritArea
+    CritArea,
+    // The same values under the names that the client uses.
+    Bad = FailArea,
+    Normal = HitArea,
+    Crit = CritArea
 }

@@ -178,6 +178,10 @@ public class AnalyticsHandler
         /// Summed for the current session only and never seeded.
         /// </summary>
         SessionAggregate,
-        FirstOnly
+        FirstOnly,
+        // The same values under the names that the client uses.
+        Count = CharacterAggregate,
+        Total = CharacterAggregate,
+        TotalTime = CharacterAggregate
     }
 }

@@ -14,4 +14,10 @@ public enum AttackType : byte
     Throwing = 1 << 3,
     Shield = 1 << 4,
     Siege = 1 << 5,
+    // The same values under the names that the client uses.
+    MeleeSwing = Melee,
+    Skill = Magic,
+    // Values that only the client tells apart.
+    SingleTarget = 1 << 6,
+    AreaOfEffect = 1 << 7
 }

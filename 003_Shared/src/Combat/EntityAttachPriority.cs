@@ -9,5 +9,7 @@ public enum EntityAttachPriority
     Default = 0,
     PlayerOrNpc = 1,
     MagicSteal = 2,
-    Boss = 3
+    Boss = 3,
+    // The same values under the names that the client uses.
+    Manual = PlayerOrNpc
 }

@@ -26,5 +26,15 @@ public enum StructureTileFlags : ushort
 
     BlockReplacing = 1 << 7,
 
-    Hole = 1 << 8
+    Hole = 1 << 8,
+    // The same values under the names that the client uses.
+    PitLike = Hole,
+    PitWall = PitWallsMesh,
+    HeightRule = CliffWallsMesh,
+    SolidTile = SquareCollision,
+    Wall = BlockMovement,
+    // Flags that only the client's meshing reads.
+    Portal = 1 << 9,
+    Water = 1 << 10,
+    PlainsEdgeHeight = 1 << 11
 }

@@ -15,7 +15,12 @@ namespace Shared.Helpers
         public enum BucketContentType
         {
             Empty,
-            Resource
+            Resource,
+            // The same values under the names that the client uses.
+            Nothing = Empty,
+            Water = Resource,
+            Fluid = Resource,
+            FilledWater = Resource
         }
         
         // Resource

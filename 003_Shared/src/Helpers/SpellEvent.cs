@@ -8,5 +8,7 @@ public enum SpellEvent
     OnEntityHit = 1,
     OnTerrainHit,
     OnSpellEnded,
-    OnAnyHit
+    OnAnyHit,
+    // The same values under the names that the client uses.
+    OnHit = OnEntityHit
 }

@@ -163,6 +163,26 @@ public struct WorldTile : IEquatable<WorldTile>
         VariableGround = 253,
         VariableRoad = 254,
         None = 255,
+        // The same values under the names that the client uses.
+        Basalt = BasaltLow,
+        BasaltFissures = TallBasalt,
+        GreenGrassDry = DryGrass,
+        GrassDry = DryGrass,
+        TallGrassDry = DryTallGrass,
+        GrassDark = DarkBrownGrass,
+        ClayDirty = ClayDesert,
+        Ash = AshPile,
+        Biome = VariableGround,
+        Void = None,
+        // Values that only the client tells apart.
+        ColdSand = 24,
+        BasaltBoulderField = 25,
+        Water = 26,
+        CoastWater = 27,
+        Wood = 28,
+        BiomeTall = 29,
+        SpawnTile = 30,
+        Keystone = 31
     }
 
     /// <summary>
@@ -230,6 +250,15 @@ public struct WorldTile : IEquatable<WorldTile>
         VolcanoLavaDungeonPit = 78,
         VolcanoLavaDungeonWallBlackTop = 79,
         NoCliffs = 255,
+        // The same values under the names that the client uses.
+        OpenWater = Water,
+        Sewage = SwampWater,
+        LavaPools = Lava,
+        TreeSmallTop = Tree,
+        Wall = WallBrick,
+        // Values that only the client tells apart.
+        WallWater = 32,
+        Well = 33
     }
 
     /// <summary>

@@ -8,5 +8,7 @@ public enum InteriorTile : byte
     Unset,
     Floor,
     Wall,
-    Plantable
+    Plantable,
+    // The same values under the names that the client uses.
+    NotInterior = Unset
 }

@@ -8,5 +8,10 @@ public enum EliteType
     Blazing = 0,
     Demonic,
     Verdant,
-    Teleporting
+    Teleporting,
+    // Values that only the client tells apart.
+    Berserker = 4,
+    Spellbreaker = 5,
+    Stalwart = 6,
+    Vanguard = 7
 }

@@ -8,5 +8,8 @@ public enum Target
     Self = 0,
     Target,
     TargetGround,
-    ProjectilePosition
+    ProjectilePosition,
+    // The same values under the names that the client uses.
+    Caster = Self,
+    Enemy = Target
 }

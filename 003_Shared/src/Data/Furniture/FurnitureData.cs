@@ -40,6 +40,9 @@ public class FurnitureData
         Wall,
         OnTop,
         OnSide,
+        // The same values under the names that the client uses.
+        Shelf = OnTop,
+        WallmountedShelf = OnSide
     }
 
     public enum FurniturePlacementCriteria
@@ -47,6 +50,12 @@ public class FurnitureData
         Anywhere,
         OnlyInside,
         OnlyOutside,
+        // The same values under the names that the client uses.
+        Any = Anywhere,
+        Interior = OnlyInside,
+        InteriorOnly = OnlyInside,
+        Exterior = OnlyOutside,
+        ExteriorOnly = OnlyOutside
     }
 
     public struct FurnitureRecipe

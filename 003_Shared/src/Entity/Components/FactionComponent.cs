@@ -39,4 +39,6 @@ public enum FactionMask
     Volcanic = 1 << 6, // 64
     Cyclops = 1 << 7, // 128
     Talos = 1 << 8, // 256
+    // Values that only the client tells apart.
+    Other = 1 << 9
 }

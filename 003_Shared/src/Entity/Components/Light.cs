@@ -31,5 +31,10 @@ public struct LightSourceComponent
 public enum LightSourceComponentType : byte
 {
     Point,
-    Spot
+    Spot,
+    // The same values under the names that the client uses.
+    Default = Point,
+    Standard = Point,
+    // Values that only the client tells apart.
+    Ambient = 2
 }

@@ -24,4 +24,8 @@ public enum EquipmentType
     Shovel = Pickaxe,
     QuiverAmmo = Ammunition,
     AmmoBox = Ammunition,
+    // The same values under the names that the client uses.
+    RightHand = Weapon,
+    // Values that only the client tells apart.
+    GrapplingHook = 15
 }

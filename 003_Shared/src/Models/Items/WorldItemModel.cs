@@ -27,6 +27,8 @@ public class WorldItemModel
     public enum WorldItemType : byte
     {
         Item,
-        Furniture
+        Furniture,
+        // Values that only the client tells apart.
+        Sugar25 = 2
     }
 }

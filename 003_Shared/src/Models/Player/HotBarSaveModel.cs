@@ -18,5 +18,9 @@ public struct HotBarSaveModel
 public enum HotBarSlotType
 {
     Item,
-    Spell
+    Spell,
+    // The same values under the names that the client uses.
+    ITEM = Item,
+    // Values that only the client tells apart.
+    NULL = 2
 }

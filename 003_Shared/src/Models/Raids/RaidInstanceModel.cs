@@ -18,7 +18,9 @@ public class RaidInstanceModel
     {
         Preparing,
         Approaching,
-        Attacking
+        Attacking,
+        // The same values under the names that the client uses.
+        Started = Attacking
     }
 
     /// <summary>

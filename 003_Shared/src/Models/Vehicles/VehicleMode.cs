@@ -10,5 +10,12 @@ public enum VehicleMode
     Unknown,
     Catapult,
     Boat,
-    GoKart
+    GoKart,
+    // The same vehicles under the ways that the client steers them.
+    Driver = GoKart,
+    SteerForward = GoKart,
+    SteerSide = Boat,
+    Vehicle = Catapult,
+    RtsSelfPosition = Catapult,
+    NoMovement = Unknown
 }
