@@ -41,10 +41,8 @@ namespace DorleZa.Shared.Graphics
         
         // Specific flag combos to access in code
         MediumOutline = Huge | WhiteOutline,
-        // The same size under the name that the client uses.
-        None = Small,
         // Flags that only the client's icon labels read.
-        Alone = 1 << 6,
-        MirrorX = 1 << 7
+        Alone = 1 << 19,
+        MirrorX = 1 << 20
     }
 }
