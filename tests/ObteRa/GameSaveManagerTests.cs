@@ -7,6 +7,7 @@ using Shared.Entity;
 
 namespace Tests.ObteRa;
 
+[Collection("ServerGameState")]
 public class GameSaveManagerTests
 {
     [Fact]

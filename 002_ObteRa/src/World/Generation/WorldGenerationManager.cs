@@ -58,7 +58,7 @@ namespace ObteRa.World.Generation
 
         private void StartGenerateNewGameState()
         {
-            var serverDataSetup = new ServerDataSetups.ServerDataSetup();
+            var serverDataSetup = new Data.ServerDataSetups.ServerDataSetup();
             // Data setup runs on the generator thread itself, before the try, so a failure here is
             // not caught or flagged as a crash.
             serverDataSetup.SetupDataFileLoading();

@@ -1,0 +1,61 @@
+using ObteRa.Entities;
+using ObteRa.Models;
+using ObteRa.Models.Worlds;
+using ObteRa.World.Generation;
+using Shared.Models;
+
+namespace ObteRa.Game;
+
+/// <summary>
+/// Makes the game state of a new game: empty of all an old one held, with its outside world, which
+/// the world generator makes (or leaves a plain field, when the config asks for no generation),
+/// and the spawn in its middle.
+/// </summary>
+public static class ServerGameSetup
+{
+    public static void SetupNewGameState(GameConfig config)
+    {
+        ServerGameState.Config = config;
+        ServerGameState.Time = DateTime.MinValue.AddHours(8);
+        ServerGameState.HadDebugActivated = false;
+        ServerGameState.Worlds = new();
+        ServerGameState.Entities = new();
+        ServerGameState.Citizens = new();
+        ServerGameState.WildCitizens = new();
+        ServerGameState.Decorations = new();
+        ServerGameState.Inventories = new();
+        ServerGameState.ItemInstances = new();
+        ServerGameState.Crops = new();
+        ServerGameState.DungeonLocations = new();
+        ServerGameState.BossLocations = new();
+        ServerGameState.FoodSources = new();
+        ServerGameState.Weathers = new();
+        ServerGameState.WetFarmlands = new();
+        ServerGameState.WorldFlags = new();
+        ServerGameState.GodProgression = new();
+        ServerGameState.ActiveWorldQuests = new();
+        ServerGameState.FinishedWorldQuests = new();
+        ServerGameState.UnlockedRewards = new();
+        ServerEntitySystemManager.BeforeWorldGameStateLoaded();
+
+        var outside = new WorldModel { Id = Guid.NewGuid(), Name = "Outside", Type = WorldModel.WorldType.Outside };
+        ServerGameState.Worlds[outside.Id] = outside;
+        ServerRunState.OutsideWorld = outside;
+        ServerRunState.ServerChunkedWorld = new ServerChunkedWorld(config.WorldSize, config.ChunkSize, config.PlayerViewSize, config.TileSize) { WorldId = outside.Id };
+
+        var generator = new WorldGenerator();
+        WorldGeneratorContext.Random = new Random(config.WorldSeed);
+        if (config.GenerateWorld)
+        {
+            generator.GenerateAll(config, false);
+        }
+        else
+        {
+            generator.GenerateBaseMaps(config);
+            ServerGameState.WorldTiles = new WorldTile[generator.Width, generator.Height];
+            generator.SetupTileHeights();
+        }
+
+        ServerGameState.SpawnTile = new Point(generator.Width / 2, generator.Height / 2);
+    }
+}

@@ -1,0 +1,51 @@
+using DorleZa.Shared.Helpers;
+using Shared;
+
+namespace ObteRa.World.Generation.BiomeGenerators;
+
+/// <summary>
+/// Plains: on the big spots trees, more where it is humid; on the middle ones big bushes; on the
+/// small ones now and then a stone or a bush.
+/// </summary>
+public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
+{
+    public static readonly PlainsBiomeEntityGenerator Instance = new();
+
+    private PlainsBiomeEntityGenerator()
+    {
+    }
+
+    public void SpawnEntity(uint x, uint y, uint i, Vector2 position, float size)
+    {
+        var worldGenerator = WorldGeneratorContext.WorldGenerator;
+        float roll = TileRandom.RandomFloat(x, y, 17f);
+        if (size >= 2f)
+        {
+            if (roll < 0.5f + worldGenerator.HumidityValues[i] * 0.4f)
+            {
+                EntityGenerationHelper.AddEntity(EntityIds.TreeEntityGuid, position);
+            }
+
+            return;
+        }
+
+        if (size >= 1.5f)
+        {
+            if (roll < 0.4f)
+            {
+                EntityGenerationHelper.AddEntity(EntityIds.BigBushGuid, position);
+            }
+
+            return;
+        }
+
+        if (roll < 0.05f)
+        {
+            EntityGenerationHelper.AddEntity(EntityIds.StoneResourceEntityGuid, position);
+        }
+        else if (roll < 0.2f)
+        {
+            EntityGenerationHelper.AddEntity(EntityIds.BushGuid, position);
+        }
+    }
+}
