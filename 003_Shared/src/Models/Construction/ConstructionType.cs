@@ -10,5 +10,24 @@ public enum ConstructionType
     Entity,
     TileEdit,
     Service,
-    Decoration
+    Decoration,
+    Upgrade,
+
+    // The same kinds under the names that the client uses: furniture and other placed objects are
+    // entities, ground, floor and tile placing edit tiles.
+    None = Undefined,
+    Missing = Undefined,
+    CreateBuilding = Building,
+    Production = Building,
+    Grid = Building,
+    Furniture = Entity,
+    Model = Entity,
+    Structure = Entity,
+    Single = Entity,
+    Foundation = Entity,
+    Ground = TileEdit,
+    Tile = TileEdit,
+    TilePlacing = TileEdit,
+    Floor = TileEdit,
+    Wall = Service,
 }

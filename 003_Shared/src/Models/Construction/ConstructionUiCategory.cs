@@ -9,5 +9,6 @@ public enum ConstructionUiCategory
     Infrastructure,
     Defense,
     Decorations,
-    Demolition
+    Demolition,
+    Building = Buildings,
 }

@@ -27,5 +27,23 @@ public enum EquipmentType
     // The same values under the names that the client uses.
     RightHand = Weapon,
     // Values that only the client tells apart.
-    GrapplingHook = 15
+    GrapplingHook = 15,
+    Ammo = Ammunition,
+    Arrow = Ammunition,
+    MainHand = Weapon,
+    MainHand1 = Weapon,
+    MainWeapon = Weapon,
+    MeleeWeapon = Weapon,
+    RangedWeapon = Weapon,
+    MagicalWeapon = Weapon,
+    OffHand = Offhand,
+    LeftHand = Offhand,
+    SecondaryWeapon = Offhand,
+    Shirt = Armor,
+    Pants = Boots,
+    Trinket1 = Trinket,
+    Bag = Back,
+    Mattock = Pickaxe,
+    Hoe = Pickaxe,
+    Drill = Pickaxe,
 }

@@ -17,5 +17,11 @@ public enum ItemFlag
     Millable = 1 << 4,
     Quest = 1 << 5,
     Seed = 1 << 6,
-    Offering = 1 << 7
+    Offering = 1 << 7,
+    NoFlag = NoFlags,
+    Coin = Money,
+    Coins = Money,
+    IsCurrency = Money,
+    CashsInToMoney = Money,
+    ArrowContainer = Ammunition,
 }

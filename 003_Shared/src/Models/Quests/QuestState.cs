@@ -9,5 +9,12 @@ public enum QuestState
     Active,
     ObjectivesComplete,
     Failed,
-    Finished
+    Finished,
+
+    // Objectives done, the quest waits to be ended (turned in).
+    CanBeEnded = ObjectivesComplete,
+    ReadyToGrade = ObjectivesComplete,
+    Complete = ObjectivesComplete,
+    Completed = ObjectivesComplete,
+    NotStarted = ObjectivesComplete,
 }

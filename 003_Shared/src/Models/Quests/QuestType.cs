@@ -11,5 +11,21 @@ public enum QuestType
     Npc,
     CitizenGenerated,
 
+    StoryWorld,
+
+    // The same kinds under the names that the client and server use: NPC quests may be held as
+    // personal or as world quests, as may a quest that a cheat finishes.
     Personal = PlayerCharacter,
+    Milestone = PlayerCharacter,
+    Regular = World,
+    WorldDirectOrRemote = World,
+    WorldNpc = Npc,
+    WorldQuest = Npc,
+    NPCQuest = Npc,
+    Mixed = Npc,
+    Ritual = Npc,
+    Cheat = Npc,
+    Citizen = CitizenGenerated,
+    CitizenQuest = CitizenGenerated,
+    Story = CitizenGenerated,
 }
