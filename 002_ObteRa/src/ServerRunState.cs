@@ -1,5 +1,6 @@
 using ObteRa.Models;
 using ObteRa.Models.Dungeons;
+using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
 
 namespace ObteRa;
@@ -18,5 +19,6 @@ public static class ServerRunState
     /// </summary>
     public static ServerChunkedWorld ServerChunkedWorld = new(new Point(1, 1), new Point(1, 1), new Point(1, 1), new Point(16, 16));
     public static sbyte[,] TileHeights = new sbyte[1, 1];
+    public static Dictionary<Guid, ServerPlayerCharacter> LoggedInPlayerCharacters = new(); // Character's entity id to the character
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
 }

@@ -219,7 +219,7 @@ namespace ObteRa.ServerServices
         {
             EntitySController.RemoveEntity(id, new EntityRemoveInfo()
             {
-                RemoveType = EntityRemoveType.Remove,
+                RemoveType = EntityRemoveType.Removed,
             });
         }
 

@@ -1,3 +1,4 @@
+using ObteRa.Models.Player;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using ObteRa.Server.Network;
@@ -52,6 +53,39 @@ public static class PlayerServerService
             player.ViewArea.Y * tileSize.Y / 2f + chunkSize.Y * tileSize.Y);
         var loaded = new RectangleF(new Vector2(entity.Position.X, entity.Position.Y) - halfView, halfView * 2);
         return loaded.Intersects(area) || loaded.Contains(area.Position);
+    }
+
+    public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromPeerId(int peerId)
+    {
+        return JoinedPlayers.TryGetValue(peerId, out var joinedPlayer) ? GetPlayerInfo(joinedPlayer) : null;
+    }
+
+    public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromPeer(ConnectedPeer peer)
+    {
+        return GetPlayerInfoFromPeerId(peer.Id);
+    }
+
+    public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromJoinedPlayerId(Guid joinedPlayerId)
+    {
+        foreach (ServerJoinedPlayerModel joinedPlayer in JoinedPlayers.Values)
+        {
+            if (joinedPlayer.Id == joinedPlayerId)
+            {
+                return GetPlayerInfo(joinedPlayer);
+            }
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// The character the joined player plays, once it is logged in.
+    /// </summary>
+    private static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfo(ServerJoinedPlayerModel joinedPlayer)
+    {
+        return joinedPlayer.EntityId is { } entityId && ServerRunState.LoggedInPlayerCharacters.TryGetValue(entityId, out var player)
+            ? (player, joinedPlayer)
+            : null;
     }
 
     [EventBus("peer-disconnected", true, "server-bus")]
