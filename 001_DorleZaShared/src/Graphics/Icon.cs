@@ -11,7 +11,7 @@ public struct IconData {
     public string Id;
     public Dictionary<IconFlag, Icon> Variations;
 
-    public readonly Icon GetIcon(IconFlag flags) {
+    public readonly Icon GetIcon(IconFlag flags = IconFlag.Default) {
         if (Variations.TryGetValue(flags, out Icon icon)) {
             return icon;
         }
