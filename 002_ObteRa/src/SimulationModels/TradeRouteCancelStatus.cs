@@ -12,4 +12,13 @@ public enum TradeRouteCancelStatus
     ErrorHomeTradingPost,
     ErrorDestinationTradingPost,
     ErrorInitializing,
+
+    // The same reasons under the names that the client uses.
+    None = NotCancelled,
+    Active = NotCancelled,
+    ManualCancel = CancelledByUser,
+    CitizenMissing = ErrorInvalidCitizen,
+    BuildingMissing = ErrorHomeTradingPost,
+    VehicleMissing = ErrorDestinationTradingPost,
+    RouteFailure = ErrorInitializing,
 }

@@ -24,4 +24,19 @@ public enum TradeRouteStatus
     /// Used when deleting citizen, trying to order this has same effect as cancelling
     /// </summary>
     Deleting,
+
+    // The same states under the names that the client's trade route views use.
+    None = Initializing,
+    FindingDestination = WaitingToLoadAtHome,
+    SearchingForShipmentToDestination = TravellingToDestination,
+    MovingToLocalStorage = WaitingToUnloadAtDestination,
+    SearchingForShipmentBack = WaitingToLoadAtDestination,
+    ReturnToSource = TravellingToHome,
+    StayingInLocalStorage = WaitingToUnloadAtHome,
+    WaitingToUnloadAtSource = Cancelled_DumpEverythingAtHome,
+    InactiveMissingStock = Cancelled_DumpEverythingAtHome,
+    WaitingToUnloadAtLastDestination = Cancelled_DumpEverythingAtDestination,
+    InactiveMissingSpace = Cancelled_DumpEverythingAtDestination,
+    Disposing = Deleting,
+    SearchingForShipmentToSource = Deleting,
 }

@@ -7,4 +7,13 @@ public enum TownsReportType
     /// </summary>
     DayReport = 0,
     RaidReport,
+
+    // The same kinds under the names that the client uses.
+    Daily = DayReport,
+    TownDay = DayReport,
+    PreviousDay = DayReport,
+    AutomaticTownStatusReport = DayReport,
+    DefenseReport = RaidReport,
+    Raid = RaidReport,
+    Raids = RaidReport,
 }
