@@ -16,9 +16,9 @@ namespace Calratec.CandideUI.Components
         /// The three frame sheets are drawn as nine-boxes with 6-pixel borders, so the bar needs to
         /// be at least 12 scaled pixels in each direction.
         /// </summary>
-        internal static readonly SpriteSheet SheetOver = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_over", borderWidth: 6, borderHeight: 6);
-        internal static readonly SpriteSheet SheetBg = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_bg", borderWidth: 6, borderHeight: 6);
-        internal static readonly SpriteSheet InactiveSheet = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_inactive", borderWidth: 6, borderHeight: 6);
+        internal static readonly SpriteSheet SheetOver = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_over", 6, 6);
+        internal static readonly SpriteSheet SheetBg = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_bg", 6, 6);
+        internal static readonly SpriteSheet InactiveSheet = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_inactive", 6, 6);
         
         internal static readonly SpriteSheet FillSheetFull = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_fill");
         internal static readonly SpriteSheet FillSheetHorizontalEnd = Content.SpriteSheet("media/interface/new_ui_parts/progress_bar_fill_end");
