@@ -1,4 +1,3 @@
-using Calratec.GameModels.GameObjects.WindowStateSystem.States;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;

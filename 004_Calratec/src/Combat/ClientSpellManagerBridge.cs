@@ -17,6 +17,7 @@ using Shared.Models;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using Shared.Models.Spells;
+using Shared.Entity.Components;
 
 namespace Calratec.Combat;
 

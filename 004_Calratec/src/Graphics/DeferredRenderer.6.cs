@@ -13,6 +13,7 @@ using DorleZa.Shared.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.World;
 using Shared.Combat.Projectiles;
+using Shared.Entity.Components;
 
 namespace Calratec.Graphics;
 

@@ -1,7 +1,6 @@
 using Calratec.Database.Doodad;
 using Calratec.Entities.Bridge;
 using Calratec.Events;
-using Calratec.Helpers;
 using Calratec.Sound;
 using Calratec.World.AutoTile;
 using Calratec.World.AutoMesh;

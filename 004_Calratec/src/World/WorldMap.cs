@@ -28,7 +28,6 @@ using Shared.Models.Construction;
 using ObteRa.Models.Dungeons;
 using Calratec.GameModels.Models;
 using ObteRa.Data;
-using ObteRa.Data.DataModels.Stats;
 using Shared.Models.Quests;
 using Calratec.Multiplayer.Models;
 using Calratec.GameModels.Managers;

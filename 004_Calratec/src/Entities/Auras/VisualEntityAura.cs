@@ -12,6 +12,7 @@ using DorleZa.Shared.Models.VFX;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using System;
+using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.Auras
 {

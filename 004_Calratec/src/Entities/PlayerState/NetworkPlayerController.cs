@@ -8,7 +8,6 @@ using Calratec.Sound;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
-using ObteRa.Data.Events;
 using ObteRa.MessageModels;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
@@ -20,6 +19,7 @@ using Shared.Combat.Projectiles;
 using Shared.Combat.Spells.Casting;
 using Shared.Data;
 using Shared.Entity.Components;
+using Shared.Text;
 using Message = ObteRa.MessageModels.Message;
 
 namespace Calratec.Entities.PlayerState;

@@ -11,7 +11,6 @@ using DorleZa.Shared.Models.VFX;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Entities.Controllers;
 using ObteRa.EventBus;
-using ObteRa.Managers;
 using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using Calratec.Accessibility;
 using Calratec.ActionInProgress;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Calratec.CalratecUI;
 using Calratec.Graphics.Fonts;
-using Calratec.Helpers;
 using Calratec.Input;
 using Calratec.Sound;
 using DorleZa.Shared.Graphics;

@@ -1,12 +1,7 @@
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components.Buttons;
-using Calratec.CandideUI.Components.Images.Handles;
-using Calratec.CandideUI.Components.Modals;
-using Calratec.CandideUI.Components.TextNodes;
-using Calratec.CandideUI.Components.TextNodes.Headings;
 using Calratec.CandideUI.ConstructionsUi;
 using Calratec.CandideUI.Containers;
-using Calratec.CandideUI.TextAssets.Providers;
 using Calratec.PlayerMode.Construction;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;

@@ -1,9 +1,6 @@
 using Calratec.CalratecUI;
-using Calratec.CalratecUI.ImmediateUi;
-using Calratec.CalratecUI.Tooltip;
 using Calratec.CalratecUI.Windows;
 using Calratec.Database;
-using Calratec.Database.Data.Constructions;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using Calratec.Input;

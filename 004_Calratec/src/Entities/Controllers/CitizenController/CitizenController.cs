@@ -26,12 +26,9 @@ using Shared.Text;
 using ObteRa;
 using ObteRa.Entities.ControllerSets.AlphaWolf;
 using ObteRa.Entities.CommonTasks;
-using ObteRa.Entities.ControllerSets.Leonid;
-using ObteRa.Entities.ControllerSets.SLeonid;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.Models.Citizen;
-using ObteRa.Models.Stat;
 using Riptide;
 
 namespace Calratec.Entities.Controllers.CitizenController;

@@ -4,7 +4,6 @@ using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Calratec.Models;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared;

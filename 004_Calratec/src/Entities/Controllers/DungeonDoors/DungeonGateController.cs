@@ -5,6 +5,7 @@ using Calratec.Graphics;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using Calratec.Sound;
 
 namespace Calratec.Entities.Controllers.DungeonDoors;
 

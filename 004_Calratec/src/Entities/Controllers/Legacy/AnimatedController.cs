@@ -1,11 +1,8 @@
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.Graphics;
-using Calratec.Models;
-using Calratec.Models.Shape;
 using Calratec.Multiplayer;
 using Calratec.Particles;
-using Calratec.Utils;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;

@@ -1,6 +1,8 @@
 
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
+using Shared.Entity.Components;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

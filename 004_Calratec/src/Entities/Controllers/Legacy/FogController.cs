@@ -1,4 +1,5 @@
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
 namespace Calratec.Entities.Controllers.Legacy;
 
 public class FogController : AbstractController

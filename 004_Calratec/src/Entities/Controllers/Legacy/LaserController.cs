@@ -3,6 +3,7 @@ using ObteRa.Entities.Controllers;
 using Steamworks;
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

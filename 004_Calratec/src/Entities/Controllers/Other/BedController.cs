@@ -12,6 +12,7 @@ using Shared.Aura.Args;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Models.Interaction;
+using Shared.Entity.Components;
 
 namespace Calratec.Entities.Controllers.Other;
 

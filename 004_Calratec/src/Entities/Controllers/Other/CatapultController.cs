@@ -17,6 +17,7 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models.Interaction;
 using Shared.Models.Vehicles;
+using DorleZa.Shared.Helpers;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 
 namespace Calratec.Entities.Controllers.Other;

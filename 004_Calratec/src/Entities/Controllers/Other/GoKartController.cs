@@ -1,6 +1,5 @@
 using System;
 using Calratec.CalratecUI;
-using Calratec.Helpers;
 using Calratec.PlayerMode.Vehicle;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;

@@ -1,5 +1,4 @@
 using Calratec.Entities.Controllers.Other;
-using Calratec.GameModels.Models.Zones;
 using Calratec.Sound;
 using ObteRa.Entities.Controllers;
 using ObteRa.Helpers;

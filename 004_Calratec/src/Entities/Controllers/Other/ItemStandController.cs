@@ -2,8 +2,6 @@ using Calratec.Database;
 using Calratec.Graphics;
 using DorleZa.Shared;
 using DorleZa.Shared.Models;
-using Calratec.GameModels.Models.Inventories;
-using Calratec.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;

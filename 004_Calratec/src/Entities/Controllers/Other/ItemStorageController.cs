@@ -1,8 +1,6 @@
 using Calratec.CalratecUI;
 using Calratec.GameModels;
-using Calratec.GameModels.Models.Citizens.Jobs;
 using Calratec.GameModels.Models.Constructions;
-using Calratec.GameModels.Models.Inventories;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Attributes;
@@ -18,8 +16,6 @@ using Shared.Messages;
 using System.Text.Json;
 using DorleZa.Shared;
 using DorleZa.Shared.Models;
-using ObteRa.Interfaces;
-using Calratec.GameModels.Models.Inventories.Categories;
 using ObteRa.Models;
 
 namespace Calratec.Entities.Controllers.Other;

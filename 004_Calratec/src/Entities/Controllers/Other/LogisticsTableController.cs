@@ -2,7 +2,6 @@ using System;
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Models.Constructions;
-using Calratec.GameModels.Models.Inventories;
 using Calratec.Multiplayer;
 using Calratec.PlayerMode;
 using Calratec.Sound;

@@ -3,6 +3,7 @@ using Calratec.Database;
 using Calratec.Entities.Animations;
 using Calratec.Sound;
 using Shared.Entity;
+using Shared.Entity.Components;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -6,9 +6,6 @@ using Calratec.GameModels;
 using Calratec.Graphics;
 using ObteRa.Entities.Controllers;
 using ObteRa.Helpers;
-using ObteRa.Models.Entities;
-using ObteRa.Models.Enums;
-using ObteRa.Systems;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;
@@ -16,6 +13,7 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models.Interaction;
+using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -6,7 +6,6 @@ using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Sound;
 using ObteRa.Entities.Controllers;
-using ObteRa.Models.Enums;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;

@@ -8,7 +8,6 @@ using Calratec.Graphics.VFX;
 using Calratec.Multiplayer;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
-using Calratec.Utils;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.SpacSystem;

@@ -5,7 +5,6 @@ using Calratec.Entities.Animations;
 using Calratec.GameModels.Managers;
 using Calratec.Graphics.VFX;
 using Calratec.Sound;
-using Calratec.Utils;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.SpacSystem;

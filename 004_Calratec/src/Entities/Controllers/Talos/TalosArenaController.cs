@@ -1,6 +1,5 @@
 using Calratec.Combat;
 using Calratec.Database;
-using Calratec.Database.Serialization.Components;
 using Calratec.Entities.Animations;
 using Calratec.GameModels.Systems;
 using Calratec.Graphics;

@@ -1,7 +1,6 @@
 using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.Graphics;
-using Calratec.Models;
 using Calratec.Sound;
 using Calratec.Sound.AudioEvent;
 using DorleZa.Shared.Graphics;

@@ -3,7 +3,6 @@ using Calratec.Entities.Animations;
 using Calratec.GameModels;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
-using Calratec.Models;
 using Calratec.Sound;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;

@@ -6,7 +6,6 @@ using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Items;
-using Calratec.GameModels.Models.StatsArgs;
 using Calratec.GameModels.Services;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;

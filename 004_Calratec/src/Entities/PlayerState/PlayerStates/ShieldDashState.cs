@@ -4,8 +4,6 @@ using Calratec.Database;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.Models.Actions;
-using Calratec.GameModels.Models.DTOs;
 using Calratec.GameModels.Models.Spells.Offensive;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;
@@ -13,6 +11,7 @@ using Calratec.Graphics.VFX;
 using Calratec.Sound;
 using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
+using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

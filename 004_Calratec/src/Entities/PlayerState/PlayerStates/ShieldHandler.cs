@@ -2,7 +2,6 @@ using System;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.Models.Sound;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;
 using Calratec.Graphics.VFX;
@@ -13,6 +12,7 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Items;
 using Shared.Models.Spells;
+using DorleZa.Shared.Helpers;
 using CombatService = Calratec.GameModels.Services.CombatService;
 using ShieldBlockMessage = ObteRa.ServerServices.ShieldBlockMessage;
 

@@ -7,6 +7,7 @@ using Calratec.GameModels.Services;
 using Calratec.GameModels;
 using Calratec.Sound;
 using Microsoft.Xna.Framework;
+using Shared.Entity.Components;
 using Component = Shared.Entity.Components.Component;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;

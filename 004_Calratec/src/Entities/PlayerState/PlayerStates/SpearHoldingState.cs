@@ -1,15 +1,10 @@
-using Calratec.Models;
 using Calratec.UI;
-using Calratec.UI.Hud.CharacterHud;
 using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using StbImageSharp;
 using Calratec.GameModels;
-using Calratec.GameModels.Entities.Stats;
-using Calratec.GameModels.Events;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
-using Calratec.GameModels.Providers;
 using Calratec.GameModels.Services;
 using Calratec.Graphics.VFX;
 using DorleZa.Shared.Collision;

@@ -1,4 +1,3 @@
-using Calratec.Database.Models;
 using Calratec.Entities.Controllers.Legacy;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;

@@ -10,6 +10,7 @@ using Shared.Combat;
 using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
 using AnimationState = DorleZa.Shared.SpacSystem.State;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;

@@ -10,6 +10,7 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
+using DorleZa.Shared.Helpers;
 using AnimationState = DorleZa.Shared.SpacSystem.State;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;

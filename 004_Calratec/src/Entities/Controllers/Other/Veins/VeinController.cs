@@ -9,8 +9,6 @@ using Calratec.Graphics;
 using Calratec.Multiplayer;
 using Calratec.Toolkit;
 using ObteRa.Entities.Controllers;
-using ObteRa.Models.Entities;
-using ObteRa.Models.Enums;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Spells.Casting;
