@@ -191,7 +191,7 @@ public class ClientProjectileSystem : ProjectileSystem
 
 	public void DebugDraw()
 	{
-		if (!GameProperties.ShowHitBoxes) return;
+		if (!Globals.GameProperties.ShowHitBoxes) return;
 
 		var color = new Color(1f, 1f, 0.3f, 0.5f);
 		// Dividing by the camera scale keeps outlines about one screen pixel thick at any zoom.

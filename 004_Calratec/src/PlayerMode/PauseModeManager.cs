@@ -1,6 +1,7 @@
 using Calratec.CandideUI;
 using Calratec.Input;
 using Calratec.World;
+using Calratec.CalratecUI;
 
 namespace Calratec.PlayerMode;
 

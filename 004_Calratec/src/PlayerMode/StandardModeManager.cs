@@ -14,6 +14,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Calratec.CalratecUI;
 
 namespace Calratec.PlayerMode;
 

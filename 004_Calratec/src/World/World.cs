@@ -22,6 +22,7 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using Yarn;
 using DorleZa.Shared.GraphicsModels;
+using Shared.Helpers;
 
 namespace Calratec.World;
 

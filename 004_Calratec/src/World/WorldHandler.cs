@@ -14,6 +14,7 @@ using Shared.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Shared.Collision;
 
 namespace Calratec.World;
 

@@ -3,6 +3,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Components;
 using Shared.Entity;
+using DorleZa.Shared.Models;
 
 namespace Calratec.Entities.PlayerState;
 

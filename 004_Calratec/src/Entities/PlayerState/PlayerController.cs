@@ -53,6 +53,7 @@ using Shared.Models;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Models.Interaction;
+using Calratec.CalratecUI;
 
 namespace Calratec.Entities.PlayerState;
 

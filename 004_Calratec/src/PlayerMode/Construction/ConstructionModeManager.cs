@@ -23,6 +23,7 @@ using Shared.Models.Construction;
 using Shared.Text;
 using System;
 using Calratec.CandideUI.ImmediateUi;
+using Calratec.CalratecUI;
 
 namespace Calratec.PlayerMode.Construction
 {

@@ -16,6 +16,8 @@ using Shared.Data.Decorations;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
 using Shared.Text;
+using Calratec.CandideUI;
+using Shared.Models;
 
 namespace Calratec.PlayerMode.Construction;
 

@@ -1,4 +1,5 @@
 using Calratec.GameModels.Models.Constructions;
+using Shared.Models.Construction;
 
 namespace Calratec.PlayerMode.Construction;
 

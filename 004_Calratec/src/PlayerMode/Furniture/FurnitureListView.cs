@@ -20,6 +20,7 @@ using Shared.Data.Furniture;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Text;
+using Calratec.CalratecUI;
 using Color = Microsoft.Xna.Framework.Color;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
 

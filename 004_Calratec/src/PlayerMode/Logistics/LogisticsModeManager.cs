@@ -21,6 +21,7 @@ using ObteRa.Toolkit;
 using Shared.Data;
 using Shared.Text;
 using System;
+using Calratec.CandideUI;
 
 namespace Calratec.PlayerMode.Logistics;
 

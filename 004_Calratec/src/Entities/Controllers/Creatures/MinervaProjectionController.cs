@@ -3,6 +3,7 @@ using Calratec.GameModels.Managers;
 using Calratec.CalratecUI;
 using Shared.Entity;
 using Calratec.Sound;
+using Calratec.CandideUI;
 
 namespace Calratec.Entities.Controllers.Creatures;
 

@@ -3,6 +3,7 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using DorleZa.Shared.Helpers;
 using Shared.Entity.Components;
+using DorleZa.Shared.Attributes;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

@@ -2,6 +2,11 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using DorleZa.Shared.Helpers;
+using Calratec.GameModels.Helpers;
+using Calratec.Graphics.VFX;
+using DorleZa.Shared.Attributes;
+using Shared.Helpers;
+using Shared.Models.Items;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>

@@ -1,5 +1,7 @@
 using Shared.Entity.Base;
 using DorleZa.Shared.Helpers;
+using Calratec.Ambience.WeatherAmbienceHandlers;
+using Calratec.Graphics;
 namespace Calratec.Entities.Controllers.Legacy;
 
 public class FogController : AbstractController

@@ -1,6 +1,8 @@
 using System;
 using DorleZa.Shared.Graphics;
 using Shared.Entity.Base;
+using Calratec.Graphics;
+using DorleZa.Shared.Helpers;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -4,6 +4,10 @@ using Steamworks;
 using Shared.Entity;
 using Shared.Entity.Base;
 using DorleZa.Shared.Helpers;
+using Calratec.Sound.AudioEvent;
+using DorleZa.Shared.Attributes;
+using DorleZa.Shared.Serialization.Attributes;
+using DorleZa.Shared.Serialization.TypeHandlers;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

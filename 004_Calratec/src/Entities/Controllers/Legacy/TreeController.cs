@@ -29,6 +29,7 @@ using Shared.Models.Items;
 using Shared.Text;
 using Calratec.Entities.Controllers.Other;
 using ObteRa.Entities.Controllers;
+using Calratec.CalratecUI;
 
 namespace Calratec.Entities.Controllers.Legacy;
 

@@ -1,3 +1,4 @@
+using Calratec.Scripts.Entities.Creatures.Magus;
 namespace Calratec.Entities.Controllers.MaximusMemeus;
 
 /// <summary>

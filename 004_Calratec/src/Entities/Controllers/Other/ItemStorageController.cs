@@ -17,6 +17,7 @@ using System.Text.Json;
 using DorleZa.Shared;
 using DorleZa.Shared.Models;
 using ObteRa.Models;
+using Calratec.CandideUI;
 
 namespace Calratec.Entities.Controllers.Other;
 

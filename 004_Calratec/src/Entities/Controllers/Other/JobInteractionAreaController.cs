@@ -13,6 +13,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Calratec.GameModels.Models.Citizens;
 using DorleZa.Shared.Helpers;
+using Calratec.CandideUI;
 namespace Calratec.Entities.Controllers.Other;
 
 /// <summary>

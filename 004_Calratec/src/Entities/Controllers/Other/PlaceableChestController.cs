@@ -4,6 +4,9 @@ using Calratec.Entities.Animations;
 using Calratec.Sound;
 using Shared.Entity;
 using Shared.Entity.Components;
+using Calratec.CandideUI;
+using DorleZa.Shared.Attributes;
+using Shared.Text;
 
 namespace Calratec.Entities.Controllers.Other;
 

@@ -14,6 +14,7 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models.Interaction;
+using Calratec.GameModels;
 
 namespace Calratec.Entities.Controllers.PuzzleMechanics;
 

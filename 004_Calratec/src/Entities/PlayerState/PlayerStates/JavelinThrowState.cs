@@ -14,6 +14,8 @@ using Shared.Entity;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;
+using Calratec.CalratecUI;
+using Shared.Helpers;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -6,6 +6,7 @@ using Shared;
 using Shared.Analytics;
 using Shared.Combat;
 using Shared.Entity;
+using Calratec.GameModels.Services;
 using static Calratec.GameModels.GameState;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;

@@ -26,6 +26,7 @@ using Shared.Entity;
 using Shared.Models.Construction;
 using Shared.Models.Items;
 using Shared.Text;
+using Shared.Models;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

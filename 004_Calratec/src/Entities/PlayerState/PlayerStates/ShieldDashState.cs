@@ -12,6 +12,7 @@ using Calratec.Sound;
 using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Helpers;
+using Shared.Combat;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

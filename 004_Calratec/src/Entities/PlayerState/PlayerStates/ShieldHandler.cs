@@ -13,6 +13,7 @@ using Shared.Entity.Components;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using DorleZa.Shared.Helpers;
+using Calratec.Database;
 using CombatService = Calratec.GameModels.Services.CombatService;
 using ShieldBlockMessage = ObteRa.ServerServices.ShieldBlockMessage;
 

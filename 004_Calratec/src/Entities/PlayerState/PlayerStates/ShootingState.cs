@@ -18,6 +18,7 @@ using Shared.Text;
 using Shared.Aura.Args;
 
 using DorleZa.Shared.Helpers;
+using Calratec.Graphics;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -16,6 +16,7 @@ using Shared.Models;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -6,6 +6,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;
+using Shared.Models.Items;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -13,6 +13,7 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Items;
 using System.Collections.Generic;
+using Calratec.Database;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

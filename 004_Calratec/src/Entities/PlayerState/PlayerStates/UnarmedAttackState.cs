@@ -13,6 +13,7 @@ using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Spells;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 

@@ -18,6 +18,7 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;
 using Shared.Entity.Base;
+using Shared.Entity;
 
 namespace Calratec.Entities.Controllers.Other.BehaviorMachine;
 

@@ -23,6 +23,7 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Models.Items;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.Entities.Controllers.Other.Buildings;
 
