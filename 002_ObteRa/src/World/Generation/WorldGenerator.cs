@@ -3,6 +3,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Database;
 using ObteRa.Exceptions;
 using ObteRa.Game;
+using ObteRa.Helpers;
 using ObteRa.Models;
 using ObteRa.World.Generation.Biomes;
 using Shared.Data;
@@ -75,6 +76,7 @@ public class WorldGenerator
     public Color[] Humidity = [];
     public Color[] DifficultyColorMap = [];
 
+    private readonly PerlinNoiseHelper _noise = new();
     private int _seed;
 
     /// <summary>
@@ -131,8 +133,8 @@ public class WorldGenerator
             for (int x = 0; x < Width; x++)
             {
                 ResourceValues[x + y * Width] = new Vector2(
-                    (Noise(x / BaseNoiseScale, y / BaseNoiseScale, 41) + 1f) * 0.5f,
-                    (Noise(x / BaseNoiseScale, y / BaseNoiseScale, 42) + 1f) * 0.5f);
+                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 41) + 1f) * 0.5f,
+                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 42) + 1f) * 0.5f);
             }
         }
 
@@ -385,39 +387,9 @@ public class WorldGenerator
     private float[] Octave(int count, float scale, int salt)
     {
         var values = new float[count];
-        float size = BaseNoiseScale * scale;
-        for (int y = 0; y < Height; y++)
-        {
-            for (int x = 0; x < Width; x++)
-            {
-                values[x + y * Width] = Noise(x / size, y / size, salt);
-            }
-        }
-
+        _noise.GenUniformGrid2D(values, 0, 0, Width, Height, 1f / (BaseNoiseScale * scale), _seed * 31 + salt);
         return values;
     }
-
-    /// <summary>
-    /// Smooth value noise from -1 to 1: random values on the integer grid (the same for the same
-    /// seed), eased between.
-    /// </summary>
-    private float Noise(float x, float y, int salt)
-    {
-        int x0 = (int)MathF.Floor(x);
-        int y0 = (int)MathF.Floor(y);
-        float fx = x - x0;
-        float fy = y - y0;
-        fx = fx * fx * (3f - 2f * fx);
-        fy = fy * fy * (3f - 2f * fy);
-        uint seed = (uint)(_seed * 31 + salt);
-        float a = Corner(x0, y0, seed);
-        float b = Corner(x0 + 1, y0, seed);
-        float c = Corner(x0, y0 + 1, seed);
-        float d = Corner(x0 + 1, y0 + 1, seed);
-        return MathHelper.Lerp(MathHelper.Lerp(a, b, fx), MathHelper.Lerp(c, d, fx), fy);
-    }
-
-    private static float Corner(int x, int y, uint seed) => TileRandom.RandomInt(x, y, seed) / (float)uint.MaxValue * 2f - 1f;
 
     private static void Progress(float progress, string step)
     {
