@@ -41,5 +41,19 @@ public enum EntityRemoveType : byte
     WorldMapSwap = ChangingWorld,
     // Values that only the client tells apart.
     EntityCollision = 23,
-    TerrainCollision = 24
+    TerrainCollision = 24,
+    // A player's own removals, which the client answers at once.
+    PlayerConstructionCancel = 25,
+    PlayerFullDestroy = 26,
+    // More of the client's names for the same values.
+    Kill = Killed,
+    Died = Killed,
+    Despawn = Despawned,
+    Chunk = Unloaded,
+    Culled = Unloaded,
+    OffScreen = Unloaded,
+    WentOffline = Disconnected,
+    Invisible = Removed,
+    Furniture = Removed,
+    FullGameStateSync = Removed
 }
