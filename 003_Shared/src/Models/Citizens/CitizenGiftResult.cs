@@ -8,5 +8,7 @@ public enum CitizenGiftResult
     Lovely,
     Ok,
     Bad,
-    Cancelled
+    Cancelled,
+
+    Good = Lovely
 }

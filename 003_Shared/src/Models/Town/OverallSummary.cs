@@ -9,4 +9,6 @@ public enum OverallSummary
 { // For HistoryVoteResult
     Successful,
     Fail,
+
+    Success = Successful,
 }
