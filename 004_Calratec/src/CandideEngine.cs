@@ -92,6 +92,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Calratec.CalratecUI;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec;
 
@@ -2333,6 +2335,26 @@ public partial class CandideEngine : GameScene
 	{
 		ComponentExtension.ToggleFlag(ref Player.MaskRef, Component.Collision);
 		return "Player collision " + (Player.Mask.HasFlags(Component.Collision) ? "on" : "off") + ".";
+    }
+
+    /// <summary>
+    /// Lifts the player to the given height above the ground (32 by default).
+    /// </summary>
+    private object Terminal_Float(string[] parameters)
+    {
+        float height = parameters.Length > 1 && float.TryParse(parameters[1], out float h) ? h : 32f;
+        Player.PositionZ = height;
+        return "Player floated to height " + height + ".";
+    }
+
+    /// <summary>
+    /// Gives the player an upward speed (160 by default).
+    /// </summary>
+    private object Terminal_Jump(string[] parameters)
+    {
+        float speed = parameters.Length > 1 && float.TryParse(parameters[1], out float v) ? v : 160f;
+        Player.VelocityZ = speed;
+        return "Player jumped with speed " + speed + ".";
     }
 
     private object Terminal_Teleport(string[] parameters)

@@ -6,6 +6,7 @@ using ObteRa.Entities;
 using ImGuiNET;
 using Shared.Helpers;
 using static ObteRa.Entities.ScheduleSystem;
+using ScheduleSystem;
 
 /// <summary>
 /// Debug panel for town citizens. Every button here acts on all citizen simulation controllers at

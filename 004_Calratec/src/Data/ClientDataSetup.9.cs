@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Calratec.Graphics;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
+using Calratec.CandideUI.Helpers;
 
 namespace Calratec.Data;
 

@@ -8,6 +8,7 @@ using DorleZa.Shared.Helpers;
 using Shared;
 using DorleZa.Shared;
 using DorleZa.Shared.Models;
+using DorleZa.Shared.Models.VFX;
 
 namespace Calratec.Data
 {

@@ -1,4 +1,5 @@
 using Calratec.CandideUI.Helpers;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec.Data;
 

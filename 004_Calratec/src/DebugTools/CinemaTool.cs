@@ -22,6 +22,7 @@ using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.WorldTile;
+using Shared.Models;
 
 /// <summary>
 /// Debug placement tool. While it is enabled, Update places the chosen effect, entity or tile at

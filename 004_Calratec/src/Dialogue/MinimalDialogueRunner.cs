@@ -507,7 +507,7 @@ namespace Calratec.Dialogue
             catch (Exception e)
             {
                 AnalyticsManager.TrackError($"Current node: {YarnDialogue.CurrentNode}\r\nIsActive: {YarnDialogue.IsActive}\r\nLanguageCode: {YarnDialogue.LanguageCode}\r\nNodeNames: {string.Join(", ", YarnDialogue.NodeNames)}" +
-                                   $"\r\nPlaying on controller: {CalratecUI.CandideUiSystem.ControllerEnabled}\r\nMultiplayer: {GameState.PlayerCharacters.Count > 1}" +
+                                   $"\r\nPlaying on controller: {CandideUI.CandideUiSystem.ControllerEnabled}\r\nMultiplayer: {GameState.PlayerCharacters.Count > 1}" +
                                    $"\r\nIs host: {Multiplayer.Network.LocalHostServerManager.StartedServer}" +
                                    $"\r\n\r\nOption index and text ID: {optionIndex} {debugTextId}" +
                                    $"\r\n\r\nFull exception:\r\n{e.StackTrace}");

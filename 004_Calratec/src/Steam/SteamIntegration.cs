@@ -8,6 +8,8 @@ using static Calratec.Scene.GameSceneManager;
 using ObteRa.Server;
 using Shared.Steam;
 using Steamworks;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Windows;
 
 namespace Calratec.Steam
 {

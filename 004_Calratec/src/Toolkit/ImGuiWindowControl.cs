@@ -16,6 +16,7 @@ using Calratec.Sound;
 using Calratec.Sound.MusicAmbienceSystems;
 using Calratec.World;
 using ImGuiNET;
+using Calratec.CandideUI;
 
 namespace Calratec.Toolkit
 {

@@ -13,6 +13,9 @@ using Steamworks;
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Helpers;
+using Shared.Steam;
 
 namespace Calratec.UserSettings;
 

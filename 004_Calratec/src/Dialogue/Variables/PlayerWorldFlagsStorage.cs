@@ -72,6 +72,33 @@ public partial class PlayerWorldFlagsStorage : VariableStorageBehaviour
         );
     }
 
+    /// <summary>
+    /// Looks the name up among the current game's float, string and bool flags, in that order;
+    /// false when none holds it as a T.
+    /// </summary>
+    public override bool TryGetValue<T>(string variableName, out T result)
+    {
+        Guid gameId = GameState.GameDescription.GameId;
+        if (PlayerGameState.PlayerWorldFlagsFloats[gameId].TryGetValue(variableName, out float floatValue) && floatValue is T floatResult)
+        {
+            result = floatResult;
+            return true;
+        }
+        if (PlayerGameState.PlayerWorldFlagsStrings[gameId].TryGetValue(variableName, out string? stringValue) && stringValue is T stringResult)
+        {
+            result = stringResult;
+            return true;
+        }
+        if (PlayerGameState.PlayerWorldFlagsBooleans[gameId].TryGetValue(variableName, out bool boolValue) && boolValue is T boolResult)
+        {
+            result = boolResult;
+            return true;
+        }
+
+        result = default!;
+        return false;
+    }
+
     public override void SetValue(string variableName, string stringValue)
     {
         PlayerGameState.PlayerWorldFlagsStrings[GameState.GameDescription.GameId][variableName] = stringValue;

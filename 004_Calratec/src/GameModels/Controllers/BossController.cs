@@ -10,6 +10,7 @@ using ObteRa.Models.Boss;
 using ObteRa.ServerServices;
 using Shared.Data;
 using Shared.Text;
+using Calratec.Multiplayer.Chat;
 
 namespace Calratec.GameModels.Controllers;
 

@@ -11,6 +11,7 @@ using ObteRa.Models.Citizen;
 using ObteRa.ServerServices;
 using Shared.Data;
 using Shared.Models.WorldTile;
+using Shared.Models;
 
 namespace Calratec.GameModels.Controllers;
 

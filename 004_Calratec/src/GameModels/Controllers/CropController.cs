@@ -12,6 +12,7 @@ using Shared.Models.WorldTile;
 using Shared.Util;
 using System;
 using System.Collections.Generic;
+using Shared.Models;
 
 namespace Calratec.GameModels.Controllers;
 

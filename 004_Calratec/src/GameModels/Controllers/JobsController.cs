@@ -32,6 +32,7 @@ using Shared.Inventory.DeltaModels;
 using Shared.Models.Construction;
 using Shared.Models.Items;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Controllers;
 

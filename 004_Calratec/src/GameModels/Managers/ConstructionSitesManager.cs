@@ -16,6 +16,7 @@ using Shared.Models;
 using Shared.Models.Construction;
 using Microsoft.Xna.Framework;
 using System;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Managers;
 

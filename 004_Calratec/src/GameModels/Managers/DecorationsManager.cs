@@ -7,6 +7,7 @@ using DorleZa.Shared.Helpers;
 using Shared.Data;
 using ImGuiNET;
 using System;
+using Calratec.GameModels.Systems;
 
 namespace Calratec.GameModels.Managers;
 

@@ -4,6 +4,7 @@ using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Services;
 using Shared.Text;
 using System;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Managers;
 

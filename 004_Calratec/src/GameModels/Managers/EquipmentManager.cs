@@ -20,6 +20,7 @@ using Shared.Inventory;
 using Shared.Inventory.DeltaModels;
 using Shared.Models.Items;
 using Shared.Models.Player;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Managers;
 

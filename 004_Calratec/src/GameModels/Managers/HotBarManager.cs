@@ -2,6 +2,7 @@ using Calratec.Entities.PlayerState;
 using Shared.Models.Player;
 using Calratec.CalratecUI.Components.Holder;
 using Shared.Models.Items;
+using Calratec.CandideUI.Hotbar;
 
 namespace Calratec.GameModels.Managers;
 

@@ -11,6 +11,7 @@ using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.ServerServices;
 using Shared.Entity;
 using static DorleZa.Shared.Helpers.WarningHelper;
+using Calratec.CandideUI;
 
 namespace Calratec.GameModels.Services
 {

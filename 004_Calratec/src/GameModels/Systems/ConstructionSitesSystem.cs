@@ -18,6 +18,7 @@ using Microsoft.Xna.Framework.Input;
 using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.GameModels.Systems;
 

@@ -1,3 +1,4 @@
+using ObteRa.Server;
 
 namespace Calratec.Multiplayer.Network;
 

@@ -18,6 +18,7 @@ using ObteRa.Server;
 using ObteRa.Server.Network;
 using Shared.Analytics;
 using Shared.Text;
+using Calratec.CandideUI;
 
 namespace Calratec.Multiplayer.Network;
 

@@ -308,7 +308,7 @@ public class RiptideClientManager : IClientManager
                 return;
             }
 
-            string additionalInfo = $"Info:\r\nController: {CalratecUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
+            string additionalInfo = $"Info:\r\nController: {CandideUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
             // ToArray copies the whole stream whatever its Position, so the reset only affects
             // later readers.
             messageBytes.Position = 0;
@@ -348,7 +348,7 @@ public class RiptideClientManager : IClientManager
             int tamperedCheck = (int)TamperChecker.IsGameLikelyTamperedWith(ex);
             if (tamperedCheck is < 1 or > 4)
             {
-                string additionalInfo = $"Info:\r\nController: {CalratecUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
+                string additionalInfo = $"Info:\r\nController: {CandideUI.CandideUiSystem.ControllerEnabled}\r\nHosting: {LocalHostServerManager.StartedServer}\r\nPlayer Count: {GameState.PlayerCharacters?.Count}\r\nTime Played In Session: {PlayerGameState.TimePlayedInSession / 3600d:F2} (hours)\r\nGame Up-time: {Globals.GameTime.TotalGameTime.TotalHours:F2} (hours)\r\nCurrent Scene: {GameSceneManager.GameSceneGame.CurrentScene?.GetType().Name}\r\nDebug: {Globals.Debug} ({GameState.LocalPlayer?.Character?.Character?.HadDebugActivated})\r\nModded: {GameState.GameDescription?.Modded}\r\nTampered: {tamperedCheck}\r\nLocale: {System.Globalization.CultureInfo.CurrentCulture.Name}";
                 AnalyticsManager.TrackError(
                     $"Context: Key '{key}', Message Type: {type}, MessageSize: {ByteSizeHelper.GetBytesReadable(messageSize)}, StartPosition: {startPosition}\n \nData: ```{base64}```\nError: ```{ex}```\n{additionalInfo}"
                 );

@@ -22,6 +22,7 @@ using Shared.Steam;
 using Steamworks;
 using System;
 using System.IO;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec.Scenes.LoadingScreen
 {

@@ -8,6 +8,7 @@ using Calratec.Sound;
 using Calratec.UserSettings;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Calratec.CalratecUI.Helpers;
 
 namespace Calratec.MainMenu;
 

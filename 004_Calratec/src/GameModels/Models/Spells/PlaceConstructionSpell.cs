@@ -14,6 +14,7 @@ using Shared.Helpers;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Models.Spells
 {

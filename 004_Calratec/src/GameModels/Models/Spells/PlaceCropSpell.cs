@@ -17,6 +17,7 @@ using Shared.Models.Constructions;
 using Shared.Text;
 using System.Text;
 using Calratec.CandideUI;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Models.Spells
 {

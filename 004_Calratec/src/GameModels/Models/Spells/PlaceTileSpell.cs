@@ -12,6 +12,7 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Helpers;
 using Shared.Text;
+using Calratec.CalratecUI;
 
 namespace Calratec.GameModels.Models.Spells
 {

@@ -12,6 +12,10 @@ using Shared.Combat.Spells;
 using Shared.Data;
 using Shared.Helpers;
 using Shared.Text;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.Windows;
 
 namespace Calratec.GameModels.Models.Spells
 {

@@ -10,6 +10,7 @@ using Calratec.Combat;
 using Calratec.Combat.Projectiles;
 using DorleZa.Shared.Graphics;
 using Calratec.Graphics;
+using Shared.Helpers;
 
 namespace Calratec.GameModels.Models.Spells.Offensive;
 

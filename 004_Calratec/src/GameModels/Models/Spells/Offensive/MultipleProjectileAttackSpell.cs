@@ -6,6 +6,7 @@ using Shared.Combat.Spells.Parameters;
 using System.Collections.Generic;
 using Calratec.Combat;
 using Calratec.Combat.Projectiles;
+using Shared.Helpers;
 
 namespace Calratec.GameModels.Models.Spells.Offensive;
 

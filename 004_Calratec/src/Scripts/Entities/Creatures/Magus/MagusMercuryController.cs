@@ -17,6 +17,7 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Entity = Shared.Entity.Entity;
+using BehaviorMachine;
 
 namespace Calratec.Scripts.Entities.Creatures.Magus;
 

@@ -21,6 +21,7 @@ using DorleZa.Shared.SpacSystem;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Entity = Shared.Entity.Entity;
+using BehaviorMachine;
 
 namespace Calratec.Scripts.Entities.Creatures.Magus;
 
