@@ -8,6 +8,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
+using Shared.Entity.Components;
 using Component = Shared.Entity.Components.Component;
 
 namespace Calratec.Combat;

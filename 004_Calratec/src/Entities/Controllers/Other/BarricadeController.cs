@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
+using Shared.Entity.Components;
 
 namespace Calratec.Entities.Controllers.Other;
 

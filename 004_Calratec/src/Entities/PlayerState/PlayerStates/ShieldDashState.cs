@@ -13,6 +13,7 @@ using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Helpers;
 using Shared.Combat;
+using Shared.Entity.Components;
 
 namespace Calratec.Entities.PlayerState.PlayerStates;
 
