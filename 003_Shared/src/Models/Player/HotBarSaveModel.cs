@@ -21,6 +21,7 @@ public enum HotBarSlotType
     Spell,
     // The same values under the names that the client uses.
     ITEM = Item,
+    Undefined = Item,
     // Values that only the client tells apart.
     NULL = 2
 }
