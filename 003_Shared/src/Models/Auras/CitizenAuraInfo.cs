@@ -28,4 +28,9 @@ public class CitizenAuraModel
     public Dictionary<string, StatModificationData> Stats = new();
     public float Duration;
     public float Timer;
+
+    /// <summary>
+    /// Whether the aura's definition is a buff.
+    /// </summary>
+    public bool IsBuff => Shared.Data.CitizenAuraDatabase.GetAuraOrMissing(DataId).IsBuff;
 }
