@@ -23,21 +23,21 @@ namespace Calratec.CalratecUI
 
             var window = new CandideWindow()
             {
-                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Center,
-                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center,
+                HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Center,
+                VerticalAlignment = Calratec.CandideUI.VerticalAlignment.Center,
                 Width = 80,
             };
 
             var mainPanel = new CandideVerticalStackPanel()
             {
-                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
-                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
+                HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Stretch,
+                VerticalAlignment = Calratec.CandideUI.VerticalAlignment.Stretch
             };
 
             var listView = new CandideListView()
             {
-                HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
-                VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Stretch
+                HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Stretch,
+                VerticalAlignment = Calratec.CandideUI.VerticalAlignment.Stretch
             };
 
             // Builds three identical toggle rows, each with an icon in the auto-width column and
@@ -50,14 +50,14 @@ namespace Calratec.CalratecUI
                     RowsProportions = { Proportion.Fill },
                     
                     Margin = new CandideThickness(3, 0, 2, 0),
-                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch
+                    HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Stretch
                 };
 
                 CandideIcon icon = new CandideIcon(IconFlag.None)
                 {
                     GridColumn = 0,
                     Icon = "sam",
-                    VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center
+                    VerticalAlignment = Calratec.CandideUI.VerticalAlignment.Center
                 };
 
                 var text = new TranslationCenteredTextLayout
@@ -65,9 +65,9 @@ namespace Calratec.CalratecUI
                     Width = null,
                     Height = (int)CandideIcon.GetIconSizeForFlags().Y,
                     GridColumn = 1,
-                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                    HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Stretch,
                     TextAlign = TextHorizontalAlignment.Center,
-                    VerticalAlignment = Calratec.CalratecUI.VerticalAlignment.Center,
+                    VerticalAlignment = Calratec.CandideUI.VerticalAlignment.Center,
                     Padding = new(0, 0, 2, 2),
                     StringId = StringId.Ui_Cancel,
                 };
@@ -79,7 +79,7 @@ namespace Calratec.CalratecUI
                 var button = new CandideToggleButton()
                 {
                     Margin = new CandideThickness(0, 6, 0, 0),
-                    HorizontalAlignment = Calratec.CalratecUI.HorizontalAlignment.Stretch,
+                    HorizontalAlignment = Calratec.CandideUI.HorizontalAlignment.Stretch,
                     Padding = new CandideThickness(2, 2, 2, 2)
                 };
 

@@ -18,7 +18,7 @@ public abstract class CandideUiElement
     private CandideThickness _margin;
     private CandideThickness _padding;
     private int? _width, _height, _minWidth, _maxWidth, _minHeight, _maxHeight;
-    private float _left, _top;
+    private int _left, _top;
     private int _leftPixels, _topPixels;
     private int _gridRow, _gridColumn, _gridRowSpan = 1, _gridColumnSpan = 1;
     private bool _visible = true;
@@ -75,8 +75,8 @@ public abstract class CandideUiElement
     /// <summary>
     /// Offset in desktop pixels from the aligned position; windows are dragged by it.
     /// </summary>
-    public float Left { get => _left; set => SetArrangeValue(ref _left, value); }
-    public float Top { get => _top; set => SetArrangeValue(ref _top, value); }
+    public int Left { get => _left; set => SetArrangeValue(ref _left, value); }
+    public int Top { get => _top; set => SetArrangeValue(ref _top, value); }
 
     /// <summary>
     /// Offset in interface pixels, added to Left and Top after scaling.
@@ -160,7 +160,7 @@ public abstract class CandideUiElement
 
     public virtual bool Focusable => Visible && !RejectsFocus && GetFocusable() != null;
 
-    public event EventHandler FocusChanged;
+    public event EventHandler<bool> FocusChanged;
 
     /// <summary>
     /// Set by ControllerUiInputSystem on the element that holds the controller focus.
@@ -175,7 +175,7 @@ public abstract class CandideUiElement
             _isFocused = value;
             if (!value)
                 OnLostControllerFocus();
-            FocusChanged?.Invoke(this, EventArgs.Empty);
+            FocusChanged?.Invoke(this, value);
         }
     }
 
@@ -528,8 +528,8 @@ public abstract class CandideUiElement
             VerticalAlignment.Bottom => containerBounds.Bottom - height,
             _ => containerBounds.Y,
         };
-        x += (int)Left + Left_Pixels * scale;
-        y += (int)Top + Top_Pixels * scale;
+        x += Left + Left_Pixels * scale;
+        y += Top + Top_Pixels * scale;
 
         LayoutBounds = new Rectangle(x, y, width, height);
         InvalidateTransform();

@@ -359,6 +359,8 @@ public class UiRenderContext
         );
     }
 
+    public void DrawSpriteHorizontalBox(float actualWidth, float actualHeight, SpriteSheet spriteSheet, Vector2 offset) =>
+        DrawSpriteHorizontalBox(actualWidth, actualHeight, spriteSheet, offset, Vector2.One);
 
     public void DrawSpriteHorizontalBox(float actualWidth, float actualHeight, SpriteSheet spriteSheet, Vector2 offset, Vector2 scale)
     {

@@ -56,7 +56,7 @@ public class HealthBar : CandideUiElement
 
         var healthbar = Globals.Game.Healthbar;
         
-        context.DrawSprite(_backgroundSprite, position: position);
+        context.DrawSprite(_backgroundSprite, null, position);
 
         Vector2 offset = new Vector2(3f, 5f) * CandideUiSystem.Scale;
         

@@ -55,7 +55,7 @@ namespace Calratec.CandideUI.Components
         /// Only the size bits are checked. None set means 18 pixels. More than one size bit set
         /// throws.
         /// </summary>
-        public static Vector2 GetIconSizeForFlags(IconFlag iconFlags)
+        public static Vector2 GetIconSizeForFlags(IconFlag iconFlags = IconFlag.Default)
         {
             switch (iconFlags & (IconFlag.Medium | IconFlag.Large | IconFlag.Huge))
             {

@@ -3,6 +3,7 @@ using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Tooltip;
 using Calratec.PlayerMode.Construction;
 using Calratec.UserSettings;
+using Shared.Data;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Calratec.Input;
 using Calratec.UserSettings;
+using Shared.Analytics;
 
 namespace Calratec.CandideUI.Containers;
 

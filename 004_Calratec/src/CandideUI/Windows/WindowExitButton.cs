@@ -43,7 +43,7 @@ namespace Calratec.CandideUI.Windows
         private const int tileSize = 5;
         private const int exitButtonSize = 7;
 
-        public static readonly SpriteSheet ButtonExitSheet = ContentHelper.SpriteSheet("media/interface/button_exit", exitButtonSize, exitButtonSize, Vector2.Zero);
+        public static readonly SpriteSheet ButtonExitSheet = Content.SpriteSheet("media/interface/button_exit", exitButtonSize, exitButtonSize, Vector2.Zero);
 
         public Action? OnClickAction;
 

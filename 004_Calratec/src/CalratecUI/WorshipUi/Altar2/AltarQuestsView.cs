@@ -58,7 +58,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 				Proportion.Fill
 			},
 			DefaultRowProportion = Proportion.Fill,
-			Top = 166f * CandideUiSystem.Scale,
+			Top = 166 * CandideUiSystem.Scale,
 			Height = 310,
 			Width = 616
 		};

@@ -98,7 +98,7 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 				Proportion.Auto
 			},
 			DefaultRowProportion = Proportion.Fill,
-			Top = 166f * CandideUiSystem.Scale,
+			Top = 166 * CandideUiSystem.Scale,
 			Height = 310,
 			Width = 616
 		};

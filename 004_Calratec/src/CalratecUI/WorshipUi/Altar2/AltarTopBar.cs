@@ -35,12 +35,12 @@ public class AltarTopBar : CandidePanel
 	{
 		ButtonPanel = new CalratecHorizontalStackPanel
 		{
-			Left = 220f * CandideUiSystem.Scale
+			Left = 220 * CandideUiSystem.Scale
 		};
 		WorshipPointsIconLabel = new HolderIconLabel(IconFlag.Left, TextHorizontalAlignment.Right)
 		{
 			Text = GameState.WorshipPoints.ToString(),
-			Left = 140f * CandideUiSystem.Scale,
+			Left = 140 * CandideUiSystem.Scale,
 			VerticalAlignment = VerticalAlignment.Center,
 			Padding = new CandideThickness(2f, 2f, 2f, 1f),
 			Width = 50,

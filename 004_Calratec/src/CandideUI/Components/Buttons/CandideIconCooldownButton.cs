@@ -30,7 +30,7 @@ public class CandideIconCooldownButton : CandideButtonBase, ITooltipContent
         }
     }
 
-    public CandideIconCooldownButton(string iconId, IconFlag sizeFlag)
+    public CandideIconCooldownButton(string iconId, IconFlag sizeFlag = IconSet.DefaultIconFlag)
     {
         Padding = new CandideThickness(2);
         // Created before the Enabled override is ever called, since that setter reads Icon.

@@ -4,6 +4,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Shared.Data;
 using Shared.Models.Items;
+using Shared.Models.Player;
 using Calratec.Database;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels.Managers;
