@@ -1,19 +1,20 @@
 namespace Shared.Entity.Components;
 
+/// <summary>
+/// Bits 2 and 9 are unused.
+/// </summary>
 [Flags]
 public enum Component : ulong
 {
     None = 0,
     General = 1U << 0,
     Controller = 1U << 1,
-    Job = 1U << 2,
     Aggressive = 1U << 3,
     Collision = 1U << 4,
     Health = 1U << 5,
     Stats = 1U << 6,
     Interactable = 1U << 7,
     LightSource = 1U << 8,
-    ConstructionModule = 1U << 9,
     Movable = 1U << 10,
     Carrier = 1U << 11,
     MeshTransform = 1U << 12,
@@ -25,7 +26,7 @@ public enum Component : ulong
     TextureTransform = 1U << 18,
     Grouped = 1U << 19,
     /// <summary>
-    /// Twice the highest bit minus one sets every bit up to Grouped.
+    /// Twice the highest bit minus one sets every bit up to Grouped, including the unused ones.
     /// </summary>
     All = 2 * Grouped - 1,
     // The same components under the names that the client uses.
