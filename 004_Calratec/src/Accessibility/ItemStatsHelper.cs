@@ -6,7 +6,6 @@ using System;
 using Shared;
 using Shared.Entity;
 using Shared.Combat;
-using Shared.EntityStats;
 using FontStashSharp.RichText;
 using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Models;

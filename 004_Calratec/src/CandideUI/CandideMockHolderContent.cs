@@ -6,7 +6,6 @@ using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
-using Calratec.GameModels.Models.Actor;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
 using Calratec.Graphics;
@@ -19,9 +18,7 @@ using ObteRa.Helpers;
 using ObteRa.ServerServices;
 using Shared.Analytics;
 using Shared.Helpers;
-using Shared.Models.Assets;
 using Shared.Models.Items;
-using Shared.Models.Physics;
 using System;
 using System.Linq;
 

@@ -12,7 +12,7 @@ public class CalratecExtendedWindow : CandideWindow
     public bool CloseOnUiClosedPress;
     public readonly CandidePanel InternalPanel = new();
 
-    public readonly Windows.WindowExitButton ExitButton = new()
+    public readonly CandideUI.Windows.WindowExitButton ExitButton = new()
     {
         HorizontalAlignment = HorizontalAlignment.Right,
         VerticalAlignment = VerticalAlignment.Top,

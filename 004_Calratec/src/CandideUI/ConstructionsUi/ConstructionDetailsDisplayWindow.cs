@@ -21,7 +21,6 @@ using ObteRa.Toolkit;
 using Shared;
 using Shared.Data;
 using Shared.Data.DataModels;
-using Shared.Extensions;
 using Shared.Helpers;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;

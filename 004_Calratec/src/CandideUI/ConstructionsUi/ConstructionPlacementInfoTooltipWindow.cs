@@ -4,6 +4,7 @@ using Calratec.CalratecUI.Helpers;
 using Calratec.PlayerMode.Construction;
 using Microsoft.Xna.Framework;
 using Shared.Data;
+using Shared.Models.Construction;
 using Shared.Text;
 
 namespace Calratec.CandideUI.ConstructionsUi;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Tools;
 using ObteRa.Database;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.InternalResourceStorage;

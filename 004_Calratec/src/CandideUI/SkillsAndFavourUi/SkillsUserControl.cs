@@ -8,7 +8,6 @@ using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using static DorleZa.Shared.Content;
 using DorleZa.Shared.Graphics;
-using Shared.Models.Character;
 using Shared.Models.Player;
 using Shared.Text;
 

@@ -13,7 +13,6 @@ using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Services;
-using Calratec.GameModels.Summaries;
 using Calratec.Graphics;
 using static Calratec.Input.PlayerControllerKeyBinds;
 using Calratec.Toolkit;
@@ -23,7 +22,6 @@ using ObteRa.Data.Citizens;
 using ObteRa.MessageModels.Towns;
 using FontStashSharp.RichText;
 using Microsoft.Xna.Framework;
-using Shared.Definitions.DorleZa;
 using Shared.Helpers;
 using Shared.Text;
 

@@ -5,7 +5,6 @@ using Calratec.CandideUI.Containers;
 using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI.ProximityWindows;
 using Calratec.CandideUI.UserControls;
-using Calratec.GameModels.Models.Characters.Players;
 using DorleZa.Shared;
 using Calratec.Graphics;
 using Calratec.Input;

@@ -20,7 +20,6 @@ using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Models.Quests;
 using Shared.Text;
-using Shared.Town.Helpers;
 using ObteRa.MessageModels.Players;
 using Shared.Helpers;
 

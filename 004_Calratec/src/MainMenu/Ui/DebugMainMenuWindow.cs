@@ -3,7 +3,6 @@ using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Containers;
 using Calratec.MainMenu.Ui.Steps;
-using Calratec.Save;
 using ObteRa.Server;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

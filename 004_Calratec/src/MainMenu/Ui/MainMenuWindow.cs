@@ -10,7 +10,6 @@ using ObteRa;
 using ObteRa.Server;
 using FontStashSharp;
 using FontStashSharp.RichText;
-using MonoGame.IMEHelper.Common.Core;
 using Shared;
 using Shared.Text;
 using System;

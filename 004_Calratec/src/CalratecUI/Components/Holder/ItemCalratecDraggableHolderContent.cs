@@ -10,7 +10,6 @@ using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Services;
 using Calratec.Sound;
 using Calratec.Toolkit;
-using DorleZa.Shared.Destroy.Console;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using ObteRa.Helpers;

@@ -22,7 +22,6 @@ using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Data;
 using Shared.Data.DataModels;
-using Shared.JobStorages.Common.Models;
 using Shared.Text;
 using StringExtensions = Shared.Text.StringExtensions;
 

@@ -3,7 +3,6 @@ using Calratec.Database;
 using Calratec.Graphics;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
-using DorleZa.Shared.Input;
 using ObteRa.SimulationModels;
 using Microsoft.Xna.Framework;
 using Calratec.CalratecUI;

@@ -6,7 +6,6 @@ using System;
 using Calratec.Graphics;
 using Shared.Text;
 using ObteRa;
-using ObteRa.Server.Save;
 using Microsoft.Xna.Framework;
 using System.IO;
 

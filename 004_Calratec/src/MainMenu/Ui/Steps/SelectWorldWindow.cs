@@ -17,7 +17,6 @@ using DorleZa.Shared.Helpers;
 using ObteRa;
 using Shared;
 using Shared.Text;
-using MathHelper = DorleZa.Shared.Helpers.MathHelper;
 
 namespace Calratec.MainMenu.Ui.Steps
 {

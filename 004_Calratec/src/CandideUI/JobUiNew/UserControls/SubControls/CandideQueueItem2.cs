@@ -12,7 +12,6 @@ using DorleZa.Shared.Graphics;
 using ObteRa.Models.WorkOrders;
 using Microsoft.Xna.Framework;
 using Shared;
-using Shared.JobStorages.Common;
 using Shared.Text;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls;

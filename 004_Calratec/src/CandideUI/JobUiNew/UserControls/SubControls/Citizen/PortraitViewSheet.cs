@@ -2,7 +2,6 @@ namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls.Citizen;
 
 using System;
 using DorleZa.Shared;
-using DorleZa.Shared.Base62;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.SpacSystem;
 using Calratec.CandideUI.Components;
