@@ -44,6 +44,8 @@ public class Client
 
     public short SmoothRTT => Connection?.SmoothRTT ?? -1;
 
+    public short RTT => Connection?.RTT ?? -1;
+
     /// <summary>
     /// Milliseconds of silence from the server after which the connection counts as lost.
     /// </summary>

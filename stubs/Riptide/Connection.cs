@@ -47,6 +47,11 @@ public sealed class Connection
     /// </summary>
     public short SmoothRTT { get; private set; } = -1;
 
+    /// <summary>
+    /// The last round trip measured, in milliseconds; -1 until the first reply to a ping.
+    /// </summary>
+    public short RTT { get; private set; } = -1;
+
     public ConnectionMetrics Metrics { get; } = new();
 
     internal EndPoint RemoteEndPoint { get; }
@@ -131,6 +136,7 @@ public sealed class Connection
                 break;
             case Protocol.Pong when length >= 9:
                 long rtt = now - BinaryPrimitives.ReadInt64LittleEndian(datagram.AsSpan(1));
+                RTT = (short)Math.Min(short.MaxValue, rtt);
                 SmoothRTT = (short)Math.Min(short.MaxValue, SmoothRTT < 0 ? rtt : (SmoothRTT * 7 + rtt) / 8);
                 break;
         }
