@@ -7,7 +7,6 @@ using Calratec.Particles;
 using Calratec.World;
 using DorleZa.Shared.Models.VFX;
 using Microsoft.Xna.Framework;
-using MonoGame.Editor.NebbyMonogame.Animations;
 using Shared.Data;
 using Shared.Ids;
 using Shared.World;
@@ -20,12 +19,10 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Models.Particle;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using Microsoft.Xna.Framework.Graphics;
-using Serilog;
 using Shared.Aura;
 using Shared.Collision;
 using Shared.Entity;
 using Shared.Models.Auras;
-using Weather = Calratec.Graphics.Weather;
 
 namespace Calratec.Data;
 

@@ -15,6 +15,13 @@ public partial class ClientDataSetup
   }
 
   /// <summary>
+  /// The particle definitions of the content database (db/particles/particles), beside the
+  /// emitters of db/particle_emitters that pick them; none when the content holds no such table.
+  /// </summary>
+  private static List<Particle> SetupParticles() =>
+    DorleZa.Shared.Content.Load<List<Particle>>("db/particles/particles") ?? [];
+
+  /// <summary>
   /// Only adds entries and never clears first, so calling it twice without ClearAllClientDataBases
   /// feeds every table its entries a second time. The hot reload button clears before calling it
   /// for that reason.

@@ -177,7 +177,7 @@ public partial class ClientDataSetup
             // What CraftedId refers to depends on the output type: an item id for crafting, a
             // construction resource id for construction, an entity Guid in text form for entity,
             // and a reward id for reward. Any other type is not checked.
-            if (workRecipe.Output.Type == WorkOrderType.crafting)
+            if (workRecipe.Output.Type == WorkOrderType.Item)
             {
                 if (!ItemDataBase.DataMap.ContainsKey(workRecipe.Output.CraftedId))
                 {
@@ -202,7 +202,7 @@ public partial class ClientDataSetup
                     }
                 }
             }
-            else if (workRecipe.Output.Type == WorkOrderType.construction)
+            else if (workRecipe.Output.Type == WorkOrderType.Resource)
             {
                 if (!ConstructionResourcesDataBase.DataMap.ContainsKey(workRecipe.Output.CraftedId))
                 {
@@ -215,7 +215,7 @@ public partial class ClientDataSetup
                         $"Invalid crafted amount {workRecipe.Output.Amount} {suffix}");
                 }
             }
-            else if (workRecipe.Output.Type == WorkOrderType.entity)
+            else if (workRecipe.Output.Type == WorkOrderType.Entity)
             {
                 // The id must first parse as a Guid, because the entity table is keyed by Guid. A
                 // text id that fails to parse gets the same warning as a Guid with no entity.
@@ -225,7 +225,7 @@ public partial class ClientDataSetup
                     WarningHelper.Warning($"Invalid crafted entity id '{workRecipe.Output.CraftedId}' {suffix}");
                 }
             }
-            else if (workRecipe.Output.Type == WorkOrderType.reward && !RewardDataBase.RewardsDataMap.ContainsKey(
+            else if (workRecipe.Output.Type == WorkOrderType.RewardUnlock && !RewardDataBase.RewardsDataMap.ContainsKey(
                          workRecipe.Output.CraftedId))
             {
                 WarningHelper.Warning($"Invalid reward id '{workRecipe.Output.CraftedId}' {suffix}");
@@ -332,21 +332,21 @@ public partial class ClientDataSetup
                 // Only building and decoration targets are looked up in their tables. Entity
                 // targets are only checked for Guid format, not for an existing entity, and other
                 // construction types are not checked at all.
-                if (construction.Type == ConstructionType.building)
+                if (construction.Type == ConstructionType.Building)
                 {
                     if (!BuildingDataBase.BuildingDataMap.ContainsKey(spawnedId))
                     {
                         WarningHelper.Warning($"Invalid building id '{spawnedId}' for {suffix}");
                     }
                 }
-                else if (construction.Type == ConstructionType.entity)
+                else if (construction.Type == ConstructionType.Entity)
                 {
                     if (!Guid.TryParse(spawnedId, out _))
                     {
                         WarningHelper.Warning($"Invalid entity id '{spawnedId}' for {suffix}");
                     }
                 }
-                else if (construction.Type == ConstructionType.decoration)
+                else if (construction.Type == ConstructionType.Decoration)
                 {
                     if (!DecorationsDataBase.DecorationDataMap.ContainsKey(spawnedId))
                     {

@@ -23,7 +23,7 @@ public partial class ClientDataSetup
         // entry fits one shared delegate shape.
         void AddAuraType(string key, Func<EntityAuraInfo, ApplyAuraContext, AbstractAuraArgs?, AbstractAura<EntityWrapper>> create)
         {
-            entityAuraTypes.Add(new EntityAuraTypeData(key, create));
+            entityAuraTypes.Add(new EntityAuraTypeData { Id = key, CreateAuraAction = create });
         }
         // Some auras (damage over time, threat, stats changes) take the apply context; others drop
         // it and receive only the info and override state.

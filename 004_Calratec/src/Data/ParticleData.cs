@@ -62,7 +62,7 @@ public class ParticleEmitterData
     /// Gathers the loose emitter settings into a single ParticleEmitterProperties. Any span passed
     /// as null is stored as null.
     /// </summary>
-    public ParticleEmitterData(WeightedParticle[] weightedParticles, Vector3 offset, float spawnFrequency, float emitterLifetime, int amountSpawned, ISpawnArea spawnArea, RotationSpan? rotationSpan, VelocitySpan? velocitySpan, AccelerationSpan? accelerationSpan, AnimationTimeScaleSpan? animationTimeScaleSpan, TemperatureDecayTimeSpan? temperatureDecayTimeSpan, TimeScaleSpan? timeScaleSpan)
+    public ParticleEmitterData(WeightedParticle[] weightedParticles, Vector3 offset, float spawnFrequency, float emitterLifetime, int amountSpawned, ISpawnArea spawnArea, RotationSpan? rotationSpan, VelocitySpan? velocitySpan, AccelerationSpan? accelerationSpan = null, AnimationTimeScaleSpan? animationTimeScaleSpan = null, TemperatureDecayTimeSpan? temperatureDecayTimeSpan = null, TimeScaleSpan? timeScaleSpan = null)
     {
         WeightedParticles = weightedParticles;
         EmitterProperties = new()

@@ -10,7 +10,6 @@ using Calratec.GameModels.Services;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.Models.Citizen;
-using ObteRa.Models.Constructions;
 using Shared.Analytics;
 using Shared.Models.Stats;
 using Shared.Models.Town;

@@ -5,7 +5,6 @@ using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.TradeRoutes;
 using ObteRa.MessageModels;
-using ObteRa.Models.Entities;
 using ObteRa.SimulationModels;
 using System;
 using Calratec.Entities;

@@ -11,7 +11,6 @@ using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.Jobs;
 using Calratec.GameModels.Models.TradeRoutes;
 using Calratec.GameModels.Models.Weather;
-using Calratec.Helpers;
 using Calratec.Multiplayer.Models;
 using Calratec.Multiplayer.Services;
 using Calratec.World;

@@ -11,7 +11,6 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using ObteRa;
 using ObteRa.EventBus;
-using ObteRa.Extensions;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.PlayerCharacters;
 using Calratec.World;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Text;
-using Shared.Util;
 using System;
 
 namespace Calratec.GameModels.Controllers

@@ -2,7 +2,6 @@ using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels;
-using ObteRa.Models.Items;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerServices;
 using ObteRa.SimulationModels;

@@ -1,5 +1,4 @@
 using DorleZa.Shared.Models;
-using ObteRa.Models.Items;
 using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
 using Calratec.GameModels.Models;

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Shared.Entity;
 using System;
 using System.Runtime.InteropServices;
+using ObteRa.World.Generation;
 
 namespace Calratec.GameModels.Helpers;
 

@@ -8,7 +8,7 @@ public static class LocalPlayerFlags {
     return Shared.Helpers.PlayerFlagsHelper.HasFlag( GameState.LocalPlayer.Character.Character, id );
   }
 
-  public static float GetFlagValue1( string id, float defaultValue ) {
+  public static float GetFlagValue1( string id, float defaultValue = 0f ) {
     return Shared.Helpers.PlayerFlagsHelper.GetFlagValue1( GameState.LocalPlayer.Character.Character, id, defaultValue );
   }
 

@@ -1,9 +1,7 @@
 using System;
 using Calratec.GameModels.Models.Items;
 using Calratec.Multiplayer.Models;
-using ObteRa.MessageModels.Items;
 using ObteRa.MessageModels.Towns;
-using ObteRa.Models.Items;
 using Shared.Models.Items;
 
 namespace Calratec.GameModels.Helpers;

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models.Items;
 using ObteRa.MessageModels.Inventories;
-using ObteRa.Models.Items;
 using Shared.Data;
 using Shared.Models.Items;
 using Shared.Text;

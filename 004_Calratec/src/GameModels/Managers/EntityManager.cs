@@ -133,7 +133,7 @@ public static class EntityManager
     /// Syncs the removal of an entity.
     /// </summary>
     /// <param name="messageDamageResult">By client-authoritative logic, clients have the authority for removing enemy entities (i.e dying). This parameter specifies how the entity got killed, and if applicable, a damage result that killed it. Otherwise this parameter value is null.</param>
-    public static void SyncRemoveEntity(Guid id, EntityRemoveInfo info, DamageResult? messageDamageResult)
+    public static void SyncRemoveEntity(Guid id, EntityRemoveInfo info, DamageResult? messageDamageResult = null)
     {
         if (!GameState.Entities.TryGetValue(id, out var entity))
             return;

@@ -39,8 +39,8 @@ namespace Calratec.GameModels.Services
 		public static void SendGetPlaceConstruction(
 			Guid itemInstanceId,
 			Point tilePosition,
-			Guid entityId,
-			Action onError)
+			Guid entityId = default,
+			Action onError = null)
 		{
 			// The response handler leaves placing mode only when the placed stack is used up. With
 			// items left, the player stays in placing mode.

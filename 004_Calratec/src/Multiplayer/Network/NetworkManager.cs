@@ -313,7 +313,7 @@ public static class NetworkManager
 
         Serializer.Properties.CompactStrings = true;
 
-        using (Serializer.Serialize(Globals.Reflection, SerializationStream, message))
+        using (Serializer.Serialize(Globals.Reflection, SerializationStream, message, true))
         {
             // GetBuffer exposes the whole underlying array, so the length passed must be Position
             // and not the buffer length.
@@ -379,7 +379,7 @@ public static class NetworkManager
 
         Serializer.Properties.CompactStrings = true;
 
-        using (Serializer.Serialize(Globals.Reflection, SerializationStream, message))
+        using (Serializer.Serialize(Globals.Reflection, SerializationStream, message, true))
         {
             ClientManager.SendMessage(SerializationStream.GetBuffer(), (int)SerializationStream.Position, (byte)RiptideServer.MessageType.Get);
         }
@@ -502,7 +502,7 @@ public static class NetworkManager
             {
                 s.Append("\nServer Statistics:\n");
                 s.Append($"--Total--\n{BaseServer.Instance.LiteNetLibServer.Statistics.ToReadableString(NetworkStatsLogTime)}\n");
-                foreach (var riptideClient in BaseServer.Instance.LiteNetLibServer.ConnectedPeerList)
+                foreach (var riptideClient in BaseServer.Instance.LiteNetLibServer)
                 {
                     s.Append($"--{riptideClient}--\n{riptideClient.Statistics.ToReadableString(NetworkStatsLogTime)}\n");
                 }

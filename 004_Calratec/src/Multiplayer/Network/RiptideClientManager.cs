@@ -186,7 +186,7 @@ public class RiptideClientManager : IClientManager
                     BetterMemoryStream stream = DecompressMessage(messageBytes, _decompressStream, compressed, key, type, size);
 
                     Deserializer.Clear();
-                    object clientMessage = Deserializer.Deserialize(Globals.Reflection, stream);
+                    object clientMessage = Deserializer.Deserialize<object>(Globals.Reflection, stream, true);
                     if (clientMessage == null)
                     {
                         return;
@@ -217,7 +217,7 @@ public class RiptideClientManager : IClientManager
                     BetterMemoryStream stream = DecompressMessage(messageBytes, _decompressStream, compressed, "get-response", type, size);
 
                     Deserializer.Clear();
-                    object clientMessage = Deserializer.Deserialize(Globals.Reflection, stream);
+                    object clientMessage = Deserializer.Deserialize<object>(Globals.Reflection, stream, true);
                     if (clientMessage == null)
                     {
                         handler.OnError?.Invoke((byte)ErrorType.InvalidResponse);
@@ -257,7 +257,7 @@ public class RiptideClientManager : IClientManager
                 string key = r.ReadString();
                 BetterMemoryStream stream = DecompressMessage(messageBytes, _decompressStream, compressed, key, type, size);
                 Deserializer.Clear();
-                object clientMessage = Deserializer.Deserialize(Globals.Reflection, stream);
+                object clientMessage = Deserializer.Deserialize<object>(Globals.Reflection, stream, true);
                 if (clientMessage == null)
                 {
                     return;

@@ -11,7 +11,6 @@ using Shared.Entity;
 using Shared.Models.Player;
 using Shared.Steam;
 using Shared.Text;
-using Shared.Util;
 using System.Diagnostics.CodeAnalysis;
 using System.Net;
 using Calratec.GameModels;
@@ -117,7 +116,7 @@ public static class ConnectService
     /// <summary>
     /// Marks the step as ConnectionError before the shared teardown, and always saves afterwards.
     /// </summary>
-    public static void ErrorDisconnect(DisconnectReason reason, string message)
+    public static void ErrorDisconnect(DisconnectReason reason, string? message = null)
     {
         State.Step = ConnectionStep.ConnectionError;
         OnWeDisconnected(reason, PostGameBehaviour.Save, message);
@@ -141,7 +140,7 @@ public static class ConnectService
             DisconnectInfoReason.Disconnected => StringDefinitions.ConnectionError_Disconnected,
             DisconnectInfoReason.PoorConnection => StringDefinitions.ConnectionError_PoorConnection,
             DisconnectInfoReason.NetworkUnreachable => StringDefinitions.ConnectionError_NetworkUnreachable,
-            DisconnectInfoReason.ProtocolError => StringDefinitions.ConnectionError_InvalidProtocol,
+            DisconnectInfoReason.InvalidProtocol => StringDefinitions.ConnectionError_InvalidProtocol,
             DisconnectInfoReason.UnknownHost => StringDefinitions.ConnectionError_UnknownHost,
             _ => StringDefinitions.ConnectionError_Unknown
         };

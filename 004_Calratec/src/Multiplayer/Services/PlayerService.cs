@@ -16,7 +16,6 @@ using ObteRa.Server.Network;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Text;
-using Shared.Util;
 using System.Globalization;
 using Shared.Steam;
 using Steamworks;

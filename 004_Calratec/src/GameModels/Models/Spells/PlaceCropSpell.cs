@@ -13,7 +13,6 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Helpers;
-using Shared.Models.Constructions;
 using Shared.Text;
 using System.Text;
 using Calratec.CandideUI;

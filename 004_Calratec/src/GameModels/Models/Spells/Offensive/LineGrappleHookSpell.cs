@@ -6,7 +6,6 @@ using Shared.Entity;
 using Calratec.Graphics;
 using Shared.Helpers;
 using Calratec.World;
-using Calratec.Helpers;
 using Microsoft.Xna.Framework;
 using Calratec.Combat;
 using Calratec.Combat.Projectiles;

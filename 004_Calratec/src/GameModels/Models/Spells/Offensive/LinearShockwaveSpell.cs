@@ -5,7 +5,6 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Entity;
 using Calratec.Graphics;
 using Calratec.Sound;
-using Calratec.Helpers;
 using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
