@@ -1,3 +1,4 @@
+using ObteRa.ServerControllers;
 using ObteRa.Saving;
 using ObteRa.Entities;
 using System.Diagnostics;
@@ -206,6 +207,7 @@ public class BaseServer
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
         ServerEntitySystemManager.Update(GameTime);
+        ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }
 
