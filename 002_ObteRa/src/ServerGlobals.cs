@@ -1,3 +1,4 @@
+using ObteRa.Models.Player;
 using ObteRa.ServerServices;
 
 namespace ObteRa;
@@ -22,4 +23,8 @@ public static class ServerGlobals
     /// The joined player whose message the server is handling; set before each handler runs.
     /// </summary>
     public static ServerJoinedPlayerModel CurrentPlayer = null!;
+    /// <summary>
+    /// The character of the player whose message is being handled, once it is logged in.
+    /// </summary>
+    public static ServerPlayerCharacter CurrentPlayerCharacter = null!;
 }

@@ -271,7 +271,7 @@ public class BaseServer
         SendToPlayers(key, message, syncStrategy, player => PlayerServerService.HasLoaded(player, area, worldId));
     }
 
-    public void SendGetResponseMessage(EventBusArgs args, object response)
+    public void SendGetResponseMessage(EventBusArgs args, object response, bool reliable = true)
     {
         if (!_peers.ContainsKey(args.Peer.Id))
         {
@@ -284,7 +284,7 @@ public class BaseServer
         long start = SerializationStream.Position;
         WritePayload(response);
         Log(GetResponseStats, response.GetType().Name, SerializationStream.Position - start);
-        SendMessage(SerializationStream.GetBuffer(), (int)SerializationStream.Position, args.Peer, true, (byte)MessageType.GetResponse);
+        SendMessage(SerializationStream.GetBuffer(), (int)SerializationStream.Position, args.Peer, reliable, (byte)MessageType.GetResponse);
     }
 
     public void SendGetResponseError(EventBusArgs args, byte reason)
@@ -565,6 +565,7 @@ public class BaseServer
         ServerGlobals.CurrentPlayer = PlayerServerService.JoinedPlayers.TryGetValue(peer.Id, out ServerJoinedPlayerModel? player)
             ? player
             : new ServerJoinedPlayerModel { Peer = peer };
+        ServerGlobals.CurrentPlayerCharacter = PlayerServerService.GetPlayerInfoFromPeerId(peer.Id)?.Player!;
 
         NetworkEventBusManager.SendEvent(key, message, args);
     }

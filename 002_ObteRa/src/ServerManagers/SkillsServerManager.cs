@@ -1,6 +1,5 @@
 using ObteRa.Database;
 using ObteRa.MessageModels.Favour;
-using ObteRa.MessageModels.Skills;
 using ObteRa.ServerControllers;
 using ObteRa.Server;
 using ObteRa.ServerServices;

@@ -1,3 +1,6 @@
+using ObteRa.SyncStrategies;
+using ObteRa.ServerManagers;
+using ObteRa.MessageModels.Skills;
 using ObteRa.Models.Player;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
@@ -86,6 +89,18 @@ public static class PlayerServerService
         return joinedPlayer.EntityId is { } entityId && ServerRunState.LoggedInPlayerCharacters.TryGetValue(entityId, out var player)
             ? (player, joinedPlayer)
             : null;
+    }
+
+    /// <summary>
+    /// A client levelled its player's skill.
+    /// </summary>
+    [EventBus("player-skills-changed")]
+    public static void OnReceive_PlayerSkillsChanged(PlayerSkillsChangedMessage msg)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            SkillsServerManager.UpdateSkillLevel(player.Character, msg.SkillId, msg.CurrentSkillLevel, SyncStrategy.SkipCurrentPeer());
+        }
     }
 
     [EventBus("peer-disconnected", true, "server-bus")]
