@@ -14,6 +14,14 @@ public static class StringExtensions
     }
 
     /// <summary>
+    /// The same for a text key held as a plain string.
+    /// </summary>
+    public static string GetTranslation(this string translationKey)
+    {
+        return Shared.Text.StringDefinitions.GetString(translationKey);
+    }
+
+    /// <summary>
     /// Formatting failures are reported and shown as "ERROR". Unlike
     /// StringDefinitions.GetFormatString, this report leaves out the format text and the language
     /// code.
