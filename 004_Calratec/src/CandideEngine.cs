@@ -94,6 +94,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Calratec.CalratecUI;
 using Calratec.CalratecUI.Helpers;
+using SharedDataSetup = ObteRa.Data.SharedDataSetups.SharedDataSetup;
 
 namespace Calratec;
 

@@ -18,6 +18,10 @@ public class AuraDisplayInfo
     /// </summary>
     public string Name;
     /// <summary>
+    /// Text key of the aura's description, shown under its name in tooltips.
+    /// </summary>
+    public string Description;
+    /// <summary>
     /// True when item tooltips show only the aura's name, without its indented description.
     /// </summary>
     public bool SimplifiedItemTooltip;

@@ -17,6 +17,7 @@ using Calratec.Sound.MusicAmbienceSystems;
 using Calratec.World;
 using ImGuiNET;
 using Calratec.CandideUI;
+using Vector4 = System.Numerics.Vector4;
 
 namespace Calratec.Toolkit
 {

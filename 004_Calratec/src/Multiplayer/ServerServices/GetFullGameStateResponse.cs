@@ -55,6 +55,7 @@ public class GetFullGameStateResponse
     public HashSet<string> UnlockedRewards = new();
 
     public HashSet<string> GlobalPlayerAuras = new();
+    public HashSet<string> UnlockedBlessings = new();
     public HashSet<string> UnlockedOrdinances = new();
     public string? CurrentOrdinance;
     public HashSet<string> AcquiredWorshipUnlocks = new();

@@ -21,6 +21,9 @@ using System.Text;
 using Calratec.Database;
 using Calratec.Multiplayer;
 using DorleZa.Shared.Helpers;
+using Drawable = Calratec.Graphics.Drawable;
+using General = Calratec.Graphics.General;
+using Velocity = Calratec.Graphics.Velocity;
 
 namespace Calratec.GameModels.Models.Spells;
 

@@ -15,6 +15,9 @@ using DorleZa.Shared.Helpers;
 using Shared.Entity.Components;
 using Shared.Entity;
 using Shared.Helpers;
+using Drawable = Calratec.Graphics.Drawable;
+using General = Calratec.Graphics.General;
+using Velocity = Calratec.Graphics.Velocity;
 
 namespace Calratec.GameModels.Models.Spells
 {
