@@ -52,6 +52,8 @@ public static class StringDefinitions
         return result.Text;
     }
     
+    public static string GetString(StringId key) => GetString(key.Id!);
+
     public static bool TryGetString(string key, [NotNullWhen(true)] out string? val)
     {
         if (Strings.TryGetValue(key, out StringDefinition result))

@@ -6,7 +6,9 @@ namespace Shared.Inventory.Models;
 public enum LootAllStrategy
 {
     Normal,
-    OnlyPutAmmunitionInPriorityInventory
+    OnlyPutAmmunitionInPriorityInventory,
+    // The priority (equipment) inventory is tried first for every item.
+    EquipmentFirst = Normal,
 }
 
 /// <summary>

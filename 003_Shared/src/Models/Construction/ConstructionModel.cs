@@ -29,6 +29,10 @@ public class ConstructionModel
     public bool SpawnInventory;
     public CreateNewInventoryMessage? SpawnInventoryParameters;
     public bool OnlyOutside;
+    /// <summary>
+    /// Can only be built by a player who has a town.
+    /// </summary>
+    public bool RequiresTown;
 }
 
 /// <summary>
@@ -37,6 +41,10 @@ public class ConstructionModel
 public class ConstructionMaterialsAggregate
 {
     public Dictionary<string, int> MaterialAmounts = new();
+
+    public bool IsEmpty => MaterialAmounts.Count == 0;
+
+    public int GetAmountForResource(string materialId) => MaterialAmounts.GetValueOrDefault(materialId);
 
     public void AddMaterialAmount(string materialId, int amount)
     {
