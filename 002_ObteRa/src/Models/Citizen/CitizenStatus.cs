@@ -11,4 +11,5 @@ public enum CitizenStatus
     /// </summary>
     Dead,
     OnTradeRoute,
+    Active = Default,
 }
