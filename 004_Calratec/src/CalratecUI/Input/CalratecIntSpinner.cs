@@ -280,7 +280,7 @@ public class CalratecIntSpinner : CandideUiContainerSingleItemFocusable
         int? n = null;
         switch (k)
         {
-            case Keys.Backspace:
+            case Keys.Back:
             case Keys.Delete:
                 // Clearing resets the field to 0, or to Min when Min is above 0.
                 _userValue = Math.Max(0, _min);

@@ -211,7 +211,7 @@ public class EquipmentControl : CandideUiContainerSingleItem
         // top.
         foreach (var slot in _slots)
         {
-            _slotsPanel.AddChild(slot, invalidate: false);
+            _slotsPanel.AddChild(slot);
         }
 
         UpdateSlots();

@@ -95,7 +95,7 @@ namespace Calratec.CandideUI.Components
             }
         }
 
-        public CandideIconLabel(IconFlag sizeFlags, bool flipOrientation = false)
+        public CandideIconLabel(IconFlag sizeFlags = IconSet.DefaultIconFlag, bool flipOrientation = false)
         {
             CandideIcon = new CandideIcon(sizeFlags)
             {

@@ -21,6 +21,7 @@ using ObteRa.Toolkit;
 using Shared;
 using Shared.Data;
 using Shared.Data.DataModels;
+using Shared.Constants;
 using Shared.Helpers;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
@@ -130,7 +131,7 @@ namespace Calratec.CandideUI.ConstructionsUi
             };
             
             // The upgrade button starts hidden and disabled until SetState decides its state.
-            _upgradeBtn = new TooltipLabelButton(buttonWidth: 120, buttonShortcut: null)
+            _upgradeBtn = new TooltipLabelButton(120)
             {
                 Text = StringDefinitions.GetString("Constructions_Upgrade"),
                 Padding = new CandideThickness(0, 8, 0, 9),
@@ -233,7 +234,7 @@ namespace Calratec.CandideUI.ConstructionsUi
                         // Only a citizen with a job other than Unemployed shows the name, level
                         // and gendered job title. Unemployed citizens, or those with no job level,
                         // show just their name.
-                        if (c.Citizen.CurrentJobLevel is { Item1: not JobDataId.Unemployed })
+                        if (c.Citizen.CurrentJobLevel is { Item1: not JobIds.UnemployedId })
                         {
                             var job = JobDataBase.GetJobOrMissing(c.Citizen.CurrentJobLevel.Value.Item1);
                             var level = c.Citizen.CurrentJobLevel.Value.Item2;
@@ -288,7 +289,7 @@ namespace Calratec.CandideUI.ConstructionsUi
             // exist. Otherwise the appeal header and bar are hidden, so decorations never show
             // this section.
             if (selected.Building?.Model.CalculatedAppeal is { } calculatedAppeal &&
-                BuildingAppealHelper.GetMaxAppealForBuilding(selected.Building.Model.BuildingDataId, GameState.GetWorldStat(WorldStatsDataId.MaxBuildingAppealModifier)) is {}  maxAppeal)
+                BuildingAppealHelper.GetMaxAppealForBuilding(selected.Building.Model.BuildingDataId, GameState.GetWorldStat(WorldStatId.WorldStats_MaxBuildingAppealModifier)) is {}  maxAppeal)
             {
                 _buildingAppealPanel.Visible = true;
 
@@ -331,7 +332,7 @@ namespace Calratec.CandideUI.ConstructionsUi
                         // title and explanation.
                         if (happinessEffect != 0.0f)
                         {
-                            var statDescription = EntityStatsDataBase.GetStatOrMissing(EntityStatsDataId.Happiness);
+                            var statDescription = EntityStatsDataBase.GetStatOrMissing(StatId.Citizen_Happiness);
                             var sb = new StringBuilder();
                             // The stat text is wrapped in the markers the rich-text parser expects
                             // around a stat modification.
@@ -475,7 +476,7 @@ namespace Calratec.CandideUI.ConstructionsUi
 
                     if (stateHighestLevelledCarpenterBuildingId == null)
                     {
-                        var buildingType = BuildingTypeDataBase.GetBuildingTypeOrMissing(BuildingTypeDataId.Carpenter);
+                        var buildingType = BuildingTypeDataBase.GetBuildingTypeOrMissing(BuildingTypeIds.Carpenter);
                         elements.Add(new CandideTextLabel
                         {
                             Wrap = true,
@@ -488,7 +489,7 @@ namespace Calratec.CandideUI.ConstructionsUi
                     // material storage building.
                     if (townDisplayData == null || availableResources == null)
                     {
-                        var buildingType = BuildingTypeDataBase.GetBuildingTypeOrMissing(BuildingTypeDataId.MaterialStorage);
+                        var buildingType = BuildingTypeDataBase.GetBuildingTypeOrMissing(BuildingTypeIds.MaterialStorage);
                         elements.Add(new CandideTextLabel
                         {
                             Wrap = true,
@@ -537,7 +538,7 @@ namespace Calratec.CandideUI.ConstructionsUi
                     {
                         // A town core may only be demolished when it is the town's only building.
                         // If its town cannot be found, the code warns and still allows demolition.
-                        if (building.Model.BuildingTypeId == BuildingTypeDataId.TownCore)
+                        if (building.Model.BuildingTypeId == BuildingTypeIds.TownCore)
                         {
                             if (building.Model.TownId != null && GameState.TryGetTown(building.Model.TownId.Value, out var townModel))
                             {

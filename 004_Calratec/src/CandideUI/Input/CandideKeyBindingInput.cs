@@ -122,4 +122,20 @@ public partial class CandideKeyBindingInput : CandideGrid
         _onValueChanged();
         return true;
     }
+
+    private bool OnButtonRegistered(Buttons arg, int index)
+    {
+        // A button already in another slot is removed there, as keys are.
+        for (int i = 0; i < 3; i++)
+        {
+            if (_keyBind.Buttons[i] != arg) continue;
+            _keyBind.Buttons[i] = null;
+            ((CandideBindingInput)GetChild(i)).Text = "-";
+        }
+        _keyBind.Buttons[index] = arg;
+        ((CandideBindingInput)GetChild(index)).Text = arg.ToString();
+
+        _onValueChanged();
+        return true;
+    }
 }

@@ -15,6 +15,7 @@ using Calratec.Multiplayer.Network;
 using Calratec.Sound;
 using Calratec.Multiplayer.Services;
 using Calratec.Toolkit;
+using Calratec.UserSettings;
 
 namespace Calratec.CandideUI.PauseMenuUi;
 

@@ -162,7 +162,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 
         SetCurrentSetting(new CandideLocalizationSettings(settings));
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Language;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableDisplaySettings(DisplayUserSettings displaySettings)
@@ -176,7 +176,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 
         SetCurrentSetting(new CandideDisplaySettings(displaySettings));
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Display;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableGraphicsSettings(GraphicsUserSettings settings)
@@ -190,7 +190,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 
         SetCurrentSetting(new CandideGraphicsSettings(settings));
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Graphics;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableSoundSettings(SoundUserSettings settings)
@@ -204,7 +204,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 
         SetCurrentSetting(new CandideSoundSettings(settings));
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Sound;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableControlsSettings(ControlsUserSettings settings)
@@ -218,7 +218,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
 
         SetCurrentSetting(new CandideControlsSettings(settings));
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Controls;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableMiscSettings(MiscUserSettings settings)
@@ -233,7 +233,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
         SetCurrentSetting(new CandideMiscSettings(settings));
 
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Misc;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     public void EnableTutorialSettings(TutorialUserSettings settings)
@@ -248,7 +248,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
         SetCurrentSetting(new CandideTutorialSettings(settings));
 
         _titleIconLabel.StringId = StringId.PauseMenu_Settings_Tutorial;
-        _titleIconLabel.Icon = IconId.COG;
+        _titleIconLabel.Icon = Icons.Cog;
     }
 
     private void Save()

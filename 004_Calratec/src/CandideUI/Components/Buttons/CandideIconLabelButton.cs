@@ -32,11 +32,11 @@ public class CandideIconLabelButton : CandideButtonBase
         set => _iconLabel.StringId = value;
     }
 
-    public CandideIconLabelButton(string iconId, int? width = null) : this(iconId, IconSet.DefaultIconFlag, width)
+    public CandideIconLabelButton(string iconId, int? width) : this(iconId, IconSet.DefaultIconFlag, width)
     {
     }
 
-    public CandideIconLabelButton(string iconId, IconFlag sizeFlag, int? labelWidth = null)
+    public CandideIconLabelButton(string iconId, IconFlag sizeFlag = IconSet.DefaultIconFlag, int? labelWidth = null)
     {
         // The wider right padding leaves room after the label.
         Padding = new CandideThickness(2, 2, 8,3);

@@ -53,7 +53,7 @@ public class CraftingCandideDraggableHolderContent(CandideHolderBase parent, Ite
                 }
                 // The target slot index is passed so the crafted item lands in the slot it was
                 // dropped on.
-                return ItemRecipeManager.TryCraftItem(inventorySlot.Inventory, ItemRecipe, inventorySlot.SlotIndex, amount: Amount);
+                return ItemRecipeManager.TryCraftItem(inventorySlot.Inventory, ItemRecipe, inventorySlot.SlotIndex, Amount);
             
             case CandideHolderType.EquipmentSlot:
                 if (holder is not CandideEquipmentSlot equipmentSlot)
@@ -64,7 +64,7 @@ public class CraftingCandideDraggableHolderContent(CandideHolderBase parent, Ite
                 // Crafting into equipment also needs the local player's inventory. Without one,
                 // the drop fails.
                 if (!GameState.TryGetLocalPlayerInventory(out var localInventory)) return false;
-                return ItemRecipeManager.TryCraftItemAndEquip(equipmentSlot.Inventory, localInventory, ItemRecipe, equipmentSlot.SlotIndex, amount: Amount);
+                return ItemRecipeManager.TryCraftItemAndEquip(equipmentSlot.Inventory, localInventory, ItemRecipe, equipmentSlot.SlotIndex, Amount);
             
             case CandideHolderType.Undefined:
             case CandideHolderType.StoreSlot:
@@ -81,7 +81,7 @@ public class CraftingCandideDraggableHolderContent(CandideHolderBase parent, Ite
         if (!IsValidComponent(Parent)) return false;
         if (!GameState.TryGetLocalPlayerInventory(out var localInventory)) return false;
         // A drop outside any holder crafts and drops the result in the player's facing direction.
-        return ItemRecipeManager.TryCraftItemAndDrop(localInventory, ItemRecipe, Globals.Game.PlayerController.ActionDirection, amount: Amount);
+        return ItemRecipeManager.TryCraftItemAndDrop(localInventory, ItemRecipe, Globals.Game.PlayerController.ActionDirection, Amount);
     }
 
     private static bool IsValidComponent([NotNullWhen(true)] CandideHolderBase? parent)

@@ -75,7 +75,7 @@ public class CandideRecipeListItem : CalratecListBase
         }
     }
 
-    public CandideRecipeListItem(string iconId, IconFlag sizeFlag, int? labelWidth = null)
+    public CandideRecipeListItem(string iconId, IconFlag sizeFlag = IconSet.DefaultIconFlag, int? labelWidth = null)
     {
         Padding = new (2, 2, 6, 3);
         // Once toggled on, the row stays selected until something else toggles it off.

@@ -386,7 +386,7 @@ public class CreateCharacterWindow : AbstractStepsWindow
         // Two characters with the same name would share one save file. An existing file is
         // reported as an error rather than overwritten.
         var characterSavePath = CharacterSaveManager.GetCharacterSavePath(charName);
-        if (File.Exists(characterSavePath.savePath))
+        if (File.Exists(characterSavePath.SaveFilePath))
         {
             OnCharacterSaveError(StringDefinitions.GetString("CreateCharacter_ErrorNameExists"));
             return;
