@@ -102,8 +102,8 @@ namespace ObteRa.World.Generation
         /// <summary>
         /// With 32x32 chunks, Tiny (1024) gives 32x32 chunks and Large (4096) gives 128x128.
         /// </summary>
-        public static GameConfig CreateGameConfig(Point worldTileSize, bool skipWorldGen, bool singleBiome,
-            bool proceduralGeneration, int seed, string singleBiomeId)
+        public static GameConfig CreateGameConfig(Point worldTileSize, bool skipWorldGen = false, bool singleBiome = false,
+            bool proceduralGeneration = false, int seed = 0, string singleBiomeSelect = "")
         {
             return new GameConfig
             {
@@ -114,7 +114,7 @@ namespace ObteRa.World.Generation
 
                 GenerateWorld = !skipWorldGen,
                 SingleBiome = singleBiome,
-                SingleBiomeId = singleBiomeId,
+                SingleBiomeId = singleBiomeSelect,
 
                 ProceduralChunkEntitiesGeneration = proceduralGeneration,
 
