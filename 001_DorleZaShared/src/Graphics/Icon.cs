@@ -35,7 +35,7 @@ public struct IconData {
     /// Tries the exact key, then this icon's own size-only variation, then the shared fallback for
     /// that size.
     /// </summary>
-    public readonly Icon GetIconOrDefault(IconFlag flags) {
+    public readonly Icon GetIconOrDefault(IconFlag flags = IconFlag.None) {
         if (Variations.TryGetValue(flags, out Icon icon)) {
             return icon;
         }

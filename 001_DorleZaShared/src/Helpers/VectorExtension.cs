@@ -101,6 +101,7 @@ public static class VectorExtension
     public static Vector2 ToVector2Xz(this Vector3 v) => new(v.X, v.Z);
 
     public static Vector3 ToVector3Xz(this Vector2 v) => new(v.X, 0f, v.Y);
+    public static Vector3 ToVector3Xz(this Point p) => new(p.X, 0f, p.Y);
 
     /// <summary>
     /// The screen point of a point of the 3D scene: (X, Z - Y).

@@ -186,6 +186,11 @@ public struct RectangleF : IEquatable<RectangleF>
     }
 
     /// <summary>
+    /// The same as InflateSafe: each side moves by its own amount.
+    /// </summary>
+    public void Inflate(float left, float top, float right, float bottom) => InflateSafe(left, top, right, bottom);
+
+    /// <summary>
     /// Grows the rectangle just enough to cover the point.
     /// </summary>
     public void Include(Vector2 point)
