@@ -102,6 +102,7 @@ public static class VectorExtension
 
     public static Vector3 ToVector3Xz(this Vector2 v) => new(v.X, 0f, v.Y);
     public static Vector3 ToVector3Xz(this Point p) => new(p.X, 0f, p.Y);
+    public static Vector3 ToVector3(this Vector4 v) => new(v.X, v.Y, v.Z);
 
     /// <summary>
     /// The screen point of a point of the 3D scene: (X, Z - Y).
