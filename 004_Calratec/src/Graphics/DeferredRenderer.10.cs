@@ -243,7 +243,7 @@ public static partial class DeferredRenderer
         DropShadowBatchRenderer = new(500, 0, _graphics);
         FogBatchRenderer = new(2000, 12, _graphics);
         SpacsBatchRenderer = new(250, 12, _graphics);
-        EntitiesBatchRenderer = new(3000, 12, _graphics);
+        EntitiesBatchRenderer = new(3000 * 4, 3000 * 6, 12, _graphics);
     }
     
     private static void GenerateFloorNoiseTexture()

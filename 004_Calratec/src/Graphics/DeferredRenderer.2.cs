@@ -523,12 +523,12 @@ public static partial class DeferredRenderer
             // A preview of the building's exterior doodads is drawn only in the overworld
             // sub-mode, while a main construction is being placed at a tile with X and Y both
             // above 0.
-            if (Globals.Game.ModeManager is BigModeManager { SubMode: BigModeManager.ModeState.Overworld })
+            if (Globals.Game.ModeManager is BigModeManager { SubMode: SubMode.Construction })
             {
                 // draw doodad from construction placing
 
                 var construction = ConstructionModeManager.Instance.ConstructingHandler.PlacingConstruction;
-                if (construction != null && ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile is { X: > 0, Y: > 0 } && construction.PlacingConstructionData.ConstructionType == ConstructionType.Main)
+                if (construction != null && ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile is { X: > 0, Y: > 0 } && construction.PlacingConstructionData.ConstructionType == ConstructionType.Building)
                 {
                     var constructionData = ConstructionDataBase.GetConstructionOrNull(construction.ConstructionId);
 

@@ -306,7 +306,7 @@ public static partial class DeferredRenderer
                 
                 // The building preview is drawn only while the big mode manager is in its
                 // construct sub-mode.
-                if (Globals.Game.ModeManager is BigModeManager { SubMode: BigModeManager.ControlMode.Construct }) {
+                if (Globals.Game.ModeManager is BigModeManager { SubMode: SubMode.Construction }) {
                     // If we are constructing
 
                     PlacingConstruction? placingConstruction = ConstructionModeManager.Instance.ConstructingHandler.PlacingConstruction;

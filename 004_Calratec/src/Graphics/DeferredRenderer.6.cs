@@ -142,7 +142,7 @@ public static partial class DeferredRenderer
         for (var i = 0; i < projectileSystem.MaxProjectileCount; i++)
         {
             // A slot must have both the Active and the Collision flags.
-            if (!projectileSystem.Mask[i].HasFlags(ProjectileMask.Active | ProjectileMask.Collision)) continue;
+            if (!projectileSystem.Mask[i].HasFlags(ProjectileMask.Collision)) continue;
 
             ref var pc = ref projectileSystem.Collision[i];
             if (pc.Shape is CollisionCircle circle)
@@ -250,7 +250,7 @@ public static partial class DeferredRenderer
         effect.Parameters["FlashColor"]?.SetValue(new Vector4(1, 1, 0.3f, 1));
         for (var i = 0; i < projectileSystem.MaxProjectileCount; i++)
         {
-            if (!projectileSystem.Mask[i].HasFlags(ProjectileMask.Active | ProjectileMask.Collision)) continue;
+            if (!projectileSystem.Mask[i].HasFlags(ProjectileMask.Collision)) continue;
 
             ref var pc = ref projectileSystem.Collision[i];
             if (pc.Shape is CollisionRectangle collisionRectangle)
@@ -357,7 +357,7 @@ public static partial class DeferredRenderer
         {
             // Fields outside the raw screen area are skipped. The top-down pass below has no such
             // test and draws every field.
-            if (!RawScreenArea.Intersects(grassField.FieldArea)) continue;
+            if (!RawScreenArea.Intersects(grassField.FieldArea.ToRectangleF())) continue;
 
             shader.Parameters["Time"]?.SetValue(grassField.WindSway.Timer);
             // Both sway amounts scale linearly with the global wind, so at zero wind they are

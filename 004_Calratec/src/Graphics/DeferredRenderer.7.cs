@@ -98,8 +98,8 @@ namespace Calratec.Graphics
 
                 // Re-draw on top of opaque
                 _graphics.BlendState = _entityBlendState;
-                DrawEntities(_deferredShader, drawFlippedX: false, _deferredBatchedEntitiesShader);
-                DrawConstructionSites(_deferredSpriteBatchedShader, drawFlippedX: false);
+                DrawEntities(_deferredShader, forSunLight: false, _deferredBatchedEntitiesShader);
+                DrawConstructionSites(_deferredSpriteBatchedShader, onlyPegs: false);
                 DrawProjectiles(_deferredShader);
                 DrawCrops(_deferredSpriteBatchedShader);
                 DrawLaserBeams(_deferredShader);
@@ -167,8 +167,8 @@ namespace Calratec.Graphics
 
                 // Re-draw on top of opaque
                 _graphics.BlendState = _entityBlendState;
-                DrawEntities(_deferredShader, drawFlippedX: false, _deferredBatchedEntitiesShader);
-                DrawConstructionSites(_deferredSpriteBatchedShader, drawFlippedX: false);
+                DrawEntities(_deferredShader, forSunLight: false, _deferredBatchedEntitiesShader);
+                DrawConstructionSites(_deferredSpriteBatchedShader, onlyPegs: false);
                 DrawProjectiles(_deferredShader);
                 DrawCrops(_deferredSpriteBatchedShader);
                 DrawLaserBeams(_deferredShader);

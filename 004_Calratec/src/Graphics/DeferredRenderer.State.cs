@@ -56,7 +56,9 @@ public static partial class DeferredRenderer
 
     // Batch renderers.
     private static RenderBatchedIndexedEntities EntitiesBatchRenderer;
-    private static RenderBatchedParticles ParticleBatchRenderer, ConstructionSitesBatchRenderer, DropShadowBatchRenderer, SpacsBatchRenderer;
+    private static RenderBatchedParticles ParticleBatchRenderer, ConstructionSitesBatchRenderer;
+    private static RenderBatchedSpacs SpacsBatchRenderer;
+    private static RenderBatchedDropShadows DropShadowBatchRenderer;
     private static RenderBatchedFog FogBatchRenderer;
 
     // Camera.
@@ -87,7 +89,7 @@ public static partial class DeferredRenderer
     /// cast a shadow into it reach further).
     /// </summary>
     public static RectangleF ScreenArea;
-    public static Rectangle RawScreenArea;
+    public static RectangleF RawScreenArea;
     public static Rectangle TileScreenArea;
     public static Rectangle TileShadowScreenArea;
 

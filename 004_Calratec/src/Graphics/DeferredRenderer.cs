@@ -41,7 +41,7 @@ public static partial class DeferredRenderer
 			// skipped by the mask test rather than by the loop range.
 			for (int i = 0; i < projectileSystem.HighestActive; i++)
 			{
-				if (projectileSystem.Mask[i].HasFlags(ProjectileMask.Alive | ProjectileMask.SpriteComponent))
+				if (projectileSystem.Mask[i].HasFlags(ProjectileMask.Drawable))
 				{
 					Vector3 vector = projectileSystem.Position[i].Vector;
 					// Only on-screen projectiles go to ParticlesSortList; screen Y is world Y
@@ -63,7 +63,7 @@ public static partial class DeferredRenderer
 				Texture2D texture = reference.Sprite.Texture;
 				effect.Parameters["AlbedoTexture"].SetValue(texture);
 				effect.Parameters["MetallicMap"]?.SetValue(reference.Sprite.MetalMap);
-				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.ManualFrame))
+				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.Animated))
 				{
 					effect.Parameters["TextureTransform"].SetValue(reference.Sprite.GetVectorFrame(projectileSystem.Animation[projectilesSortList].FrameAnimation.GetFrame()));
 				}
@@ -82,7 +82,7 @@ public static partial class DeferredRenderer
 				}
 				EffectParameter effectParameter = (flag ? effect.Parameters["NormalMatrix"] : null);
 				Matrix world;
-				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.Mesh))
+				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.MeshTransform))
 				{
 					world = projectileSystem.MeshTransform[projectilesSortList].Matrix;
 					// An all-zero mesh transform would collapse the quad to a point, so it is
@@ -435,12 +435,12 @@ public static partial class DeferredRenderer
 			{
 				return false;
 			}
-			int num7 = (int)World.DownEdge2D(item.Position.X, item.Position.Y);
+			int num7 = (int)World.World.DownEdge2D(item.Position.X, item.Position.Y);
 			if (num7 > 1 || num7 < 0)
 			{
 				return false;
 			}
-			float num8 = World.DistToTileEdge2D(item.Position.X, item.Position.Y);
+			float num8 = World.World.DistToTileEdge2D(item.Position.X, item.Position.Y);
 			if (num8 > 9f)
 			{
 				return false;
@@ -448,7 +448,7 @@ public static partial class DeferredRenderer
 			// Items closer to the edge start lower in the fade. For example, a distance of 4 gives
 			// 15, and 15/20 of the ramp before smoothing.
 			int num9 = (int)(num8 + 11f);
-			float val = CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num9, 20f));
+			float val = CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num9, 0f, 20f));
 			float num10 = 0f;
 			// Three rows of steps shrink by one screen pixel each, so the spacing stays
 			// pixel-aligned at any camera scale.
@@ -514,7 +514,7 @@ public static partial class DeferredRenderer
 		};
 		foreach (ClientCropModel value in crops.Values)
 		{
-			if (!rectangleF.Contains(value.TilePosition))
+			if (!rectangleF.Contains(value.TilePosition.ToVector2()))
 			{
 				continue;
 			}
@@ -559,7 +559,7 @@ public static partial class DeferredRenderer
 		particleBatchRenderer.SetActiveReferenceQuadIndex(RenderBatchedParticles._entityPlaneVBufferIndex);
 		foreach (ClientCropModel value2 in crops.Values)
 		{
-			if (!rectangleF.Contains(value2.TilePosition))
+			if (!rectangleF.Contains(value2.TilePosition.ToVector2()))
 			{
 				continue;
 			}

@@ -67,9 +67,9 @@ namespace Calratec.Graphics
 
             effect.CurrentTechnique = effect.Techniques["DirectionalShadowMap_SPRITE"];
             DeferredRenderer.DrawWorldLayers(effect);
-            DeferredRenderer.DrawEntities(effect, includeItems: true, dimension: null);
+            DeferredRenderer.DrawEntities(effect, forSunLight: true);
             DeferredRenderer.DrawBatchedDirectionalShadows(CameraProjection);
-            DeferredRenderer.DrawParallaxLayers(effect, includeAnimatedBackgrounds: true);
+            DeferredRenderer.DrawParallaxLayers(effect, disableParallax: true);
         }
     }
 }

@@ -47,3 +47,19 @@ public enum ParticleMasks: uint
     /// </summary>
     Movable = Position | Velocity,
 }
+
+public static class ParticleMasksExtension
+{
+    /// <summary>
+    /// True when every bit of flag is set; an empty flag always gives true.
+    /// </summary>
+    public static bool HasFlags(this ParticleMasks mask, ParticleMasks flag) => (mask & flag) == flag;
+
+    public static void SetFlag(this ref ParticleMasks mask, ParticleMasks flags) => mask |= flags;
+
+    /// <summary>
+    /// Clears every bit of flags, including the bits a combined flag shares with others (removing
+    /// Drawable also removes Position).
+    /// </summary>
+    public static void RemoveFlag(this ref ParticleMasks mask, ParticleMasks flags) => mask &= ~flags;
+}

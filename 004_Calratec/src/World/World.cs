@@ -11,6 +11,7 @@ using DorleZa.Shared.Tiled;
 using ObteRa.World.Generation;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Collision;
 using Shared.Entity;
 using Shared.Models;
@@ -422,6 +423,29 @@ public sealed class World
     /// <summary>
     /// The flag makes repeated Dispose calls a no-op.
     /// </summary>
+    /// <summary>
+    /// What the ground does at the south edge of the tile holding the point (x, y): -1 when it
+    /// does not drop there, 0 for a low ledge (up to two tiles down), 1 for a high one (up to
+    /// four tiles), 2 for anything deeper.
+    /// </summary>
+    public static int DownEdge2D(float x, float y)
+    {
+        var top = WorldHandler.HeightAtPoint(new Vector2(x, y), float.MaxValue);
+        var below = WorldHandler.HeightAtPoint(new Vector2(x, y + DistToTileEdge2D(x, y) + 0.5f), float.MaxValue);
+        var drop = top - below;
+        if (drop < 1f) return -1;
+        if (drop <= 2 * SharedGlobals.TileSize) return 0;
+        return drop <= 4 * SharedGlobals.TileSize ? 1 : 2;
+    }
+
+    /// <summary>
+    /// How far the point (x, y) is from the south edge of its tile, more than 0 and at most a tile.
+    /// </summary>
+    public static float DistToTileEdge2D(float x, float y)
+    {
+        return (MathF.Floor(y / SharedGlobals.TileSize) + 1) * SharedGlobals.TileSize - y;
+    }
+
     private bool _disposed = false;
     public void Dispose()
     {

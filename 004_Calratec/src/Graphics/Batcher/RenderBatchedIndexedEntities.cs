@@ -4,6 +4,8 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Graphics.PackedVector;
+using VertexPositionColorNormal = DorleZa.Shared.GraphicsModels.VertexPositionColorNormal;
 
 namespace Calratec.Graphics.Batcher;
 

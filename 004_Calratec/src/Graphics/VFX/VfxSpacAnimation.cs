@@ -45,7 +45,7 @@ public class VfxSpacAnimation
     {
         // The projectile is only tracked if it is still alive; otherwise the animation stays at
         // Position, which starts at zero.
-        if (!GameState.ProjectileSystem.Mask[projectileId].HasFlags(ProjectileMask.Removed))
+        if (GameState.ProjectileSystem.Mask[projectileId] != ProjectileMask.None)
         {
             _projectileId = projectileId;
             // The cast id is stored so that a recycled projectile slot from another cast is not
@@ -76,7 +76,7 @@ public class VfxSpacAnimation
                 angle = _target.Direction.DirectionToAngle();
             }
         }
-        else if (_projectileId != null && !GameState.ProjectileSystem.Mask[_projectileId.Value].HasFlags(ProjectileMask.Removed) && GameState.ProjectileSystem.Cast[_projectileId.Value].Spell.CastSpellArgs.CastId == _castId)
+        else if (_projectileId != null && GameState.ProjectileSystem.Mask[_projectileId.Value] != ProjectileMask.None && GameState.ProjectileSystem.Cast[_projectileId.Value].Spell.CastSpellArgs.CastId == _castId)
         {
             Position projectilePosition = GameState.ProjectileSystem.Position[_projectileId.Value];
             position = projectilePosition.Vector;
@@ -103,7 +103,7 @@ public class VfxSpacAnimation
 
             Position = _target.Position;
         }
-        else if (_projectileId != null && !GameState.ProjectileSystem.Mask[_projectileId.Value].HasFlags(ProjectileMask.Removed) && GameState.ProjectileSystem.Cast[_projectileId.Value].Spell.CastSpellArgs.CastId == _castId)
+        else if (_projectileId != null && GameState.ProjectileSystem.Mask[_projectileId.Value] != ProjectileMask.None && GameState.ProjectileSystem.Cast[_projectileId.Value].Spell.CastSpellArgs.CastId == _castId)
         {
             var position = GameState.ProjectileSystem.Position[_projectileId.Value];
             SpacPlayer.CurrentDirection = position.Angle.AngleToIntDirection();

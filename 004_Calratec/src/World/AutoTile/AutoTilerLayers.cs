@@ -94,7 +94,7 @@ public static partial class AutoTilerLayers
         {
             // Targets are disposed here, and the entry is removed, while the dictionary is still
             // being enumerated.
-            if (layer.Chunk.State == ChunkState.Unloaded)
+            if (layer.Chunk.State == WorldChunkState.NotLoaded)
             {
                 layer.RenderTarget.Dispose();
                 Layers.Remove(layer.Chunk.Position);

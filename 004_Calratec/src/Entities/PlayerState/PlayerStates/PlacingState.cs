@@ -496,9 +496,7 @@ public class PlacingState : PlayerState
                 _ => new Vector3(1, .1f, .07f)
             };
 
-            var renderer = DeferredRenderer.Instance;
-
-            renderer.AddImmediateSprite(new ImmediateSprite
+            DeferredRenderer.AddImmediateSprite(new ImmediateSprite
             {
                 Color = new Vector4(1, 1, 1, 0.5f),
                 FlashColor = new Vector4(flash, 0.5f),
