@@ -11,5 +11,7 @@ public enum ActionInProgressEventType
     // The same values under the names that the client uses.
     Bad = FailArea,
     Normal = HitArea,
-    Crit = CritArea
+    Crit = CritArea,
+    Action = HitArea,
+    CriticalAction = CritArea
 }

@@ -19,5 +19,7 @@ public enum AttackType : byte
     Skill = Magic,
     // Values that only the client tells apart.
     SingleTarget = 1 << 6,
-    AreaOfEffect = 1 << 7
+    AreaOfEffect = 1 << 7,
+    Throw = Throwing,
+    Catapulted = Siege
 }

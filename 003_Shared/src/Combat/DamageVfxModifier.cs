@@ -13,5 +13,9 @@ public enum DamageVfxModifier : byte
     Critical = 4,
     Large = 5,
     // The same modifier under the name that the client uses.
-    Actual = Normal
+    Actual = Normal,
+    // The same values under the names that the client uses.
+    Default = Normal,
+    // Bigger than Large.
+    Humongous = 6
 }

@@ -10,7 +10,10 @@ public struct ToolDamageResult
         Ok = 0,
         MissingTool = 1,
         UsedTool = 2,
-        BlockedAttackType = 3
+        BlockedAttackType = 3,
+        // The same values under the names that the client uses.
+        Success = UsedTool,
+        NotHoldingTool = MissingTool
     }
 
     public ToolDamageOutcome Outcome;

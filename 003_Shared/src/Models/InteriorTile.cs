@@ -10,5 +10,8 @@ public enum InteriorTile : byte
     Wall,
     Plantable,
     // The same values under the names that the client uses.
-    NotInterior = Unset
+    NotInterior = Unset,
+    Dirt = Plantable,
+    // A hole in the floor, which a hole cover construction needs.
+    Hole = 4
 }

@@ -52,5 +52,10 @@ public enum InventoryResult
     ActionsFailedInTransactionObject = 10,
     UnknownItemId = 11,
     InsufficientItemsInSources = 12,
-    InsufficientMoneyInSources = 13
+    InsufficientMoneyInSources = 13,
+    // The same values under the names that the client uses.
+    Ok = Success,
+    // Loot results that let an equip go on to a free slot.
+    ActionReplacedThatAlreadyModified = 14,
+    NoMergeEmptySlots = 15
 }

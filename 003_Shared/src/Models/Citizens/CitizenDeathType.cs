@@ -7,5 +7,7 @@ public enum CitizenDeathType
 {
     Default,
     Starvation,
-    Sacrificed
+    Sacrificed,
+    // The same values under the names that the client uses.
+    Unknown = Default
 }

@@ -6,5 +6,8 @@ namespace Shared.Models.Gods;
 public enum OfferingRequirementType
 {
     Items,
-    Resources
+    Resources,
+    // The same values under the names that the client uses.
+    Item = Items,
+    Money = Resources
 }

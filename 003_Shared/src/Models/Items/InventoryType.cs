@@ -14,5 +14,7 @@ public enum InventoryType
     /// <summary>
     /// A character's own bag, the only kind that may be sorted.
     /// </summary>
-    Own
+    Own,
+    // The same values under the names that the client uses.
+    Loot = LootOnly
 }

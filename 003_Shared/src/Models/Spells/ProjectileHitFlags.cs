@@ -43,6 +43,8 @@ public enum ProjectileHitFlags
     NoPlayerHit = NoSharedFaction,
     Physical = Default,
     CheckSelfCast = Caster,
+    Monsters = NoSharedFaction,
+    Player = Caster,
     // Flags that only the client's casts set.
     CheckStats = 8,
     AcceptsOwnerOverride = 16

@@ -17,5 +17,7 @@ public enum VehicleMode
     SteerSide = Boat,
     Vehicle = Catapult,
     RtsSelfPosition = Catapult,
-    NoMovement = Unknown
+    NoMovement = Unknown,
+    // The same values under the names that the client uses.
+    None = Unknown
 }
