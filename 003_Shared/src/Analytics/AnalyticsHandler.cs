@@ -182,6 +182,10 @@ public class AnalyticsHandler
         // The same values under the names that the client uses.
         Count = CharacterAggregate,
         Total = CharacterAggregate,
-        TotalTime = CharacterAggregate
+        TotalTime = CharacterAggregate,
+        Incremental = CharacterAggregate,
+        Sum = CharacterAggregate,
+        SumDistinct = FirstOnly,
+        MetricTypeDMGameplay = Immediate
     }
 }

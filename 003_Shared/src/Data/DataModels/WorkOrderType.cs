@@ -9,5 +9,7 @@ public enum WorkOrderType
     Entity,
     Scripted,
     RewardUnlock,
-    Resource
+    Resource,
+    // The client's name for a recipe whose output is a reward, unlocked once.
+    Unique = RewardUnlock
 }

@@ -33,5 +33,16 @@ public enum Material
     UndergroundStone = 13,
     SandStone = 14,
     Leafy = 15,
-    Cloth = 16
+    Cloth = 16,
+    // The same values under the names that the client uses.
+    Unknown = Undefined,
+    MetalArmor = Armor,
+    MetalUnarmored = Metal,
+    Bush = Grass,
+    FleshyCorpse = Flesh,
+    Rock = Stone,
+    BoneArmor = Bone,
+    // Kinds that only the client tells apart.
+    Crate = 17,
+    CreatureSkin = 18
 }

@@ -29,6 +29,8 @@ public class WorldItemModel
         Item,
         Furniture,
         // Values that only the client tells apart.
-        Sugar25 = 2
+        Sugar25 = 2,
+        // The same values under the names that the client uses.
+        FurniturePiece = Furniture
     }
 }

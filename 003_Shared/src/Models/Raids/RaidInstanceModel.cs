@@ -20,7 +20,9 @@ public class RaidInstanceModel
         Approaching,
         Attacking,
         // The same values under the names that the client uses.
-        Started = Attacking
+        Started = Attacking,
+        // A raid that no longer runs.
+        Inactive = 3
     }
 
     /// <summary>
