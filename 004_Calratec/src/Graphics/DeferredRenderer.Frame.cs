@@ -195,9 +195,6 @@ public static partial class DeferredRenderer
         }
 
         RenderComposition();
-
-        _graphics.SetRenderTarget(LastPingPong());
-        DebugDraw();
         _graphics.SetRenderTarget(null);
 
         _graphics.DepthStencilState = DepthStencilState.Default;
