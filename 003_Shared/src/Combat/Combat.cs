@@ -78,7 +78,7 @@ namespace Shared.Combat
 
     public static class DamageResultHelper
     {
-        public static ViolenceVector GetViolenceVector(DamageResult damageResult, float victimMaxHealth)
+        public static ViolenceVector GetViolenceVector(this DamageResult damageResult, float victimMaxHealth)
         {
             float violencePercentage = 0.0f;
             Vector3 directionVector = new(0f, 0f, 1f);
