@@ -57,6 +57,11 @@ public sealed class EntityWrapper
     /// </summary>
     public ref Component MaskRef => ref System.Mask[Eid];
 
+    // The entity's component flags, set, cleared and tested on the entity itself.
+    public void SetFlag(Component flags) => MaskRef.SetFlag(flags);
+    public void RemoveFlag(Component flags) => MaskRef.RemoveFlag(flags);
+    public bool HasFlags(Component flags) => Mask.HasFlags(flags);
+
     public FactionMask FactionMask
     {
         get => System.FactionComponent[Eid].FactionMask;
