@@ -98,6 +98,7 @@ public struct RectangleF : IEquatable<RectangleF>
     public Vector2 BottomLeft => new(X, Y + Height);
     public Vector2 BottomRight => new(X + Width, Y + Height);
     public Vector2 Center => new(X + Width * 0.5f, Y + Height * 0.5f);
+    public float Area => Width * Height;
 
     public Vector2 Position
     {
