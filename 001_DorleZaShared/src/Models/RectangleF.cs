@@ -288,6 +288,9 @@ public struct RectangleF : IEquatable<RectangleF>
         return new Rectangle(x, y, right - x, bottom - y);
     }
 
+    public static explicit operator RectangleF(Rectangle rectangle) =>
+        new(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
+
     public static RectangleF operator *(RectangleF rectangle, float scale)
     {
         return new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
