@@ -1078,7 +1078,7 @@ public static class TestAndDebug
 
                     BetterMemoryStream decompressedBatchStream = RiptideClientManager.DecompressMessage(binaryReaderStream, batchStream, true, messageToBlame, packetLoss, byteLength);
 
-                    var go0 = new CandideDeserializer();
+                    var go0 = new CandideDeserializer(Globals.GraphicsDevice, Globals.ContentManager);
                     var go = go0.Deserialize<OnSpellCastMessage>(new CandideReflection(), decompressedBatchStream, false);
                     SpellService.OnReceive_OnSpellCast(go);
                 }

@@ -143,7 +143,7 @@ namespace Calratec.Scripts
         {
             var o = new Option[options.Values.Count];
             int i = 0;
-            foreach (var option in options)
+            foreach (System.Collections.DictionaryEntry option in options)
             {
                 o[i] = ScriptHandler.ActiveScript.Options[Convert.ToInt32(option.Value)];
                 i++;

@@ -13,7 +13,7 @@ namespace Calratec.GameModels.Services
 		public static void SendCreateConstructionCheat(
 			string id,
 			Vector2 position,
-			Guid? townId)
+			Guid? townId = null)
 		{
 			// A null townId is sent as is, leaving town assignment to the server.
 			NetworkManager.SendMessage("create-construction-cheat", 

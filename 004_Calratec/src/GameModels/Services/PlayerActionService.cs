@@ -10,6 +10,7 @@ using Microsoft.Xna.Framework;
 using Shared.ActionInProgress;
 using System;
 using System.Diagnostics.CodeAnalysis;
+using ActionType = Calratec.Entities.PlayerState.PlayerCharacterActionType;
 
 namespace Calratec.GameModels.Services;
 
@@ -118,7 +119,7 @@ public static class PlayerActionService {
             },
             onResponse.Invoke,
             1f,
-            errorCode: (error) => { onError?.Invoke(); },
+            onError: (error) => { onError?.Invoke(); },
             true
             );
     }
@@ -361,7 +362,7 @@ public static class PlayerActionService {
             },
             onResponse.Invoke,
             1f,
-            errorCode: (error) => { onError?.Invoke(); },
+            onError: (error) => { onError?.Invoke(); },
             false
         );
     }

@@ -438,7 +438,7 @@ public static class WeatherSystem
     
     public static (Vector3 sunColor, Vector3 sunDir) GetWeatherSunColorAndDirection(float hour)
     {
-        return AmbienceSystem.GetAmbienceMix(
+        return AmbienceSystem.GetAmbienceMix<(Vector3 sunColor, Vector3 sunDir)>(
             ActiveWeatherAmbianceHandlers,
             hour,
             (ambience, f) => ambience.GetSunColorAndDirection(f),
@@ -458,7 +458,7 @@ public static class WeatherSystem
                 // direction for that hour is used.
                 if (mixValue.sunDir.TryNormalize(out mixValue.sunDir) == false)
                 {
-                    mixValue.sunDir = NormalWeatherAmbienceHandler.Instance.GetSunColorAndDirection(hour).sunDir;
+                    mixValue.sunDir = NormalWeatherAmbienceHandler.Instance.GetSunColorAndDirection(hour).Item2;
                 }
                 
                 return mixValue;
@@ -468,7 +468,7 @@ public static class WeatherSystem
     
     public static (Vector3 moonColor, Vector3 moonDir) GetWeatherMoonColorAndDirection(float hour)
     {
-        return AmbienceSystem.GetAmbienceMix(
+        return AmbienceSystem.GetAmbienceMix<(Vector3 moonColor, Vector3 moonDir)>(
             ActiveWeatherAmbianceHandlers,
             hour,
             (ambience, f) => ambience.GetMoonColorAndDirection(f),
@@ -487,7 +487,7 @@ public static class WeatherSystem
                 // The same zero-vector fallback applies to the moon direction.
                 if (mixValue.moonDir.TryNormalize(out mixValue.moonDir) == false)
                 {
-                    mixValue.moonDir = NormalWeatherAmbienceHandler.Instance.GetMoonColorAndDirection(hour).moonDir;
+                    mixValue.moonDir = NormalWeatherAmbienceHandler.Instance.GetMoonColorAndDirection(hour).Item2;
                 }
                 
                 return mixValue;

@@ -5,5 +5,5 @@ namespace ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 public class PlayerAttachedEntityMessage
 {
     public PlayerCharacterActionState NewState;
-    public Guid? AttachedEntityId;
+    public Guid AttachedEntityId;
 }

@@ -6,6 +6,6 @@ namespace ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 public class PlayerSatActionMessage
 {
     public PlayerCharacterActionState NewState;
-    public Guid? CarrierId;
+    public Guid CarrierId;
     public Vector3? PositionBeforeSitting;
 }

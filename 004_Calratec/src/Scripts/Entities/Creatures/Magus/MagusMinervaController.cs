@@ -20,7 +20,7 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.SpacSystem;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Entity = Shared.Entity.Entity;
+using SpacSystem = DorleZa.Shared.SpacSystem;
 using BehaviorMachine;
 
 namespace Calratec.Scripts.Entities.Creatures.Magus;

@@ -15,7 +15,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using Shared.Entity;
 using Shared.Entity.Base;
-using Entity = Shared.Entity.Entity;
+using SpacSystem = DorleZa.Shared.SpacSystem;
 using BehaviorMachine;
 
 namespace Calratec.Scripts.Entities.Creatures.Magus;
