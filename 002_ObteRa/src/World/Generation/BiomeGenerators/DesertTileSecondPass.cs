@@ -1,3 +1,4 @@
+using Shared.Models;
 using System.Collections.Generic;
 
 namespace ObteRa.World.Generation.BiomeGenerators
