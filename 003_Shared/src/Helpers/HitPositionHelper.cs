@@ -9,7 +9,7 @@ namespace Shared.Helpers
 {
     public static class HitPositionHelper
     {
-        public static Vector3 GetHitPosition(EntityWrapper victim, DamageInfo damageInfo)
+        public static Vector3 GetHitPosition(this EntityWrapper victim, DamageInfo damageInfo)
         {
             // 10 is both the default offset and the cap.
             var victimCenterTowardsTop = 10f;
