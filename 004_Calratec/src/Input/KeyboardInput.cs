@@ -1,13 +1,15 @@
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using Calratec.Scene;
 using Microsoft.Xna.Framework.Input;
 
-namespace Calratec.Input;
+namespace Calratec;
 
 /// <summary>
 /// Keyboard events for text entry and key binding: each Update raises KeyPressed for every key
-/// that went down since the previous Update, then CharPressed for every character typed meanwhile
-/// (the game window's text input), each with this update's keyboard state.
+/// that went down since the previous Update (and, with repeat on, again for a key held past the
+/// repeat delay, at the repeat rate), then CharPressed for every character typed meanwhile (the
+/// game window's text input), each with this update's keyboard state.
 /// </summary>
 public static class KeyboardInput
 {
@@ -30,19 +32,60 @@ public static class KeyboardInput
     public static event KeyEventHandler KeyPressed;
 
     private static readonly ConcurrentQueue<char> TypedCharacters = new();
+    private static readonly Stopwatch Clock = Stopwatch.StartNew();
     private static GameWindow? _window;
     private static KeyboardState _previousState;
+    private static bool _repeat;
+    private static double _repeatDelayMilliseconds = 500;
+    private static double _repeatIntervalMilliseconds = 50;
+    private static Keys? _repeatingKey;
+    private static double _nextRepeatAt;
+
+    public static bool CtrlDown => _previousState.IsKeyDown(Keys.LeftControl) || _previousState.IsKeyDown(Keys.RightControl);
+
+    public static bool ShiftDown => _previousState.IsKeyDown(Keys.LeftShift) || _previousState.IsKeyDown(Keys.RightShift);
+
+    /// <summary>
+    /// Listens to the game's window and sets the key repeat: the delay before a held key repeats,
+    /// in milliseconds, and the repeats per second after it.
+    /// </summary>
+    public static void Initialize(Game game, float timeUntilRepeat, int repeatsPerSecond, bool repeat)
+    {
+        ListenTo(game.Window);
+        _repeatDelayMilliseconds = timeUntilRepeat;
+        _repeatIntervalMilliseconds = 1000.0 / Math.Max(1, repeatsPerSecond);
+        _repeat = repeat;
+    }
 
     public static void Update()
     {
-        ListenToWindow();
+        if (_window == null && GameSceneManager.GameSceneGame?.Window is { } window)
+        {
+            ListenTo(window);
+        }
 
         KeyboardState state = Keyboard.GetState();
+        double now = Clock.Elapsed.TotalMilliseconds;
         foreach (Keys key in state.GetPressedKeys())
         {
             if (_previousState.IsKeyUp(key))
             {
+                _repeatingKey = key;
+                _nextRepeatAt = now + _repeatDelayMilliseconds;
                 KeyPressed?.Invoke(new KeyEventArgs(key), state);
+            }
+        }
+
+        if (_repeat && _repeatingKey is { } held)
+        {
+            if (state.IsKeyUp(held))
+            {
+                _repeatingKey = null;
+            }
+            else if (now >= _nextRepeatAt)
+            {
+                _nextRepeatAt = now + _repeatIntervalMilliseconds;
+                KeyPressed?.Invoke(new KeyEventArgs(held), state);
             }
         }
 
@@ -54,10 +97,24 @@ public static class KeyboardInput
         _previousState = state;
     }
 
-    private static void ListenToWindow()
+    /// <summary>
+    /// Stops listening to the window and drops every handler.
+    /// </summary>
+    public static void Dispose()
     {
-        GameWindow? window = GameSceneManager.GameSceneGame?.Window;
-        if (window == null || window == _window)
+        if (_window != null)
+        {
+            _window.TextInput -= OnTextInput;
+            _window = null;
+        }
+        CharPressed = null;
+        KeyPressed = null;
+        TypedCharacters.Clear();
+    }
+
+    private static void ListenTo(GameWindow window)
+    {
+        if (window == _window)
         {
             return;
         }

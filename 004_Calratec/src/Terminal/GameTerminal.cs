@@ -10,7 +10,7 @@ using Microsoft.Xna.Framework.Input;
 using GameUserSettings = Calratec.UserSettings.GameUserSettings;
 using GameStateService = Calratec.GameModels.Services.GameStateService;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
-using KeyboardInput = Candide.KeyboardInput;
+using KeyboardInput = Calratec.KeyboardInput;
 using NLua;
 
 namespace Calratec.Terminal

@@ -41,7 +41,8 @@ public static class ClientToolDamageHelper
             damageResult,
             requireTool,
             requireTool,
-            woodcuttingSkill: woodcuttingSkill
+            multiplier: 1f,
+            skillsCharacterSkill: woodcuttingSkill
         );
 
         if (woodcuttingSkill != null)
@@ -98,7 +99,8 @@ public static class ClientToolDamageHelper
             damageResult,
             requireTool,
             tickAlways,
-            woodcuttingSkill: miningSkill
+            multiplier: 1f,
+            skillsCharacterSkill: miningSkill
         );
         
         if (miningSkill != null)

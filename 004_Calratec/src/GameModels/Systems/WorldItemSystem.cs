@@ -16,7 +16,6 @@ using Shared.Data;
 using Shared.Models.Items;
 using Shared.Text;
 using Color = Microsoft.Xna.Framework.Color;
-using Random = Candide.Utils.Random;
 
 namespace Calratec.GameModels.Systems;
 

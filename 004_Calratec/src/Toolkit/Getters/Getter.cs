@@ -147,7 +147,7 @@ public class InternalResourceStorageGetter : Getter<InternalResourceStorage>
         Guid resourceStorageId;
         switch (_type)
         {
-            case IOStorageType.Input:
+            case IOStorageType.Storage:
                 if (building.Model.ResourceStorageId == null)
                 {
                     WarningHelper.Warning($"{nameof(InternalResourceStorageGetter)}: The given building does not have an internal resource storage ID");
