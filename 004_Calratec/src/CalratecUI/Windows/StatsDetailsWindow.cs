@@ -30,7 +30,7 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 		var buffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
-			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
+			DefaultColumnProportion = Proportion.Fill,
 			Padding = new CandideThickness(6)
 		};
 		buffRowPanel.AddChild(new CandideTextLabel
@@ -48,7 +48,7 @@ public class StatsDetailsWindow : CalratecExtendedWindow
 		var debuffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
-			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
+			DefaultColumnProportion = Proportion.Fill,
 			Padding = new CandideThickness(6)
 		};
 		debuffRowPanel.AddChild(new CandideTextLabel
