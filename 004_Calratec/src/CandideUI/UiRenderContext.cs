@@ -682,7 +682,7 @@ public class UiRenderContext
     /// sprites are. Callers supply the UI scale themselves.
     /// </summary>
     public void DrawString(SpriteFontBase font, string text, Vector2 position, Color color, Vector2 scale,
-        float rotation, bool smoothText, float layerDepth = 0f, int maxChars = Int32.MaxValue)
+        float rotation = 0f, bool smoothText = false, float layerDepth = 0f, int maxChars = Int32.MaxValue)
     {
         TextureFiltering old = _textureFiltering;
         SetTextureFiltering(smoothText ? TextureFiltering.Linear : TextureFiltering.Nearest);

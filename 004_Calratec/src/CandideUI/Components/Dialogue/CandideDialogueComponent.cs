@@ -136,7 +136,7 @@ public class CandideDialogueComponent : CandidePanel
 		if (dialogueContextId == null)
 		{
 			dialogueContextId = Guid.NewGuid();
-			DialogueManager.SetDialogueContext(dialogueContextId.Value);
+			DialogueManager.SetDialogueContext(dialogueContextId.Value, new CandideDialogueContext());
 		}
 		_runner = new DialogueRunner(dialogueContextId.Value, project);
 		_runner.TextChanged += (_, text) =>
