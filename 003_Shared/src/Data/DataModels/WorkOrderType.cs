@@ -11,5 +11,7 @@ public enum WorkOrderType
     RewardUnlock,
     Resource,
     // The client's name for a recipe whose output is a reward, unlocked once.
-    Unique = RewardUnlock
+    Unique = RewardUnlock,
+    // A recipe whose output spawns an entity (doodad), named by its base data's id.
+    DoodadSpawn = Entity
 }
