@@ -23,6 +23,11 @@ public abstract class AbstractController
     /// -1 means no state has been set yet; the server may overwrite it through OnServerSetState.
     /// </summary>
     public int State = -1;
+
+    // The names controllers give their common animation states.
+    protected const string IdleString = "idle";
+    protected const string WalkString = "walk";
+    protected const string RunString = "run";
     public Parameters Parameters = new Parameters();
     public float Timer;
 
