@@ -87,4 +87,5 @@ public enum Component : ulong
     NoRemovalOnPlace = 1UL << 51,
     Unselectable = 1UL << 52,
     SendSyncStateToClient = 1UL << 53,
+    IgnoreProjectiles = 1UL << 54,
 }
