@@ -2,7 +2,6 @@ using Calratec.Graphics.Batcher;
 using Calratec.Graphics.VFX;
 using Calratec.UserSettings;
 using Calratec.World;
-using Calratec.World.AutoTile;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
@@ -696,7 +695,8 @@ public static partial class DeferredRenderer
     }
 
     /// <summary>
-    /// Draws the flat layers that lie above the ground: tree canopies and bush tops (exterior),
+    /// Draws the flat layers that lie above the ground: tree canopies and bush tops of the visible
+    /// chunks (exterior),
     /// and the map layers that are not scrolled (other modes), at their height, pushed back by it
     /// so they show where they are drawn on the map.
     /// </summary>
@@ -711,14 +711,20 @@ public static partial class DeferredRenderer
 
         if (WorldHandler.Mode == WorldHandler.WorldMode.Exterior)
         {
-            foreach (var layer in AutoTilerLayers.Layers.Values)
-            {
-                var texture = layer.RenderTarget;
-                if (texture == null || texture.IsDisposed) continue;
-                var area = new RectangleF(layer.Position.X, layer.Position.Y, texture.Width, texture.Height);
-                if (!area.Intersects(ScreenArea)) continue;
+            var chunkedWorld = ExteriorWorldHandler.World;
+            if (chunkedWorld == null) return;
 
-                DrawFlatLayer(effect, texture, new Vector3(layer.Position.X, layer.Height, layer.Position.Y + layer.Height));
+            for (var i = 0; i < chunkedWorld.VisibleChunksCount; i++)
+            {
+                var chunk = chunkedWorld.VisibleChunks[i];
+                if (chunk.State != WorldChunkState.Loaded || chunk.Layers == null) continue;
+
+                foreach (var layer in chunk.Layers.Values)
+                {
+                    var texture = layer.RenderTarget;
+                    if (texture == null || texture.IsDisposed) continue;
+                    DrawFlatLayer(effect, texture, new Vector3(layer.Position.X, layer.Height, layer.Position.Y + layer.Height));
+                }
             }
 
             return;
@@ -978,6 +984,46 @@ public static partial class DeferredRenderer
             HasMatrix = true,
             NoShadows = true
         });
+    }
+
+    /// <summary>
+    /// Queues a frame of the sheet standing upright at position (its foot, game space).
+    /// </summary>
+    public static void DrawSprite(Vector3 position, SpriteSheet spriteSheet, int frame)
+    {
+        DrawSprite(position, spriteSheet, frame, false, 0f, 0f);
+    }
+
+    /// <summary>
+    /// Queues the sprite the arguments describe; with a matrix, the mesh offset moves the placed
+    /// plane.
+    /// </summary>
+    public static void DrawSprite(in ImmediateSpriteArgs args)
+    {
+        var sheet = args.SpriteSheet;
+        var sprite = new ImmediateSprite
+        {
+            Position = args.Position,
+            Texture = sheet.Texture,
+            NormalMap = sheet.NormalMap,
+            MetalMap = sheet.MetalMap,
+            SpriteSheetOffset = sheet.Offset,
+            Frame = sheet.GetFrame(args.Frame),
+            MeshOffset = args.MeshOffset,
+            Color = args.Color,
+            FlashColor = args.FlashColor ?? Vector4.Zero,
+            Flip = args.Flip,
+            NoShadows = args.NoShadow
+        };
+
+        if (args.Matrix is { } matrix)
+        {
+            matrix.Translation += args.MeshOffset;
+            sprite.Matrix = matrix;
+            sprite.HasMatrix = true;
+        }
+
+        AddImmediateSprite(sprite);
     }
 
     /// <summary>

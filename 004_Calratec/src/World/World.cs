@@ -12,6 +12,7 @@ using ObteRa.World.Generation;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Shared;
+using Models = DorleZa.Shared.Models;
 using Shared.Collision;
 using Shared.Entity;
 using Shared.Models;

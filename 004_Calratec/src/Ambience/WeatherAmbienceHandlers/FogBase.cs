@@ -5,6 +5,7 @@ using DorleZa.Shared.Graphics;
 using System;
 using ObteRa.Helpers;
 using System.Runtime.CompilerServices;
+using NoiseHelper = ObteRa.Helpers.PerlinNoiseHelper;
 
 namespace Calratec.Ambience.WeatherAmbienceHandlers;
 

@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Shared;
 using Shared.Data;
 using Shared.Models;
+using NoiseHelper = ObteRa.Helpers.PerlinNoiseHelper;
 
 namespace Calratec.World.AutoTile
 {
@@ -452,8 +453,8 @@ namespace Calratec.World.AutoTile
             // The noise is sampled in world tile coordinates, so neighbouring chunks line up at
             // their seams.
             Point noiseOffset = new Point(16, 16);
-            noiseHelper.GenUniformGrid2D(_flowerNoiseArray.AsSpan(), startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.03125f, 141);
-            noiseHelper.GenUniformGrid2D(_flowerNoiseArray2.AsSpan(), startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.125f, 141199);
+            noiseHelper.GenUniformGrid2D(_flowerNoiseArray, startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.03125f, 141);
+            noiseHelper.GenUniformGrid2D(_flowerNoiseArray2, startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.125f, 141199);
             if (UseOldFlowers)
             {
                 DrawFlowersOld(worldTiles, startX, startY, endX, endY, offsetX, offsetY, batch, areaWidth);

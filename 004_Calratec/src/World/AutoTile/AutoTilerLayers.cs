@@ -80,6 +80,93 @@ public static partial class AutoTilerLayers
         CheckForTallBushLayer(world, chunk, tiles, xSize, ySize, yStart, yEnd, xStart, xEnd, TallBushTopRule, chunkOrigin, xOffset, yOffset, 16, tileEffect);
     }
 
+    /// <summary>
+    /// Draws the canopies of the chunk's trees into a layer of the chunk, lifted by height.
+    /// </summary>
+    private static void CheckForCanopyLayer(ChunkedWorld world, WorldChunk chunk, WorldTile[,] tiles, int xSize, int ySize, int yStart, int yEnd, int xStart, int xEnd,
+        AutoTileRuleData rule, Point chunkOrigin, int xOffset, int yOffset, float height, TileEffectEnum tileEffect)
+    {
+        RenderLayer("canopy", world, chunk, tiles, xSize, ySize, yStart, yEnd, xStart, xEnd, rule, xOffset, yOffset, height, tileEffect,
+            structure => structure == rule.StructureType);
+    }
+
+    /// <summary>
+    /// Draws the tops of the chunk's tall bushes into a layer of the chunk, lifted by height.
+    /// </summary>
+    private static void CheckForTallBushLayer(ChunkedWorld world, WorldChunk chunk, WorldTile[,] tiles, int xSize, int ySize, int yStart, int yEnd, int xStart, int xEnd,
+        AutoTileRuleData rule, Point chunkOrigin, int xOffset, int yOffset, float height, TileEffectEnum tileEffect)
+    {
+        RenderLayer("tall_bush", world, chunk, tiles, xSize, ySize, yStart, yEnd, xStart, xEnd, rule, xOffset, yOffset, height, tileEffect,
+            structure => structure == StructureType.TallTreeBush);
+    }
+
+    /// <summary>
+    /// When tiles of the chunk have the structure, draws the rule's corner set over them (each
+    /// tile showing the corners all tiles around them share) into a target of the chunk kept
+    /// under name, replacing the one there; with none, the chunk keeps no such layer.
+    /// </summary>
+    private static void RenderLayer(string name, ChunkedWorld world, WorldChunk chunk, WorldTile[,] tiles, int xSize, int ySize, int yStart, int yEnd, int xStart, int xEnd,
+        AutoTileRuleData rule, int xOffset, int yOffset, float height, TileEffectEnum tileEffect, Func<StructureType, bool> belongs)
+    {
+        chunk.Layers ??= [];
+        if (chunk.Layers.Remove(name, out var old)) world.ChunkRenderPool.Push(old.RenderTarget);
+
+        var found = false;
+        for (var y = Math.Max(yStart, 0); y < Math.Min(yEnd, ySize) && !found; y++)
+        {
+            for (var x = Math.Max(xStart, 0); x < Math.Min(xEnd, xSize); x++)
+            {
+                if (belongs(tiles[x, y].Structure))
+                {
+                    found = true;
+                    break;
+                }
+            }
+        }
+
+        if (!found || rule.Tile16Set == null) return;
+
+        var target = world.GetChunkRenderTarget(true, Color.Transparent);
+        var graphics = Globals.GraphicsDevice;
+        graphics.SetRenderTarget(target);
+        var batch = Globals.SpriteBatch;
+        batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp);
+        for (var y = Math.Max(yStart, 0); y < Math.Min(yEnd, ySize); y++)
+        {
+            for (var x = Math.Max(xStart, 0); x < Math.Min(xEnd, xSize); x++)
+            {
+                if (!belongs(tiles[x, y].Structure)) continue;
+
+                var mask = 0;
+                for (var i = -1; i <= 1; i++)
+                {
+                    for (var j = -1; j <= 1; j++)
+                    {
+                        var x2 = x + j;
+                        var y2 = y + i;
+                        if (x2 < 0 || y2 < 0 || x2 >= xSize || y2 >= ySize || belongs(tiles[x2, y2].Structure)) continue;
+                        mask |= MappingRulesDiagonalSurroundingFlags[(i + 1) * 3 + j + 1];
+                    }
+                }
+
+                var pattern = rule.Tile16Set.MaskLookup[~mask & 15];
+                if (pattern.PatternMode == MultiTilePattern.Mode.None) continue;
+                rule.Tile16Set.Sprite.DrawNoOffset(batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), pattern.GetFrame(x, y), tileEffect);
+            }
+        }
+
+        batch.End();
+        graphics.SetRenderTarget(null);
+
+        chunk.Layers[name] = new AutoTileLayer
+        {
+            Chunk = chunk,
+            Position = world.ChunkToWorldPositionVector(chunk.Position),
+            Height = height,
+            RenderTarget = target,
+        };
+    }
+
     public static void ChunkUnloaded(WorldChunk worldChunk)
     {
         // Drops the entry without disposing its render target; Update disposes targets for chunks

@@ -33,9 +33,9 @@ public class AlphaWolfController : AbstractController
             new("run", true),
         }, new Transition[]
         {
-            new("*", "idle", () => State == (int) State.Idle),
-            new("*", "walk", () => State == (int) State.Walking),
-            new("*", "run", () => State == (int) State.ChasingTarget),
+            new("*", "idle", () => State == (int)EnemyState.Idle),
+            new("*", "walk", () => State == (int)EnemyState.Walking),
+            new("*", "run", () => State == (int)EnemyState.ChasingTarget),
         });
 
         _animationStateMachine.SetState("idle", resetTimer: false);

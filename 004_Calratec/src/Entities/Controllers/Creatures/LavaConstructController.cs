@@ -67,7 +67,7 @@ public class LavaConstructController : AbstractController
 
     public override void EntityInitialize()
     {
-        State = (int) State.Idle;
+        State = (int)EnemyState.Idle;
         Spac upperSpac = SpacDataBase.GetSpacOrCrash("lava_construct_upper_animations");
         Spac lowerSpac = SpacDataBase.GetSpacOrCrash("lava_construct_lower_animations");
 
@@ -86,18 +86,18 @@ public class LavaConstructController : AbstractController
             new State("aoe_attack")
         ],
         [
-            new Transition("*", "dormant", () => State == (int)State.Sleeping),
-            new Transition("*", "wake_up", () => State == (int)State.WakingUp),
-            new Transition("*", "idle", () => State == (int)State.Idle),
-            new Transition("*", "attack", () => State == (int)State.Attacking),
-            new Transition("*", "walk", () => State == (int)State.Walking || State == (int)State.ChasingTarget),
-            new Transition("*", "start_spin", () => State == (int)State.CastingSpell_One),
-            new Transition("*", "spin", () => State == (int)State.CastingSpell_Two),
-            new Transition("*", "stop_spin", () => State == (int)State.CastingSpell_Three),
+            new Transition("*", "dormant", () => State == (int)EnemyState.Sleeping),
+            new Transition("*", "wake_up", () => State == (int)EnemyState.WakingUp),
+            new Transition("*", "idle", () => State == (int)EnemyState.Idle),
+            new Transition("*", "attack", () => State == (int)EnemyState.Attacking),
+            new Transition("*", "walk", () => State == (int)EnemyState.Walking || State == (int)EnemyState.ChasingTarget),
+            new Transition("*", "start_spin", () => State == (int)EnemyState.CastingSpell_One),
+            new Transition("*", "spin", () => State == (int)EnemyState.CastingSpell_Two),
+            new Transition("*", "stop_spin", () => State == (int)EnemyState.CastingSpell_Three),
 
-            new Transition("*", "aoe_start", () => State == (int)State.CastingSpell_Four),
-            new Transition("*", "aoe_windup", () => State == (int)State.CastingSpell_Five),
-            new Transition("*", "aoe_attack", () => State == (int)State.CastingSpell_Six)
+            new Transition("*", "aoe_start", () => State == (int)EnemyState.CastingSpell_Four),
+            new Transition("*", "aoe_windup", () => State == (int)EnemyState.CastingSpell_Five),
+            new Transition("*", "aoe_attack", () => State == (int)EnemyState.CastingSpell_Six)
         ]);
 
         _lowerAnimationStateMachine = new EntitySpacAnimationStateMachine(lowerSpac, [
@@ -109,13 +109,13 @@ public class LavaConstructController : AbstractController
             new State("aoe_attack")
         ],
         [
-            new Transition("*", "idle", () => State == (int)State.Sleeping || State == (int)State.WakingUp || State == (int)State.Idle || State == (int) State.CastingSpell_One ||
-                                              State == (int)State.CastingSpell_Three),
-            new Transition("*", "walk", () => State == (int)State.Walking || State == (int)State.ChasingTarget || State == (int)State.CastingSpell_Two),
-            new Transition("*", "attack", () => State == (int)State.Attacking),
-            new Transition("*", "aoe_start", () => State == (int)State.CastingSpell_Four),
-            new Transition("*", "aoe_windup", () => State == (int)State.CastingSpell_Five),
-            new Transition("*", "aoe_attack", () => State == (int)State.CastingSpell_Six)
+            new Transition("*", "idle", () => State == (int)EnemyState.Sleeping || State == (int)EnemyState.WakingUp || State == (int)EnemyState.Idle || State == (int)EnemyState.CastingSpell_One ||
+                                              State == (int)EnemyState.CastingSpell_Three),
+            new Transition("*", "walk", () => State == (int)EnemyState.Walking || State == (int)EnemyState.ChasingTarget || State == (int)EnemyState.CastingSpell_Two),
+            new Transition("*", "attack", () => State == (int)EnemyState.Attacking),
+            new Transition("*", "aoe_start", () => State == (int)EnemyState.CastingSpell_Four),
+            new Transition("*", "aoe_windup", () => State == (int)EnemyState.CastingSpell_Five),
+            new Transition("*", "aoe_attack", () => State == (int)EnemyState.CastingSpell_Six)
         ]);
 
         _upperAnimationStateMachine.SetState("dormant", false);
@@ -141,17 +141,17 @@ public class LavaConstructController : AbstractController
         // Animation speed multipliers
         _lowerAnimationStateMachine.TimeScale = State switch
         {
-            (int) State.CastingSpell_Two => 1.5f, // spinning
-            (int) State.CastingSpell_One => 1.3f, // start spin
-            (int) State.CastingSpell_Three => 1.3f, // stop spin
-            (int) State.Walking => 1.3f,
-            (int) State.ChasingTarget => 0.8f, // run animation is faster, so scale down
+            (int)EnemyState.CastingSpell_Two => 1.5f, // spinning
+            (int)EnemyState.CastingSpell_One => 1.3f, // start spin
+            (int)EnemyState.CastingSpell_Three => 1.3f, // stop spin
+            (int)EnemyState.Walking => 1.3f,
+            (int)EnemyState.ChasingTarget => 0.8f, // run animation is faster, so scale down
             _ => 1f
         };
         _upperAnimationStateMachine.TimeScale = State switch
         {
-            (int) State.ChasingTarget => 0.8f, // run animation is faster, so scale down
-            (int) State.Walking => 1.3f,
+            (int)EnemyState.ChasingTarget => 0.8f, // run animation is faster, so scale down
+            (int)EnemyState.Walking => 1.3f,
             _ => 1f
         };
 
@@ -159,11 +159,11 @@ public class LavaConstructController : AbstractController
         // lower value makes the same movement animate faster.
         float walkSpeed = State switch
         {
-            (int) State.CastingSpell_Two => 115f, // spinning
-            (int) State.CastingSpell_One => 115f, // start spin - same speed as spin to prevent sliding re-entry
-            (int) State.CastingSpell_Three => 115f, // stop spin - same speed as spin to prevent sliding re-entry
-            (int) State.Walking => 96f,
-            (int) State.ChasingTarget => 27f, // run animation is faster, so scale it down
+            (int)EnemyState.CastingSpell_Two => 115f, // spinning
+            (int)EnemyState.CastingSpell_One => 115f, // start spin - same speed as spin to prevent sliding re-entry
+            (int)EnemyState.CastingSpell_Three => 115f, // stop spin - same speed as spin to prevent sliding re-entry
+            (int)EnemyState.Walking => 96f,
+            (int)EnemyState.ChasingTarget => 27f, // run animation is faster, so scale it down
             _ => 60f
         };
 
@@ -173,7 +173,7 @@ public class LavaConstructController : AbstractController
             // The walk cycle follows the distance actually covered. At walkSpeed 96, covering 1.6
             // units in a 1/60 s frame gives 1.6 / (1/60) / 96 = 1.0.
             _lowerAnimationStateMachine.CurrentState.TimeScale = Entity.DistanceWalked / Entity.Fdt / walkSpeed;
-            if (State == (int) State.ChasingTarget)
+            if (State == (int)EnemyState.ChasingTarget)
                 _footstepHandler.CountBeforeSound = 20;
             else
                 _footstepHandler.CountBeforeSound = 50;
@@ -189,7 +189,7 @@ public class LavaConstructController : AbstractController
 
         // Smoke is neither moved nor updated while dormant. It is placed 16 units behind the
         // facing direction and 32 units up.
-        if (State != (int)State.Sleeping)
+        if (State != (int)EnemyState.Sleeping)
         {
             var offset = new Vector3(-VectorExtension.DirectionToVector2(Entity.Direction) * 16f, 32f);
             _emitter.Position = Entity.Position + offset;
@@ -220,8 +220,8 @@ public class LavaConstructController : AbstractController
         _idleLoopAudio?.Update(Entity.Fdt);
 
         // Manage looping spin audio and sync with animation state
-        if (State is (int)State.CastingSpell_One or (int)State.CastingSpell_Two ||
-            (_spinLoopAudio?.HasStoppedPlaying() == false && State == (int)State.Idle))
+        if (State is (int)EnemyState.CastingSpell_One or (int)EnemyState.CastingSpell_Two ||
+            (_spinLoopAudio?.HasStoppedPlaying() == false && State == (int)EnemyState.Idle))
         {
             if (_spinLoopAudio == null)
             {
@@ -242,14 +242,14 @@ public class LavaConstructController : AbstractController
             
             switch (State)
             {
-                case (int)State.CastingSpell_One:
+                case (int)EnemyState.CastingSpell_One:
                     // Ramp volume up across the charge animation
                     _chargeTimer += Entity.Fdt;
                     float chargeT = MathHelper.Clamp(_chargeTimer / SpinChargeDuration, 0f, 1f);
                     _spinLoopAudio.SetFmodParameter(new FmodParameter("IsSpinning", chargeT));
                     break;
 
-                case (int)State.CastingSpell_Two:
+                case (int)EnemyState.CastingSpell_Two:
                     // Fully ramped once spinning fully begins
                     _chargeTimer = SpinChargeDuration;
                     _spinLoopAudio.SetFmodParameter(new FmodParameter("IsSpinning", 1f));
@@ -292,7 +292,7 @@ public class LavaConstructController : AbstractController
     public override void OnServerSetState(int state)
     {
         base.OnServerSetState(state);
-        if (state == (int) State.CastingSpell_Two)
+        if (state == (int)EnemyState.CastingSpell_Two)
         {
             // Records the facing at the moment the spin begins.
             LegDirection = Entity.Direction;
@@ -344,7 +344,7 @@ public class LavaConstructController : AbstractController
                 // Forces the stop-spin animation at once and sets the matching state, so both
                 // state machines and the audio logic leave the spin together.
                 _upperAnimationStateMachine!.SetState("stop_spin", false);
-                State = (int) State.CastingSpell_Three;
+                State = (int)EnemyState.CastingSpell_Three;
                 break;
         }
     }

@@ -58,13 +58,13 @@ public class MagusDianaController : AbstractController
             new("death", false, null, timeScale: 1.3f),
         }, new Transition[]
         {
-            new("*", "idle", () => State == (int) State.Idle),
-            new("*", "walk", () => State == (int) State.Walking || State == (int) State.ChasingTarget),
-            new("*", "channel", () => State == (int) State.CastingSpell_One),
-            new("*", "hit", () => State == (int) State.Damaged),
-            new("*", "cast_up", () => State == (int) State.CastingSpell_Two),
-            new("*", "cast_forward", () => State == (int) State.CastingSpell_Three),
-            new("*", "death", () => State == (int) State.Dying),
+            new("*", "idle", () => State == (int)EnemyState.Idle),
+            new("*", "walk", () => State == (int)EnemyState.Walking || State == (int)EnemyState.ChasingTarget),
+            new("*", "channel", () => State == (int)EnemyState.CastingSpell_One),
+            new("*", "hit", () => State == (int)EnemyState.Damaged),
+            new("*", "cast_up", () => State == (int)EnemyState.CastingSpell_Two),
+            new("*", "cast_forward", () => State == (int)EnemyState.CastingSpell_Three),
+            new("*", "death", () => State == (int)EnemyState.Dying),
         });
 
         _animationStateMachine.SetState("idle", resetTimer: false);
@@ -87,13 +87,13 @@ public class MagusDianaController : AbstractController
     public override void Update(GameTime gameTime)
     {
         var currentState = _animationStateMachine!.CurrentState;
-        if (State == (int) State.ChasingTarget)
+        if (State == (int)EnemyState.ChasingTarget)
         {
             // Matches the animation rate to the ground covered. Chasing uses 30 and walking 61.5
             // as reference speeds, so chasing animates about twice as fast for the same motion.
             currentState.TimeScale = Entity.DistanceWalked / Entity.Fdt / 30;
         }
-        else if (State == (int) State.Walking)
+        else if (State == (int)EnemyState.Walking)
         {
             currentState.TimeScale = Entity.DistanceWalked / Entity.Fdt / 61.5f;
         }

@@ -26,6 +26,7 @@ using Calratec.GameModels.Systems.Weather;
 using Shared.Entity.Components;
 using Shared.Entity;
 using DorleZa.Shared.Models;
+using NoiseHelper = ObteRa.Helpers.PerlinNoiseHelper;
 
 namespace Calratec.Entities.Controllers.Legacy
 {

@@ -12,6 +12,7 @@ using Shared.Combat.Spells.Casting;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Interaction;
+using EntityComponents = Shared.Entity.Components.Component;
 
 
 namespace Calratec.Entities.Controllers.Other;

@@ -13,6 +13,7 @@ using Calratec.GameModels;
 using DorleZa.Shared.Helpers;
 using Shared;
 using Shared.Data;
+using EntityComponents = Shared.Entity.Components.Component;
 
 namespace Calratec.Entities.Controllers.Other;
 

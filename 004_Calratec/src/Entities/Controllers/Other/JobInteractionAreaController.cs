@@ -14,6 +14,7 @@ using System.Diagnostics.CodeAnalysis;
 using Calratec.GameModels.Models.Citizens;
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI;
+using EntityComponents = Shared.Entity.Components.Component;
 namespace Calratec.Entities.Controllers.Other;
 
 /// <summary>

@@ -12,6 +12,7 @@ using Calratec.GameModels;
 using Calratec.GameModels.Systems;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
+using EntityComponents = Shared.Entity.Components.Component;
 
 namespace Calratec.Entities.Controllers.Other;
 
