@@ -7,16 +7,17 @@ using Shared.Models;
 namespace Calratec.World;
 
 /// <summary>
-/// Turns tiles into terrain collision: a tile whose structure blocks movement or is solid is a
-/// box as tall as the structure (a wall of 64 when it gives no height), and a raised tile that
-/// follows the height rule is a box as tall as it stands.
+/// Turns tiles into terrain collision. A tile whose structure blocks movement or is solid is a
+/// column: from the structure's depth (pits and water reach down) or the ground, up to the
+/// structure's height, or a wall's 64 above the ground when it gives none. A raised tile that
+/// follows the height rule is a column as tall as it stands.
 /// </summary>
 public static class TileCollisionGenerator
 {
     private const float DefaultWallHeight = 64f;
 
     /// <summary>
-    /// One shape per height, shared by every tile box of that height.
+    /// One shape per height, shared by every tile column of that height.
     /// </summary>
     private static readonly Dictionary<float, CollisionRectangle> Boxes = [];
 
@@ -28,29 +29,32 @@ public static class TileCollisionGenerator
         {
             for (var x = Math.Max(startX, 0); x < Math.Min(endX, width); x++)
             {
-                var boxHeight = BoxHeight(tiles[x, y], tileHeights[x, y]);
-                if (boxHeight <= 0) continue;
+                var (bottom, columnHeight) = ColumnOf(tiles[x, y], tileHeights[x, y]);
+                if (columnHeight <= 0) continue;
 
-                group.Add(Box(boxHeight), new Vector2(x, y) * Shared.SharedGlobals.TileSize, 0f, CollisionMasks.None);
+                group.Add(Box(columnHeight), new Vector2(x, y) * Shared.SharedGlobals.TileSize, bottom, CollisionMasks.None);
             }
         }
     }
 
     /// <summary>
-    /// How tall the tile's box is; 0 for none.
+    /// Where the tile's column starts and how tall it is; a height of 0 means none.
     /// </summary>
-    public static float BoxHeight(WorldTile tile, sbyte tileHeight)
+    public static (float Bottom, float Height) ColumnOf(WorldTile tile, sbyte tileHeight)
     {
         var data = TileDataBase.Structures[(byte)tile.Structure];
         var flags = data?.Flags ?? StructureTileFlags.None;
+        var raised = flags.HasAnyFlags(StructureTileFlags.HeightRule) ? tileHeight : 0;
 
         if (flags.HasAnyFlags(StructureTileFlags.BlockMovement | StructureTileFlags.SquareCollision))
         {
-            var structureHeight = Math.Max(data!.Height, flags.HasAnyFlags(StructureTileFlags.HeightRule) ? tileHeight : (sbyte)0);
-            return structureHeight > 0 ? structureHeight : DefaultWallHeight;
+            float bottom = Math.Min(0, (int)data!.Height);
+            float top = Math.Max(data.Height, raised);
+            if (top <= 0) top = DefaultWallHeight;
+            return (bottom, top - bottom);
         }
 
-        return flags.HasAnyFlags(StructureTileFlags.HeightRule) && tileHeight > 0 ? tileHeight : 0;
+        return raised > 0 ? (0f, raised) : (0f, 0f);
     }
 
     private static CollisionRectangle Box(float height)
