@@ -49,7 +49,7 @@ namespace Shared.Combat
 
         public DamageInfo(DamageVfx damageVfx, DamageSourceType damageSourceType, EntityWrapper victim, HitInfo hitInfo,
             EntityWrapper sourceEntity, Vector3? hitPosition, Vector3? hitVelocity, AttackType attackType,
-            string associatedSkillId, string spellId = null)
+            string associatedSkillId = null, string spellId = null)
         {
             DamageVfx = damageVfx;
             DamageSourceType = damageSourceType;
@@ -292,6 +292,10 @@ namespace Shared.Combat
         public float Earth { get => Types[DamageType.Earth]; set => Types[DamageType.Earth] = value; }
         public float Poison { get => Types[DamageType.Poison]; set => Types[DamageType.Poison] = value; }
         public float Magical { get => Types[DamageType.Magical]; set => Types[DamageType.Magical] = value; }
+        /// <summary>
+        /// The blunt damage of a landing impact, as the client's catapult sets it.
+        /// </summary>
+        public float Impact { get => Types[DamageType.Bash]; set => Types[DamageType.Bash] = value; }
 
         /// <summary>
         /// Returns a reference, so callers can assign into a slot in place.
