@@ -18,6 +18,14 @@ public class ItemInstanceModel
 
     public string DataId => Data.Id;
 
+    /// <summary>
+    /// How the instance is used, when it can be: its data's usable part, kept with the instance so
+    /// that item updates carry it.
+    /// </summary>
+    public UsableItem? UsableInfo;
+
+    public bool CanUseItem() => Data.Usable != null;
+
     public ItemInstanceModel(string itemId) : this(ItemDataBase.GetItemDataOrMissing(itemId))
     {
         BaseDataId = itemId;
@@ -27,6 +35,7 @@ public class ItemInstanceModel
     {
         BaseDataId = data.Id;
         Data = data;
+        UsableInfo = data.Usable;
     }
 
     /// <summary>
