@@ -182,7 +182,9 @@ public struct WorldTile : IEquatable<WorldTile>
         Wood = 28,
         BiomeTall = 29,
         SpawnTile = 30,
-        Keystone = 31
+        Keystone = 31,
+        Hills = 39,
+        WetFarmland = FarmlandWet
     }
 
     /// <summary>
@@ -258,7 +260,17 @@ public struct WorldTile : IEquatable<WorldTile>
         Wall = WallBrick,
         // Values that only the client tells apart.
         WallWater = 32,
-        Well = 33
+        Well = 33,
+        Floor = 34,
+        Floor1 = 35,
+        OccupiedFloor = 36,
+        Stone = 37,
+        TreasureRuins = 38,
+        SmallDungeonEntrance = 39,
+        MediumDungeonEntrance = 40,
+        Air = None,
+        Empty = None,
+        Ruin1 = Ruin
     }
 
     /// <summary>
