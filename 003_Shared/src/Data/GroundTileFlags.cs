@@ -8,5 +8,9 @@ public enum GroundTileFlags : sbyte
 {
     None = 0,
     Road = 1 << 0,
-    DirtBased = 1 << 1
+    DirtBased = 1 << 1,
+    // The client's construction checks: soil plots build on dirt-based ground, paved
+    // constructions on roads.
+    CanBuild = DirtBased,
+    CanPaveBuild = Road
 }

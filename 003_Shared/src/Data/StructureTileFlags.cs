@@ -33,8 +33,14 @@ public enum StructureTileFlags : ushort
     HeightRule = CliffWallsMesh,
     SolidTile = SquareCollision,
     Wall = BlockMovement,
+    NoBuild = BlockPlacement,
+    Collision = BlockMovement,
     // Flags that only the client's meshing reads.
     Portal = 1 << 9,
     Water = 1 << 10,
-    PlainsEdgeHeight = 1 << 11
+    PlainsEdgeHeight = 1 << 11,
+    // Flags that only the client's construction checks read: a blocking structure that crops may
+    // still be planted over, and one that soil plots may not be built on.
+    AllowCrops = 1 << 12,
+    NoSoilBuild = 1 << 13
 }
