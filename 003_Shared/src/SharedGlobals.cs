@@ -7,6 +7,8 @@ public static class SharedGlobals
     public static int IncId = 0;
     
     public const int TileSize = 16;
+
+    public const float InverseTileSize = 1f / TileSize;
     
     /// <summary>
     /// Tile size as Point and Vector2, so callers need not build them each time.

@@ -58,6 +58,16 @@ public class ConstructionMaterialsAggregate
             AddMaterialAmount(materialId, amount);
         }
     }
+
+    public void AddMaterialAmounts(ConstructionMaterialsAggregate other) => AddMaterialAmounts(other.MaterialAmounts);
+
+    /// <summary>
+    /// True when this holds at least as much of every material the other holds.
+    /// </summary>
+    public bool EqualOrGreaterThan(ConstructionMaterialsAggregate other) =>
+        other.MaterialAmounts.All(pair => GetAmountForResource(pair.Key) >= pair.Value);
+
+    public void EmptyAll() => MaterialAmounts.Clear();
 }
 
 /// <summary>
