@@ -22,5 +22,7 @@ public enum ActionInProgressAnimation
     Repairing = Repair,
     SWEAT = ConstructingFail,
     // Values that only the client tells apart.
-    Spell = 7
+    Spell = 7,
+    // The spell's item held up in the left hand.
+    OnLeftHand = Spell
 }

@@ -40,5 +40,7 @@ public enum FactionMask
     Cyclops = 1 << 7, // 128
     Talos = 1 << 8, // 256
     // Values that only the client tells apart.
-    Other = 1 << 9
+    Other = 1 << 9,
+    // A player who fights other players.
+    PvpPlayerFaction = 1 << 10
 }
