@@ -21,7 +21,7 @@ using Microsoft.Xna.Framework.Input;
 using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 using Shared.Models;
 
 /// <summary>

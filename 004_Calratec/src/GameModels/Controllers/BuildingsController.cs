@@ -10,7 +10,7 @@ using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Citizen;
 using ObteRa.ServerServices;
 using Shared.Data;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 using Shared.Models;
 
 namespace Calratec.GameModels.Controllers;

@@ -8,7 +8,7 @@ using ObteRa.Database;
 using ObteRa.MessageModels.Crops;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
-using Shared.Models.WorldTile;
+using static Shared.Models.WorldTile;
 using Shared.Util;
 using System;
 using System.Collections.Generic;

@@ -462,10 +462,10 @@ public static class EntityManager
 
         // Aura so that the catapulted object does not damage itself/does not collide with other stuff
         var aura = AuraDataBase.GetAuraOrMissing("aura:special:catapult_ignore_collisions");
-        SharedEntityAuraManager.AddAura(target, aura, EntityAuraTypesDataBase.EntityAuraTypeDataMap[aura.AuraTypeId](aura, new ApplyAuraContext(), null), sendSyncMessage: false);
+        SharedEntityAuraManager.AddAura(target, aura, EntityAuraTypesDataBase.EntityAuraTypeDataMap[aura.AuraTypeId](aura, new ApplyAuraContext(), null), skipCalculateState: false);
 
         // Do a throw where there is no damage sent to the target when it collides
-        SharedEntitySystemController.Throw(thrower, thrower?.Id, target, target.Position, throwVelocity, castArgs, killWhenThrowHits: true);
+        SharedEntitySystemController.Throw(thrower, thrower?.Id, target, target.Position, throwVelocity, castArgs, killWhenThrown: true);
         
         EntityService.SendCatapult(new CatapultEntityMessage()
         {
@@ -546,7 +546,7 @@ public static class EntityManager
             return false;
         
         // Do a throw where there is no damage sent to the target when it collides
-        SharedEntitySystemController.Throw(thrower, thrower?.Id, target, throwPosition, throwVelocity, spell, killWhenThrowHits: target.KillWhenThrown);
+        SharedEntitySystemController.Throw(thrower, thrower?.Id, target, throwPosition, throwVelocity, spell, killWhenThrown: target.KillWhenThrown);
 
         if (sendSync)
         {
@@ -587,6 +587,6 @@ public static class EntityManager
             AuraManager.TryApplyAuraToEntity("aura:special:catapult_ignore_collisions", target);
         }
 
-        SharedEntitySystemController.Throw(thrower, msg.ThrowerEntityId, target, msg.ThrowStartPosition, msg.Velocity, msg.CastSpellArgs, killWhenThrowHits: false);
+        SharedEntitySystemController.Throw(thrower, msg.ThrowerEntityId, target, msg.ThrowStartPosition, msg.Velocity, msg.CastSpellArgs, killWhenThrown: false);
     }
 }

@@ -85,7 +85,7 @@ public static class ConstructionSitesSystem
     /// Covers a square of tiles from the center toward +X/+Y, then a smaller square toward -X/-Y.
     /// Radius 40 gives size 1+2 = 3, so 9 particles, then 4 more. The mixed quadrants get none.
     /// </summary>
-    public static void ConstructionBuiltVfx(Vector3 centerPos, float radius)
+    public static void ConstructionBuiltVfx(Vector3 centerPos, float radius = 16f)
     {
         // The cast applies before the division, so fractional radii are truncated first.
         int size = 1 + (int)radius / 16;
