@@ -143,6 +143,8 @@ public static class VectorExtension
 
     public static Vector3 DirectionToVector3(this float direction) => direction.DirectionToVector2().ToVector3Xy();
 
+    public static Vector3 DirectionToVector3(this int direction) => ((float)direction).DirectionToVector3();
+
     /// <summary>
     /// The nearest of the four directions, 0 to 3.
     /// </summary>
