@@ -111,6 +111,8 @@ public static class VectorExtension
 
     public static Color ToColor(this Vector4 v) => new(v);
 
+    public static Color ToColor(this Vector3 v) => new(v);
+
     public static void Transform(this Vector2 position, ref Matrix matrix, out Vector2 result)
     {
         Vector2.Transform(ref position, ref matrix, out result);
