@@ -14,7 +14,7 @@ public class FurnitureData
     /// Indexed [rotation][style]. Each tuple holds an entity base id, a Vector2, and frame groups
     /// indexed [frameOrder][], plus a bool. The lookup code reads only the Guid and the int[][].
     /// </summary>
-    public required (Guid, Vector2, int[][], bool)[][] Rotations;
+    public required (Guid BasePrefabGuid, Vector2, int[][] Styles, bool)[][] Rotations;
     public required string[] Tags;
     public FurniturePlacementStyle PlacementStyle;
     public FurniturePlacementCriteria PlacementCriteria;
