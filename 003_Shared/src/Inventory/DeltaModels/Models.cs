@@ -55,6 +55,7 @@ public enum InventoryResult
     InsufficientMoneyInSources = 13,
     // The same values under the names that the client uses.
     Ok = Success,
+    DisallowedFullTargetInventory = TargetHasInsufficientSpace,
     // Loot results that let an equip go on to a free slot.
     ActionReplacedThatAlreadyModified = 14,
     NoMergeEmptySlots = 15
