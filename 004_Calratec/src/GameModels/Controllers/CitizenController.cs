@@ -246,7 +246,7 @@ public static class CitizenController
         }
     }
 
-    public static void SyncUnregisterActiveCitizens(IEnumerable<Guid> citizenIds)
+    public static void SyncUnregisterActiveCitizens(params IEnumerable<Guid> citizenIds)
     {
         foreach (var citizenId in citizenIds)
         {

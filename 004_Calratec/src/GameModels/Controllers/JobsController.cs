@@ -756,7 +756,7 @@ public static class JobsController
     /// Also unregisters the job's output and storage inventories. The citizen is unregistered only
     /// on request, since it may still be tracked elsewhere.
     /// </summary>
-    public static void SyncUnregisterJob(Guid jobId, bool stopListeningOnCitizen)
+    public static void SyncUnregisterJob(Guid jobId, bool stopListenOnCitizen = false)
     {
         if (!GameState.TryGetActiveJob(jobId, out Job? job))
         {
@@ -771,7 +771,7 @@ public static class JobsController
         {
             SimpleInventoryController.SyncUnregisterActiveInventory(job.StorageInventoryId.Value);
         }
-        if (stopListeningOnCitizen && job.Model.CitizenId.HasValue)
+        if (stopListenOnCitizen && job.Model.CitizenId.HasValue)
         {
             CitizenController.SyncUnregisterActiveCitizens(job.Model.CitizenId.Value);
         }

@@ -142,7 +142,7 @@ public static class EquipmentManager
 
         // Find a slot to equip to.
         if (!InventoryHelper.TryFindFirstSlotAcceptingItemData(equipmentInventory.Model, source.Data,
-                ignoreFavourFlags: true, out int firstEmpty))
+                prioritizeEmptySlot: true, out int firstEmpty))
         {
             return false;
         }

@@ -118,7 +118,7 @@ public static class TimeSystem
         var dir2 = VectorExtension.AngleToVector((float)GameState.Time.TimeOfDay.TotalHours / pointCount * MathHelper.Pi * 2 - MathHelper.PiOver2);
         VisualDebug.Line(screenSpacePlayer + dir2 * 16, screenSpacePlayer + dir2 * (120 - 16), Color.White);
 
-        VisualDebugText.Draw(screenSpacePlayer, $"Hour: {Hour:F}, Day: {Day}, Night: {IsNight}", Color.White, PixelSpriteFont.Arial);
+        VisualDebugText.Draw(screenSpacePlayer, $"Hour: {Hour:F}, Day: {Day}, Night: {IsNight}", Color.White, PixelSpriteFont.Arial, Vector2.One);
     }
 
     public static void UpdateTimeBasedLight(EntityWrapper entity)

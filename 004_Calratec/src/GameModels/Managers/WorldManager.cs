@@ -335,7 +335,7 @@ namespace Calratec.GameModels.Managers
 
                     if (world.Interior == WorldModel.InteriorType.Dungeon && GameState.DungeonLocations.TryGetValue(world.Id, out var dungeonData))
                     {
-                        outsidePosition = dungeonData.EntrancePosition;
+                        outsidePosition = dungeonData.EntrancePosition.ToVector3Xy();
                         return true;
                     }
 
@@ -347,7 +347,7 @@ namespace Calratec.GameModels.Managers
                 {
                     if (GameState.DungeonLocations.TryGetValue(world.ParentWorldId.Value, out var dungeonData))
                     {
-                        outsidePosition = dungeonData.EntrancePosition;
+                        outsidePosition = dungeonData.EntrancePosition.ToVector3Xy();
                         return true;
                     }
 
@@ -362,7 +362,7 @@ namespace Calratec.GameModels.Managers
             {
                 if (dungeonLocation.ParentWorldId == outsideWorldId)
                 {
-                    outsidePosition = dungeonLocation.EntrancePosition;
+                    outsidePosition = dungeonLocation.EntrancePosition.ToVector3Xy();
                     return true;
                 }
             }

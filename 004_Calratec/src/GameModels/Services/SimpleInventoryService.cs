@@ -77,7 +77,7 @@ namespace Calratec.GameModels.Services
             NetworkManager.SendMessage("inventory-loot-all", lootAllMessage);
         }
 
-        public static void Send_RenameInventory(RenameInventoryMessage msg)
+        public static void Send_RenameInventory(in RenameInventoryMessage msg)
         {
             NetworkManager.SendMessage("inventory-rename-inventory", msg);
         }

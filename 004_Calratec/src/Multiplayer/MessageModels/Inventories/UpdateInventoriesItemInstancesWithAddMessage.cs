@@ -1,3 +1,5 @@
+using Shared.Models.Items;
+
 namespace ObteRa.MessageModels.Inventories;
 
 public class UpdateInventoriesItemInstancesWithAddMessage
@@ -5,5 +7,8 @@ public class UpdateInventoriesItemInstancesWithAddMessage
     public Guid EntityId;
     public List<UpdateInventoryItemInstanceMessage> Updates = new();
     public List<UpdateInventoryMoneyMessage> MoneyUpdates = new();
-    public List<InventoryListenerUpdate> AddedMessages = new();
+    /// <summary>
+    /// The items the entity (a player) gained, for the pickup text.
+    /// </summary>
+    public List<ItemAmount> AddedMessages = new();
 }
