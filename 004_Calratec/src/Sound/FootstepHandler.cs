@@ -5,10 +5,9 @@ using Shared.Entity;
 namespace Calratec.Sound
 {
     /// <summary>
-    /// This is a struct, so PlayFootstepSound must be called on a stored variable. Calling it on a
-    /// copy loses the counter.
+    /// Counts an entity's steps and plays its footstep sound every CountBeforeSound units walked.
     /// </summary>
-    public struct FootstepHandler
+    public class FootstepHandler
     {
         public float FootstepCounter;
         public float CountBeforeSound;

@@ -12,10 +12,9 @@ using Calratec.Database;
 namespace Calratec.Sound
 {
     /// <summary>
-    /// Per-entity footstep state. A struct, so it must be held in a field and called through that
-    /// field; a copy advances its own counters and foot side, and the stored one never changes.
+    /// Per-entity footstep state: the sound and footprints of each step, by the ground stepped on.
     /// </summary>
-    public struct TileBasedFootstepHandler
+    public class TileBasedFootstepHandler
     {
         public float SoundCounter;
         public float FootstepCounter;
@@ -53,7 +52,7 @@ namespace Calratec.Sound
             WalkedInBloodTimer = 5;
         }
 
-        public void PlayFootstepSound(EntityWrapper entity, bool isWalking, float speed = 1, float volume = 1, float pitch = 1)
+        public void PlayFootstepSound(EntityWrapper entity, bool isWalking = true, float speed = 1, float volume = 1, float pitch = 1)
         {
             // Entities in the air make no steps and place no prints, and their counters stay where
             // they were.
@@ -167,7 +166,7 @@ namespace Calratec.Sound
             }
             
             
-            Graphics.VFX.VfxPlayer.PlaySpacAnimation(new()
+            Graphics.VFX.VfxPlayer.PlaySpacAnimation(new Data.VfxSpacAnimationData()
             {
                 SpacRenderingArgs = new()
                 {

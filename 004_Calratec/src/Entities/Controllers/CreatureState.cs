@@ -45,3 +45,27 @@ public enum EnemyState
     CastingSpell_Five,
     CastingSpell_Six,
 }
+
+/// <summary>
+/// The effects an enemy's server sends its clients to play: the special attack's spell cast (the
+/// magi's special attack in hands), the normal attack, a spell charging and a spell ready.
+/// </summary>
+public enum SharedEntityVfx
+{
+    SpellCast = 0,
+    Attack = 1,
+    SpellCharge = 2,
+    SpellReady = 3,
+}
+
+/// <summary>
+/// The animations an enemy's server tells its clients to play, numbered as the magi's servers
+/// number theirs (idle 0, hit 4, death 7), and the end of a spell attack.
+/// </summary>
+public enum SharedEntityAnimation
+{
+    Idle = 0,
+    Damaged = 4,
+    Death = 7,
+    SpellAttackFinished = 8,
+}

@@ -330,7 +330,7 @@ public class LavaConstructController : AbstractController
                 break;
             case (int)SharedEntityVfx.SpellReady:
                 Entity.EmitSoundOneShot("event:/effects/exploding_flash_warning");
-                VfxSpritesAnimation fuseAnimation = VfxSpritesAnimationDataBase.GetVfxSpritesAnimation("fuse");
+                VfxSpritesAnimationModel fuseAnimation = VfxSpritesAnimationDataBase.GetVfxSpritesAnimation("fuse");
                 VfxPlayer.PlayAnimation(fuseAnimation, Entity, 0f, 1f, SpriteEffects.None);
                 break;
         }

@@ -1,6 +1,5 @@
 using Calratec.PlayerMode;
 using DorleZa.Shared.Attributes;
-using Object = Shared.Entity.Base.VariableTemplates.Object;
 using Calratec.Sound;
 using Shared.Entity;
 

@@ -4,7 +4,6 @@ using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
-using Object = Shared.Entity.Base.VariableTemplates.Object;
 using DorleZa.Shared.Models.Particle;
 using Shared.Entity;
 using Shared.Entity.Base;
