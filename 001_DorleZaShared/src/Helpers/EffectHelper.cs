@@ -38,7 +38,7 @@ namespace DorleZa.Shared.Helpers {
         /// <param name="deltaTime">差分時刻</param>
         /// <param name="actionsPerSecond">毎秒の平均アクション数</param>
         /// <param name="action">アクション処理</param>
-        public static void SpawnParticles(float deltaTime, float actionsPerSecond, Action action) {
+        public static void SpawnParticles(this float deltaTime, float actionsPerSecond, Action action) {
             // At 30 per second and a delta of 0.05 this is 1.5, which gives one certain action and
             // then a 50% chance of a second. Zero or a negative value runs nothing.
             var actionsToSpawn = actionsPerSecond * deltaTime;

@@ -12,7 +12,7 @@ namespace DorleZa.Shared.Helpers;
 /// </summary>
 public static class ParseHelper
 {
-    public static int ParseInt(string? text, int def)
+    public static int ParseInt(this string? text, int def = 0)
     {
         if (string.IsNullOrWhiteSpace(text))
         {
