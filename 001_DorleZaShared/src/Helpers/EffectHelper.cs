@@ -18,12 +18,15 @@ namespace DorleZa.Shared.Helpers {
         /// </summary>
         public static readonly Random ParticleSpawnRandomSource = new(0);
 
-        public static float FlickerHelper(float time, float speed, float strength, float baseValue = 0) {
+        /// <summary>
+        /// phaseShift moves the flicker along in time after speed scales it.
+        /// </summary>
+        public static float FlickerHelper(float time, float speed = 1f, float strength = 1f, float baseValue = 0, float phaseShift = 0) {
             // 1.75 is the sum of the three sine amplitudes (1 + 0.5 + 0.25), so the result stays
             // within baseValue ± strength.
             strength /= 1.75f;
 
-            time *= speed;
+            time = time * speed + phaseShift;
             var flicker = 1f * MathF.Sin(time * 3.0f)
                           + 0.5f * MathF.Sin(time * 4.7921f)
                           + 0.25f * MathF.Sin(time * 7.1233454f);
