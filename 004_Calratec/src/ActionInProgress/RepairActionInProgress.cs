@@ -102,7 +102,7 @@ public class RepairActionInProgress : ClientActionInProgress
 			return;
 		}
 
-        bool isLocalPlayer = entityDoingRepair.IsLocalPlayer();
+        bool isLocalPlayer = PlayerHelper.IsLocalPlayer(entityDoingRepair);
 
         // Three 0.15 s windows at 0.8, 1.4 and 2.0 s, all inside the 2.4 s cycle. The last becomes
         // a crit with the flag.

@@ -304,14 +304,14 @@ public static class FloatingTextSystem
 				text.LifeLength += 0.5f;
 			}
 
-			if (enemy.IsLocalPlayer())
+			if (PlayerHelper.IsLocalPlayer(enemy))
 			{
 				text.Color = StyleHelper.TextWarningColor;
 				text.StartPosition.Y -= 26;
 				text.Position.Y -= 26;
 				text.PrefixText = "-";
 			}
-			else if (!damageInfo.SourceEntity.IsLocalPlayer())
+			else if (!PlayerHelper.IsLocalPlayer(damageInfo.SourceEntity))
 			{
 				text.Opacity = 0.5f;
 				text.Color *= 0.5f;

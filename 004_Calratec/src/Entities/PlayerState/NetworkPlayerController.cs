@@ -51,7 +51,7 @@ public class NetworkPlayerController : PlayerAnimationController
         {
             return true;
         }
-        if (!GameState.ProjectileSystem.Cast[id].Spell.Owner.IsLocalPlayer())
+        if (!PlayerHelper.IsLocalPlayer(GameState.ProjectileSystem.Cast[id].Spell.Owner))
         {
             return true;
         }

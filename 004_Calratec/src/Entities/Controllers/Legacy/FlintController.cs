@@ -7,6 +7,7 @@ using Calratec.Graphics.VFX;
 using DorleZa.Shared.Attributes;
 using Shared.Helpers;
 using Shared.Models.Items;
+using Calratec.Multiplayer;
 namespace Calratec.Entities.Controllers.Legacy;
 
 /// <summary>
@@ -132,7 +133,7 @@ public class FlintController : AbstractController
 
         // With a mattock equipped, the local player's melee swing also plays the pick hit effect.
         if (damageResult.DamageInfo.AttackType == AttackType.MeleeSwing &&
-            damageResult.SourceEntity.IsLocalPlayer() && PlayerEquipmentHelper.GetEquippedItemForType(EquipmentType.Mattock) is not null)
+            PlayerHelper.IsLocalPlayer(damageResult.SourceEntity) && PlayerEquipmentHelper.GetEquippedItemForType(EquipmentType.Mattock) is not null)
         {
             VfxPlayer.PlaySpacAnimation("hit:pick", HitPositionHelper.GetHitPosition(Entity, damageResult.DamageInfo));
             damageResult.DamageVfx.Modifier = DamageVfxModifier.Actual;

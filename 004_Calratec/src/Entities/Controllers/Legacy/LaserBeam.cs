@@ -268,7 +268,7 @@ namespace Calratec.Entities.Controllers.Legacy
     {
       // Uses global elapsed time rather than the entity's Fdt, as no entity is available here. The
       // hit position is relative to Source.
-      EffectHelper.SpawnParticles((float)Globals.GameTime.ElapsedGameTime.TotalSeconds, ParticleRate: 60, () => SpawnEntityHitSmoke(Source + hitPosition));
+      EffectHelper.SpawnParticles((float)Globals.GameTime.ElapsedGameTime.TotalSeconds, 60, () => SpawnEntityHitSmoke(Source + hitPosition));
     }
 
     public void BeforeRender()

@@ -36,7 +36,7 @@ public class OwlBossEggController : Shared.Entity.Base.AbstractController
     /// </summary>
     public override void OnDamaged(DamageResult damageResult)
     {
-        if (!damageResult.SourceEntity.IsPlayer())
+        if (!PlayerHelper.IsPlayer(damageResult.SourceEntity))
         {
             damageResult.TotalDamageTaken = 0;
             return;

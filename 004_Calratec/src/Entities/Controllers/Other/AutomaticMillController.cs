@@ -212,7 +212,7 @@ public class AutomaticMillController : AbstractController
 
         foreach (var (otherEntity, collisionData) in _reuseCollisionList)
         {
-            if (!otherEntity.IsLocalPlayer())
+            if (!PlayerHelper.IsLocalPlayer(otherEntity))
             {
                 continue;
             }

@@ -48,7 +48,7 @@ public class BoatController : AbstractController
         // The driver comes from server parameters. Guid.Empty means nobody is driving.
         Guid driver = Parameters.GetGuid("vehicle_driver");
 
-        if (_usingEntity != null && _usingEntity.IsLocalPlayer() && _usingEntity.Id != driver && _usingEntity.IsLocalPlayer())
+        if (_usingEntity != null && PlayerHelper.IsLocalPlayer(_usingEntity) && _usingEntity.Id != driver && PlayerHelper.IsLocalPlayer(_usingEntity))
         {
             // The local player leaves vehicle mode once the server names a different driver.
             VehicleModeManager.Instance.Exit();
@@ -76,7 +76,7 @@ public class BoatController : AbstractController
         if(_usingEntity != null)
             return;
         
-        if(otherEntity.IsLocalPlayer())
+        if(PlayerHelper.IsLocalPlayer(otherEntity))
         {
             Globals.Game.PlayerController.TryEnterSittingState(Entity, false);
             

@@ -49,7 +49,7 @@ public class BushLiftableController : BushController
         
         // Leaves fly in the direction of the hit, up to 24 units at full violence. Unlike the base
         // class, this is not throttled and ignores zero damage.
-        SpawnParticles(Entity.Position, 50, 65, 3, direction: violenceVector.Direction * violenceVector.ViolencePercentage * 24);
+        SpawnParticles(Entity.Position, 50, 65, 3, baseVelocity: violenceVector.Direction * violenceVector.ViolencePercentage * 24);
     }
 
     public override OnKilledBehaviour OnKilled(EntityKillInfo info)
@@ -68,7 +68,7 @@ public class BushLiftableController : BushController
         if (entityRemoveInfo.RemoveType == EntityRemoveType.DuplicateOnLoad)
         {
             Entity.EmitSoundOneShot("event:/hits/impact/impact_shrubbery", 1, 2);
-            SpawnParticles(Entity.Position, 50, 65, 3, direction: Entity.Velocity.NormalizeReturnSafe() * 24);
+            SpawnParticles(Entity.Position, 50, 65, 3, baseVelocity: Entity.Velocity.NormalizeReturnSafe() * 24);
         }
 
         base.OnRemove(entityRemoveInfo);

@@ -19,6 +19,7 @@ using Shared.Models.Interaction;
 using Shared.Models.Vehicles;
 using DorleZa.Shared.Helpers;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Calratec.Multiplayer;
 
 namespace Calratec.Entities.Controllers.Other;
 
@@ -171,7 +172,7 @@ public class CatapultController : AbstractController
         if (_usingEntityId != null)
             return;
 
-        if (otherEntity.IsLocalPlayer())
+        if (PlayerHelper.IsLocalPlayer(otherEntity))
         {
             VehicleModeManager.EnterVehicleAndSetModeManager(VehicleMode.Vehicle, Entity.Id);
             _usingEntityId = otherEntity.Id;

@@ -19,7 +19,7 @@ public class ChairFurnitureController : FurnitureController
     public override void OnInteract(EntityWrapper otherEntity)
     {
         
-        if (otherEntity.IsLocalPlayer())
+        if (PlayerHelper.IsLocalPlayer(otherEntity))
         {
             Globals.Game.PlayerController.TryEnterSittingState(Entity, false);
         }

@@ -76,7 +76,7 @@ public class FurnitureController : AbstractController
 
     public override Interaction GetInteraction(EntityWrapper otherEntity)
     {
-        if (!otherEntity.IsLocalPlayer())
+        if (!PlayerHelper.IsLocalPlayer(otherEntity))
             return null;
         
         if (!GameState.FurnitureMode)
@@ -121,7 +121,7 @@ public class FurnitureController : AbstractController
             {
                 if (damageResult.SourceEntity != null)
                 {
-                    if (damageResult.SourceEntity.IsLocalPlayer())
+                    if (PlayerHelper.IsLocalPlayer(damageResult.SourceEntity))
                     {
                         // Outside furniture mode, the local player cannot damage furniture that a
                         // player placed.
@@ -140,7 +140,7 @@ public class FurnitureController : AbstractController
                             damageResult.TotalDamageTaken = Entity.MaxHealth / (Entity.RequiredFurnitureModeHits - 0.0001f); 
                         }
                     }
-                    else if (damageResult.SourceEntity.IsOtherPlayer())
+                    else if (PlayerHelper.IsOtherPlayer(damageResult.SourceEntity))
                     {
                         DamagedAsFurniture();
                         damageResult.DamageInfo.ShowDamageText = false;

@@ -207,7 +207,7 @@ namespace Calratec.Entities.Controllers.Other
             var normalForSpinning = new Vector2(-MathF.Cos(_localSpinnerRotation + MathF.PI), MathF.Sin(_localSpinnerRotation + MathF.PI));
             foreach (var (otherEntity, collisionInfo) in _reuseCollisionList)
             {
-                if (otherEntity.IsLocalPlayer())
+                if (PlayerHelper.IsLocalPlayer(otherEntity))
                 {
                     var penetrationVector = collisionInfo.PenetrationVector;
                     // With an item loaded the arm acts as a solid: the player's velocity into it

@@ -29,7 +29,7 @@ namespace Calratec.Entities.Controllers.Other
 
         public override void OnInteract(EntityWrapper otherEntity)
         {
-            if (otherEntity.IsLocalPlayer())
+            if (PlayerHelper.IsLocalPlayer(otherEntity))
             {
                 Globals.Game.PlayerController.TryEnterSittingState(Entity, false);
             }

@@ -207,7 +207,7 @@ namespace Calratec.Entities.Controllers.Other
                 return;
             }
 
-            if (!otherEntity.IsLocalPlayer())
+            if (!PlayerHelper.IsLocalPlayer(otherEntity))
             {
                 return;
             }

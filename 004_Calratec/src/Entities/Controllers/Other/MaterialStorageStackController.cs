@@ -23,6 +23,7 @@ using Shared.Helpers;
 using Shared.Models.Construction;
 using Shared.Text;
 using Toolkit.Getters;
+using Calratec.Multiplayer;
 
 [ControllerParameter("resource_id", "")]
 [ControllerParameter(typeof(IOStorageType), "type", IOStorageType.Input)]
@@ -197,7 +198,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
             return;
         }
 
-        if (!otherEntity.IsLocalPlayer())
+        if (!PlayerHelper.IsLocalPlayer(otherEntity))
         {
             return;
         }

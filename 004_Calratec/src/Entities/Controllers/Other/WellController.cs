@@ -43,7 +43,7 @@ public class WellController : AbstractController
     {
         // Only the local player fills its own bucket, so a remote player's interaction does not
         // change the bucket twice on this client.
-        if (!otherEntity.IsLocalPlayer()) return;
+        if (!PlayerHelper.IsLocalPlayer(otherEntity)) return;
         
         // The check is repeated because the carried item may have changed since the interaction
         // was offered.

@@ -270,7 +270,7 @@ public class ExplosivePotController : AbstractController
             return;
         }
 
-        if ( !damageResult.SourceEntity.IsPlayer() )
+        if ( !PlayerHelper.IsPlayer(damageResult.SourceEntity) )
         {
             damageResult.TotalDamageTaken = 0f;
             damageResult.CountAsHit = false;

@@ -448,7 +448,7 @@ public class CyclopsArmController : ServerBehaviorMachineController
 		if (damageResult.TotalDamageTaken <= 0f)
 			return;
 
-		if (!AuraManager.EntityHasAura("aura:cyclops_hand:armor", Entity) && damageResult.SourceEntity.IsPlayer() && HurtSoundCooldown < 0f)
+		if (!AuraManager.EntityHasAura("aura:cyclops_hand:armor", Entity) && PlayerHelper.IsPlayer(damageResult.SourceEntity) && HurtSoundCooldown < 0f)
 		{
 			HurtSoundCooldown = 0.5f;
 			SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/cyclops/cyclops_hurt_above");

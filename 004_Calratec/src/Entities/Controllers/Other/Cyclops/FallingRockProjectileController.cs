@@ -77,7 +77,7 @@ public class FallingRockProjectileController : AbstractController
         }
     }
 
-    public static void SpawnParticlesHorizontallyDownwards(Vector3 position, int amount)
+    public static void SpawnParticlesHorizontallyDownwards(Vector3 position, int amount = 1)
     {
         var r = Globals.ParticleRandom;
         SpriteSheet spriteSheet = ParticleSprites;

@@ -53,7 +53,7 @@ public class SatyrBossArenaController : Shared.Entity.Base.AbstractController
             {
                 if (entityWrapper.BaseGuid == EntityIds.SatyrBossArenaFlag) continue;
                 if (entityWrapper.BaseGuid == EntityIds.Pyzifax) continue;
-                if (entityWrapper.IsPlayer()) continue;
+                if (PlayerHelper.IsPlayer(entityWrapper)) continue;
                 entityWrapper.MaskRef.RemoveFlag(Component.DamagableEntity);
             }
 

@@ -129,7 +129,7 @@ public class VeinController : VariableTextureControllerBase
 
     public override void OnDamaged(DamageResult damageResult)
     {
-        FurnitureBehaviour.OnDamaged(damageResult, e => e.IsPlayer());
+        FurnitureBehaviour.OnDamaged(damageResult, e => PlayerHelper.IsPlayer(e));
         
         {
             // Non-regular damage is cancelled: it does not count as a hit and does no damage.
