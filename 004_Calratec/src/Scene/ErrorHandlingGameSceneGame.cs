@@ -58,7 +58,7 @@ namespace Calratec.Scene
 			}
 		}
 
-		protected override void OnExiting(object sender, EventArgs args)
+		protected override void OnExiting(object sender, ExitingEventArgs args)
 		{
 			// Clears the handler before exit so exceptions raised during shutdown are no longer
 			// routed through it.

@@ -270,7 +270,7 @@ public static class ConstructionSitesSystem
         {
             var valid = ConstructionHelper.ValidTiles[xx + yy * tileWidth];
             // The validation byte doubles as the frame index in the highlight sheet.
-            if (valid == (byte)ConstructionHelper.TileValidationEnum.Valid)
+            if (valid == (byte)ConstructionHelper.ConstructionValidEnum.Valid)
                 continue;
                         
             ClientWorldTileHelper.TileHighlightSpriteSheet.Draw(
@@ -350,7 +350,7 @@ public static class ConstructionSitesSystem
             windowPosition.Y *= MathHelper.Lerp(0, 0.5f,
                 (-windowPosition.Y / (hitBox.Height * Globals.CameraScale * 0.5f)).Limit0To1().CubeInOut());
         windowPosition.Round();
-        renderContext.Transform = new Transform(windowPosition);
+        renderContext.Transform = new Transform(windowPosition, Vector2.Zero, Vector2.One);
         renderContext.Opacity = 0.75f;
         ImmediateCalratecWindow.Draw(renderContext, nameSize.X, nameSize.Y);
         Vector2 nameWindowSize = ImmediateCalratecWindow.Measure(renderContext, nameSize.X, nameSize.Y);

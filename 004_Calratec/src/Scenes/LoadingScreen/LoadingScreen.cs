@@ -59,7 +59,7 @@ namespace Calratec.Scenes.LoadingScreen
 			Visible = false,
 		};
 
-		public static readonly CandideLabelButton ExitButton = new(minWidth: 60)
+		public static readonly CandideLabelButton ExitButton = new(width: 60)
 		{
 			ButtonStyle = CandideButtonStyle.Red,
 			StringId = "Ui_Exit",
