@@ -17,6 +17,11 @@ public class AnalyticsHandler
     public Action SetDimensions;
 
     public void Log(string key, LogType type) => Log(key, 0, type);
+
+    /// <summary>
+    /// A value logged at once, such as the play time at which a quest was completed.
+    /// </summary>
+    public void Log(string key, double value) => Log(key, value, LogType.Immediate);
     /// <summary>
     /// initialValue only seeds a key the first time it is aggregated. For example, with
     /// initialValue 5, logging 2 and then 3 stores 10.
