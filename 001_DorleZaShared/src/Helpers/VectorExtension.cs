@@ -113,6 +113,8 @@ public static class VectorExtension
 
     public static Color ToColor(this Vector3 v) => new(v);
 
+    public static Vector4 ToVector4(this Vector3 v, float w) => new(v, w);
+
     public static void Transform(this Vector2 position, ref Matrix matrix, out Vector2 result)
     {
         Vector2.Transform(ref position, ref matrix, out result);
