@@ -97,7 +97,7 @@ namespace Calratec.Multiplayer
             }
             else
             {
-                PlayerSkinManager.ApplySkin(controller, model.Character.Appearance, null);
+                PlayerSkinManager.ApplySkin(controller, model.Character.Appearance);
             }
 
             // Only remote players ask the server for their current action and auras. The local

@@ -21,7 +21,7 @@ public static class CropController
     /// <summary>
     /// Places a crop for the local client and plays the seed sound only when a player planted it.
     /// </summary>
-    public static void PlaceCrop(Point tilePosition, string cropId, int stage, bool isWild, bool plantedByPlayer)
+    public static void PlaceCrop(Point tilePosition, string cropId, int stage = 0, bool isWild = false, bool plantedByPlayer = true)
     {
         var crop = new ClientCropModel
         {

@@ -76,7 +76,7 @@ public static class FavourManager
         character.Character.Skills.CurrentFavourPoints = newCurrentFavourPoints;
         
         OnFavoursChanged(character.Entity, character.Character);
-        SkillsManager.OnFavourChanged(character.Character, currentPointsBeforeResync - newCurrentFavourPoints, syncChange: false);
+        SkillsManager.OnFavourChanged(character.Character, currentPointsBeforeResync - newCurrentFavourPoints, sendMessage: false);
     }
 
     private static void OnFavoursChanged(EntityWrapper playerEntity, PlayerCharacterModel character)
@@ -216,7 +216,7 @@ public static class FavourManager
             character.Character.Skills.CurrentFavourPoints++;
         }
 
-        SkillsManager.OnFavourChanged(character.Character, toRemove.Count, syncChange: false);
+        SkillsManager.OnFavourChanged(character.Character, toRemove.Count, sendMessage: false);
         OnFavoursChanged(character.Entity, character.Character);
     }
 }

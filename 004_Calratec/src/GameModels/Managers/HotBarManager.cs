@@ -3,6 +3,8 @@ using Shared.Models.Player;
 using Calratec.CalratecUI.Components.Holder;
 using Shared.Models.Items;
 using Calratec.CandideUI.Hotbar;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components.Holder;
 
 namespace Calratec.GameModels.Managers;
 
@@ -11,7 +13,7 @@ public static class HotBarManager
     /// <summary>
     /// Returns the inner result unchanged; false only for an out-of-range index.
     /// </summary>
-    public static bool AssignSlot(CalratecHotBarSlot targetHotBarSlot, ItemInstanceModel inventorySlot)
+    public static bool AssignSlot(CandideHotBarSlot targetHotBarSlot, ItemInstanceModel inventorySlot)
     {
         if (!AssignSlot(targetHotBarSlot.SlotIndex, inventorySlot))
             return false;
@@ -53,11 +55,11 @@ public static class HotBarManager
                 hotBarSlot.Id = inventorySlot.BaseDataId;
             }
         }
-        HotBarWindow.UpdateSlotHasChanged(index);
+        PlayerUi.HotBarWindow?.UpdateSlotHasChanged(index);
         return true;
     }
 
-    public static bool SwitchSlots(CalratecHotBarSlot source, CalratecHotBarSlot target)
+    public static bool SwitchSlots(CandideHotBarSlot source, CandideHotBarSlot target)
     {
         // Same slot index counts as success with no swap and no change notification.
         if (source == target || source.SlotIndex == target.SlotIndex)

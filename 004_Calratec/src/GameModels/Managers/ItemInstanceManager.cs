@@ -30,7 +30,7 @@ public static class ItemInstanceManager
         });
 
         if(item.InventoryId != null)
-            SimpleInventoryController.ExpendItem(item.InventoryId.Value, item, amount);
+            SimpleInventoryController.ExpendItem(item.InventoryId, item, amount);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public static class ItemInstanceManager
             int expendAmount = Math.Min(amount, item.StackCount);
 
             // Here the local inventory is updated before the send, the reverse of Expend.
-            SimpleInventoryController.ExpendItem(item.InventoryId.Value, item, expendAmount);
+            SimpleInventoryController.ExpendItem(item.InventoryId, item, expendAmount);
 
             ItemInstanceService.SendExpend(new ExpendItemInstanceMessage()
             {
@@ -111,7 +111,8 @@ public static class ItemInstanceManager
             new SpellCastingContextItemData { ItemInstance = item },
             usableStats.SpellTypeArgs,
             worldId: GameState.CurrentWorld.Id,
-            casterId: casterId);
+            overrideAttackSpellArgs: null,
+            target: casterId);
 
         return true;
     }

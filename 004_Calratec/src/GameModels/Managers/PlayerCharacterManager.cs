@@ -82,7 +82,7 @@ namespace Calratec.GameModels.Managers
         /// The flag is always set locally first. The server only hears about it when sync is true,
         /// and unknown players are ignored.
         /// </summary>
-        public static void SetDynamicFlag(Guid playerId, string flagId, float flagValue1, float flagValue2, bool sync)
+        public static void SetDynamicFlag(Guid playerId, string flagId, float flagValue1, float flagValue2 = 0f, bool sync = false)
         {
             if (!GameState.TryGetPlayerFromCharacterId(playerId, out var player)) return;
             PlayerCharacterController.SetFlag(player, flagId, flagValue1, flagValue2,false);

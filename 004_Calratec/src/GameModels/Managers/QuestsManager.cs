@@ -29,7 +29,7 @@ public static class QuestsManager
     public static void AddWorldQuests(AddQuestsMessage msg)
     {
         QuestsController.AddWorldQuests(msg);
-        Game.ClientEventBusManager.SendEvent("new-world-quests", msg.QuestInstances);
+        Globals.Game.ClientEventBusManager.SendEvent("new-world-quests", msg.QuestInstances);
 
         // An add only ever fills the new-quests list; the finished and failed lists are passed
         // empty rather than null, so handlers can iterate them without null checks.
@@ -42,7 +42,7 @@ public static class QuestsManager
     public static void AddPersonalQuests(AddPersonalQuestsMessage msg)
     {
         QuestsController.AddPersonalQuests(msg);
-        Game.ClientEventBusManager.SendEvent("new-personal-quests", msg.AddQuestsMessage.QuestInstances);
+        Globals.Game.ClientEventBusManager.SendEvent("new-personal-quests", msg.AddQuestsMessage.QuestInstances);
 
         PersonalQuestsChanged?.Invoke(new GameStatePersonalQuestsChangedArgs(
             new List<string>(), 

@@ -110,7 +110,7 @@ namespace Calratec.GameModels.Systems
 			// source.
 			void CheckZone(WaterZone zone)
 			{
-				float distanceToZone = zone.HitBox.Distance(listenerPosition);
+				float distanceToZone = zone.HitBox.Distance(listenerPosition.ToVector3Xy());
 
 				if (zone.ZoneType == WaterZone.WaterZoneType.Water)
 				{
@@ -700,7 +700,7 @@ namespace Calratec.GameModels.Systems
 				return;
 			}
 			
-			color *= WeatherSystem.GetWeatherSunColorAndDirection(hour).Color;
+			color *= WeatherSystem.GetWeatherSunColorAndDirection(hour).Item1;
 			sun.Color = color;
 			sun.Direction = sunDirection;
 			sun.Enabled = true;
@@ -716,7 +716,7 @@ namespace Calratec.GameModels.Systems
 				moon.Enabled = false;
 				return;
 			}
-			color *= WeatherSystem.GetWeatherMoonColorAndDirection(hour).Color;
+			color *= WeatherSystem.GetWeatherMoonColorAndDirection(hour).Item1;
 			moon.Color = color;
 			moon.Direction = sunDirection;
 			moon.Enabled = true;

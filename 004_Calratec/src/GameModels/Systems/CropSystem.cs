@@ -16,7 +16,7 @@ public static class CropSystem
 		rec.Inflate(1, 1, 1, 1);
 		foreach (var (pos, crop) in GameState.Crops)
 		{
-			if (!rec.Contains(pos))
+			if (!rec.Contains(pos.ToVector2()))
 				continue;
 			crop.Animation.Update(dt);
 		}

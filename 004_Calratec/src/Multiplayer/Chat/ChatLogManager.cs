@@ -29,6 +29,12 @@ public static class ChatLogManager
         Add(new ChatMessage { Message = text, MessageType = DisplayType(type), DateTime = DateTime.UtcNow });
     }
 
+    /// <summary>
+    /// The same for a text key, shown in the player's language.
+    /// </summary>
+    public static void SendLocalChatMessage(StringId text, ChatMessageType type = ChatMessageType.Default) =>
+        SendLocalChatMessage(text.GetTranslation(), type);
+
     public static void SendLocalChatMessage(ChatLogMessage message)
     {
         Add(new ChatMessage

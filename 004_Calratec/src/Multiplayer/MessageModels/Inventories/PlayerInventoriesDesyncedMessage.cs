@@ -4,5 +4,5 @@ namespace ObteRa.MessageModels.Inventories;
 
 public class PlayerInventoriesDesyncedMessage
 {
-    public List<SharedInventoryModel> Inventories = new();
+    public SharedInventoryModel[] Inventories = [];
 }

@@ -3,5 +3,5 @@ namespace ObteRa.MessageModels.PlayerCharacters;
 public class ForcePlayerLiftingMessage
 {
     public Guid CharacterId;
-    public Guid? CarryingId;
+    public Guid CarryingId;
 }

@@ -6,5 +6,5 @@ public class PlayerInventorySpaceIncreasedMessage
 {
     public string FlagName;
     public float NewFlagValue;
-    public SharedInventoryModel[] NewInventory;
+    public SharedInventoryModel NewInventory;
 }

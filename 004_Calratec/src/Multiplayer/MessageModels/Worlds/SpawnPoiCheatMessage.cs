@@ -1,3 +1,4 @@
+using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 
 namespace ObteRa.MessageModels.Worlds;
@@ -6,5 +7,5 @@ public class SpawnPoiCheatMessage
 {
     public string PoiId;
     public int Difficulty;
-    public Rectangle Area;
+    public RectangleF Area;
 }
