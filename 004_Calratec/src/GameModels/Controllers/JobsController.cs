@@ -685,7 +685,7 @@ public static class JobsController
     {
         foreach (string groupId in groupIds)
         {
-            WorkRecipeGroupModel group = WorkRecipeGroupDataBase.GetRecipesOrMissing(groupId);
+            WorkRecipeGroupData group = WorkRecipeGroupDataBase.GetRecipesOrMissing(groupId);
             foreach (string recipeId in group.RecipeIds)
             {
                 WorkRecipeModel workRecipe = WorkRecipeDataBase.GetRecipeOrMissing(recipeId);
