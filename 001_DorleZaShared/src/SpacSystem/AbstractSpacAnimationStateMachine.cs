@@ -237,14 +237,17 @@ public class State
 	public readonly bool Interpolate;
 
 	/// <summary>
-	/// Without an exit time ExitTime defaults to 1, a full cycle.
+	/// Without an exit time ExitTime defaults to 1, a full cycle. loop and hold are the client's
+	/// names of looping (a held state keeps playing until a transition leaves it), speed its name
+	/// of timeScale; given, they win.
 	/// </summary>
 	public State(string animationName, bool looping = false,
 		float? exitTime = null, float timeScale = 1f,
-		bool interpolate = false)
+		bool interpolate = false, bool? loop = null, bool? hold = null, float? speed = null)
 	{
 		AnimationName = animationName;
-		Looping = looping;
+		Looping = loop ?? hold ?? looping;
+		timeScale = speed ?? timeScale;
 
 		if(exitTime.HasValue)
 		{
