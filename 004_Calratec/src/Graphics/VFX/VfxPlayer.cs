@@ -214,7 +214,7 @@ public static class VfxPlayer
 
     #region Death
 
-    public static void HandleCreatureDeath(EntityWrapper target, DamageResult outOfHealthDamageResult, EntitySpacAnimationStateMachine animationStateMachine, DeathHelper.DeathPartsArgs? deathPartsArgs, CreatureDeathHandler.Size size, string palettePath = null, int paletteRow = 0, float extraDeathTime = 0)
+    public static void HandleCreatureDeath(EntityWrapper target, DamageResult outOfHealthDamageResult, EntitySpacAnimationStateMachine animationStateMachine = null, DeathHelper.DeathPartsArgs? deathPartsArgs = null, CreatureDeathHandler.Size size = CreatureDeathHandler.Size.Medium, string palettePath = null, int paletteRow = 0, float extraDeathTime = 0)
     {
         CreatureDeathHandlers.Add(new CreatureDeathHandler(target, outOfHealthDamageResult, animationStateMachine, null, deathPartsArgs, size, palettePath, paletteRow, extraDeathTime));
     }

@@ -208,7 +208,7 @@ public class BearController : AbstractController
         Entity.EmitSoundOneShot("event:/creature/bear/bear_die");
         
         VfxPlayer.HandleCreatureDeath(
-            Entity, info.DamageResult, _animationStateMachine, creatureSize: CreatureDeathHandler.Size.Large);
+            Entity, info.DamageResult, _animationStateMachine, size: CreatureDeathHandler.Size.Large);
         
         // PlayedCustomSound is returned because the death sound above was already emitted.
         return OnKilledBehaviour.PlayedCustomSound;

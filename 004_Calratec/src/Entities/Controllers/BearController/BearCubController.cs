@@ -102,7 +102,7 @@ public class BearCubController : AbstractController
         Entity.EmitSoundOneShot("event:/hits/destruction/gore_small");
         
         VfxPlayer.HandleCreatureDeath(
-            Entity, info.DamageResult, _animationStateMachine, creatureSize: CreatureDeathHandler.Size.Medium);
+            Entity, info.DamageResult, _animationStateMachine, size: CreatureDeathHandler.Size.Medium);
         
         return OnKilledBehaviour.PlayedCustomSound;
     }

@@ -129,7 +129,7 @@ public class FireStatueController : AbstractController
         Entity.EmitSoundOneShot("event:/creature/fire statue/fire_statue_die");
         
         VfxPlayer.HandleCreatureDeath(
-            Entity, info.DamageResult, _animationStateMachine, creatureSize: CreatureDeathHandler.Size.Medium);
+            Entity, info.DamageResult, _animationStateMachine, size: CreatureDeathHandler.Size.Medium);
 
         return default;
     }

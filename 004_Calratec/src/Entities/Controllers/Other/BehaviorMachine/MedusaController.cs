@@ -101,7 +101,7 @@ public class MedusaController : AbstractController
         Entity.EmitSoundOneShot("event:/hits/destruction/gore");
         Entity.EmitSoundOneShot("event:/creature/medusa/medusa_die");
         // The same palette row is passed so the death glow matches the living recolor.
-        VfxPlayer.HandleCreatureDeath(Entity, info.DamageResult, _animationStateMachine, null, CreatureDeathHandler.Size.Large, paletteGlowPath: PalettePath,
+        VfxPlayer.HandleCreatureDeath(Entity, info.DamageResult, _animationStateMachine, null, CreatureDeathHandler.Size.Large, palettePath: PalettePath,
             paletteRow: _paletteRow);
 
         return OnKilledBehaviour.PlayedCustomSound;

@@ -159,7 +159,7 @@ public class SatyrTinyController : AbstractController
         VfxPlayer.HandleCreatureDeath(Entity, info.DamageResult, 
             deathPartsArgs: DeathPartsArgs,
             size: CreatureDeathHandler.Size.None,
-            palette: PalettePath,
+            palettePath: PalettePath,
             paletteRow: _paletteRow);
         
         return OnKilledBehaviour.PlayedCustomSound;

@@ -1,0 +1,95 @@
+namespace Calratec.Entities.Controllers;
+
+/// <summary>
+/// A tree's states: standing (Walking, its plain state), with something standing on its stump,
+/// falling to one side or the other, and broken.
+/// </summary>
+public static class EntityState
+{
+    public const int Walking = 0;
+    public const int Standing = 1;
+    public const int Damaged = 2;
+    public const int FullyDamaged = 3;
+    public const int Broken = 4;
+}
+
+/// <summary>
+/// What a fish does: floats, swims about, or darts away in fright.
+/// </summary>
+public enum FishState
+{
+    Idle,
+    RandomMovement,
+    BeScared,
+}
+
+/// <summary>
+/// A flint is blunt until it is sharpened.
+/// </summary>
+public enum FlintState
+{
+    Blunt,
+    Sharp,
+}
+
+/// <summary>
+/// An exploding pot: at rest, its fuse burning, flashing just before it blows, or its fuse being
+/// put out.
+/// </summary>
+public enum ExplosivePotState
+{
+    None,
+    Fuse,
+    Flashing,
+    Cancelling,
+}
+
+/// <summary>
+/// A fire pot: at rest, lit, or burst.
+/// </summary>
+public enum IncendiaryPotState
+{
+    Inactive,
+    Active,
+    Exploded,
+}
+
+/// <summary>
+/// A lightning pot: at rest, charged, or burst.
+/// </summary>
+public enum LightningPotState
+{
+    Inactive,
+    Active,
+    Exploded,
+}
+
+/// <summary>
+/// A poison pot: at rest, leaking, or burst.
+/// </summary>
+public enum PoisonPotState
+{
+    Inactive,
+    Active,
+    Exploded,
+}
+
+/// <summary>
+/// A triggered spike trap: spikes down or up.
+/// </summary>
+public enum ActivatedSpikeTrapState
+{
+    Inactive,
+    Active,
+}
+
+/// <summary>
+/// The four facings as whole-number directions count them (right, down, left, up).
+/// </summary>
+public static class DirectionInt
+{
+    public const int Right = 0;
+    public const int Down = 1;
+    public const int Left = 2;
+    public const int Up = 3;
+}
