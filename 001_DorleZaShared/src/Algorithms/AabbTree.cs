@@ -94,6 +94,12 @@ public class AabbTree<T>
         return id;
     }
 
+    /// <summary>
+    /// The value of a leaf that Add returned, or the default when the id is not a leaf in use.
+    /// </summary>
+    public T? GetItem(int id) =>
+        id >= 0 && id < _nodes.Length && _nodes[id].Height == 0 ? _nodes[id].Value : default;
+
     public void Remove(int id)
     {
         RemoveLeaf(id);

@@ -146,7 +146,7 @@ namespace DorleZa.Shared.Helpers
             return difference;
         }
 
-        public static float TurnDirection(float targetDirection, float currentDirection, float maxTurn)
+        public static float TurnDirection(this float targetDirection, float currentDirection, float maxTurn)
         {
             float difference = targetDirection - currentDirection;
             if (difference > 2)
