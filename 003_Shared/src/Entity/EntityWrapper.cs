@@ -869,7 +869,7 @@ public sealed class EntityWrapper
     /// <summary>
     /// Checks that this entity can pick up the target entity.
     /// </summary>
-    public bool CanAttach(EntityWrapper target, bool allowThrown, bool playerAttach = false)
+    public bool CanAttach(EntityWrapper target, bool allowThrown = false, bool playerAttach = false)
     {
         // The checks run in this order. A removed target fails first. Then a carrier that already
         // holds something fails, and a thrown target fails unless allowThrown is set. Only after
