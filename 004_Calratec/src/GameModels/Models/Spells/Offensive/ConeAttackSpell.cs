@@ -8,6 +8,7 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Combat.Spells;
 using Shared.Entity.Components;
 using Shared.Helpers;
+using ProjectileFactory = Shared.Combat.Projectiles.ProjectileFactory;
 
 namespace Calratec.GameModels.Models.Spells.Offensive
 {

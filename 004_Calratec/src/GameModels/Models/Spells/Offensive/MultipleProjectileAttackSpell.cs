@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Calratec.Combat;
 using Calratec.Combat.Projectiles;
 using Shared.Helpers;
+using ProjectileFactory = Shared.Combat.Projectiles.ProjectileFactory;
 
 namespace Calratec.GameModels.Models.Spells.Offensive;
 
