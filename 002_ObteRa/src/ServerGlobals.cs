@@ -17,7 +17,7 @@ public static class ServerGlobals
 
     public static GameDescription CurrentGameDescription = new();
     public static string SaveGamePath = "";
-    public static Guid HostingPlayerId;
+    public static int HostingPlayerId;
 
     /// <summary>
     /// The joined player whose message the server is handling; set before each handler runs.

@@ -207,6 +207,7 @@ public class BaseServer
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
         ServerEntitySystemManager.Update(GameTime);
+        PlayerServerService.Update(GameTime.TotalGameTime);
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }
@@ -557,7 +558,19 @@ public class BaseServer
         Log(StatsReceived, key, count);
 
         object? message;
-        Stream payload = compressed ? new GZipStream(stream, CompressionMode.Decompress, true) : stream;
+        Stream payload = stream;
+        if (compressed)
+        {
+            // The deserializer seeks in what it reads, so the payload is inflated first.
+            payload = new MemoryStream();
+            using (var gzip = new GZipStream(stream, CompressionMode.Decompress, true))
+            {
+                gzip.CopyTo(payload);
+            }
+
+            payload.Position = 0;
+        }
+
         _deserializer.Clear();
         message = _deserializer.Deserialize<object>(CandideReflection.Instance, payload, true);
 

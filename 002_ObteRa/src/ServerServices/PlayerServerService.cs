@@ -4,7 +4,15 @@ using ObteRa.MessageModels.Skills;
 using ObteRa.Models.Player;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
+using ObteRa.MessageModels.PlayerCharacters;
+using ObteRa.MessageModels.Players;
+using ObteRa.Server;
 using ObteRa.Server.Network;
+using ObteRa.ServerControllers;
+using Shared;
+using Shared.Messages;
+using Shared.Models.Items;
+using Shared.Models.Player;
 
 namespace ObteRa.ServerServices;
 
@@ -14,6 +22,17 @@ namespace ObteRa.ServerServices;
 public static class PlayerServerService
 {
     public static readonly Dictionary<int, ServerJoinedPlayerModel> JoinedPlayers = new();
+
+    /// <summary>
+    /// The login's own failures, as the client's LoginFailType numbers them.
+    /// </summary>
+    private const byte WrongPassword = 5;
+    private const byte CharacterValidation = 6;
+
+    /// <summary>
+    /// The players' latest moves, sent together to everyone at the next update.
+    /// </summary>
+    private static readonly Dictionary<int, PlayerUpdateMessage> PendingUpdates = new();
 
     /// <summary>
     /// True when some joined player has the point of the world loaded.
@@ -33,13 +52,14 @@ public static class PlayerServerService
     }
 
     /// <summary>
-    /// Whether the player has the area of the world loaded: it stands in that world and, in the
+    /// Whether the player has the area of the world loaded: its character stands in that world and, in the
     /// outside world, its view (with a chunk around it) takes the area in; interiors and other
     /// small worlds are loaded whole.
     /// </summary>
     public static bool HasLoaded(ServerJoinedPlayerModel player, RectangleF area, Guid worldId)
     {
-        if (player.EntityId is not { } entityId || !ServerGameState.Entities.TryGetValue(entityId, out var entity) || entity.WorldId != worldId)
+        if (player.EntityId is not { } entityId || !ServerRunState.LoggedInPlayerCharacters.TryGetValue(entityId, out var playerCharacter)
+            || playerCharacter.Character.WorldId != worldId)
         {
             return false;
         }
@@ -54,8 +74,207 @@ public static class PlayerServerService
         var halfView = new Vector2(
             player.ViewArea.X * tileSize.X / 2f + chunkSize.X * tileSize.X,
             player.ViewArea.Y * tileSize.Y / 2f + chunkSize.Y * tileSize.Y);
-        var loaded = new RectangleF(new Vector2(entity.Position.X, entity.Position.Y) - halfView, halfView * 2);
+        Vector3 position = playerCharacter.Character.Position;
+        var loaded = new RectangleF(new Vector2(position.X, position.Y) - halfView, halfView * 2);
         return loaded.Intersects(area) || loaded.Contains(area.Position);
+    }
+
+    /// <summary>
+    /// A client that connected asks whether it runs this server's version, and whether the server
+    /// asks for a password.
+    /// </summary>
+    [EventBus("check-version")]
+    public static void OnReceive_CheckVersion(CheckVersionRequest request, EventBusArgs args)
+    {
+        BaseServer.Instance.SendGetResponseMessage(args, new CheckVersionResponse
+        {
+            Compatible = request.Version.Equals(GameplayGlobals.Version),
+            Version = GameplayGlobals.Version,
+            IsPasswordProtected = !string.IsNullOrEmpty(BaseServer.Instance.Config.Password),
+        });
+    }
+
+    /// <summary>
+    /// A client logs in with its character: the character joins the game with what it carries
+    /// (in inventories of the game state), in its world, or at the spawn when the game has no such
+    /// world. The client gets its player id and the full game state, the other players the new one.
+    /// </summary>
+    [EventBus("user-login")]
+    public static void OnReceive_UserLogin(LoginModelMessage message, EventBusArgs args)
+    {
+        string? password = BaseServer.Instance.Config.Password;
+        if (!string.IsNullOrEmpty(password) && message.Password != password)
+        {
+            BaseServer.Instance.SendGetResponseError(args, WrongPassword);
+            return;
+        }
+
+        PlayerCharacterModel? character = message.CharacterInfo?.Character;
+        if (character == null || character.EntityId == Guid.Empty || JoinedPlayers.ContainsKey(args.Peer.Id)
+            || ServerRunState.LoggedInPlayerCharacters.ContainsKey(character.EntityId))
+        {
+            BaseServer.Instance.SendGetResponseError(args, CharacterValidation);
+            return;
+        }
+
+        character.PlayerId = args.Peer.Id;
+        if (!ServerGameState.Worlds.ContainsKey(character.WorldId) && ServerRunState.OutsideWorld != null)
+        {
+            Point tileSize = ServerGameState.Config.TileSize;
+            character.WorldId = ServerRunState.OutsideWorld.Id;
+            character.Position = new Vector3((ServerGameState.SpawnTile.ToVector2() + new Vector2(0.5f)) * tileSize.ToVector2(), 0);
+        }
+
+        PlayerLoginModel login = message.CharacterInfo!;
+        CharacterInventoryModel inventories = character.CharacterInventoryModel;
+        if (inventories.TrashId == Guid.Empty)
+        {
+            inventories.TrashId = Guid.NewGuid();
+        }
+
+        character.CharacterInventoryModel = inventories;
+        AddCharacterInventory(inventories.InventoryId, InventoryType.Default, SharedGlobals.DefaultInventorySize, login.Inventory, (ulong)Math.Max(0, login.Money), character.EntityId);
+        AddCharacterInventory(inventories.EquipmentInventoryId, InventoryType.Equipment, 0, login.Equipment, null, character.EntityId);
+        AddCharacterInventory(inventories.SecondaryEquipmentInventoryId, InventoryType.SecondaryEquipment, 0, login.SecondaryEquipment, null, character.EntityId);
+        AddCharacterInventory(inventories.TrashId, InventoryType.Trash, 1, [], null, character.EntityId);
+
+        ServerRunState.LoggedInPlayerCharacters[character.EntityId] = new ServerPlayerCharacter { Character = character };
+        JoinedPlayers[args.Peer.Id] = new ServerJoinedPlayerModel
+        {
+            Id = Guid.NewGuid(),
+            Peer = args.Peer,
+            EntityId = character.EntityId,
+            ViewArea = message.ViewArea,
+        };
+
+        BaseServer.Instance.SendGetResponseMessage(args, new LoginResponseMessage
+        {
+            PlayerId = character.PlayerId,
+            FullGameState = GetFullGameState(),
+        });
+        BaseServer.Instance.SendHostMessage("player-joined", ToServerPlayerMessage(character), SyncStrategy.SkipPeer(args.Peer.Id));
+    }
+
+    /// <summary>
+    /// A logged-in client asks for its character's inventories (it then hears of their changes).
+    /// </summary>
+    [EventBus("player-characters-get-character-inventory")]
+    public static void OnReceive_GetCharacterInventory(GetCharacterInventoryMessage message, EventBusArgs args)
+    {
+        if (!ServerRunState.LoggedInPlayerCharacters.TryGetValue(message.PlayerCharacterId, out var player))
+        {
+            BaseServer.Instance.SendGetResponseError(args, 1);
+            return;
+        }
+
+        CharacterInventoryModel inventories = player.Character.CharacterInventoryModel;
+        BaseServer.Instance.SendGetResponseMessage(args, new GetCharacterInventoryResponse
+        {
+            EntityId = player.Character.EntityId,
+            InventoryModel = ServerGameState.Inventories[inventories.InventoryId],
+            EquipmentInventoryModel = ServerGameState.Inventories[inventories.EquipmentInventoryId],
+            SecondaryEquipmentInventoryModel = ServerGameState.Inventories[inventories.SecondaryEquipmentInventoryId],
+            TrashInventoryModel = ServerGameState.Inventories[inventories.TrashId],
+        });
+    }
+
+    /// <summary>
+    /// A player moved: kept as where its character is, and told to everyone at the next update.
+    /// </summary>
+    [EventBus("player-update")]
+    public static void OnReceive_PlayerUpdate(PlayerUpdateMessage message, EventBusArgs args)
+    {
+        if (GetPlayerInfoFromPeerId(args.Peer.Id) is not var (player, _))
+        {
+            return;
+        }
+
+        message.PlayerId = player.Character.PlayerId;
+        player.Character.Position = message.Position;
+        player.Character.Direction = message.Direction;
+        PendingUpdates[message.PlayerId] = message;
+    }
+
+    [EventBus("player-set-view-area")]
+    public static void OnReceive_SetPlayerViewArea(SetPlayerViewAreaMessage message, EventBusArgs args)
+    {
+        if (JoinedPlayers.TryGetValue(args.Peer.Id, out var player))
+        {
+            player.ViewArea = message.ViewArea;
+        }
+    }
+
+    /// <summary>
+    /// Each update of the server: the moves the players made since the last one.
+    /// </summary>
+    public static void Update(TimeSpan serverTime)
+    {
+        if (PendingUpdates.Count == 0)
+        {
+            return;
+        }
+
+        BaseServer.Instance.SendHostMessage("player-updates", new PlayerUpdatesMessage
+        {
+            Messages = PendingUpdates.Values.ToList(),
+            UpdateTime = serverTime,
+        }, SyncStrategy.SendToAll);
+        PendingUpdates.Clear();
+    }
+
+    /// <summary>
+    /// All that a client needs of the game when it joins.
+    /// </summary>
+    public static GetFullGameStateResponse GetFullGameState()
+    {
+        return new GetFullGameStateResponse
+        {
+            GameDescription = ServerGlobals.CurrentGameDescription,
+            Config = ServerGameState.Config,
+            Time = ServerGameState.Time,
+            OutsideWorldId = ServerRunState.OutsideWorld?.Id ?? Guid.Empty,
+            Players = ServerRunState.LoggedInPlayerCharacters.Values.Select(player => ToServerPlayerMessage(player.Character)).ToArray(),
+            Worlds = ServerGameState.Worlds,
+            WorldFlags = ServerGameState.WorldFlags,
+            Weathers = ServerGameState.Weathers,
+            Citizens = ServerGameState.Citizens,
+            Decorations = ServerGameState.Decorations,
+            BossLocations = ServerGameState.BossLocations,
+            DungeonLocations = ServerGameState.DungeonLocations,
+            ActiveWorldQuests = ServerGameState.ActiveWorldQuests.Values.ToList(),
+            FinishedWorldQuests = ServerGameState.FinishedWorldQuests,
+            UnlockedRewards = ServerGameState.UnlockedRewards,
+            GodProgression = ServerGameState.GodProgression,
+        };
+    }
+
+    private static ServerPlayerMessage ToServerPlayerMessage(PlayerCharacterModel character)
+    {
+        return new ServerPlayerMessage { PlayerId = character.PlayerId, Model = new ServerPlayerModel { Character = character } };
+    }
+
+    /// <summary>
+    /// One of a character's inventories in the game state, holding the items it logged in with.
+    /// </summary>
+    private static void AddCharacterInventory(Guid id, InventoryType type, int size, ItemInstanceModel?[] items, ulong? money, Guid owner)
+    {
+        SharedInventoryModel inventory = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
+        {
+            NewId = id,
+            InventoryType = type,
+            InventorySize = size,
+            Money = money,
+            OwnerEntityId = owner,
+        }, false);
+        for (int i = 0; i < items.Length && i < inventory.InventorySlots.Length; i++)
+        {
+            if (items[i] is { } item)
+            {
+                item.InventoryId = id;
+                inventory.InventorySlots[i] = item;
+                ServerGameState.ItemInstances[item.Id] = item;
+            }
+        }
     }
 
     public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromPeerId(int peerId)
@@ -103,9 +322,34 @@ public static class PlayerServerService
         }
     }
 
+    /// <summary>
+    /// A player left: its character leaves the game with its inventories, and the others are told.
+    /// </summary>
     [EventBus("peer-disconnected", true, "server-bus")]
     private static void OnPeerDisconnected(ConnectedPeer peer)
     {
-        JoinedPlayers.Remove(peer.Id);
+        if (!JoinedPlayers.Remove(peer.Id, out var joinedPlayer) || joinedPlayer.EntityId is not { } entityId
+            || !ServerRunState.LoggedInPlayerCharacters.Remove(entityId, out var player))
+        {
+            return;
+        }
+
+        CharacterInventoryModel inventories = player.Character.CharacterInventoryModel;
+        foreach (Guid inventoryId in new[] { inventories.InventoryId, inventories.EquipmentInventoryId, inventories.SecondaryEquipmentInventoryId, inventories.TrashId })
+        {
+            if (ServerGameState.Inventories.Remove(inventoryId, out var inventory))
+            {
+                foreach (ItemInstanceModel? item in inventory.InventorySlots)
+                {
+                    if (item != null)
+                    {
+                        ServerGameState.ItemInstances.Remove(item.Id);
+                    }
+                }
+            }
+        }
+
+        PendingUpdates.Remove(player.Character.PlayerId);
+        BaseServer.Instance.SendHostMessage("player-disconnected", player.Character.PlayerId, SyncStrategy.SendToAll);
     }
 }
