@@ -20,5 +20,8 @@ public enum CanCastSpellResult
     CooldownNotReady,
     NotCastRequirementsMet,
     EntityDoesntExist,
-    EntityBlocked
+    EntityBlocked,
+    // The server's names for the two refusals: a plain no, and one that is told (to a player).
+    No = FailSilent,
+    WhileCasting = FailWithWarning
 }
