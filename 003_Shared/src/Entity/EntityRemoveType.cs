@@ -55,5 +55,8 @@ public enum EntityRemoveType : byte
     WentOffline = Disconnected,
     Invisible = Removed,
     Furniture = Removed,
-    FullGameStateSync = Removed
+    FullGameStateSync = Removed,
+    // The server's names: a map's own entities cleared when it is swapped, a decoration taken away.
+    NotPlayerPlaced = Removed,
+    RemoveFromState = Removed
 }
