@@ -28,6 +28,8 @@ public enum DamageSourceType : byte
     Environment = DamagingArea,
     SPELL = DamagingArea,
     HEAL = Vitals,
+    // The server's name for a projectile's hit, which projectiles cast as Impact.
+    MobProjectile = Impact,
     // Values that only the client tells apart.
     Ranged = 4,
     UserActionBlocked = 5
