@@ -486,8 +486,8 @@ public class ServerFallenCenturionController : ServerBehaviorMachineController
             if (Vector2.Distance(damageResult.SourceEntity.Position2, Entity.Position2) < distanceToTargetOfAggro)
             {
                 // Defensive behavior only attacks non players
-                if (damageResult.SourceEntity.FactionComponent.EntityFlags.HasFlags(
-                        EntityFlags.PlayerFaction))
+                if (damageResult.SourceEntity.FactionComponent.FactionMask.HasFlags(
+                        FactionMask.Player))
                     return;
 
                 // Don't repeatedly set if new damage source is the same

@@ -446,7 +446,7 @@ public class ServerFallenSwordController : ServerBehaviorMachineController
             {
                 // A closer player never takes the target here. Only closer non-player attackers
                 // can pull aggro away.
-                if (damageResult.SourceEntity.FactionComponent.EntityFlags.HasFlags(EntityFlags.Player))
+                if (damageResult.SourceEntity.FactionComponent.FactionMask.HasFlags(FactionMask.Player))
                 {
                     return;
                 }
