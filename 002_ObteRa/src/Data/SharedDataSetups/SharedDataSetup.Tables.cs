@@ -14,14 +14,16 @@ public partial class SharedDataSetup
     public readonly List<SpawnTable> SpawnTables = new();
 
     /// <summary>
-    /// Fills the databases that the client and the server both read: the crops and the places of
-    /// interest.
+    /// Fills the databases that the client and the server both read: the crops, the places of
+    /// interest and the spawn tables (before the server's biomes name them).
     /// </summary>
     public void SharedSetup()
     {
         SetupCrops();
         CropDataBase.AddCrops(Crops);
         PoiDataBase.AddPoiData(SetupPoiData());
+        SetupSpawnTables();
+        SpawnTableDataBase.AddSpawnTables(SpawnTables);
     }
 
     private static DropTables CreateDropTables(string minor, string major, string supplies, string poi)
