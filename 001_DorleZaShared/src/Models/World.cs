@@ -21,6 +21,11 @@ public class World
     public List<Terrain> Terrains = new();
     public List<TransportNode> TransportNodes = new();
     public List<WaterZone> Waters = new();
+    /// <summary>
+    /// The path nodes placed on the map (patrol routes of the creatures) and the links between them.
+    /// </summary>
+    public List<PathNode> PathNodes = new();
+    public List<PathNodeConnection> PathNodeConnections = new();
     public Dictionary<string, ParallaxScrolling> ParallaxLayers = new();
     public LightingProperties LightingProperties = new();
     public WorldAudioTrack MusicAudioTrack = new();
