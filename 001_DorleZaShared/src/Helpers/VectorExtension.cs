@@ -14,7 +14,7 @@ public static class VectorExtension
 
     public static Vector3 ToVector3Xy(this Point p) => new(p.X, p.Y, 0f);
 
-    public static Vector3 ToVector3Xyz(this Vector2 v, float z) => new(v.X, v.Y, z);
+    public static Vector3 ToVector3Xyz(this Vector2 v, float z = 0f) => new(v.X, v.Y, z);
 
     public static Vector2 ToScreenSpace(this Vector3 v) => new(v.X, v.Y - v.Z);
 
