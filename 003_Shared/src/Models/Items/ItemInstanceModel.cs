@@ -12,7 +12,7 @@ public class ItemInstanceModel
     public Guid Id;
     public readonly string BaseDataId;
     public int StackCount = 1;
-    public Guid InventoryId;
+    public Guid? InventoryId;
     public readonly List<AbstractAura<ItemData>> Auras = new();
     public ItemData Data { get; private set; }
 
