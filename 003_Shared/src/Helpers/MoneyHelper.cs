@@ -86,7 +86,7 @@ namespace Shared.Helpers
         /// <summary>
         /// Returns (value in this coin, has any higher or lower coin money)
         /// </summary>
-        public static (ulong, bool) GetValueForCoin(ulong money, int coinType)
+        public static (ulong amountWithModifier, bool) GetValueForCoin(ulong money, int coinType)
         {
             ulong coinValue;
             switch (coinType)
