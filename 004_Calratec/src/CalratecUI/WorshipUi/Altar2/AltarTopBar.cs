@@ -54,7 +54,7 @@ public class AltarTopBar : CandidePanel
 				}
 			}
 		};
-		foreach (GodData god in GodsDataBase.GetAllGods(excludeDepartedGods: false))
+		foreach (GodData god in GodsDataBase.GetAllGods(false))
 		{
 			// Every god returned must have an entry in GodProgression, or the indexer throws.
 			GodProgression godProgression = GameState.GodProgression[god.Id];
