@@ -29,7 +29,7 @@ namespace DorleZa.Shared.Helpers
 
         string GetStringNullIfEmpty(string key, string def = null);
 
-        T GetEnum<T>(string key, T def) where T : struct, Enum;
+        T GetEnum<T>(string key, T def = default) where T : struct, Enum;
 
         Guid GetGuid(string key, Guid def);
 

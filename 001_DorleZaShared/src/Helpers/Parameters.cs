@@ -212,7 +212,7 @@ public class Parameters : IParameters
         return def;
     }
 
-    public T GetEnum<T>(string key, T def)
+    public T GetEnum<T>(string key, T def = default)
         where T : struct, Enum
     {
         if (Dictionary.TryGetValue(key, out var content))
