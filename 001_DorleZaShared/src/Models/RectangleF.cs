@@ -139,6 +139,8 @@ public struct RectangleF : IEquatable<RectangleF>
         return point.X >= X && point.X <= X + Width && point.Y >= Y && point.Y <= Y + Height;
     }
 
+    public readonly bool Contains(Point point) => Contains(point.ToVector2());
+
     public readonly bool Contains(RectangleF other)
     {
         return other.X >= X && other.Y >= Y && other.X + other.Width <= X + Width && other.Y + other.Height <= Y + Height;
