@@ -61,18 +61,21 @@ public static class ConditionHelper
     public static IBaseCondition Sequence(params Node[] nodes) => Composite(new ReactiveSequence(), nodes);
 
     /// <summary>
-    /// As Sequence, but a node that succeeded is not checked again (as a Sequence node does).
+    /// As Sequence, but a node that succeeded is not checked again (as a Sequence node does);
+    /// inverted, it holds when the sequence fails.
     /// </summary>
-    public static IBaseCondition MemSequence(params Node[] nodes) => Composite(new Sequence(), nodes);
+    public static IBaseCondition MemSequence(params Node[] nodes) => MemSequence(nodes, false);
+
+    public static IBaseCondition MemSequence(Node[] nodes, bool invert) => Composite(new Sequence(), nodes, invert);
 
     public static IBaseCondition Selector(params Node[] nodes) => Composite(new Selector(), nodes);
 
     public static IBaseCondition Tree(BehaviorTree tree) => new TreeCondition(tree);
 
-    private static IBaseCondition Composite(CompositeNode composite, Node[] nodes)
+    private static IBaseCondition Composite(CompositeNode composite, Node[] nodes, bool invert = false)
     {
         composite.Children.AddRange(nodes);
-        return new TreeCondition(new BehaviorTree(composite));
+        return new TreeCondition(new BehaviorTree(composite), invert);
     }
 }
 

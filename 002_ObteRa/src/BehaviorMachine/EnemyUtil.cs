@@ -21,7 +21,7 @@ public static class EnemyUtil
     /// True when no player sees the entity: none stands in its world with it inside the view
     /// (and the chunk around it) of that player.
     /// </summary>
-    public static bool IsOutsideFoW(EntityWrapper entity) => !PlayerServerService.IsInAnyPlayersView(entity.WorldId, entity.Position2);
+    public static bool IsOutsideFoW(this EntityWrapper entity) => !PlayerServerService.IsInAnyPlayersView(entity.WorldId, entity.Position2);
 
     /// <summary>
     /// Finds the entity by id in the system, unless it is gone.

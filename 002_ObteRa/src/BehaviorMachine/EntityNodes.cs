@@ -228,7 +228,7 @@ public class PlaySfxOnEntityFromServer : Node
         _pitch = pitch is { } p ? (p, p) : null;
     }
 
-    public PlaySfxOnEntityFromServer(string eventName, (float Min, float Max) pitchRange, float? volume = null)
+    public PlaySfxOnEntityFromServer(string eventName, (float Min, float Max) pitchRange, float volume)
     {
         _eventName = eventName;
         _volume = volume;

@@ -1,4 +1,5 @@
 using BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using System;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Models;

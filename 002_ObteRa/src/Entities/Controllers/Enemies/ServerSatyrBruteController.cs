@@ -1,4 +1,5 @@
 using BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using DorleZa.Shared.Attributes;
 using ObteRa.Entities.ControllerSets;
 using ObteRa.Entities.ControllerSets.SatyrBoss;
