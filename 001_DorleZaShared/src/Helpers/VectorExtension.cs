@@ -138,6 +138,7 @@ public static class VectorExtension
     public static Vector3 AngleToVector3(this float angle) => angle.AngleToVector().ToVector3Xy();
 
     public static float AngleToDirection(this float angle) => (angle / MathHelper.PiOver2).Mod(4f);
+    public static float AngleToDirection(this double angle) => ((float)angle).AngleToDirection();
 
     public static int AngleToIntDirection(this float angle) => angle.AngleToDirection().DirectionToIntDirection();
 
