@@ -13,4 +13,7 @@ public enum RewardUnlockType
     WorldQuest,
     UnlockSpell,
     Worship,
+
+    // The kinds under the names that the client's reward notes use, and the two it adds.
+    University = BuildingUniversity, Spell = UnlockSpell, Skill, TownBuildLicense,
 }

@@ -28,4 +28,5 @@ public class PoiData
     public bool FindRadius;
     public string? PuzzleReward;
     public string[]? PossibleDescriptions;
+    public bool Flippable;
 }

@@ -9,6 +9,7 @@ namespace ScheduleSystem
         Food,   // Collect Food
         Shop,   // Go Shopping
         Wander, // Wander
-        RandomExteriorBuilding
+        RandomExteriorBuilding,
+        Any = RandomExteriorBuilding
     }
 }

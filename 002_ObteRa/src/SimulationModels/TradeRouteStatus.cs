@@ -39,4 +39,6 @@ public enum TradeRouteStatus
     InactiveMissingSpace = Cancelled_DumpEverythingAtDestination,
     Disposing = Deleting,
     SearchingForShipmentToSource = Deleting,
+    // The waiting states in which a repeating route can't be cancelled.
+    AwaitingInventory = WaitingToLoadAtHome, AwaitingReceivingInventory = WaitingToUnloadAtDestination, AwaitingGoingHome = WaitingToLoadAtDestination,
 }

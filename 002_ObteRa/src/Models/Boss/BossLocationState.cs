@@ -10,4 +10,7 @@ public enum BossLocationState
     CurrentlyFighting,
     Despawned,
     Defeated,
+
+    // The same states under the names that the client's map, boss fights and boss reset use.
+    Hidden = Undiscovered, Available = Discovered, ActiveBoss = CurrentlyFighting, Resetting = Despawned, AlreadyBeaten = Defeated, Cleansing = Defeated,
 }

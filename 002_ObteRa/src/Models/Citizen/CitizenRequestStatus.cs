@@ -13,6 +13,9 @@ namespace ObteRa.Models.Citizen
         // Player has interacted with the request
         PlayerHasInteracted,
         // Citizen has been satisfied, resetting timer, making new request when ready
-        PlayerHasFinishedRequest
+        PlayerHasFinishedRequest,
+
+        // The same states under the names that the client's citizens and dialogue use.
+        NeedsNewRequest = None, Available = NewRequest, AlreadyAccepted = PlayerHasInteracted, Done = PlayerHasFinishedRequest, Fulfilled = PlayerHasFinishedRequest,
     }
 }

@@ -7,7 +7,7 @@ namespace ObteRa.Models.Decorations;
 public class DecorationInstanceModel
 {
     public Guid Id;
-    public Guid ConstructionId;
+    public string ConstructionId = "";
     public string DecorationId = "";
     public Rectangle TileBounds;
     public float Radius;

@@ -19,6 +19,8 @@ public class DungeonLocationModel
     public bool IsChallengeDungeon;
     public bool TransitionZonesChecked;
     public string? QuestId;
+    public bool IsHidden;
+    public float ExitDirection;
     public Dictionary<Guid, DungeonLocationRoomModel> Rooms = new();
 }
 

@@ -43,6 +43,7 @@ public class WorldModel
     /// A temporary world is not kept when the game is saved.
     /// </summary>
     public bool Temporary;
+    public int? OwnerPlayerId;
     public Dictionary<Guid, ServerEntityModel> Entities = new();
     /// <summary>
     /// The world's own flags (a lever's, a pressure plate's, a boss fight's phase) by name; a flag
