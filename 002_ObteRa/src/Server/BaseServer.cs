@@ -204,6 +204,7 @@ public class BaseServer
     private void Update(TimeSpan elapsed)
     {
         GameTime = new GameTime(GameTime.TotalGameTime + elapsed, elapsed);
+        ServerDebugSystem.Update();
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
         ServerEntitySystemManager.Update(GameTime);
