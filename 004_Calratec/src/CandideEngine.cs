@@ -460,7 +460,7 @@ public partial class CandideEngine : GameScene
 		}
 
 		ControllerInputManager.Update();
-		SoundPlayer.Update(Camera.CurrentX, Camera.CurrentY);
+		SoundPlayer.Update(Camera.CurrentX, Camera.CurrentY, 0);
 		Globals.GameTime = gameTime;
 
 		// With neither window focus nor an active client, nothing past this point runs, so world,
@@ -1610,7 +1610,7 @@ public partial class CandideEngine : GameScene
 				{
 					foreach (DungeonLocationModel value in GameState.DungeonLocations.Values)
 					{
-						value.State = DungeonState.Mapped;
+						value.State = DungeonState.Discovered;
 					}
 					foreach (BossLocationModel bossLocation in GameState.BossLocations.Values)
 					{
@@ -1794,7 +1794,7 @@ public partial class CandideEngine : GameScene
 			DungeonService.Send_SpawnDungeonCheat(text2, spawnPoint);
 			return "Spawning dungeon room " + text2;
 		}, () => (from d in DungeonRoomDataBase.DataMap
-			where d.Value.Orientation == DungeonRoomOrientation.Dummy
+			where d.Value.Orientation == DungeonRoomDataModel.RoomOrientation.Dummy
 			select d.Key).ToArray());
 		
 		Terminal.AddCommand("aura", delegate(string[] parameters)

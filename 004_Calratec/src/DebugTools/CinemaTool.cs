@@ -113,7 +113,7 @@ public static class CinemaTool
         switch (PlaceType)
         {
             case 1:
-                ParticleHelper.SpawnBloodSplatter(placePosition.ToVector3Xyz(WorldHandler.HeightAtPoint(placePosition)));
+                ParticleHelper.SpawnBloodSplatter(placePosition.ToVector3Xyz(WorldHandler.HeightAtPoint(placePosition, 0)));
                 break;
             case 2:
                 // Scans every particle slot but only checks those with a position. The radius of 8
@@ -139,7 +139,7 @@ public static class CinemaTool
                 {
                     EntityService.SendRequestSpawnEntity(new RequestSpawnEntityMessage
                     {
-                        Position = placePosition.ToVector3Xyz(WorldHandler.HeightAtPoint(placePosition)),
+                        Position = placePosition.ToVector3Xyz(WorldHandler.HeightAtPoint(placePosition, 0)),
                         Direction = 0,
                         Velocity = Vector3.Zero,
                         EntityBaseId = entityBaseId,

@@ -40,7 +40,7 @@ namespace Calratec.GameModels.Controllers
         /// a carried entity already holds the id, or the doodad cannot be created.
         /// </summary>
         public static EntityWrapper SpawnEntityBase(Guid baseId, Vector3 position, Guid id, Guid worldId,
-            bool initializeController, bool skipCalculateState)
+            bool initializeController = true, bool skipCalculateState = false)
         {
             if (worldId != GameState.CurrentWorld.Id)
             {

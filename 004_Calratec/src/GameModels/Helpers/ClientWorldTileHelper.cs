@@ -250,6 +250,7 @@ public static class ClientWorldTileHelper
         int drawStartX = Math.Max(startPosOffsetPerTileX - 20, 0);
         int drawStartY = Math.Max(startPosOffsetPerTileY - 15, 0);
 
+        var WorldGenerator = WorldGeneratorContext.WorldGenerator;
         for (int y = drawStartY; y < endPosOffsetTileY; y++)
         {
             for (int x = drawStartX; x < endPosOffsetTileX; x++)

@@ -262,7 +262,7 @@ namespace Calratec.GameModels.Managers
             }
 
             // The player is placed 16 units from the entrance, in the exit direction.
-            MovePlayerToWorldAndPosition(GameState.OutsideWorldId, dungeonLocation.EntrancePosition + dungeonLocation.ExitDirection.DirectionToVector3() * 16);
+            MovePlayerToWorldAndPosition(GameState.OutsideWorldId, dungeonLocation.EntrancePosition.ToVector3Xy() + dungeonLocation.ExitDirection.DirectionToVector3() * 16);
         }
 
         public static void ChangeWorldMap(WorldModel world, string newMapName)

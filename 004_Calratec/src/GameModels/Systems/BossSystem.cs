@@ -219,7 +219,7 @@ public static class BossSystem
         var textPos = pos + new Vector2(-textWidth, -35 * Globals.InterfaceScale / 2);
         var scale = Vector2.One;
 
-        font.DrawText(batch, name, textPos, Color.White, 0, new Vector2(), scale, 0, 0, 0f, default, default, 0, int.MaxValue);
+        font.DrawText(batch, name, textPos, Color.White, 0, new Vector2(), scale, 0, 0, 0f, default, default, 0);
 
         index++;
         if (index > 3)

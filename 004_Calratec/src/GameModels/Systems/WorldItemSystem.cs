@@ -104,7 +104,7 @@ public static class WorldItemSystem
                 worldItem.Position.Z, CollisionMasks.None, WorldItemCollision);
             
             specialCollisionGroup.CheckMovableObjectVsTerrainCollision(dt, ref positionRef, ref worldItem.Velocity, newPosition,
-                worldItem.Position.Z, CollisionMasks.None, WorldItemCollision);
+                worldItem.Position.Z, CollisionMasks.None, WorldItemCollision, Vector2.Zero);
             
             // Uses zDifference from before the landing snap. A resting item is skipped until
             // something sets InRest back to false.

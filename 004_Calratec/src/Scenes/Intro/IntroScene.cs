@@ -734,8 +734,10 @@ public class IntroScene : GameScene
 
                 // render half alpha strength shadow
                 var shadowColor = multiplyColor * Vector4.UnitW * 0.5f;
-                font.DrawText(SpriteBatch, text.Text, renderPos + new Vector2(virtualToPhysicalRatio, virtualToPhysicalRatio) * 0.5f, shadowColor.ToColor(), 0f, default, new Vector2(textBorder), default, default, default, default, default, default, (int)floatingTextTime);
-                font.DrawText(SpriteBatch, text.Text, renderPos, multiplyColor.ToColor(), 0f, default, new Vector2(textBorder), default, default, default, default, default, default, (int)floatingTextTime);
+                // The text is typed out: only its first floatingTextTime characters are drawn.
+                var shownText = text.Text[..Math.Min(text.Text.Length, (int)floatingTextTime)];
+                font.DrawText(SpriteBatch, shownText, renderPos + new Vector2(virtualToPhysicalRatio, virtualToPhysicalRatio) * 0.5f, shadowColor.ToColor(), 0f, default, new Vector2(textBorder));
+                font.DrawText(SpriteBatch, shownText, renderPos, multiplyColor.ToColor(), 0f, default, new Vector2(textBorder));
             }
 
             SpriteBatch.End();

@@ -141,16 +141,15 @@ public class ActionInProgressSpell : AbstractSpell
 
 	private void OnFinished(ActionInProgressSpellArgs args, EntityWrapper entity, SpellCastingContextItemData? contextItemData)
 	{
-		// noCooldown is set because the cooldown was already paid when this action started.
 		SpellManager.CastSpell(
 			args.OnFinishedSpellCastId,
-			overrideArgs: args.OverrideSpellTypeArgs,
-			casterItem: contextItemData,
-			casterEntity: entity,
-			callback: null,
+			entity.Position,
+			entity.Direction,
+			castingEntity: entity,
+			itemData: contextItemData,
+			overrideSpellTypeArgs: args.OverrideSpellTypeArgs,
+			overrideAttackSpellArgs: null,
 			worldId: entity.System.WorldId,
-			trueCasterId: entity.Id,
-			cooldownHitFlags: ProjectileHitFlags.Player,
-			noCooldown: true);
+			canHit: ProjectileHitFlags.Player);
 	}
 }

@@ -71,11 +71,11 @@ public class LinearShockwaveSpell : AbstractSpell
             // directions.
             if (spell.Context.Direction.HasValue)
             {
-                Calratec.Combat.VisualExplosionHelper.ExplodeDirtDirectional(spell.Context.Direction.Value.DirectionToVector3(), position);
+                Calratec.Combat.VisualExplosionHelper.ExplodeDirtDirectional(spell.Context.Direction.Value.DirectionToVector3(), position, 5);
             }
             else
             {
-                Calratec.Combat.VisualExplosionHelper.ExplodeDirt(position);
+                Calratec.Combat.VisualExplosionHelper.ExplodeDirt(position, 5);
             }
 
             SoundPlayer.Play3DEventOneShot("event:/spells/shockwave", position);
