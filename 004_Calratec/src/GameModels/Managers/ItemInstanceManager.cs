@@ -30,7 +30,7 @@ public static class ItemInstanceManager
         });
 
         if(item.InventoryId != null)
-            SimpleInventoryController.ExpendItem(item.InventoryId, item, amount);
+            SimpleInventoryController.ExpendItem(item.InventoryId.Value, item, amount);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public static class ItemInstanceManager
             int expendAmount = Math.Min(amount, item.StackCount);
 
             // Here the local inventory is updated before the send, the reverse of Expend.
-            SimpleInventoryController.ExpendItem(item.InventoryId, item, expendAmount);
+            SimpleInventoryController.ExpendItem(item.InventoryId.Value, item, expendAmount);
 
             ItemInstanceService.SendExpend(new ExpendItemInstanceMessage()
             {
