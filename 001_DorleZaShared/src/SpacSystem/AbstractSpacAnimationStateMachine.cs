@@ -177,9 +177,10 @@ public abstract class AbstractSpacAnimationStateMachine
 	}
 
 	/// <summary>
-	/// An unknown name leaves the current state unchanged.
+	/// An unknown name leaves the current state unchanged. Without resetTimer the state goes on
+	/// from where its animation stood; without set_directional_facing it keeps its own direction.
 	/// </summary>
-	public void SetState(string stateName, bool startAtRandomPoint = false)
+	public void SetState(string stateName, bool startAtRandomPoint = false, bool resetTimer = true, bool set_directional_facing = true)
 	{
 		var found = false;
 		foreach(var animationState in States)
@@ -187,20 +188,22 @@ public abstract class AbstractSpacAnimationStateMachine
 			if(animationState.StateName != stateName)
 				continue;
 			
-			SetState(animationState, startAtRandomPoint);
+			SetState(animationState, startAtRandomPoint, resetTimer, set_directional_facing);
 			found = true;
 			break;
 		}
 	}
 	
-	public virtual void SetState(ISpacAnimationState state, bool startAtRandomPoint = false)
+	public virtual void SetState(ISpacAnimationState state, bool startAtRandomPoint = false, bool resetTimer = true, bool set_directional_facing = true)
 	{
 		// Direction and time scale are copied before Restart so the new state starts on the right
 		// direction's first frame.
 		CurrentState = state;
-		CurrentState.CurrentDirection = CurrentDirection;
+		if (set_directional_facing)
+			CurrentState.CurrentDirection = CurrentDirection;
 		CurrentState.TimeScale = TimeScale;
-		CurrentState.Restart();
+		if (resetTimer)
+			CurrentState.Restart();
 
 		if(startAtRandomPoint)
 		{
