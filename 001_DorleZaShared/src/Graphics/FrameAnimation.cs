@@ -30,7 +30,7 @@ public struct FrameAnimation {
 
     public int CurrentFrame => Frames[CurrentIndex];
 
-    public FrameAnimation(int[] frames, float frameDuration, bool loop = true) {
+    public FrameAnimation(int[] frames, float frameDuration = 0.1f, bool loop = true) {
         TimeCounter = 0;
         Frames = frames;
         FrameDuration = frameDuration;
