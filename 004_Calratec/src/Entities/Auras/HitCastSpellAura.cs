@@ -105,7 +105,7 @@ public class HitCastSpellAura(EntityAuraInfo info, ApplyAuraContext context)
                     new InstantSingleTargetSpellArgs()
                     {
                         ApplyAura = new() { AuraId = "aura:favour:deep_wounds:damage_reduction" }
-                    }, targetWorldId: targetEntity.System.WorldId, targetEntityId: targetEntity.Id, flags: ProjectileHitFlags.CheckStats);
+                    }, overrideAttackSpellArgs: null, worldId: targetEntity.System.WorldId, target: targetEntity.Id, canHit: ProjectileHitFlags.CheckStats);
             }
         }
 
@@ -154,7 +154,7 @@ public class HitCastSpellAura(EntityAuraInfo info, ApplyAuraContext context)
                 new InstantSingleTargetSpellArgs()
                 {
                     ApplyAura = new() { AuraId = Args.AuraId, OverrideArgs = Args.OverrideAuraArgs }
-                }, targetWorldId: targetEntity.System.WorldId, targetEntityId: targetEntity.Id, flags: ProjectileHitFlags.CheckStats);
+                }, overrideAttackSpellArgs: null, worldId: targetEntity.System.WorldId, target: targetEntity.Id, canHit: ProjectileHitFlags.CheckStats);
         }
         else if (Args.Target is Target.Self)
         {
@@ -162,7 +162,7 @@ public class HitCastSpellAura(EntityAuraInfo info, ApplyAuraContext context)
                 new InstantSingleTargetSpellArgs()
                 {
                     ApplyAura = new() { AuraId = Args.AuraId, OverrideArgs = Args.OverrideAuraArgs }
-                }, targetWorldId: selfEntity.System.WorldId, targetEntityId: selfEntity.Id, flags: ProjectileHitFlags.CheckStats | ProjectileHitFlags.CheckSelfCast);
+                }, overrideAttackSpellArgs: null, worldId: selfEntity.System.WorldId, target: selfEntity.Id, canHit: ProjectileHitFlags.CheckStats | ProjectileHitFlags.CheckSelfCast);
         }
     }
 }

@@ -172,7 +172,7 @@ public static class PlayerDashHandler {
         float movementSpeed = entity.Stats.Get("MovementSpeed");
         if (movementSpeed > 0) {
             SpellManager.CastSpell("dash_fire_trail:0", entity.Position, entity.Direction, entity,
-                spellCastingContextItemData: null, spellArgs: new LineAttackSpellArgs {
+                itemData: null, overrideSpellTypeArgs: new LineAttackSpellArgs {
                     RelativeCastPosition = new Vector3(0, 0, 0),
                     Width                = 8f,
                     UseEmitter           = true,

@@ -28,6 +28,7 @@ using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Calratec.Particles;
 using SpriteSheet = DorleZa.Shared.Graphics.SpriteSheet;
+using TaskStatus = Shared.Entity.Base.TaskStatus;
 
 namespace Calratec.Entities.Controllers.AlphaWolfController;
 

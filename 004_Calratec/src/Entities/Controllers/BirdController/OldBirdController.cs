@@ -11,6 +11,7 @@ using Shared.Entity.Base;
 using ObteRa.Entities.ControllerSets.Bird;
 using ObteRa.Entities.CommonTasks;
 using Microsoft.Xna.Framework;
+using TaskStatus = Shared.Entity.Base.TaskStatus;
 
 namespace Calratec.Entities.Controllers.BirdController;
 

@@ -69,7 +69,7 @@ public class BowChargeUpState : PlayerState
     public override void Update(GameTime gameTime)
     {
         // Movement is slowed to 0.25 while drawing, plus the flag bonus.
-        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.25f + LocalPlayerFlags.GetFlagValue2("bow_range_and_speed"));
+        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.25f + LocalPlayerFlags.GetFlagValue2("bow_range_and_speed", 0));
         Entity.Direction = Controller.ActionDirection;
 
         // If we run out of ammo during the charge up, we just return to normal

@@ -64,7 +64,7 @@ public class BowHoldingState : PlayerState
 
     public override void Update(GameTime gameTime)
     {
-        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.25f + LocalPlayerFlags.GetFlagValue2("bow_range_and_speed"));
+        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.25f + LocalPlayerFlags.GetFlagValue2("bow_range_and_speed", 0));
         Entity.Direction = Controller.ActionDirection;
 
         // If we run out of ammo or weapon, we just return to normal

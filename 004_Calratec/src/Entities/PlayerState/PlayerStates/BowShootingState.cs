@@ -218,9 +218,9 @@ public class BowShootingState : PlayerState
                     Entity.Position,
                     Controller.ActionDirection,
                     Entity,
-                    world: GameState.CurrentWorld.Id,
-                    owner: arrowUse.Target == Target.Self ? Entity.Id : null,
-                    flags: ProjectileHitFlags.AcceptsOwnerOverride);
+                    itemData: null, overrideSpellTypeArgs: null, overrideAttackSpellArgs: null, worldId: GameState.CurrentWorld.Id,
+                    target: arrowUse.Target == Target.Self ? Entity.Id : null,
+                    canHit: ProjectileHitFlags.AcceptsOwnerOverride);
             }
         }
 
@@ -247,7 +247,7 @@ public class BowShootingState : PlayerState
             spell,
             context,
             args,
-            world: GameState.CurrentWorld.Id,
-            flags: ProjectileHitFlags.AcceptsOwnerOverride);
+            worldId: GameState.CurrentWorld.Id,
+            canHit: ProjectileHitFlags.AcceptsOwnerOverride);
     }
 }

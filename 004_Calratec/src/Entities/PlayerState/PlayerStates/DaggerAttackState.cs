@@ -114,7 +114,7 @@ public class DaggerAttackState : AttackState
                 SpellTypeArgs = spawnDaggerThrowSpell.SpellTypeArgs,
             };
 
-            SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spawnDaggerThrowSpell, context, args, GameState.CurrentWorld.Id, flags: Shared.Models.Spells.ProjectileHitFlags.AcceptsOwnerOverride);
+            SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spawnDaggerThrowSpell, context, args, GameState.CurrentWorld.Id, canHit: Shared.Models.Spells.ProjectileHitFlags.AcceptsOwnerOverride);
         }
     }
 

@@ -166,9 +166,9 @@ public class JavelinThrowState : PlayerState
             {
                 GameModels.Managers.SpellManager.CastSpell(spellAndTarget.SpellId, Entity.Position,
                     Controller.ActionDirection, Entity,
-                    targetWorldId: GameState.CurrentWorld.Id,
-                    targetEntityId: spellAndTarget.Target != 0 ? null : Entity.Id,
-                    hitFlags: ProjectileHitFlags.NotHostile);
+                    itemData: null, overrideSpellTypeArgs: null, overrideAttackSpellArgs: null, worldId: GameState.CurrentWorld.Id,
+                    target: spellAndTarget.Target != 0 ? null : Entity.Id,
+                    canHit: ProjectileHitFlags.NotHostile);
             }
         }
         var spellArgs = SpellManager.CreateSpellArgs(spell, Entity, weaponStats.Class.SkillId);
@@ -189,6 +189,6 @@ public class JavelinThrowState : PlayerState
         SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem,
             spell,
             spellContext,
-            spellArgs, GameState.CurrentWorld.Id, hitFlags: ProjectileHitFlags.NotHostile);
+            spellArgs, GameState.CurrentWorld.Id, canHit: ProjectileHitFlags.NotHostile);
     }
 }

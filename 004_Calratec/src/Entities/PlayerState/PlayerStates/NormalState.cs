@@ -355,7 +355,7 @@ internal class NormalState : PlayerState
                 {
                     GameModels.Managers.SpellManager.CastSpell(spellId.SpellId, Entity.Position,
                         Controller.ActionDirection, Entity,
-                        targetWorldId: GameState.CurrentWorld.Id);
+                        itemData: null, overrideSpellTypeArgs: null, overrideAttackSpellArgs: null, worldId: GameState.CurrentWorld.Id);
                 }
             }
             var spellArgs = SpellManager.CreateSpellArgs(spell, Entity, weaponStats.Class.SkillId);

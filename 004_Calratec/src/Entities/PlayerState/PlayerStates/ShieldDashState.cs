@@ -238,7 +238,7 @@ public class ShieldDashState : PlayerState
         };
         
         SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spell, castingContext, castSpellArgs,
-            GameState.CurrentWorld.Id, flags: Shared.Models.Spells.ProjectileHitFlags.Physical, false);
+            GameState.CurrentWorld.Id, canHit: Shared.Models.Spells.ProjectileHitFlags.Physical, false);
         
         Controller.OnAttackCast(new OnAttackCastArgs(WeaponType.Shield,
             Controller.WeaponAttackState.Item.BaseDataId, false, true));

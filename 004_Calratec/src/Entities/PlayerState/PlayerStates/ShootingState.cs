@@ -203,6 +203,6 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
         };
 
         SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spellModel, castingContext, castSpellArgs,
-            GameState.CurrentWorld.Id, flags: ProjectileHitFlags.Physical, true);
+            GameState.CurrentWorld.Id, canHit: ProjectileHitFlags.Physical, true);
     }
 }

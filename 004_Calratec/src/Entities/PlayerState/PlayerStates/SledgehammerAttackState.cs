@@ -91,7 +91,7 @@ public class SledgehammerAttackState : AttackState
     {
         // A full swing deals 1.5 plus the second flag value, and a half swing deals 1 plus the
         // first; with both flags at 0.2 that gives 1.7 and 1.2.
-        return _isFullAttack ? 1.5f + LocalPlayerFlags.GetFlagValue2("sledgehammer_damage") : 1f + LocalPlayerFlags.GetFlagValue1("sledgehammer_damage");
+        return _isFullAttack ? 1.5f + LocalPlayerFlags.GetFlagValue2("sledgehammer_damage", 0) : 1f + LocalPlayerFlags.GetFlagValue1("sledgehammer_damage");
     }
 
     /// <summary>

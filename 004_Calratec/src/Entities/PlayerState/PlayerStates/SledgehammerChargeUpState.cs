@@ -53,7 +53,7 @@ public class SledgehammerChargeUpState : PlayerState
     {
         // Movement is slowed to half, scaled up by the flag; with a flag value of 0.2 that gives
         // 0.6.
-        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.5f * (1 + LocalPlayerFlags.GetFlagValue2("sledgehammer_movement_range")));
+        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.5f * (1 + LocalPlayerFlags.GetFlagValue2("sledgehammer_movement_range", 0)));
         Entity.Direction = Controller.ActionDirection;
 
         if (!Controller.WeaponAttackState.Validate())

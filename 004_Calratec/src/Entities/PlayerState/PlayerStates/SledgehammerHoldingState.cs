@@ -50,7 +50,7 @@ public class SledgehammerHoldingState : PlayerState
 
     public override void Update(GameTime gameTime)
     {
-        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.5f * (1 + LocalPlayerFlags.GetFlagValue2("sledgehammer_movement_range")));
+        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.5f * (1 + LocalPlayerFlags.GetFlagValue2("sledgehammer_movement_range", 0)));
         Entity.Direction = Controller.ActionDirection;
 
         if (!Controller.WeaponAttackState.Validate())

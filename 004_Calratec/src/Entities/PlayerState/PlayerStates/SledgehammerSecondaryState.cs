@@ -57,7 +57,7 @@ public class SledgehammerSecondaryState : AttackState
         // This extra projectile is cast two units ahead in the facing direction, alongside the
         // shockwave.
         if (LocalPlayerFlags.HasFlag("tectonic_maul"))
-            SpellManager.CastSpell("item:tectonic_hammer:projectile", Entity.Position + Entity.Direction.DirectionToVector3() * 2f, Entity.Direction, Entity: Entity, World: GameState.CurrentWorld.Id, HitFlags: ProjectileHitFlags.NoPlayerHit);
+            SpellManager.CastSpell("item:tectonic_hammer:projectile", Entity.Position + Entity.Direction.DirectionToVector3() * 2f, Entity.Direction, castingEntity: Entity, itemData: null, overrideSpellTypeArgs: null, overrideAttackSpellArgs: null, worldId: GameState.CurrentWorld.Id, canHit: ProjectileHitFlags.NoPlayerHit);
 
         // The flag switches the shockwave from its normal form to the linear one; both share the
         // same scaling, damage multiplier and chain.

@@ -145,7 +145,7 @@ public class SpearAttackState : AttackState
 
         // castedManually is false because the state machine fires this from the animation, not
         // from a direct button press.
-        SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spellData, context, castSpellArgs, GameState.CurrentWorld.Id, ProjectileHitFlags.NoPlayerHit, castedManually: false);
+        SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spellData, context, castSpellArgs, GameState.CurrentWorld.Id, ProjectileHitFlags.NoPlayerHit);
 
         Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Spear, Controller.WeaponAttackState.Item.BaseDataId, false));
     }

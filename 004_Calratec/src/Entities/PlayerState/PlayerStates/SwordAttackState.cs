@@ -61,7 +61,7 @@ public class SwordAttackState : AttackState
         Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Sword, Controller.WeaponAttackState.Item.BaseDataId));
 
         // Shortens the swing downtime by flag value 2, e.g. 0.2 cuts the timer by 20%.
-        if (LocalPlayerFlags.HasFlag("sword_downtime_and_range")) Timer *= (1 - LocalPlayerFlags.GetFlagValue2("sword_downtime_and_range"));
+        if (LocalPlayerFlags.HasFlag("sword_downtime_and_range")) Timer *= (1 - LocalPlayerFlags.GetFlagValue2("sword_downtime_and_range", 0));
     }
 
     public override void Update(GameTime gameTime)

@@ -164,12 +164,11 @@ public class UnarmedAttackState : PlayerState
         if (castData.OnUseSpells is not null)
             foreach (var onUseSpell in castData.OnUseSpells)
                 SpellManager.CastSpell(onUseSpell.SpellId,
-                                       castingPosition: Entity.Position,
+                                       position: Entity.Position,
                                        direction: Controller.ActionDirection,
                                        castingEntity: Entity,
-                                       worldId: GameState.CurrentWorld.Id,
-                                       targetEntityId: onUseSpell.Target == Shared.Aura.Args.Target.Caster ? Entity.Id : null,
-                                       isPlayerWeaponSpell: true);
+                                       itemData: null, overrideSpellTypeArgs: null, overrideAttackSpellArgs: null, worldId: GameState.CurrentWorld.Id,
+                                       target: onUseSpell.Target == Shared.Aura.Args.Target.Caster ? Entity.Id : null);
         var spellCastArgs = SpellManager.CreateSpellArgs(spell, Entity, "skill:unarmed");
 
         if (spellCastArgs is null)
@@ -197,8 +196,7 @@ public class UnarmedAttackState : PlayerState
                                            spell,
                                            oCastingContext,
                                            spellCastArgs,
-                                           GameState.CurrentWorld.Id,
-                                           isNormalAttack: false);
+                                           GameState.CurrentWorld.Id);
     }
 
     private void DoBufferedTransitions()
