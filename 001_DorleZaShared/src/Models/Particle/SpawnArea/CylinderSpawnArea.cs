@@ -22,7 +22,7 @@ public class CylinderSpawnArea : ISpawnArea
         
     }
     
-    public CylinderSpawnArea(float maxRadius, float minRadius, float maxHeight, float minHeight)
+    public CylinderSpawnArea(float maxRadius, float minRadius, float maxHeight, float minHeight = 0)
     {
         SetSize(maxRadius, minRadius, maxHeight, minHeight);
     }
