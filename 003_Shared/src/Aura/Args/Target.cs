@@ -11,5 +11,6 @@ public enum Target
     ProjectilePosition,
     // The same values under the names that the client uses.
     Caster = Self,
-    Enemy = Target
+    Enemy = Target,
+    Attacker = Target
 }
