@@ -525,6 +525,9 @@ public sealed class EntityWrapper
 
     public ref EntityStats Stats => ref System.StatsComponent[Eid].Stats;
 
+    /// <summary>The entity's movement speed stat, which scales how fast it walks.</summary>
+    public float CharacterSpeedMultiplier => Stats.Get(StatId.MovementSpeed);
+
     public float Energy
     {
         get => System.StatsComponent[Eid].Energy;
