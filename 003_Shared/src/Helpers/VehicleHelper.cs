@@ -13,7 +13,7 @@ public static class VehicleHelper
         if (vehicleEntity.Velocity.ToVector2() != Vector2.Zero)
         {
             var velDir = vehicleEntity.Velocity.ToVector2();
-            velDir.NormalizeSafe();
+            velDir = velDir.NormalizeReturnSafe();
             // A moving vehicle puts the driver behind it, opposite its XY velocity.
             return vehicleEntity.Position - velDir.ToVector3Xy() * distance;
         }

@@ -88,7 +88,7 @@ public struct AggressiveComponent
             // Points from the threatening entity to the owner, so moving towards the owner gives a
             // positive dot.
             var vectorToEntity = owner.Position2 - entity.Position2;
-            vectorToEntity.NormalizeSafe();
+            vectorToEntity = vectorToEntity.NormalizeReturnSafe();
             var velocity = entity.Velocity.ToVector2();
             var dot = Vector2.Dot(velocity, vectorToEntity);
             // Example: speed 64 straight at the owner with dt 0.5 gives scale 0.015625. That is
