@@ -40,14 +40,14 @@ public abstract class ClientActionInProgress : AbstractActionInProgress
                     {
                         // A bad area fails at once through OnFail and starts no lockout timer.
                         case ActionInProgressEventType.Bad:
-                            KeyPressedType = KeyPressedType.Failed;
+                            KeyPressedType = KeyPressedType.Fail;
                             HitInfo.IsFail = true;
                             HitInfo.Critical = false;
                             HitInfo.IsHit = false;
                             OnFail(true);
                             break;
                         case ActionInProgressEventType.Normal:
-                            KeyPressedType = KeyPressedType.Success;
+                            KeyPressedType = KeyPressedType.Hit;
                             HitInfo.IsHit = true;
                             HitInfo.Critical = false;
 

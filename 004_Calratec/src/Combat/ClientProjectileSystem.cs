@@ -42,7 +42,7 @@ public class ClientProjectileSystem : ProjectileSystem
 	/// </summary>
 	public override void RemoveProjectile(int id)
 	{
-		if (Mask[id].HasFlags(ProjectileMask.ParticleEmitter))
+		if (Mask[id].HasFlags(ProjectileMask.Emitter))
 		{
 			Emitter[id].Emitter?.Unload();
 			Emitter[id].Emitter = null;
@@ -84,7 +84,7 @@ public class ClientProjectileSystem : ProjectileSystem
 	{
 		for (int i = 0; i < HighestActive; i++)
 		{
-			if (Mask[i].HasFlags(ProjectileMask.ParticleEmitter))
+			if (Mask[i].HasFlags(ProjectileMask.Emitter))
 			{
 				ParticleEmitter emitter = Emitter[i].Emitter;
 				Position position = Position[i];
@@ -115,7 +115,7 @@ public class ClientProjectileSystem : ProjectileSystem
 		{
 			// Only the local player's projectiles harvest, so each crop is harvested by one client
 			// and not once per peer.
-			if (Mask[i].HasFlags(ProjectileMask.ShouldCheckCollision) && PlayerHelper.IsLocalPlayer(Cast[i].Spell.Owner))
+			if (Mask[i].HasFlags(ProjectileMask.Collision) && PlayerHelper.IsLocalPlayer(Cast[i].Spell.Owner))
 			{
 				var position = Position[i].Vector;
 				// Projectiles outside a height of 0 to 24 are treated as off the ground and skip
@@ -195,7 +195,7 @@ public class ClientProjectileSystem : ProjectileSystem
 
 		var color = new Color(1f, 1f, 0.3f, 0.5f);
 		// Dividing by the camera scale keeps outlines about one screen pixel thick at any zoom.
-		var outlineThickness = 1f / Globals.Globals.CameraScale;
+		var outlineThickness = 1f / Globals.CameraScale;
 
 		for (int i = 0; i < HighestActive; i++)
 		{

@@ -36,7 +36,7 @@ public static class CombatHandler
 		{
 			// NormalizeSafe handles an entity standing exactly at the centre, where the difference
 			// is zero.
-			Vector3 force = (entity.Position - position).NormalizeSafe();
+			Vector3 force = (entity.Position - position).NormalizeReturnSafe();
 
 			// Every entity in range gets the full strength, however far it is from the centre.
 			HitInfo hitInfo = SharedCombatHandler.CalculateHitInfo(entity, 0, 0, 2, strength, force, attackType, damage);

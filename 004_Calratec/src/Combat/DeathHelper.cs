@@ -29,14 +29,20 @@ public static class DeathHelper
     /// <summary>
     /// Spawns particles that are velocity controlled to bounce down like from a death.
     /// Use this in combination with Sync
+    /// One part per frame of the sheet up to numParticles; a base velocity of 30 is the pot
+    /// men's, and nScaleMod scales every part's speed.
     /// </summary>
-    public static void SpawnDeathParts(EntityWrapper entity, DamageResult damageResult, float baseVelocity, SpriteSheet partsSpriteSheet, int maxFrames, Vector3 spriteOffset, bool drawAsVerticalPlane, int[]? rollingFrames = null, int frameOffset = 0, int? rollFrame = null)
+    public static void SpawnDeathParts(EntityWrapper entity, DamageResult? damageResult, float baseVelocity = 30f, SpriteSheet? particleSheet = null, int numParticles = 8, Vector3 particleOffset = default, bool drawAsVerticalPlane = false, int[]? rollingFrames = null, int frameOffset = 0, int? rollFrame = null, float nScaleMod = 1f)
     {
-        // Entities that were already removed spawn no debris.
-        if (entity.Removed)
+        // Entities that were already removed, or given no sheet, spawn no debris.
+        if (entity.Removed || particleSheet is null)
         {
             return;
         }
+
+        var partsSpriteSheet = particleSheet;
+        var maxFrames = numParticles;
+        var spriteOffset = particleOffset;
 
         var violenceVector = damageResult.GetViolenceVector(entity.MaxHealth);
 
@@ -55,7 +61,7 @@ public static class DeathHelper
         {
             // Speed scales with how violent the hit was relative to max health, so a weak final
             // hit gives slow debris.
-            var velocityLength = random.NextFloat(5f, 8f) * baseVelocity * violenceVector.ViolencePercentage;
+            var velocityLength = random.NextFloat(5f, 8f) * baseVelocity * violenceVector.ViolencePercentage * nScaleMod;
 
             // Tilts the hit direction by up to 45 degrees around Z and X so the parts fan out
             // instead of flying along one line.

@@ -30,7 +30,7 @@ namespace Calratec.Entities;
 /// </summary>
 public static class EntitySystemImGui
 {
-    public static void CreateImGui(EntitySystem system, string search, bool server)
+    public static void CreateImGui(EntitySystem system, string search = "", bool server = false)
     {
         // Width pushed for every item in the tree. It must be matched by the PopItemWidth at the
         // end.

@@ -47,7 +47,7 @@ namespace Calratec.Graphics
             if (GameUserSettings.GraphicsSettings.DirectionalShadowMapResolution != ShadowMap.Width) SetupRenderTargets(graphics);
 
             graphics.SetRenderTarget(ShadowMap);
-            graphics.Clear(Color.Red);
+            graphics.Clear(Microsoft.Xna.Framework.Color.Red);
 
             // Snaps the camera position down to a multiple of 16, e.g. 1037 becomes 1024, so the
             // shadow view moves in whole steps rather than every pixel.

@@ -332,7 +332,7 @@ public static class FloatingTextSystem
 		}
 	}
 	
-	public static void AddNewFloatText(string baseText, Vector2 position, Color color, string? stackId = null, int stackCount = 1, float timer = 0f, string? iconId = null, float textScale = 1f, bool italics = false)
+	public static void AddNewFloatText(string baseText, Vector2 position, Color color, string? stackId = null, int stackCount = 1, float timer = 0f, string? iconId = null, float textScale = 1f, bool italics = false, float duration = 2f)
 	{
 		lock (Texts)
 		{
@@ -347,7 +347,7 @@ public static class FloatingTextSystem
 			text.Timer = timer;
 			text.StackId = stackId;
 			text.Number = stackCount;
-			text.LifeLength = 2f;
+			text.LifeLength = duration;
 			text.Opacity = 1f;
 			text.Suffix = null;
 			text.IconId = iconId;

@@ -7,6 +7,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Inventories;
 using Shared.Models.Items;
 using Shared.Inventory;
+using Shared.Inventory.InventoryApplyBridge;
 
 namespace Calratec.Inventory
 {
@@ -14,7 +15,7 @@ namespace Calratec.Inventory
     /// Client side of shared inventory application. The client only mirrors server state, so
     /// logging and deletion hooks do nothing here.
     /// </summary>
-    public class ClientInventoryApplyBridge : InventoryApplyBridge.IInventoryApplyBridge
+    public class ClientInventoryApplyBridge : IInventoryApplyBridge
     {
         public static readonly ClientInventoryApplyBridge Instance = new();
         private ClientInventoryApplyBridge()

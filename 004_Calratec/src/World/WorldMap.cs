@@ -544,7 +544,7 @@ public class WorldMap
 
             mapMarkers.Add(new ImmediateMapMarker
             {
-                TilePosition = bossFight.CurrentBossLocation.ToVector2() / 16f,
+                TilePosition = bossFight.CurrentBossLocation / 16f,
                 IconId = boss.IconId,
                 IconFlag = IconFlag.Small,
                 HoverText = boss.Name.GetTranslation(),

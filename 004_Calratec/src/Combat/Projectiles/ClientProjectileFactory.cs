@@ -32,7 +32,7 @@ public static class ClientProjectileFactory
         // after the display data so it replaces any emitter the display data installed.
         if (aoeProjArgs.ParticleEmitterId != null)
         {
-            projectileSystem.Mask[projectileIndex].SetFlag(ProjectileMask.Emitter | ProjectileMask.EmitterNoPosition);
+            projectileSystem.Mask[projectileIndex].SetFlag(ProjectileMask.Emitter);
             projectileSystem.Emitter[projectileIndex].Emitter =
                 ParticleEmitterDataBase.GetNewParticleEmitter(aoeProjArgs.ParticleEmitterId);
         }
@@ -135,7 +135,7 @@ public static class ClientProjectileFactory
 
             if (displayData.Animation != null)
             {
-                mask.SetFlag(ProjectileMask.Animation);
+                mask.SetFlag(ProjectileMask.Animated);
 
                 projectileSystem.Animation[hitProjectileId] = new AnimationComponent
                 {
@@ -167,9 +167,9 @@ public static class ClientProjectileFactory
 
             if (displayData.LightSource != null)
             {
-                mask.SetFlag(ProjectileMask.Light);
+                mask.SetFlag(ProjectileMask.Lightsource);
 
-                projectileSystem.LightSourceComponent[hitProjectileId] = new LightSourceComponent
+                projectileSystem.LightSourceComponent[hitProjectileId] = new Shared.Combat.Projectiles.LightSourceComponent
                 {
                     Color = displayData.LightSource.Value.Color, Radius = displayData.LightSource.Value.Radius
                 };
@@ -191,7 +191,7 @@ public static class ClientProjectileFactory
             {
                 // The stored arguments are only used when the projectile is removed, to play its
                 // impact sound then.
-                mask.SetFlag(ProjectileMask.ProjectileImpactSoundOnRemove);
+                mask.SetFlag(ProjectileMask.OnRemoveAudio);
 
                 projectileSystem.OnRemoveAudio[hitProjectileId].AudioEventArgs = displayData.TerrainHitSound.Value;
             }
@@ -223,7 +223,7 @@ public static class ClientProjectileFactory
         if (singleProjArgs.UseParticleTrail)
         {
             //Add particle emitter to projectile
-            projectileSystem.Mask[projectileIndex].SetFlag(ProjectileMask.Emitter | ProjectileMask.EmitterNoPosition);
+            projectileSystem.Mask[projectileIndex].SetFlag(ProjectileMask.Emitter);
             projectileSystem.Emitter[projectileIndex].Emitter =
                 ParticleEmitterDataBase.GetNewParticleEmitter(singleProjArgs.ParticleEmitterId);
         }

@@ -1,6 +1,7 @@
 using ImGuiNET;
 using Shared.Entity.Base;
 using System.Numerics;
+using Vector2 = System.Numerics.Vector2;
 
 namespace Calratec.Entities.Ai;
 

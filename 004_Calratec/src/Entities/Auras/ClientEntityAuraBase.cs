@@ -27,6 +27,14 @@ public abstract class ClientEntityAuraBase : AbstractAura<EntityWrapper>
     }
 
     /// <summary>
+    /// An aura whose state is the plain state built from its info and these args.
+    /// </summary>
+    protected ClientEntityAuraBase(EntityAuraInfo info, ApplyAuraContext context, Shared.Aura.Args.AbstractAuraArgs args)
+        : this(info, context, new AuraBaseState(args, info.Id, info.AuraTypeId, info.InstanceTypeId, info.AuraTriggers, info.StackableAmount, info.AuraStatusTypeId, info.RemoveIfNoOwner, info.DoNotSave))
+    {
+    }
+
+    /// <summary>
     /// This overload never sets OwnerEntityId, so the args keep whatever owner they already
     /// carried.
     /// </summary>

@@ -89,7 +89,7 @@ public class HitCastSpellAura(EntityAuraInfo info, ApplyAuraContext context)
 
             var direction = Globals.Game.PlayerController.ActionDirection;
             
-            PlayerStates.SpellTomeState.Cast(Globals.Game.PlayerController, selfEntity, direction, offhandWeapon.Data.Equippable.WeaponStats, offhandWeapon, false);
+            PlayerState.PlayerStates.SpellTomeState.Cast(Globals.Game.PlayerController, selfEntity, direction, offhandWeapon.Data.Equippable.WeaponStats, offhandWeapon, false);
             
             return;
         }

@@ -10,6 +10,12 @@ namespace Calratec.Entities.Auras;
 
 public class RootAura : ClientEntityAuraBase
 {
+    public RootAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
+        info, context,
+        new RootAuraState(info, AuraArgsHelper.GetArgs<RootAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
+    {
+    }
+
     private bool _immovableWasApplied;
 
     private RootAuraArgs Args => (RootAuraArgs)BaseState.CurrentArgs;

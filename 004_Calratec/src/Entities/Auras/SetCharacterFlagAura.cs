@@ -14,6 +14,12 @@ namespace Calratec.Entities.Auras;
 /// </summary>
 public class SetCharacterFlagAura : ClientEntityAuraBase
 {
+    public SetCharacterFlagAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
+        info, context,
+        new SetCharacterFlagAuraState(info, AuraArgsHelper.GetArgs<SetCharacterFlagAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
+    {
+    }
+
     private SetCharacterFlagAuraArgs Args => (SetCharacterFlagAuraArgs)BaseState.CurrentArgs;
 
     private SetCharacterFlagAuraState State => (SetCharacterFlagAuraState)BaseState;

@@ -12,7 +12,7 @@ namespace Calratec.Entities.Auras;
 /// </summary>
 public class SimpleAura : ClientEntityAuraBase
 {
-    public SimpleAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(info, context, new AuraBaseState(AuraArgsHelper.GetArgs<SimpleAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context)), info.Id, info.AuraTypeId, info.InstanceTypeId, info.AuraTriggers, stackableAmount: info.StackableAmount, auraStatusTypeId: info.AuraStatusTypeId, removeIfNoOwner: info.RemoveIfNoOwner, doNotSave: info.DoNotSave))
+    public SimpleAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(info, context, new AuraBaseState(AuraArgsHelper.GetArgs<SimpleAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context)), info.Id, info.AuraTypeId, info.InstanceTypeId, info.AuraTriggers, maxStack: info.StackableAmount, auraStatusTypeId: info.AuraStatusTypeId, removeIfNoOwner: info.RemoveIfNoOwner, doNotSave: info.DoNotSave))
     {
     }
 

@@ -10,6 +10,12 @@ namespace Calratec.Entities.Auras;
 
 public class StunAura : ClientEntityAuraBase
 {
+    public StunAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
+        info, context,
+        new StunAuraState(info, AuraArgsHelper.GetArgs<StunAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
+    {
+    }
+
     private StunAuraArgs Args => (StunAuraArgs)BaseState.CurrentArgs;
 
     private StunAuraState State => (StunAuraState)BaseState;

@@ -20,7 +20,6 @@ using Shared.Combat.Spells.Casting;
 using Shared.Data;
 using Shared.Entity.Components;
 using Shared.Text;
-using Message = ObteRa.MessageModels.Message;
 
 namespace Calratec.Entities.PlayerState;
 
@@ -38,16 +37,16 @@ public class NetworkPlayerController : PlayerAnimationController
     /// health.
     /// </summary>
     public float _shownHealth, _actualHealth, _prevHealth, _healthShowTimer;
-    public OverheadHealthbar Healthbar = null!;
+    public OverheadHealthbar Healthbar;
     public float _maxHealth = 1f;
     
     /// <summary>
-    /// Returns false only for hitflash projectiles cast by someone else. For this player's own
-    /// hitflash projectiles and all other projectiles it returns true.
+    /// Returns false only for damaging projectiles cast by someone else. For this player's own
+    /// damaging projectiles and all other projectiles it returns true.
     /// </summary>
     public override bool OnProjectileHit(int id, CastSpell spell1)
     {
-        if (!GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.HitflashOnHit))
+        if (!GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.Damage))
         {
             return true;
         }

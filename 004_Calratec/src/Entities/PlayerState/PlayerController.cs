@@ -900,7 +900,7 @@ public partial class PlayerController : PlayerAnimationController
         if (ControllerInputManager.IsUsingController)
         {
             if (InputManager.RightThumbActive)
-                ActionDirection = InputManager.LastNonZeroRightThumbAngle.AngleToDirection();
+                ActionDirection = ((float)InputManager.LastNonZeroRightThumbAngle).AngleToDirection();
 
             if (InputManager.LeftThumbActive)
             {
@@ -919,7 +919,7 @@ public partial class PlayerController : PlayerAnimationController
         }
         else if (InputManager.MouseActive) //Do not change direction with mouse if using controller
         {
-            ActionDirection = InputManager.GetMouseAngleFromEntity(Entity).AngleToDirection();
+            ActionDirection = ((float)InputManager.GetMouseAngleFromEntity(Entity)).AngleToDirection();
         } 
         else if (SoftLockKey == null)
         {

@@ -23,7 +23,7 @@ public class DarkEffect : AbstractEffect
     /// </summary>
     public readonly List<LightSource> LightSources = [];
 
-    public DarkEffect(CalratecEngine game)
+    public DarkEffect(CandideEngine game)
         : base()
     {
         _shader = game.Content.Load<Effect>("effects/DarkEffect");
@@ -44,7 +44,7 @@ public class DarkEffect : AbstractEffect
         LightSources.Add(new LightSource(position, radius, color));
     }
 
-    public override Effect GetEffect(CalratecEngine game, GameTime gameTime)
+    public override Effect GetEffect(CandideEngine game, GameTime gameTime)
     {
         float width = (float)game.GraphicsDevice.Viewport.Width;
         float height = (float)game.GraphicsDevice.Viewport.Height;
@@ -72,7 +72,7 @@ public class DarkEffect : AbstractEffect
         ClientProjectileSystem ecs = GameState.ProjectileSystem;
         for (int i = 0; i < ecs.MaxProjectileCount; i++)
         {
-            if (ecs.Mask[i].HasFlags(ProjectileMask.EmitsLight))
+            if (ecs.Mask[i].HasFlags(ProjectileMask.Lightsource))
             {
                 AddLightSource(
                     ecs.Position[i].Vector.ToVector2(),

@@ -1,4 +1,6 @@
 using Calratec.World;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Calratec.Graphics.Effects;
 
@@ -19,7 +21,7 @@ internal class FadeEffect : AbstractEffect
         _shader = Globals.Game.Content.Load<Effect>("effects/FadeEffect");
     }
 
-    public override Effect GetEffect(CalratecEngine game, GameTime gameTime)
+    public override Effect GetEffect(CandideEngine game, GameTime gameTime)
     {
         _shader.Parameters["Color"].SetValue(Color);
         if (FadeOut)

@@ -219,7 +219,7 @@ public static class VfxPlayer
         CreatureDeathHandlers.Add(new CreatureDeathHandler(target, outOfHealthDamageResult, animationStateMachine, null, deathPartsArgs, size, palettePath, paletteRow, extraDeathTime));
     }
 
-    public static void HandleCreatureDeath(EntityWrapper target, DamageResult outOfHealthDamageResult, EntitySpacAnimationStateMachine animationStateMachine, List<EntitySpacAnimationStateMachine> extraAnimationStateMachines, DeathHelper.DeathPartsArgs? deathPartsArgs, CreatureDeathHandler.Size size, string palettePath = null, int paletteRow = 0, float extraDeathTime = 0)
+    public static void HandleCreatureDeath(EntityWrapper target, DamageResult outOfHealthDamageResult, EntitySpacAnimationStateMachine animationStateMachine, List<EntitySpacAnimationStateMachine> extraAnimationStateMachines, DeathHelper.DeathPartsArgs? deathPartsArgs = null, CreatureDeathHandler.Size size = CreatureDeathHandler.Size.Medium, string palettePath = null, int paletteRow = 0, float extraDeathTime = 0)
     {
         CreatureDeathHandlers.Add(new CreatureDeathHandler(target, outOfHealthDamageResult, animationStateMachine, extraAnimationStateMachines, deathPartsArgs, size, palettePath, paletteRow, extraDeathTime));
     }

@@ -78,7 +78,7 @@ public class VfxSpacAnimation
         }
         else if (_projectileId != null && GameState.ProjectileSystem.Mask[_projectileId.Value] != ProjectileMask.None && GameState.ProjectileSystem.Cast[_projectileId.Value].Spell.CastSpellArgs.CastId == _castId)
         {
-            Position projectilePosition = GameState.ProjectileSystem.Position[_projectileId.Value];
+            var projectilePosition = GameState.ProjectileSystem.Position[_projectileId.Value];
             position = projectilePosition.Vector;
             if (Args.AllowAngleOverride)
             {
@@ -147,7 +147,7 @@ public class VfxSpacAnimation
             var fullColor = color.ToColor();
             var spriteAngle = angle + spacSprite.Angle;
             var origin = new Vector2(spriteSheet.SpriteWidth / 2f, spriteSheet.SpriteHeight / 2f);
-            Vector2.Transform(ref spacSprite.Offset, ref matrix, out var transformedOffset);
+            var transformedOffset = Vector2.Transform(spacSprite.Offset, matrix);
             // Offsets scale with Args.Scale, and the global flip mirrors them after rotation to
             // keep sprites in place.
             transformedOffset *= Args.Scale;

@@ -218,7 +218,7 @@ public static class ConstructionContext
                 // Polls every 3 seconds; the totals are rebuilt in OnStorageGettersUpdate whenever
                 // any getter reports.
                 StorageGetters[materialStorageId] =
-                    new TempClass(materialStorageId, 3f, IOStorageType.Container, OnStorageGettersUpdate);
+                    new TempClass(materialStorageId, 3f, IOStorageType.Storage, OnStorageGettersUpdate);
             }
         }
     }

@@ -59,7 +59,7 @@ namespace Calratec.PlayerMode.Construction
                        building.Model.TileBounds))
                     continue;
                 
-                _foodIcon.DrawCentered(batch, pos.ToScreenSpace());
+                _foodIcon.DrawCentered(batch, pos.ToVector3Xy().ToScreenSpace());
             }
         }
 

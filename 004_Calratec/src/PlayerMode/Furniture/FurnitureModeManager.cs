@@ -1361,7 +1361,7 @@ public class FurnitureModeManager : AbstractModeManager
             for (int i = 0; i < points.Length; i++)
             {
                 var diff = center - points[i];
-                diff.NormalizeSafe();
+                diff = diff.NormalizeReturnSafe();
                 points[i] += diff * inflate;
             }
             collisionShape = new CollisionPolygon(points);

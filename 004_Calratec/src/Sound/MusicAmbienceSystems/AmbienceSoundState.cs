@@ -9,6 +9,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Data.DataModels;
 using ObteRa.Database;
 using ObteRa.Models.Worlds;
+using ObteRa.Toolkit;
 using Microsoft.Xna.Framework;
 
 namespace Calratec.Sound.MusicAmbienceSystems;
@@ -117,7 +118,7 @@ public static class AmbienceSoundState
         if (GameState.CurrentWorld.BuildingId is { } buildingId && 
             GameState.TryGetBuilding(buildingId, out var building))
         {
-            var buildingCenter = building.Model.TileBounds.GetCenteredPositionFromTileBounds();
+            var buildingCenter = TileBoundsHelper.GetCenteredPositionFromTileBounds(building.Model.TileBounds);
 
             string? weatherEventId = null;
             // The first weather instance with an ambience whose area covers the building center

@@ -282,7 +282,7 @@ public static class MusicSoundState
                 {
                     var distance = Vector2.Distance(
                         Globals.Game.Camera.CurrentPositionCenter,
-                        bossFight.CurrentBossLocation.ToVector2());
+                        bossFight.CurrentBossLocation);
 
                     if (distance < 800f)
                     {

@@ -67,8 +67,7 @@ public class AutoBallistaController : AutoBallistaControllerBase
                     Color.White,
                     0,
                     DustAnimation.Frames.Length * DustAnimation.FrameDuration,
-                    0.3f,
-                    yParallaxMultiplier:8
+                    0.3f
                 );
             });
         }

@@ -229,7 +229,7 @@ public class CitizenController : CitizenControllerBase
         SharedCombatHandler.ApplyDamageResistToResult(damageResult, Calratec.GameModels.GameState.GetWorldStat("WorldStats_CitizenDamageResistance"));
     }
     
-    public override (string tooltip, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         tooltipBuilder.Clear();
         

@@ -10,6 +10,7 @@ using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models.SpritesAnimationCollections;
+using DorleZa.Shared.Models.VFX;
 using DorleZa.Shared.SpacSystem;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -202,10 +203,7 @@ public class LavaConstructController : AbstractController
             if (_idleLoopAudio == null)
             {
                 _idleLoopAudio = AudioEventFactory.CreateAudioEvent(
-                    new AudioEventArgs("event:/creature/lava construct/lava_construct_idle_looping", loop: true),
-                    isInLocalSpace: false,
-                    clone: false,
-                    Entity);
+                    new AudioEventArgs("event:/creature/lava construct/lava_construct_idle_looping"), false, false, Entity);
             }
 
             if (_idleLoopAudio.HasStoppedPlaying())
@@ -226,10 +224,7 @@ public class LavaConstructController : AbstractController
             if (_spinLoopAudio == null)
             {
                 _spinLoopAudio = AudioEventFactory.CreateAudioEvent(
-                    new AudioEventArgs("event:/creature/lava construct/lava_construct_spin_attack_looping", loop: false),
-                    isInLocalSpace: false,
-                    clone: false,
-                    Entity);
+                    new AudioEventArgs("event:/creature/lava construct/lava_construct_spin_attack_looping"), false, false, Entity);
             }
 
             if (_spinLoopAudio.HasStoppedPlaying())

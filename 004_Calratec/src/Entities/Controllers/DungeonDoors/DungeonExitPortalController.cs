@@ -49,7 +49,7 @@ public class DungeonExitPortalController : AbstractController
         var timeToUnlock = 50f;
 
         // Created on first interaction and reused afterward; it is released in EntityUnload.
-        _unlockingAudioEvent ??= AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/items/chests/chest_unlock", isLooping: false), false, false, Entity);
+        _unlockingAudioEvent ??= AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/items/chests/chest_unlock"), false, false, Entity);
         // stoploop 0 keeps the loop running while the action is in progress.
         _unlockingAudioEvent.PlayIfStopped(new FmodParameter("stoploop", 0f));
 
@@ -71,7 +71,6 @@ public class DungeonExitPortalController : AbstractController
     {
         if (GameState.ActiveDungeon == null) return;
         if (GameState.ActiveDungeon.Id == Guid.Empty) return;
-        // The returned task is discarded, so failures in ExitDungeon are not observed here.
-        _ = WorldManager.ExitDungeon();
+        WorldManager.ExitDungeon();
     }
 }

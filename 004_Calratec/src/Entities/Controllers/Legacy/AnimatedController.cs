@@ -115,7 +115,7 @@ internal class AnimatedController : Shared.Entity.Base.AbstractController
             Entity.LightSourceDrawShadows = false;
             // The time-based light update runs before the offset, hardness and attenuation are set
             // here.
-            Managers.TimeSystem.UpdateTimeBasedLight(Entity);
+            GameModels.Managers.TimeSystem.UpdateTimeBasedLight(Entity);
             Entity.LightSourceOffset = new Vector3(0, 24, 0);
             Entity.LightSourceHardness = 0.33f;
             Entity.LightSourceAttenuation = new Vector3(1, 32 * 32, 64);

@@ -3,6 +3,7 @@ using DorleZa.Shared;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
+using Calratec.GameModels.Managers;
 using Calratec.Database.Doodad;
 using Calratec.Graphics;
 using Calratec.Sound;
@@ -208,7 +209,7 @@ namespace Calratec.Entities.Controllers.Legacy
 
             _thrownEntity.AirFriction = 1;
 
-            Entity.TryAttach(_thrownEntity);
+            EntityManager.TryAttach(Entity, _thrownEntity);
 
             _prepareThrowAnimation.Restart();
             // Frame must be set before the lookups below, since it is the column index into both

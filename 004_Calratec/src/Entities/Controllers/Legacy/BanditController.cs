@@ -83,7 +83,7 @@ internal class BanditController : AbstractController
 
         // Damage applies only during the first 0.25 seconds of AttackCooldown, which limits one
         // stab to a short hit window.
-        if (State == ControllerStates.AttackCooldown && Timer is < 0.25)
+        if (State == ControllerStates.AttackCooldown && Timer is < 0.25f)
         {
             // Other bandits are never damaged by a stab; returning true here differs from the
             // false returned on every other path.
@@ -121,9 +121,9 @@ internal class BanditController : AbstractController
 
     public override bool OnProjectileHit(int id, CastSpell spell)
     {
-        // Only projectiles flagged Aggros retarget the bandit, turning it on the caster who owns
+        // Only damaging projectiles retarget the bandit, turning it on the caster who owns
         // the spell.
-        if (GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.Aggros))
+        if (GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.Damage))
         {
             var otherEntity = GameState.ProjectileSystem.Cast[id].Spell.Owner;
 

@@ -192,7 +192,7 @@ public class FishController : AbstractController
     {
         State = (int)FishState.BeScared;
         var normalizedDeltaPos = Entity.Position.ToVector2() - scaryEntity.Position.ToVector2();
-        normalizedDeltaPos.NormalizeSafe();
+        normalizedDeltaPos = normalizedDeltaPos.NormalizeReturnSafe();
         TargetPosition = Entity.Position.ToVector2() + normalizedDeltaPos * distance;
         Timer = timer;
     }
@@ -226,7 +226,7 @@ public class FishController : AbstractController
                     return;
                 }
 
-                direction.NormalizeSafe();
+                direction = direction.NormalizeReturnSafe();
                 var normalDirection = direction.ToNormalDirection();
                 position = Entity.Position.ToVector2();
                 deltaPos = TargetPosition - position;

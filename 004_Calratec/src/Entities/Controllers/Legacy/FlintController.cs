@@ -47,7 +47,7 @@ public class FlintController : AbstractController
             Entity.DamageVfxType = DamageVfxType.Red;
             // Only the second damage slot is set, to five times the current Slash damage; all
             // other slots are zeroed. A repeat call multiplies again.
-            Entity.MovableDamage.SetDamages(0, Entity.MovableDamage[(int)DamageFlag.Slash] * 5, 0, 0, 0, 0, 0, 0, 0);
+            Entity.MovableDamage.SetDamages(0, Entity.MovableDamage[DamageTypes.Slashing] * 5, 0, 0, 0, 0, 0, 0, 0);
         }
 
         State = state;

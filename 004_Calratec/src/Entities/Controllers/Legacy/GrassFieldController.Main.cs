@@ -223,7 +223,7 @@ namespace Calratec.Entities.Controllers.Legacy
             }
 
             EntityReuseList.Clear();
-            Entity.System.GetEntitiesInRectangleArea(FieldArea, EntityReuseList);
+            Entity.System.GetEntitiesInRectangleArea(FieldArea.ToRectangleF(), EntityReuseList);
             foreach (var ew in EntityReuseList)
             {
                 // Only movable colliding entities at or below the grass top flatten it.
@@ -803,7 +803,7 @@ namespace Calratec.Entities.Controllers.Legacy
         public void MakeHolesForStaticEntities()
         {
             EntityReuseList.Clear();
-            Entity.System.GetEntitiesInRectangleArea(FieldArea, EntityReuseList);
+            Entity.System.GetEntitiesInRectangleArea(FieldArea.ToRectangleF(), EntityReuseList);
             foreach (var ew in EntityReuseList)
             {
                 if (ew.Mask.HasFlags(Component.Collision) && ew.PositionZ <= FieldHeight)
@@ -876,7 +876,7 @@ namespace Calratec.Entities.Controllers.Legacy
             base.OnProjectileHit(id, spell);
             var projectileSystem = GameState.ProjectileSystem;
             var mask = projectileSystem.Mask[id];
-            if (mask.HasFlags(ProjectileMask.Collision | ProjectileMask.Hit_Units))
+            if (mask.HasFlags(ProjectileMask.Collision | ProjectileMask.Damage))
             {
                 var coll = projectileSystem.Collision[id];
                 var pos = projectileSystem.Position[id].Vector;
@@ -892,7 +892,7 @@ namespace Calratec.Entities.Controllers.Legacy
                     }
                 }
             }
-            else if (mask.HasFlags(ProjectileMask.Explosion | ProjectileMask.Hit_Units))
+            else if (mask.HasFlags(ProjectileMask.Aoe | ProjectileMask.Damage))
             {
                 var aoe = projectileSystem.AoE[id];
                 var pos = projectileSystem.Position[id].Vector;
@@ -1090,7 +1090,7 @@ namespace Calratec.Entities.Controllers.Legacy
                     // Random direction biased toward dir: doubling dir before normalizing keeps
                     // most particles moving its way.
                     s += dir * 2f;
-                    s.NormalizeSafe();
+                    s = s.NormalizeReturnSafe();
                     StrawParticleEmitter.VelocitySpan.Direction = s * speedScale;
                     StrawParticleEmitter.SetParticleProperties(particleIndex);
 

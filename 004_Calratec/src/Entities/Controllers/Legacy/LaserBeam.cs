@@ -191,8 +191,8 @@ namespace Calratec.Entities.Controllers.Legacy
       ClientProjectileSystem projectiles = GameState.ProjectileSystem;
       for (var i = 0; (i < projectiles.HighestActive); i++)
       {
-        // A projectile must carry Collision, Hostile and Friendly flags together to be considered.
-        if ((!projectiles.Mask[i].HasFlags(ProjectileMask.Collision | ProjectileMask.Hostile | ProjectileMask.Friendly)))
+        // A projectile must collide and deal damage to be considered.
+        if ((!projectiles.Mask[i].HasFlags(ProjectileMask.Collision | ProjectileMask.Damage)))
         {
           continue;
         }
@@ -241,7 +241,7 @@ namespace Calratec.Entities.Controllers.Legacy
         Vector3 contactPoint = Vector3.Lerp(source, stopPosition, t);
         // Only spells cast locally are removed from the spell manager; spells owned by another
         // peer are only dropped from the local projectile list.
-        if ((projectiles.Mask[i].HasFlags(ProjectileMask.Spell) && !projectiles.Cast[i].Spell.OwnedByOtherPeer))
+        if ((projectiles.Mask[i].HasFlags(ProjectileMask.Casted) && !projectiles.Cast[i].Spell.OwnedByOtherPeer))
         {
           projectiles.SpellManager.RemoveCastSpell(projectiles.Cast[i].Spell, projectiles.Cast[i].ProjectilePartIndex, contactPoint.ToVector2());
         }
@@ -251,7 +251,7 @@ namespace Calratec.Entities.Controllers.Legacy
         projectiles.RemoveProjectile(i);
         VfxPlayer.PlaySpacAnimation("vfx_death2", "small2", contactPoint,
                                     new SpacRenderingArgs { Scale = 1, Is3D = false, Horizontal3DPlane = true, TintColor = Vector4.One, AllowAngleOverride = false, Offset = new Vector3(4, 4, 0) },
-                                    spacScaleFactor: 4f);
+                                    timeScale: 4f);
         SpawnWallSmokeEffect(contactPoint, Vector2.Zero);
         SpawnWallSmokeEffect(contactPoint, Vector2.Zero);
         SpawnWallSmokeEffect(contactPoint, Vector2.Zero);

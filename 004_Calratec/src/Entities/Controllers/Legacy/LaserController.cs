@@ -59,7 +59,7 @@ public class LaserController : AbstractController
     public float PulseTimeOff = 1.0f;
 
     [Unmanaged]
-    AudioEvent.AudioEvent? _laserAudioEvent;
+    Calratec.Sound.AudioEvent.AudioEvent? _laserAudioEvent;
 
     private string _parameter;
     /// <summary>

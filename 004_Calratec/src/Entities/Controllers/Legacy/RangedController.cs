@@ -211,7 +211,7 @@ internal class RangedController : AbstractController
     {
         // Only projectiles flagged as able to harm make their caster the aggro target; other
         // projectiles leave the target unchanged.
-        if (GameModels.GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.AllCanHarm))
+        if (GameModels.GameState.ProjectileSystem.Mask[id].HasFlags(ProjectileMask.Damage))
         {
             var owner = GameModels.GameState.ProjectileSystem.Cast[id].Spell.Owner;
             Entity.TargetOfAggro = owner;

@@ -88,7 +88,7 @@ public class SlidingController : AbstractController
             // Reports that the smash sound was already played here.
             return OnKilledBehaviour.PlayedCustomSound;
         }
-        return OnKilledBehaviour.Default;
+        return default;
     }
 
     /// <summary>

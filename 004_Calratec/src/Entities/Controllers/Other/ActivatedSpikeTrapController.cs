@@ -124,7 +124,7 @@ public class ActivatedSpikeTrapController : AbstractController
                     {
                         // Damage is computed with the player as both attacker and target, as an
                         // environment stab.
-                        SharedCombatHandler.DoDamage(SharedCombatHandler.CalculateDamage(player, player, ServerSpikeTrapController.SpikeTrapDamageTypes, player.Position, Vector3.Zero, DamageSourceType.Environment, null, DamageVfxType.Stab), true);
+                        SharedCombatHandler.DoDamage(SharedCombatHandler.CalculateDamage(player, player, ServerSpikeTrapController.SpikeTrapDamageTypes, player.Position, Vector3.Zero, DamageSourceType.Environment, null, DamageVfxType.Stab));
                         _attackCooldown = 0f;
                     }
                 }

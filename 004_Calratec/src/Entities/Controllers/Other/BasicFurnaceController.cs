@@ -100,7 +100,7 @@ public class BasicFurnaceController : AbstractController
             // The sound event is created only once, on first ignition. Later On states reuse it.
             if (_audioEvent == null)
             {
-                _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/buildings/blacksmith/blacksmith_furnace_outside"), autoplay:false);
+                _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/buildings/blacksmith/blacksmith_furnace_outside"));
             }
             _audioEvent?.Play();
         }

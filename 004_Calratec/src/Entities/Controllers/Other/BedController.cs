@@ -111,7 +111,7 @@ public class BedController : FurnitureController
         // default 0.05, each tick heals 5.
         AuraManager.TryApplyAuraToEntity("aura:favour:power_napper", carriedEntity, null,new HealingOverTimeAuraArgs
         {
-            HealingPerTick = carriedEntity.MaxHealth * LocalPlayerFlags.GetFlagValue("bed_hp_regen", 0.05f),
+            HealingPerTick = carriedEntity.MaxHealth * LocalPlayerFlags.GetFlagValue1("bed_hp_regen", 0.05f),
             TimeBetweenTicks = 2,
             Duration = 2,
         });

@@ -86,7 +86,7 @@ public class BeehiveEntityController : AbstractController
     {
         if (_audioEvent == null)
         {
-            _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/environment/beehive_looping"), autoplay:false, attach:Entity);
+            _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/environment/beehive_looping"), ownerEntity: Entity);
         }
 
         if (!_audioEvent.Playing)

@@ -12,6 +12,7 @@ using DorleZa.Shared.Models;
 using DorleZa.Shared.Models.Particle;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using ObteRa.Helpers;
+using ObteRa.Models;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
 using Shared.Entity.Base;
@@ -117,7 +118,7 @@ public class BrickOvenController : BasicFurnaceController, IResponseHandler<Inte
     public override void WorldLoad()
     {
         base.WorldLoad();
-        _internalResourceStorageGetter = new InternalResourceStorageGetter(this, _buildingId);
+        _internalResourceStorageGetter = new InternalResourceStorageGetter(this, _buildingId, IOStorageType.Storage, 3f);
     }
     
     private void Dispose()

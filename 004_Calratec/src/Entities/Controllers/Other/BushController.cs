@@ -34,7 +34,7 @@ public class BushController : VariableTextureControllerBase
     {
         // Without this flag the mesh transform written in Update would be ignored, so the bush
         // would never visibly sway.
-        _ = Entity.MaskRef.SetFlag(Component.ApplyMeshTransformMatrix);
+        Entity.MaskRef.SetFlag(Component.ApplyMeshTransformMatrix);
         
         Swaying = Parameters.GetBool("swaying");
         

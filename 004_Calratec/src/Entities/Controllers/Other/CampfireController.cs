@@ -45,8 +45,8 @@ public class CampfireController : InteractableFurnitureController
         {
             // A campfire that is not burning must also not catch fire from fire or ricocheting
             // fire.
-            _ = Entity.MaskRef.RemoveFlag(Component.IgniteWithFire);
-            _ = Entity.MaskRef.RemoveFlag(Component.IgniteWithRicochetFire);
+            Entity.MaskRef.RemoveFlag(Component.IgniteWithFire);
+            Entity.MaskRef.RemoveFlag(Component.IgniteWithRicochetFire);
         }
     }
 

@@ -286,7 +286,7 @@ public class ChestController : InteractableFurnitureController
         }
     }
 
-    public override (string? Tooltip, Color? ToolTipColor) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string? text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         tooltipBuilder.Clear();
         // A custom "name" wins; otherwise the "inventory_name" string key, falling back to the

@@ -39,7 +39,7 @@ public class DungeonEntranceController : AbstractController
         if (GameState.DungeonLocations.TryGetValue(_locationId, out var dungeon))
         {
             // An entrance already known in game state never sends a discover request again.
-            if (dungeon.State is not DungeonState.Unknown)
+            if (dungeon.State is not DungeonState.Undiscovered)
             {
                 _hasSentDiscover = true;
             }
@@ -96,7 +96,7 @@ public class DungeonEntranceController : AbstractController
         
         if (GameState.DungeonLocations.TryGetValue(_locationId, out var dungeon))
         {
-            if (dungeon.State is not DungeonState.Unknown)
+            if (dungeon.State is not DungeonState.Undiscovered)
                 return;
         }
 

@@ -339,7 +339,7 @@ namespace Calratec.Entities.Controllers.Other
             position += _spinnerEntityData.MeshOffset;
             modelMatrix.Translation += position;
 
-            DeferredRenderer.DrawSpriteWithMeshAndMatrix(_spinnerEntityData.SpriteSheet, 0, _spinnerMesh!, modelMatrix, Vector4.One, false);
+            DeferredRenderer.DrawSpriteWithMeshAndMatrix(_spinnerEntityData.SpriteSheet, 0, _spinnerMesh!.Value, modelMatrix, Vector4.One, false);
         }
 
         public override void WorldLoad()

@@ -41,7 +41,7 @@ namespace Calratec.Entities.Controllers.Other
         /// </summary>
         public override Interaction? GetInteraction(EntityWrapper otherEntity)
         {
-            if (Entity.Mask.HasFlags(EntityMasks.IsPushable))
+            if (Entity.Mask.HasFlags(Component.Movable) && Entity.Pushable)
             {
                 if (Entity.CarriedId.HasValue)
                 {

@@ -29,7 +29,7 @@ namespace Calratec.Entities.Controllers.Other
     /// a player carries to it.
     /// </summary>
     [ControllerParameter("resource_id", "")]
-    [ControllerParameter(typeof(IOStorageType), "type", IOStorageType.Input)]
+    [ControllerParameter(typeof(IOStorageType), "type", IOStorageType.Storage)]
     public class MaterialStorageFluidContainerController : AbstractController, IResponseHandler<InternalResourceStorage>
     {
         private string _resourceId;
@@ -44,7 +44,7 @@ namespace Calratec.Entities.Controllers.Other
         {
             // An empty or missing resource id aborts initialization.
             _resourceId = Parameters.GetStringNullIfEmpty("resource_id") ?? throw new EntityInitializeException();
-            _storageType = Parameters.GetEnum("type", IOStorageType.Input);
+            _storageType = Parameters.GetEnum("type", IOStorageType.Storage);
 
             var building = TempState.CurrentlyUpdatingBuilding;
             // Without a building being updated, creator mode skips setup and leaves the building
@@ -80,7 +80,7 @@ namespace Calratec.Entities.Controllers.Other
             SetAmountLeft(storage == null ? 0 : storage.Model.GetResourceAmount(_resourceId));
         }
 
-        public override (string, Microsoft.Xna.Framework.Color?) GetToolTip(StringBuilder tooltipBuilder)
+        public override (string text, Microsoft.Xna.Framework.Color? color) GetToolTip(StringBuilder tooltipBuilder)
         {
             if (!HasData || !_internalResourceStorageGetter.TryGetRecent(out var storage))
             {

@@ -26,7 +26,7 @@ using Toolkit.Getters;
 using Calratec.Multiplayer;
 
 [ControllerParameter("resource_id", "")]
-[ControllerParameter(typeof(IOStorageType), "type", IOStorageType.Input)]
+[ControllerParameter(typeof(IOStorageType), "type", IOStorageType.Storage)]
 public class MaterialStorageStackController : AbstractController, IResponseHandler<InternalResourceStorage>
 {
     public bool HasData { get; set; }
@@ -58,7 +58,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
             throw new EntityInitializeException();
         }
         _resourceId = Parameters.GetStringNullIfEmpty("resource_id") ?? throw new EntityInitializeException();
-        _storageType = Parameters.GetEnum("type", IOStorageType.Input);
+        _storageType = Parameters.GetEnum("type", IOStorageType.Storage);
         _buildingId = (TempState.CurrentlyUpdatingBuilding ?? throw new EntityInitializeException()).Model.Id;
         // Starting from zero means the first real amount is an increase, so that update also sets
         // the frame and visibility.
@@ -92,7 +92,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
         _internalResourceStorageGetter.Update(gameTime);
     }
 
-    public override (string ToolTip, Color? ToolTipColor) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         // Without recent data the tooltip stays empty instead of showing a stale count.
         if (!HasData || !_internalResourceStorageGetter.TryGetRecent(out var recentData))
@@ -229,7 +229,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
         // The carried entity is spawned on the client right away, before the server confirms the
         // request.
         EntityWrapper spawnedEntity = EntityController.SpawnEntityBase(containerBaseId.Value, position, entityId, GameState.CurrentWorld.Id,
-            shouldLogUpdatingWorldErrors: true);
+            true, false);
         if (spawnedEntity is null)
         {
             return; 

@@ -31,15 +31,9 @@ public class NewWaterWheelController : AbstractController
 
     public override void WorldLoad()
     {
-        // The sound plays once per world load, because loop is false and it does not follow the
+        // The sound plays once per world load, and it does not follow the
         // entity's position.
-        _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs(
-            path: "event:/environment/ancient_temple/water_wheel",
-            loop: false,
-            gain: 0.8f,
-            nearDistance: 1),
-            shouldAffectEchoVolume: false,
-            shouldFollowPosition: false);
+        _audioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/environment/ancient_temple/water_wheel", false, 0.8f, 1f));
         _audioEvent.Play();
     }
 }

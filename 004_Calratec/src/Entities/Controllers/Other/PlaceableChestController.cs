@@ -7,6 +7,7 @@ using Shared.Entity.Components;
 using Calratec.CandideUI;
 using DorleZa.Shared.Attributes;
 using Shared.Text;
+using System.Text;
 
 namespace Calratec.Entities.Controllers.Other;
 
@@ -134,7 +135,7 @@ public class PlaceableChestController : InteractableFurnitureController
         }
     }
 
-    public override (string? Text, Color? FlavorColor) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string? text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         tooltipBuilder.Clear();
         

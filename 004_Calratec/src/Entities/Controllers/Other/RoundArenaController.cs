@@ -9,6 +9,7 @@ using Calratec.Input;
 using Microsoft.Xna.Framework;
 using Shared.Combat;
 using Shared.Combat.Projectiles;
+using Shared.Combat.Projectiles.ProjectileFactory;
 using Shared.Entity.Base;
 
 namespace Calratec.Entities.Controllers.Other;
@@ -92,7 +93,7 @@ public class RoundArenaController : AbstractController
             int velocity = 128;
             // The lifetime is radius / velocity, so an arrow from the centre dies at the ring;
             // with radius 180 and velocity 128 that is about 1.41 seconds.
-            ClientProjectileFactory.CreateSingleProjectile(GameState.ProjectileSystem, Entity, new ProjectileFactory.BaseProjectileArgs
+            ClientProjectileFactory.CreateSingleProjectile(GameState.ProjectileSystem, Entity, new BaseProjectileArgs
             {
                 Position = Entity.Position + new Vector3(0, 0, 16),
                 Angle = angle,
@@ -100,7 +101,7 @@ public class RoundArenaController : AbstractController
                 MaxProjectileLifeLength = radius / velocity,
                 ProjectileDisplayId = "arrow",
                 Velocity = velocity,
-            }, new ProjectileFactory.SingleProjectileArgs
+            }, new SingleProjectileArgs
             {
                 CollisionCircleRadius = 4,
                 CollisionHeight = 0.1f,
@@ -108,7 +109,7 @@ public class RoundArenaController : AbstractController
 
             // The second arrow starts on the ring opposite its heading and flies inward with the
             // same lifetime, so it ends at the centre.
-            ClientProjectileFactory.CreateSingleProjectile(GameState.ProjectileSystem, Entity, new ProjectileFactory.BaseProjectileArgs
+            ClientProjectileFactory.CreateSingleProjectile(GameState.ProjectileSystem, Entity, new BaseProjectileArgs
             {
                 Position = Entity.Position + new Vector3(0, 0, 16) + (angle + MathF.PI).AngleToVector3() * radius,
                 Angle = angle,
@@ -116,7 +117,7 @@ public class RoundArenaController : AbstractController
                 MaxProjectileLifeLength = radius / velocity,
                 ProjectileDisplayId = "arrow",
                 Velocity = velocity,
-            }, new ProjectileFactory.SingleProjectileArgs
+            }, new SingleProjectileArgs
             {
                 CollisionCircleRadius = 4,
                 CollisionHeight = 0.1f,

@@ -144,7 +144,7 @@ public class SkinnyTreeController : VariableTextureControllerBase
             };
         }
 
-        return OnKilledBehaviour.DidNothing;
+        return default;
     }
     
     public override void Update(GameTime gameTime)

@@ -61,7 +61,6 @@ public class SpikeTrapController : AbstractController
 
     public override void Update(GameTime gameTime)
     {
-        State state = _animationStateMachine.CurrentState;
         _animationStateMachine.Update(Entity, Entity.Fdt);
 
         if (Entity.Controller.State == 1)
@@ -85,7 +84,8 @@ public class SpikeTrapController : AbstractController
                         entity.Position,
                         Vector3.Zero,
                         DamageSourceType.Structure,
-                        vfxType: DamageVfxType.SpikeTrap));
+                        null,
+                        DamageVfxType.SpikeTrap));
                 }
 
                 _attackCooldown = 0.25f;

@@ -86,7 +86,7 @@ public class TorchBearerStatueController : AbstractController
             
             // A safe normalize keeps the direction valid even when the boss sits exactly at the
             // statue.
-            var directionToEgg = (boss.Location - Entity.Position2).NormalizeReturnSafe();
+            var directionToEgg = (boss.IconLocation - Entity.Position2).NormalizeReturnSafe();
             _emitter.Position = Entity.Position + _fireOffset;
 
             _emitter.Update(Entity.Fdt);

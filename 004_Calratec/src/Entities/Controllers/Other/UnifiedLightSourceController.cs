@@ -100,7 +100,7 @@ public class UnifiedLightSourceController : FurnitureController
     public ParticleEmitter? Emitter;
 
     public bool HasSpriteAnimation;
-    public FrameAnimation? SpriteAnimation;
+    public FrameAnimation SpriteAnimation;
 
     public bool HasFireSparks;
     public float FireSparksUpScale;
@@ -251,7 +251,7 @@ public class UnifiedLightSourceController : FurnitureController
 
         if (HasSpriteAnimation)
         {
-            SpriteAnimation!.Update(dt);
+            SpriteAnimation.Update(dt);
             Entity.Frame = SpriteAnimation.CurrentFrame;
         }
         
@@ -290,7 +290,7 @@ public class UnifiedLightSourceController : FurnitureController
                 var args = new Calratec.Sound.AudioEventArgs(_ambienceEvent, true, 1.0f, 1f);
                 // Created lazily on the first lit frame and only when an event name is set; it
                 // loops, and is started by the next line.
-                _audioEvent = AudioEventFactory.CreateAudioEvent(args, playImmediately: false, playInBackground: false);
+                _audioEvent = AudioEventFactory.CreateAudioEvent(args);
             }
             if (_audioEvent != null && !_audioEvent.Playing) _audioEvent.Play();
             _audioEvent?.SetPosition(Entity.Position);

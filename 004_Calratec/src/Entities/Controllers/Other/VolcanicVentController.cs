@@ -13,6 +13,12 @@ namespace Calratec.Entities.Controllers.Other;
 /// </summary>
 public class VolcanicVentController : AbstractController
 {
+    /// <summary>
+    /// The fires' rising smoke: six frames of a fifth of a second each.
+    /// </summary>
+    private static readonly DorleZa.Shared.Graphics.SpriteSheet SmokeSprite = DorleZa.Shared.Content.SpriteSheet("media/particles/vfx/smoke1", 16, 48);
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation SmokeAnimation = new([0, 1, 2, 3, 4, 5], 0.2f, false);
+
     public override void EntityInitialize()
     {
         // Picks the frame from the entity id, so each vent keeps the same column across reloads
@@ -43,7 +49,7 @@ public class VolcanicVentController : AbstractController
             ParticleSystem.General[p].MaxLifeLength = 20;
             ParticleSystem.Drawable[p] = new Drawable()
             {
-                Sprite = FireController.SmokeSprite,
+                Sprite = SmokeSprite,
                 Frame = 0,
                 Offset = new Vector3(0, 0, 0),
                 Vertical = true,
@@ -55,7 +61,7 @@ public class VolcanicVentController : AbstractController
             ParticleSystem.Animation[p] = new ParticleAnimation()
             {
                 TimeScale = 1,
-                FrameAnimation = FireController.SmokeAnimation,
+                FrameAnimation = SmokeAnimation,
                 AnimateBasedOnMovement = false,
                 RemoveOnFinish = false,
             };

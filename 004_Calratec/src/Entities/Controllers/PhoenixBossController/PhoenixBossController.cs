@@ -774,7 +774,7 @@ public class PhoenixBossController : AbstractController
     {
         if (FeatherParticleEmitter == null) return;
 
-        VisualExplosionHelper.DoExplosion(position, radius, strength, 1, glowFade: true, physics: true, solid: true, lighting: true, shadow: false, integrity: true, shadowAccurate: false, screenShake: true, Vector3.One);
+        VisualExplosionHelper.DoExplosion(position, radius, strength, 1, makeLight: true, makeScreenshake: true, lightColor: Vector3.One);
 
         for (float i = -size.X / 2; i <= size.X / 2; i += step)
         {

@@ -173,7 +173,7 @@ public class RatController : AbstractController
 		Entity.EmitSoundOneShot("event:/hits/destruction/gore");
 		Entity.EmitSoundOneShot("event:/creature/Large Rat/large_rat_die");
 		VfxPlayer.HandleCreatureDeath(Entity, info.DamageResult, _animationStateMachine,
-			hitSize: CreatureDeathHandler.Size.Small);
+			size: CreatureDeathHandler.Size.Small);
 		return OnKilledBehaviour.PlayedCustomSound;
 	}
 

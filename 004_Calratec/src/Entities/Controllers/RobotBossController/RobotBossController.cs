@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Calratec.GameModels;
+using Calratec.GameModels.Controllers;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Entities.ControllerSets.RobotBoss;
@@ -326,7 +327,95 @@ public partial class RobotBossController : AbstractController
         SyncRobotBossMessage message = new SyncRobotBossMessage
         {
             State = State,
-            Timer = Timer
+            Timer = Timer,
+            LeftFistSlam = new SlamHandlerMessage
+            {
+                EndHeight = LeftFist.SlamHandler.EndHeight,
+                FloatHeight = LeftFist.SlamHandler.FloatHeight,
+                PredictionScale = LeftFist.SlamHandler.PredictionScale,
+                RecoveryTime = LeftFist.SlamHandler.RecoveryTime,
+                ReturnPosition = LeftFist.SlamHandler.ReturnPosition,
+                SlamTime = LeftFist.SlamHandler.SlamTime,
+                StartHeight = LeftFist.SlamHandler.StartHeight,
+                TargetEntityId = LeftFist.SlamHandler.Target?.Id,
+                State = LeftFist.SlamHandler.State,
+                Timer = LeftFist.SlamHandler.Timer
+            },
+            LeftFistSweep = new SweepHandlerMessage
+            {
+                Velocity = LeftFist.SweepHandler.Velocity,
+                StartPosition = LeftFist.SweepHandler.StartPosition,
+                EndPosition = LeftFist.SweepHandler.EndPosition,
+                State = LeftFist.SweepHandler.State,
+                Timer = LeftFist.SweepHandler.Timer,
+                Side = LeftFist.SweepHandler.Side,
+                SweepTime = LeftFist.SweepHandler.SweepTime,
+                TopSide = LeftFist.SweepHandler.TopSide
+            },
+            RightFistSlam = new SlamHandlerMessage
+            {
+                EndHeight = RightFist.SlamHandler.EndHeight,
+                FloatHeight = RightFist.SlamHandler.FloatHeight,
+                PredictionScale = RightFist.SlamHandler.PredictionScale,
+                RecoveryTime = RightFist.SlamHandler.RecoveryTime,
+                ReturnPosition = RightFist.SlamHandler.ReturnPosition,
+                SlamTime = RightFist.SlamHandler.SlamTime,
+                StartHeight = RightFist.SlamHandler.StartHeight,
+                TargetEntityId = RightFist.SlamHandler.Target?.Id,
+                State = RightFist.SlamHandler.State,
+                Timer = RightFist.SlamHandler.Timer
+            },
+            RightFistSweep = new SweepHandlerMessage
+            {
+                Velocity = RightFist.SweepHandler.Velocity,
+                StartPosition = RightFist.SweepHandler.StartPosition,
+                EndPosition = RightFist.SweepHandler.EndPosition,
+                State = RightFist.SweepHandler.State,
+                Timer = RightFist.SweepHandler.Timer,
+                Side = RightFist.SweepHandler.Side,
+                SweepTime = RightFist.SweepHandler.SweepTime,
+                TopSide = RightFist.SweepHandler.TopSide
+            },
+            HeadSlam = new SlamHandlerMessage
+            {
+                EndHeight = Head.SlamHandler.EndHeight,
+                FloatHeight = Head.SlamHandler.FloatHeight,
+                PredictionScale = Head.SlamHandler.PredictionScale,
+                RecoveryTime = Head.SlamHandler.RecoveryTime,
+                ReturnPosition = Head.SlamHandler.ReturnPosition,
+                SlamTime = Head.SlamHandler.SlamTime,
+                StartHeight = Head.SlamHandler.StartHeight,
+                TargetEntityId = Head.SlamHandler.Target?.Id,
+                State = Head.SlamHandler.State,
+                Timer = Head.SlamHandler.Timer
+            },
+            Laser = new LaserHandlerMessage
+            {
+                State = LaserHandler.State,
+                SweepTime = LaserHandler.SweepTime,
+                Timer = LaserHandler.Timer,
+                ChargeTime = LaserHandler.ChargeTime
+            },
+            Head = new RobotBossPartMessage
+            {
+                Position = Head.Entity.Position
+            },
+            Body = new RobotBossPartMessage
+            {
+                Position = Entity.Position
+            },
+            LeftFist = new RobotBossPartMessage
+            {
+                Position = LeftFist.Entity.Position,
+                Dead = LeftFist.Dead,
+                PositionOffset = LeftFist.PositionOffset
+            },
+            RightFist = new RobotBossPartMessage
+            {
+                Position = RightFist.Entity.Position,
+                Dead = RightFist.Dead,
+                PositionOffset = RightFist.PositionOffset
+            }
         };
 
         message.TargetEntityId = Target?.Id;
@@ -334,16 +423,8 @@ public partial class RobotBossController : AbstractController
         message.ActiveAttacks = ActiveAttacks;
         message.NextAttack = NextAttack;
 
-        message.Head = new RobotBossPartMessage
-        {
-            Position = Head.Entity.Position
-        };
         message.AttackCounter = AttackCounter;
         message.AttackTimer = AttackTimer;
-        message.Body = new RobotBossPartMessage
-        {
-            Position = Entity.Position
-        };
         message.CurrentPhaseDamage = CurrentPhaseDamage;
         message.DonePhase1 = DonePhase1;
         message.EndPosition = EndPosition;
@@ -353,26 +434,6 @@ public partial class RobotBossController : AbstractController
         message.ExtraAttackType = ExtraAttackType;
         message.FightDuration = FightDuration;
         message.HasSplitHead = HasSplitHead;
-        message.HeadSlam = new SlamHandlerMessage
-        {
-            EndHeight = Head.SlamHandler.EndHeight,
-            FloatHeight = Head.SlamHandler.FloatHeight,
-            PredictionScale = Head.SlamHandler.PredictionScale,
-            RecoveryTime = Head.SlamHandler.RecoveryTime,
-            ReturnPosition = Head.SlamHandler.ReturnPosition,
-            SlamTime = Head.SlamHandler.SlamTime,
-            StartHeight = Head.SlamHandler.StartHeight,
-            TargetEntityId = Head.SlamHandler.Target?.Id,
-            State = Head.SlamHandler.State,
-            Timer = Head.SlamHandler.Timer
-        };
-        message.Laser = new LaserHandlerMessage
-        {
-            State = LaserHandler.State,
-            SweepTime = LaserHandler.SweepTime,
-            Timer = LaserHandler.Timer,
-            ChargeTime = LaserHandler.ChargeTime
-        };
         message.LaserDisabled = LaserDisabled;
         message.LaserSweepEndPosition = LaserSweepEndPosition;
         message.LaserSweepFromLeft = LaserSweepFromLeft;
@@ -382,66 +443,6 @@ public partial class RobotBossController : AbstractController
         message.LaserSweepTimer = LaserSweepTimer;
         message.LaserSweeping = LaserSweeping;
         message.LastRandomAttack = LastRandomAttack;
-        message.LeftFist = new RobotBossPartMessage
-        {
-            Position = LeftFist.Entity.Position,
-            Dead = LeftFist.Dead,
-            PositionOffset = LeftFist.PositionOffset
-        };
-        message.LeftFistSlam = new SlamHandlerMessage
-        {
-            EndHeight = LeftFist.SlamHandler.EndHeight,
-            FloatHeight = LeftFist.SlamHandler.FloatHeight,
-            PredictionScale = LeftFist.SlamHandler.PredictionScale,
-            RecoveryTime = LeftFist.SlamHandler.RecoveryTime,
-            ReturnPosition = LeftFist.SlamHandler.ReturnPosition,
-            SlamTime = LeftFist.SlamHandler.SlamTime,
-            StartHeight = LeftFist.SlamHandler.StartHeight,
-            TargetEntityId = LeftFist.SlamHandler.Target?.Id,
-            State = LeftFist.SlamHandler.State,
-            Timer = LeftFist.SlamHandler.Timer
-        };
-        message.LeftFistSweep = new SweepHandlerMessage
-        {
-            Velocity = LeftFist.SweepHandler.Velocity,
-            StartPosition = LeftFist.SweepHandler.StartPosition,
-            EndPosition = LeftFist.SweepHandler.EndPosition,
-            State = LeftFist.SweepHandler.State,
-            Timer = LeftFist.SweepHandler.Timer,
-            Side = LeftFist.SweepHandler.Side,
-            SweepTime = LeftFist.SweepHandler.SweepTime,
-            TopSide = LeftFist.SweepHandler.TopSide
-        };
-        message.RightFist = new RobotBossPartMessage
-        {
-            Position = RightFist.Entity.Position,
-            Dead = RightFist.Dead,
-            PositionOffset = RightFist.PositionOffset
-        };
-        message.RightFistSlam = new SlamHandlerMessage
-        {
-            EndHeight = RightFist.SlamHandler.EndHeight,
-            FloatHeight = RightFist.SlamHandler.FloatHeight,
-            PredictionScale = RightFist.SlamHandler.PredictionScale,
-            RecoveryTime = RightFist.SlamHandler.RecoveryTime,
-            ReturnPosition = RightFist.SlamHandler.ReturnPosition,
-            SlamTime = RightFist.SlamHandler.SlamTime,
-            StartHeight = RightFist.SlamHandler.StartHeight,
-            TargetEntityId = RightFist.SlamHandler.Target?.Id,
-            State = RightFist.SlamHandler.State,
-            Timer = RightFist.SlamHandler.Timer
-        };
-        message.RightFistSweep = new SweepHandlerMessage
-        {
-            Velocity = RightFist.SweepHandler.Velocity,
-            StartPosition = RightFist.SweepHandler.StartPosition,
-            EndPosition = RightFist.SweepHandler.EndPosition,
-            State = RightFist.SweepHandler.State,
-            Timer = RightFist.SweepHandler.Timer,
-            Side = RightFist.SweepHandler.Side,
-            SweepTime = RightFist.SweepHandler.SweepTime,
-            TopSide = RightFist.SweepHandler.TopSide
-        };
         message.SpawnCount = SpawnCount;
         message.SpawnTimer = SpawnTimer;
         message.StartPosition = StartPosition;
@@ -1205,6 +1206,29 @@ public partial class RobotBossController : AbstractController
         {
             RightFist.Entity.Position = Entity.Position + RightFistOffset;
         }
+    }
+
+    /// <summary>
+    /// Once, when the fight begins or the player first stands inside the arena: blocks fall along
+    /// the arena's south edge, where the player came in, so the fight cannot be left, and the
+    /// ceiling sheds rubble.
+    /// </summary>
+    public void DropEntranceBlocks()
+    {
+        if (DroppedEntranceBlocks)
+        {
+            return;
+        }
+
+        DroppedEntranceBlocks = true;
+        for (var x = RobotBossFightConstants.ArenaLeft + 16; x < RobotBossFightConstants.ArenaRight; x += 32)
+        {
+            var position = new Vector3(x, RobotBossFightConstants.ArenaBottom, RobotBossFightConstants.ArenaZ + 32 * 20);
+            EntityController.SpawnEntityBase(RobotBossSpawnHandler.BlockId, position, Guid.NewGuid(), Entity.WorldId, true, false);
+        }
+
+        Globals.Game.Camera.AddTrauma(1.0);
+        RobotBossSpawnHandler.SpawnRubble(10);
     }
 
     public void StartTransitionInactiveToPhase1(Shared.Entity.EntityWrapper target)

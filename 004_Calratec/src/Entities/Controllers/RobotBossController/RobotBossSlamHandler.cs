@@ -3,6 +3,8 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
 using Calratec.Graphics;
+using ObteRa.Entities.ControllerSets.RobotBoss;
+using System;
 using Shared.Entity;
 using SpriteSheet = DorleZa.Shared.Graphics.SpriteSheet;
 
@@ -94,6 +96,103 @@ namespace Calratec.Entities.Controllers.RobotBossController
         public void ResetState()
         {
             Timer = 0;
+        }
+
+        /// <summary>
+        /// Hovering (1): for Timer seconds the part floats FloatHeight above the target, leading
+        /// it by its velocity times PredictionScale. Slamming (2): it drops from StartHeight to
+        /// EndHeight in SlamTime and cracks the ground. Recovering (3): it lies there for
+        /// RecoveryTime. Returning (4): it flies back to ReturnPosition, then finishes.
+        /// </summary>
+        public void Update(GameTime gameTime)
+        {
+            if (Entity == null || State == RobotBossFightConstants.Idle)
+            {
+                return;
+            }
+
+            var dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            switch (State)
+            {
+                case RobotBossFightConstants.Hovering:
+                    Timer -= dt;
+                    if (Target != null && !Target.Removed)
+                    {
+                        var aim = Target.Position + Target.Velocity * PredictionScale;
+                        var goal = new Vector3(aim.X, aim.Y, Target.PositionZ + FloatHeight);
+                        Entity.Position = Vector3.Lerp(Entity.Position, goal, Math.Min(1f, dt * 6f));
+                    }
+
+                    if (Timer <= 0)
+                    {
+                        State = RobotBossFightConstants.Slamming;
+                        Timer = 0;
+                        StartHeight = Entity.PositionZ;
+                        EndHeight = Target is { Removed: false } ? Target.PositionZ : RobotBossFightConstants.ArenaZ;
+                    }
+
+                    break;
+                case RobotBossFightConstants.Slamming:
+                    Timer += dt;
+                    var progress = Math.Min(1f, Timer / SlamTime);
+                    Entity.PositionZ = MathHelper.Lerp(StartHeight, EndHeight, progress * progress);
+                    if (progress >= 1f)
+                    {
+                        Impact();
+                        State = RobotBossFightConstants.Recovering;
+                        Timer = RecoveryTime;
+                    }
+
+                    break;
+                case RobotBossFightConstants.Recovering:
+                    Timer -= dt;
+                    if (Timer <= 0)
+                    {
+                        State = RobotBossFightConstants.Returning;
+                        Timer = 0;
+                    }
+
+                    break;
+                case RobotBossFightConstants.Returning:
+                    Entity.Position = Vector3.Lerp(Entity.Position, ReturnPosition, Math.Min(1f, dt * 4f));
+                    if (Vector3.Distance(Entity.Position, ReturnPosition) < 2f)
+                    {
+                        Entity.Position = ReturnPosition;
+                        Finish();
+                    }
+
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The landing: the camera shakes, a crack is left on the ground and dust puffs out in a
+        /// ring.
+        /// </summary>
+        private void Impact()
+        {
+            Globals.Game.Camera.AddTrauma(0.5);
+
+            var crack = ParticleSystem.NewParticle();
+            ParticleSystem.Mask[crack] = ParticleMasks.Drawable;
+            ParticleSystem.General[crack].MaxLifeLength = 600f;
+            ParticleSystem.Position[crack] = new Position { Vector = new Vector3(Entity.Position2, EndHeight) };
+            ParticleSystem.Drawable[crack] = new Drawable
+            {
+                Vertical = false,
+                SortOffset = -16f,
+                Offset = new Vector3(0f, 0.05f, 0f),
+                Color = Vector4.One,
+                Frame = Globals.ParticleRandom.Next(0, 10),
+                Sprite = SmashCracksSheet
+            };
+
+            const int dustCount = 12;
+            for (var i = 0; i < dustCount; i++)
+            {
+                var direction = (MathHelper.TwoPi * i / dustCount).AngleToVector3();
+                SpawnDust2Particle(Entity.Position + direction * 16f, direction * 120f);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.Serialization.Attributes;
@@ -130,6 +131,86 @@ namespace Calratec.Entities.Controllers.RobotBossController
         public void ResetState()
         {
             Timer = 0;
+        }
+
+        /// <summary>
+        /// Moving to position (2): the fist flies to the lane's start. Sweeping (1): it crosses
+        /// the arena in SweepTime, carrying along whatever stands in its way; the top lane is
+        /// followed by the bottom one. Returning (4): it flies back to EndPosition (which its
+        /// controller keeps at the body), then the attack is finished.
+        /// </summary>
+        public void Update(GameTime gameTime)
+        {
+            if (Entity == null || State == RobotBossFightConstants.Idle)
+            {
+                return;
+            }
+
+            var dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            Timer += dt;
+            switch (State)
+            {
+                case RobotBossFightConstants.MovingToPosition:
+                    Entity.Position = Vector3.Lerp(Entity.Position, StartPosition, Math.Min(1f, dt * 6f));
+                    if (Vector3.Distance(Entity.Position, StartPosition) < 2f)
+                    {
+                        Entity.Position = StartPosition;
+                        State = RobotBossFightConstants.Sweeping;
+                        Timer = 0;
+                        Velocity = (EndPosition - StartPosition) / SweepTime;
+                    }
+
+                    break;
+                case RobotBossFightConstants.Sweeping:
+                    Entity.Position = Vector3.Lerp(StartPosition, EndPosition, Math.Min(1f, Timer / SweepTime));
+                    CarryEntitiesInPath();
+                    if (Timer >= SweepTime)
+                    {
+                        Velocity = Vector3.Zero;
+                        Timer = 0;
+                        if (TopSide)
+                        {
+                            TopSide = false;
+                            SetUpSweep();
+                            State = RobotBossFightConstants.MovingToPosition;
+                        }
+                        else
+                        {
+                            State = RobotBossFightConstants.Returning;
+                        }
+                    }
+
+                    break;
+                case RobotBossFightConstants.Returning:
+                    Entity.Position = Vector3.Lerp(Entity.Position, EndPosition, Math.Min(1f, dt * 4f));
+                    if (Vector3.Distance(Entity.Position, EndPosition) < 2f)
+                    {
+                        Entity.Position = EndPosition;
+                        State = RobotBossFightConstants.Idle;
+                        BossController?.FinishAttack();
+                    }
+
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Everything under the fist moves with it, so the sweep pushes players and rubble across
+        /// the arena instead of passing through them.
+        /// </summary>
+        private void CarryEntitiesInPath()
+        {
+            _entityReuseList.Clear();
+            Entity.System.GetEntitiesInRectangleArea(Entity.Shape.GetBoundingBoxRectangle(Entity.Position2), _entityReuseList);
+            foreach (var other in _entityReuseList)
+            {
+                if (other == Entity || other.Removed || other.Controller is RobotBossFistController or RobotBossHeadController or RobotBossController)
+                {
+                    continue;
+                }
+
+                other.Velocity = Velocity;
+            }
         }
     }
 }

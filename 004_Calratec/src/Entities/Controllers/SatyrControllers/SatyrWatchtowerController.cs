@@ -114,7 +114,7 @@ public class SatyrWatchtowerController : AbstractController
 				var dir = position.ToVector2() - boundingBoxRectangle.Center;
 				dir.X *= cr.Height;
 				dir.Y *= cr.Width;
-				dir.NormalizeSafe();
+				dir = dir.NormalizeReturnSafe();
 				// Upward speed is a whole number from 10 to 19.
 				var velocity = new Vector3(dir.X * rnd, dir.Y * rnd, random.Next(10, 20));
 				ParticleHelper.SpawnBouncyPushableParticle(position, velocity, ref drawable, 1, -1, -1, 120);

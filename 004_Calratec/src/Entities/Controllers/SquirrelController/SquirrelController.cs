@@ -83,7 +83,7 @@ public class SquirrelController : AbstractController
 	{
 		Entity.EmitSoundOneShot("event:/hits/destruction/gore_small");
 		VfxPlayer.HandleCreatureDeath(Entity, info.DamageResult, _animationStateMachine,
-			hitSize: CreatureDeathHandler.Size.Small);
+			size: CreatureDeathHandler.Size.Small);
 		return OnKilledBehaviour.PlayedCustomSound;
 	}
 

@@ -41,7 +41,7 @@ public class TalosBossChainController : AbstractController
         
     }
     
-    public override (string, Color?) GetToolTip(System.Text.StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(System.Text.StringBuilder tooltipBuilder)
     {
         return (string.Empty, null);
     }

@@ -22,22 +22,19 @@ public class TalosChainCannonController : AbstractController
     public override void EntityInitialize()
     {
         var spac = SpacDataBase.GetSpacOrCrash("boss/talos/chain_cannon");
-        AnimationStateMachine = new(spac)
-        {
-            States = new[]
+        AnimationStateMachine = new(spac,
+            new[]
             {
                 new State("idle", false),
                 new State("charging", false),
                 new State("shoot", false, timeScale: 0.5f)
             },
-            
-            Transitions = new []
+            new []
             {
                 new Transition("idle", "charging", () => State == 1),
                 new Transition("charging", "shoot", () => State == 0),
                 new Transition("shoot", "idle", () => true)
-            }
-        };
+            });
         AnimationStateMachine.SetState("idle");
         AnimationStateMachine.Args = SpacRenderingArgs.Default;
         AnimationStateMachine.Args.Offset.Z += 32;

@@ -65,7 +65,7 @@ namespace Calratec.Entities.Controllers.Talos
         /// <summary>
         /// An empty tooltip, so hovering shows nothing.
         /// </summary>
-        public override (string tooltip, Color? tooltipColor) GetToolTip(StringBuilder tooltipBuilder)
+        public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
         {
             return (string.Empty, null);
         }

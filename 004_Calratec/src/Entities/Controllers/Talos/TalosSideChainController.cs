@@ -95,7 +95,7 @@ namespace Calratec.Entities.Controllers.Talos
             if (_chainMovementAudioEvent == null)
             {
                 // Created on the first change, then reused and replayed for every later movement.
-                _chainMovementAudioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/creature/Talos/talos_chain_looping"), positionalEntity: Entity);
+                _chainMovementAudioEvent = AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/creature/Talos/talos_chain_looping"), ownerEntity: Entity);
             }
 
             _chainMovementAudioEvent?.Play();

@@ -164,7 +164,7 @@ namespace Calratec.Entities.Controllers.Talos
             {
                 // An armoured head takes hits only from tools. Anything else is cancelled and not
                 // counted as a hit.
-                if (damageResult.DamageInfo.DamageSourceType != Combat.DamageSourceType.Tool)
+                if (damageResult.DamageInfo.DamageSourceType != DamageSourceType.Tool)
                 {
                     damageResult.CountAsHit = false;
                     damageResult.TotalDamageTaken = 0;
@@ -175,7 +175,7 @@ namespace Calratec.Entities.Controllers.Talos
             }
             else
             {
-                if (damageResult.DamageInfo.DamageSourceType == Combat.DamageSourceType.Tool)
+                if (damageResult.DamageInfo.DamageSourceType == DamageSourceType.Tool)
                 {
                     Entity.EmitSoundOneShot("event:/creature/Talos/talos_weak_spot_hit");
                 }
@@ -345,7 +345,7 @@ namespace Calratec.Entities.Controllers.Talos
             });
         }
 
-        public override (string tooltip, Color? tooltipColor) GetToolTip(StringBuilder tooltipBuilder)
+        public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
         {
             return (string.Empty, null);
         }

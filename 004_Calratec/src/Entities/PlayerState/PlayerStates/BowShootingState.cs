@@ -142,7 +142,7 @@ public class BowShootingState : PlayerState
         if (Globals.Random.NextSingle() >
             LocalPlayerFlags.GetFlagValue1("arrow_not_consume", 0) +
             LocalPlayerFlags.GetFlagValue1("arrow_not_consume_2", 0))
-            ItemInstanceManager.Expend(arrowItem);
+            ItemInstanceManager.Expend(arrowItem, 1);
 
         return true;
     }

@@ -35,7 +35,7 @@ internal class CarryState : PlayerState
     public void Drop(Vector3 carriedPos)
     {
         Controller.JustDroppedCarried = true;
-        Controller.SendDetach(carriedPos);
+        Controller.SendDetach(carriedPos, false);
     }
 
     private bool ActionDrop()
@@ -124,7 +124,7 @@ internal class CarryState : PlayerState
         {
             Vector2 colNormalAbs = new(collision.CollisionNormal.Y,
                 -collision.CollisionNormal.X);
-            var mod1 = Vector2.Dot(dirVec.Abs(), new(midNormal.Y / colNormalAbs.Y, midNormal.X / colNormalAbs.X));
+            var mod1 = Vector2.Dot(new Vector2(Math.Abs(dirVec.X), Math.Abs(dirVec.Y)), new(midNormal.Y / colNormalAbs.Y, midNormal.X / colNormalAbs.X));
 
             var newDir = -midNormal + colNormalAbs * mod1;
 

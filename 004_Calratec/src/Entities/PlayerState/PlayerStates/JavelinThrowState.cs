@@ -119,7 +119,7 @@ public class JavelinThrowState : PlayerState
         if (javelinItem.Data.Id != "ammo:unique:holy_trinity")
         {
             if(Globals.Random.NextSingle() > LocalPlayerFlags.GetFlagValue1("arrow_not_consume") + LocalPlayerFlags.GetFlagValue1("arrow_not_consume_2"))
-                ItemInstanceManager.Expend(javelinItem);
+                ItemInstanceManager.Expend(javelinItem, 1);
         }
 
         // Downtime is the weapon cooldown reduced by the javelin_downtime flag, e.g. 0.8s * (1 -

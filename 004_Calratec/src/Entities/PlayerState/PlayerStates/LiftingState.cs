@@ -90,7 +90,7 @@ internal class LiftingState : PlayerState
             case PlayerController.PlayerCarriedEntityStatus.CarriedEntityUncarriable:
             {
                 //Send "detach" action to other players
-                Controller.SendDetach();
+                Controller.SendDetach(null, true);
                 Controller.OnStopLifting();
                 _transitionNormal.Invoke();
                 return;

@@ -1,3 +1,4 @@
+using Shared.Helpers;
 using System;
 using System.Linq;
 using Calratec.Database;
@@ -196,7 +197,7 @@ public class ShieldDashState : PlayerState
     {
         var weaponSpell = Shared.Helpers.SharedWeaponSpellHelper.CreateShieldDashAttackSpell(
             _shieldStats!,
-            WeaponType.Shield.GetAttackBonusScaleForType(), 1, SkillDataBase.SkillId.Shields,
+            WeaponType.Shield.GetAttackBonusScaleForType(), 1, CharacterSkillsHelper.Shields,
             PlayerDashHandler.WindDownTime);
         var spell = weaponSpell.Spell;
         spell.AttackSpellArgs.DamageVfx = DamageVfxType.Swords;
@@ -213,7 +214,7 @@ public class ShieldDashState : PlayerState
         }
         
         
-        var castSpellArgs = SpellManager.CreateSpellArgs(spell, Entity, SkillDataBase.SkillId.Shields);
+        var castSpellArgs = SpellManager.CreateSpellArgs(spell, Entity, CharacterSkillsHelper.Shields);
         // If the arguments cannot be built, the on-use spells above have already fired but no cone
         // hit or attack event follows.
         if (castSpellArgs == null)

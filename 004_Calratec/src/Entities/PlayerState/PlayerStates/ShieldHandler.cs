@@ -1,3 +1,4 @@
+using Shared.Helpers;
 using System;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
@@ -147,7 +148,7 @@ public class ShieldHandler
         // Cost per damage runs from 10 at BlockStrength 0 to 1 at BlockStrength 1, then is
         // multiplied by (1 + Shields skill). For example, 20 damage, strength 0.5 and skill 0
         // gives 20 × 5.5 = 110.
-        var energyCost = totalDamage * MathHelper.Lerp(10, 1, _shieldStats.BlockStrength) * (1 + GameState.LocalPlayer.Character.Character.Skills.CharacterSkills[SkillDataBase.SkillId.Shields].CurrentValue);
+        var energyCost = totalDamage * MathHelper.Lerp(10, 1, _shieldStats.BlockStrength) * (1 + GameState.LocalPlayer.Character.Character.Skills.CharacterSkills[CharacterSkillsHelper.Shields].CurrentValue);
         var startEnergy = Entity.Energy;
 
         var exp = 5;
@@ -228,7 +229,7 @@ public class ShieldHandler
         // Clears any override so the engine applies the blocked amount rather than a preset total.
         damageResult.DamageInfo.TotalDamageOverride = null;
 
-        SkillsManager.AddExperienceToSkillType(GameState.LocalPlayer.Character.Character, SkillDataBase.SkillId.Shields,
+        SkillsManager.AddExperienceToSkillType(GameState.LocalPlayer.Character.Character, CharacterSkillsHelper.Shields,
             damageTaken * exp);
 
         if (!perfectBlock)

@@ -141,7 +141,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
         // 30% chance not to use it up, and a sum of 1 or more never uses one.
         if (Globals.Random.NextSingle() > LocalPlayerFlags.GetFlagValue1("arrow_not_consume", 0) + LocalPlayerFlags.GetFlagValue1("arrow_not_consume_2", 0))
         {
-            ItemInstanceManager.Expend(arrowItem);
+            ItemInstanceManager.Expend(arrowItem, 1);
         }
 
         FullCooldownTimer = Entity.Stats.GetCalculatedWeaponCooldownTimer(Controller.WeaponAttackState.WeaponStats.SwingTimer);

@@ -41,7 +41,7 @@ public class SittingState : PlayerState
         var chairEntity = Controller.ChairEntityCandidateTuple.Value.Item1;
         // If the attach fails the state is still entered, and the next Update sees no carrier and
         // returns to NormalState.
-        if (!EntityManager.TryAttach(chairEntity, Entity, forceAttach: true))
+        if (!EntityManager.TryAttach(chairEntity, Entity, localForceAttach: true))
         {
             return;
         }

@@ -175,7 +175,7 @@ public class SpearAttackState : AttackState
 
             // The hit lands on animation frame 2, and the recovery timer only starts from that
             // frame.
-            if (Controller.AnimationStateMachine.CurrentState.GetCurrentFrame() >= 2)
+            if (Controller.AnimationStateMachine.CurrentState.GetCurrentFrameIndex() >= 2)
             {
                 Timer = Entity.Stats.GetCalculatedWeaponCooldownTimer(Controller.WeaponAttackState.WeaponStats.SwingTimer);
                 Cast();

@@ -140,7 +140,7 @@ namespace Calratec.Entities.PlayerState.PlayerStates
 
                     // The hit comes out on animation frame 2 or later, matching the thrust visual;
                     // the timer is then reset to the swing cooldown.
-                    if (Controller.AnimationStateMachine.CurrentState.GetCurrentFrame() >= 2)
+                    if (Controller.AnimationStateMachine.CurrentState.GetCurrentFrameIndex() >= 2)
                     {
                         Timer = Entity.Stats.GetCalculatedWeaponCooldownTimer(Controller.WeaponAttackState.WeaponStats.SwingTimer);
                         Cast();

@@ -128,7 +128,7 @@ public class SpellTomeHoldingState : PlayerState
         // Release is checked after charging, so a charge completed this frame still counts toward
         // the cast.
         if ((Controller.WeaponAttackState.Button == AttackButton.OffHandRightClick && PlayerControllerKeyBinds.BindAltAttack.Up()) ||
-            (Controller.WeaponAttackState.Button == AttackButton.RightClick && PlayerControllerKeyBinds.BindAttack.Up()))
+            (Controller.WeaponAttackState.Button == AttackButton.MainHandLeftClick && PlayerControllerKeyBinds.BindAttack.Up()))
         {
             _transitionSpellTome.Invoke();
             return;
@@ -141,7 +141,7 @@ public class SpellTomeHoldingState : PlayerState
             AuraManager.TryApplyAuraToEntity("aura:special:player_spelltome_charging", Entity);
             _hasAppliedChargingAura = true;
             // The audio event is created lazily once and reused across holds.
-            _channelSpellAudioEvent ??= AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/spells/channel_spell", false), soundOwner: Entity);
+            _channelSpellAudioEvent ??= AudioEventFactory.CreateAudioEvent(new AudioEventArgs("event:/spells/channel_spell", false), ownerEntity: Entity);
             if (!_channelSpellAudioEvent.Playing) _channelSpellAudioEvent.Play();
         }
     }

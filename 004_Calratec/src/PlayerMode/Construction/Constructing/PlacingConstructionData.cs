@@ -41,7 +41,7 @@ public class PlacingConstructionData
     {
         foreach (var tileArea in SpaceInfo.Areas)
         {
-            if (tileArea.IsValidConstructionPosition(placingTopLeftTile) == ConstructionHelper.ConstructionValidEnum.Invalid)
+            if (ConstructionHelper.IsValidConstructionPosition(tileArea, placingTopLeftTile) == ConstructionHelper.ConstructionValidEnum.Invalid)
             {
                 return false;
             }

@@ -111,7 +111,7 @@ public static class SharedDrawingHandler
                     }
                 }
             }
-            else if (area.IsValidConstructionPosition(placingTopLeftTile) !=
+            else if (ConstructionHelper.IsValidConstructionPosition(area, placingTopLeftTile) !=
                      ConstructionHelper.ConstructionValidEnum.Valid)
             {
                 // Fills the shared ValidTiles and BlockingEntityPositions for this area; both are

@@ -51,9 +51,9 @@ namespace Calratec.Entities.Controllers.Other.BehaviorMachine
             }, new Transition[]
             {
 
-            new (from: "*", @to: "idle", isTriggered: () => State == 0),
-            new (from: "*", @to: "walk", isTriggered: () => State == 1),
-            new (from: "*", @to: "punch", isTriggered: () => State == 2),
+            new (from: "*", @to: "idle", canTransitionFunc: () => State == 0),
+            new (from: "*", @to: "walk", canTransitionFunc: () => State == 1),
+            new (from: "*", @to: "punch", canTransitionFunc: () => State == 2),
 
 
             });

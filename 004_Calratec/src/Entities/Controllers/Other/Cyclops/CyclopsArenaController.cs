@@ -773,7 +773,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
         
         #region TOOL TIEP
 
-        public override (string textToDisplay, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+        public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
         {
             return (string.Empty, null);
         }

@@ -496,7 +496,7 @@ public class CyclopsArmController : ServerBehaviorMachineController
 	{
 	}
 
-	public override (string Text, Color? Color) GetToolTip(System.Text.StringBuilder tooltipBuilder)
+	public override (string text, Color? color) GetToolTip(System.Text.StringBuilder tooltipBuilder)
 	{
 		return (string.Empty, null);
 	}

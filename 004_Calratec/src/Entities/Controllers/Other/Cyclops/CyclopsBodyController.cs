@@ -861,7 +861,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
             }
         }
         
-        public override (string tip, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+        public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
         {
             return (string.Empty, null);
         }

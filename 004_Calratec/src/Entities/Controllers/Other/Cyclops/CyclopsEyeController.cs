@@ -184,7 +184,7 @@ public class CyclopsEyeController : AbstractController
         });
     }
 
-    public override (string tooltip, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         return (string.Empty, null);
     }

@@ -396,7 +396,7 @@ public class CyclopsLaserPhase2Controller : ServerBehaviorMachineController
             _laserWallSparkAudioEvent.Stop(true);
     }
 
-    public override (string tooltip, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         return (string.Empty, null);
     }

@@ -256,7 +256,7 @@ public class CyclopsPopOutEyeController : AbstractController
         });
     }
 
-    public override (string tooltip, Color? color) GetToolTip(StringBuilder tooltipBuilder)
+    public override (string text, Color? color) GetToolTip(StringBuilder tooltipBuilder)
     {
         return (string.Empty, null);
     }

@@ -72,7 +72,7 @@ public class FallingRockProjectileController : AbstractController
         for (int i = 0; i < amount; i++)
         {
             drawable.Frame = r.Next(spriteSheet.ColumnCount);
-            Vector3 randomDirection = ParticleHelper.GetRandomDirectionVelocity(80, scaleZ: 100);
+            Vector3 randomDirection = ParticleHelper.GetRandomDirectionVelocity(80, zMax: 100);
             ParticleHelper.SpawnBouncyPushableParticle(position, randomDirection, ref drawable, 1, -1, -1, r.NextFloat(3, 6));
         }
     }
@@ -91,7 +91,7 @@ public class FallingRockProjectileController : AbstractController
         for (int i = 0; i < amount; i++)
         {
             drawable.Frame = r.Next(spriteSheet.ColumnCount);
-            Vector3 randomDirection = ParticleHelper.GetRandomDirectionVelocity(80, scaleZ: 100);
+            Vector3 randomDirection = ParticleHelper.GetRandomDirectionVelocity(80, zMax: 100);
             // Only directions with Y of 1 or more are used, so the number spawned can be below
             // amount.
             if (randomDirection.Y >= 1)

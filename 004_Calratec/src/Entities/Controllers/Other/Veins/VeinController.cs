@@ -21,7 +21,7 @@ namespace Calratec.Entities.Controllers.Other.Veins;
 public class VeinController : VariableTextureControllerBase
 {
     /// <summary>
-    /// Handles the shared furniture damage response; it must be set before initialization.
+    /// Handles the shared furniture damage response; initialized with the entity.
     /// </summary>
     public BasicFurnitureBehaviour FurnitureBehaviour;
 
@@ -98,7 +98,7 @@ public class VeinController : VariableTextureControllerBase
                 // do not throw particles only along their long side.
                 ppos.X *= rectangle.Height;
                 ppos.Y *= rectangle.Width;
-                ppos.NormalizeSafe();
+                ppos = ppos.NormalizeReturnSafe();
                 var speed = new Vector3(ppos.X * patricleScale, ppos.Y * patricleScale, random.Next(10, 20));
                 ParticleHelper.SpawnBouncyPushableParticle(
                     patricleSpawnPos,

@@ -49,7 +49,7 @@ public class SkeletonArcherController : AbstractController
             [
                 new Transition("*", "idle", () => State == 0),
                 new Transition("*", "walk", () => State == 1),
-                new Transition("walk", "grab_arrow", () => State == 2, expectedTransitionName: "shoot_arrow_blend"),
+                new Transition("walk", "grab_arrow", () => State == 2, blend: "shoot_arrow_blend"),
                 new Transition("*", "grab_arrow", () => State == 2),
                 new Transition("*", "load_arrow", () => State == 3),
                 new Transition("*", "draw_bowstring", () => State == 4),

@@ -33,6 +33,14 @@ public class RangedAggroedState : ControllerState.ControllerState
             nameof(RangedBackingState));
     }
 
+    /// <summary>
+    /// Shows the run sheet; the frame is picked by the updates.
+    /// </summary>
+    public override void OnEnter()
+    {
+        Entity.SpriteSheet = RunSpriteSheet;
+    }
+
     public override void OnLeave()
     {
     }

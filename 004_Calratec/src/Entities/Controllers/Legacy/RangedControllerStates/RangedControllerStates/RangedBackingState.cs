@@ -35,6 +35,14 @@ public class RangedBackingState : ControllerState.ControllerState
         _oldAccelerationScale = Entity.AccelerationScale;
     }
 
+    /// <summary>
+    /// Shows the run sheet; the frame is picked by the updates.
+    /// </summary>
+    public override void OnEnter()
+    {
+        Entity.SpriteSheet = RunSpriteSheet;
+    }
+
     public override void OnLeave()
     {
         // Puts back the acceleration scale captured at construction.
