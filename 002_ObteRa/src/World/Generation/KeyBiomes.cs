@@ -1,9 +1,7 @@
 using ObteRa.Database;
 using ObteRa.World.Generation.Biomes;
-using ScheduleSystem.Assets;
 using Shared.Models;
 using System.Runtime.CompilerServices;
-using Shared.Models.Maps;
 
 namespace ObteRa.World.Generation
 {
