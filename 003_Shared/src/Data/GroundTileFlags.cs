@@ -12,5 +12,7 @@ public enum GroundTileFlags : sbyte
     // The client's construction checks: soil plots build on dirt-based ground, paved
     // constructions on roads.
     CanBuild = DirtBased,
-    CanPaveBuild = Road
+    CanPaveBuild = Road,
+    // The server's name for the grounds any dirt crop grows on.
+    CanPlantAnyDirtCrop = DirtBased
 }

@@ -184,7 +184,22 @@ public struct WorldTile : IEquatable<WorldTile>
         SpawnTile = 30,
         Keystone = 31,
         Hills = 39,
-        WetFarmland = FarmlandWet
+        WetFarmland = FarmlandWet,
+        // The server's names: the biome's own ground and the road laid on top (filled in where a
+        // building stood), tilled and watered soil, deep water and lava.
+        BiomeBaseGround = VariableGround,
+        RoadTop = VariableRoad,
+        Tilled = Farmland,
+        TilledWithWater = FarmlandWet,
+        DeepWater = Water,
+        Lava = LavaFlow,
+        // Grounds of the older desert and volcanic generators, which the tile data does not
+        // describe.
+        Rock = 72,
+        MediumHeightRock = 73,
+        Volcanic = 74,
+        Glassy = 75,
+        Sulfur = 76
     }
 
     /// <summary>
@@ -270,7 +285,16 @@ public struct WorldTile : IEquatable<WorldTile>
         MediumDungeonEntrance = 40,
         Air = None,
         Empty = None,
-        Ruin1 = Ruin
+        Ruin1 = Ruin,
+        // The server's names: a planted crop's tile, a decoration being built, a fruit tree.
+        Tilled = Crop,
+        UnderConstructionDecorations = Construction,
+        ApricotTree = Tree,
+        // Structures of the older desert generator, which the tile data does not describe.
+        Tumblweed = 80,
+        SmallRockStCave = 81,
+        Rock3 = 82,
+        Boulder = 83
     }
 
     /// <summary>
