@@ -21,4 +21,5 @@ public static class ServerRunState
     public static sbyte[,] TileHeights = new sbyte[1, 1];
     public static Dictionary<Guid, ServerPlayerCharacter> LoggedInPlayerCharacters = new(); // Character's entity id to the character
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
+    public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
 }

@@ -17,7 +17,7 @@ namespace ObteRa.ServerControllers
 			FillRectangleShared(tileBounds, worldTile, worldTiles, biomes, worldHeights);
 		}
 
-		public static void FillRectangle(Rectangle tileBounds, Shared.Models.WorldTile.GroundType? ground, Shared.Models.WorldTile.StructureType? structure)
+		public static void FillRectangle(Rectangle tileBounds, Shared.Models.WorldTile.GroundType? ground = null, Shared.Models.WorldTile.StructureType? structure = null)
 		{
 			sbyte[,] worldHeights = ServerRunState.TileHeights;
 			Shared.Models.WorldTile[,] worldTiles = ServerGameState.WorldTiles;
@@ -29,7 +29,7 @@ namespace ObteRa.ServerControllers
 		/// <summary>
 		/// Null arguments leave that layer unchanged. Only a structure change updates the height.
 		/// </summary>
-		public static void SetTile(Point tilePosition, Shared.Models.WorldTile.GroundType? groundType, Shared.Models.WorldTile.StructureType? structureType)
+		public static void SetTile(Point tilePosition, Shared.Models.WorldTile.GroundType? groundType, Shared.Models.WorldTile.StructureType? structureType = null)
 		{
 			if (groundType != null)
 				ServerGameState.WorldTiles[tilePosition.X, tilePosition.Y].Ground = groundType.Value;
