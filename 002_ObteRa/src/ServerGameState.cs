@@ -14,6 +14,7 @@ using Shared.Models.Gods;
 using Shared.Models.Items;
 using Shared.Models.Quests;
 using Shared.Models.Weather;
+using ObteRa.SimulationModels;
 
 namespace ObteRa;
 
@@ -53,6 +54,10 @@ public static class ServerGameState
     public static Dictionary<string, QuestInstanceModel> ActiveWorldQuests = new(); // Id to world quest under way
     public static HashSet<string> FinishedWorldQuests = new(); // Ids of the world quests completed
     public static HashSet<string> UnlockedRewards = new(); // Ids of the rewards unlocked
+    public static Dictionary<Guid, BuildingSimulationModel> Buildings = new(); // Id to building
+    public static Dictionary<Guid, CitizenSlotSimulationModel> CitizenSlots = new(); // Id to a building's citizen slot
+    public static Dictionary<Guid, TownSimulationModel> Towns = new(); // Id to town
+    public static Dictionary<Guid, InternalResourceStorageModel> InternalResourceStorages = new(); // Id to resource storage
 
     /// <summary>
     /// Hours this world has been played, across all its sessions.
@@ -83,6 +88,31 @@ public static class ServerGameState
     public static bool TryGetInventory(Guid id, [NotNullWhen(true)] out SharedInventoryModel? inventory, [CallerMemberName] string caller = "")
     {
         return TryGet(Inventories, id, out inventory, "Inventory", caller);
+    }
+
+    public static bool TryGetBuilding(Guid id, [NotNullWhen(true)] out BuildingSimulationModel? building, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Buildings, id, out building, "Building", caller);
+    }
+
+    public static bool TryGetCitizenSlot(Guid id, [NotNullWhen(true)] out CitizenSlotSimulationModel? citizenSlot, [CallerMemberName] string caller = "")
+    {
+        return TryGet(CitizenSlots, id, out citizenSlot, "Citizen slot", caller);
+    }
+
+    public static bool TryGetTown(Guid id, [NotNullWhen(true)] out TownSimulationModel? town, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Towns, id, out town, "Town", caller);
+    }
+
+    public static bool TryGetInternalResourceStorage(Guid id, [NotNullWhen(true)] out InternalResourceStorageModel? storage, [CallerMemberName] string caller = "")
+    {
+        return TryGet(InternalResourceStorages, id, out storage, "Internal resource storage", caller);
+    }
+
+    public static bool TryGetResourceStorage(Guid id, [NotNullWhen(true)] out InternalResourceStorageModel? storage, [CallerMemberName] string caller = "")
+    {
+        return TryGetInternalResourceStorage(id, out storage, caller);
     }
 
     public static bool TryGetItemInstance(Guid id, [NotNullWhen(true)] out ItemInstanceModel? itemInstance, [CallerMemberName] string caller = "")

@@ -1,3 +1,4 @@
+using ObteRa.Server.Network;
 using ObteRa.Models;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Player;
@@ -22,4 +23,5 @@ public static class ServerRunState
     public static Dictionary<Guid, ServerPlayerCharacter> LoggedInPlayerCharacters = new(); // Character's entity id to the character
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
+    public static Dictionary<Guid, HashSet<ConnectedPeer>> InternalResourceStoragesPlayerListeners = new(); // Storage id to the players that hear of its changes
 }
