@@ -13,5 +13,7 @@ public enum WorkOrderType
     // The client's name for a recipe whose output is a reward, unlocked once.
     Unique = RewardUnlock,
     // A recipe whose output spawns an entity (doodad), named by its base data's id.
-    DoodadSpawn = Entity
+    DoodadSpawn = Entity,
+    // The server's name for a recipe whose output is a reward.
+    Reward = RewardUnlock
 }
