@@ -8,6 +8,7 @@ using ObteRa.Models.Boss;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Decorations;
 using ObteRa.Models.Dungeons;
+using ObteRa.Models.Job;
 using ObteRa.Models.Worlds;
 using Shared.Models;
 using Shared.Models.Gods;
@@ -58,6 +59,8 @@ public static class ServerGameState
     public static Dictionary<Guid, CitizenSlotSimulationModel> CitizenSlots = new(); // Id to a building's citizen slot
     public static Dictionary<Guid, TownSimulationModel> Towns = new(); // Id to town
     public static Dictionary<Guid, InternalResourceStorageModel> InternalResourceStorages = new(); // Id to resource storage
+    public static Dictionary<Guid, JobModel> Jobs = new(); // Id to job
+    public static Dictionary<Guid, SourceModel> Sources = new(); // Id to water or fuel source
 
     /// <summary>
     /// Hours this world has been played, across all its sessions.
@@ -113,6 +116,11 @@ public static class ServerGameState
     public static bool TryGetResourceStorage(Guid id, [NotNullWhen(true)] out InternalResourceStorageModel? storage, [CallerMemberName] string caller = "")
     {
         return TryGetInternalResourceStorage(id, out storage, caller);
+    }
+
+    public static bool TryGetJob(Guid id, [NotNullWhen(true)] out JobModel? job, [CallerMemberName] string caller = "")
+    {
+        return TryGet(Jobs, id, out job, "Job", caller);
     }
 
     public static bool TryGetItemInstance(Guid id, [NotNullWhen(true)] out ItemInstanceModel? itemInstance, [CallerMemberName] string caller = "")

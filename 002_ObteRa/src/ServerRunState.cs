@@ -24,4 +24,5 @@ public static class ServerRunState
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
     public static Dictionary<Guid, HashSet<ConnectedPeer>> InternalResourceStoragesPlayerListeners = new(); // Storage id to the players that hear of its changes
+    public static Dictionary<Guid, HashSet<ConnectedPeer>> JobsPlayerListeners = new(); // Job id to the players that hear of its changes
 }

@@ -11,5 +11,6 @@ namespace ObteRa.Models.WorkOrders
         OutputIsFull,
         MissingIngredients,
         Error_Developer,
+        Executing,
     }
 }
