@@ -1,5 +1,8 @@
 using ObteRa.Server.Network;
 using ObteRa.Models;
+using ObteRa.Models.Boss;
+using Shared.Analytics;
+using Shared.Models;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
@@ -21,8 +24,18 @@ public static class ServerRunState
     public static ServerChunkedWorld ServerChunkedWorld = new(new Point(1, 1), new Point(1, 1), new Point(1, 1), new Point(16, 16));
     public static sbyte[,] TileHeights = new sbyte[1, 1];
     public static Dictionary<Guid, ServerPlayerCharacter> LoggedInPlayerCharacters = new(); // Character's entity id to the character
+    private static WorldStats NewWorldStats()
+    {
+        var stats = new WorldStats();
+        stats.SetBaseStats(WorldStats.GetDefaultBaseStats());
+        return stats;
+    }
+
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
+    public static Dictionary<Guid, BossFightModel> BossFights = new(); // Id to boss fight under way
+    public static WorldStats WorldStats = NewWorldStats(); // The world's stats, from their base values
+    public static AnalyticsHandler Analytics = new(); // What the players did in this run, for the analytics
     public static Dictionary<Guid, HashSet<ConnectedPeer>> InternalResourceStoragesPlayerListeners = new(); // Storage id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> JobsPlayerListeners = new(); // Job id to the players that hear of its changes
 }

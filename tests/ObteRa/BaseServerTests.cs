@@ -1,10 +1,11 @@
+using Tests.Shared;
 using LiteNetLib;
 using ObteRa.EventBus;
 using ObteRa.Server;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class BaseServerTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Models;
@@ -7,7 +8,7 @@ using Shared.Entity;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class EntityStateTests
 {
     [Fact]

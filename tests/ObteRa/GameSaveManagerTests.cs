@@ -1,3 +1,4 @@
+using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Entities;
@@ -7,7 +8,7 @@ using Shared.Entity;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class GameSaveManagerTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels.PlayerCharacters;
@@ -9,7 +10,7 @@ using Shared.Models.Player;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class LoginTests
 {
     private static LoginModelMessage Login(string name, string? password = null) => new()
@@ -36,12 +37,9 @@ public class LoginTests
     [Fact]
     public void AClientOfTheSameVersionLogsInAtTheSpawnAndReceivesTheGameStateItsInventoriesAndOthersMoves()
     {
-        var outside = new WorldModel { Id = Guid.NewGuid(), Name = "Outside", Type = WorldModel.WorldType.Outside };
-        ServerGameState.Worlds = new() { [outside.Id] = outside };
-        ServerRunState.OutsideWorld = outside;
-        ServerGameState.SpawnTile = new Point(10, 20);
-        ServerGameState.Config.TileSize = new Point(16, 16);
         using var server = new TestServer("secret");
+        WorldModel outside = ServerRunState.OutsideWorld!;
+        Vector3 spawn = new((ServerGameState.SpawnTile.ToVector2() + new Vector2(0.5f)) * 16, 0);
         using var first = new TestClient(server);
         using var second = new TestClient(server);
 
@@ -53,7 +51,7 @@ public class LoginTests
         var login = Assert.IsType<LoginResponseMessage>(first.Get("user-login", Login("Ann", "secret")));
         PlayerCharacterModel ann = Assert.Single(login.FullGameState.Players, p => p.PlayerId == login.PlayerId).Model.Character;
         Assert.Equal(outside.Id, ann.WorldId);
-        Assert.Equal(new Vector3(168, 328, 0), ann.Position);
+        Assert.Equal(spawn, ann.Position);
         Assert.Equal(outside.Id, login.FullGameState.OutsideWorldId);
         Assert.Contains(outside.Id, login.FullGameState.Worlds.Keys);
         var inventories = Assert.IsType<GetCharacterInventoryResponse>(first.Get("player-characters-get-character-inventory", new GetCharacterInventoryMessage { PlayerCharacterId = ann.EntityId }));

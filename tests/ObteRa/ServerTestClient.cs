@@ -2,6 +2,8 @@ using System.IO.Compression;
 using System.Text;
 using DorleZa.Shared.Serialization;
 using LiteNetLib;
+using Microsoft.Xna.Framework;
+using ObteRa.World.Generation;
 using ObteRa.Server;
 using MessageType = ObteRa.Server.RiptideServer.MessageType;
 
@@ -9,7 +11,8 @@ namespace Tests.ObteRa;
 
 /// <summary>
 /// Runs BaseServer.Instance on its own thread (LiteNetLib on a free port) while it is not
-/// disposed, and connects clients to it as the game's client does.
+/// disposed, on a newly generated small world, and connects clients to it as the game's client
+/// does.
 /// </summary>
 public sealed class TestServer : IDisposable
 {
@@ -18,6 +21,9 @@ public sealed class TestServer : IDisposable
 
     public TestServer(string? password = null)
     {
+        var generation = new WorldGenerationManager();
+        generation.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, false, false, 1, ""), null!);
+        generation.FinishGenerating();
         Config.Port = (ushort)Random.Shared.Next(41000, 49000);
         Config.ConnectionKey = "key";
         Config.Password = password!;

@@ -1,3 +1,4 @@
+using Tests.Shared;
 using ObteRa;
 using ObteRa.Models.Player;
 using ObteRa.ServerControllers;
@@ -8,7 +9,7 @@ using Shared.Models.Player;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class SkillsAndFavoursTests
 {
     [Fact]

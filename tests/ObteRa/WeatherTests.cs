@@ -1,3 +1,4 @@
+using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.ServerControllers;
@@ -5,7 +6,7 @@ using ObteRa.ServerManagers;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class WeatherTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Models.Worlds;
@@ -6,7 +7,7 @@ using Shared.Models;
 
 namespace Tests.ObteRa;
 
-[Collection("ServerGameState")]
+[Collection(SharedDataCollection.Name)]
 public class WorldGenerationTests
 {
     [Fact]
