@@ -156,7 +156,7 @@ public static class SimpleInventoryManager
     /// Partial stacks are allowed by default: whatever fits is moved and the rest stays in the
     /// source.
     /// </summary>
-    public static bool AddItemFromSourceAction(SimpleInventory sourceInventory, int sourceIndex, SimpleInventory targetInventory, SimpleInventory equipmentInventory, bool allowPartialStack = true)
+    public static bool AddItemFromSourceAction(SimpleInventory sourceInventory, int sourceIndex, SimpleInventory targetInventory, SimpleInventory equipmentInventory = null, bool allowPartialStack = true)
     {
         ASSERT_NOT_EQUIPMENT_INVENTORY(sourceInventory.Model.Id, targetInventory.Model.Id);
 
@@ -379,7 +379,7 @@ public static class SimpleInventoryManager
     /// Moves coins from the source's money into an item stack in the target. Zero, same-inventory
     /// and trash targets are rejected.
     /// </summary>
-    public static bool MoneySwapAction(Guid sourceInventoryId, ulong coinAmount, int coinType, Guid targetInventoryId, int slotIndex, bool allowPartialStack)
+    public static bool MoneySwapAction(Guid sourceInventoryId, ulong coinAmount, int coinType, Guid targetInventoryId, int slotIndex, bool allowPartialStack = true)
     {
         if (coinAmount == 0)
         {

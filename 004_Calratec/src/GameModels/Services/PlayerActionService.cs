@@ -142,6 +142,12 @@ public static class PlayerActionService {
             ObteRa.PacketType.ReliableSequenced);
     }
 
+    public static void SendStopLifting() {
+        NetworkManager.SendMessage("player-action",
+            (GameState.LocalPlayerId, (int)ActionType.StopLifting),
+            ObteRa.PacketType.ReliableSequenced);
+    }
+
     public static void SendSpearSlashAttack(TwoHandedSlashAttackVariant variant, float direction, float range) {
         NetworkManager.SendMessage("player-action-int-float-float",
             (GameState.LocalPlayerId, (int)ActionType.Achilles_Strike, (int)variant, direction, range),

@@ -62,7 +62,7 @@ namespace Calratec.GameModels.Services
             SimpleInventoryController.SyncUnregisterActiveInventory(msg.InventoryId);
         }
 
-        public static void SendAddItemCheat(string id, int count, string auraId)
+        public static void SendAddItemCheat(string id, int count, string? auraId = null)
         {
             NetworkManager.SendMessage("add-item-cheat", new AddItemCheatMessage
             {

@@ -3,6 +3,8 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Helpers;
 using Calratec.Input;
 using Calratec.MainMenu.Ui;
+using Calratec.Multiplayer.Network;
+using Calratec.Multiplayer.Services;
 using Calratec.Scene;
 using Calratec.Sound;
 using Calratec.UserSettings;
@@ -23,6 +25,12 @@ public class MainMenu : GameScene
     private CandideDesktop _desktop;
     private RenderTarget2D? _uiRender;
     private Point _lastWindowPos = Point.Zero;
+
+    /// <summary>
+    /// Set while the connecting window is open: the main menu then services the network, so that
+    /// a game is joined from it.
+    /// </summary>
+    public static bool UpdateNetwork;
 
     public SpriteBatch UiSpriteBatch => _candide.UiSpriteBatch;
 
@@ -79,6 +87,12 @@ public class MainMenu : GameScene
         InputState.Update();
         ControllerInputManager.Update();
         SoundPlayer.Update(0, 0, 0);
+        if (UpdateNetwork)
+        {
+            NetworkManager.Update(gameTime.ElapsedGameTime);
+            ConnectService.Update();
+        }
+
         // Alt+Enter switches between fullscreen and borderless, as on the loading screen.
         if (InputManager.Down(Keys.LeftAlt) && InputManager.Pressed(Keys.Enter) && !Globals.CreatorMode)
         {
