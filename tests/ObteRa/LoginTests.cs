@@ -1,6 +1,7 @@
 using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.MessageModels.Chunks;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Models.Worlds;
@@ -35,7 +36,7 @@ public class LoginTests
     };
 
     [Fact]
-    public void AClientOfTheSameVersionLogsInAtTheSpawnAndReceivesTheGameStateItsInventoriesAndOthersMoves()
+    public void AClientOfTheSameVersionLogsInAtTheSpawnAndReceivesTheGameStateTheWorldsChunksItsInventoriesAndOthersMoves()
     {
         using var server = new TestServer("secret");
         WorldModel outside = ServerRunState.OutsideWorld!;
@@ -58,6 +59,11 @@ public class LoginTests
         Assert.Equal(12UL, inventories.InventoryModel.Money);
         Assert.Equal(15, inventories.EquipmentInventoryModel.InventorySlots.Length);
         Assert.Equal(ann.CharacterInventoryModel.TrashId, inventories.TrashInventoryModel.Id);
+
+        var chunk = Assert.IsType<ChunkDataMessage>(first.Get("get-chunk", new Point(0, 0)));
+        Point chunkSize = ServerRunState.ServerChunkedWorld.ChunkSize;
+        Assert.Equal((chunkSize.X + 1) * (chunkSize.Y + 1), chunk.Tiles.Length);
+        Assert.Equal(ServerGameState.WorldTiles[1, 0], chunk.Tiles[1]);
 
         var bob = Assert.IsType<LoginResponseMessage>(second.Get("user-login", Login("Bob", "secret")));
         Assert.Equal(2, bob.FullGameState.Players.Length);
