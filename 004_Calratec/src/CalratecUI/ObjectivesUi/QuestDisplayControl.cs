@@ -73,7 +73,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
 
             // The row height is fixed to a double-height icon, so rows keep the same height
             // whether or not the quest has an icon.
-            this._grid.Height = (int)Calratec.CalratecUI.Components.CalratecIcon.GetIconSizeForFlags(IconFlag.DoubleHeight).Y;
+            this._grid.Height = (int)CandideIcon.GetIconSizeForFlags(IconFlag.DoubleHeight).Y;
 
             this.Padding = new(2, 2, 6, 3);
             this.HorizontalAlignment = HorizontalAlignment.Stretch;
