@@ -100,6 +100,11 @@ public class AabbTree<T>
     public T? GetItem(int id) =>
         id >= 0 && id < _nodes.Length && _nodes[id].Height == 0 ? _nodes[id].Value : default;
 
+    /// <summary>
+    /// Puts another value in a leaf that Add returned, keeping its box.
+    /// </summary>
+    public void SetItem(int id, T value) => _nodes[id].Value = value;
+
     public void Remove(int id)
     {
         RemoveLeaf(id);
