@@ -63,6 +63,20 @@ public static class PrimitiveRenderer {
     }
 
     /// <summary>
+    /// The outline of the rectangle, its four edges drawn as lines.
+    /// </summary>
+    public static void DrawRectangle(this SpriteBatch spriteBatch, Models.RectangleF rectangle, Color color, float thickness = 1f) {
+        var topLeft = rectangle.Position;
+        var topRight = topLeft + new Vector2(rectangle.Width, 0f);
+        var bottomLeft = topLeft + new Vector2(0f, rectangle.Height);
+        var bottomRight = topLeft + new Vector2(rectangle.Width, rectangle.Height);
+        DrawLine(spriteBatch, topLeft, topRight, color, thickness);
+        DrawLine(spriteBatch, topRight, bottomRight, color, thickness);
+        DrawLine(spriteBatch, bottomRight, bottomLeft, color, thickness);
+        DrawLine(spriteBatch, bottomLeft, topLeft, color, thickness);
+    }
+
+    /// <summary>
     /// Point (50,50) with 20×10 puts the top-left corner at (40,45).
     /// </summary>
     public static void DrawRectCentered(this SpriteBatch spriteBatch, Vector2 point, float width, float height, Color color) {
