@@ -33,6 +33,17 @@ public class ConstructionModel
     /// Can only be built by a player who has a town.
     /// </summary>
     public bool RequiresTown;
+
+    /// <summary>
+    /// The building or decoration data that the construction spawns, as its type says; null for
+    /// the other types or an unknown id.
+    /// </summary>
+    public object? GetSpawnedObject() => Type switch
+    {
+        ConstructionType.Building => Data.BuildingDataBase.GetBuildingOrNull(SpawnedId),
+        ConstructionType.Decoration => Data.DecorationsDataBase.GetDecorationOrNull(SpawnedId),
+        _ => null
+    };
 }
 
 /// <summary>
