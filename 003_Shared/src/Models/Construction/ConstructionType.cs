@@ -28,6 +28,7 @@ public enum ConstructionType
     Ground = TileEdit,
     Tile = TileEdit,
     TilePlacing = TileEdit,
+    BodySwap = TileEdit,
     Floor = TileEdit,
     Wall = Service,
 }
