@@ -95,15 +95,15 @@ public static class CombatHandler
 		}
 		if (screenshake)
 		{
-			float distanceToPlayer = Vector3.Distance(Globals.Globals.Game.Player.Position, position);
+			float distanceToPlayer = Vector3.Distance(Globals.Game.Player.Position, position);
 			// Shake falls off linearly to zero at 128 units; at 64 units away it adds 0.5 × 0.5 =
 			// 0.25 trauma.
-			Globals.Globals.Game.Camera.AddTrauma(0.5f * Math.Clamp(1 - distanceToPlayer / 128, 0, 1));
+			Globals.Game.Camera.AddTrauma(0.5f * Math.Clamp(1 - distanceToPlayer / 128, 0, 1));
 
 			// Explosions visible on screen add a further 0.4 on top of the distance-based shake.
-			if (Globals.Globals.Game.Camera.HitBox.Contains(position.ToScreenSpace()))
+			if (Globals.Game.Camera.HitBox.Contains(position.ToScreenSpace()))
 			{
-				Globals.Globals.Game.Camera.AddTrauma(0.4f);
+				Globals.Game.Camera.AddTrauma(0.4f);
 			}
 		}
 	}

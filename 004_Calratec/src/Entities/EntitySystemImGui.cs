@@ -303,7 +303,7 @@ public static class EntitySystemImGui
         ImGui.PopItemWidth();
     }
 
-    public static void CreateImguiInfoBoxes(EntitySystem system, string search, bool server)
+    public static void CreateImguiInfoBoxes(EntitySystem system, string search, bool server = false)
     {
         // The bound is inclusive here, so the slot at HighestActiveMaxPossible is visited too.
         for (int y = 0; y <= system.HighestActiveMaxPossible; y++)

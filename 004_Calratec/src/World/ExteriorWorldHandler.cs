@@ -348,7 +348,11 @@ public static partial class ExteriorWorldHandler
         foreach (var serverEntityModel in data.Entities)
             EntityController.SpawnEntity(serverEntityModel);
         foreach (var cropModel in data.Crops)
-            CropController.ReceiveCrop(cropModel);
+            CropController.ReceiveCrop(new CropDataMessage
+            {
+                TilePosition = cropModel.TilePosition, CropId = cropModel.CropDataId, Stage = cropModel.Stage,
+                IsWild = cropModel.IsWild, IsWatered = cropModel.IsWatered, PixelOffset = cropModel.PixelOffset
+            });
         foreach (var item in data.WorldItems)
             WorldItemController.SpawnWorldItem(item);
     }
@@ -781,7 +785,7 @@ public static partial class ExteriorWorldHandler
                         Color.White);
             }
         }
-        else if (tileEffectEnum is TileEffectEnum.Metallic)
+        else if (tileEffectEnum == TileEffectEnum.Metallic)
         {
             // Draw ground mask
             for (int i = 0; i < World.VisibleChunksCount; i++)
@@ -998,7 +1002,8 @@ public static partial class ExteriorWorldHandler
         chunk.Unload(World);
 
         var tileBounds = World.GetTileRectangleForChunk(chunk);
-        var bounds = tileBounds.ToRectangleF() * World.TileSize;
+        var bounds = new RectangleF(tileBounds.X * World.TileSize.X, tileBounds.Y * World.TileSize.Y,
+            tileBounds.Width * World.TileSize.X, tileBounds.Height * World.TileSize.Y);
         // Entities, crops and items inside the chunk are forgotten; crops use tile bounds, the
         // others pixel bounds.
         EntityController.ForgetEntities(GameState.EntitySystem, bounds);
@@ -1125,8 +1130,8 @@ public static partial class ExteriorWorldHandler
                 continue;
 
             var collision = chunk.CollisionTerrainGroup.CheckProjectileVsTerrainCollision(position, collisionShape, mask, Vector2.Zero);
-            if (collision.Collision)
-                return collision;
+            if (collision is { Collision: true } hit1)
+                return hit1;
         }
 
         foreach (var exteriorWorld in ExteriorWorldsTree.QueryFast(box))
@@ -1135,15 +1140,15 @@ public static partial class ExteriorWorldHandler
                 continue;
 
             var collision = exteriorWorld.WorldData.TerrainCollisions.CheckProjectileVsTerrainCollision(position, collisionShape, mask, exteriorWorld.Bounds.TopLeft);
-            if (collision.Collision)
-                return collision;
+            if (collision is { Collision: true } hit2)
+                return hit2;
 
             collision = exteriorWorld.WorldData.EntitySystem.CollisionGroup.CheckProjectileVsTerrainCollision(position, collisionShape, mask, exteriorWorld.Bounds.TopLeft);
-            if (collision.Collision)
-                return collision;
+            if (collision is { Collision: true } hit3)
+                return hit3;
             collision = exteriorWorld.ComplexEntities.CollisionGroup.CheckProjectileVsTerrainCollision(position, collisionShape, mask, exteriorWorld.Bounds.TopLeft);
-            if (collision.Collision)
-                return collision;
+            if (collision is { Collision: true } hit4)
+                return hit4;
         }
 
         return CollisionData.NoCollision;
@@ -1565,6 +1570,33 @@ public static partial class ExteriorWorldHandler
             ImGui.Text(P(World.VisibleChunks[i].Position));
     }
 
+    /// <summary>
+    /// The debug tools run each update: the visual debug when Debug is on, and in tile place mode
+    /// the left and right mouse buttons ask the server to paint their chosen ground and structure
+    /// onto the tile under the mouse, once for each tile they pass over.
+    /// </summary>
+    private static void UpdateDebug(Vector2 cameraPosition)
+    {
+        if (Debug)
+            CreateVisualDebug(cameraPosition);
+
+        if (!TilePlaceMode || World == null)
+            return;
+
+        var point = World.WorldToTilePosition(InputManager.MousePosition);
+        if (InputManager.Pressed(MouseButtons.Left) || InputManager.Held(MouseButtons.Left) && point != _lastLeftPlacePosition)
+        {
+            _lastLeftPlacePosition = point;
+            GameModels.Services.WorldTileService.SendFillRectangle(new Rectangle(point, new Point(1, 1)), _leftMouseButtonGround, _leftMouseButtonStructure);
+        }
+
+        if (InputManager.Pressed(MouseButtons.Right) || InputManager.Held(MouseButtons.Right) && point != _lastRightPlacePosition)
+        {
+            _lastRightPlacePosition = point;
+            GameModels.Services.WorldTileService.SendFillRectangle(new Rectangle(point, new Point(1, 1)), _rightMouseButtonGround, _rightMouseButtonStructure);
+        }
+    }
+
     public static void CreateVisualDebug(Vector2 playerPosition)
     {
         if (World == null)
@@ -1712,10 +1744,10 @@ public static partial class ExteriorWorldHandler
                 var botRight = (visualPos + new Vector2(1, 1) * worldSize) * tileSize;
                 Color color = new Color(Color.Aquamarine, 0.5f);
                 int lineWidth = 2;
-                batch.DrawLine(topLeft, topRight, color, lineWidth: lineWidth);
-                batch.DrawLine(topLeft, botLeft, color, lineWidth: lineWidth);
-                batch.DrawLine(botRight, topRight, color, lineWidth: lineWidth);
-                batch.DrawLine(botRight, botLeft, color, lineWidth: lineWidth);
+                batch.DrawLine(topLeft, topRight, color, lineWidth);
+                batch.DrawLine(topLeft, botLeft, color, lineWidth);
+                batch.DrawLine(botRight, topRight, color, lineWidth);
+                batch.DrawLine(botRight, botLeft, color, lineWidth);
             }
 
             // default visible portion of world
@@ -1725,62 +1757,25 @@ public static partial class ExteriorWorldHandler
             batch.DrawCircle(playerPosition, 960, 32, Color.Pink, 2f);
         }
 
-        if (ShowPois)
+        // The places of interest the world generator kept, by the tiles they take: filled with
+        // ShowPois, outlined with either.
+        if ((ShowPois || ShowPotentialPois) && WorldGeneratorContext.WorldGenerator?.PoiTree is { } pois)
         {
-            if (WorldGeneratorContext.WorldGenerator?.PoiTree is { } poiSpaceModels)
+            var cameraBox = Globals.Game.Camera.HitBox;
+            foreach (var poi in pois)
             {
-                var cameraBox = Globals.Game.Camera.HitBox;
-                foreach (var poiSpaceModel in poiSpaceModels)
+                var visualBounds = poi.Area * 16;
+                if (!cameraBox.Intersects(visualBounds))
+                    continue;
+
+                if (ShowPois)
                 {
-                    var poiBounds = poiSpaceModel.TileBounds * tileSize;
-                    if (!cameraBox.Intersects(poiBounds))
-                        continue;
-
-                    var visualBounds = new RectangleF(poiSpaceModel.TileBounds.Center.ToPoint());
-
-                    var area = PoiServerManager.GetAreaForSize(poiSpaceModel.Size);
-                    visualBounds.HalfInflate(area, area);
-                    // Odd areas are shifted by half a tile so the box is centred on the tile.
-                    if (area % 2 == 1)
-                        visualBounds.Position += new Vector2(0.5f, 0.5f);
-                    visualBounds *= 16;
-
                     Color color = Color.Red;
-                    if (poiSpaceModel.Size == PoiSize.Tiny)
-                        color = Color.White;
-                    else if (poiSpaceModel.Size == PoiSize.Small)
-                        color = Color.Yellow;
-                    else if (poiSpaceModel.Size == PoiSize.Medium)
-                        color = Color.DarkViolet;
-                    else if (poiSpaceModel.Size == PoiSize.Large)
-                        color = Color.OrangeRed;
-                    else if (poiSpaceModel.Size == PoiSize.Huge)
-                        color = Color.Green;
                     color.A = 100;
                     batch.DrawRect(visualBounds.Position, visualBounds.Width, visualBounds.Height, color);
-                    batch.DrawRectangle(visualBounds, Color.LightGray, 1f);
                 }
-            }
-        }
 
-        if (ShowPotentialPois)
-        {
-            if (WorldGeneratorContext.WorldGenerator?.PoiPotentialPositions is { } poiSpaceModels)
-            {
-                var cameraBox = Globals.Game.Camera.HitBox;
-                foreach (var poiSpaceModel in poiSpaceModels)
-                {
-                    var poiBounds = poiSpaceModel.TileBounds * tileSize;
-                    if (!cameraBox.Intersects(poiBounds))
-                        continue;
-
-                    var visualBounds = poiBounds;
-
-                    Color color = Color.Pink;
-                    color.A = 100;
-                    batch.DrawRect(visualBounds.Position, visualBounds.Width, visualBounds.Height, color);
-                    batch.DrawRectangle(poiBounds, Color.LightGray, 1f);
-                }
+                batch.DrawRectangle(visualBounds, Color.LightGray, 1f);
             }
         }
     }

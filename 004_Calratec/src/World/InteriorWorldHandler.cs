@@ -20,7 +20,7 @@ public static class InteriorWorldHandler
 {
     public static bool IsLoading;
     
-    public static Shared.World.World World => OldInteriorWorldHandler.MainWorld;
+    public static World World => OldInteriorWorldHandler.MainWorld;
 
     private static float _checkTransportNodeCooldown;
 
@@ -173,7 +173,7 @@ public static class InteriorWorldHandler
         // world bounds.
         float result = float.MinValue;
                 
-        Shared.World.World world = World;
+        var world = World;
         
         if (position.X < world.MinimumPosition.X)
             return float.MinValue;

@@ -227,7 +227,7 @@ public static class WorldHandler
         return EntityWrappersReuseList;
     }
     
-    public static List<EntityWrapper> GetEntitiesTouchingRectangleArea(RectangleF rect, float bottomZ, float topZ)
+    public static List<EntityWrapper> GetEntitiesTouchingRectangleArea(RectangleF rect, float bottomZ = float.MinValue, float topZ = float.MaxValue)
     {
         if (Mode == WorldMode.Old)
         {
@@ -251,8 +251,8 @@ public static class WorldHandler
         {
             var result = OldInteriorWorldHandler.MainWorld.TerrainCollisions.CheckProjectileVsTerrainCollision(position, collisionShape, mask, Vector2.Zero);
             
-            if (result.Collision)
-                return result;
+            if (result is { Collision: true } hit1)
+                return hit1;
             
             return CollisionData.NoCollision;
         }
@@ -261,8 +261,8 @@ public static class WorldHandler
         {
             var result = InteriorWorldHandler.World.TerrainCollisions.CheckProjectileVsTerrainCollision(position, collisionShape, mask, Vector2.Zero);
             
-            if (result.Collision)
-                return result;
+            if (result is { Collision: true } hit2)
+                return hit2;
             
             return CollisionData.NoCollision;
         }

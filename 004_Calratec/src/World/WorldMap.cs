@@ -422,7 +422,7 @@ public class WorldMap
 
         foreach (var dungeonLocation in GameState.DungeonLocations.Values)
         {
-            if (dungeonLocation.State == DungeonState.Hidden)
+            if (dungeonLocation.IsHidden)
             {
                 continue;
             }

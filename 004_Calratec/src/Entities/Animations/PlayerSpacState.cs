@@ -34,7 +34,7 @@ public class PlayerSpacState : IAnimationState, ISpacAnimationState
 
     public PlayerSpacState(Spac spac, SpacAnimationArguments args)
     {
-        SpacDirectionsAnimation? spacDirectionsAnimations = spac.SpritesAnimations.FirstOrDefault(sda =>
+        SpacDirectionsAnimation spacDirectionsAnimations = spac.SpritesAnimations.FirstOrDefault(sda =>
         {
             return sda.AnimationName == args.AnimationName;
         });
@@ -65,7 +65,8 @@ public class PlayerSpacState : IAnimationState, ISpacAnimationState
         }
 
         Spac = spac;
-        // Throws if no animation has args.AnimationName, since FirstOrDefault returns null.
+        // With no animation named args.AnimationName the default one has no name and no sprites,
+        // so the state is empty.
         StateName = spacDirectionsAnimations.AnimationName;
         if (spacDirectionsAnimations.SpritesAnimations == null)
         {

@@ -14,6 +14,15 @@ public static class EntityState
 }
 
 /// <summary>
+/// A tree seen as a physical thing: felled is its stump with nothing on it (the tree's Walking
+/// state, where it is left after its fall).
+/// </summary>
+public static class TreePhysicalState
+{
+    public const int Felled = EntityState.Walking;
+}
+
+/// <summary>
 /// What a fish does: floats, swims about, or darts away in fright.
 /// </summary>
 public enum FishState

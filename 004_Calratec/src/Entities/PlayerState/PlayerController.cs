@@ -479,7 +479,7 @@ public partial class PlayerController : PlayerAnimationController
     }
 
     //Trigger on interact, with bool for if input was a repeat.
-    public bool Interact(bool repeated, bool grabInteraction)
+    public bool Interact(bool repeated, bool grabInteraction = false)
     {
         if (CandideUiSystem.ControllerEnabled && ControllerUiInputSystem.IsFocusingUi)
             return false;

@@ -1,3 +1,4 @@
+using static Shared.Models.WorldTile;
 using System;
 using System.Collections.Generic;
 using Calratec.CalratecUI;
@@ -182,7 +183,7 @@ public class PlacingConstruction
 
                     // Passing null for structure leaves the tile's structure as is and only resets
                     // the ground.
-                    WorldTileService.SendFillRectangle(new Rectangle(point, new Point(1, 1)), GroundType.Natural, null);
+                    WorldTileService.SendFillRectangle(new Rectangle(point, new Point(1, 1)), GroundType.VariableGround, null);
                     SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", point.ToVector3Xy() * 16f, 1f, 1f);
                     return true;
                 };
@@ -192,7 +193,7 @@ public class PlacingConstruction
                 _onTryPlace = (point, _) =>
                 {
                     StructureType structure = GameState.WorldTiles[point.X, point.Y].Structure;
-                    if (structure is not (StructureType.WallWood or StructureType.WallStone))
+                    if (structure is not (StructureType.WallWood or StructureType.WallBrick))
                     {
                         return false;
                     }

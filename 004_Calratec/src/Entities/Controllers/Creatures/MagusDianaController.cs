@@ -110,7 +110,7 @@ public class MagusDianaController : AbstractController
             {
                 // If the sprite data has no offset for this direction, the emitter is neither
                 // moved nor updated that frame.
-                if (Entity.TryGetDirectionalOffset("magus_normal_attack_charge_particles", out var normalAttackOffset))
+                if (global::BehaviorMachine.EnemyUtil.TryGetDirectionalOffset(Entity, "magus_normal_attack_charge_particles", out var normalAttackOffset))
                 {
                     _normalAttackEmitterInHands!.Position = Entity.Position + normalAttackOffset;
                     _normalAttackEmitterInHands.Update(Entity.Fdt);
@@ -128,12 +128,12 @@ public class MagusDianaController : AbstractController
             _emitSpecialAttackDurationTimer += Entity.Fdt;
             if (_emitSpecialAttackDurationTimer < _emitSpecialAttackDuration)
             {
-                if (Entity.TryGetDirectionalOffset("magus_special_attack_charge_particles_right_hand", out var specialAttackOffsetRight))
+                if (global::BehaviorMachine.EnemyUtil.TryGetDirectionalOffset(Entity, "magus_special_attack_charge_particles_right_hand", out var specialAttackOffsetRight))
                 {
                     _specialAttackEmitterInRightHand!.Position = Entity.Position + specialAttackOffsetRight;
                 }
                 
-                if (Entity.TryGetDirectionalOffset("magus_special_attack_charge_particles_left_hand", out var specialAttackOffsetLeft))
+                if (global::BehaviorMachine.EnemyUtil.TryGetDirectionalOffset(Entity, "magus_special_attack_charge_particles_left_hand", out var specialAttackOffsetLeft))
                 {
                     _specialAttackEmitterInLeftHand!.Position = Entity.Position + specialAttackOffsetLeft;
                 }

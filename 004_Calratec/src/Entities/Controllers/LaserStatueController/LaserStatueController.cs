@@ -166,7 +166,7 @@ public class LaserStatueController : AbstractController
     private void UpdateLaserOffsetPosition()
     {
         bool foundOffset =
-            BM.EnemyUtil.TryGetDirectionalOffset(Entity, "laser_statue_mouth", out Vector3 localLaserPosition, true);
+            BM.EnemyUtil.TryGetDirectionalOffset(Entity, "laser_statue_mouth", out Vector3 localLaserPosition);
         if (!foundOffset)
         {
             return;

@@ -45,7 +45,7 @@ public class AutomaticMillController : AbstractController
     /// <summary>
     /// Static and shared by every mill; loaded once from the first successful lookup.
     /// </summary>
-    private static EntityMesh _spinnerMesh = null!;
+    private static EntityMesh _spinnerMesh;
     private static EntityWrapper _spinnerEntityData = null!;
     private float _localSpinnerRotation;
 
@@ -155,7 +155,7 @@ public class AutomaticMillController : AbstractController
         {
             return;
         }
-        PlayerUi.ShowItemProcessing(_storageId, _outputId, progressCallback: () => _localProgress, Entity, 40f);
+        PlayerUi.ShowItemProcessing(_storageId, _outputId, () => _localProgress, Entity, 40f);
     }
     
     /// send push direction to server immediately for instant client feedback

@@ -306,14 +306,8 @@ namespace Calratec.Entities.Controllers.Talos
                 if (_lastHitWeakSpot < _weakSpots.Count && _lastHitWeakSpot >= 0)
                 {
                     VisualExplosionHelper.DoExplosion(
-                        position: _weakSpots[_lastHitWeakSpot].Entity.Position + new Vector3(0, 8, 24),
-                        size: 32,
-                        radius: 16,
-                        power: 1,
-                        doParticle: true, fakeLight: false, doFire: true, doSmoke: true,
-                        doDirt: true, doImpactDirt: false, doStones: false, doSparks: false,
-                        doImpact: false, color: Vector3.One,
-                        audioImpactGround: false, impactDirection: default);
+                        _weakSpots[_lastHitWeakSpot].Entity.Position + new Vector3(0, 8, 24), 32, 16, 1,
+                        makeLight: false, spawnSparkParticles: false, lightColor: Vector3.One);
                 }
                 VfxPlayer.PlayScreenShake(0.15f, 0.15f);
                 SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/Talos/talos_cave_rumble");
@@ -329,14 +323,8 @@ namespace Calratec.Entities.Controllers.Talos
                     var weakSpot = _weakSpots[i];
                     weakSpot.State             = 4;
                     VisualExplosionHelper.DoExplosion(
-                        position: weakSpot.Entity.Position + new Vector3(0, 8, 24),
-                        size: 32,
-                        radius: 16,
-                        power: 1,
-                        doParticle: true, fakeLight: false, doFire: true, doSmoke: true,
-                        doDirt: true, doImpactDirt: false, doStones: false, doSparks: false,
-                        doImpact: false, color: Vector3.One,
-                        audioImpactGround: false, impactDirection: default);
+                        weakSpot.Entity.Position + new Vector3(0, 8, 24), 32, 16, 1,
+                        makeLight: false, spawnSparkParticles: false, lightColor: Vector3.One);
                     VfxPlayer.PlayScreenShake(0.15f, 0.25f);
                     SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/Talos/talos_chain_big");
                     SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/Talos/talos_death");
@@ -349,14 +337,8 @@ namespace Calratec.Entities.Controllers.Talos
                 foreach (var bar in _shoulders)
                 {
                     VisualExplosionHelper.DoExplosion(
-                        position: bar.Entity.Position + new Vector3(0, 8, 8),
-                        size: 32,
-                        radius: 16,
-                        power: 1,
-                        doParticle: true, fakeLight: false, doFire: true, doSmoke: true,
-                        doDirt: true, doImpactDirt: false, doStones: false, doSparks: false,
-                        doImpact: false, color: Vector3.One,
-                        audioImpactGround: false, impactDirection: default);
+                        bar.Entity.Position + new Vector3(0, 8, 8), 32, 16, 1,
+                        makeLight: false, spawnSparkParticles: false, lightColor: Vector3.One);
                 }
                 VfxPlayer.PlayScreenShake(0.30f, 0.2f);
                 SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/Talos/talos_chain_big");
@@ -368,14 +350,8 @@ namespace Calratec.Entities.Controllers.Talos
                 if (_bossChain is { } bossChain)
                 {
                     VisualExplosionHelper.DoExplosion(
-                        position: bossChain.Entity.Position + new Vector3(0, 8, 8),
-                        size: 32,
-                        radius: 16,
-                        power: 1,
-                        doParticle: true, fakeLight: false, doFire: true, doSmoke: true,
-                        doDirt: true, doImpactDirt: false, doStones: false, doSparks: false,
-                        doImpact: false, color: Vector3.One,
-                        audioImpactGround: false, impactDirection: default);
+                        bossChain.Entity.Position + new Vector3(0, 8, 8), 32, 16, 1,
+                        makeLight: false, spawnSparkParticles: false, lightColor: Vector3.One);
                 }
                 
                 VfxPlayer.PlayScreenShake(0.30f, 0.2f);

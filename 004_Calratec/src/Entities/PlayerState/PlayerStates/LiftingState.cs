@@ -83,11 +83,11 @@ internal class LiftingState : PlayerState
             {
                 break;
             }
-            case PlayerController.PlayerCarriedEntityStatus.CarryingNothing:
-            case PlayerController.PlayerCarriedEntityStatus.CarryingNothingButUpdated:
-            case PlayerController.PlayerCarriedEntityStatus.EntityIsGone:
-            case PlayerController.PlayerCarriedEntityStatus.CarriedEntityDetached:
-            case PlayerController.PlayerCarriedEntityStatus.CarriedEntityUncarriable:
+            case PlayerController.PlayerCarriedEntityStatus.PlayerIsMissingCarriedId:
+            case PlayerController.PlayerCarriedEntityStatus.EntityIsMissingInSystem:
+            case PlayerController.PlayerCarriedEntityStatus.EntityIsFlaggedRemoved:
+            case PlayerController.PlayerCarriedEntityStatus.EntityCarrierIsNotSetToPlayer:
+            case PlayerController.PlayerCarriedEntityStatus.EntityIsNotSetAsMovable:
             {
                 //Send "detach" action to other players
                 Controller.SendDetach(null, true);

@@ -280,7 +280,7 @@ internal class NormalState : PlayerState
         if (weaponStats == null)
             return false;
 
-        Controller.WeaponAttackState.Set(weapon);
+        Controller.WeaponAttackState.Set(weapon, AttackButton.OffHandRightClick);
 
         if (weaponStats.Class.Type == WeaponTypeEnum.Crossbow)
         {
@@ -347,7 +347,7 @@ internal class NormalState : PlayerState
             Entity.Energy -= weaponStats.EnergyCost;
 
             var spellData = SharedWeaponSpellHelper.CreateGrapplingHookSpell(weaponStats,
-                speedMultiplier: 1f + LocalPlayerFlags.GetFlagValue1("grappling_hook_speed_range"));
+                rangeModifier: 1f + LocalPlayerFlags.GetFlagValue1("grappling_hook_speed_range"));
             var spell = spellData.Spell;
             if (spellData.OnUseSpells != null)
             {
@@ -429,7 +429,7 @@ internal class NormalState : PlayerState
         //If the player is holding a movement key
         if (outKart.TryNormalize(out var kart))
         {
-            var item = GrabActionHelper.TryGrabAction(Entity, kart, GrabCollisionLength);
+            var item = GrabActionHelper.TryGrabAction(Entity, kart, GrabCollisionLength, false, true);
             //If exists, grab item in a rectangle towards direction
             if (item != null)
             {

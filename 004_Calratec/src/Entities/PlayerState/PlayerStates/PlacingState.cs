@@ -477,8 +477,8 @@ public class PlacingState : PlayerState
 
             var construction = Controller.PlacingParameters.Construction;
             var tileBounds = construction.ConstructionSpaceInfo.GetMainArea.TileBounds;
-            var renderPosition = new Rectangle(PlacingTilePosition.X, PlacingTilePosition.Y, tileBounds.Width,
-                tileBounds.Height).GetCenteredPositionFromTileBounds().ToVector3Xy() + construction.SpawnOffset;
+            var renderPosition = TileBoundsHelper.GetCenteredPositionFromTileBounds(new Rectangle(PlacingTilePosition.X, PlacingTilePosition.Y, tileBounds.Width,
+                tileBounds.Height)).ToVector3Xy() + construction.SpawnOffset;
 
             // Out of range is shown as invalid without running the position check.
             var result = !ValidPlacementDistance
@@ -551,8 +551,8 @@ public struct PlacingStateParameters
     public ConstructionModel? Construction;
     public CropData? CropData;
     public CropDisplayData? CropDisplayData;
-    public GroundType? Ground;
-    public StructureType? Structure;
+    public WorldTile.GroundType? Ground;
+    public WorldTile.StructureType? Structure;
     [Unmanaged] public MeshSpriteSheetRenderingArgs? RenderingPreviewArgs;
     public IPlacingStateListener? Listener;
     public int MaxDistance;

@@ -1,3 +1,4 @@
+using Shared.Models.Items;
 using Shared.Helpers;
 using System;
 using System.Linq;
@@ -197,7 +198,7 @@ public class ShieldDashState : PlayerState
     {
         var weaponSpell = Shared.Helpers.SharedWeaponSpellHelper.CreateShieldDashAttackSpell(
             _shieldStats!,
-            WeaponType.Shield.GetAttackBonusScaleForType(), 1, CharacterSkillsHelper.Shields,
+            WeaponScalingHelper.GetAttackBonusScaleForType(WeaponTypeEnum.Shield), 1, CharacterSkillsHelper.Shields,
             PlayerDashHandler.WindDownTime);
         var spell = weaponSpell.Spell;
         spell.AttackSpellArgs.DamageVfx = DamageVfxType.Swords;
@@ -241,7 +242,7 @@ public class ShieldDashState : PlayerState
         SpellManager.CastPlayerWeaponSpell(GameState.ProjectileSystem, spell, castingContext, castSpellArgs,
             GameState.CurrentWorld.Id, canHit: Shared.Models.Spells.ProjectileHitFlags.Physical, false);
         
-        Controller.OnAttackCast(new OnAttackCastArgs(WeaponType.Shield,
+        Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Shield,
             Controller.WeaponAttackState.Item.BaseDataId, false, true));
     }
 }

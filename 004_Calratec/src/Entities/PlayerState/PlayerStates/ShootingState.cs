@@ -45,7 +45,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
             return false;
         }
         
-        if (!PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponType.Crossbow))
+        if (!PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponTypeEnum.Crossbow))
         {
             PlayerWarningMessage.Add(StringDefinitions.GetString("Player_NoAmmo"));
             return false;
@@ -92,7 +92,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
         
         PlayerActionService.SendFireHandCrossbow();
         Controller.OnFireHandCrossbow();
-        Controller.OnAttackCast(new OnAttackCastArgs(WeaponType.Bow, Controller.WeaponAttackState.Item.BaseDataId));
+        Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Bow, Controller.WeaponAttackState.Item.BaseDataId));
     }
 
     public override void OnLeave()
@@ -129,7 +129,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
 
     private bool TryShootCrossbow()
     {
-        var arrowItem = PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponType.Crossbow);
+        var arrowItem = PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponTypeEnum.Crossbow);
         if (arrowItem == null)
         {
             return false;
@@ -174,7 +174,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
         }
         
         var weaponStats = Controller.WeaponAttackState.WeaponStats;
-        var spell = SharedWeaponSpellHelper.CreateArrowSpell(weaponStats, arrowItem.Data.Equippable.WeaponStats, weaponStats.Class.Type.GetAttackBonusScaleForType(), 1, weaponStats.Class.SkillId, weaponSpellModifiers: modifiers);
+        var spell = SharedWeaponSpellHelper.CreateArrowSpell(weaponStats, arrowItem.Data.Equippable.WeaponStats, WeaponScalingHelper.GetAttackBonusScaleForType(weaponStats.Class.Type), 1, weaponStats.Class.SkillId, spellChain: modifiers);
         var spellModel = spell.Spell;
         spellModel.AttackSpellArgs.BaseKnockback = weaponStats.BaseKnockback;
         if (spell.OnUseSpells != null)

@@ -1,3 +1,4 @@
+using Calratec.Entities.Controllers;
 using Calratec.Entities.Controllers.Legacy;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -163,7 +164,7 @@ class ThrowingState : PlayerState
             // adds its perpendicular offset from the facing line.
             var score = distance / 16f; // The further we are from the target, the higher it is
             var distanceDeviation = screenPosition - throwerScreenPosition;
-            score += System.Math.Abs(directionVector.Cross(ref distanceDeviation));
+            score += System.Math.Abs(directionVector.Cross(distanceDeviation));
 
             // ForceHit targets gain a one-point bonus and immovable ones a one-point penalty.
             if (entity.Mask.HasFlags(Shared.Entity.Components.Component.ForceHit))
@@ -211,7 +212,7 @@ class ThrowingState : PlayerState
             var aimArea = AimLine.GetBoundingBoxRectangle(position.ToVector2()) * 0.0625f;
             foreach (var constructionSite in GameState.ConstructionSites.Values)
             {
-                if (!aimArea.Intersects(constructionSite.TileBounds)) continue;
+                if (!aimArea.Intersects(constructionSite.TileBounds.ToRectangleF())) continue;
                 var constructionSiteRequirements = constructionSite.ConstructionModel.ConstructionMaterialsRequirement;
                 // See if we are meeting any requirement
                 if (constructionSiteRequirements.IsEmpty) continue;
@@ -232,7 +233,7 @@ class ThrowingState : PlayerState
                 if (Vector2.Distance(closestTarget, throwerScreenPosition) > maxThrowDistance) continue;
                 var score = distance / 16f; // The further we are from the target, the higher it is
                 var distanceDeviation = closestTarget - throwerScreenPosition;
-                score += System.Math.Abs(directionVector.Cross(ref distanceDeviation));
+                score += System.Math.Abs(directionVector.Cross(distanceDeviation));
                 if (!(score < bestScore)) continue;
                 bestScore = score;
                 // Scoring uses the nearest edge point; the final aim is pulled 5 units inside the

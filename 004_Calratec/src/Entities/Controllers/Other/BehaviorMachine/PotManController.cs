@@ -124,8 +124,7 @@ public class PotManController : AbstractController
             var size = Vector2.Dot(visualDirection * visualDirection, (entitySize + carriedSize) / 2f);
             var horizontalOffset = visualDirection * size * _liftingHorizontalOffsets[_liftingAnimation.CurrentIndex];
 
-            if (EnemyUtil.TryGetDirectionalOffset(Entity, "potman_carrying_offset", out var potOffset,
-                    false))
+            if (EnemyUtil.TryGetDirectionalOffset(Entity, "potman_carrying_offset", out var potOffset))
             {
                 var offsetY = _animationStateMachine.Args.Offset.Y / 2f + 0.1f;
                 var potmanOffset = new Vector3(horizontalOffset.X, horizontalOffset.Y,
@@ -144,8 +143,7 @@ public class PotManController : AbstractController
                 _liftingAnimation.Restart();
             }
 
-            if (EnemyUtil.TryGetDirectionalOffset(Entity, "potman_carrying_offset", out var potOffset,
-                    false))
+            if (EnemyUtil.TryGetDirectionalOffset(Entity, "potman_carrying_offset", out var potOffset))
             {
                 var offsetY = _animationStateMachine.Args.Offset.Y / 2f + 0.1f;
                 // Resting carry height, equal to the final vertical lift entry.

@@ -32,7 +32,7 @@ public class PyzifaxController : AbstractController
 
     private EntitySpacAnimationStateMachine _animationStateMachine = null!;
     private TileBasedFootstepHandler _footstepHandler = null!;
-    private AudioEvent.AudioEvent? _spinAudioEvent;
+    private Calratec.Sound.AudioEvent.AudioEvent? _spinAudioEvent;
     private ParticleEmitter _emitter = null!;
     private bool _isRed;
 
@@ -208,10 +208,10 @@ public class PyzifaxController : AbstractController
                 SetupAnimationStateMachine(1);
                 break;
             case 1:
-                VfxPlayer.PlayScreenShake(intensity: 0.1f, duration: 0.18f);
+                VfxPlayer.PlayScreenShake(strength: 0.1f, duration: 0.18f);
                 break;
             case 2:
-                VfxPlayer.PlayScreenShake(intensity: 0.2f, duration: 0.27f);
+                VfxPlayer.PlayScreenShake(strength: 0.2f, duration: 0.27f);
                 // The heavy impact adds a stronger shake, 25 debris pieces and a 32-radius
                 // particle push.
                 DebrisParticleDataBase.SpawnDebris("stone_red", Entity.Position, 80f, 100f, 25, 0f, 0f,
