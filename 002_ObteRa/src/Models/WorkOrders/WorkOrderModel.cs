@@ -16,6 +16,10 @@ public class WorkOrderModel
     public CommittedWorkRecipeIngredientsModel CommittedIngredients = new() { ItemIngredients = [], ResourceAmounts = [] };
     public WorkOrderStatus LatestEvaluatedStatus;
     /// <summary>
+    /// The quality that the citizen's work gave the order once finished.
+    /// </summary>
+    public float QualityValue;
+    /// <summary>
     /// Set when the order is cancelled; the jobs' update takes it out of the queue.
     /// </summary>
     public bool ShouldBeRemoved;
