@@ -1,5 +1,6 @@
 using ObteRa.MessageModels.Jobs;
 using ObteRa.Models.Job;
+using ObteRa.Models.WorkOrders;
 using Shared.Data.DataModels;
 
 namespace Calratec.GameModels.Models.Jobs;

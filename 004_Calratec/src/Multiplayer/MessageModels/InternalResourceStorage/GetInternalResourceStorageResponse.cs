@@ -1,4 +1,4 @@
-using ObteRa.InternalResourceStorages;
+using ObteRa.Models;
 
 namespace ObteRa.MessageModels.InternalResourceStorage;
 
