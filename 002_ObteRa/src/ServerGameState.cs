@@ -8,7 +8,9 @@ using ObteRa.Models.Boss;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Decorations;
 using ObteRa.Models.Dungeons;
+using ObteRa.Models.Items;
 using ObteRa.Models.Job;
+using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
 using Shared.Models;
 using Shared.Models.Gods;
@@ -60,6 +62,7 @@ public static class ServerGameState
     public static Dictionary<Guid, TownSimulationModel> Towns = new(); // Id to town
     public static Dictionary<Guid, InternalResourceStorageModel> InternalResourceStorages = new(); // Id to resource storage
     public static Dictionary<Guid, JobModel> Jobs = new(); // Id to job
+    public static Dictionary<Guid, ServerWorldItemModel> WorldItems = new(); // Id to item lying in a world
     public static Dictionary<Guid, SourceModel> Sources = new(); // Id to water or fuel source
 
     /// <summary>
@@ -121,6 +124,14 @@ public static class ServerGameState
     public static bool TryGetJob(Guid id, [NotNullWhen(true)] out JobModel? job, [CallerMemberName] string caller = "")
     {
         return TryGet(Jobs, id, out job, "Job", caller);
+    }
+
+    /// <summary>
+    /// A logged-in player's character, by its entity id.
+    /// </summary>
+    public static bool TryGetPlayerCharacter(Guid entityId, [NotNullWhen(true)] out ServerPlayerCharacter? character, [CallerMemberName] string caller = "")
+    {
+        return TryGet(ServerRunState.LoggedInPlayerCharacters, entityId, out character, "Player character", caller);
     }
 
     public static bool TryGetItemInstance(Guid id, [NotNullWhen(true)] out ItemInstanceModel? itemInstance, [CallerMemberName] string caller = "")

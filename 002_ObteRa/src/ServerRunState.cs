@@ -1,6 +1,8 @@
 using ObteRa.Server.Network;
 using ObteRa.Models;
 using ObteRa.Models.Boss;
+using ObteRa.Models.Items;
+using DorleZa.Shared.Algorithms;
 using Shared.Analytics;
 using Shared.Models;
 using ObteRa.Models.Dungeons;
@@ -34,8 +36,10 @@ public static class ServerRunState
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
     public static Dictionary<Guid, BossFightModel> BossFights = new(); // Id to boss fight under way
+    public static Dictionary<Guid, AabbTree<ServerWorldItemModel>> WorldToWorldItemTreeMap = new(); // World id to its items, by place
     public static WorldStats WorldStats = NewWorldStats(); // The world's stats, from their base values
     public static AnalyticsHandler Analytics = new(); // What the players did in this run, for the analytics
     public static Dictionary<Guid, HashSet<ConnectedPeer>> InternalResourceStoragesPlayerListeners = new(); // Storage id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> JobsPlayerListeners = new(); // Job id to the players that hear of its changes
+    public static Dictionary<Guid, HashSet<ConnectedPeer>> InventoriesPlayerListeners = new(); // Inventory id to the players that hear of its changes
 }

@@ -12,6 +12,7 @@ using LiteNetLib;
 using ObteRa.EventBus;
 using ObteRa.Server.Network;
 using ObteRa.Server.RiptideSteam;
+using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using ObteRa.ServerSystems;
 using ObteRa.SyncStrategies;
@@ -209,6 +210,7 @@ public class BaseServer
         ServerGameState.Time += elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier;
         ServerEntitySystemManager.Update(GameTime);
         PlayerServerService.Update(GameTime.TotalGameTime);
+        WorldItemServerManager.Update();
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }
@@ -271,6 +273,14 @@ public class BaseServer
     public void SendHostMessageToPlayersWithLoadedChunks(string key, object message, RectangleF area, SyncStrategy syncStrategy, Guid worldId)
     {
         SendToPlayers(key, message, syncStrategy, player => PlayerServerService.HasLoaded(player, area, worldId));
+    }
+
+    /// <summary>
+    /// Sends to the one joined player of the peer.
+    /// </summary>
+    public void SendHostMessageToPeer(string key, object message, ConnectedPeer peer)
+    {
+        SendToPlayers(key, message, SyncStrategy.SendToAll, player => player.Peer.Id == peer.Id);
     }
 
     public void SendGetResponseMessage(EventBusArgs args, object response, bool reliable = true)

@@ -20,7 +20,7 @@ public static class ItemInstanceSController
     /// A default id is replaced with a fresh one. A duplicate id returns null, and nothing is added
     /// or changed.
     /// </summary>
-    public static ItemInstanceModel CreateNewItemInstance(string itemId, int amount, Guid instanceId, Guid? inventoryId, string auraId)
+    public static ItemInstanceModel CreateNewItemInstance(string itemId, int amount, Guid instanceId, Guid? inventoryId, string auraId = null)
     {
         //Check/create instanceId
         if(instanceId == default)

@@ -1,6 +1,7 @@
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Chunks;
 using ObteRa.Server;
+using ObteRa.ServerManagers;
 using Shared.Models;
 
 namespace ObteRa.ServerServices;
@@ -48,6 +49,8 @@ public static class ChunkServerService
             BiomeIds = biomeIds,
             Entities = chunk.Entities.ToList(),
             Crops = chunk.Crops.Values.ToList(),
+            WorldItems = WorldItemServerManager.GetWorldItemsInArea(world.WorldId,
+                new DorleZa.Shared.Models.RectangleF((position * world.ChunkSize * world.TileSize).ToVector2(), (world.ChunkSize * world.TileSize).ToVector2())).ToList(),
         });
     }
 

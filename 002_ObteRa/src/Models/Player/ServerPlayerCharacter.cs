@@ -8,4 +8,6 @@ namespace ObteRa.Models.Player;
 public class ServerPlayerCharacter
 {
     public PlayerCharacterModel Character = new();
+
+    public int PlayerId => Character.PlayerId;
 }

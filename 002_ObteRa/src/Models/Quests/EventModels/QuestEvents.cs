@@ -1,5 +1,6 @@
 using ObteRa.Server;
 using Shared;
+using Shared.Data;
 using Shared.Models.Items;
 
 namespace ObteRa.Models.Quests.EventModels;
@@ -53,6 +54,25 @@ public class OnEntityKilledEvent
         if (killerBaseId == EntityIds.PlayerBaseEntityGuid)
         {
             QuestEvents.SendToPlayer(killerEntityId, killed);
+        }
+    }
+}
+
+/// <summary>
+/// A player crafted an item by a recipe (for the world's quests, and its character's when known).
+/// </summary>
+public class OnPlayerCraftedItemEvent
+{
+    public ItemRecipe Recipe = null!;
+    public Guid? PlayerCharacterId;
+
+    public static void Send(ItemRecipe recipe, Guid? playerCharacterId)
+    {
+        var crafted = new OnPlayerCraftedItemEvent { Recipe = recipe, PlayerCharacterId = playerCharacterId };
+        QuestEvents.SendPublic(crafted);
+        if (playerCharacterId is { } id)
+        {
+            QuestEvents.SendToPlayer(id, crafted);
         }
     }
 }

@@ -1,0 +1,218 @@
+using DorleZa.Shared.Helpers;
+using ObteRa.EventBus;
+using ObteRa.MessageModels.Inventories;
+using ObteRa.Server;
+using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
+using ObteRa.SyncStrategies;
+using Shared;
+using Shared.Inventory;
+using Shared.Inventory.DeltaModels;
+using Shared.Models.Items;
+
+namespace ObteRa.ServerServices;
+
+/// <summary>
+/// What the players ask of inventories (to see them, move items in and between them, drop, rename)
+/// and what they are told of their changes.
+/// </summary>
+public static class SimpleInventoryServerService
+{
+    public static void Send_NEWInventoryChanged(InventoryListenerUpdate update)
+    {
+        BaseServer.Instance.SendHostMessage("inventory-inventory-listener-update", update, SyncStrategy.SendToAll);
+    }
+
+    public static void Send_NEWInventoriesChanged(InventoryListenerUpdate[] updates)
+    {
+        foreach (InventoryListenerUpdate update in updates)
+        {
+            if (update.InventoryId != Guid.Empty)
+            {
+                Send_NEWInventoryChanged(update);
+            }
+        }
+    }
+
+    public static void Send_InventoriesChanged(UpdateInventoriesItemInstancesMessage message)
+    {
+        BaseServer.Instance.SendHostMessage("inventory-update-inventories-item-instances", message, SyncStrategy.SendToAll);
+    }
+
+    public static void Send_RenameInventory(RenameInventoryMessage message)
+    {
+        BaseServer.Instance.SendHostMessage("inventory-rename-inventory", message, SyncStrategy.SendToAll);
+    }
+
+    [EventBus("inventory-get-simple-inventory")]
+    public static void OnReceive_GetSimpleInventory(GetSimpleInventoryMessage message, EventBusArgs args)
+    {
+        if (ServerGameState.TryGetInventory(message.InventoryId, out var inventory))
+        {
+            BaseServer.Instance.SendGetResponseMessage(args, new GetSimpleInventoryResponse { Model = inventory });
+        }
+        else
+        {
+            BaseServer.Instance.SendGetResponseError(args, 1);
+        }
+    }
+
+    /// <summary>
+    /// As a get, and the player hears of the inventory's changes until it stops listening.
+    /// </summary>
+    [EventBus("inventory-get-and-register-for-simple-inventory")]
+    public static void OnReceive_GetAndRegisterForSimpleInventory(GetSimpleInventoryMessage message, EventBusArgs args)
+    {
+        if (!ServerGameState.TryGetInventory(message.InventoryId, out var inventory))
+        {
+            BaseServer.Instance.SendGetResponseError(args, 1);
+            return;
+        }
+
+        if (!ServerRunState.InventoriesPlayerListeners.TryGetValue(message.InventoryId, out var listeners))
+        {
+            ServerRunState.InventoriesPlayerListeners[message.InventoryId] = listeners = new();
+        }
+
+        listeners.Add(args.Peer);
+        BaseServer.Instance.SendGetResponseMessage(args, new GetSimpleInventoryResponse { Model = inventory });
+    }
+
+    [EventBus("inventory-unregister-for-simple-inventory")]
+    public static void OnReceive_UnregisterForSimpleInventory(StopListeningOnSimpleInventoryMessage message, EventBusArgs args)
+    {
+        if (ServerRunState.InventoriesPlayerListeners.TryGetValue(message.InventoryId, out var listeners))
+        {
+            listeners.Remove(args.Peer);
+        }
+    }
+
+    /// <summary>
+    /// A player drops an item (or part of its stack) in front of its character.
+    /// </summary>
+    [EventBus("inventory-drop-item")]
+    public static void OnReceive_DropItem(DropItemMessage message)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            SimpleInventoryServerManager.TryDropItem(message.InventoryId, message.ItemInstanceId, message.DropAmount > 0 ? message.DropAmount : null,
+                player.Character.Position + new Vector3(0, 0, 10), message.Direction.DirectionToVector3() * SharedGlobals.PlayerDropItemVelocity,
+                player.Character.WorldId, null, player.PlayerId);
+        }
+    }
+
+    [EventBus("inventory-drop-money")]
+    public static void OnReceive_DropMoney(DropMoneyMessage message)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            SimpleInventoryServerManager.TryDropMoney(message.InventoryId, message.DropAmount, player.Character.Position + new Vector3(0, 0, 10),
+                message.Direction.DirectionToVector3() * SharedGlobals.PlayerDropItemVelocity, player.Character.WorldId, null, player.PlayerId);
+        }
+    }
+
+    [EventBus("inventory-rename-inventory")]
+    public static void OnReceive_RenameInventory(RenameInventoryMessage message)
+    {
+        SimpleInventoryServerManager.RenameInventory(message.InventoryId, message.NewName);
+    }
+
+    [EventBus("add-item-cheat")]
+    public static void OnReceive_AddItemCheat(AddItemCheatMessage message)
+    {
+        if (ServerGameState.Config.CheatsEnabled && ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            SimpleInventoryServerManager.TryAddItemAmounts(player.Character.CharacterInventoryModel.InventoryId, message.ItemId, message.Count, message.AuraId!, true, null);
+        }
+    }
+
+    /// <summary>
+    /// A player moved items (or money) in or between inventories, as it shows them already; the
+    /// change is applied and told. When it cannot be, the player is sent its inventories as they
+    /// are.
+    /// </summary>
+    [EventBus("inventory-apply-delta")]
+    public static void OnReceive_InventoryApplyDelta(InventoryApplyDeltaMessage message, EventBusArgs args)
+    {
+        Apply([message.Action], args);
+    }
+
+    [EventBus("inventory-apply-many-delta")]
+    public static void OnReceive_InventoryApplyManyDelta(InventoryApplyManyDeltaMessage message, EventBusArgs args)
+    {
+        Apply(message.Actions, args);
+    }
+
+    private static void Apply(IReadOnlyCollection<DeltaAction> actions, EventBusArgs args)
+    {
+        var bridge = new ServerInventoryApplyBridge();
+        bool applied = InventoryApplyEngine.TryApplyManyActions(bridge, actions);
+        SimpleInventoryServerManager.OnInventoriesChanged(bridge.ChangedSlots, bridge.ChangedMoney);
+        if (applied || ServerGlobals.CurrentPlayerCharacter is not { } player)
+        {
+            return;
+        }
+
+        var inventories = player.Character.CharacterInventoryModel;
+        var message = new PlayerInventoriesDesyncedMessage
+        {
+            Inventories = new[] { inventories.InventoryId, inventories.EquipmentInventoryId, inventories.SecondaryEquipmentInventoryId, inventories.TrashId }
+                .Concat(actions.SelectMany(action => new[] { action.SourceInventoryId, action.TargetInventoryId }))
+                .Distinct()
+                .Select(id => ServerGameState.Inventories.GetValueOrDefault(id))
+                .OfType<SharedInventoryModel>()
+                .ToArray(),
+        };
+        BaseServer.Instance.SendHostMessageToPeer("inventory-player-inventories-desynced", message, args.Peer);
+    }
+
+    /// <summary>
+    /// How the inventory rules change the game state's inventories, and which slots and money they
+    /// changed.
+    /// </summary>
+    private sealed class ServerInventoryApplyBridge : Shared.Inventory.InventoryApplyBridge.IInventoryApplyBridge
+    {
+        public readonly Dictionary<Guid, HashSet<int>> ChangedSlots = new();
+        public readonly HashSet<Guid> ChangedMoney = new();
+
+        public bool TryGetInventory(Guid id, [System.Diagnostics.CodeAnalysis.MaybeNullWhen(false)] out SharedInventoryModel inventory)
+        {
+            return ServerGameState.TryGetInventory(id, out inventory);
+        }
+
+        public void CriticalError(string msg) => ServerWarningHelper.Warning(msg);
+
+        public void DeleteItemInstance(SharedInventoryModel inventory, int slotIndex)
+        {
+            if (inventory.InventorySlots[slotIndex] is { } item)
+            {
+                ItemInstanceSController.RemoveItemInstanceFromState(item);
+            }
+
+            inventory.InventorySlots[slotIndex] = null;
+            LogSlotChanged(inventory, slotIndex);
+        }
+
+        public void LogSlotChanged(SharedInventoryModel inventory, int slotIndex)
+        {
+            if (!ChangedSlots.TryGetValue(inventory.Id, out var slots))
+            {
+                ChangedSlots[inventory.Id] = slots = new HashSet<int>();
+            }
+
+            slots.Add(slotIndex);
+        }
+
+        public void LogMoneyChanged(SharedInventoryModel inventory) => ChangedMoney.Add(inventory.Id);
+
+        public bool TryCreateNewItemInstance(string itemId, int stack, [System.Diagnostics.CodeAnalysis.MaybeNullWhen(false)] out ItemInstanceModel itemInstanceModel)
+        {
+            itemInstanceModel = ItemInstanceSController.CreateNewItemInstance(itemId, stack, Guid.NewGuid(), null);
+            return itemInstanceModel != null;
+        }
+
+        public void DeleteErrorItemInstance(ItemInstanceModel itemInstanceModel) => ItemInstanceSController.RemoveItemInstanceFromState(itemInstanceModel);
+
+        public void SanityError(string msg, ItemInstanceModel item, SharedInventoryModel ownerInventory) => ServerWarningHelper.Warning(msg);
+    }
+}
