@@ -21,7 +21,7 @@ public class CutTreeActionInProgress : ClientActionInProgress
         // Without an axe, warn the player and refuse to start the action.
         if (PlayerEquipmentHelper.GetEquippedItemForType(EquipmentType.LumberAxe) == null)
         {
-            CandideUI.PlayerWarningMessage.Add(StringDefinitions.GetString("Gui_Warning_NoLumberAxe"));
+            CalratecUI.PlayerWarningMessage.Add(StringDefinitions.GetString("Gui_Warning_NoLumberAxe"));
             return false;
         }
         return true;

@@ -28,7 +28,7 @@ public class PauseModeManager : AbstractModeManager
         ExteriorWorldHandler.WorldMap?.CancelOverlay();
         PauseUi.Initialize(CandideDesktop);
 
-        var pauseMenuWindow = PauseUi.GetWindow();
+        var pauseMenuWindow = PauseUi.GetWindow(false);
         // Resume switches to standard play, and OnLeaving then closes the pause UI.
         pauseMenuWindow.ResumeAction = () =>
         {
@@ -53,7 +53,7 @@ public class PauseModeManager : AbstractModeManager
         // stays empty.
         if (CandideDesktop.ChildrenCount == 0)
         {
-            var pauseMenuWindow = PauseUi.GetWindow();
+            var pauseMenuWindow = PauseUi.GetWindow(false);
             pauseMenuWindow.ResumeAction = () =>
             {
                 Globals.Game.SetModeManager(StandardModeManager.Instance);

@@ -281,7 +281,7 @@ namespace Calratec.PlayerMode.Construction
 			if (!_highlightedTarget.IsNull() && !_highlightedTarget.FaultyBuildingTownId && Calratec.Input.Keybinds.UiPrimary.Pressed())
 			{
 				Calratec.Input.Keybinds.UiPrimary.PressConsumed = true;
-				Calratec.CandideUI.MouseUiInputSystem.SoftLockMouseLeft = true;
+				Calratec.CalratecUI.MouseUiInputSystem.SoftLockMouseLeft = true;
 				ConstructionContext.SetSelectedConstruction(_highlightedTarget);
 			}
 		}

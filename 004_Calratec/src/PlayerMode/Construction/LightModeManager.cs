@@ -1,3 +1,4 @@
+using Calratec.CandideUI;
 using System;
 using System.Collections.Generic;
 using Calratec.CalratecUI;
@@ -51,7 +52,7 @@ public class LightModeManager : AbstractModeManager
     
     private LightModeManager() { }
     
-    public override CalratecDesktop CalratecDesktop { get; set; } = new CalratecDesktop();
+    public override CandideDesktop CalratecDesktop { get; set; } = new CandideDesktop();
     
     
     public EntityWrapper TargetEntity;

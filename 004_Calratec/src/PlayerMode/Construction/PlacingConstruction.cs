@@ -1,3 +1,4 @@
+using Calratec.CandideUI.Windows;
 using static Shared.Models.WorldTile;
 using System;
 using System.Collections.Generic;
@@ -236,7 +237,7 @@ public class PlacingConstruction
     {
         var desktop = ConstructionModeManager.Instance.CalratecDesktop;
         // Refuses while a modal is open so repeated clicks don't stack confirmation dialogs.
-        if (CalratecModalWindow.ModalAlreadyExists(desktop))
+        if (CandideModalWindow.ModalAlreadyExists(desktop))
         {
             return false;
         }
@@ -258,7 +259,7 @@ public class PlacingConstruction
                 // The town core can only be demolished once it is the last building in the town.
                 if (targetBuilding.Model.BuildingTypeId == "town_core" && town.Model.BuildingIds.Count > 1)
                 {
-                    CalratecModalWindow.ShowErrorModal(desktop, StringDefinitions.GetString("Constructions_DemolishTownCoreError"));
+                    CandideModalWindow.ShowErrorModal(desktop, StringDefinitions.GetString("Constructions_DemolishTownCoreError"));
                     return false;
                 }
 
@@ -266,7 +267,7 @@ public class PlacingConstruction
                 // Controller UI is enabled so the dialog can be used, and both answers disable it
                 // again.
                 ControllerUiInputSystem.DisableUiTemporarily = false;
-                CalratecModalWindow.ShowConfirmationModal(desktop,
+                CandideModalWindow.ShowConfirmationModal(desktop,
                     StringDefinitions.GetFormatString("Constructions_DemolishConfirmation", buildingConstruction.Name.GetTranslation()),
                     () =>
                     {
@@ -290,7 +291,7 @@ public class PlacingConstruction
 
             var decorationConstruction = ConstructionDataBase.GetConstructionOrMissing(targetDecoration.Model.ConstructionId);
             ControllerUiInputSystem.DisableUiTemporarily = false;
-            CalratecModalWindow.ShowConfirmationModal(desktop,
+            CandideModalWindow.ShowConfirmationModal(desktop,
                 StringDefinitions.GetFormatString("Constructions_DemolishConfirmation", decorationConstruction.Name.GetTranslation()),
                 () =>
                 {

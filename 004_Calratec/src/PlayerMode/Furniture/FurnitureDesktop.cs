@@ -1,3 +1,4 @@
+using Calratec.CalratecUI.Containers;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.ConstructionsUi;
@@ -72,7 +73,7 @@ namespace Calratec.PlayerMode.Furniture
 
         private void SetUpEditFurnitureWindow()
         {
-            CandideHorizontalStackPanel panel = new CandideHorizontalStackPanel();
+            CalratecHorizontalStackPanel panel = new CalratecHorizontalStackPanel();
 
             // Each column of the sheet is one icon and each row one button state, so frame n sits
             // at n + columnCount * row. With 5 columns, the move icon uses frames 4, 9, 14 and 19.

@@ -304,7 +304,7 @@ public class FurnitureListView : CandideUiElement, ITooltipContent
     /// Shows every rotation, alternate and style, or a hand-ordered grid when ManualStyleOrderView
     /// is set. With blackOutOptions, nothing is preselected.
     /// </summary>
-    public void SetUpRotationAndStyleView(string furnitureId, int currentRotation, int currentAlternate, int currentStyle, bool blackOutOptions)
+    public void SetUpRotationAndStyleView(string furnitureId, int currentRotation, int currentAlternate, int currentStyle, bool blackOutOptions = false)
     {
         if (!FurnitureDataBase.DataMap.TryGetValue(furnitureId, out var furnitureData))
         {

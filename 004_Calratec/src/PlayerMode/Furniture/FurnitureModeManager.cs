@@ -514,9 +514,9 @@ public class FurnitureModeManager : AbstractModeManager
 
         if (Desktop.FurnitureWindow.FurnitureControl.FurnitureListView.SelectedFurnitureOption is { } selectedCraftable)
         {
-            if (SelectedPlacingFurnitureId != selectedCraftable.FurnitureId)
+            if (SelectedPlacingFurnitureId != selectedCraftable.furnitureId)
             {
-                NewSidebarSelection(selectedCraftable.FurnitureId, selectedCraftable.Rotation, selectedCraftable.Alternate, selectedCraftable.Style);
+                NewSidebarSelection(selectedCraftable.furnitureId, selectedCraftable.rot, selectedCraftable.alt, selectedCraftable.style);
             }
         }
         else if (SelectedPlacingFurnitureId is not null)
@@ -724,11 +724,11 @@ public class FurnitureModeManager : AbstractModeManager
                 {
                     // The style window's choice is applied to the live entity on any difference
                     // from its current settings.
-                    if (selected.FurnitureId != furnitureId || selected.Rotation != rotationIndex || selected.Alternate != alternateIndex || selected.Style != styleIndex)
+                    if (selected.furnitureId != furnitureId || selected.rot != rotationIndex || selected.alt != alternateIndex || selected.style != styleIndex)
                     {
                         SoundPlayer.PlayEventOneShot("event:/buildings/furniture_style_change_click");
                         SoundPlayer.PlayEventOneShot("event:/buildings/furniture_style_change");
-                        FurnitureManager.ChangeFurnitureStyle(entity, furnitureData, rotationIndex, alternateIndex, selected.Rotation, selected.Alternate, selected.Style);
+                        FurnitureManager.ChangeFurnitureStyle(entity, furnitureData, rotationIndex, alternateIndex, selected.rot, selected.alt, selected.style);
                     }
                 }
                 Desktop.EditFurnitureWindow.Left = Desktop.FurnitureStyleWindow.Left;
@@ -833,7 +833,7 @@ public class FurnitureModeManager : AbstractModeManager
         // The search box reaches 32 up and 128 down from the cursor so tall entities drawn above
         // their base position are still found.
         bounds.Inflate(0f, 32f, 0f, 128f);
-        var nearbyEntities = WorldHandler.GetEntitiesTouchingRectangleArea(bounds, defaultDepthOffset: -32, defaultHeight3D: 128);
+        var nearbyEntities = WorldHandler.GetEntitiesTouchingRectangleArea(bounds);
         EntityWrapper? closestEntitySoFar = null;
         float closestEntityTopYSoFar = float.MinValue;
         bool closestBlocked = false;
@@ -1009,10 +1009,10 @@ public class FurnitureModeManager : AbstractModeManager
 
         if (Desktop.FurnitureWindow.StyleControl.FurnitureListView.SelectedFurnitureOption is { } selectedStyle)
         {
-            if (selectedStyle.FurnitureId != SelectedPlacingFurnitureId || selectedStyle.Rotation != SelectedFurnitureRotationIndex
-            || selectedStyle.Alternate != SelectedFurnitureAlternateIndex || selectedStyle.Style != SelectedFurnitureStyleIndex)
+            if (selectedStyle.furnitureId != SelectedPlacingFurnitureId || selectedStyle.rot != SelectedFurnitureRotationIndex
+            || selectedStyle.alt != SelectedFurnitureAlternateIndex || selectedStyle.style != SelectedFurnitureStyleIndex)
             {
-                UpdateSelectedPlacingStyle(selectedStyle.FurnitureId, selectedStyle.Rotation, selectedStyle.Alternate, selectedStyle.Style, false);
+                UpdateSelectedPlacingStyle(selectedStyle.furnitureId, selectedStyle.rot, selectedStyle.alt, selectedStyle.style, false);
             }
         }
 
@@ -1640,7 +1640,7 @@ public class FurnitureModeManager : AbstractModeManager
         SelectedFurnitureIsPlacable = Desktop.FurnitureWindow.FurnitureControl.FurnitureListView.CanSelectOption((selectedFurnitureId, rotation, alternate, style));
 
         _goBackToSelectingAfterPlacing = false;
-        Desktop.FurnitureWindow.StyleControl.FurnitureListView.SetUpRotationAndStyleView(selectedFurnitureId, SelectedFurnitureRotationIndex, SelectedFurnitureAlternateIndex, SelectedFurnitureStyleIndex, blur: !SelectedFurnitureIsPlacable);
+        Desktop.FurnitureWindow.StyleControl.FurnitureListView.SetUpRotationAndStyleView(selectedFurnitureId, SelectedFurnitureRotationIndex, SelectedFurnitureAlternateIndex, SelectedFurnitureStyleIndex, blackOutOptions: !SelectedFurnitureIsPlacable);
     }
 
     private void RotateSelection(int direction, bool updateSelection)

@@ -1,3 +1,4 @@
+using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.JobUiNew.UserControls;

@@ -1,3 +1,6 @@
+using Calratec.CandideUI.Windows;
+using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.ImmediateUi;
 using Calratec.CalratecUI;
 using Calratec.CalratecUI.Windows;
 using Calratec.Database;
@@ -29,7 +32,7 @@ public class LogisticsModeManager : AbstractModeManager
 {
   public static readonly LogisticsModeManager Instance = new LogisticsModeManager();
 
-  public override CalratecDesktop CalratecDesktop {get;set;} = new LogisticsDesktop();
+  public override CandideDesktop CalratecDesktop {get;set;} = new LogisticsDesktop();
 
   private static readonly SpriteSheet IoButtonSheet = DorleZa.Shared.Content.SpriteSheet("media/interface/io_buttons", 32, 32);
 
@@ -49,12 +52,12 @@ public class LogisticsModeManager : AbstractModeManager
   /// With a controller the cursor is the screen centre, so the camera centre stands in for the
   /// world position and a circle marks it in DrawUI.
   /// </summary>
-  private static Vector2 CursorWorldPos => CalratecUiSystem.ControllerEnabled ? Globals.Game.Camera.PositionCenter : InputManager.MousePosition;
-  private static Vector2 CursorWindowPos => CalratecUiSystem.ControllerEnabled ? Globals.CenterOfScreen : InputManager.MouseWindowPosition;
+  private static Vector2 CursorWorldPos => CandideUiSystem.ControllerEnabled ? Globals.Game.Camera.PositionCenter : InputManager.MousePosition;
+  private static Vector2 CursorWindowPos => CandideUiSystem.ControllerEnabled ? Globals.CenterOfScreen : InputManager.MouseWindowPosition;
 
   public override void OnEntering()
   {
-    CalratecExtendedInteractionsHandler.ResetDraggedContent();
+    CandideExtendedInteractionsHandler.ResetDraggedContent();
 
     if (Town == null)
     {
@@ -65,7 +68,7 @@ public class LogisticsModeManager : AbstractModeManager
 
     SoundPlayer.PlayEventOneShot("event:/interface/ui_logistics_mode_enter");
 
-    CalratecUiSystem.SetDesktop(CalratecDesktop);
+    CandideUiSystem.SetDesktop(CalratecDesktop);
 
     _editingConnection = null;
     _hoveredBuildingInput = null;
@@ -81,13 +84,13 @@ public class LogisticsModeManager : AbstractModeManager
 
   public void Exit()
   {
-    CalratecUiSystem.SetDesktop(null);
+    CandideUiSystem.SetDesktop(null);
     BigModeManager.Instance.Exit();
   }
 
   public override void Update(GameTime gameTime)
   {
-    if ((Keybinds.CancelAction.Pressed() || Keybinds.UiClose.Pressed()) && !CalratecModalWindow.ModalAlreadyExists(CalratecDesktop) && CalratecUiSystem.InputFocusableElement == null)
+    if ((Keybinds.CancelAction.Pressed() || Keybinds.UiClose.Pressed()) && !CandideModalWindow.ModalAlreadyExists(CalratecDesktop) && CandideUiSystem.InputFocusableElement == null)
     {
       // Cancel first closes an open drag, then on controller switches to build mode, and only
       // otherwise leaves the mode.
@@ -97,11 +100,11 @@ public class LogisticsModeManager : AbstractModeManager
         return;
       }
 
-      if (CalratecUiSystem.ControllerEnabled) // Switch to build mode if controller
+      if (CandideUiSystem.ControllerEnabled) // Switch to build mode if controller
       {
         // SkipOneFrame keeps the tooltip from flashing with stale content during the sub-mode
         // switch.
-        CalratecTooltipWindow.Instance.SkipOneFrame = true;
+        CandideTooltipWindow.Instance.SkipOneFrame = true;
         ConstructionContext.SetSubMode(SubMode.None);
         return;
       }
@@ -455,9 +458,9 @@ public class LogisticsModeManager : AbstractModeManager
       DrawTooltip(renderContext, hoveredInputBuilding, false, _hoveredBuildingInputPos);
     }
 
-    if (CalratecUiSystem.ControllerEnabled)
+    if (CandideUiSystem.ControllerEnabled)
     {
-      renderContext.SpriteBatch.DrawCircle(Globals.CenterOfScreen, CalratecUiSystem.Scale * 8, 16, Color.White, CalratecUiSystem.Scale * 2);
+      renderContext.SpriteBatch.DrawCircle(Globals.CenterOfScreen, CandideUiSystem.Scale * 8, 16, Color.White, CandideUiSystem.Scale * 2);
     }
   }
 
@@ -471,21 +474,21 @@ public class LogisticsModeManager : AbstractModeManager
     var buildingConstruction = ConstructionDataBase.GetConstructionOrMissing(hoveredBuilding.Model.ConstructionId);
     var icon = IconDataBase.GetIconOrMissing(buildingConstruction.IconId);
     var font = FontManager.Oculi.RenderFont;
-    var size = ImmediateCalratecIconLabel.Measure(IconFlag.None, font, buildingConstruction.Name.GetTranslation());
+    var size = ImmediateCandideIconLabel.Measure(IconFlag.None, font, buildingConstruction.Name.GetTranslation());
     size.Y *= 2.1f;
 
     var cameraMatrix = Globals.Game.Camera.GetMatrix();
     // With no anchor the tooltip follows the cursor; otherwise the world anchor is turned into
     // screen space and the tooltip placed above and to the right of it.
-    var origin = pos==null ? CursorWindowPos + new Vector2(12) * CalratecUiSystem.Scale : pos.Value.Transform(ref cameraMatrix) - new Vector2((-24 * CalratecUiSystem.Scale), MathF.Ceiling(22 * CalratecUiSystem.Scale + size.Y));
+    var origin = pos==null ? CursorWindowPos + new Vector2(12) * CandideUiSystem.Scale : pos.Value.Transform(ref cameraMatrix) - new Vector2((-24 * CandideUiSystem.Scale), MathF.Ceiling(22 * CandideUiSystem.Scale + size.Y));
 
     renderContext.Transform = new Transform(origin, Vector2.Zero, Vector2.One);
-    ImmediateCalratecWindow.Draw(renderContext, size.X, size.Y, Vector2.Zero);
-    ImmediateCalratecIconLabel.Draw(renderContext, icon, IconFlag.MirrorX, font, buildingConstruction.Name.GetTranslation(), StyleHelper.TextNormalColor, new Vector2(0.5f));
+    ImmediateCandideWindow.Draw(renderContext, size.X, size.Y, Vector2.Zero);
+    ImmediateCandideIconLabel.Draw(renderContext, icon, IconFlag.MirrorX, font, buildingConstruction.Name.GetTranslation(), StyleHelper.TextNormalColor, new Vector2(0.5f));
 
     var inOutTransform = new Transform(new Vector2(0, size.Y / 2f), Vector2.Zero, Vector2.One);
     renderContext.Transform.AddTransform(ref inOutTransform);
-    ImmediateCalratecTextLabel.Draw(renderContext, font, isOutput ? StringDefinitions.GetString("Buildings_Output") : StringDefinitions.GetString("Buildings_Input"), Vector2.Zero, isOutput ? StyleHelper.TextBlueColor : StyleHelper.TextGreenColor);
+    ImmediateCandideTextLabel.Draw(renderContext, font, isOutput ? StringDefinitions.GetString("Buildings_Output") : StringDefinitions.GetString("Buildings_Input"), Vector2.Zero, isOutput ? StyleHelper.TextBlueColor : StyleHelper.TextGreenColor);
 
   }
 

@@ -24,7 +24,6 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Text;
 using ObteRa;
-using ObteRa.Entities.ControllerSets.AlphaWolf;
 using ObteRa.Entities.CommonTasks;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Citizens;
@@ -115,9 +114,10 @@ public class CitizenController : CitizenControllerBase
             Calratec.GameModels.Controllers.CitizenController.SyncRegisterOrUpdateActiveCitizen(response.CitizenResponses[0]);
             if (Calratec.GameModels.GameState.TryGetActiveCitizen(CitizenId, out var citizen))
             {
-                SoundPlayer.PlayEventOneShot(citizen.Model.IsMale ? "event:/citizens/citizen_generic_vocalization_male" : "event:/citizens/citizen_generic_vocalization_female", 1, 1);
+                SoundPlayer.PlayEventOneShot(citizen.Model.Appearance.IsMale ? "event:/citizens/citizen_generic_vocalization_male" : "event:/citizens/citizen_generic_vocalization_female", 1, 1);
             }
             
+            // The dialogue closes beyond 32, as the wild citizens' does.
             PlayerUi.ShowDialogueWindow(new CandideDialogueContext()
             {
                 CurrentCitizenId = CitizenId,
@@ -127,8 +127,7 @@ public class CitizenController : CitizenControllerBase
                     // On close, the listening subscription and active registration are undone in
                     // the reverse order they were made, then the handle is cleared so the citizen
                     // can be talked to again.
-                    StopListeningToCitizensMessage stopListeningMessage = new StopListeningToCitizensMessage();
-                    stopListeningMessage.Citizens = [CitizenId];
+                    StopListeningToCitizensMessage stopListeningMessage = new StopListeningToCitizensMessage { Citizens = [CitizenId] };
                     CitizenService.SendStopListeningToCitizens(stopListeningMessage);
                     
                     Calratec.GameModels.Controllers.CitizenController.SyncUnregisterActiveCitizens(CitizenId);
@@ -136,7 +135,7 @@ public class CitizenController : CitizenControllerBase
                     _getCitizenHandle?.Remove();
                     _getCitizenHandle = null;
                 }
-            }, "citizens/town_citizen/generic_town_citizen", Entity);
+            }, "citizens/town_citizen/generic_town_citizen", Entity, 32);
         }, (b)=>{
             // The failure callback clears the handle so a failed request does not lock out
             // interaction.

@@ -18,13 +18,14 @@ public class MinervaProjectionController : GhostlyWomanController
         SoundPlayer.PlayEventOneShot("event:/voiceovers/vx_minerva_interact");
         // No citizen is tied to this dialogue and nothing runs when it closes; it is linked only
         // to this entity's id.
-        CalratecDialogueContext currentContext = new CalratecDialogueContext
+        CandideDialogueContext currentContext = new CandideDialogueContext
         {
             CurrentCitizenId = null,
             EntityId = Entity.Id,
             OnDialogueClosing = null
         };
 
-        PlayerUi.ShowDialogueWindow(currentContext, "world/minerva_projection/minerva_projection", Entity);
+        // The dialogue closes beyond 40, as the other world interactables' do.
+        PlayerUi.ShowDialogueWindow(currentContext, "world/minerva_projection/minerva_projection", Entity, 40f);
     }
 }

@@ -46,7 +46,7 @@ public class AltarInteractionAreaController : AbstractController
         // client shows the altar window;
         if (_buildingId != null)
         {
-            PlayerUi.ShowAltarWindow(Entity, _buildingId.Value, maxDistance: 24);
+            PlayerUi.ShowAltarWindow(Entity, _buildingId.Value, distance: 24);
         }
         else
         {

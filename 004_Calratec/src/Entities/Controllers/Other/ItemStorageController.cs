@@ -52,6 +52,6 @@ public class ItemStorageController : ChestController
         if (IsPlayerUsingChest) return;
         SoundPlayer.Play3DEventOneShot(SoundList.Items_chests_chest_open, Entity.Position, 1f, 1f);
         // Shown as a building inventory rather than a full chest view.
-        PlayerUi.ShowItemStorage(InventoryId, Entity, lockOffset: 40, fullType: false, isBuilding: true);
+        PlayerUi.ShowItemStorage(InventoryId, Entity, closeDistance: 40);
     }
 }

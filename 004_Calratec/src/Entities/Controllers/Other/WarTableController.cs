@@ -18,8 +18,9 @@ public class WarTableController : InteractableFurnitureController
         if (PlayerUi.DisallowMoreInteractions)return;
         
         // A table without the crafting station component opens the window with an empty flag list.
+        // It closes beyond 64, as the cauldron's does.
         PlayerUi.ShowSecondaryCraftingWindow(
             Entity.Mask.HasFlag(Component.CraftingStation) ? Entity.CraftingStationFlags : [], 
-            Entity);
+            Entity, 64);
     }
 }
