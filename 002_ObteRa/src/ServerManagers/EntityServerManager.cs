@@ -7,6 +7,17 @@ using ObteRa.SyncStrategies;
 using Shared.Entity.Components;
 using Shared.Entity;
 using Shared;
+using Shared.Combat;
+using Shared.Data;
+using Shared.Helpers;
+using Shared.Models.DropTables;
+using Shared.Models.Items;
+using ObteRa.EventBus;
+using ObteRa.MessageModels;
+using ObteRa.MessageModels.Entities.Carrier;
+using ObteRa.MessageModels.Entities.Movable;
+using ObteRa.Models.Quests.EventModels;
+using ObteRa.ServerServices;
 
 namespace ObteRa.ServerManagers;
 
@@ -180,6 +191,225 @@ public static class EntityServerManager
         foreach (ServerEntityModel entity in ServerGameState.Entities.Values.Where(entity => entity.EntityType != EntityType.Player).ToList())
         {
             RemoveEntity(entity.Id, removeInfo);
+        }
+    }
+
+    /// <summary>
+    /// A player dealt damage to an entity, as it worked it out: the entity's health is the health
+    /// after the hit, the server's simulation of it takes the hit (its creature reacting to who
+    /// dealt it), and unless the hit is not to be shared the other players are told.
+    /// </summary>
+    public static void DamageEntity(DealDamageMessage message, EventBusArgs args, SyncStrategy syncStrategy)
+    {
+        if (!ServerGameState.Entities.TryGetValue(message.VictimId, out var model))
+        {
+            return;
+        }
+
+        model.Health = message.NewHealth;
+        if (model.EntityWrapper is { Removed: false } victim)
+        {
+            EntityWrapper? source = message.OwnerId is { } ownerId && ServerGameState.Entities.TryGetValue(ownerId, out var owner) ? owner.EntityWrapper : null;
+            SharedCombatHandler.DoDamage(new DamageInfo(message.DamageVfx, message.DamageSourceType, victim, message.HitInfo, source!,
+                message.HitPosition, message.HitVelocity, message.AttackType, spellId: message.SpellId!)
+            {
+                FromNetwork = true,
+                ShowDamageText = message.ShowDamageText,
+                TotalDamageOverride = message.Damage,
+            });
+        }
+
+        if (!message.DoNotShareDamage)
+        {
+            Send("entity-deal-damage", message, model.Position, model.WorldId, syncStrategy);
+        }
+    }
+
+    /// <summary>
+    /// The entity died and leaves its goods where it stood (or where told), each in stacks of the
+    /// most that stack; a player's kill counts for its quests.
+    /// </summary>
+    public static void RemoveAndDropGoods(Guid entityId, DroppedGoods goods, EntityRemoveInfo removeInfo, int? owningPlayerId, Vector3? overrideDropLocation)
+    {
+        if (!ServerGameState.Entities.TryGetValue(entityId, out var model))
+        {
+            return;
+        }
+
+        Vector3 at = overrideDropLocation ?? model.Position;
+        foreach (var (itemId, quantity, _) in goods.ItemAmounts ?? [])
+        {
+            int maxStack = Math.Max(1, ItemDataBase.GetItemDataOrMissing(itemId).MaxStackSize);
+            for (int left = quantity; left > 0; left -= maxStack)
+            {
+                WorldItemServerManager.SpawnNewItemAsWorldItem(itemId, Math.Min(left, maxStack), at, Vector3.Zero, model.WorldId, ownerPlayer: owningPlayerId);
+            }
+        }
+
+        RemoveEntity(entityId, removeInfo);
+        var killer = PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.Peer.Id == owningPlayerId);
+        OnEntityKilledEvent.Send(entityId, model.BaseId, killer?.EntityId ?? Guid.Empty, killer != null ? EntityIds.PlayerBaseEntityGuid : Guid.Empty, WeaponTypeEnum.Melee);
+    }
+
+    /// <summary>
+    /// What a bucket holds: nothing, or an amount of a resource; the players are told.
+    /// </summary>
+    public static bool SetBucketContent(ServerEntityModel bucket, BucketEntityHelperShared.BucketContentType type, string resourceId, int amount)
+    {
+        if (amount < 0)
+        {
+            return false;
+        }
+
+        UpdateEntityParameters(bucket, new Dictionary<string, string>
+        {
+            [BucketEntityHelperShared.TypeParameterName] = type.ToString(),
+            [BucketEntityHelperShared.ResourceIdParameterKey] = resourceId,
+            [BucketEntityHelperShared.AmountParameterKey] = amount.ToString(),
+        }, SyncStrategy.SendToAll);
+        return true;
+    }
+
+    /// <summary>
+    /// The carrier takes the target up. A target held by another is taken from it only with a
+    /// higher priority than that holder's, and a carrier holds one entity at a time. The players
+    /// are told.
+    /// </summary>
+    public static bool TryAttach(ServerEntityModel carrier, ServerEntityModel target, EntityAttachPriority priority, SyncStrategy syncStrategy)
+    {
+        if (carrier.CarriedEntityId is { } carried && carried != target.Id)
+        {
+            return false;
+        }
+
+        if (target.CarrierEntityId is { } holderId && holderId != carrier.Id && ServerGameState.Entities.TryGetValue(holderId, out var holder))
+        {
+            if (holder.CarriedAttachPriority >= priority)
+            {
+                return false;
+            }
+
+            Detach(holder, null, syncStrategy);
+        }
+
+        carrier.CarriedEntityId = target.Id;
+        carrier.CarriedAttachPriority = priority;
+        target.CarrierEntityId = carrier.Id;
+        target.IsThrown = false;
+        target.ThrowerId = null;
+        if (carrier.EntityWrapper is { Removed: false } carrierEntity && target.EntityWrapper is { Removed: false } targetEntity)
+        {
+            SharedEntitySystemController.TryAttach(carrierEntity, targetEntity, true);
+        }
+
+        Send("entity-attach", new AttachEntityRequest { CarrierEntityId = carrier.Id, TargetEntityId = target.Id, AttachPriority = priority },
+            target.Position, target.WorldId, syncStrategy);
+        return true;
+    }
+
+    /// <summary>
+    /// The carrier lets go of what it holds (put down where told); the players are told.
+    /// </summary>
+    public static void Detach(ServerEntityModel carrier, Vector3? detachPosition, SyncStrategy syncStrategy)
+    {
+        if (carrier.CarriedEntityId is not { } carriedId)
+        {
+            return;
+        }
+
+        carrier.CarriedEntityId = null;
+        carrier.CarriedAttachPriority = EntityAttachPriority.None;
+        if (ServerGameState.Entities.TryGetValue(carriedId, out var carried) && carried.CarrierEntityId == carrier.Id)
+        {
+            carried.CarrierEntityId = null;
+            if (detachPosition is { } position)
+            {
+                EntitySController.MoveEntity(carried, position);
+            }
+        }
+
+        if (carrier.EntityWrapper is { Removed: false } carrierEntity)
+        {
+            SharedEntitySystemController.Detach(carrierEntity, detachPosition);
+        }
+
+        Send("entity-detach", new DetachEntityMessage { CarrierEntityId = carrier.Id, DetachPosition = detachPosition }, carrier.Position, carrier.WorldId, syncStrategy);
+    }
+
+    /// <summary>
+    /// A player threw the target (from its thrower's hands, or wherever it was), as it shows it
+    /// already; the target flies from the start with the velocity. The players are told.
+    /// </summary>
+    public static void ThrowSnapshot(ServerEntityModel? thrower, ServerEntityModel target, Vector3 start, Vector3 velocity, CastSpellArgs castSpellArgs, bool killWhenThrownHit, SyncStrategy syncStrategy)
+    {
+        Throw(thrower, target, start, velocity, castSpellArgs, killWhenThrownHit);
+        Send("entity-throw", new ThrowEntityMessage
+        {
+            ThrowerEntityId = thrower?.Id, TargetEntityId = target.Id, CastSpellArgs = castSpellArgs, ThrowStartPosition = start, Velocity = velocity,
+            KillWhenThrownHit = killWhenThrownHit,
+        }, start, target.WorldId, syncStrategy);
+    }
+
+    /// <summary>
+    /// As a throw, by a catapult.
+    /// </summary>
+    public static void CatapultSnapshot(ServerEntityModel? thrower, ServerEntityModel target, Vector3 start, Vector3 velocity, CastSpellArgs castSpellArgs, SyncStrategy syncStrategy)
+    {
+        Throw(thrower, target, start, velocity, castSpellArgs, false);
+        Send("entity-throw", new ThrowEntityMessage
+        {
+            ThrowerEntityId = thrower?.Id, TargetEntityId = target.Id, CastSpellArgs = castSpellArgs, ThrowStartPosition = start, Velocity = velocity,
+            IsCatapulted = true, KillWhenThrownHit = false,
+        }, start, target.WorldId, syncStrategy);
+    }
+
+    /// <summary>
+    /// A player interacted with the entity: its server controller answers.
+    /// </summary>
+    public static void EntityInteract(Guid entityId, Guid worldId, ServerJoinedPlayerModel player)
+    {
+        if (ServerGameState.Entities.TryGetValue(entityId, out var model) && model.WorldId == worldId
+            && model.EntityWrapper is { Removed: false } entity && entity.Mask.HasFlags(Component.Controller))
+        {
+            EntityWrapper? playerEntity = player.EntityId is { } playerEntityId && ServerGameState.Entities.TryGetValue(playerEntityId, out var playerModel) ? playerModel.EntityWrapper : null;
+            entity.Controller.OnInteract(playerEntity!);
+        }
+    }
+
+    /// <summary>
+    /// A message of a player for the server's controller of the entity.
+    /// </summary>
+    public static void HandleEntityControllerMessage(EntitiesControllerMessage message)
+    {
+        if (ServerGameState.Entities.TryGetValue(message.EntityId, out var model) && model.EntityWrapper is { Removed: false } entity
+            && entity.Mask.HasFlags(Component.Controller))
+        {
+            entity.Controller.ReceiveEntityControllerMessage(message.Message);
+        }
+    }
+
+    private static void Throw(ServerEntityModel? thrower, ServerEntityModel target, Vector3 start, Vector3 velocity, CastSpellArgs castSpellArgs, bool killWhenThrownHit)
+    {
+        if (target.CarrierEntityId is { } holderId && ServerGameState.Entities.TryGetValue(holderId, out var holder))
+        {
+            holder.CarriedEntityId = null;
+        }
+
+        if (thrower != null && thrower.CarriedEntityId == target.Id)
+        {
+            thrower.CarriedEntityId = null;
+        }
+
+        target.CarrierEntityId = null;
+        target.IsThrown = true;
+        target.ThrowerId = thrower?.Id;
+        target.ThrownCastSpellArgs = castSpellArgs;
+        target.KillWhenThrowHit = killWhenThrownHit;
+        target.Velocity = velocity;
+        EntitySController.MoveEntity(target, start);
+        if (target.EntityWrapper is { Removed: false } targetEntity)
+        {
+            SharedEntitySystemController.Throw(thrower?.EntityWrapper, thrower?.Id, targetEntity, start, velocity, castSpellArgs, killWhenThrownHit);
         }
     }
 

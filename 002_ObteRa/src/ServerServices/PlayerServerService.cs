@@ -9,6 +9,8 @@ using ObteRa.MessageModels.Players;
 using ObteRa.Server;
 using ObteRa.Server.Network;
 using ObteRa.ServerControllers;
+using ObteRa.Entities;
+using Shared.Entity;
 using Shared;
 using Shared.Messages;
 using Shared.Models.Items;
@@ -139,6 +141,15 @@ public static class PlayerServerService
         AddCharacterInventory(inventories.TrashId, InventoryType.Trash, 1, [], null, character.EntityId);
 
         ServerRunState.LoggedInPlayerCharacters[character.EntityId] = new ServerPlayerCharacter { Character = character };
+        // The character's entity, for what the server's entities do with it (lift, be lifted,
+        // interact); the players' own clients show it, so it stays out of the worlds' entities.
+        var entity = new ServerEntityModel
+        {
+            Id = character.EntityId, BaseId = EntityIds.PlayerBaseEntityGuid, WorldId = character.WorldId, EntityType = EntityType.Player,
+            Position = character.Position, Direction = character.Direction,
+        };
+        ServerGameState.Entities[entity.Id] = entity;
+        ServerEntitySystemManager.TryAddEntity(entity);
         JoinedPlayers[args.Peer.Id] = new ServerJoinedPlayerModel
         {
             Id = Guid.NewGuid(),
@@ -192,6 +203,12 @@ public static class PlayerServerService
         message.PlayerId = player.Character.PlayerId;
         player.Character.Position = message.Position;
         player.Character.Direction = message.Direction;
+        if (ServerGameState.Entities.TryGetValue(player.Character.EntityId, out var entity))
+        {
+            entity.Position = message.Position;
+            entity.Direction = message.Direction;
+            entity.Health = message.Health;
+        }
         PendingUpdates[message.PlayerId] = message;
     }
 
@@ -328,6 +345,27 @@ public static class PlayerServerService
     }
 
     /// <summary>
+    /// Nobody is logged in when a game is loaded: the entities of the characters that were, when it
+    /// was saved, go.
+    /// </summary>
+    [EventBus("servergamestate-loaded", true, "server-bus")]
+    private static void OnServerGameStateLoaded(GameDescription gameDescription)
+    {
+        foreach (var entity in ServerGameState.Entities.Values.Where(entity => entity.EntityType == EntityType.Player).ToList())
+        {
+            EntitySController.RemoveEntity(entity.Id, new EntityRemoveInfo { RemoveType = EntityRemoveType.Disconnected });
+        }
+    }
+
+    private static void RemovePlayerEntity(Guid entityId, EntityRemoveType removeType)
+    {
+        if (ServerGameState.Entities.Remove(entityId, out var entity))
+        {
+            ServerEntitySystemManager.RemoveEntity(entity, new EntityRemoveInfo { RemoveType = removeType });
+        }
+    }
+
+    /// <summary>
     /// A player left: its character leaves the game with its inventories, and the others are told.
     /// </summary>
     [EventBus("peer-disconnected", true, "server-bus")]
@@ -354,6 +392,7 @@ public static class PlayerServerService
             }
         }
 
+        RemovePlayerEntity(entityId, EntityRemoveType.Disconnected);
         PendingUpdates.Remove(player.Character.PlayerId);
         BaseServer.Instance.SendHostMessage("player-disconnected", player.Character.PlayerId, SyncStrategy.SendToAll);
     }
