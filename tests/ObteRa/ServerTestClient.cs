@@ -19,11 +19,12 @@ public sealed class TestServer : IDisposable
     public readonly MultiplayerConfiguration Config = MultiplayerConfiguration.GetDefaultConfig();
     private readonly Thread _thread;
 
-    public TestServer(string? password = null)
+    public TestServer(string? password = null, bool cheats = false)
     {
         var generation = new WorldGenerationManager();
         generation.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, false, false, 1, ""), null!);
         generation.FinishGenerating();
+        global::ObteRa.ServerGameState.Config.CheatsEnabled = cheats;
         Config.Port = (ushort)Random.Shared.Next(41000, 49000);
         Config.ConnectionKey = "key";
         Config.Password = password!;

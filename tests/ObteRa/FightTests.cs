@@ -1,0 +1,58 @@
+using Microsoft.Xna.Framework;
+using ObteRa.Entities;
+using ObteRa.MessageModels;
+using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.WorldItems;
+using Shared;
+using Shared.Entity;
+using Shared.Models.DropTables;
+using Shared.Models.Player;
+using Tests.Shared;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class FightTests
+{
+    private static LoginModelMessage Login(string name) => new()
+    {
+        Name = name,
+        CharacterInfo = new PlayerLoginModel
+        {
+            Character = new PlayerCharacterModel
+            {
+                Name = name,
+                EntityId = Guid.NewGuid(),
+                CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
+            },
+        },
+    };
+
+    [Fact]
+    public void AHitIsToldToTheOtherPlayersAndTheKilledCreatureLeavesItsGoods()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        using var bob = new TestClient(server);
+        var login = Assert.IsType<LoginResponseMessage>(ann.Get("user-login", Login("Ann")));
+        Assert.IsType<LoginResponseMessage>(bob.Get("user-login", Login("Bob")));
+        PlayerCharacterModel character = login.FullGameState.Players.Single(player => player.PlayerId == login.PlayerId).Model.Character;
+
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Rabbit, Position = character.Position, WorldId = character.WorldId });
+        ServerEntityModel rabbit = bob.WaitForMessage<ServerEntityModel>("spawn-entity");
+        ann.Send("entity-deal-damage", new DealDamageMessage { VictimId = rabbit.Id, Damage = 3, BeforeHealth = 5, NewHealth = 2 });
+        Assert.Equal(2, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage").NewHealth);
+
+        ann.Send("droptable-entity-die-and-drop-goods", new EntityDieAndDropGoodsMessage
+        {
+            EntityId = rabbit.Id,
+            DroppedGoods = new DroppedGoods { ItemAmounts = [("material:wheat", 2, "")] },
+            EntityRemoveInfo = new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed },
+        });
+        Assert.Equal(rabbit.Id, bob.WaitForMessage<RemoveEntityMessage>("remove-entity").EntityId);
+        var drop = bob.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel;
+        Assert.Equal(("material:wheat", 2), (drop.DataId, drop.StackCount));
+        Assert.DoesNotContain(ann.Received, received => received.Key == "entity-deal-damage");
+    }
+}
