@@ -48,7 +48,7 @@ public enum ParticleMasks: uint
     Movable = Position | Velocity,
 }
 
-public static class ParticleMasksExtension
+public static class ParticleMasksExtensions
 {
     /// <summary>
     /// True when every bit of flag is set; an empty flag always gives true.
