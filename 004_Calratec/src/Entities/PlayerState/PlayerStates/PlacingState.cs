@@ -242,7 +242,7 @@ public class PlacingState : PlayerState
         {
             var result = CropManager.CheckIsValidPlantLocation(Controller.PlacingParameters.CropData,
                 PlacingTilePosition);
-            if (result == CropServerController.CanPlantCropResult.OK)
+            if (result == CropServerController.CanPlantCropResult.Ok)
             {
                 // Checks a one-tile area shrunk by one pixel on each side, so entities that only
                 // touch the tile's edge do not block the crop.
@@ -443,9 +443,9 @@ public class PlacingState : PlayerState
             var entities = WorldHandler.GetEntitiesTouchingRectangleArea(rect);
             // Immovable entities on the tile mark the crop preview as obstructed, matching the
             // check made when planting.
-            if (entities.Any(e => e.Immovable)) result = CropServerController.CanPlantCropResult.Obstructed;
+            if (entities.Any(e => e.Immovable)) result = CropServerController.CanPlantCropResult.BlockedByEntity;
 
-            var index = result == CropServerController.CanPlantCropResult.OK ? 1 : 3;
+            var index = result == CropServerController.CanPlantCropResult.Ok ? 1 : 3;
 
             // Out of range always shows the invalid highlight, whatever the location check
             // returned.
