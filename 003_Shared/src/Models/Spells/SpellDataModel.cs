@@ -17,7 +17,7 @@ public class SpellDataModel
     public string ProjectileDisplayId;
     public required object SpellTypeArgs;
     public required ProjectileHitFlags CanHit;
-    public (SpellEvent eventType, string spellId, Aura.Args.Target target)[] ChainSpells;
+    public (SpellEvent SpellEvent, string ChainSpell, Aura.Args.Target Target)[] ChainSpells;
     public string CastSoundEffect;
     public string[] CastSoundEffects;
 
