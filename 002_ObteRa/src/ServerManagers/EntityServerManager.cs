@@ -247,7 +247,7 @@ public static class EntityServerManager
         }
 
         RemoveEntity(entityId, removeInfo);
-        var killer = PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.Peer.Id == owningPlayerId);
+        var killer = PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.Id == owningPlayerId);
         OnEntityKilledEvent.Send(entityId, model.BaseId, killer?.EntityId ?? Guid.Empty, killer != null ? EntityIds.PlayerBaseEntityGuid : Guid.Empty, WeaponTypeEnum.Melee);
     }
 

@@ -1,9 +1,6 @@
 using ObteRa.EventBus;
 using ObteRa.InventoryActions;
-using ObteRa.Inventory;
-using ObteRa.EventBus.Models;
 using ObteRa.MessageModels.Equipment;
-using ObteRa.MessageModels.Items;
 using ObteRa.Server;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;

@@ -4,6 +4,7 @@ using ObteRa.MessageModels.Skills;
 using ObteRa.Models.Player;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
+using ObteRa.MessageModels.Equipment;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
@@ -35,6 +36,11 @@ public static class PlayerServerService
     /// The players' latest moves, sent together to everyone at the next update.
     /// </summary>
     private static readonly Dictionary<int, PlayerUpdateMessage> PendingUpdates = new();
+
+    /// <summary>
+    /// The last player id given; ids start at 1, so that 0 is no player.
+    /// </summary>
+    private static int _lastPlayerId;
 
     /// <summary>
     /// True when some joined player has the point of the world loaded.
@@ -119,7 +125,7 @@ public static class PlayerServerService
             return;
         }
 
-        character.PlayerId = args.Peer.Id;
+        character.PlayerId = ++_lastPlayerId;
         if (!ServerGameState.Worlds.ContainsKey(character.WorldId) && ServerRunState.OutsideWorld != null)
         {
             Point tileSize = ServerGameState.Config.TileSize;
@@ -152,7 +158,7 @@ public static class PlayerServerService
         ServerEntitySystemManager.TryAddEntity(entity);
         JoinedPlayers[args.Peer.Id] = new ServerJoinedPlayerModel
         {
-            Id = Guid.NewGuid(),
+            Id = character.PlayerId,
             Peer = args.Peer,
             EntityId = character.EntityId,
             ViewArea = message.ViewArea,
@@ -210,6 +216,11 @@ public static class PlayerServerService
             entity.Health = message.Health;
         }
         PendingUpdates[message.PlayerId] = message;
+    }
+
+    public static void Send_PlayerSwitchedWeapons(PlayerSwitchedWeaponsMessage message, SyncStrategy syncStrategy)
+    {
+        BaseServer.Instance.SendHostMessage("equipment-players-switched-weapons", message, syncStrategy);
     }
 
     [EventBus("player-set-view-area")]
@@ -309,7 +320,7 @@ public static class PlayerServerService
         return GetPlayerInfoFromPeerId(peer.Id);
     }
 
-    public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromJoinedPlayerId(Guid joinedPlayerId)
+    public static (ServerPlayerCharacter Player, ServerJoinedPlayerModel JoinedPlayer)? GetPlayerInfoFromJoinedPlayerId(int joinedPlayerId)
     {
         foreach (ServerJoinedPlayerModel joinedPlayer in JoinedPlayers.Values)
         {

@@ -3,12 +3,13 @@ using ObteRa.Server.Network;
 namespace ObteRa.ServerServices;
 
 /// <summary>
-/// A player that joined the running server through a connected peer: its character's entity, once
-/// it stands in the world, and how many tiles its view spans.
+/// A player that joined the running server through a connected peer: its player id (the one its
+/// character plays under), its character's entity, once it stands in the world, and how many tiles
+/// its view spans.
 /// </summary>
 public class ServerJoinedPlayerModel
 {
-    public Guid Id;
+    public int Id;
     public ConnectedPeer Peer = null!;
     public Guid? EntityId;
     public Point ViewArea;

@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
+using ObteRa.InventoryActions;
 using ObteRa.MessageModels.Inventories;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
@@ -126,93 +127,15 @@ public static class SimpleInventoryServerService
         }
     }
 
-    /// <summary>
-    /// A player moved items (or money) in or between inventories, as it shows them already; the
-    /// change is applied and told. When it cannot be, the player is sent its inventories as they
-    /// are.
-    /// </summary>
     [EventBus("inventory-apply-delta")]
     public static void OnReceive_InventoryApplyDelta(InventoryApplyDeltaMessage message, EventBusArgs args)
     {
-        Apply([message.Action], args);
+        ServerSimpleInventoryManager_Player.Player_InventoryApplyManyDelta([message.Action], args.Peer);
     }
 
     [EventBus("inventory-apply-many-delta")]
     public static void OnReceive_InventoryApplyManyDelta(InventoryApplyManyDeltaMessage message, EventBusArgs args)
     {
-        Apply(message.Actions, args);
-    }
-
-    private static void Apply(IReadOnlyCollection<DeltaAction> actions, EventBusArgs args)
-    {
-        var bridge = new ServerInventoryApplyBridge();
-        bool applied = InventoryApplyEngine.TryApplyManyActions(bridge, actions);
-        SimpleInventoryServerManager.OnInventoriesChanged(bridge.ChangedSlots, bridge.ChangedMoney);
-        if (applied || ServerGlobals.CurrentPlayerCharacter is not { } player)
-        {
-            return;
-        }
-
-        var inventories = player.Character.CharacterInventoryModel;
-        var message = new PlayerInventoriesDesyncedMessage
-        {
-            Inventories = new[] { inventories.InventoryId, inventories.EquipmentInventoryId, inventories.SecondaryEquipmentInventoryId, inventories.TrashId }
-                .Concat(actions.SelectMany(action => new[] { action.SourceInventoryId, action.TargetInventoryId }))
-                .Distinct()
-                .Select(id => ServerGameState.Inventories.GetValueOrDefault(id))
-                .OfType<SharedInventoryModel>()
-                .ToArray(),
-        };
-        BaseServer.Instance.SendHostMessageToPeer("inventory-player-inventories-desynced", message, args.Peer);
-    }
-
-    /// <summary>
-    /// How the inventory rules change the game state's inventories, and which slots and money they
-    /// changed.
-    /// </summary>
-    private sealed class ServerInventoryApplyBridge : Shared.Inventory.InventoryApplyBridge.IInventoryApplyBridge
-    {
-        public readonly Dictionary<Guid, HashSet<int>> ChangedSlots = new();
-        public readonly HashSet<Guid> ChangedMoney = new();
-
-        public bool TryGetInventory(Guid id, [System.Diagnostics.CodeAnalysis.MaybeNullWhen(false)] out SharedInventoryModel inventory)
-        {
-            return ServerGameState.TryGetInventory(id, out inventory);
-        }
-
-        public void CriticalError(string msg) => ServerWarningHelper.Warning(msg);
-
-        public void DeleteItemInstance(SharedInventoryModel inventory, int slotIndex)
-        {
-            if (inventory.InventorySlots[slotIndex] is { } item)
-            {
-                ItemInstanceSController.RemoveItemInstanceFromState(item);
-            }
-
-            inventory.InventorySlots[slotIndex] = null;
-            LogSlotChanged(inventory, slotIndex);
-        }
-
-        public void LogSlotChanged(SharedInventoryModel inventory, int slotIndex)
-        {
-            if (!ChangedSlots.TryGetValue(inventory.Id, out var slots))
-            {
-                ChangedSlots[inventory.Id] = slots = new HashSet<int>();
-            }
-
-            slots.Add(slotIndex);
-        }
-
-        public void LogMoneyChanged(SharedInventoryModel inventory) => ChangedMoney.Add(inventory.Id);
-
-        public bool TryCreateNewItemInstance(string itemId, int stack, [System.Diagnostics.CodeAnalysis.MaybeNullWhen(false)] out ItemInstanceModel itemInstanceModel)
-        {
-            itemInstanceModel = ItemInstanceSController.CreateNewItemInstance(itemId, stack, Guid.NewGuid(), null);
-            return itemInstanceModel != null;
-        }
-
-        public void DeleteErrorItemInstance(ItemInstanceModel itemInstanceModel) => ItemInstanceSController.RemoveItemInstanceFromState(itemInstanceModel);
-
-        public void SanityError(string msg, ItemInstanceModel item, SharedInventoryModel ownerInventory) => ServerWarningHelper.Warning(msg);
+        ServerSimpleInventoryManager_Player.Player_InventoryApplyManyDelta(message.Actions, args.Peer);
     }
 }

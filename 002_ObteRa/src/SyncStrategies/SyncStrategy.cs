@@ -3,7 +3,7 @@ namespace ObteRa.SyncStrategies;
 /// <summary>
 /// To whom a change is sent: everyone, no one, or everyone but one joined player or peer.
 /// </summary>
-public readonly record struct SyncStrategy(SyncStrategyType Type, Guid SkippedPlayerId = default, int SkippedPeerId = 0)
+public readonly record struct SyncStrategy(SyncStrategyType Type, int SkippedPlayerId = 0, int SkippedPeerId = 0)
 {
     public static readonly SyncStrategy SendToAll = Everyone();
 
@@ -11,7 +11,7 @@ public readonly record struct SyncStrategy(SyncStrategyType Type, Guid SkippedPl
 
     public static SyncStrategy NoSync() => new(SyncStrategyType.NoSynching);
 
-    public static SyncStrategy SkipPlayer(Guid joinedPlayerId) => new(SyncStrategyType.SkipJoinedPlayerId, SkippedPlayerId: joinedPlayerId);
+    public static SyncStrategy SkipPlayer(int joinedPlayerId) => new(SyncStrategyType.SkipJoinedPlayerId, SkippedPlayerId: joinedPlayerId);
 
     public static SyncStrategy SkipPeer(int peerId) => new(SyncStrategyType.SkipNetPeerId, SkippedPeerId: peerId);
 
@@ -25,7 +25,7 @@ public readonly record struct SyncStrategy(SyncStrategyType Type, Guid SkippedPl
     /// <summary>
     /// Whether a player, by joined id and peer id, is to receive what is sent this way.
     /// </summary>
-    public bool Includes(Guid joinedPlayerId, int peerId) => Type switch
+    public bool Includes(int joinedPlayerId, int peerId) => Type switch
     {
         SyncStrategyType.NoSynching => false,
         SyncStrategyType.SkipJoinedPlayerId => joinedPlayerId != SkippedPlayerId,
