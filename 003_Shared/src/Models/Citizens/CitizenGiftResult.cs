@@ -10,5 +10,7 @@ public enum CitizenGiftResult
     Bad,
     Cancelled,
 
-    Good = Lovely
+    Good = Lovely,
+    // A gift window closed without a gift, or a failed request: no gift was given.
+    Error = Cancelled
 }
