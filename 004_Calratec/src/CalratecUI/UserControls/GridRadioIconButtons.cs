@@ -19,7 +19,7 @@ public class GridRadioIconButtons : CandideGrid
         HorizontalAlignment = HorizontalAlignment.Stretch;
     }
 
-    public void AddButton(string icon, IconFlag sizeFlag, bool defaultSetToggled, Action<IconToggleButton> toggledOn)
+    public void AddButton(string icon, IconFlag sizeFlag, bool defaultSetToggled = false, Action<IconToggleButton> toggledOn = null)
     {
         IconToggleButton btn = new IconToggleButton(icon, sizeFlag)
         {

@@ -72,7 +72,7 @@ public class HealthBar : CandideUiElement
             // The hover text rounds both values up, so any remaining fraction of health still
             // shows as at least 1.
             FontManager.OculiTabularOutline.RenderFont.DrawText(
-                spriteBatch: context.SpriteBatch,
+                batch: context.SpriteBatch,
                 text: $"{MathF.Ceiling(healthbar.CurrentHealth)} / {MathF.Ceiling(healthbar.CurrentMaxHealth)}",
                 position: CalculateScreenPosition() + new Vector2(-16f, -16f) * CandideUiSystem.Scale,
                 color: Color.White);

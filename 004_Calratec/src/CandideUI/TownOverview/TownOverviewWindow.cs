@@ -16,6 +16,7 @@ using Calratec.Multiplayer.Network;
 using Calratec.Toolkit;
 using DorleZa.Shared.Graphics;
 using ObteRa.MessageModels.Towns;
+using Shared.Text;
 using Microsoft.Xna.Framework;
 using Color = Microsoft.Xna.Framework.Color;
 using Calratec.CandideUI.Helpers;

@@ -141,7 +141,7 @@ namespace Calratec.CandideUI.UserControls
                     // handler.
                     _getResponseHandler?.Remove();
                     _getResponseHandler = FavourService.Get_UnlockFavour(
-                        request: new GetUnlockFavourRequest
+                        msg: new GetUnlockFavourRequest
                         {
                             FavourId = favourId,
                         },

@@ -61,7 +61,7 @@ namespace Calratec.CandideUI.UserControls
 
 		private GetResponseHandler _getCharacterInventoryHandle;
 
-		public PlayerInventoryUserControl(bool showCrafting, bool allowUsingItems, EquipmentControl equipmentControl, InventoryControl otherInventoryControl)
+		public PlayerInventoryUserControl(bool showCrafting, bool allowUsingItems, EquipmentControl equipmentControl, InventoryControl otherInventoryControl = null)
 		{
 			_allowUsingItems = allowUsingItems;
 			_equipmentControl = equipmentControl;

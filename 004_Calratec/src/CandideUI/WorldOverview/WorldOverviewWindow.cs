@@ -129,6 +129,8 @@ public partial class WorldOverviewWindow : CandideWindow
         return true;
     }
 
+    private void OnMapClicked(object sender, Vector2 tilePosition) => CursorClickOnMap(tilePosition);
+
     /// <summary>
     /// Clicking a hovered marker opens the edit dialog; otherwise an in-bounds click opens the
     /// create dialog. Returns true only when the click falls outside the world.

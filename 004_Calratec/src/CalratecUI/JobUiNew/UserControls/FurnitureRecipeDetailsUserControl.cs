@@ -7,6 +7,7 @@ using Calratec.CalratecUI.Input;
 using Calratec.CandideUI.JobUiNew.State;
 using Calratec.Database.Doodad;
 using Calratec.GameModels;
+using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.Jobs;
@@ -447,7 +448,7 @@ public class FurnitureRecipeDetailsUserControl : CandidePanel
                 index++;
                 ItemAmount ingredient = itemIngredient;
                 var widget = new WorkRecipeItemIngredientDisplay(job, IconFlag.MaterialIcon2,
-                    horizontalTextAlignment: TextHorizontalAlignment.Left)
+                    TextHorizontalAlignment.Left)
                 {
                     GridRow = index / 2,
                     GridColumn = index % 2,
@@ -471,7 +472,7 @@ public class FurnitureRecipeDetailsUserControl : CandidePanel
             {
                 index++;
                 ResourceAmount amount = resourceAmount;
-                var widget = new WorkRecipeResourceIngredientDisplay(job, inputs, IconFlag.MaterialIcon2, horizontalTextAlignment: TextHorizontalAlignment.Left)
+                var widget = new WorkRecipeResourceIngredientDisplay(job, inputs, IconFlag.MaterialIcon2, TextHorizontalAlignment.Left)
                 {
                     GridRow = index / 2,
                     GridColumn = index % 2,

@@ -33,7 +33,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 		Width = 250
 	};
 
-	private readonly QuestDescriptionView _descriptionView = new QuestDescriptionView(showInAltar: true)
+	private readonly QuestDescriptionView _descriptionView = new QuestDescriptionView(allowAltarTurnIn: true)
 	{
 		GridColumn = 2,
 		Padding = new CandideThickness(6f),

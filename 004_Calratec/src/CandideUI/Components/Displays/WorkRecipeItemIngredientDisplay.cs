@@ -34,8 +34,8 @@ public class WorkRecipeItemIngredientDisplay : HolderIconLabel
 
     public WorkRecipeItemIngredientDisplay(
         Job job,
-        IconFlag sizeFlags,
-        TextHorizontalAlignment textAlign)
+        IconFlag sizeFlags = IconSet.DefaultIconFlag,
+        TextHorizontalAlignment textAlign = TextHorizontalAlignment.Left)
         : base(sizeFlags, textAlign)
     {
         _job = job;

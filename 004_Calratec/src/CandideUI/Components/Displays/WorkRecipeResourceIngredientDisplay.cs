@@ -28,7 +28,7 @@ public class WorkRecipeResourceIngredientDisplay : HolderIconLabel
 	private Guid? _resourceStorageId;
 	public bool ItemIngredientsMet;
 
-	public WorkRecipeResourceIngredientDisplay(Job job, List<string> inputConstructionDataIds, IconFlag sizeFlags, FontStashSharp.RichText.TextHorizontalAlignment textAlign) : base(sizeFlags, textAlign)
+	public WorkRecipeResourceIngredientDisplay(Job job, List<string> inputConstructionDataIds, IconFlag sizeFlags = IconSet.DefaultIconFlag, FontStashSharp.RichText.TextHorizontalAlignment textAlign = FontStashSharp.RichText.TextHorizontalAlignment.Left) : base(sizeFlags, textAlign)
 	{
 		_inputConstructionDataIds = inputConstructionDataIds;
 		Width = MaterialRequirementIconLabelWidth;
