@@ -18,6 +18,8 @@ public class AnalyticsHandler
 
     public void Log(string key, LogType type) => Log(key, 0, type);
 
+    public void Log(string key) => Log(key, LogType.Immediate);
+
     /// <summary>
     /// A value logged at once, such as the play time at which a quest was completed.
     /// </summary>
