@@ -211,6 +211,7 @@ public class BaseServer
         ServerEntitySystemManager.Update(GameTime);
         PlayerServerService.Update(GameTime.TotalGameTime);
         WorldItemServerManager.Update();
+        CropServerSystem.Update(elapsed);
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }

@@ -95,7 +95,7 @@ public static class CropServerController
         return CanPlantCropResult.Ok;
     }
 
-    public static CropServerModel? SpawnCrop(Point tilePosition, string cropId, bool grown, bool wild, Vector2 pixelOffset = default)
+    public static CropServerModel? SpawnCrop(Point tilePosition, string cropId, bool grown = false, bool wild = false, Vector2 pixelOffset = default)
     {
         // The wild flag is passed as spawnAnywhere, so wild crops skip the ground and biome rules.
         if (!CanSpawnCrop(tilePosition, cropId, wild, out var cropData))

@@ -1,6 +1,8 @@
 using ObteRa.Server;
 using Shared;
+using ObteRa.Models;
 using Shared.Data;
+using Shared.Models.DropTables;
 using Shared.Models.Items;
 
 namespace ObteRa.Models.Quests.EventModels;
@@ -73,6 +75,46 @@ public class OnPlayerCraftedItemEvent
         if (playerCharacterId is { } id)
         {
             QuestEvents.SendToPlayer(id, crafted);
+        }
+    }
+}
+
+/// <summary>
+/// A crop was harvested, with what it dropped (for the world's quests, and the harvester's when
+/// known).
+/// </summary>
+public class OnCropHarvestedEvent
+{
+    public CropServerModel Crop = null!;
+    public DroppedGoods DroppedGoods;
+    public Guid? PlayerCharacterId;
+
+    public static void Send(CropServerModel crop, DroppedGoods droppedGoods, Guid? playerCharacterId = null)
+    {
+        var harvested = new OnCropHarvestedEvent { Crop = crop, DroppedGoods = droppedGoods, PlayerCharacterId = playerCharacterId };
+        QuestEvents.SendPublic(harvested);
+        if (playerCharacterId is { } id)
+        {
+            QuestEvents.SendToPlayer(id, harvested);
+        }
+    }
+}
+
+/// <summary>
+/// A player planted a crop.
+/// </summary>
+public class OnCropPlantedEvent
+{
+    public CropServerModel Crop = null!;
+    public Guid? PlayerCharacterId;
+
+    public static void Send(CropServerModel crop, Guid? playerCharacterId)
+    {
+        var planted = new OnCropPlantedEvent { Crop = crop, PlayerCharacterId = playerCharacterId };
+        QuestEvents.SendPublic(planted);
+        if (playerCharacterId is { } id)
+        {
+            QuestEvents.SendToPlayer(id, planted);
         }
     }
 }
