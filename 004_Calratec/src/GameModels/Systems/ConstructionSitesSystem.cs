@@ -19,6 +19,7 @@ using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Text;
 using Calratec.CandideUI;
+using Calratec.CandideUI.ImmediateUi;
 
 namespace Calratec.GameModels.Systems;
 
@@ -335,7 +336,7 @@ public static class ConstructionSitesSystem
         var interfaceScale = Globals.InterfaceScale;
         var font = FontManager.OculiTabular.RenderFont;
         var top = TileBoundsHelper.GetTopCenteredPositionFromTileBounds(site.TileBounds);
-        Vector2 nameSize = ImmediateCalratecIconLabel.Measure(IconFlag.None, font, site.ConstructionModel.Name.GetTranslation());
+        Vector2 nameSize = ImmediateCandideIconLabel.Measure(IconFlag.None, font, site.ConstructionModel.Name.GetTranslation());
         // Adds horizontal padding of one interface unit on each side.
         nameSize.X += interfaceScale * 2;
 
@@ -352,22 +353,22 @@ public static class ConstructionSitesSystem
         windowPosition.Round();
         renderContext.Transform = new Transform(windowPosition, Vector2.Zero, Vector2.One);
         renderContext.Opacity = 0.75f;
-        ImmediateCalratecWindow.Draw(renderContext, nameSize.X, nameSize.Y);
-        Vector2 nameWindowSize = ImmediateCalratecWindow.Measure(renderContext, nameSize.X, nameSize.Y);
+        ImmediateCandideWindow.Draw(renderContext, nameSize.X, nameSize.Y, Vector2.Zero);
+        Vector2 nameWindowSize = ImmediateCandideWindow.Measure(renderContext, nameSize.X, nameSize.Y);
         var constructionIcon = IconDataBase.GetIconOrMissing(site.ConstructionModel.IconId);
-        ImmediateCalratecIconLabel.Draw(renderContext, constructionIcon, IconFlag.LockAspectRatio, font, site.ConstructionModel.Name.GetTranslation(), Color.White, Vector2.One / 2);
+        ImmediateCandideIconLabel.Draw(renderContext, constructionIcon, IconFlag.LockAspectRatio, font, site.ConstructionModel.Name.GetTranslation(), Color.White, Vector2.One / 2);
         if (showTownName && site.TownId != null && GameState.Towns.TryGetValue(site.TownId!.Value, out var townModel))
         {
-            Vector2 townNameSize = ImmediateCalratecIconLabel.Measure(IconFlag.None, font, townModel.Model.GetLocalizedName());
+            Vector2 townNameSize = ImmediateCandideIconLabel.Measure(IconFlag.None, font, townModel.Model.GetLocalizedName());
             // The town label sits one window height above the name, centered on it. The offset is
             // undone after drawing so later rows are unaffected.
             Vector3 offsetTown = new Vector3((nameSize.X - townNameSize.X) / 2, -nameWindowSize.Y, 0);
             offsetTown.Round();
             renderContext.Transform.Matrix.Translation += offsetTown;
             townNameSize.X += interfaceScale * 2;
-            ImmediateCalratecWindow.Draw(renderContext, townNameSize.X, townNameSize.Y, new Vector2(0, 0));
+            ImmediateCandideWindow.Draw(renderContext, townNameSize.X, townNameSize.Y, new Vector2(0, 0));
             var townIconData = IconDataBase.GetIconOrMissing(townModel.Model.IconId);
-            ImmediateCalratecIconLabel.Draw(renderContext, townIconData, IconFlag.LockAspectRatio, font, townModel.Model.GetLocalizedName(), Color.White, Vector2.One / 2);
+            ImmediateCandideIconLabel.Draw(renderContext, townIconData, IconFlag.LockAspectRatio, font, townModel.Model.GetLocalizedName(), Color.White, Vector2.One / 2);
             renderContext.Transform.Matrix.Translation -= offsetTown;
         }
         
@@ -376,12 +377,12 @@ public static class ConstructionSitesSystem
         {
             // Row width is measured from a fixed sample so all rows line up regardless of the
             // actual counts.
-            Vector2 nameSizeMaterial = ImmediateCalratecIconLabel.Measure(IconFlag.Stretch, font, "00/99");
+            Vector2 nameSizeMaterial = ImmediateCandideIconLabel.Measure(IconFlag.Stretch, font, "00/99");
             var width = nameSizeMaterial.X;
             var height = nameSizeMaterial.Y * materialCisT;
             Vector2 offset = new Vector2((nameSize.X - nameSizeMaterial.X) / 2, nameWindowSize.Y);
             renderContext.Transform.Matrix.Translation += new Vector3(offset.X, offset.Y, 0);
-            ImmediateCalratecWindow.Draw(renderContext, width, height);
+            ImmediateCandideWindow.Draw(renderContext, width, height, Vector2.Zero);
             foreach (var (material, amount) in site.ConstructionModel.ConstructionMaterialsRequirement.MaterialAmounts)
             {
                 var currentAmount = site.LatestCalculatedMaterialsCount!.MaterialAmounts.GetValueOrDefault(material, 0);
@@ -395,15 +396,15 @@ public static class ConstructionSitesSystem
                     // A hovered row is drawn green whatever the count.
                     hasMaterial = true;
                     var text = materialDataModel.Name.GetTranslation() + " - " + materialDataModel.Description.GetTranslation();
-                    var txtSize = ImmediateCalratecTextLabel.Measure(font, text);
+                    var txtSize = ImmediateCandideTextLabel.Measure(font, text);
                     var transOld = renderContext.Transform.Matrix.Translation;
                     renderContext.Transform.Matrix.Translation += new Vector3(width, 0f, 0f);
-                    ImmediateCalratecWindow.Draw(renderContext, txtSize.X, txtSize.Y);
-                    ImmediateCalratecTextLabel.Draw(renderContext, font, text, Vector2.Zero, Color.White);
+                    ImmediateCandideWindow.Draw(renderContext, txtSize.X, txtSize.Y, Vector2.Zero);
+                    ImmediateCandideTextLabel.Draw(renderContext, font, text, Vector2.Zero, Color.White);
                     renderContext.Transform.Matrix.Translation = transOld;
                 }
                 constructionIcon = IconDataBase.GetIconOrMissing(materialDataModel.Icon);
-                ImmediateCalratecIconLabel.Draw(renderContext, constructionIcon, IconFlag.Stretch, font, $"{currentAmount}/{amount}", hasMaterial ? StyleHelper.ColorItemGreen : Color.White, Vector2.One);
+                ImmediateCandideIconLabel.Draw(renderContext, constructionIcon, IconFlag.Stretch, font, $"{currentAmount}/{amount}", hasMaterial ? StyleHelper.ColorItemGreen : Color.White, Vector2.One);
                 renderContext.Transform.Matrix.Translation += new Vector3(0, nameSizeMaterial.Y, 0);
             }
         }
