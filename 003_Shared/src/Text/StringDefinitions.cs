@@ -54,6 +54,8 @@ public static class StringDefinitions
     
     public static string GetString(StringId key) => GetString(key.Id!);
 
+    public static string GetFormatString(StringId key, string arg1) => GetFormatString(key.Id!, arg1);
+
     public static bool TryGetString(string key, [NotNullWhen(true)] out string? val)
     {
         if (Strings.TryGetValue(key, out StringDefinition result))
