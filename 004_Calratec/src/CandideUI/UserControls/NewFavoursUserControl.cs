@@ -145,17 +145,17 @@ namespace Calratec.CandideUI.UserControls
                         {
                             FavourId = favourId,
                         },
-                        onSuccess: response =>
+                        onResponse: response =>
                         {
                             // Any visible change comes from the server response through the favour
                             // manager, not from the click itself.
                             _loadingModal?.Close();
                             FavourManager.SynchUpdateFavoursAndCurrentFavourPoints(response.CharacterId, response.UpdatedFavours, response.NewCurrentFavourPoints);
                         },
-                        onTimeout: _ =>
+                        onError: _ =>
                         {
                             _loadingModal?.Close();
-                        }, timeoutSeconds: 2);
+                        }, timeOut: 2);
                 },
                 null);
         }
