@@ -155,12 +155,13 @@ public static class ServerEntitySystemManager
 
             ServerTempState.CurrentlyUpdatingWorldId = worldId;
             ServerTempState.CurrentlyUpdatingWorldModel = world;
+            ServerTempState.CurrentlyUpdatingBuilding = world.BuildingId is { } buildingId && ServerGameState.Buildings.TryGetValue(buildingId, out var building) ? building : null;
             system.UpdateAll(gameTime);
             projectileSystem.ApplyUpdateSystems(gameTime);
 
             foreach (EntityWrapper entity in system.GetEntityWrappers())
             {
-                if (ServerGameState.Entities.TryGetValue(entity.Id, out var model))
+                if (ServerGameState.Entities.TryGetValue(entity.Id, out var model) && model.EntityType != EntityType.Player)
                 {
                     EntitySController.MoveEntity(model, entity.Position);
                     model.Velocity = entity.Velocity;
