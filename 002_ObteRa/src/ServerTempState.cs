@@ -5,7 +5,8 @@ namespace ObteRa;
 
 /// <summary>
 /// What the server is doing at the moment, for the code it calls: the world whose entities it
-/// updates (and the building it belongs to), and whether it is still starting up (loading the game before its loop runs).
+/// updates (and the building it belongs to), and whether it is still starting up (loading the
+/// game before its loop runs).
 /// </summary>
 public static class ServerTempState
 {
