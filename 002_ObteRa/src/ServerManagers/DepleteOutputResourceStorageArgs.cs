@@ -1,5 +1,4 @@
 using ObteRa.SimulationModels;
-using ObteRa.SimulationModels.Io;
 using Shared.Models.Citizens;
 using System;
 
