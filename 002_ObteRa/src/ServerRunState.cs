@@ -37,6 +37,8 @@ public static class ServerRunState
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
     public static Dictionary<Guid, BossFightModel> BossFights = new(); // Id to boss fight under way
     public static Dictionary<Guid, AabbTree<ServerWorldItemModel>> WorldToWorldItemTreeMap = new(); // World id to its items, by place
+    public static Dictionary<string, HashSet<string>> UnlockedJobRecipes = new(); // Kind of job to the recipes unlocked for it
+    public static Dictionary<Guid, HashSet<string>> BuildingExtraJobRecipes = new(); // Building id to the recipes unlocked for its jobs alone
     public static WorldStats WorldStats = NewWorldStats(); // The world's stats, from their base values
     public static AnalyticsHandler Analytics = new(); // What the players did in this run, for the analytics
     public static Dictionary<Guid, HashSet<ConnectedPeer>> InternalResourceStoragesPlayerListeners = new(); // Storage id to the players that hear of its changes

@@ -1,4 +1,5 @@
 using System;
+using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Citizens.Jobs;
 using ObteRa.ServerServices;
 using Shared.Data;
