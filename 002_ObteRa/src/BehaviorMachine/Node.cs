@@ -15,10 +15,14 @@ public class BTUpdateContext
 }
 
 /// <summary>
-/// The context of a machine that runs on an entity of the server.
+/// The context of a machine that runs on an entity of the server: the entity system it stands in,
+/// and the machine ticked once more with it.
 /// </summary>
 public class EntityBTUpdateContext : BTUpdateContext
 {
+    public EntitySystem System => Entity.System;
+
+    public void Update(Machine machine) => machine.Update(this);
 }
 
 /// <summary>

@@ -25,7 +25,10 @@ public abstract class ServerBehaviorMachineController : AbstractController
     /// </summary>
     public bool IsTemporary;
 
-    private readonly EntityBTUpdateContext _context = new();
+    /// <summary>
+    /// What the machine is ticked with: the entity and the time step of its last update.
+    /// </summary>
+    protected readonly EntityBTUpdateContext Context = new();
     private readonly HashSet<string> _behaviorRequests = new();
     private string? _pendingServerState;
 
@@ -48,9 +51,9 @@ public abstract class ServerBehaviorMachineController : AbstractController
             return;
         }
 
-        _context.deltaTime = Entity.Fdt;
-        _context.Entity = Entity;
-        BehaviorMachine.Update(_context);
+        Context.deltaTime = Entity.Fdt;
+        Context.Entity = Entity;
+        BehaviorMachine.Update(Context);
     }
 
     /// <summary>

@@ -255,7 +255,7 @@ public class ServerMagusDianaController :
 					})) )
 					.Leaf( new BM.CustomVoid((_, blackboard, _) =>
 					{
-						var entityCtx = ObteRa.Entity.Entities[this.Entity.Id];
+						var entityCtx = Context;
 						entityCtx.Update( BehaviorMachine );
 					}) )
 				.End()
