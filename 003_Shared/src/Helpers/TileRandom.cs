@@ -34,6 +34,8 @@ public static class TileRandom
     /// </summary>
     public static uint RandomInt(int x, int y, uint seed = 0) => Hash((uint)x * 0x8da6b343u ^ Hash((uint)y * 0xd8163841u ^ Hash(seed)));
 
+    public static uint RandomInt(uint x, uint y, uint seed = 0) => RandomInt((int)x, (int)y, seed);
+
     /// <summary>
     /// A value from 0 up to (not including) 1 for the position and seed.
     /// </summary>
