@@ -55,7 +55,7 @@ public class WorldGenerator
     /// <summary>
     /// How rich in ores a tile is (X iron, Y copper), from 0 to 1.
     /// </summary>
-    public Vector2[] ResourceValues = [];
+    public Vector3[] ResourceValues = [];
     public BiomeInstance[] Biomes = [];
     public readonly List<BiomePlacement> BiomePlacements = new();
     public Vector2 VolcanoCenterTile;
@@ -127,14 +127,15 @@ public class WorldGenerator
         StructureValuesQuart = Octave(count, 0.25f, 25);
         HumidityValues = Octave(count, 4f, 31);
         HumidityValues2 = Octave(count, 2f, 32);
-        ResourceValues = new Vector2[count];
+        ResourceValues = new Vector3[count];
         for (int y = 0; y < Height; y++)
         {
             for (int x = 0; x < Width; x++)
             {
-                ResourceValues[x + y * Width] = new Vector2(
+                ResourceValues[x + y * Width] = new Vector3(
                     (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 41) + 1f) * 0.5f,
-                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 42) + 1f) * 0.5f);
+                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 42) + 1f) * 0.5f,
+                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 43) + 1f) * 0.5f);
             }
         }
 
