@@ -1,3 +1,4 @@
+using ObteRa.Entities.ControllerSets;
 using System;
 using Calratec.Data;
 using Calratec.Database;
@@ -96,8 +97,8 @@ public abstract class CrabController : AbstractController
     {
         switch (vfx)
         {
-            case (byte)CrabAnim.Attack1:
-            case (byte)CrabAnim.Attack2:
+            case (byte)VfxId.CrabNormalAttack:
+            case (byte)VfxId.CrabSecondNormalAttack:
             {
                 if (!string.IsNullOrEmpty(_attackSoundEvent))
                 {
@@ -105,15 +106,15 @@ public abstract class CrabController : AbstractController
                 }
 
                 var directionAngle = Entity.Direction.DirectionToAngle();
-                // Attack1 turns the snap half a radian one way from the facing angle, Attack2 the
-                // other way, so the two attacks appear on opposite sides of the crab.
-                var dirMult = vfx == (uint)CrabAnim.Attack1 ? 1f : -1f;
+                // The first attack turns the snap half a radian one way from the facing angle, the
+                // second the other way, so the two attacks appear on opposite sides of the crab.
+                var dirMult = vfx == (uint)VfxId.CrabNormalAttack ? 1f : -1f;
                 const float angleOffset = 0.5f;
                 var angle = CandideMathHelper.TurnAngle(directionAngle, dirMult * angleOffset);
                 var yPos = Vector3.Down * 10f;
 
                 // The snap effect sits 24 units out along the turned angle and 10 units down,
-                // lying flat on the ground plane; Attack2 is mirrored with Flip and rotated
+                // lying flat on the ground plane; the second is mirrored with Flip and rotated
                 // differently so both claws read correctly.
                 VfxPlayer.PlaySpacAnimation("vfx_crab_snap", "crab_snap", Entity.Position + angle.AngleToVector3() * 24f + yPos, new SpacRenderingArgs()
                 {
@@ -122,14 +123,14 @@ public abstract class CrabController : AbstractController
                     Horizontal3DPlane = true,
                     TintColor = Vector4.One,
                     AllowAngleOverride = false,
-                    Angle = vfx == (uint)CrabAnim.Attack1 ? angle + MathF.PI - 0.4f : angle + 0.4f,
-                    Flip = vfx != (uint)CrabAnim.Attack1
+                    Angle = vfx == (uint)VfxId.CrabNormalAttack ? angle + MathF.PI - 0.4f : angle + 0.4f,
+                    Flip = vfx != (uint)VfxId.CrabNormalAttack
                 });
                 break;
             }
             // The ambush plays two snaps at once, 20 units to either side and mirrored to each
             // other, followed by a burst of debris.
-            case (byte)CrabAnim.SneakAttack:
+            case (byte)VfxId.CrabHiddenAttack:
             {
                 if (!string.IsNullOrEmpty(_ambushSoundEvent))
                 {
@@ -325,9 +326,9 @@ public abstract class CrabController : AbstractController
 
     public override void ReceiveEntityAnimationMessage(byte animation)
     {
-        // A sneak attack message switches to the ordinary attack clip rather than "sneakattack";
-        // that clip is reached only through the State == 5 transition.
-        if (animation == (byte)CrabAnim.SneakAttack)
+        // The attack message switches to the ordinary attack clip; "sneakattack" is reached only
+        // through the State == 5 transition.
+        if (animation == (byte)CrabAnimationState.AttackEnter)
         {
             _animationStateMachine.SetState("attack", false);
         }
