@@ -12,9 +12,9 @@ public enum InventoryType
     SecondaryEquipment,
     Trash,
     /// <summary>
-    /// A character's own bag, the only kind that may be sorted.
+    /// A character's own bag, the only kind that may be sorted: the server makes it a Default one.
     /// </summary>
-    Own,
+    Own = Default,
     // The same values under the names that the client uses.
     Loot = LootOnly
 }
