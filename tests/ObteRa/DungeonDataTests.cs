@@ -1,9 +1,11 @@
+using Tests.Shared;
 using ObteRa.Data;
 using ObteRa.Data.Dungeons;
 using ObteRa.Database.Dungeons;
 
 namespace Tests.ObteRa;
 
+[Collection(SharedDataCollection.Name)]
 public class DungeonDataTests
 {
     [Fact]

@@ -1,3 +1,4 @@
+using Tests.Shared;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
@@ -7,6 +8,7 @@ using Shared.Models.Quests.Objectives;
 
 namespace Tests.ObteRa;
 
+[Collection(SharedDataCollection.Name)]
 public class ServerDataSetupTests
 {
     [Fact]

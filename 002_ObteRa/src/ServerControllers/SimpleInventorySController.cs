@@ -18,22 +18,22 @@ public static class SimpleInventorySController
 {
     /// <summary>
     /// Adds an empty inventory of the asked kind to the game state. Equipment inventories take the
-    /// standard equipment slots, whatever size is asked.
+    /// standard equipment slots, whatever size is asked; the others filter no slot.
     /// </summary>
     public static SharedInventoryModel CreateNewInventory(CreateNewInventoryMessage message, bool temporary)
     {
-        SlotsFilter[] slotsFilter = message.InventoryType switch
+        SlotsFilter[]? slotsFilter = message.InventoryType switch
         {
             InventoryType.Equipment => SlotsFilters.StandardEquipmentsSlotsFilter,
             InventoryType.SecondaryEquipment => SlotsFilters.StandardSecondaryEquipmentsSlotsFilters,
-            _ => new SlotsFilter[message.InventorySize],
+            _ => null,
         };
         var inventory = new SharedInventoryModel
         {
             Id = message.NewId ?? Guid.NewGuid(),
             Name = message.NameId.Id ?? string.Empty,
-            InventorySlots = new ItemInstanceModel[slotsFilter.Length],
-            SlotsFilter = slotsFilter,
+            InventorySlots = new ItemInstanceModel[slotsFilter?.Length ?? message.InventorySize],
+            SlotsFilter = slotsFilter!,
             InventoryType = message.InventoryType,
             FilterItemFlags = message.FilteredItemFlags,
             Money = message.Money,
