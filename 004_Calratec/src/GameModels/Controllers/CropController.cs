@@ -9,7 +9,6 @@ using ObteRa.MessageModels.Crops;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
 using static Shared.Models.WorldTile;
-using Shared.Util;
 using System;
 using System.Collections.Generic;
 using Shared.Models;

@@ -1,4 +1,5 @@
 using ObteRa.MessageModels.Citizens;
+using ObteRa.MessageModels.Citizens.Jobs;
 
 namespace ObteRa.MessageModels.Jobs;
 
