@@ -1,6 +1,6 @@
 using System;
 using DorleZa.Shared.Helpers;
-using ObteRa.MessageModels.Jobs;
+using ObteRa.MessageModels.Citizens.Jobs;
 using ObteRa.ServerServices;
 using Shared.Data;
 

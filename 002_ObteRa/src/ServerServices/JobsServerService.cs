@@ -1,4 +1,4 @@
-using ObteRa.MessageModels.Jobs;
+using ObteRa.MessageModels.Citizens.Jobs;
 using ObteRa.Server;
 using ObteRa.SyncStrategies;
 

@@ -1,6 +1,6 @@
 using ObteRa.Models.Citizen;
 
-namespace ObteRa.MessageModels.Jobs;
+namespace ObteRa.MessageModels.Citizens.Jobs;
 
 /// <summary>
 /// The recipes a job can work now, for the citizen who works it: the recipe groups and the recipes
