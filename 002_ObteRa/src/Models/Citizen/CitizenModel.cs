@@ -1,5 +1,6 @@
 using Shared.Models.Auras;
 using Shared.Models.Citizens;
+using Shared.Models.Skill;
 using Shared.Models.Stats;
 using Shared.Text;
 
@@ -42,6 +43,16 @@ public class CitizenModel
     public CitizenRequestState ActiveRequestState;
 
     public bool IsDead => Status == CitizenStatus.Dead;
+
+    /// <summary>
+    /// The level in the job the citizen does; its JobExperience must hold that job.
+    /// </summary>
+    public int GetCurrentJobLevel() => JobExperience[CurrentJob!].Level;
+
+    /// <summary>
+    /// Job levels follow the skills' curve: 100 * 1.1^level, rounded.
+    /// </summary>
+    public float ExperienceRequiredToLevelUpForCurrentJob(int level) => (float)Math.Round(100 * MathF.Pow(CharacterSkill.LevelExperienceExponential, level));
 
     public CitizenModel(CitizenArgs args)
     {

@@ -13,6 +13,10 @@ public class WorkOrderModel
     public bool IsRepeatingWorkOrder;
     public float CurrentProgress;
     public float RequiredProgress;
+    /// <summary>
+    /// How fast CurrentProgress grows while the order is worked.
+    /// </summary>
+    public float ProgressVelocity;
     public CommittedWorkRecipeIngredientsModel CommittedIngredients = new() { ItemIngredients = [], ResourceAmounts = [] };
     public WorkOrderStatus LatestEvaluatedStatus;
     /// <summary>
