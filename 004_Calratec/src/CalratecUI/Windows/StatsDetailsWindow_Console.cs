@@ -66,7 +66,7 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 		var buffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
-			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
+			DefaultColumnProportion = Proportion.Fill,
 			Padding = new CandideThickness(6)
 		};
 		buffRowPanel.AddChild(new CandideTextLabel
@@ -84,7 +84,7 @@ public class StatsDetailsWindow_Console : CalratecExtendedWindow
 		var debuffRowPanel = new CandideVerticalStackPanel
 		{
 			HorizontalAlignment = HorizontalAlignment.Stretch,
-			DefaultColumnProportion = DorleZa.Shared.Proportion.Fill,
+			DefaultColumnProportion = Proportion.Fill,
 			Padding = new CandideThickness(6)
 		};
 		debuffRowPanel.AddChild(new CandideTextLabel

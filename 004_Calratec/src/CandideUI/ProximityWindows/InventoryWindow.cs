@@ -198,7 +198,7 @@ public class InventoryWindow : CustomGraphicsProximityExtendedWindow
 		{
 			// Clears a drag that started in this inventory, so that no item stays held after its
 			// source window closes.
-			if (CandideExtendedInteractionsHandler.DraggedContent is Components.Holder.ItemCandideDraggableHolderContent itemHolder)
+			if (CandideExtendedInteractionsHandler.DraggedContent is CalratecUI.Components.Holder.ItemCalratecDraggableHolderContent itemHolder)
 			{
 				if (itemHolder.ItemInstance?.InventoryId == InventoryId)
 				{

@@ -79,7 +79,7 @@ public class FavoursWindow : CandideWindow
     protected override void OnWindowShown()
     {
         CandideExtendedInteractionsHandler.ResetDraggedContent();
-        Input.PlayerControllerKeyBinds.InputBlockers.Add(nameof(FavoursWindow));
+        Calratec.Input.PlayerControllerKeyBinds.InputBlockers.Add(nameof(FavoursWindow));
         // Subscribing here rather than in the constructor keeps a closed window from receiving
         // events; each += must be matched by the -= in OnWindowClosed.
         SkillsManager.FavourChanged += OnFavourChanged;
@@ -92,7 +92,7 @@ public class FavoursWindow : CandideWindow
     protected override void OnWindowClosed()
     {
         CandideExtendedInteractionsHandler.ResetDraggedContent();
-        Input.PlayerControllerKeyBinds.InputBlockers.Remove(nameof(FavoursWindow));
+        Calratec.Input.PlayerControllerKeyBinds.InputBlockers.Remove(nameof(FavoursWindow));
         SkillsManager.FavourChanged -= OnFavourChanged;
         SkillsManager.SkillsChanged -= OnSkillsChanged;
         StandardModeManager.Instance.ShouldPauseInSinglePlayer = false;

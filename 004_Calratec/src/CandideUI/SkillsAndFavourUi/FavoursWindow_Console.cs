@@ -79,7 +79,7 @@ public class FavoursWindow_Console : CandideWindow
         CandideExtendedInteractionsHandler.ResetDraggedContent();
         // The blocker key is nameof(FavoursWindow), the same key the other favours window uses, so
         // both register the same entry.
-        Input.PlayerControllerKeyBinds.InputBlockers.Add(nameof(FavoursWindow));
+        Calratec.Input.PlayerControllerKeyBinds.InputBlockers.Add(nameof(FavoursWindow));
         SkillsManager.FavourChanged += OnFavourChanged;
         SkillsManager.SkillsChanged += OnSkillsChanged;
         StandardModeManager.Instance.ShouldPauseInSinglePlayer = true;
@@ -91,7 +91,7 @@ public class FavoursWindow_Console : CandideWindow
     {
         CandideExtendedInteractionsHandler.ResetDraggedContent();
         // Removes the same key that was added, nameof(FavoursWindow), not this class's own name.
-        Input.PlayerControllerKeyBinds.InputBlockers.Remove(nameof(FavoursWindow));
+        Calratec.Input.PlayerControllerKeyBinds.InputBlockers.Remove(nameof(FavoursWindow));
         SkillsManager.FavourChanged -= OnFavourChanged;
         SkillsManager.SkillsChanged -= OnSkillsChanged;
         StandardModeManager.Instance.ShouldPauseInSinglePlayer = false;

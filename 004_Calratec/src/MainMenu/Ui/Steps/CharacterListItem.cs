@@ -106,7 +106,7 @@ public class CharacterListItem : WorldCharacterToggleButtonBase
         if (spac != null)
         {
             var animationStateMachine = new AnimationStateMachine(spac,
-                [new SpacAnimationArguments("idle")], []);
+                [new SpacAnimationArguments("idle", true)], []);
             
             animationStateMachine.SetState("idle");
             

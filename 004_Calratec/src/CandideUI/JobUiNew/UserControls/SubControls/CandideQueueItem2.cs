@@ -162,8 +162,9 @@ public class CandideQueueItem2 : CandidePanel
         _icon.Icon = newState.Icon;
         _statusPanel.UpdateData(newState.WorkOrderId, newState.IsCurrentOrder);
         HolderPanel.SpecialActive = newState.IsLooping;
-        // Any status other than Active shows the stopped warning over the progress column.
-        if (newState.LatestEvaluatedStatus != WorkOrderStatus.Active)
+        // A status that names why the order cannot run (neither Ok nor Executing) shows the stopped
+        // warning over the progress column.
+        if (newState.LatestEvaluatedStatus is not (WorkOrderStatus.Ok or WorkOrderStatus.Executing))
         {
             _statusText.StringId = "Job_Stopped";
             _statusText.TextColor = StyleHelper.TextWarningColor;

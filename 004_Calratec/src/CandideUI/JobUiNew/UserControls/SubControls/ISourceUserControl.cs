@@ -1,3 +1,4 @@
+using ObteRa.Models;
 
 namespace Calratec.CandideUI.JobUiNew.UserControls.SubControls;
 
