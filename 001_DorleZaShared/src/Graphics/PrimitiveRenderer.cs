@@ -38,13 +38,12 @@ public static class PrimitiveRenderer {
     }
 
     /// <summary>
-    /// The texture is one pixel, so scale X is the length and Y the thickness; origin (0, 0.5)
+    /// The texture is one pixel, so scale X is the length and Y the thickness (scale); origin (0, 0.5)
     /// centers the thickness on the line.
     /// </summary>
-    public static void DrawLine(this SpriteBatch spriteBatch, Vector2 point, float length, float angle, Color color, float thickness = 1f) {
+    public static void DrawLine(this SpriteBatch spriteBatch, Vector2 point, float length, float angle, Color color, float scale = 1f) {
         var origin = new Vector2(0f, 0.5f);
-        var scale = new Vector2(length, thickness);
-        spriteBatch.Draw(GetTexture(spriteBatch), point, null, color, angle, origin, scale, SpriteEffects.None, 0);
+        spriteBatch.Draw(GetTexture(spriteBatch), point, null, color, angle, origin, new Vector2(length, scale), SpriteEffects.None, 0);
     }
 
     public static void DrawLine(this CustomSpriteBatch customSpriteBatch, Vector2 point1, Vector2 point2, Color color, float thickness = 1f) {
