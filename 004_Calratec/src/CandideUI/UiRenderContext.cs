@@ -623,7 +623,7 @@ public class UiRenderContext
 
     public void DrawSprite(SpriteSheet spriteSheet, Rectangle? sourceRectangle, Vector2 offset, Vector2 scale,
         float rotation,
-        Vector2 rotationOrigin, Color color, SpriteEffects effects)
+        Vector2 rotationOrigin, Color color, SpriteEffects effects = SpriteEffects.None)
     {
         Vector2 actualScale = scale * CandideUiSystem.Scale * Transform.Scale;
         float actualRotation = rotation + Transform.Rotation;

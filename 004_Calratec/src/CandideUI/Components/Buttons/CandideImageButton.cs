@@ -66,7 +66,7 @@ public class CandideImageButton : CandideUiContainerSingleItem, ITooltipContent
     /// Disables now and re-enables after the given seconds; zero or a negative value leaves the
     /// button disabled with no automatic re-enable.
     /// </summary>
-    public void DisableForTime(float seconds)
+    public void DisableForTime(float seconds = 1f)
     {
         _forceDisableTimer = seconds;
         Enabled = false;
