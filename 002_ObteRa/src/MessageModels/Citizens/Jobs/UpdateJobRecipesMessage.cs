@@ -12,6 +12,8 @@ public class UpdateJobRecipesMessage
     public List<string> WorkRecipeGroupIds = new();
     public List<string> UnlockedWorkRecipeIds = new();
     public List<string> Shops = new();
+    /// <summary>A reward that the change unlocked, told with the recipes; null if none.</summary>
+    public RewardWasUnlockedMessage? RewardWasUnlockedMessage;
 
     public UpdateJobRecipesMessage()
     {
