@@ -10,6 +10,7 @@ using ObteRa.Models.Decorations;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Items;
 using ObteRa.Models.Job;
+using ObteRa.Models.Logistics;
 using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
 using Shared.Models;
@@ -64,6 +65,8 @@ public static class ServerGameState
     public static Dictionary<Guid, JobModel> Jobs = new(); // Id to job
     public static Dictionary<Guid, ServerWorldItemModel> WorldItems = new(); // Id to item lying in a world
     public static Dictionary<Guid, SourceModel> Sources = new(); // Id to water or fuel source
+    public static Dictionary<Guid, TradeRouteSimulationModel> TradeRoutes = new(); // Id to trade route
+    public static Dictionary<Guid, LogisticsConnectionModel> LogisticsConnections = new(); // Id to logistics connection between buildings
 
     /// <summary>
     /// Hours this world has been played, across all its sessions.
