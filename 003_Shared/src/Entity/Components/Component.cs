@@ -88,4 +88,5 @@ public enum Component : ulong
     Unselectable = 1UL << 52,
     SendSyncStateToClient = 1UL << 53,
     IgnoreProjectiles = 1UL << 54,
+    LightHasTimeBasedMask = 1UL << 55,
 }
