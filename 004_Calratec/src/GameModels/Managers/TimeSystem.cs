@@ -13,6 +13,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Shared.Entity;
 using Shared.Entity.Components;
+using LightComponent = Shared.Entity.Components.Component;
 
 namespace Calratec.GameModels.Managers;
 

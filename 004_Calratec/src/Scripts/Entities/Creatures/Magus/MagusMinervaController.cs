@@ -283,7 +283,7 @@ public class MagusMinervaController : AbstractController
     private void UpdateLaserOffsetPosition()
     {
         // If the mouth offset is missing, the beam keeps its previous source and direction.
-        if (!EnemyUtil.TryGetDirectionalOffset(Entity, "laser_statue_mouth", out Vector3 relativeBeamPosition, true))
+        if (!EnemyUtil.TryGetDirectionalOffset(Entity, "laser_statue_mouth", out Vector3 relativeBeamPosition))
         {
             // If we can't find the laser beam position, do nothing
             return;
