@@ -12,6 +12,8 @@ public class InternalResourceStorageModel
 
     public int GetResourceAmount(string resourceId) => ResourceAmounts.GetValueOrDefault(resourceId);
 
+    public int? GetMaximumAmount(string resourceId) => MaximumResourceAmounts != null && MaximumResourceAmounts.TryGetValue(resourceId, out int max) ? max : null;
+
     /// <summary>
     /// How much more of the resource fits; without a maximum, as much as an int holds.
     /// </summary>
