@@ -21,6 +21,9 @@ public class DungeonLocationModel
     public string? QuestId;
     public bool IsHidden;
     public float ExitDirection;
+    // Its dungeon room data's icon and boss flag, which the world map reads.
+    public string? IconId;
+    public bool BossDungeon;
     public Dictionary<Guid, DungeonLocationRoomModel> Rooms = new();
 }
 
