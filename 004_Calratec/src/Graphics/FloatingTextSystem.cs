@@ -41,6 +41,7 @@ public static class FloatingTextSystem
 		public Color Color;
 		public float Timer;
 		public float TextScale;
+		public float SpeedMultiplier;
 		public bool Italics;
 		public float LifeLength;
 		public float Opacity;
@@ -91,7 +92,7 @@ public static class FloatingTextSystem
 				// Rise speed stays 0 until 0.65 s, then grows quadratically to 30 units per second
 				// at the end of life.
 				var ease = CandideMathHelper.InterpolateBetween(InterpolationHelperExtemsion.QuadIn(CandideMathHelper.From0To1Between(text.Timer, 0.65f, text.LifeLength)), 0f, 30f);
-				text.Position.Y -= dt * ease;
+				text.Position.Y -= dt * ease * text.SpeedMultiplier;
 
 				// Every text tracks its entity for the first 0.125 s so the first frames stay
 				// attached; after that only FollowEntity texts keep moving with it.
@@ -227,6 +228,7 @@ public static class FloatingTextSystem
 			text.Bounds = Vector2.Zero;
 			text.EntityPos = Vector2.Zero;
 			text.TextScale = 1f;
+			text.SpeedMultiplier = 1f;
 			text.Italics = false;
 			text.Color = StyleHelper.TextGreenColor;
 			
@@ -292,6 +294,7 @@ public static class FloatingTextSystem
 			text.FollowEntity = false;
 			text.EntityPos = Vector2.Zero;
 			text.TextScale = 1f;
+			text.SpeedMultiplier = 1f;
 			text.Italics = false;
 			text.EntityId = enemy.Id;
 			var position = enemy.Position.ToScreenSpace();
@@ -332,7 +335,7 @@ public static class FloatingTextSystem
 		}
 	}
 	
-	public static void AddNewFloatText(string baseText, Vector2 position, Color color, string? stackId = null, int stackCount = 1, float timer = 0f, string? iconId = null, float textScale = 1f, bool italics = false, float duration = 2f)
+	public static void AddNewFloatText(string baseText, Vector2 position, Color color, string? stackId = null, int stackCount = 1, float timer = 0f, string? iconId = null, float scale = 1f, bool italics = false, float duration = 2f, float speedMultiplier = 1f)
 	{
 		lock (Texts)
 		{
@@ -355,7 +358,8 @@ public static class FloatingTextSystem
 			text.Bounds = Vector2.Zero;
 			text.EntityPos = Vector2.Zero;
 			text.EntityId = default;
-			text.TextScale = textScale;
+			text.TextScale = scale;
+			text.SpeedMultiplier = speedMultiplier;
 			text.Italics = italics;
 			
 			AddTextWithoutOverlap(text);
@@ -391,6 +395,7 @@ public static class FloatingTextSystem
 			text.EntityId = entity.Id; 
 			text.EntityPos = entity.Position.ToScreenSpace();
 			text.TextScale = 1f;
+			text.SpeedMultiplier = 1f;
 			text.Italics = false;
 			
 			AddTextWithoutOverlap(text);

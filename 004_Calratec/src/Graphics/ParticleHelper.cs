@@ -174,7 +174,7 @@ public static class ParticleHelper
         SpurtVfx,
     }
 
-    public static void New_SpawnGroundBloodSplatter(Vector3 position, GroundBloodParticle particle, BloodVfx vfx = BloodVfx.None, Vector3 normalizedHitVector = default)
+    public static void New_SpawnGroundBloodSplatter(Vector3 position, GroundBloodParticle particle = GroundBloodParticle.Splatter, BloodVfx vfx = BloodVfx.None, Vector3 normalizedHitVector = default)
     {
         // The angle is taken before Z is cleared, so it comes from the full hit vector; Z is then
         // zeroed so the position offsets below stay on the ground plane.

@@ -93,9 +93,8 @@ namespace Calratec.Entities.Controllers.TestEntity
             if (spac == null) throw new EntityInitializeException();
             
            
-            _animationStateMachine = new EntitySpacAnimationStateMachine(spac)
-            {
-                States = new[]
+            _animationStateMachine = new EntitySpacAnimationStateMachine(spac,
+                new[]
                 {
                     new State("idle", true),
                     new State("run", true),
@@ -105,7 +104,7 @@ namespace Calratec.Entities.Controllers.TestEntity
                     new State("howl", false),
                     new State("diagonals", true)
                 },
-                Transitions = new[]
+                new[]
                 {
                     new Transition(
                         from: "idle", 
@@ -139,8 +138,7 @@ namespace Calratec.Entities.Controllers.TestEntity
                         from: "howl",
                         to: "run",
                         () => !(State == (int)State1.Howling) && Entity.Velocity.Length() > 20),
-                }
-            };
+                });
             
             // An initial state must be set before the first Update or Draw reads CurrentState.
             _animationStateMachine.SetState("idle");

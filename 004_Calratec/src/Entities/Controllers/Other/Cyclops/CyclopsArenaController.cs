@@ -30,6 +30,15 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
     /// </summary>
     public class CyclopsArenaController : ServerBehaviorMachineController
     {
+        /// <summary>
+        /// The server's arena states that the client names: phase 2, where the hands come up and
+        /// squeeze, begins at state 3 (see the phase 1 to phase 2 transition).
+        /// </summary>
+        public static class CyclopsState
+        {
+            public const int TwoFingers = 3;
+        }
+
         [Unmanaged]
         public CyclopsEyeController Eye;
         [Unmanaged]
