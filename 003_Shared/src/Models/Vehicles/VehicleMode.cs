@@ -19,5 +19,8 @@ public enum VehicleMode
     RtsSelfPosition = Catapult,
     NoMovement = Unknown,
     // The same values under the names that the client uses.
-    None = Unknown
+    None = Unknown,
+    // The same vehicles under the names that the server uses.
+    Siege = Catapult,
+    Tricycle = GoKart
 }
