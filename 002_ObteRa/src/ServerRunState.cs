@@ -36,6 +36,7 @@ public static class ServerRunState
     public static Dictionary<Guid, ActiveDungeonModel> ActiveDungeons = new(); // Id to dungeon being played
     public static HashSet<Point> GrowingCrops = new(); // Tiles of the crops not fully grown yet
     public static Dictionary<Guid, BossFightModel> BossFights = new(); // Id to boss fight under way
+    public static Dictionary<Guid, VehicleStateModel> VehicleStates = new(); // Vehicle entity id to its driving, once someone entered it
     public static Dictionary<Guid, AabbTree<ServerWorldItemModel>> WorldToWorldItemTreeMap = new(); // World id to its items, by place
     public static Dictionary<string, HashSet<string>> UnlockedJobRecipes = new(); // Kind of job to the recipes unlocked for it
     public static Dictionary<Guid, HashSet<string>> BuildingExtraJobRecipes = new(); // Building id to the recipes unlocked for its jobs alone

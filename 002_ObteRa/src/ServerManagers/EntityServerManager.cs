@@ -167,19 +167,27 @@ public static class EntityServerManager
             return false;
         }
 
-        // Thrown at 45 degrees: with the start h above the target and d away from it, the flight
-        // takes t = sqrt(2 (h + d) / g), and the speed is d / t both along and up.
-        Vector2 offset = target.ToVector2() - start.ToVector2();
-        float distance = offset.Length();
-        float gravity = SharedGlobals.Gravity * (entity.GravityScale == 0 ? 1 : entity.GravityScale);
-        float time = MathF.Sqrt(2 * MathF.Max(start.Z - target.Z + distance, 1f) / gravity);
-        Vector2 along = distance > 0 ? offset / time : Vector2.Zero;
-        var velocity = new Vector3(along, distance / time);
+        Vector3 velocity = ThrowVelocity(entity, start, target);
         SharedEntitySystemController.Throw(thrower, thrower.Id, entity, start, velocity, null!, false);
         model.Velocity = velocity;
         model.IsThrown = true;
         model.ThrowerId = thrower.Id;
         return true;
+    }
+
+    /// <summary>
+    /// The velocity that throws the entity from the start to the target at 45 degrees: with the
+    /// start h above the target and d away from it, the flight takes t = sqrt(2 (h + d) / g), and
+    /// the speed is d / t both along and up.
+    /// </summary>
+    public static Vector3 ThrowVelocity(EntityWrapper entity, Vector3 start, Vector3 target)
+    {
+        Vector2 offset = target.ToVector2() - start.ToVector2();
+        float distance = offset.Length();
+        float gravity = SharedGlobals.Gravity * (entity.GravityScale == 0 ? 1 : entity.GravityScale);
+        float time = MathF.Sqrt(2 * MathF.Max(start.Z - target.Z + distance, 1f) / gravity);
+        Vector2 along = distance > 0 ? offset / time : Vector2.Zero;
+        return new Vector3(along, distance / time);
     }
 
     /// <summary>
