@@ -3,6 +3,7 @@ using ObteRa.Entities.CommonTasks;
 using ObteRa.Server;
 using Microsoft.Xna.Framework;
 using Shared.Entity.Base;
+using TaskStatus = Shared.Entity.Base.TaskStatus;
 
 namespace ObteRa.Entities.ControllerSets.AlphaWolf
 {
