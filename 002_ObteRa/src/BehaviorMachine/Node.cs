@@ -372,6 +372,8 @@ public class Blackboard
 
     public void SetValue<T>(string key, T value) => _values[key] = value;
 
+    public void Clear() => _values.Clear();
+
     public T GetValue<T>(string key) => _values.TryGetValue(key, out object? value) && value is T typed ? typed : default!;
 
     public bool TryGetValue<T>(string key, out T value)

@@ -245,6 +245,32 @@ public class StateMachine(State root)
             keep++;
         }
 
+        Leave(keep, context, blackboard);
+        for (int i = keep; i < targetPath.Count - 1; i++)
+        {
+            Enter(targetPath[i], context, blackboard);
+        }
+
+        EnterFrom(to, context, blackboard);
+    }
+
+    /// <summary>
+    /// Leaves every active state (running its exit tree), so that the next update starts from the
+    /// root again.
+    /// </summary>
+    public void Reset(BTUpdateContext context, Blackboard blackboard)
+    {
+        _transitioning = null;
+        _pendingEnterTree = null;
+        Leave(0, context, blackboard);
+    }
+
+    /// <summary>
+    /// Leaves the active states from the deepest up to the one at index keep, running their exit
+    /// trees.
+    /// </summary>
+    private void Leave(int keep, BTUpdateContext context, Blackboard blackboard)
+    {
         for (int i = _active.Count - 1; i >= keep; i--)
         {
             State leaving = _active[i];
@@ -257,13 +283,6 @@ public class StateMachine(State root)
 
             _active.RemoveAt(i);
         }
-
-        for (int i = keep; i < targetPath.Count - 1; i++)
-        {
-            Enter(targetPath[i], context, blackboard);
-        }
-
-        EnterFrom(to, context, blackboard);
     }
 
     /// <summary>
@@ -328,11 +347,28 @@ public class Machine
     public StateMachine StateMachine = null!;
     public readonly Blackboard Blackboard = new();
 
+    private BTUpdateContext? _lastContext;
+
     public bool IsCurrentState(State state) => StateMachine.IsActive(state);
 
     public void Update(BTUpdateContext context)
     {
         context.Machine = this;
+        _lastContext = context;
         StateMachine.Update(context, Blackboard);
+    }
+
+    /// <summary>
+    /// Starts over: the active states are left (their exit trees run, with the context of the
+    /// last update) and the blackboard is emptied.
+    /// </summary>
+    public void Reset()
+    {
+        if (_lastContext != null)
+        {
+            StateMachine.Reset(_lastContext, Blackboard);
+        }
+
+        Blackboard.Clear();
     }
 }

@@ -7,4 +7,6 @@ public enum SourceType
     /// </summary>
     WaterSource,
     FuelSource,
+    // The same value under the name that the client uses.
+    Fuel = FuelSource,
 }

@@ -8,5 +8,9 @@ public enum TradeRouteResult
     Success,
     Error,
     CitizenError,
-    InvalidArguments
+    InvalidArguments,
+    // The same values under the names that the client uses.
+    ErrorDataNotFound = Error,
+    ErrorBadCitizenAssignment = CitizenError,
+    ErrorInvalidRequest = InvalidArguments
 }

@@ -54,3 +54,12 @@ public class TestEntity_IdleTask(EntityControllerBase controller, ControllerActi
         return true;
     }
 }
+
+/// <summary>
+/// The test creature's states that its animations follow, numbered as the wolf's.
+/// </summary>
+public enum State1
+{
+    Normal = ServerOldWolfController.States.Normal,
+    Howling = ServerOldWolfController.States.Howling,
+}
