@@ -428,7 +428,7 @@ public class SharedInventoryModel
     ///     otherwise the search will be done from the last to the first
     /// </param>
     /// <returns>the slotIndex to the first item with the corresponding baseId and the item instance. Otherwise, it returns -1 for the slotIndex and null for the item instance.</returns>
-    public (int, ItemInstanceModel?) FindFirstSlotIndexWithBaseId(string baseId, bool startFromBack)
+    public (int Index, ItemInstanceModel?) FindFirstSlotIndexWithBaseId(string baseId, bool startFromBack = false)
     {
         ItemInstanceModel? item;
         if (startFromBack)
@@ -465,7 +465,7 @@ public class SharedInventoryModel
     ///     otherwise the search will be done from the last to the first
     /// </param>
     /// <returns>the slotIndex to a free slot. Otherwise, if none is found it returns -1.</returns>
-    public int FindFirstEmptySlotIndex(bool startFromBack)
+    public int FindFirstEmptySlotIndex(bool startFromBack = false)
     {
         if (startFromBack)
         {
