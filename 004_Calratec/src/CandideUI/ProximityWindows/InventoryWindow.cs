@@ -182,7 +182,7 @@ public class InventoryWindow : CustomGraphicsProximityExtendedWindow
 		GameState.TryGetLocalPlayerEquipmentInventory(out playerEquipmentInventory);
 		// Only stackable items may also go into the equipment inventory. Equipment may be null if
 		// it could not be found.
-		if (SimpleInventoryManager.AddItemFromSourceAction(args.Inventory, args.Index, playerInventory, args.ItemInstance.Data.MaxStackSize > 1 ? playerEquipmentInventory : null, autoRemove: true))
+		if (SimpleInventoryManager.AddItemFromSourceAction(args.Inventory, args.Index, playerInventory, args.ItemInstance.Data.MaxStackSize > 1 ? playerEquipmentInventory : null))
 		{
 			SoundPlayer.PlayEventOneShot(args.ItemInstance.Data.Flags.HasFlag(ItemFlag.Coin) ? "event:/items/coin_pickup" : "event:/interface/holder_drop", 1.0f, 1.0f);
 			return true;

@@ -1,5 +1,6 @@
 using System;
 using DorleZa.Shared;
+using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;

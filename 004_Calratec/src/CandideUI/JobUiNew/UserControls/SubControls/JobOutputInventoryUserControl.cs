@@ -79,7 +79,7 @@ public class JobOutputInventoryUserControl : CandidePanel
             return false;
         }
     
-        // A null quantity asks for the whole stack.
-        return SimpleInventoryManager.AddItemFromSourceAction(args.Inventory, args.Index, playerInventory, quantity: null, useSourceAction: true);
+        // The whole stack is asked for; what does not fit stays in the output.
+        return SimpleInventoryManager.AddItemFromSourceAction(args.Inventory, args.Index, playerInventory);
     }
 }

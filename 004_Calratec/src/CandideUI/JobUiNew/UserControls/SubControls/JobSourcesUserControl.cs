@@ -37,7 +37,7 @@ public class JobSourcesUserControl : CandideVerticalStackPanel
             {
                 // Only fuel sources get a control; other types are skipped and are looked up again
                 // on every call.
-                if (source.Type == SourceType.Fuel)
+                if (source.Type == SourceType.FuelSource)
                 {
                     var fuel = new FuelSourceUserControl(source, jobId)
                     {
