@@ -182,6 +182,11 @@ public class EntitySystem
     public readonly Grouped[] Grouped;
 
     /// <summary>
+    /// What each entity yields when gathered; null for most.
+    /// </summary>
+    public readonly Gatherable?[] Gatherable;
+
+    /// <summary>
     /// Represents a constructor for the EntitySystem class.
     /// </summary>
     /// <param name="capacity"></param>
@@ -210,6 +215,7 @@ public class EntitySystem
         Stun = new StunComponent[MaxEntities];
         Furniture = new Furniture[MaxEntities];
         Grouped = new Grouped[MaxEntities];
+        Gatherable = new Gatherable?[MaxEntities];
         // The collision group is created here but only wired to this system in Initialize, so
         // queries on it before Initialize see an uninitialized group.
         CollisionGroup = new CollisionSpecialGroup();

@@ -666,6 +666,12 @@ public sealed class EntityWrapper
         set => System.Movable[Eid].StrengthRequirement = value;
     }
 
+    public Gatherable? Gatherable
+    {
+        get => System.Gatherable[Eid];
+        set => System.Gatherable[Eid] = value;
+    }
+
     public ConstructionMaterialsAggregate ConstructionMaterials
     {
         get => System.Movable[Eid].ConstructionMaterials;
