@@ -1,23 +1,16 @@
-using ObteRa.Analytics;
 using ObteRa.Entities;
 using ObteRa.EventBus;
 using ObteRa.Helpers;
 using ObteRa.Models;
-using ObteRa.Models.Crew;
 using ObteRa.Models.Dungeons;
-using ObteRa.Models.Entities;
 using ObteRa.Models.Worlds;
-using ObteRa.NetworksServer.Messages.DungeonsScreen;
-using ObteRa.NetworksServer.Senders;
 using ObteRa.ServerManagers;
 using ObteRa.World;
 using Shared.Analytics;
 using Shared.Data;
-using Shared.Data.EntityData;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
-using Shared.Network.Message.Client;
 
 namespace ObteRa.ServerControllers;
 

@@ -1,3 +1,4 @@
+using DorleZa.Shared.Models;
 using Shared.Text;
 
 namespace ObteRa.Models.Dungeons;
@@ -40,4 +41,14 @@ public class DungeonLocationRoomModel
     public Dictionary<int, Guid>? ChestInventories;
     public Dictionary<int, Guid>? WildCitizens;
     public Dictionary<int, int>? StoredState;
+    /// <summary>
+    /// The room's ways out, by the side they face (the transport nodes' direction).
+    /// </summary>
+    public Dictionary<int, DungeonTransitionArea> TransitionAreas = new();
 }
+
+/// <summary>
+/// A way out of a dungeon room: the box a player walks into, and the room it leads to (out of
+/// the dungeon, when none).
+/// </summary>
+public record DungeonTransitionArea(Guid? NextRoomId, AxisAlignedBox TransitionArea, int Side);
