@@ -195,6 +195,6 @@ public static class FurnitureManager
         // screen position.
         FloatingTextSystem.AddNewFloatText(s, 
             Globals.Game.Player.Position.ToScreenSpace(),
-            textColor, furnitureId, amount, textScale: 0.35f);
+            textColor, furnitureId, amount, scale: 0.35f, speedMultiplier: 0.75f);
     }
 }
