@@ -18,7 +18,7 @@ namespace Calratec.Scene
 		public GameSceneGame()
 		{
 			// Reads MonoGame's private "_adapter" field by reflection to reach the DXGI adapter;
-			// if the field is renamed this yields null and the first GetValue call throws.
+			// builds without it (DesktopGL) find no field, and every adapter then reads 0 VRAM.
 			adapterFieldInfo = typeof(GraphicsAdapter).GetField("_adapter", BindingFlags.Instance | BindingFlags.NonPublic);
 			GraphicsAdapter.UseDriverType = GraphicsAdapter.DriverType.Hardware;
 
@@ -146,7 +146,7 @@ namespace Calratec.Scene
 		{
 			// Returns 0 when the adapter is not a DXGI Adapter1, so such adapters are never
 			// preferred over the default.
-			if (adapterFieldInfo.GetValue(adapter) is not SharpDX.DXGI.Adapter1 adapter1)
+			if (adapterFieldInfo?.GetValue(adapter) is not SharpDX.DXGI.Adapter1 adapter1)
 			{
 				return 0;
 			}
