@@ -238,9 +238,13 @@ namespace Calratec.Sound
             
             _bankPath = Globals.ContentManager.RootDirectory + "/fmod_banks/Desktop/";
 
-            // Load necessities for interacting with FMOD STUDIO.
-            LoadLibrary(Path.GetFullPath("FMOD\\64\\fmod.dll"));
-            LoadLibrary(Path.GetFullPath("FMOD\\64\\fmodstudio.dll"));
+            // Load necessities for interacting with FMOD STUDIO (Windows' loader; elsewhere there is
+            // no kernel32, and the libraries are found by name).
+            if (OperatingSystem.IsWindows())
+            {
+                LoadLibrary(Path.GetFullPath("FMOD\\64\\fmod.dll"));
+                LoadLibrary(Path.GetFullPath("FMOD\\64\\fmodstudio.dll"));
+            }
 
             _listenerAttributes.position.x = _listenerAttributes.position.y = _listenerAttributes.position.z = 0;
             _listenerAttributes.velocity.x = _listenerAttributes.velocity.y = _listenerAttributes.velocity.z = 0;
