@@ -4,9 +4,10 @@ namespace ObteRa.Data.SharedDataSetups;
 
 /// <summary>
 /// Writes the points of interest of one group into List: the id and map path of each get the
-/// group's prefixes, and each stands in the group's biomes with its drop tables. An adder made by
-/// ForDifficulty weighs its entries by area difficulty; otherwise an entry weighs DefaultWeight at
-/// every difficulty.
+/// group's prefixes (the id also its size, and "dungeon:" for one that leads into a dungeon, as a
+/// cluster names its members: "tiny:dungeon:ash_temple"), and each stands in the group's biomes
+/// with its drop tables. An adder made by ForDifficulty weighs its entries by area difficulty;
+/// otherwise an entry weighs DefaultWeight at every difficulty.
 /// </summary>
 public class PoiAdder
 {
@@ -98,7 +99,7 @@ public class PoiAdder
     {
         var poi = new PoiData
         {
-            Id = IdPrefix + id,
+            Id = IdPrefix + size.ToString().ToLowerInvariant() + ":" + (poiType is PoiType.ExteriorMap or PoiType.ScatteredPois ? "" : "dungeon:") + id,
             BiomeIds = BiomeIds,
             Map = map == null ? null : PathPrefix + map,
             Size = size,
