@@ -48,6 +48,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization;
+using MonoGame.Framework.Utilities;
 using DorleZa.Shared.Tiled;
 using ObteRa;
 using ObteRa.Data.SharedDataSetups;
@@ -365,12 +366,15 @@ public partial class CandideEngine : GameScene
 		setup.SharedSetup();
 		ClientDataSetup.SetupClientData();
 		// Loading
+		// OpenGL makes textures on the UI thread only: a loader thread that holds the content lock
+		// would wait for it while it waits for the lock, so there the loading runs here, in turn.
+		Action<Action> load = PlatformInfo.GraphicsBackend == GraphicsBackend.OpenGL ? action => action() : action => Task.Run(action);
 		if (!Globals.CreatorMode)
 		{
-			// Content loads on background threads. FinishedLoading is set only by the second task
-			// and does not wait for the doodad database.
-			Task.Run(() => DoodadDatabaseManager.LoadDoodadDatabase(Content, "db/doodads", "doodads"));
-			Task.Run(delegate
+			// Content loads on background threads (but on OpenGL). FinishedLoading is set only by
+			// the second task and does not wait for the doodad database.
+			load(() => DoodadDatabaseManager.LoadDoodadDatabase(Content, "db/doodads", "doodads"));
+			load(delegate
 			{
 				ParticleEmitterDataBase.LoadParticleEmitters();
 				SpacDataBase.LoadSpacs();
@@ -383,7 +387,7 @@ public partial class CandideEngine : GameScene
         {
 			// In creator mode InitEntities runs on the loader thread, so PlayerController and
 			// Player are unset until FinishedLoading is true.
-			Task.Run(delegate
+			load(delegate
 			{
 				ParticleEmitterDataBase.LoadParticleEmitters();
 				SpacDataBase.LoadSpacs();
