@@ -52,7 +52,7 @@ public class WeatherServerManager
     
     public static void RemoveWeather(
         Guid instanceId, 
-        bool fadeOut)
+        bool fadeOut = true)
     {
         if (!ServerWeatherController.RemoveWeather(instanceId)) return;
 

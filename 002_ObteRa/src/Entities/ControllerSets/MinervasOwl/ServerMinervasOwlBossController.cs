@@ -11,6 +11,7 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using TaskStatus = Shared.Entity.Base.TaskStatus;
 
 namespace ObteRa.Entities.ControllerSets.MinervasOwl
 {

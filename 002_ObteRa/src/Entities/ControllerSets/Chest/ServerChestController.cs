@@ -1,0 +1,61 @@
+using Microsoft.Xna.Framework;
+using ObteRa.Database;
+using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
+using Shared;
+using Shared.Entity;
+using Shared.Messages;
+using Shared.Models.DropTables;
+using Shared.Models.Entities;
+using Shared.Models.Items;
+
+namespace ObteRa.Entities.ControllerSets.Chest;
+
+/// <summary>
+/// The loot chests that the server puts in the world: a chest entity of the kind, in the style
+/// the client draws it in, with an inventory of what its drop table gave (its "inventory_id").
+/// </summary>
+public static class ServerChestController
+{
+    public enum LootableChestType
+    {
+        Minor,
+        Major,
+        Poi,
+    }
+
+    public static bool IsMajorChest(EntityWrapper entity) => entity.BaseGuid == EntityIds.LootChestMajor;
+
+    public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId)
+    {
+        DroppedGoods goods = ServerDropTablesDataBase.GetDropTableItemListOrNull(dropTableId) is { } table
+            ? LootServerManager.GenerateDroppedGoods(table.DropTable, 0f)
+            : new DroppedGoods { ItemAmounts = [] };
+        var items = goods.ItemAmounts ?? [];
+        SharedInventoryModel inventory = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
+        {
+            InventoryType = InventoryType.TreasureLootOnly,
+            InventorySize = Math.Max(1, items.Length),
+        }, false);
+        var changed = new HashSet<int>();
+        foreach (var (itemId, quantity, auraId) in items)
+        {
+            SimpleInventorySController.TryAddItemAmount(inventory, itemId, quantity, string.IsNullOrEmpty(auraId) ? null : auraId, true, null, changed);
+        }
+
+        return EntityServerManager.SpawnEntity(new SpawnEntityArgs
+        {
+            Id = Guid.NewGuid(),
+            BaseId = type switch
+            {
+                LootableChestType.Major => EntityIds.LootChestMajor,
+                LootableChestType.Poi => EntityIds.LootChestPoi,
+                _ => EntityIds.LootChestMinor,
+            },
+            WorldId = worldId,
+            Position = position,
+            InventoryId = inventory.Id,
+            Parameters = new Dictionary<string, string> { ["style"] = style.ToString(), ["inventory_id"] = inventory.Id.ToString() },
+        });
+    }
+}
