@@ -46,6 +46,7 @@ public static class ServerRunState
     public static Dictionary<Guid, HashSet<ConnectedPeer>> JobsPlayerListeners = new(); // Job id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> InventoriesPlayerListeners = new(); // Inventory id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> CitizensPlayerListeners = new(); // Citizen id to the players that hear of its changes
+    public static Dictionary<Guid, Citizens.Base.CitizenSimulationController> CitizenSimulationControllers = new(); // Citizen id to the citizen in the simulation
     public static Dictionary<Guid, HashSet<ConnectedPeer>> TownPlayerListeners = new(); // Town id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> TradeRoutesPlayerListeners = new(); // Trade route id to the players that hear of its changes
 }

@@ -1,3 +1,8 @@
+using DorleZa.Shared.Graphics;
+using DorleZa.Shared.Helpers;
+using Microsoft.Xna.Framework;
+using ObteRa.Models.Buildings;
+
 namespace ObteRa.PathFinding;
 
 /// <summary>
@@ -12,6 +17,27 @@ public class PathNodeHandler(List<PathNode> nodes, List<PathNodeConnection> conn
     /// <summary>
     /// The node that carries the index (its place in a patrol route).
     /// </summary>
+    /// <summary>
+    /// Draws the nodes and their connections for debugging: a building's exterior nodes stand on
+    /// the map from the building's top left tile, its interior nodes where the interior has them.
+    /// </summary>
+    public void DebugDrawNodes(bool exterior, BuildingInstanceModel building)
+    {
+        Vector2 offset = exterior ? (building.TileBounds.Location.ToVector2() * ServerGameState.Config.TileSize.ToVector2()) : Vector2.Zero;
+        foreach (PathNode node in Nodes)
+        {
+            VisualDebug.Circle(node.Position.ToVector2() + offset, 4);
+        }
+
+        foreach (PathNodeConnection connection in Connections)
+        {
+            if (Nodes.Find(n => n.Id == connection.Node1Id) is { } first && Nodes.Find(n => n.Id == connection.Node2Id) is { } second)
+            {
+                VisualDebug.Line(first.Position.ToVector2() + offset, second.Position.ToVector2() + offset, Color.Yellow);
+            }
+        }
+    }
+
     public bool TryGetNodeByIndex(int index, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out PathNode? node)
     {
         node = Nodes.Find(n => n.Data.Index == index);
