@@ -1,5 +1,6 @@
 using ObteRa.Models;
 using ObteRa.World.Generation;
+using Shared.Models;
 using RectangleF = DorleZa.Shared.Models.RectangleF;
 
 namespace ObteRa.ServerManagers;
@@ -38,5 +39,56 @@ public static class PoiServerManager
         var map = PointOfInterestInserter.LoadTiledMap(poiData.Map);
         var topLeft = new Point((int)(area.Center.X - map.HorizontalTiles / 2f), (int)(area.Center.Y - map.VerticalTiles / 2f));
         PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped);
+    }
+
+    /// <summary>
+    /// Decides where places of interest go in the generated world, largest first: a square of each
+    /// size at a random spot of every cell four times its side, kept where all its tiles are of one
+    /// biome and free of structures, and where it overlaps none kept before. Nothing when pois are
+    /// disabled.
+    /// </summary>
+    public static void DecidePoiLocations(WorldGenerator worldGenerator)
+    {
+        if (WorldGeneratorContext.DisablePois)
+        {
+            return;
+        }
+
+        Random random = WorldGeneratorContext.Random ?? new Random();
+        for (PoiSize size = PoiSize.Giant; size >= PoiSize.Tiny; size--)
+        {
+            int side = GetAreaForSize(size);
+            int cell = side * 4;
+            for (int cellY = 0; cellY + side <= worldGenerator.Height; cellY += cell)
+            {
+                for (int cellX = 0; cellX + side <= worldGenerator.Width; cellX += cell)
+                {
+                    int x = cellX + random.Next(Math.Min(cell, worldGenerator.Width - cellX) - side + 1);
+                    int y = cellY + random.Next(Math.Min(cell, worldGenerator.Height - cellY) - side + 1);
+                    if (IsOpenGroundOfOneBiome(worldGenerator, x, y, side, out string biomeId))
+                    {
+                        worldGenerator.TryAddPointOfInterest(size.ToString(), new RectangleF(x, y, side, side), biomeId, PoiLocationType.Clearing, true);
+                    }
+                }
+            }
+        }
+    }
+
+    private static bool IsOpenGroundOfOneBiome(WorldGenerator worldGenerator, int left, int top, int side, out string biomeId)
+    {
+        biomeId = worldGenerator.Biomes[left + top * worldGenerator.Width].BaseId;
+        for (int y = top; y < top + side; y++)
+        {
+            for (int x = left; x < left + side; x++)
+            {
+                if (worldGenerator.Biomes[x + y * worldGenerator.Width].BaseId != biomeId
+                    || ServerGameState.WorldTiles[x, y].Structure != WorldTile.StructureType.None)
+                {
+                    return false;
+                }
+            }
+        }
+
+        return true;
     }
 }

@@ -127,17 +127,7 @@ public class WorldGenerator
         StructureValuesQuart = Octave(count, 0.25f, 25);
         HumidityValues = Octave(count, 4f, 31);
         HumidityValues2 = Octave(count, 2f, 32);
-        ResourceValues = new Vector3[count];
-        for (int y = 0; y < Height; y++)
-        {
-            for (int x = 0; x < Width; x++)
-            {
-                ResourceValues[x + y * Width] = new Vector3(
-                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 41) + 1f) * 0.5f,
-                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 42) + 1f) * 0.5f,
-                    (_noise.GetNoise(x / BaseNoiseScale, y / BaseNoiseScale, _seed * 31 + 43) + 1f) * 0.5f);
-            }
-        }
+        ResourceValues = new ResourceDistributionGenerator().Generate(_seed, Width, Height, false);
 
         PlaceBiomes(config);
         CheckStop();
