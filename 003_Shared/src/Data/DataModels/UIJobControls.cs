@@ -26,4 +26,8 @@ public enum UiJobControls
     PhilosopherControls = Recipes | WorkQueue,
     PotteryControls = Recipes | Furniture | WorkQueue,
     SculptorControls = Furniture,
+    // The same sections under the names the job window asks for them by.
+    HasRecipes = Recipes,
+    WorkOrders = WorkQueue,
+    HasShop = Shop,
 }

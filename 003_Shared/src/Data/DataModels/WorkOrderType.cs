@@ -15,5 +15,7 @@ public enum WorkOrderType
     // A recipe whose output spawns an entity (doodad), named by its base data's id.
     DoodadSpawn = Entity,
     // The server's name for a recipe whose output is a reward.
-    Reward = RewardUnlock
+    Reward = RewardUnlock,
+    // The job window's name for a recipe that unlocks a reward, hidden once it is unlocked.
+    Planner = RewardUnlock
 }
