@@ -13,4 +13,13 @@ public enum PlayerObjectiveInteractionType
     Citizen,
     Leatherworker,
     FoodStorage,
+
+    // The same interactions under the names the client reports them by: opening the town's
+    // overview, the altar, the leatherworker's workshop or the food store's chest, and talking to
+    // a citizen.
+    TownOverviewCheck = TownCore,
+    ReligiousBuildingOpen = Altar,
+    LeatherWorkshopOpen = Leatherworker,
+    ChestOpen = FoodStorage,
+    Conversation = Citizen,
 }
