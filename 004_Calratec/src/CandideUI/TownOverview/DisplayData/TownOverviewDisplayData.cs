@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;

@@ -402,10 +402,9 @@ namespace Calratec.CandideUI.TradingPost.Components
                 return;
             
             var request = new GetSetTradeRouteArgsRequest();
-            var args = new TradeRouteArgs
-            {
-                CitizenId = _carrierSelect.SelectedCitizenId!.Value
-            };
+            // Every required member is set below, one by one, so the args start from default.
+            var args = default(TradeRouteArgs);
+            args.CitizenId = _carrierSelect.SelectedCitizenId!.Value;
             
             // Only the new-route path is supported. For a new route, a fresh Guid becomes the
             // route's id.
