@@ -51,7 +51,7 @@ public static class TimeTextHelper
     /// s. Zero minutes are skipped, but seconds are always appended, even when 0. Fractions of a
     /// second are dropped.
     /// </summary>
-    public static string GetTimeLeftDisplayCombined(float totalSeconds)
+    public static string GetTimeLeftDisplayCombined(this float totalSeconds)
     {
         TimeSpan time = TimeSpan.FromSeconds(totalSeconds);
         double hours = time.TotalHours;
