@@ -26,5 +26,7 @@ public enum ChestStyle
     People = Building,
     // Values that only the client tells apart.
     Satyr = 12,
-    None = 13
+    None = 13,
+    // The same value under the name that the server uses.
+    NoSpecialBehaviors = None
 }
