@@ -13,7 +13,8 @@ namespace ObteRa.Entities.ControllerSets.Chest;
 
 /// <summary>
 /// The loot chests that the server puts in the world: a chest entity of the kind, in the style
-/// the client draws it in, with an inventory of what its drop table gave (its "inventory_id").
+/// the client draws it in, with an inventory of what its drop table gave (its "inventory_id"),
+/// and any other parameters it is given.
 /// </summary>
 public static class ServerChestController
 {
@@ -26,7 +27,8 @@ public static class ServerChestController
 
     public static bool IsMajorChest(EntityWrapper entity) => entity.BaseGuid == EntityIds.LootChestMajor;
 
-    public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId)
+    public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId,
+        IReadOnlyDictionary<string, string>? parameters = null)
     {
         DroppedGoods goods = ServerDropTablesDataBase.GetDropTableItemListOrNull(dropTableId) is { } table
             ? LootServerManager.GenerateDroppedGoods(table.DropTable, 0f)
@@ -55,7 +57,11 @@ public static class ServerChestController
             WorldId = worldId,
             Position = position,
             InventoryId = inventory.Id,
-            Parameters = new Dictionary<string, string> { ["style"] = style.ToString(), ["inventory_id"] = inventory.Id.ToString() },
+            Parameters = new Dictionary<string, string>(parameters ?? new Dictionary<string, string>())
+            {
+                ["style"] = style.ToString(),
+                ["inventory_id"] = inventory.Id.ToString(),
+            },
         });
     }
 }
