@@ -39,4 +39,31 @@ public class BehaviorMachineTests
         machine.Update(context);
         Assert.Same(flee, machine.StateMachine.CurrentState);
     }
+
+    [Fact]
+    public void AResetMachineLeavesItsStatesThroughTheirExitTreesAndStartsOverWithAnEmptyBlackboard()
+    {
+        var machine = new Machine();
+        machine.StateMachine = new SMBuilder()
+            .Branch("Root", out State root)
+            .Leaf("Idle", out State idle)
+            .Leaf("Attack", out State attack)
+            .End()
+            .Build();
+        idle.AddTransition(attack).Condition = ConditionHelper.Leaf(new BoolCondition("enemy"));
+        bool left = false;
+        attack.ExitBehaviorTree = BTBuilderPool.Get().Leaf(new CustomVoid(() => left = true)).Build();
+        var context = new BTUpdateContext { Machine = machine };
+        machine.Update(context);
+        machine.Blackboard.SetValue("enemy", true);
+        machine.Update(context);
+
+        machine.Reset();
+
+        Assert.True(left);
+        Assert.Null(machine.StateMachine.CurrentState);
+        machine.Update(context);
+        machine.Update(context);
+        Assert.Same(idle, machine.StateMachine.CurrentState);
+    }
 }
