@@ -1,17 +1,69 @@
+using ObteRa.Entities;
 using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.MessageModels.Bosses;
 using ObteRa.Models.Boss;
 using ObteRa.Server;
 using ObteRa.SyncStrategies;
+using DorleZa.Shared.Helpers;
+using Microsoft.Xna.Framework;
+using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
 using Shared.Data;
+using Shared.Helpers;
 
 namespace ObteRa.ServerManagers;
 
 /// <summary>
-/// The ends of boss fights: the boss's loot chest where it fell, and its fights over.
+/// Boss fights: a boss spawned at its location starts one; at its end, the boss's loot chest where
+/// it fell, and its fights over.
 /// </summary>
 public static class BossServerManager
 {
+    /// <summary>
+    /// Spawns the boss (the location's, unless one is named) and starts its fight; everyone is
+    /// told. Its health is its base health, and the health scaling more for each player past the
+    /// first.
+    /// </summary>
+    public static BossFightModel? SpawnBoss(string? bossId, Guid locationId, Vector3 position, Guid worldId)
+    {
+        bossId ??= ServerGameState.BossLocations.GetValueOrDefault(locationId)?.BossId;
+        if (BossDataBase.GetBossOrNull(bossId) is not { } bossData)
+        {
+            ServerWarningHelper.Warning($"No boss {bossId} to spawn at location {locationId}");
+            return null;
+        }
+
+        float maxHealth = bossData.BaseHealth * (1 + bossData.HealthScalingPerExtraPlayer * Math.Max(0, PlayerServerService.JoinedPlayers.Count - 1));
+        ServerEntityModel? boss = EntityServerManager.SpawnEntity(new SpawnEntityArgs
+        {
+            Id = Guid.NewGuid(),
+            BaseId = bossData.BossEntityBaseId,
+            WorldId = worldId,
+            Position = position,
+            MaxHealth = maxHealth,
+        });
+        if (boss == null)
+        {
+            return null;
+        }
+
+        var fight = new BossFightModel
+        {
+            BossFightId = Guid.NewGuid(),
+            BossId = bossData.Id,
+            BossEntityId = boss.Id,
+            BossFightLocationId = locationId,
+            WorldId = worldId,
+            CurrentHealth = maxHealth,
+            MaxHealth = maxHealth,
+            CurrentBossLocation = position.ToVector2(),
+            BossDespawnMessage = bossData.DespawnMessage,
+        };
+        ServerRunState.BossFights[fight.BossFightId] = fight;
+        BaseServer.Instance.SendHostMessage("boss-fight-update", new BossFightMessage { FightModel = fight }, SyncStrategy.SendToAll);
+        return fight;
+    }
+
     /// <summary>
     /// The fights of the boss are won; everyone is told.
     /// </summary>
