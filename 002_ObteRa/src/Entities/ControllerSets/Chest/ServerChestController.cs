@@ -2,8 +2,8 @@ using Microsoft.Xna.Framework;
 using ObteRa.Database;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
+using ObteRa.World;
 using Shared;
-using Shared.Entity;
 using Shared.Messages;
 using Shared.Models.DropTables;
 using Shared.Models.Entities;
@@ -25,7 +25,10 @@ public static class ServerChestController
         Poi,
     }
 
-    public static bool IsMajorChest(EntityWrapper entity) => entity.BaseGuid == EntityIds.LootChestMajor;
+    /// <summary>
+    /// Whether a map places a major loot chest there.
+    /// </summary>
+    public static bool IsMajorChest(ServerEntitySpawnData entity) => entity.BaseId == EntityIds.LootChestMajor;
 
     public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId,
         IReadOnlyDictionary<string, string>? parameters = null)
