@@ -1,15 +1,16 @@
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Shared.Entity;
+using Shared.Entity.Base;
 using Shared.Entity.Components;
 
 namespace ObteRa.Entities.Controllers;
 
 /// <summary>
-/// The cart's rules, the same on the server and its clients: what it picks up by touching it,
-/// and how it follows whoever pulls it.
+/// The cart on the server, and its rules, the same on the server and its clients: what it picks
+/// up by touching it, and how it follows whoever pulls it.
 /// </summary>
-public static class ServerCart2Controller
+public class ServerCart2Controller : AbstractController
 {
     /// <summary>
     /// How far behind its puller the cart rolls.
@@ -39,5 +40,9 @@ public static class ServerCart2Controller
 
         Vector2 velocity = distance > FollowDistance ? offset / distance * (distance - FollowDistance) * 10f : Vector2.Zero;
         cart.Velocity = new Vector3(velocity, cart.Velocity.Z);
+    }
+
+    public override void EntityInitialize()
+    {
     }
 }
