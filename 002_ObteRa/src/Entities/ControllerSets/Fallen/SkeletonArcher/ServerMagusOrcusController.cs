@@ -12,8 +12,10 @@ using ObteRa.Helpers;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Combat;
+using Shared.Entity;
 using Shared.Entity.Components;
 using BM = BehaviorMachine;
+using Timer = BehaviorMachine.Timer;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 
 namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher;
