@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
+using ObteRa.Entities.ControllerSets.MinervasOwl;
 using ObteRa.Entities.ControllerSets.Wolf;
 using Shared.Entity;
 using Shared.Entity.Base;
@@ -51,5 +52,30 @@ public class OldTaskAiTests
         wolf.Update(Step(0.8));
         Assert.Equal(ServerOldWolfController.States.Attack, wolf.State);
         Assert.Equal(Wolf_AttackTask.LungeSpeed, wolf.Entity.Velocity.Y, 1);
+    }
+
+    [Fact]
+    public void TheOwlPecksThroughItsPeckStatesInTurnAndIsThenBackToNormal()
+    {
+        var system = new EntitySystem(2);
+        var owl = new ServerMinervasOwlBossController();
+        owl.AttachEntity(system.NewEntityWrapper()!, new Parameters());
+        owl.EntityInitialize();
+        EntityWrapper target = system.NewEntityWrapper()!;
+        system.Initialize();
+        TaskStatus? done = null;
+        owl.TaskGenerators["BossAttack2"](new ControllerActionArgs { Target = target }, status => done = status);
+        var states = new List<int>();
+        for (int i = 0; i < 6; i++)
+        {
+            owl.Update(Step(0.25));
+            states.Add(owl.State);
+        }
+
+        Assert.Equal(
+            [ServerMinervasOwlBossController.States.PeckCharge, ServerMinervasOwlBossController.States.PeckCharge, ServerMinervasOwlBossController.States.Peck,
+                ServerMinervasOwlBossController.States.PeckCooldown, ServerMinervasOwlBossController.States.PeckCooldown, ServerMinervasOwlBossController.States.Normal],
+            states);
+        Assert.Equal(TaskStatus.Finished, done);
     }
 }

@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using ObteRa.Entities.ControllerSets.Catapult;
 using ObteRa.Entities.ControllerSets.Cyclops;
+using ObteRa.Entities.Controllers;
 using ObteRa.Helpers;
 using ObteRa.Models.Buildings;
 using ObteRa.Models.Citizen;
@@ -58,5 +59,22 @@ public class VehicleAndBossTests
         float time = TradeRoutesHelper.Server_GetRouteTime(home, destination, carrier, new(), 1);
         Assert.Equal(5f, time, 3);
         Assert.Equal(4 * time, TradeRoutesHelper.Client_GetEstimatedRoundTripTime(home, destination, carrier.CitizenStats.Stats, carrier, new(), 3, 0.5f), 3);
+    }
+
+    [Fact]
+    public void ACartFacesAndRollsAfterItsPullerAndStopsCloseBehindIt()
+    {
+        var system = new EntitySystem(2);
+        EntityWrapper cart = system.NewEntityWrapper()!;
+        EntityWrapper puller = system.NewEntityWrapper()!;
+        puller.Position2 = new Vector2(0, 100);
+
+        ServerCart2Controller.UpdateCartVelocity(cart, puller);
+        Assert.Equal(1f, cart.Direction, 3);
+        Assert.Equal((100 - ServerCart2Controller.FollowDistance) * 10, cart.Velocity.Y, 1);
+
+        puller.Position2 = new Vector2(0, ServerCart2Controller.FollowDistance / 2);
+        ServerCart2Controller.UpdateCartVelocity(cart, puller);
+        Assert.Equal(Vector3.Zero, cart.Velocity);
     }
 }
