@@ -59,14 +59,12 @@ public class ServerConnectedEventArgs : EventArgs
 
 public class ServerDisconnectedEventArgs : EventArgs
 {
-    public ServerDisconnectedEventArgs(Connection client, DisconnectReason reason)
+    public ServerDisconnectedEventArgs(Connection client)
     {
         Client = client;
-        Reason = reason;
     }
 
     public Connection Client { get; }
-    public DisconnectReason Reason { get; }
 }
 
 /// <summary>

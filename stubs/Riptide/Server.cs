@@ -69,7 +69,7 @@ public class Server
         {
             if (!client.Update(now, TimeoutTime))
             {
-                Remove(client, DisconnectReason.TimedOut, false);
+                Remove(client, DisconnectReason.TimedOut);
             }
         }
     }
@@ -106,27 +106,6 @@ public class Server
         if (shouldRelease)
         {
             message.Release();
-        }
-    }
-
-    public void SendToAll(Message message, bool shouldRelease = true)
-    {
-        foreach (Connection client in _clients.Values)
-        {
-            client.Send(message);
-        }
-
-        if (shouldRelease)
-        {
-            message.Release();
-        }
-    }
-
-    public void DisconnectClient(ushort id)
-    {
-        if (_clients.TryGetValue(id, out Connection? client))
-        {
-            Remove(client, DisconnectReason.Kicked, true);
         }
     }
 
@@ -177,7 +156,7 @@ public class Server
                 SendWelcome(connection);
                 break;
             case Protocol.Disconnect:
-                Remove(connection, DisconnectReason.Disconnected, false);
+                Remove(connection, DisconnectReason.Disconnected);
                 break;
             default:
                 connection.Receive(_buffer, length, now, message =>
@@ -233,17 +212,12 @@ public class Server
         }
     }
 
-    private void Remove(Connection client, DisconnectReason reason, bool tellClient)
+    private void Remove(Connection client, DisconnectReason reason)
     {
-        if (tellClient)
-        {
-            SendDatagram([Protocol.Disconnect, (byte)reason], 2, client.RemoteEndPoint);
-        }
-
         _clients.Remove(client.Id);
         _byEndPoint.Remove(client.RemoteEndPoint);
         RiptideLogger.Log($"Client {client} disconnected: {reason}.");
-        ClientDisconnected?.Invoke(this, new ServerDisconnectedEventArgs(client, reason));
+        ClientDisconnected?.Invoke(this, new ServerDisconnectedEventArgs(client));
     }
 
     private void SendWelcome(Connection connection)
