@@ -58,19 +58,16 @@ public static class DllCheck
 }
 
 /// <summary>
-/// Keeps a handler for a callback of type T. The stand-in has no overlay, friends or stats server,
-/// so none of the callback types below is ever posted.
+/// A callback of type T. The stand-in has no overlay, friends or stats server, so none of the
+/// callback types below is ever posted and no handler is ever called.
 /// </summary>
 public sealed class Callback<T> where T : struct
 {
-    private Action<T> Handler { get; }
-
-    private Callback(Action<T> handler)
+    private Callback()
     {
-        Handler = handler;
     }
 
-    public static Callback<T> Create(Action<T> handler) => new(handler);
+    public static Callback<T> Create(Action<T> handler) => new();
 }
 
 public struct GameRichPresenceJoinRequested_t
@@ -88,4 +85,12 @@ public struct UserStatsReceived_t
 {
 }
 
-public readonly record struct AppId_t(uint m_AppId);
+/// <summary>
+/// The game's app id, which nothing here reads: no Steam client is there to relaunch the game.
+/// </summary>
+public readonly struct AppId_t
+{
+    public AppId_t(uint unOwnAppID)
+    {
+    }
+}

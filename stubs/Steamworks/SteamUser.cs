@@ -21,29 +21,14 @@ public static class SteamUser
 
 public static class SteamFriends
 {
-    private static readonly Dictionary<string, string> RichPresence = new();
-
     public static string GetPersonaName() => Environment.UserName;
 
     /// <summary>
-    /// Kept for the local user, who reads it back through GetFriendRichPresence.
+    /// Accepted; no friend is there to see it.
     /// </summary>
-    public static bool SetRichPresence(string pchKey, string pchValue)
-    {
-        RichPresence[pchKey] = pchValue;
-        return true;
-    }
+    public static bool SetRichPresence(string pchKey, string pchValue) => true;
 
-    public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey)
-    {
-        if (steamIDFriend.m_SteamID == SteamUser.GetSteamID().m_SteamID
-            && RichPresence.TryGetValue(pchKey, out string? value))
-        {
-            return value;
-        }
-
-        return string.Empty;
-    }
+    public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey) => string.Empty;
 
     public static int GetFriendCount(EFriendFlags iFriendFlags) => 0;
 

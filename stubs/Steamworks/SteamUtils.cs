@@ -57,11 +57,11 @@ public static class SteamInput
         string.Empty;
 }
 
-public readonly record struct InputHandle_t(ulong m_InputHandle);
+public readonly struct InputHandle_t;
 
-public readonly record struct InputActionSetHandle_t(ulong m_InputActionSetHandle);
+public readonly struct InputActionSetHandle_t;
 
-public readonly record struct InputDigitalActionHandle_t(ulong m_InputDigitalActionHandle);
+public readonly struct InputDigitalActionHandle_t;
 
 public enum EInputActionOrigin
 {
