@@ -1,6 +1,6 @@
 // Stand-in for the FMOD core sound engine, which no package registry serves: a silent engine. No
 // sound device is opened and nothing is heard; the FMOD Studio part (Studio.cs) keeps the state
-// that the game sets and reads back.
+// that the game reads back.
 namespace FMOD;
 
 public enum RESULT

@@ -1,7 +1,9 @@
 // Stand-in for the FMOD Studio API, which no package registry serves: a silent engine that keeps
-// the state the game sets and reads back. Banks hold no content here, so every "event:/" path
-// names a silent 2D event and every "bus:/" path a bus. An event instance plays from start until
-// it is stopped; its timeline runs on the clock. A released object's handle is no longer valid.
+// the state the game reads back (the buses; an instance's playback state and timeline); what the
+// game only sets (parameters, volume, pitch, 3D position) is taken and dropped. Banks hold no
+// content here, so every "event:/" path names a silent 2D event and every "bus:/" path a bus. An
+// event instance plays from start until it is stopped; its timeline runs on the clock. A released
+// object's handle is no longer valid.
 namespace FMOD.Studio;
 
 [Flags]
@@ -109,9 +111,9 @@ public struct System
         return result;
     }
 
-    public RESULT setListenerAttributes(int listener, ATTRIBUTES_3D attributes) => Handle.Change(_state, s => s.Listeners[listener] = attributes);
+    public RESULT setListenerAttributes(int listener, ATTRIBUTES_3D attributes) => Handle.Change(_state, _ => { });
 
-    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, s => s.Parameters[name] = value);
+    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, _ => { });
 
     public RESULT update() => Handle.Change(_state, _ => { });
 
@@ -308,13 +310,13 @@ public struct EventInstance
     public RESULT getTimelinePosition(out int position) => Handle.Read(_state,
         s => s.Playing ? (int)Math.Min(int.MaxValue, Environment.TickCount64 - s.StartedAt) : 0, 0, out position);
 
-    public RESULT setVolume(float volume) => Handle.Change(_state, s => s.Volume = volume);
+    public RESULT setVolume(float volume) => Handle.Change(_state, _ => { });
 
-    public RESULT setPitch(float pitch) => Handle.Change(_state, s => s.Pitch = pitch);
+    public RESULT setPitch(float pitch) => Handle.Change(_state, _ => { });
 
-    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, s => s.Parameters[name] = value);
+    public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false) => Handle.Change(_state, _ => { });
 
-    public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => Handle.Change(_state, s => s.Attributes = attributes);
+    public RESULT set3DAttributes(ATTRIBUTES_3D attributes) => Handle.Change(_state, _ => { });
 }
 
 /// <summary>
@@ -365,8 +367,6 @@ internal sealed class StudioState : Handle
     public readonly List<BankState> Banks = new();
     public readonly Dictionary<string, BusState> Buses = new();
     public readonly Dictionary<string, DescriptionState> Events = new();
-    public readonly Dictionary<string, float> Parameters = new();
-    public readonly Dictionary<int, ATTRIBUTES_3D> Listeners = new();
 
     public override bool Alive => !Released;
 }
@@ -404,10 +404,6 @@ internal sealed class DescriptionState(StudioState studio, string path) : Studio
 internal sealed class InstanceState(DescriptionState description) : StudioObject(description.Studio)
 {
     public DescriptionState Description { get; } = description;
-    public float Volume = 1;
-    public float Pitch = 1;
-    public readonly Dictionary<string, float> Parameters = new();
-    public ATTRIBUTES_3D Attributes;
     public bool Playing;
     public long StartedAt;
 }
