@@ -42,7 +42,7 @@ internal static class Places
 /// Succeeds when the two are at most range apart; with includeRadius the sizes of entities count
 /// towards the range. Fails when either cannot be found.
 /// </summary>
-public class IsInRange<TA, TB>(BBVar<TA> a, BBVar<TB> b, float range, bool includeRadius = false, bool includeHeight = false) : Node
+public class IsInRange<TA, TB>(BBVar<TA> a, BBVar<TB> b, float range, bool includeRadius = false, bool includeZ = false) : Node
 {
     public override Status Update(BTUpdateContext context, Blackboard blackboard, object[] args)
     {
@@ -55,7 +55,7 @@ public class IsInRange<TA, TB>(BBVar<TA> a, BBVar<TB> b, float range, bool inclu
 
         float reach = range + (includeRadius ? Places.Radius(first) + Places.Radius(second) : 0f);
         float distance = Vector2.Distance(p1, p2);
-        if (includeHeight && first is EntityWrapper e1 && second is EntityWrapper e2)
+        if (includeZ && first is EntityWrapper e1 && second is EntityWrapper e2)
         {
             distance = Vector3.Distance(e1.Position, e2.Position);
         }

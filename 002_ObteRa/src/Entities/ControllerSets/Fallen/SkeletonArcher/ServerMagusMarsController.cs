@@ -9,6 +9,8 @@ using Shared.Entity.Components;
 using Shared.Helpers;
 using System.Text;
 using BM = BehaviorMachine;
+using GS = ObteRa.MessageModels.Entities;
+using ObteRa.ServerServices;
 
 namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 {
@@ -255,8 +257,8 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                 {
                     // Both stop packets are sent because the stun can interrupt either the
                     // channelled special attack or a normal cast.
-                    Entity.SendGSPacket(new GS.StopCasting());
-                    Entity.SendGSPacket(new GS.StopChanneling());
+                    EntityServerService.SendEntitiesControllerMessage(Entity, new GS.StopCasting());
+                    EntityServerService.SendEntitiesControllerMessage(Entity, new GS.StopChanneling());
                 }))
 
                 .Leaf(new BehaviorMachine.PlayAnimationMsg(Anim.Hit))
@@ -281,7 +283,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                 {
                     // This ground hit event is raised every tick of this parallel step, not once.
                     // It shares the step with the landing check above.
-                    Entity.OnGroundHit(CreateDefaultGroundHitEventInstance());
+                    OnHitTheGround();
                 }))
 
                 .End()
@@ -776,7 +778,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
                 .Composite(new BehaviorMachine.Sequence())
                 .Leaf(new BehaviorMachine.BoolCondition(SpecialAttackOnCooldown, false))
-                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, ComparisonOperators.GreaterThanOrEqual, _minFleeDuration))
+                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, BM.ComparisonOperators.GreaterThanOrEqual, _minFleeDuration))
                 .Composite(new BehaviorMachine.Selector())
 
                 .InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -786,7 +788,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                     includeZ: true
                     ))
 
-                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, ComparisonOperators.GreaterThanOrEqual, _maxFleeDuration))
+                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, BM.ComparisonOperators.GreaterThanOrEqual, _maxFleeDuration))
 
                 .End()
 
@@ -798,7 +800,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
                 .Composite(new BehaviorMachine.Sequence())
                 .Leaf(new BehaviorMachine.BoolCondition(NormalAttackOnCooldown, false))
-                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, ComparisonOperators.GreaterThanOrEqual, _minFleeDuration))
+                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, BM.ComparisonOperators.GreaterThanOrEqual, _minFleeDuration))
                 .Composite(new BehaviorMachine.Selector())
 
                 .InvertLeaf(new BehaviorMachine.IsInRange<EntityWrapper, EntityWrapper>(
@@ -808,7 +810,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                     includeZ: true
                     ))
 
-                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, ComparisonOperators.GreaterThanOrEqual, _maxFleeDuration))
+                .Leaf(new BehaviorMachine.NumericalCondition<float>(FleeTimer, BM.ComparisonOperators.GreaterThanOrEqual, _maxFleeDuration))
 
                 .End()
 
