@@ -186,6 +186,10 @@ public class AnalyticsHandler
         /// </summary>
         SessionAggregate,
         FirstOnly,
+        /// <summary>
+        /// A milestone (a quest completed) is logged once.
+        /// </summary>
+        MilestoneReached = FirstOnly,
         // The same values under the names that the client uses.
         Count = CharacterAggregate,
         Total = CharacterAggregate,
