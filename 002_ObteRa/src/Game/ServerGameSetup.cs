@@ -1,6 +1,7 @@
 using ObteRa.Entities;
 using ObteRa.Models;
 using ObteRa.Models.Worlds;
+using ObteRa.ServerManagers;
 using ObteRa.World.Generation;
 using Shared.Models;
 
@@ -9,7 +10,7 @@ namespace ObteRa.Game;
 /// <summary>
 /// Makes the game state of a new game: empty of all an old one held, with its outside world, which
 /// the world generator makes (or leaves a plain field, when the config asks for no generation),
-/// and the spawn in its middle.
+/// the spawn in its middle, and the world quests that are open from the start.
 /// </summary>
 public static class ServerGameSetup
 {
@@ -57,5 +58,6 @@ public static class ServerGameSetup
         }
 
         ServerGameState.SpawnTile = new Point(generator.Width / 2, generator.Height / 2);
+        QuestsServerManager.CheckAndAddAvailableWorldQuests(false);
     }
 }

@@ -65,6 +65,25 @@ public static class BossServerManager
     }
 
     /// <summary>
+    /// The places of the boss that are still undiscovered are discovered (as a quest finds them,
+    /// not a player); everyone is told.
+    /// </summary>
+    public static void DiscoverBossLocation(string bossId)
+    {
+        foreach (var location in ServerGameState.BossLocations.Values)
+        {
+            if (location.BossId != bossId || location.LocationState != BossLocationState.Undiscovered)
+            {
+                continue;
+            }
+
+            location.LocationState = BossLocationState.Discovered;
+            BaseServer.Instance.SendHostMessage("discover-boss-spawn-location",
+                new DiscoverBossLocationMessage { Location = location, DiscoveredThroughObject = true }, SyncStrategy.SendToAll);
+        }
+    }
+
+    /// <summary>
     /// The fights of the boss are won; everyone is told.
     /// </summary>
     public static void OnBossEntityKilled(Guid bossEntityId)

@@ -146,7 +146,10 @@ public static class PlayerServerService
         AddCharacterInventory(inventories.SecondaryEquipmentInventoryId, InventoryType.SecondaryEquipment, 0, login.SecondaryEquipment, null, character.EntityId);
         AddCharacterInventory(inventories.TrashId, InventoryType.Trash, 1, [], null, character.EntityId);
 
-        ServerRunState.LoggedInPlayerCharacters[character.EntityId] = new ServerPlayerCharacter { Character = character };
+        QuestsServerManager.SynchUpdateActivePersonalQuests(character);
+        var playerCharacter = new ServerPlayerCharacter { Character = character };
+        ServerRunState.LoggedInPlayerCharacters[character.EntityId] = playerCharacter;
+        QuestsServerManager.CheckAndAddAvailablePersonalQuests(playerCharacter, false);
         // The character's entity, for what the server's entities do with it (lift, be lifted,
         // interact); the players' own clients show it, so it stays out of the worlds' entities.
         var entity = new ServerEntityModel

@@ -45,14 +45,31 @@ public partial class ServerDataSetup
 
     /// <summary>
     /// How each kind of quest objective follows the quest events: a kill of the objective's entity
-    /// counts one up to the amount wanted; an objective holds once it has that amount.
+    /// counts one up to the amount wanted; an objective holds once it has that amount. Every kind
+    /// of objective that the quests' data uses has its handler.
     /// </summary>
     public static void SetupQuestHandlers()
     {
         QuestEventObjectivesHandlersDataBase.AddData(new Dictionary<Type, (QuestObjective.UpdateObjective Update, QuestObjective.CheckObjective Check)>
         {
             [typeof(KillEntityQuestObjective)] = (UpdateKillEntityObjective, HasTargetAmount),
+            [typeof(OfferItemQuestObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(PlayerCollectItemsObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(PlayerEquipItemTypeObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(PlayerInteractObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(HandInItemObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(DiscoverGodObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(ConstructBuildingObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(SpawnConstructionObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(RaidVictoryObjective)] = (NoQuestEvent, HasTargetAmount),
         });
+    }
+
+    /// <summary>
+    /// The objectives of the quests' data that none of the server's quest events advances yet.
+    /// </summary>
+    private static void NoQuestEvent(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
     }
 
     private static void UpdateKillEntityObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)

@@ -1,0 +1,60 @@
+using ObteRa.EventBus;
+using ObteRa.MessageModels.Quests;
+using ObteRa.Models.Player;
+using ObteRa.Server;
+using ObteRa.ServerManagers;
+using ObteRa.SyncStrategies;
+
+namespace ObteRa.ServerServices;
+
+/// <summary>
+/// Tells the players of the world's quests (everyone) and of a character's own quests (its
+/// player only), and takes the players' requests to turn in or take up a quest.
+/// </summary>
+public static class QuestsServerService
+{
+    public static void SendAddWorldQuests(AddQuestsMessage msg)
+    {
+        BaseServer.Instance.SendHostMessage("quests-add-world-quests", msg, SyncStrategy.SendToAll);
+    }
+
+    public static void SendUpdateWorldQuests(UpdateQuestsMessage msg)
+    {
+        BaseServer.Instance.SendHostMessage("quests-update-world-quests", msg, SyncStrategy.SendToAll);
+    }
+
+    public static void SendAddPersonalQuests(ServerPlayerCharacter playerCharacter, AddQuestsMessage msg)
+    {
+        SendToPlayer(playerCharacter, "quests-add-personal-quests",
+            new AddPersonalQuestsMessage { CharacterId = playerCharacter.Character.EntityId, AddQuestsMessage = msg });
+    }
+
+    public static void SendUpdatePersonalQuests(ServerPlayerCharacter playerCharacter, UpdateQuestsMessage msg)
+    {
+        SendToPlayer(playerCharacter, "quests-update-personal-quests",
+            new UpdatePersonalQuestsMessage { CharacterId = playerCharacter.Character.EntityId, UpdateQuestsMessage = msg });
+    }
+
+    /// <summary>
+    /// A character not joined (its player gone) is told nothing.
+    /// </summary>
+    private static void SendToPlayer(ServerPlayerCharacter playerCharacter, string key, object msg)
+    {
+        if (PlayerServerService.GetPlayerInfoFromJoinedPlayerId(playerCharacter.PlayerId) is var (_, joinedPlayer))
+        {
+            BaseServer.Instance.SendHostMessageToPeer(key, msg, joinedPlayer.Peer);
+        }
+    }
+
+    [EventBus("quests-try-finish-quest")]
+    public static void OnReceive_TryFinishQuest(FinishQuestMessage msg, EventBusArgs args)
+    {
+        QuestsServerManager.TryFinishQuest(msg, args);
+    }
+
+    [EventBus("quests-try-add-quest")]
+    public static void OnReceive_TryAddNpcQuest(TryAddNpcQuestMessage msg)
+    {
+        QuestsServerManager.TryAddNpcQuest(msg.QuestId, true);
+    }
+}
