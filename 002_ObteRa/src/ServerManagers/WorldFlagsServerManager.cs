@@ -12,7 +12,7 @@ namespace ObteRa.ServerManagers
         public static void SetFlagValue(
             string flagName,
             int? intValue, 
-            float? floatValue)
+            float? floatValue = null)
         {
             // A false result means the flag was not set, so quests are not re-checked and nothing
             // is sent.
