@@ -22,7 +22,7 @@ public sealed class Message
     /// The most bytes one message may hold; writing past it throws. A receiver can size its
     /// buffers from it.
     /// </summary>
-    public static int MaxPayloadSize { get; set; } = 1 << 20;
+    public static int MaxPayloadSize { get; } = 1 << 20;
 
     private byte[] _bytes = new byte[64];
     private int _writeBit;
