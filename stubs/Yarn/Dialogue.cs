@@ -2,7 +2,6 @@
 // Program node by node. It stops at each line and command until Continue is called (a handler may
 // call it at once), and at each set of options until one is chosen with SetSelectedOption.
 using System.Diagnostics.CodeAnalysis;
-using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Yarn;
@@ -23,7 +22,7 @@ public partial class Dialogue
 
     public Action<string>? LogDebugMessage { get; set; }
     /// <summary>
-    /// Told of a variable that is read before it is set or declared.
+    /// Taken for the caller's sake: nothing here reads a variable, so no error is told.
     /// </summary>
     public Action<string>? LogErrorMessage { get; set; }
     public Action<Line>? LineHandler { get; set; }
@@ -170,51 +169,6 @@ public partial class Dialogue
         return new MarkupParseResult(line, [new MarkupAttribute("character", 0, speaker.Length, properties)]);
     }
 
-    internal object? GetVariable(string name)
-    {
-        if (_storage.TryGetValue(name, out object? value))
-        {
-            return value;
-        }
-
-        if (_program?.Declarations.TryGetValue(name, out Expression? initial) == true)
-        {
-            return initial.Evaluate(this);
-        }
-
-        LogErrorMessage?.Invoke($"Variable {name} is read before it is set or declared.");
-        return null;
-    }
-
-    internal object? CallFunction(string name, object?[] arguments)
-    {
-        Delegate function = Library.GetFunction(name);
-        var parameters = function.Method.GetParameters();
-        if (parameters.Length != arguments.Length)
-        {
-            throw new InvalidOperationException($"Function {name} takes {parameters.Length} arguments, the script gives {arguments.Length}.");
-        }
-
-        object?[] converted = arguments.Select((a, i) => Convert(a, parameters[i].ParameterType)).ToArray();
-        object? result = function.DynamicInvoke(converted);
-        return result is string or bool or null ? result : Expression.ToNumber(result);
-    }
-
-    private static object? Convert(object? value, Type type)
-    {
-        if (type == typeof(string))
-        {
-            return Expression.ToText(value);
-        }
-
-        if (type == typeof(bool))
-        {
-            return Expression.ToBool(value);
-        }
-
-        return global::System.Convert.ChangeType(Expression.ToNumber(value), type, CultureInfo.InvariantCulture);
-    }
-
     /// <summary>
     /// Runs one statement; false when the run stops there for the caller.
     /// </summary>
@@ -341,13 +295,10 @@ public sealed class Library
 }
 
 /// <summary>
-/// Where the dialogue keeps its variables. The dialogue reads with T = object and takes the
-/// float, string or bool stored under the name.
+/// Where the dialogue keeps the variables that a program's &lt;&lt;set&gt;&gt; gives a value.
 /// </summary>
 public interface IVariableStorage
 {
-    bool TryGetValue<T>(string variableName, out T result);
-
     void SetValue(string variableName, string stringValue);
 
     void SetValue(string variableName, float floatValue);
