@@ -1,3 +1,4 @@
+using Shared.Models.DropTables;
 using DorleZa.Shared.Models;
 using Shared.Text;
 
@@ -26,6 +27,8 @@ public class DungeonLocationModel
     public string? IconId;
     public bool BossDungeon;
     public Dictionary<Guid, DungeonLocationRoomModel> Rooms = new();
+    // The drops rolled ahead for the dungeon's chests, by chest number; none until rolled.
+    public Dictionary<int, DroppedGoods>? PreRolledDrops;
 }
 
 /// <summary>
