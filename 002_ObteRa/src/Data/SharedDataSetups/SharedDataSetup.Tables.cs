@@ -14,11 +14,12 @@ public partial class SharedDataSetup
     public readonly List<SpawnTable> SpawnTables = new();
 
     /// <summary>
-    /// Fills the databases that the client and the server both read: the crops, the places of
+    /// Fills the databases that the client and the server both read: the shared game data, the crops, the places of
     /// interest and the spawn tables (before the server's biomes name them).
     /// </summary>
     public void SharedSetup()
     {
+        Shared.Data.SharedDataSetup.Setup();
         SetupCrops();
         CropDataBase.AddCrops(Crops);
         PoiDataBase.AddPoiData(SetupPoiData());
