@@ -11,7 +11,7 @@ public sealed class SharedDataFixture
     public SharedDataFixture()
     {
         if (ItemDataBase.DataMap.Count == 0)
-            SharedDataSetup.Setup();
+            new global::ObteRa.Data.SharedDataSetups.SharedDataSetup().SharedSetup();
     }
 }
 

@@ -1,7 +1,6 @@
 using ObteRa.Database;
 using ObteRa.Models;
 using Tests.Shared;
-using SharedDataSetup = ObteRa.Data.SharedDataSetups.SharedDataSetup;
 
 namespace Tests.Calratec.Start;
 
@@ -11,9 +10,8 @@ public class LoadingDataTests
     [Fact]
     public void TheLoadingScreensSharedDataGoesInEachPlaceOfInterestOnceAndEveryClusterMemberStandsInItsGroup()
     {
-        // What the loading screen's engine loads first (CandideEngine.LoadContent).
-        new SharedDataSetup().SharedSetup();
-
+        // What the loading screen's engine loads first (CandideEngine.LoadContent), as the
+        // collection's fixture loads it.
         Assert.NotEmpty(CropDataBase.CropDataMap);
         // The forest holds a small and a tiny treetop ruin, each its own place.
         Assert.True(PoiDataBase.TryGetPoiData("forest:small:treetop_ruin", out var small));
