@@ -18,4 +18,17 @@ public class BetterMemoryStream : MemoryStream
     public BetterMemoryStream(byte[] buffer, int index, int count) : base(buffer, index, count, true, true)
     {
     }
+
+    /// <summary>
+    /// Unlike MemoryStream's, a longer length keeps the bytes already in the buffer (the message
+    /// just read into it) instead of clearing them.
+    /// </summary>
+    public override void SetLength(long value)
+    {
+        int length = (int)Length;
+        TryGetBuffer(out ArraySegment<byte> buffer);
+        byte[] kept = value > length ? buffer.Array.AsSpan(buffer.Offset + length, (int)Math.Min(value, Capacity) - length).ToArray() : [];
+        base.SetLength(value);
+        kept.CopyTo(buffer.Array, buffer.Offset + length);
+    }
 }
