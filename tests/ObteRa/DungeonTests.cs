@@ -1,0 +1,53 @@
+using Tests.Shared;
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.Models.Dungeons;
+using ObteRa.Models.Player;
+using ObteRa.Models.Worlds;
+using ObteRa.Server.Network;
+using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
+using Shared.Models.Player;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class DungeonTests
+{
+    [Fact]
+    public void ADungeonResetPutsItsPlayersOutAtItsEntranceAndRemovesItsRooms()
+    {
+        var outside = Guid.NewGuid();
+        var location = new DungeonLocationModel { Id = Guid.NewGuid(), ParentWorldId = outside, EntrancePosition = new Point(160, 320), ExitDirection = 1 };
+        location.Rooms[location.Id] = new DungeonLocationRoomModel { Id = location.Id };
+        ServerGameState.Worlds[location.Id] = new WorldModel { Id = location.Id, Type = WorldModel.WorldType.Interior, Interior = WorldModel.InteriorType.Dungeon };
+        ServerRunState.ActiveDungeons[location.Id] = new ActiveDungeonModel { Id = location.Id };
+        var inside = new PlayerCharacterModel { EntityId = Guid.NewGuid(), WorldId = location.Id };
+        var elsewhere = new PlayerCharacterModel { EntityId = Guid.NewGuid(), WorldId = outside, Position = new Vector3(5, 5, 0) };
+        foreach (var (character, peer) in new[] { (inside, 9001), (elsewhere, 9002) })
+        {
+            ServerRunState.LoggedInPlayerCharacters[character.EntityId] = new ServerPlayerCharacter { Character = character };
+            PlayerServerService.JoinedPlayers[peer] = new ServerJoinedPlayerModel { Id = peer, Peer = new ConnectedPeer(peer), EntityId = character.EntityId };
+        }
+        try
+        {
+            DungeonServerController.ResetDungeon(location);
+
+            // Out a tile's width south of the entrance, the way the exit faces.
+            Assert.Equal(outside, inside.WorldId);
+            Assert.Equal(new Vector3(160, 336, 0), inside.Position);
+            Assert.Equal(new Vector3(5, 5, 0), elsewhere.Position);
+            Assert.False(ServerGameState.Worlds.ContainsKey(location.Id));
+            Assert.False(ServerRunState.ActiveDungeons.ContainsKey(location.Id));
+        }
+        finally
+        {
+            PlayerServerService.JoinedPlayers.Remove(9001);
+            PlayerServerService.JoinedPlayers.Remove(9002);
+            ServerRunState.LoggedInPlayerCharacters.Remove(inside.EntityId);
+            ServerRunState.LoggedInPlayerCharacters.Remove(elsewhere.EntityId);
+            ServerGameState.Worlds.Remove(location.Id);
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+        }
+    }
+}
