@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DorleZa.Shared.Attributes;
 using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models;
 using ObteRa.Entities.Controllers;
 using ObteRa.Helpers;
 using ObteRa.Models;
@@ -158,7 +159,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
             otherEntity.Position = newPos;
             otherEntity.Velocity = vel;
 
-            ServerManagers.AuraServerManager.TryApplyAuraToEntity("aura:special:ignore_collisions_until_on_ground", otherEntity.GetServerModelFromWrapperOrNull(), null, null, SyncStrategy.NoSync());
+            ServerManagers.AuraServerManager.TryApplyAuraToEntity("aura:special:ignore_collisions_until_on_ground", otherEntity.ToServerEntity(), null, null, SyncStrategy.NoSync());
         }
 
         /// <summary>
@@ -228,7 +229,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
                 // The tree query is coarse, so each item is checked again against the exact
                 // bounds.
                 ReusableLootList.Clear();
-                ReusableLootList.AddRange(worldItemTree.QueryFast(_worldBounds));
+                ReusableLootList.AddRange(worldItemTree.QueryFast(_worldBounds.ToRectangleF()));
                 foreach (var lootModel in ReusableLootList)
                 {
                     if (_worldBounds.Contains(lootModel.WorldItemModel.Position.ToVector2()))
@@ -239,7 +240,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
             }
 
             EntityWrappersReuseList.Clear();
-            entityCollisions.GetEntitiesInRectangleArea(_worldBounds, EntityWrappersReuseList);
+            entityCollisions.GetEntitiesInRectangleArea(_worldBounds.ToRectangleF(), EntityWrappersReuseList);
             foreach (var entityModel in EntityWrappersReuseList)
             {
                 // Entities above Z 24 are in the air, for example ones just thrown out, and are
@@ -306,7 +307,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
                                     // Actually lets just deposit it into this storage
                                     if (BuildingsServerManager.TryAddResourceAggregateIntoStorage(resourceId, amount, ServerTempState.CurrentlyUpdatingBuilding))
                                     {
-                                        serverEntityModel.SetBucketContent(BucketEntityHelperShared.BucketContentType.Empty);
+                                        EntityServerManager.SetBucketContent(serverEntityModel, BucketEntityHelperShared.BucketContentType.Empty, "", 0);
                                         return;
                                     }
                                 }
@@ -318,7 +319,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
                     }
 
                     // If there is no server model, the loop moves on to the next entity.
-                    var serverEntity = entityModel.GetServerModelFromWrapperOrNull();
+                    var serverEntity = entityModel.ToServerEntity();
 
                     if (serverEntity != null)
                     {

@@ -1,0 +1,34 @@
+using ObteRa.Database;
+using ObteRa.Entities;
+using ObteRa.SyncStrategies;
+using Shared.Aura.Args;
+using Shared.Data;
+using Shared.Entity;
+using Shared.Models.Auras;
+
+namespace ObteRa.ServerManagers;
+
+/// <summary>
+/// Auras that the server puts on the entities it simulates.
+/// </summary>
+public static class AuraServerManager
+{
+    /// <summary>
+    /// Puts the aura on the entity's simulated body, from the applier (if any), with the given
+    /// arguments or the aura's own. False when the entity is not simulated or the aura or its type
+    /// is unknown. The one caller syncs nothing, so no sync is sent.
+    /// </summary>
+    public static bool TryApplyAuraToEntity(string auraId, ServerEntityModel? entity, Guid? applier, AbstractAuraArgs? args, SyncStrategy syncStrategy)
+    {
+        EntityWrapper? wrapper = entity?.EntityWrapper;
+        EntityAuraInfo? info = AuraDataBase.GetAuraOrNull(auraId);
+        if (wrapper == null || wrapper.Removed || info == null
+            || !ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap.TryGetValue(info.AuraTypeId, out var create))
+        {
+            return false;
+        }
+
+        var context = new ApplyAuraContext { OwnerEntityId = applier };
+        return SharedEntityAuraManager.AddAura(wrapper, info, create(info, context, args ?? info.GetStateArgs(context)), false);
+    }
+}
