@@ -9,7 +9,8 @@ namespace ObteRa.ServerServices;
 
 /// <summary>
 /// Tells the players of the world's quests (everyone) and of a character's own quests (its
-/// player only), and takes the players' requests to turn in or take up a quest.
+/// player only), and takes the players' requests to turn in or take up a quest (or, as a cheat,
+/// to finish one).
 /// </summary>
 public static class QuestsServerService
 {
@@ -50,6 +51,18 @@ public static class QuestsServerService
     public static void OnReceive_TryFinishQuest(FinishQuestMessage msg, EventBusArgs args)
     {
         QuestsServerManager.TryFinishQuest(msg, args);
+    }
+
+    /// <summary>
+    /// The cheat: the quest is finished whatever its objectives, when cheats are on.
+    /// </summary>
+    [EventBus("quests-force-finish-quest")]
+    public static void OnReceive_ForceFinishQuest(FinishQuestMessage msg, EventBusArgs args)
+    {
+        if (!ServerGameState.Config.CheatsEnabled)
+            return;
+
+        QuestsServerManager.TryFinishQuest(msg, args, true);
     }
 
     [EventBus("quests-try-add-quest")]
