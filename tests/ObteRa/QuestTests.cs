@@ -1,6 +1,9 @@
 using Tests.Shared;
 using ObteRa;
+using Microsoft.Xna.Framework;
 using ObteRa.Data.ServerDataSetups;
+using ObteRa.Game;
+using ObteRa.World.Generation;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.ServerManagers;
 using Shared.Data;
@@ -46,5 +49,19 @@ public class QuestTests
             ServerGameState.ActiveWorldQuests.Remove(quest.Id);
             ServerGameState.FinishedWorldQuests.Remove(quest.Id);
         }
+    }
+
+    [Fact]
+    public void ANewGameOpensTheWorldQuestsWhoseRequirementsHoldAndFinishingOneUnlocksItsRewardAndOpensTheNext()
+    {
+        ServerDataSetup.SetupQuestHandlers();
+        ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
+
+        Assert.Contains("minerva:tier:1", ServerGameState.ActiveWorldQuests.Keys);
+        Assert.DoesNotContain("minerva:discover:gods", ServerGameState.ActiveWorldQuests.Keys);
+
+        QuestsServerManager.ForceFinishQuest("minerva:tier:1");
+        Assert.Contains("reward:minerva:tier:1", ServerGameState.UnlockedRewards);
+        Assert.Contains("minerva:discover:gods", ServerGameState.ActiveWorldQuests.Keys);
     }
 }
