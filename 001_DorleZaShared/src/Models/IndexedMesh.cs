@@ -350,7 +350,7 @@ public class IndexedMesh {
         }
 
         IndexBuffer.Dispose();
-        IndexBuffer = new IndexBuffer(graphicsDevice, typeof(int), indexes.Count, BufferUsage.WriteOnly);
+        IndexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.ThirtyTwoBits, indexes.Count, BufferUsage.WriteOnly);
         IndexBuffer.SetData(indexes.ToArray());
         indexBuffer32 = indexes.ToArray();
         
@@ -420,7 +420,7 @@ public class IndexedMesh {
             indexes.Add(face.I3);
         }
 
-        IndexBuffer = new IndexBuffer(graphics, typeof(int), indexes.Count, BufferUsage.WriteOnly);
+        IndexBuffer = new IndexBuffer(graphics, IndexElementSize.ThirtyTwoBits, indexes.Count, BufferUsage.WriteOnly);
         IndexBuffer.SetData(indexes.ToArray());
         indexBuffer32 = indexes.ToArray();
         Dirty = true;
@@ -488,7 +488,7 @@ public class IndexedMesh {
             indexList.Add(face.I3);
         }
         IndexBuffer?.Dispose();
-        IndexBuffer = new IndexBuffer(graphicsDevice, typeof(int), indexList.Count, BufferUsage.WriteOnly);
+        IndexBuffer = new IndexBuffer(graphicsDevice, IndexElementSize.ThirtyTwoBits, indexList.Count, BufferUsage.WriteOnly);
         IndexBuffer.SetData(indexList.ToArray());
         indexBuffer32 = indexList.ToArray();
     }
@@ -817,7 +817,7 @@ public class IndexedMesh {
         for(int i = 0;i < indexes.Length;i++) {
             indexes[i] = (short)indexList[i];
         }
-        mesh.IndexBuffer = new IndexBuffer(graphics, typeof(short), indexes.Length, BufferUsage.WriteOnly);
+        mesh.IndexBuffer = new IndexBuffer(graphics, IndexElementSize.SixteenBits, indexes.Length, BufferUsage.WriteOnly);
         mesh.IndexBuffer.SetData(indexes);
         mesh.indexBuffer16 = indexes;
 
