@@ -176,7 +176,7 @@ public class MoveToPosition(BBVar<Vector2> position, BBVar<float> speed, float a
 /// <summary>
 /// Puts the entity in the animation state, which the clients play.
 /// </summary>
-public class PlayAnimation(int animation) : Node
+public class PlayAnimation(int animation, float? timeScale = null) : Node
 {
     public override Status Update(BTUpdateContext context, Blackboard blackboard, object[] args)
     {

@@ -242,7 +242,7 @@ public class ServerMagusVenusController : ServerBehaviorMachineController
                     // being stopped until it lands.
                     return _isFalling && Entity.HeightFromFloor <= 0.0f;
                 }))
-                .Leaf(new CustomVoid((c, b, p) => Entity.Stop()))
+                .Leaf(new StopMoving())
             .End()
             .Leaf(new Wait(0.2f))
             .End()
