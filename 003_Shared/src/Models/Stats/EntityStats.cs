@@ -65,8 +65,9 @@ public struct EntityStats
     public void OnLoad()
     {
         // Passes _baseValues as both the target and the source; SetBaseStats only overwrites
-        // values during the loop, so the key set never changes mid-enumeration.
-        SetBaseStats(_baseValues);
+        // values during the loop, so the key set never changes mid-enumeration. A struct loaded
+        // without base values (a template's) starts with none.
+        SetBaseStats(_baseValues ??= new Dictionary<string, float>());
     }
 
     /// <inheritdoc cref="StatsBaseMethods.Get"/>
