@@ -10,7 +10,7 @@ using MessageType = ObteRa.Server.RiptideServer.MessageType;
 namespace Tests.ObteRa;
 
 /// <summary>
-/// Runs BaseServer.Instance on its own thread (LiteNetLib on a free port) while it is not
+/// Runs BaseServer.Instance on its own thread (LiteNetLib, or the library given, on a free port) while it is not
 /// disposed, on a newly generated small world, and connects clients to it as the game's client
 /// does.
 /// </summary>
@@ -19,7 +19,7 @@ public sealed class TestServer : IDisposable
     public readonly MultiplayerConfiguration Config = MultiplayerConfiguration.GetDefaultConfig();
     private readonly Thread _thread;
 
-    public TestServer(string? password = null, bool cheats = false)
+    public TestServer(string? password = null, bool cheats = false, NetworkLib? lib = null)
     {
         var generation = new WorldGenerationManager();
         generation.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, false, false, 1, ""), null!);
@@ -28,7 +28,7 @@ public sealed class TestServer : IDisposable
         Config.Port = (ushort)Random.Shared.Next(41000, 49000);
         Config.ConnectionKey = "key";
         Config.Password = password!;
-        Config.NetworkLib = NetworkLib.LiteNetLib;
+        Config.NetworkLib = lib ?? NetworkLib.LiteNetLib;
         Config.TimeOut = TimeSpan.FromSeconds(5);
         _thread = new Thread(() => BaseServer.Instance.Run(Config));
         _thread.Start();

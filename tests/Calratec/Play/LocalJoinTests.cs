@@ -1,0 +1,70 @@
+using Calratec.Multiplayer.Network;
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.MessageModels.Players;
+using ObteRa.Server;
+using Shared.Models.Items;
+using Shared.Models.Player;
+using Tests.ObteRa;
+using Tests.Shared;
+
+namespace Tests.Calratec.Play;
+
+[Collection(SharedDataCollection.Name)]
+public class LocalJoinTests
+{
+    [Fact]
+    public void TheClientJoinsTheLocalServerOverRiptideAndReadsTheLongFullGameStateAfterTheShortVersionAnswer()
+    {
+        using var server = new TestServer(lib: NetworkLib.Riptide);
+        var client = new RiptideClientManager(new Riptide.Transports.Udp.UdpClient());
+        client.StartClient(server.Config, new ClientConfiguration { Address = "127.0.0.1", Port = server.Config.Port });
+        try
+        {
+            Pump(() => client.UpdateClient(), () => client.Server != null);
+            NetworkManager.ClientManager = client;
+            NetworkManager.ClientActive = true;
+
+            CheckVersionResponse? version = null;
+            LoginResponseMessage? login = null;
+            NetworkManager.Get<CheckVersionResponse>("check-version", new CheckVersionRequest { Version = GameplayGlobals.Version }, response => version = response, 5);
+            Pump(() => NetworkManager.Update(TimeSpan.FromMilliseconds(10)), () => version != null);
+            NetworkManager.Get<LoginResponseMessage>("user-login", new LoginModelMessage
+            {
+                Name = "Ann",
+                ViewArea = new Point(42, 36),
+                CharacterInfo = new PlayerLoginModel
+                {
+                    Character = new PlayerCharacterModel
+                    {
+                        Name = "Ann", EntityId = Guid.NewGuid(),
+                        CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
+                    },
+                    Inventory = new ItemInstanceModel[36],
+                },
+            }, response => login = response, 5);
+            Pump(() => NetworkManager.Update(TimeSpan.FromMilliseconds(10)), () => login != null);
+
+            Assert.True(version!.Compatible);
+            Assert.Equal("Ann", Assert.Single(login!.FullGameState.Players, p => p.PlayerId == login.PlayerId).Model.Character.Name);
+            Assert.Contains(login.FullGameState.OutsideWorldId, login.FullGameState.Worlds.Keys);
+        }
+        finally
+        {
+            NetworkManager.ClientActive = false;
+            NetworkManager.ClientManager = null!;
+            client.StopClient();
+        }
+    }
+
+    private static void Pump(Action update, Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); i++)
+        {
+            update();
+            Thread.Sleep(10);
+        }
+
+        Assert.True(done());
+    }
+}
