@@ -88,7 +88,8 @@ public static class SharedCombatHandler
     /// </summary>
     /// <param name="victim">The entity that is receiving knockback.</param>
     /// <param name="hitInfo">The hit informaton containing knockback relevant values.</param>
-    public static void ApplyKnockback(EntityWrapper victim, HitInfo hitInfo)
+    /// <param name="stunningEntityId">Who dealt the hit, recorded on a stunned victim.</param>
+    public static void ApplyKnockback(EntityWrapper victim, HitInfo hitInfo, Guid? stunningEntityId = null)
     {
         // Sums of 1 or less are treated as no damage, so stun and knockback are skipped for them
         // too.
@@ -96,7 +97,7 @@ public static class SharedCombatHandler
             return;
 
         if (hitInfo.StunPower > 0f)
-            victim.Stun(hitInfo.StunPower, false);
+            victim.Stun(hitInfo.StunPower, false, stunningEntityId);
         
         if (hitInfo.Knockback <= 0f)
             return;

@@ -143,6 +143,11 @@ public sealed class EntityWrapper
         set => System.General[Eid].Position = value;
     }
 
+    /// <summary>
+    /// The position in the entity's world, the space of its system, which is Position.
+    /// </summary>
+    public Vector3 WorldPosition => Position;
+
     public ref Vector3 PositionRef => ref System.General[Eid].Position;
 
     public ref float PositionX => ref System.General[Eid].Position.X;
@@ -802,6 +807,15 @@ public sealed class EntityWrapper
         set => System.Stun[Eid].StunDuration = value;
     }
 
+    /// <summary>
+    /// The entity that stunned this one last, when the stun's caller knew it.
+    /// </summary>
+    public Guid? StunningEntityId
+    {
+        get => System.Stun[Eid].StunningEntityId;
+        set => System.Stun[Eid].StunningEntityId = value;
+    }
+
     public Guid LeaderId
     {
         get => System.Grouped[Eid].LeaderId;
@@ -943,10 +957,20 @@ public sealed class EntityWrapper
     }
 
     /// <summary>
+    /// Pushes the entity towards the position: it moves the whole way there in 1 / speed seconds,
+    /// for the duration at most.
+    /// </summary>
+    public void PushTo(Vector3 position, float speed, float duration)
+    {
+        Knockback((position - Position) * speed, duration);
+    }
+
+    /// <summary>
     /// Stuns this entity, causing it to be unable to move or act for the specified duration.
     /// The entity must have the required components otherwise this method will do nothing.
+    /// The stunning entity's id is recorded when the caller knows it.
     /// </summary>
-    public void Stun(float duration, bool ignoreResistance = false)
+    public void Stun(float duration, bool ignoreResistance = false, Guid? stunningEntityId = null)
     {
         // Without the Controller component the stun never applies, so StunDuration and the Stun
         // flag stay untouched.
@@ -969,6 +993,7 @@ public sealed class EntityWrapper
         // A shorter stun never cuts a running one short. With 2 seconds left, Stun(0.5) keeps 2
         // and Stun(3) raises it to 3.
         StunDuration = Math.Max(StunDuration, duration);
+        StunningEntityId = stunningEntityId;
         // The flag is set after the duration so the Stun component is marked present only once its
         // duration holds the new value.
         MaskRef.SetFlag(Component.Stun);

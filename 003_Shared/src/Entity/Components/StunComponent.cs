@@ -9,4 +9,5 @@ namespace Shared.Entity.Components;
 public struct StunComponent
 {
     public float StunDuration;
+    public Guid? StunningEntityId;
 }

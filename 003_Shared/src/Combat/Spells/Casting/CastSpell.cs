@@ -192,7 +192,7 @@ public class CastSpell
                         // (ratio below 1).
                         if (hitInfo.Knockback > 0 && appliedDamage > 0 && hitInfo.ResistedKnockbackPercentage < 1)
                         {
-                            SharedCombatHandler.ApplyKnockback(victim, hitInfo);
+                            SharedCombatHandler.ApplyKnockback(victim, hitInfo, Owner?.Id);
                         }
 
                         if (appliedDamage <= 0)
@@ -347,7 +347,7 @@ public class CastSpell
                 {
                     if (mask.HasFlags(SpellComponents.Knockback) && hitInfo.ResistedKnockbackPercentage < 1)
                     {
-                        SharedCombatHandler.ApplyKnockback(victim, hitInfo);
+                        SharedCombatHandler.ApplyKnockback(victim, hitInfo, Owner?.Id);
                     }
                 }
             }
