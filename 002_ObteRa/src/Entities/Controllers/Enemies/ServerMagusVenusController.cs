@@ -224,6 +224,11 @@ public class ServerMagusVenusController : ServerBehaviorMachineController
             .Leaf(new CustomVoid((c, b, p) =>
             {
                 var entity = Entity.GetServerPerceivableEntityByIdOrDefault(Entity.StunningEntityId);
+                // No stunning entity known, or it is gone: nothing to push towards.
+                if (entity == null)
+                {
+                    return;
+                }
                 // Pushes the entity using the stunning entity's position, after a 0.1 second
                 // delay.
                 Entity.PushTo(entity.WorldPosition, 1f, 1f);
