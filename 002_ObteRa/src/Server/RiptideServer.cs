@@ -11,10 +11,10 @@ public static class RiptideServer
     {
         /// <summary>What a client sends when it names no type; the server takes it as an event.</summary>
         Default = 0,
-        /// <summary>[key][message], handed to the receivers of the key.</summary>
-        Event = 1,
         /// <summary>[ushort request id][key][message]; answered by a GetResponse or GetResponseError with that id.</summary>
-        Get = 2,
+        Get = 1,
+        /// <summary>[key][message], handed to the receivers of the key (the client sends its world switch as 2).</summary>
+        Event = 2,
         /// <summary>[key][message], from the server.</summary>
         Message = 3,
         /// <summary>As Event, but sent without resends.</summary>
