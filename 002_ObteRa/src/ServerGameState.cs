@@ -42,6 +42,7 @@ public static class ServerGameState
 
     public static Dictionary<Guid, WorldModel> Worlds = new(); // Id to world
     public static Dictionary<Guid, ServerEntityModel> Entities = new(); // Id to entity
+    public static Dictionary<Guid, ServerEntityModel> PlayerGraves = new(); // Id to a player's grave, kept while its world is gone (a dungeon's rooms)
     public static Dictionary<Guid, CitizenModel> Citizens = new(); // Id to citizen of a town
     public static Dictionary<Guid, WildCitizenInstanceModel> WildCitizens = new(); // Id to citizen met in the wild
     public static Dictionary<Guid, DecorationInstanceModel> Decorations = new(); // Id to decoration built

@@ -1,12 +1,16 @@
 using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.Entities;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
 using ObteRa.Server.Network;
 using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
+using Shared;
+using Shared.Entity;
 using Shared.Models.Player;
 
 namespace Tests.ObteRa;
@@ -48,6 +52,40 @@ public class DungeonTests
             ServerRunState.LoggedInPlayerCharacters.Remove(elsewhere.EntityId);
             ServerGameState.Worlds.Remove(location.Id);
             ServerRunState.ActiveDungeons.Remove(location.Id);
+        }
+    }
+
+    [Fact]
+    public void OnlyTheGravesInTheDungeonsRoomsArePlacedIntoTheirWorlds()
+    {
+        var location = new DungeonLocationModel { Id = Guid.NewGuid() };
+        var room = Guid.NewGuid();
+        location.Rooms[location.Id] = new DungeonLocationRoomModel { Id = location.Id };
+        location.Rooms[room] = new DungeonLocationRoomModel { Id = room };
+        var world = new WorldModel { Id = room, Type = WorldModel.WorldType.Interior, Interior = WorldModel.InteriorType.Dungeon };
+        ServerGameState.Worlds[room] = world;
+        var other = new WorldModel { Id = Guid.NewGuid(), Type = WorldModel.WorldType.Interior };
+        ServerGameState.Worlds[other.Id] = other;
+        var inRoom = new ServerEntityModel { Id = Guid.NewGuid(), BaseId = EntityIds.PlayerGrave, WorldId = room, Position = new Vector3(32, 48, 0) };
+        var elsewhere = new ServerEntityModel { Id = Guid.NewGuid(), BaseId = EntityIds.PlayerGrave, WorldId = other.Id };
+        ServerGameState.PlayerGraves[inRoom.Id] = inRoom;
+        ServerGameState.PlayerGraves[elsewhere.Id] = elsewhere;
+        try
+        {
+            PlayerServerManager.LoadInPlayerGravesInDungeon(location);
+
+            Assert.Equal(new Vector3(32, 48, 0), world.Entities[inRoom.Id].Position);
+            Assert.False(ServerGameState.Entities.ContainsKey(elsewhere.Id));
+        }
+        finally
+        {
+            ServerGameState.PlayerGraves.Remove(inRoom.Id);
+            ServerGameState.PlayerGraves.Remove(elsewhere.Id);
+            var removeInfo = new EntityRemoveInfo { RemoveType = EntityRemoveType.WorldRemoved };
+            EntitySController.RemoveEntity(inRoom.Id, removeInfo);
+            EntitySController.RemoveEntity(elsewhere.Id, removeInfo);
+            ServerGameState.Worlds.Remove(room);
+            ServerGameState.Worlds.Remove(other.Id);
         }
     }
 }

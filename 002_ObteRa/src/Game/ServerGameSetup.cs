@@ -21,6 +21,7 @@ public static class ServerGameSetup
         ServerGameState.HadDebugActivated = false;
         ServerGameState.Worlds = new();
         ServerGameState.Entities = new();
+        ServerGameState.PlayerGraves = new();
         ServerGameState.Citizens = new();
         ServerGameState.WildCitizens = new();
         ServerGameState.Decorations = new();
