@@ -12,6 +12,10 @@ public enum InventoryType
     SecondaryEquipment,
     Trash,
     /// <summary>
+    /// The goods a carrier holds while they are moved between buildings (a trade route's cargo).
+    /// </summary>
+    Transfer,
+    /// <summary>
     /// A character's own bag, the only kind that may be sorted: the server makes it a Default one.
     /// </summary>
     Own = Default,
