@@ -15,4 +15,8 @@ public class CreateNewInventoryMessage
     public ItemFlag FilteredItemFlags;
     public ulong? Money;
     public Guid? OwnerEntityId;
+    /// <summary>
+    /// The items the inventory starts with, slot by slot; null starts it empty.
+    /// </summary>
+    public ItemInstanceModel?[]? Items;
 }
