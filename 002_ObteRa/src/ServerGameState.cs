@@ -115,6 +115,11 @@ public static class ServerGameState
         return TryGet(Towns, id, out town, "Town", caller);
     }
 
+    public static bool TryGetTradeRoute(Guid id, [NotNullWhen(true)] out TradeRouteSimulationModel? tradeRoute, [CallerMemberName] string caller = "")
+    {
+        return TryGet(TradeRoutes, id, out tradeRoute, "Trade route", caller);
+    }
+
     public static bool TryGetInternalResourceStorage(Guid id, [NotNullWhen(true)] out InternalResourceStorageModel? storage, [CallerMemberName] string caller = "")
     {
         return TryGet(InternalResourceStorages, id, out storage, "Internal resource storage", caller);

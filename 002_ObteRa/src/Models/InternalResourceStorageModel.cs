@@ -1,3 +1,5 @@
+using Shared.Models.Items;
+
 namespace ObteRa.Models;
 
 /// <summary>
@@ -56,5 +58,19 @@ public class InternalResourceStorageModel
     {
         ResourceAmounts.TryAdd(resourceId, 0);
         return TryAdjustByAmount(resourceId, amount);
+    }
+
+    /// <summary>
+    /// Whether no resource is held: a resource the storage takes with no amount of it counts as none.
+    /// </summary>
+    public bool IsEmpty() => ResourceAmounts.Values.All(amount => amount <= 0);
+
+    /// <summary>
+    /// One entry per resource held.
+    /// </summary>
+    public ResourceAmount[] ToResourceAmountsArray()
+    {
+        return ResourceAmounts.Where(pair => pair.Value > 0)
+            .Select(pair => new ResourceAmount(pair.Key, pair.Value)).ToArray();
     }
 }

@@ -17,7 +17,7 @@ namespace ObteRa.ServerControllers;
 public static class SimpleInventorySController
 {
     /// <summary>
-    /// Adds an empty inventory of the asked kind to the game state. Equipment inventories take the
+    /// Adds an inventory of the asked kind, holding the message's items if any, to the game state. Equipment inventories take the
     /// standard equipment slots, whatever size is asked; the others filter no slot.
     /// </summary>
     public static SharedInventoryModel CreateNewInventory(CreateNewInventoryMessage message, bool temporary)
@@ -40,6 +40,7 @@ public static class SimpleInventorySController
             Temporary = temporary,
             OwnerEntityId = message.OwnerEntityId,
         };
+        message.Items?.CopyTo(inventory.InventorySlots, 0);
         ServerGameState.Inventories[inventory.Id] = inventory;
         return inventory;
     }

@@ -39,6 +39,24 @@ public static class LootServerManager
         }
     }
 
+    /// <summary>
+    /// Puts each item of the inventory in the world as it is, and removes the inventory.
+    /// </summary>
+    public static void DropInventoryAndDelete(SharedInventoryModel inventory, Vector3 position, Vector3 velocity, Guid worldId, int? owningPlayerId)
+    {
+        for (int i = 0; i < inventory.InventorySlots.Length; i++)
+        {
+            if (inventory.InventorySlots[i] is { } item)
+            {
+                inventory.InventorySlots[i] = null!;
+                item.InventoryId = null;
+                WorldItemServerManager.SpawnWorldItem(item, position, velocity, worldId, owningPlayerId);
+            }
+        }
+
+        ServerControllers.SimpleInventorySController.RemoveInventory(inventory.Id, false);
+    }
+
     private static void Roll(DropTableSystem dropTable, float bonusChance, Func<ItemAmount, ItemAmount>? modifier, List<(string, int, string)> goods)
     {
         foreach (ItemDrop drop in dropTable._itemDrops)
