@@ -1,0 +1,121 @@
+using ObteRa;
+using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.TradeRoutes;
+using ObteRa.Models;
+using ObteRa.Models.Citizen;
+using ObteRa.Models.Logistics;
+using ObteRa.ServerManagers;
+using ObteRa.ServerServices;
+using ObteRa.SimulationModels;
+using Shared.Models.Buildings;
+using Shared.Models.Items;
+using Shared.Models.Player;
+using Shared.Models.TradeRoutes;
+using Shared.Text;
+using Tests.Shared;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class TradeRouteTests
+{
+    private static BuildingSimulationModel TradingPost()
+    {
+        var post = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), BuildingTypeId = "trading_post", TownId = Guid.NewGuid() } };
+        ServerGameState.Buildings[post.InstanceModel.Id] = post;
+        return post;
+    }
+
+    private static CitizenModel Carrier(Guid homeId)
+    {
+        var carrier = new CitizenModel(new CitizenArgs { CitizenBaseId = "citizen", Name = new StringId("Ann"), CitizenPersonality = "", CitizenBackground = "" })
+        {
+            Id = Guid.NewGuid(), CurrentJob = "job:carrier", HomeBuildingId = homeId,
+        };
+        ServerGameState.Citizens[carrier.Id] = carrier;
+        return carrier;
+    }
+
+    private static TradeRouteArgs Args(BuildingSimulationModel home, BuildingSimulationModel destination, CitizenModel carrier, ResourceAmount[] send) => new()
+    {
+        NewId = Guid.NewGuid(), HomeTradingPostId = home.InstanceModel.Id, DestinationTradingPostId = destination.InstanceModel.Id,
+        SendItemRatio = [], ReceiveItemRatio = [], SendResourceRatio = send, ReceiveResourceRatio = [],
+        CitizenId = carrier.Id, IsRepeating = false, SingleRouteUnitAmount = 2,
+    };
+
+    [Fact]
+    public void ACreatedTradeRouteIsKeptItsCarrierTakenAndTheListeningPlayersSentIt()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var character = new PlayerCharacterModel
+        {
+            Name = "Ann",
+            EntityId = Guid.NewGuid(),
+            CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
+        };
+        Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
+        {
+            Name = "Ann",
+            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[36] },
+        }));
+        ServerRunState.TradeRoutesPlayerListeners = new() { [Guid.NewGuid()] = [PlayerServerService.JoinedPlayers.Values.Single().Peer] };
+        var home = TradingPost();
+        var carrier = Carrier(home.InstanceModel.Id);
+        var args = Args(home, TradingPost(), carrier, []);
+
+        var (result, route) = TradeRoutesServerManager.TryCreateNewTradeRoute(args);
+
+        Assert.Equal(TradeRouteResult.Success, result);
+        Assert.Same(route, ServerGameState.TradeRoutes[args.NewId]);
+        Assert.Equal(CitizenStatus.OnTradeRoute, carrier.Status);
+        Assert.Equal(args.NewId, client.WaitForMessage<NewTradeRouteCreatedAndListenerAdded>("trade-routes-server-new").Model.TradeRouteInstance.Id);
+        // A carrier on a route is given to no other.
+        Assert.Equal(TradeRouteResult.CitizenError, TradeRoutesServerManager.TryCreateNewTradeRoute(args with { NewId = Guid.NewGuid() }).Item1);
+    }
+
+    [Fact]
+    public void ARouteLoadsWholeUnitsAtHomeThroughARequestingConnectionAndUnloadsThemThroughARepeatingOne()
+    {
+        var home = TradingPost();
+        var destination = TradingPost();
+        var source = new InternalResourceStorageModel { Id = Guid.NewGuid(), ResourceAmounts = { ["resource:lumber"] = 3 } };
+        var target = new InternalResourceStorageModel { Id = Guid.NewGuid(), ResourceAmounts = { ["resource:lumber"] = 0 } };
+        void Connect(BuildingSimulationModel from, BuildingSimulationModel to, BuildingLogisticsConfig config)
+        {
+            var connection = new LogisticsConnectionModel { Id = Guid.NewGuid(), SourceBuildingId = from.InstanceModel.Id, DestinationBuildingId = to.InstanceModel.Id, Config = config };
+            ServerGameState.LogisticsConnections[connection.Id] = connection;
+            from.InstanceModel.OutputConnectionIds.Add(connection.Id);
+            to.InstanceModel.InputConnectionIds.Add(connection.Id);
+        }
+        foreach (var (storage, requesting) in new[] { (source, true), (target, false) })
+        {
+            ServerGameState.InternalResourceStorages[storage.Id] = storage;
+            var building = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), ResourceStorageId = storage.Id } };
+            ServerGameState.Buildings[building.InstanceModel.Id] = building;
+            if (requesting)
+            {
+                Connect(building, home, new BuildingLogisticsConfig { AcceptsRequestingResources = true });
+            }
+            else
+            {
+                Connect(destination, building, new BuildingLogisticsConfig { AcceptsRepeatingResources = true });
+            }
+        }
+        var route = TradeRoutesServerManager.TryCreateNewTradeRoute(Args(home, destination, Carrier(home.InstanceModel.Id), [new ResourceAmount("resource:lumber", 2)])).Item2!;
+        TradeRoutesServerManager.Do_Initialize(route);
+
+        TradeRoutesServerManager.Do_WaitingToLoadAtHome(route);
+        TradeRoutesServerManager.Do_WaitingToLoadAtHome(route);
+        // The second unit waits for a whole 2: the 1 left stays.
+        Assert.Equal((1, 1, TradeRouteStatus.WaitingToLoadAtHome), (route.FulfilledUnits, source.GetResourceAmount("resource:lumber"), route.Status));
+        source.ResourceAmounts["resource:lumber"] = 2;
+        TradeRoutesServerManager.Do_WaitingToLoadAtHome(route);
+        Assert.Equal((0, TradeRouteStatus.TravellingToDestination), (source.GetResourceAmount("resource:lumber"), route.Status));
+
+        route.Timer = route.CalculatedRouteTime + 1;
+        TradeRoutesServerManager.Do_TravellingToDestination(route);
+        TradeRoutesServerManager.Do_WaitingToUnloadAtDestination(route);
+        Assert.Equal((2, 2, TradeRouteStatus.WaitingToLoadAtDestination), (target.GetResourceAmount("resource:lumber"), ServerGameState.InternalResourceStorages[route.AssociatedResourceStorageId!.Value].GetResourceAmount("resource:lumber"), route.Status));
+    }
+}
