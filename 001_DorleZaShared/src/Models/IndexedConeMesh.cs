@@ -105,7 +105,7 @@ namespace DorleZa.Shared.Models
                 indices.Add(face.I2);
                 indices.Add(face.I3);
             }
-            IndexBuffer = new(graphicsDevice, typeof(int), indices.Count, BufferUsage.WriteOnly);
+            IndexBuffer = new(graphicsDevice, IndexElementSize.ThirtyTwoBits, indices.Count, BufferUsage.WriteOnly);
             IndexBuffer.SetData(indices.ToArray());
             indexBuffer32 = indices.ToArray();
             Faces = faces;

@@ -153,7 +153,7 @@ namespace DorleZa.Shared.Models
                 indices.Add(face.I2);
                 indices.Add(face.I3);
             }
-            IndexBuffer = new(graphics, typeof(int), indices.Count, BufferUsage.WriteOnly);
+            IndexBuffer = new(graphics, IndexElementSize.ThirtyTwoBits, indices.Count, BufferUsage.WriteOnly);
             IndexBuffer.SetData(indices.ToArray());
             indexBuffer32 = indices.ToArray();
         }

@@ -143,7 +143,7 @@ namespace DorleZa.Shared.Models
                 indices.Add(face.I3);
             }
             // 32-bit indices are used, so index counts are not limited to 16-bit range.
-            IndexBuffer = new(graphicsDevice, typeof(int), indices.Count, BufferUsage.WriteOnly);
+            IndexBuffer = new(graphicsDevice, IndexElementSize.ThirtyTwoBits, indices.Count, BufferUsage.WriteOnly);
             IndexBuffer.SetData(indices.ToArray());
             indexBuffer32 = indices.ToArray();
             Faces = faces;
