@@ -971,20 +971,27 @@ public static partial class DeferredRenderer
         matrix.Translation += position + new Vector3(0, 0, 0.5f);
         HorizontalToVertical(ref matrix);
 
-        AddImmediateSprite(new ImmediateSprite
+        AddImmediateSprite(SheetSprite(spriteSheet, frame) with
         {
             Position = position,
-            Texture = spriteSheet.Texture,
-            NormalMap = spriteSheet.NormalMap,
-            MetalMap = spriteSheet.MetalMap,
-            SpriteSheetOffset = spriteSheet.Offset,
-            Frame = spriteSheet.GetFrame(frame),
             Color = color,
             Matrix = matrix,
             HasMatrix = true,
             NoShadows = true
         });
     }
+
+    /// <summary>
+    /// A sprite of the sheet's frame: the sheet's textures, its offset and the frame's rectangle.
+    /// </summary>
+    private static ImmediateSprite SheetSprite(SpriteSheet spriteSheet, int frame) => new()
+    {
+        Texture = spriteSheet.Texture,
+        NormalMap = spriteSheet.NormalMap,
+        MetalMap = spriteSheet.MetalMap,
+        SpriteSheetOffset = spriteSheet.Offset,
+        Frame = spriteSheet.GetFrame(frame)
+    };
 
     /// <summary>
     /// Queues a frame of the sheet standing upright at position (its foot, game space).
@@ -1001,14 +1008,9 @@ public static partial class DeferredRenderer
     public static void DrawSprite(in ImmediateSpriteArgs args)
     {
         var sheet = args.SpriteSheet;
-        var sprite = new ImmediateSprite
+        var sprite = SheetSprite(sheet, args.Frame) with
         {
             Position = args.Position,
-            Texture = sheet.Texture,
-            NormalMap = sheet.NormalMap,
-            MetalMap = sheet.MetalMap,
-            SpriteSheetOffset = sheet.Offset,
-            Frame = sheet.GetFrame(args.Frame),
             MeshOffset = args.MeshOffset,
             Color = args.Color,
             FlashColor = args.FlashColor ?? Vector4.Zero,
@@ -1031,14 +1033,9 @@ public static partial class DeferredRenderer
     /// </summary>
     public static void DrawSpriteWithMatrix(SpriteSheet spriteSheet, int frame, Matrix matrix, Vector4 color, bool flip, bool noShadows)
     {
-        AddImmediateSprite(new ImmediateSprite
+        AddImmediateSprite(SheetSprite(spriteSheet, frame) with
         {
             Position = matrix.Translation.ToXzy(),
-            Texture = spriteSheet.Texture,
-            NormalMap = spriteSheet.NormalMap,
-            MetalMap = spriteSheet.MetalMap,
-            SpriteSheetOffset = spriteSheet.Offset,
-            Frame = spriteSheet.GetFrame(frame),
             Color = color,
             Flip = flip,
             Matrix = matrix,
@@ -1052,14 +1049,9 @@ public static partial class DeferredRenderer
     /// </summary>
     public static void DrawSpriteWithMeshAndMatrix(SpriteSheet spriteSheet, int frame, EntityMesh mesh, Matrix matrix, Vector4 color, bool usePositionBasedUv = false)
     {
-        AddImmediateSprite(new ImmediateSprite
+        AddImmediateSprite(SheetSprite(spriteSheet, frame) with
         {
             Position = matrix.Translation.ToXzy(),
-            Texture = spriteSheet.Texture,
-            NormalMap = spriteSheet.NormalMap,
-            MetalMap = spriteSheet.MetalMap,
-            SpriteSheetOffset = spriteSheet.Offset,
-            Frame = spriteSheet.GetFrame(frame),
             Color = color,
             Mesh = mesh,
             Matrix = matrix,
