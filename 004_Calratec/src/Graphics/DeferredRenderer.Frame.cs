@@ -825,14 +825,7 @@ public static partial class DeferredRenderer
 
         ParticlesSortList.Sort((a, b) => SortKey(a).CompareTo(SortKey(b)));
 
-        var rasterizerState = _graphics.RasterizerState;
-        _graphics.RasterizerState = RasterizerState.CullNone;
-        effect.Parameters["World"]?.SetValue(Matrix.Identity);
-        effect.Parameters["NormalMatrix"]?.SetValue(Matrix.Identity);
-        effect.Parameters["FloorNoise"]?.SetValue(false);
-
-        ParticleBatchRenderer.Reset();
-        ParticleBatchRenderer.SetActiveReferenceQuadIndex(RenderBatchedParticles._horizontalCenteredPlaneBufferIndex);
+        var rasterizerState = BeginParticleQuads(effect);
         foreach (var i in ParticlesSortList)
         {
             ref var drawable = ref ParticleSystem.Drawable[i];
@@ -872,14 +865,11 @@ public static partial class DeferredRenderer
     }
 
     /// <summary>
-    /// Draws the 3D sprites of the playing sprite animations (the flat ones are drawn with the
-    /// interface), centred on the animation's place plus their offset, flat or upright, turned,
-    /// scaled, mirrored and faded as the animation frame says.
+    /// Starts a batch of particle quads: no culling, no world or normal transform, no floor noise.
+    /// Returns the rasterizer state to put back once the batch is submitted.
     /// </summary>
-    private static void DrawVfxSpritesAnimations(Effect effect)
+    private static RasterizerState BeginParticleQuads(Effect effect)
     {
-        if (VfxPlayer.Animations.Count == 0) return;
-
         var rasterizerState = _graphics.RasterizerState;
         _graphics.RasterizerState = RasterizerState.CullNone;
         effect.Parameters["World"]?.SetValue(Matrix.Identity);
@@ -888,6 +878,19 @@ public static partial class DeferredRenderer
 
         ParticleBatchRenderer.Reset();
         ParticleBatchRenderer.SetActiveReferenceQuadIndex(RenderBatchedParticles._horizontalCenteredPlaneBufferIndex);
+        return rasterizerState;
+    }
+
+    /// <summary>
+    /// Draws the 3D sprites of the playing sprite animations (the flat ones are drawn with the
+    /// interface), centred on the animation's place plus their offset, flat or upright, turned,
+    /// scaled, mirrored and faded as the animation frame says.
+    /// </summary>
+    private static void DrawVfxSpritesAnimations(Effect effect)
+    {
+        if (VfxPlayer.Animations.Count == 0) return;
+
+        var rasterizerState = BeginParticleQuads(effect);
         foreach (var animation in VfxPlayer.Animations)
         {
             var frame = animation.GetCurrentFrame();
