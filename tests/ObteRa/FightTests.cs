@@ -20,12 +20,7 @@ public class FightTests
         Name = name,
         CharacterInfo = new PlayerLoginModel
         {
-            Character = new PlayerCharacterModel
-            {
-                Name = name,
-                EntityId = Guid.NewGuid(),
-                CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
-            },
+            Character = TestClient.NewCharacter(name),
         },
     };
 

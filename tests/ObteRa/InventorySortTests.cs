@@ -16,12 +16,7 @@ public class InventorySortTests
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
-        var character = new PlayerCharacterModel
-        {
-            Name = "Ann",
-            EntityId = Guid.NewGuid(),
-            CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
-        };
+        var character = TestClient.NewCharacter("Ann");
         var inventory = new ItemInstanceModel[36];
         inventory[7] = new ItemInstanceModel("material:coal") { Id = Guid.NewGuid(), StackCount = 2 };
         inventory[30] = new ItemInstanceModel("material:bone") { Id = Guid.NewGuid(), StackCount = 1 };

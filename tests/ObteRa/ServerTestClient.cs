@@ -5,6 +5,7 @@ using LiteNetLib;
 using Microsoft.Xna.Framework;
 using ObteRa.World.Generation;
 using ObteRa.Server;
+using Shared.Models.Player;
 using MessageType = ObteRa.Server.RiptideServer.MessageType;
 
 namespace Tests.ObteRa;
@@ -51,6 +52,16 @@ public sealed class TestServer : IDisposable
 /// </summary>
 public sealed class TestClient : IDisposable
 {
+    /// <summary>
+    /// A new character of that name with its own bag and equipment inventories, as a client makes one.
+    /// </summary>
+    public static PlayerCharacterModel NewCharacter(string name) => new()
+    {
+        Name = name,
+        EntityId = Guid.NewGuid(),
+        CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
+    };
+
     public readonly NetPeer Peer;
     /// <summary>
     /// What the server sent: its type, the request id (answers) or key (messages), and the message

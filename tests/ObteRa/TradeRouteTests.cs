@@ -48,12 +48,7 @@ public class TradeRouteTests
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
-        var character = new PlayerCharacterModel
-        {
-            Name = "Ann",
-            EntityId = Guid.NewGuid(),
-            CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
-        };
+        var character = TestClient.NewCharacter("Ann");
         Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
         {
             Name = "Ann",

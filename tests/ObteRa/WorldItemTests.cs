@@ -18,12 +18,7 @@ public class WorldItemTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         var wheat = new ItemInstanceModel("material:wheat") { Id = Guid.NewGuid(), StackCount = 3 };
-        var character = new PlayerCharacterModel
-        {
-            Name = "Ann",
-            EntityId = Guid.NewGuid(),
-            CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
-        };
+        var character = TestClient.NewCharacter("Ann");
         var inventory = new ItemInstanceModel[36];
         inventory[0] = wheat;
         Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage

@@ -35,11 +35,7 @@ public class LocalJoinTests
                 ViewArea = new Point(42, 36),
                 CharacterInfo = new PlayerLoginModel
                 {
-                    Character = new PlayerCharacterModel
-                    {
-                        Name = "Ann", EntityId = Guid.NewGuid(),
-                        CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid() },
-                    },
+                    Character = TestClient.NewCharacter("Ann"),
                     Inventory = new ItemInstanceModel[36],
                 },
             }, response => login = response, 5);
