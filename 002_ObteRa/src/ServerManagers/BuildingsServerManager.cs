@@ -54,7 +54,7 @@ public static class BuildingsServerManager
 
     private static bool TryAdjustStorage(BuildingSimulationModel building, ConstructionMaterialsAggregate materials)
     {
-        if (building.InstanceModel.ResourceStorageId is not { } storageId || !ServerGameState.TryGetResourceStorage(storageId, out var storage)
+        if (building.InstanceModel.ResourceStorageId is not { } storageId || !ServerGameState.TryGetInternalResourceStorage(storageId, out var storage)
             || InternalResourceStorageSController.AdjustStorageWithResourceAggregate(storage, materials) is not { } update)
         {
             return false;
