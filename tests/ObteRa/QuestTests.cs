@@ -5,11 +5,17 @@ using ObteRa.Data.ServerDataSetups;
 using ObteRa.Game;
 using ObteRa.World.Generation;
 using ObteRa.Models.Quests.EventModels;
+using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using Shared.Data;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 using Shared.Text;
+using ObteRa.ServerServices;
+using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.Quests;
+using Shared.Models.Items;
+using Shared.Models.Player;
 
 namespace Tests.ObteRa;
 
@@ -63,5 +69,67 @@ public class QuestTests
         QuestsServerManager.ForceFinishQuest("minerva:tier:1");
         Assert.Contains("reward:minerva:tier:1", ServerGameState.UnlockedRewards);
         Assert.Contains("minerva:discover:gods", ServerGameState.ActiveWorldQuests.Keys);
+    }
+
+    /// <summary>
+    /// Logs a new character in, carrying the items; its model as the server keeps it.
+    /// </summary>
+    private static PlayerCharacterModel LogIn(TestClient client, params ItemInstanceModel[] carried)
+    {
+        var character = TestClient.NewCharacter("Ann");
+        var inventory = new ItemInstanceModel[36];
+        carried.CopyTo(inventory, 0);
+        Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
+        {
+            Name = "Ann",
+            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = inventory },
+        }));
+        return ServerRunState.LoggedInPlayerCharacters[character.EntityId].Character;
+    }
+
+    [Fact]
+    public void TheStartingQuestCountsTheFlintShardsThePlayerPicksUpAndIsTurnedInForTheNext()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var shards = new ItemInstanceModel("material:flint_shard") { Id = Guid.NewGuid(), StackCount = 6 };
+        var character = LogIn(client, shards);
+        Assert.Contains("sharpen_flint", character.ActivePersonalQuest.Keys);
+
+        // Dropped, and picked up again once its wait is over.
+        client.Send("inventory-drop-item", new DropItemMessage { InventoryId = character.CharacterInventoryModel.InventoryId, ItemInstanceId = shards.Id });
+        UpdateQuestMessage collected = client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests").UpdateQuestsMessage.Updates.Single();
+        Assert.Equal(("sharpen_flint", QuestState.Completed, 6), (collected.QuestId, collected.State, collected.ObjectivesState["1"]));
+
+        client.Send("quests-try-finish-quest", new FinishQuestMessage { QuestId = "sharpen_flint", Type = QuestType.Personal });
+        client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests", m => m.UpdateQuestsMessage.Updates.Single().State == QuestState.Finished);
+        Assert.Equal("get_sticks", client.WaitForMessage<AddPersonalQuestsMessage>("quests-add-personal-quests").AddQuestsMessage.QuestInstances.Single().QuestId);
+    }
+
+    [Fact]
+    public void InteractionsAdvanceTheQuestThatAsksForThemAndAHandInTakesItsItemsAndTurnsTheQuestIn()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var ash = new ItemInstanceModel("quest:phoenix_ash") { Id = Guid.NewGuid(), StackCount = 1 };
+        var character = LogIn(client, ash);
+        QuestsSController.CreateActivePersonalQuest(character, QuestsDataBase.GetQuestOrMissing("create_town_core"));
+
+        // The town core counts for its objective only; the altar then completes the quest.
+        client.Send("quests-player-objective-interaction-type", new PlayerObjectiveInteractionTypeMessage { Type = PlayerObjectiveInteractionType.TownCore });
+        var first = client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests").UpdateQuestsMessage.Updates.Single();
+        Assert.Equal((QuestState.Active, 1, false), (first.State, first.ObjectivesState["1"], first.ObjectivesState.ContainsKey("2")));
+        client.Send("quests-player-objective-interaction-type", new PlayerObjectiveInteractionTypeMessage { Type = PlayerObjectiveInteractionType.Altar });
+        client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests", m => m.UpdateQuestsMessage.Updates.Single().State == QuestState.Completed);
+
+        // A hand-in of more than the player has changes nothing; the ash handed in finishes the quest.
+        client.Send("quests-try-add-quest", new TryAddNpcQuestMessage { QuestId = "solinus:phoenix" });
+        client.WaitForMessage<AddQuestsMessage>("quests-add-world-quests");
+        client.Send("quests-perform-hand-in", new TryPerformHandInObjectiveMessage { QuestId = "solinus:phoenix", ItemId = ash.BaseDataId, Amount = 2, TryFinishQuest = true });
+        client.Send("quests-perform-hand-in", new TryPerformHandInObjectiveMessage { QuestId = "solinus:phoenix", ItemId = ash.BaseDataId, Amount = 1, TryFinishQuest = true });
+        var finished = client.WaitForMessage<UpdateQuestsMessage>("quests-update-world-quests", m => m.Updates.Single().State == QuestState.Finished);
+        Assert.Equal("solinus:phoenix", finished.Updates.Single().QuestId);
+        Assert.Equal(0, ServerGameState.Inventories[character.CharacterInventoryModel.InventoryId].GetItemCount(ash.BaseDataId));
+        Assert.Contains("solinus:phoenix", ServerGameState.FinishedWorldQuests);
     }
 }

@@ -105,7 +105,15 @@ public sealed class TestClient : IDisposable
 
     public T WaitForMessage<T>(string key)
     {
-        return (T)WaitFor(r => r.Type == MessageType.Message && r.Key == key).Message!;
+        return WaitForMessage<T>(key, _ => true);
+    }
+
+    /// <summary>
+    /// The first message of the key that matches.
+    /// </summary>
+    public T WaitForMessage<T>(string key, Func<T, bool> match)
+    {
+        return (T)WaitFor(r => r.Type == MessageType.Message && r.Key == key && match((T)r.Message!)).Message!;
     }
 
     public void Poll()

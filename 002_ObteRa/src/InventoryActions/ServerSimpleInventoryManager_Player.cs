@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.Inventories;
+using ObteRa.Models.Quests.EventModels;
 using ObteRa.Server;
 using ObteRa.Server.Network;
 using ObteRa.ServerControllers;
@@ -17,16 +18,22 @@ public static class ServerSimpleInventoryManager_Player
 {
     /// <summary>
     /// A player moved items (or money) in or between inventories, as it shows them already; the
-    /// change is applied and told. When it cannot be, the player is sent its inventories as they
-    /// are.
+    /// change is applied and told (a quest event). When it cannot be, the player is sent its
+    /// inventories as they are.
     /// </summary>
     public static void Player_InventoryApplyManyDelta(IReadOnlyCollection<DeltaAction> actions, ConnectedPeer peer)
     {
         var bridge = new ServerInventoryApplyBridge();
         bool applied = InventoryApplyEngine.TryApplyManyActions(bridge, actions);
         SimpleInventoryServerManager.OnInventoriesChanged(bridge.ChangedSlots, bridge.ChangedMoney);
-        if (applied || ServerGlobals.CurrentPlayerCharacter is not { } player)
+        if (ServerGlobals.CurrentPlayerCharacter is not { } player)
         {
+            return;
+        }
+
+        if (applied)
+        {
+            OnPlayerInventoryChangedEvent.Send(player);
             return;
         }
 

@@ -3,6 +3,7 @@ using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.WorldItems;
 using ObteRa.Models.Items;
+using ObteRa.Models.Quests.EventModels;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
 using ObteRa.SyncStrategies;
@@ -94,7 +95,7 @@ public static class WorldItemServerManager
     }
 
     /// <summary>
-    /// Each update: the players' characters pick up the items they stand on.
+    /// Each update: the players' characters pick up the items they stand on (a quest event).
     /// </summary>
     public static void Update()
     {
@@ -117,7 +118,10 @@ public static class WorldItemServerManager
                     continue;
                 }
 
-                TryLootWorldItem(item, character.EntityId, character.CharacterInventoryModel.InventoryId, character.CharacterInventoryModel.EquipmentInventoryId);
+                if (TryLootWorldItem(item, character.EntityId, character.CharacterInventoryModel.InventoryId, character.CharacterInventoryModel.EquipmentInventoryId) != TryLootWorldItemResult.Failed)
+                {
+                    OnPlayerInventoryChangedEvent.Send(player);
+                }
             }
         }
     }

@@ -1,9 +1,12 @@
 using ObteRa.EventBus;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.Quests;
 using ObteRa.Models.Player;
 using ObteRa.Server;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
+using Shared.Data;
+using Shared.Models.Items;
 
 namespace ObteRa.ServerServices;
 
@@ -63,6 +66,43 @@ public static class QuestsServerService
             return;
 
         QuestsServerManager.TryFinishQuest(msg, args, true);
+    }
+
+    /// <summary>
+    /// The player interacted with something a quest may ask for (the town core, the altar, ...).
+    /// </summary>
+    [EventBus("quests-player-objective-interaction-type")]
+    public static void OnReceive_PlayerObjectiveInteractionType(PlayerObjectiveInteractionTypeMessage msg)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            QuestsServerManager.OnPlayerEventReceived(player.Character.EntityId, msg);
+        }
+    }
+
+    /// <summary>
+    /// The player hands items in for a quest's objective (its own quest or the world's): they
+    /// leave its inventory, or nothing happens when it has too few; then the quest is turned in
+    /// when asked.
+    /// </summary>
+    [EventBus("quests-perform-hand-in")]
+    public static void OnReceive_PerformHandIn(TryPerformHandInObjectiveMessage msg, EventBusArgs args)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is not { } player || msg.Amount <= 0 || !SimpleInventoryServerManager.TryRemoveItems(new RemoveItemsFromInventoryMessage
+            {
+                InventoryId = player.Character.CharacterInventoryModel.InventoryId,
+                RemoveItemsArgs = [new ItemAmount { ItemId = msg.ItemId, Amount = msg.Amount }],
+            }))
+        {
+            return;
+        }
+
+        QuestsServerManager.OnPlayerEventReceived(player.Character.EntityId, msg);
+        QuestsServerManager.OnEventReceived(msg);
+        if (msg.TryFinishQuest && QuestsDataBase.GetQuestOrNull(msg.QuestId) is { } quest)
+        {
+            QuestsServerManager.TryFinishQuest(new FinishQuestMessage { QuestId = msg.QuestId, Type = quest.QuestType }, args);
+        }
     }
 
     [EventBus("quests-try-add-quest")]

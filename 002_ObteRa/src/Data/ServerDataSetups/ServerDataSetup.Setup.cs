@@ -2,6 +2,7 @@ using ObteRa.Data.Dungeons;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.DataSystem;
+using ObteRa.MessageModels.Quests;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.World;
 using Shared.Models.Quests;
@@ -45,20 +46,23 @@ public partial class ServerDataSetup
 
     /// <summary>
     /// How each kind of quest objective follows the quest events: a kill of the objective's entity
-    /// counts one up to the amount wanted; an objective holds once it has that amount. Every kind
-    /// of objective that the quests' data uses has its handler.
+    /// counts one up to the amount wanted, as does each of its items offered at an altar or handed
+    /// in for its quest; the items a player collects are those it carries, an item type is
+    /// equipped once one of that type is in its equipment; an interaction or a god's discovery
+    /// holds once made. An objective holds once it has that amount. Every kind of objective that
+    /// the quests' data uses has its handler.
     /// </summary>
     public static void SetupQuestHandlers()
     {
         QuestEventObjectivesHandlersDataBase.AddData(new Dictionary<Type, (QuestObjective.UpdateObjective Update, QuestObjective.CheckObjective Check)>
         {
             [typeof(KillEntityQuestObjective)] = (UpdateKillEntityObjective, HasTargetAmount),
-            [typeof(OfferItemQuestObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(PlayerCollectItemsObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(PlayerEquipItemTypeObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(PlayerInteractObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(HandInItemObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(DiscoverGodObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(OfferItemQuestObjective)] = (UpdateOfferItemObjective, HasTargetAmount),
+            [typeof(PlayerCollectItemsObjective)] = (UpdateCollectItemsObjective, HasTargetAmount),
+            [typeof(PlayerEquipItemTypeObjective)] = (UpdateEquipItemTypeObjective, HasTargetAmount),
+            [typeof(PlayerInteractObjective)] = (UpdateInteractObjective, HasTargetAmount),
+            [typeof(HandInItemObjective)] = (UpdateHandInItemObjective, HasTargetAmount),
+            [typeof(DiscoverGodObjective)] = (UpdateDiscoverGodObjective, HasTargetAmount),
             [typeof(ConstructBuildingObjective)] = (NoQuestEvent, HasTargetAmount),
             [typeof(SpawnConstructionObjective)] = (NoQuestEvent, HasTargetAmount),
             [typeof(RaidVictoryObjective)] = (NoQuestEvent, HasTargetAmount),
@@ -76,7 +80,68 @@ public partial class ServerDataSetup
     {
         if (questEvent is OnEntityKilledEvent killed && objective is KillEntityQuestObjective kill && killed.EntityBaseId == kill.EntityBaseGuid)
         {
-            quest.ObjectivesState[objectiveId] = Math.Min(objective.GetAmount(quest, objectiveId) + 1, objective.TargetAmount);
+            SetAmount(quest, objectiveId, objective, objective.GetAmount(quest, objectiveId) + 1);
+        }
+    }
+
+    private static void UpdateOfferItemObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnItemsOfferedEvent offered && objective is OfferItemQuestObjective offer && offered.OfferedItemAmounts.TryGetValue(offer.ItemId, out int amount))
+        {
+            SetAmount(quest, objectiveId, objective, objective.GetAmount(quest, objectiveId) + amount);
+        }
+    }
+
+    private static void UpdateHandInItemObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is TryPerformHandInObjectiveMessage handIn && objective is HandInItemObjective hand && handIn.QuestId == quest.QuestId && handIn.ItemId == hand.ItemId)
+        {
+            SetAmount(quest, objectiveId, objective, objective.GetAmount(quest, objectiveId) + handIn.Amount);
+        }
+    }
+
+    private static void UpdateCollectItemsObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnPlayerInventoryChangedEvent { Inventory: { } inventory } && objective is PlayerCollectItemsObjective collect)
+        {
+            SetAmount(quest, objectiveId, objective, inventory.GetItemCount(collect.ItemId));
+        }
+    }
+
+    private static void UpdateEquipItemTypeObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnPlayerInventoryChangedEvent { Equipment: { } equipment } && objective is PlayerEquipItemTypeObjective equip
+            && equipment.InventorySlots.Any(item => item?.Data.Equippable?.EquipmentType == equip.EquipmentType))
+        {
+            SetAmount(quest, objectiveId, objective, 1);
+        }
+    }
+
+    private static void UpdateInteractObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is PlayerObjectiveInteractionTypeMessage interaction && objective is PlayerInteractObjective interact && interaction.Type == interact.InteractionType)
+        {
+            SetAmount(quest, objectiveId, objective, 1);
+        }
+    }
+
+    private static void UpdateDiscoverGodObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnGodDiscoveredEvent discovered && objective is DiscoverGodObjective discover && (discover.GodId == DiscoverGodObjective.AnyGod || discover.GodId == discovered.GodId))
+        {
+            SetAmount(quest, objectiveId, objective, 1);
+        }
+    }
+
+    /// <summary>
+    /// The objective's progress, up to the amount it wants; left unset while it stays 0.
+    /// </summary>
+    private static void SetAmount(QuestInstanceModel quest, string objectiveId, QuestObjective objective, int amount)
+    {
+        amount = Math.Min(amount, objective.TargetAmount);
+        if (amount != objective.GetAmount(quest, objectiveId))
+        {
+            quest.ObjectivesState[objectiveId] = amount;
         }
     }
 

@@ -1,6 +1,7 @@
 using ObteRa.Server;
 using Shared;
 using ObteRa.Models;
+using ObteRa.Models.Player;
 using Shared.Data;
 using Shared.Models.DropTables;
 using Shared.Models.Items;
@@ -32,6 +33,18 @@ public static class QuestEvents
         BaseServer.Instance.NetworkEventBusManager.SendEvent("quest-player-event",
             new PlayerCharacterEvent { PlayerCharacterId = playerCharacterId, EventObject = questEvent }, true);
     }
+
+    /// <summary>
+    /// To the world's quests, and to the character's when one is known.
+    /// </summary>
+    public static void SendPublicAndToPlayer(object questEvent, Guid? playerCharacterId)
+    {
+        SendPublic(questEvent);
+        if (playerCharacterId is { } id)
+        {
+            SendToPlayer(id, questEvent);
+        }
+    }
 }
 
 /// <summary>
@@ -52,11 +65,7 @@ public class OnEntityKilledEvent
         {
             EntityId = entityId, EntityBaseId = entityBaseId, KillerEntityId = killerEntityId, KillerBaseId = killerBaseId, WeaponType = weaponType,
         };
-        QuestEvents.SendPublic(killed);
-        if (killerBaseId == EntityIds.PlayerBaseEntityGuid)
-        {
-            QuestEvents.SendToPlayer(killerEntityId, killed);
-        }
+        QuestEvents.SendPublicAndToPlayer(killed, killerBaseId == EntityIds.PlayerBaseEntityGuid ? killerEntityId : null);
     }
 }
 
@@ -71,11 +80,7 @@ public class OnPlayerCraftedItemEvent
     public static void Send(ItemRecipe recipe, Guid? playerCharacterId)
     {
         var crafted = new OnPlayerCraftedItemEvent { Recipe = recipe, PlayerCharacterId = playerCharacterId };
-        QuestEvents.SendPublic(crafted);
-        if (playerCharacterId is { } id)
-        {
-            QuestEvents.SendToPlayer(id, crafted);
-        }
+        QuestEvents.SendPublicAndToPlayer(crafted, playerCharacterId);
     }
 }
 
@@ -92,11 +97,7 @@ public class OnCropHarvestedEvent
     public static void Send(CropServerModel crop, DroppedGoods droppedGoods, Guid? playerCharacterId = null)
     {
         var harvested = new OnCropHarvestedEvent { Crop = crop, DroppedGoods = droppedGoods, PlayerCharacterId = playerCharacterId };
-        QuestEvents.SendPublic(harvested);
-        if (playerCharacterId is { } id)
-        {
-            QuestEvents.SendToPlayer(id, harvested);
-        }
+        QuestEvents.SendPublicAndToPlayer(harvested, playerCharacterId);
     }
 }
 
@@ -111,10 +112,52 @@ public class OnCropPlantedEvent
     public static void Send(CropServerModel crop, Guid? playerCharacterId)
     {
         var planted = new OnCropPlantedEvent { Crop = crop, PlayerCharacterId = playerCharacterId };
-        QuestEvents.SendPublic(planted);
-        if (playerCharacterId is { } id)
+        QuestEvents.SendPublicAndToPlayer(planted, playerCharacterId);
+    }
+}
+
+/// <summary>
+/// What a player's character carries changed: it picked something up or moved its items (for the
+/// objectives that look at its inventory and equipment).
+/// </summary>
+public class OnPlayerInventoryChangedEvent
+{
+    public SharedInventoryModel? Inventory;
+    public SharedInventoryModel? Equipment;
+
+    public static void Send(ServerPlayerCharacter player)
+    {
+        var inventories = player.Character.CharacterInventoryModel;
+        QuestEvents.SendToPlayer(player.Character.EntityId, new OnPlayerInventoryChangedEvent
         {
-            QuestEvents.SendToPlayer(id, planted);
-        }
+            Inventory = ServerGameState.Inventories.GetValueOrDefault(inventories.InventoryId),
+            Equipment = ServerGameState.Inventories.GetValueOrDefault(inventories.EquipmentInventoryId),
+        });
+    }
+}
+
+/// <summary>
+/// Items were offered at an altar, by item id (for the world's quests, and the offerer's).
+/// </summary>
+public class OnItemsOfferedEvent
+{
+    public Dictionary<string, int> OfferedItemAmounts = new();
+
+    public static void Send(Dictionary<string, int> offeredItemAmounts, Guid? playerCharacterId)
+    {
+        QuestEvents.SendPublicAndToPlayer(new OnItemsOfferedEvent { OfferedItemAmounts = offeredItemAmounts }, playerCharacterId);
+    }
+}
+
+/// <summary>
+/// A god was discovered: its level rose above 0.
+/// </summary>
+public class OnGodDiscoveredEvent
+{
+    public string GodId = "";
+
+    public static void Send(string godId, Guid? playerCharacterId)
+    {
+        QuestEvents.SendPublicAndToPlayer(new OnGodDiscoveredEvent { GodId = godId }, playerCharacterId);
     }
 }
