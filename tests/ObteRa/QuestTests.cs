@@ -71,29 +71,13 @@ public class QuestTests
         Assert.Contains("minerva:discover:gods", ServerGameState.ActiveWorldQuests.Keys);
     }
 
-    /// <summary>
-    /// Logs a new character in, carrying the items; its model as the server keeps it.
-    /// </summary>
-    private static PlayerCharacterModel LogIn(TestClient client, params ItemInstanceModel[] carried)
-    {
-        var character = TestClient.NewCharacter("Ann");
-        var inventory = new ItemInstanceModel[36];
-        carried.CopyTo(inventory, 0);
-        Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
-        {
-            Name = "Ann",
-            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = inventory },
-        }));
-        return ServerRunState.LoggedInPlayerCharacters[character.EntityId].Character;
-    }
-
     [Fact]
     public void TheStartingQuestCountsTheFlintShardsThePlayerPicksUpAndIsTurnedInForTheNext()
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
         var shards = new ItemInstanceModel("material:flint_shard") { Id = Guid.NewGuid(), StackCount = 6 };
-        var character = LogIn(client, shards);
+        var character = client.LogIn(shards);
         Assert.Contains("sharpen_flint", character.ActivePersonalQuest.Keys);
 
         // Dropped, and picked up again once its wait is over.
@@ -112,7 +96,7 @@ public class QuestTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         var ash = new ItemInstanceModel("quest:phoenix_ash") { Id = Guid.NewGuid(), StackCount = 1 };
-        var character = LogIn(client, ash);
+        var character = client.LogIn(ash);
         QuestsSController.CreateActivePersonalQuest(character, QuestsDataBase.GetQuestOrMissing("create_town_core"));
 
         // The town core counts for its objective only; the altar then completes the quest.

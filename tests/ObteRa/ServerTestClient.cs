@@ -5,6 +5,8 @@ using LiteNetLib;
 using Microsoft.Xna.Framework;
 using ObteRa.World.Generation;
 using ObteRa.Server;
+using ObteRa.MessageModels.Players;
+using Shared.Models.Items;
 using Shared.Models.Player;
 using MessageType = ObteRa.Server.RiptideServer.MessageType;
 
@@ -86,6 +88,26 @@ public sealed class TestClient : IDisposable
         {
             Poll();
         }
+    }
+
+    /// <summary>
+    /// Logs a new character in, carrying the items; its model as the server keeps it.
+    /// </summary>
+    public PlayerCharacterModel LogIn(params ItemInstanceModel[] carried)
+    {
+        var character = NewCharacter("Ann");
+        var inventory = new ItemInstanceModel[36];
+        carried.CopyTo(inventory, 0);
+        if (Get("user-login", new LoginModelMessage
+            {
+                Name = "Ann",
+                CharacterInfo = new PlayerLoginModel { Character = character, Inventory = inventory },
+            }) is not LoginResponseMessage)
+        {
+            throw new InvalidOperationException("The login was refused.");
+        }
+
+        return global::ObteRa.ServerRunState.LoggedInPlayerCharacters[character.EntityId].Character;
     }
 
     public void Send(string key, object message)

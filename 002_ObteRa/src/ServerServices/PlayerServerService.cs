@@ -267,7 +267,7 @@ public static class PlayerServerService
             Players = ServerRunState.LoggedInPlayerCharacters.Values.Select(player => ToServerPlayerMessage(player.Character)).ToArray(),
             Worlds = ServerGameState.Worlds,
             WorldFlags = ServerGameState.WorldFlags,
-            CalculatedWorldStats = ServerRunState.WorldStats.Stats.ToDictionary(stat => stat.Key, stat => stat.Value.CalculatedValue),
+            CalculatedWorldStats = RewardsServerManager.CalculatedWorldStats(),
             Weathers = ServerGameState.Weathers,
             Towns = ServerGameState.Towns.Values.Select(town => town.Model).ToList(),
             Buildings = ServerGameState.Buildings.Values.Select(building => building.InstanceModel).ToList(),

@@ -14,12 +14,13 @@ public partial class SharedDataSetup
     public readonly List<SpawnTable> SpawnTables = new();
 
     /// <summary>
-    /// Fills the databases that the client and the server both read: the shared game data, the crops, the places of
-    /// interest and the spawn tables (before the server's biomes name them).
+    /// Fills the databases that the client and the server both read: the shared game data, the rewards it names, the
+    /// crops, the places of interest and the spawn tables (before the server's biomes name them).
     /// </summary>
     public void SharedSetup()
     {
         Shared.Data.SharedDataSetup.Setup();
+        RewardDataBase.AddRewards(SetupRewards());
         SetupCrops();
         CropDataBase.AddCrops(Crops);
         PoiDataBase.AddPoiData(SetupPoiData());
