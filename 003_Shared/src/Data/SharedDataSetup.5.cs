@@ -141,6 +141,7 @@ public partial class SharedDataSetup
 		DecorationsDataBase.AddData(SetupDecorations());
 		ConstructionResourcesDataBase.AddConstructionMaterials(SetupConstructionResources());
 		CraftingStationDataBase.AddCraftingStations(SetupCraftingStations());
+		ItemRecipeDataBase.AddRecipes(SetupItemRecipes());
 		BossDataBase.AddBosses(SetupBosses());
 		JobDataBase.AddJobs(SetupJobs());
 		// PlayerClassDataBase is reached through its full namespace, ObteRa.Database, which
@@ -185,6 +186,7 @@ public partial class SharedDataSetup
 		DecorationsDataBase.DecorationDataMap.Clear();
 		ConstructionResourcesDataBase.DataMap.Clear();
 		CraftingStationDataBase.DataMap.Clear();
+		ItemRecipeDataBase.ItemRecipeDataMap.Clear();
 		BossDataBase.DataMap.Clear();
 		JobDataBase.DataMap.Clear();
 		ObteRa.Database.PlayerClassDataBase.DataMap.Clear();

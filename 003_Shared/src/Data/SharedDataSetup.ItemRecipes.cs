@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Shared.Models.Items;
+
+namespace Shared.Data;
+
+public partial class SharedDataSetup
+{
+    /// <summary>
+    /// The plainest player crafting recipes for the items that the starting unlocks
+    /// (GameState.SetupNewGameState) and the first quest's reward ("get_sticks") name, under the
+    /// crafted item's id: one of what the item is made of by its name (the bakery's flour for bread,
+    /// a potion's grade below it), at the station of its kind (food at the campfire, salves, poisons
+    /// and potions in the cauldron, war declarations at the war table). The flint weapons take two
+    /// flint shards and a wood stick, as the shards and sticks that the first quests gather make
+    /// the three pieces "gear_up" asks for. Unlocks whose item the data lacks (the torches) get none.
+    /// </summary>
+    public static List<ItemRecipe> SetupItemRecipes()
+    {
+        static ItemRecipe Recipe(string id, string? station, params ItemAmount[] ingredients) =>
+            new() { Id = id, CraftedItemId = id, RequiredCraftingStation = station, ItemsAmounts = ingredients };
+
+        var recipes = new List<ItemRecipe>
+        {
+            Recipe("weapon:flint:sword", null, new("material:flint_shard", 2), new("material:wood_stick", 1)),
+            Recipe("weapon:flint:spear", null, new("material:flint_shard", 2), new("material:wood_stick", 1)),
+            Recipe("food:bread", "campfire", new ItemAmount("material:flour", 1)),
+            Recipe("consumable:antidote", "cauldron", new ItemAmount("material:poison_gland", 1)),
+            Recipe("consumable:aloe_salve", "cauldron", new ItemAmount("material:aloe_vera", 1)),
+            Recipe("consumable:poison:major", "cauldron", new ItemAmount("material:poison_gland", 1)),
+        };
+        foreach (var size in new[] { "small", "medium", "large" })
+        {
+            recipes.Add(Recipe($"food:meat_{size}", "campfire", new ItemAmount($"material:meat_{size}", 1)));
+        }
+
+        foreach (var size in new[] { "minor", "base", "major" })
+        {
+            for (int grade = 1; grade <= 2; grade++)
+            {
+                recipes.Add(Recipe($"potion:health:{size}:{grade}", "cauldron", new ItemAmount($"potion:health:{size}:{grade - 1}", 1)));
+            }
+        }
+
+        foreach (var enemy in new[] { "satyr:desert", "satyr:forest", "potmen", "rats" })
+        {
+            recipes.Add(Recipe($"wardeclaration:{enemy}", "war-table", new ItemAmount(ItemIds.ResearchPaper, 1)));
+        }
+
+        return recipes;
+    }
+}
