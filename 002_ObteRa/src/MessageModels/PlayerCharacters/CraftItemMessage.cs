@@ -6,5 +6,8 @@ public class CraftItemMessage
     public Guid PlayerCharacterId;
     public int CraftAmount;
     public int? SlotIndex;
-    public float DropOnGroundDirection;
+    /// <summary>
+    /// Set when the crafted item is dropped on the ground that way instead of stored.
+    /// </summary>
+    public float? DropOnGroundDirection;
 }
