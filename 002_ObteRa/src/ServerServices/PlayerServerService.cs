@@ -4,7 +4,10 @@ using ObteRa.MessageModels.Skills;
 using ObteRa.Models.Player;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
+using System.Diagnostics.CodeAnalysis;
+using ObteRa.InventoryActions;
 using ObteRa.MessageModels.Equipment;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
@@ -13,6 +16,7 @@ using ObteRa.ServerControllers;
 using ObteRa.Entities;
 using Shared.Entity;
 using Shared;
+using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -224,6 +228,66 @@ public static class PlayerServerService
     public static void Send_PlayerSwitchedWeapons(PlayerSwitchedWeaponsMessage message, SyncStrategy syncStrategy)
     {
         BaseServer.Instance.SendHostMessage("equipment-players-switched-weapons", message, syncStrategy);
+    }
+
+    /// <summary>
+    /// A player crafts a recipe from the items in its bag, into its bag (at the slot it names, if
+    /// any) or, with a direction, onto the ground that way.
+    /// </summary>
+    [EventBus("player-craft-item")]
+    public static void OnReceive_CraftItem(CraftItemMessage message)
+    {
+        if (!TryGetCraftingBag(message.PlayerCharacterId, message.CraftingRecipeId, out var player, out var recipe, out var bag))
+        {
+            return;
+        }
+
+        if (message.DropOnGroundDirection is { } direction)
+        {
+            SimpleInventoryServerManager.TryCraftItemRecipeAndDrop(recipe, bag, player.Character.EntityId, direction, message.CraftAmount);
+        }
+        else
+        {
+            SimpleInventoryServerManager.TryCraftItemRecipe(recipe, bag, null, message.SlotIndex, player.Character.EntityId, false, message.CraftAmount);
+        }
+    }
+
+    /// <summary>
+    /// A player crafts a recipe from the items in its bag straight into a slot of its equipment.
+    /// </summary>
+    [EventBus("player-craft-item-and-equip")]
+    public static void OnReceive_CraftItemAndEquip(CraftItemAndEquipMessage message)
+    {
+        if (TryGetCraftingBag(message.PlayerCharacterId, message.CraftingRecipeId, out var player, out var recipe, out var bag)
+            && ServerGameState.TryGetInventory(player.Character.CharacterInventoryModel.EquipmentInventoryId, out var equipment))
+        {
+            SimpleInventoryServerManager.TryCraftItemRecipe(recipe, equipment, bag, message.TargetSlotIndex, player.Character.EntityId, false, message.CraftAmount);
+        }
+    }
+
+    private static bool TryGetCraftingBag(Guid playerCharacterId, string recipeId, [NotNullWhen(true)] out ServerPlayerCharacter? player,
+        [NotNullWhen(true)] out ItemRecipe? recipe, [NotNullWhen(true)] out SharedInventoryModel? bag)
+    {
+        recipe = null;
+        bag = null;
+        return ServerGameState.TryGetPlayerCharacter(playerCharacterId, out player)
+            && ItemRecipeDataBase.ItemRecipeDataMap.TryGetValue(recipeId, out recipe)
+            && ServerGameState.TryGetInventory(player.Character.CharacterInventoryModel.InventoryId, out bag);
+    }
+
+    /// <summary>
+    /// A player puts an item into its trash: what lay in the trash's slot is gone, then the move is
+    /// applied as any other.
+    /// </summary>
+    [EventBus("player-trash-item-and-apply-delta")]
+    public static void OnReceive_TrashItemAndApplyDelta(PlayerTrashItemAndApplyDeltaMessage message, EventBusArgs args)
+    {
+        foreach (var action in message.DeltaActions)
+        {
+            SimpleInventoryServerManager.TryExpendItem(action.TargetInventoryId, action.TargetSlotIndex, int.MaxValue, true);
+        }
+
+        ServerSimpleInventoryManager_Player.Player_InventoryApplyManyDelta(message.DeltaActions, args.Peer);
     }
 
     [EventBus("player-set-view-area")]
