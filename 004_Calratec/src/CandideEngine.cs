@@ -322,7 +322,8 @@ public partial class CandideEngine : GameScene
 	{
 		DoodadDatabaseManager.ConfigureReflection(reflection);
 
-
+		// The records of the components a doodad holds; the controller's record below takes the place of its own.
+		EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
 		EntityComponentsHelper.Load(new EntityComponent[]
 		{
 			new EntityComponent("Controller")

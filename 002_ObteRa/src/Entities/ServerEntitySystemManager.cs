@@ -3,6 +3,7 @@ using DorleZa.Shared.Serialization;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
+using ObteRa.World;
 using Shared.Combat.Projectiles;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
@@ -25,7 +26,9 @@ public static class ServerEntitySystemManager
     {
         if (!WorldIdToSystemMap.TryGetValue(worldId, out var systems))
         {
-            systems = (new EntitySystem { WorldId = worldId, Bridge = EmptyEntitySystemBridge.Instance }, new ProjectileSystem { WorldId = worldId });
+            var system = new EntitySystem { WorldId = worldId, Bridge = EmptyEntitySystemBridge.Instance };
+            system.WorldHandler = new ServerWorldHandlerBridge(system);
+            systems = (system, new ProjectileSystem { WorldId = worldId, WorldHandler = system.WorldHandler });
             WorldIdToSystemMap[worldId] = systems;
         }
 

@@ -1,3 +1,4 @@
+using DorleZa.Shared.Attributes;
 using Shared.Text;
 
 namespace Shared.Entity.Components;
@@ -6,6 +7,7 @@ namespace Shared.Entity.Components;
 /// What an entity yields when gathered: one ingredient and how much of it. A Damageable one is
 /// gathered by hitting it down; an entity without a yield holds null.
 /// </summary>
+[EntityComponent]
 public class Gatherable
 {
     public bool Damageable;

@@ -1,6 +1,7 @@
 using System.Reflection;
 using Calratec.Entities;
 using Calratec.World;
+using ObteRa.Entities;
 using DorleZa.Shared.EntityComponentStuff;
 using DorleZa.Shared.Forms;
 using DorleZa.Shared.Helpers;
@@ -42,6 +43,17 @@ public static class DoodadDatabaseManager
         })
         .DistinctBy(pair => pair.Item1)
         .ToDictionary(pair => pair.Item1, pair => pair.field);
+
+    /// <summary>
+    /// The server's controllers, by the name that a doodad's ServerController field gives them: the
+    /// type's name in lower case, without a "controller" ending (as the client's are named).
+    /// </summary>
+    private static readonly Dictionary<string, Type> ServerControllerMap = typeof(ServerEntityDataManager).Assembly.GetTypes()
+        .Where(type => !type.IsAbstract && type.IsSubclassOf(typeof(AbstractController)))
+        .Select(type => (Key: type.Name.ToLowerInvariant(), Type: type))
+        .Select(pair => (Key: pair.Key.EndsWith("controller") ? pair.Key[..^"controller".Length] : pair.Key, pair.Type))
+        .DistinctBy(pair => pair.Key)
+        .ToDictionary(pair => pair.Key, pair => pair.Type);
 
     /// <summary>
     /// Worlds and their doodads carry editor data the game does not read; it is kept as extra
@@ -86,6 +98,24 @@ public static class DoodadDatabaseManager
         if (doodad.IsEntity)
         {
             EntitySystems[doodad.Guid] = CreateTemplate(doodad);
+        }
+    }
+
+    /// <summary>
+    /// The server's entity templates, made once, where the local server starts, from the same
+    /// doodads as the client's: each doodad's components, with the server controller that its
+    /// controller component names in place of the client's.
+    /// </summary>
+    public static void AddServerTemplates()
+    {
+        if (ServerEntityDataManager.EntitySystems.Count > 0)
+        {
+            return;
+        }
+
+        foreach (var doodad in BaseDoodads.Values.Where(doodad => doodad.IsEntity))
+        {
+            ServerEntityDataManager.EntitySystems[doodad.Guid] = CreateTemplate(doodad, server: true);
         }
     }
 
@@ -208,9 +238,10 @@ public static class DoodadDatabaseManager
 
     /// <summary>
     /// One entity with the doodad's look and the values of its active entity components. The
-    /// controller component names the controller and AI types and their parameters.
+    /// controller component names the controller and AI types and their parameters, on the server
+    /// the server's controller.
     /// </summary>
-    private static EntitySystem CreateTemplate(BaseDoodad doodad)
+    private static EntitySystem CreateTemplate(BaseDoodad doodad, bool server = false)
     {
         var system = new EntitySystem(1);
         var entity = system.NewEntityWrapper()!;
@@ -239,7 +270,7 @@ public static class DoodadDatabaseManager
 
             if (name == "Controller")
             {
-                SetController(system, eid, component);
+                SetController(system, eid, component, server);
             }
             else if (ComponentArrays.TryGetValue(name, out var arrayField) || ComponentArrays.TryGetValue(StripComponent(name), out arrayField))
             {
@@ -255,7 +286,8 @@ public static class DoodadDatabaseManager
     /// </summary>
     private static void SetFields(Array array, int eid, EntityComponent component)
     {
-        object boxed = array.GetValue(eid)!;
+        // A component that is a class (Gatherable) has no value until a doodad gives it one.
+        object boxed = array.GetValue(eid) ?? Activator.CreateInstance(array.GetType().GetElementType()!)!;
         var type = boxed.GetType();
         foreach (var (fieldName, field) in component.Fields)
         {
@@ -269,18 +301,18 @@ public static class DoodadDatabaseManager
         array.SetValue(boxed, eid);
     }
 
-    private static void SetController(EntitySystem system, int eid, EntityComponent component)
+    private static void SetController(EntitySystem system, int eid, EntityComponent component, bool server)
     {
         var entity = system.GetWrapper(eid)!;
-        if (component.Fields.TryGetValue("Controller", out var controllerField)
+        if (component.Fields.TryGetValue(server ? "ServerController" : "Controller", out var controllerField)
             && controllerField.Value is ControllerFormValue controllerValue
-            && ClientEntityControllerLoader.ControllerMap.TryGetValue(controllerValue.Name, out var controllerType))
+            && (server ? ServerControllerMap : ClientEntityControllerLoader.ControllerMap).TryGetValue(controllerValue.Name, out var controllerType))
         {
             var controller = (AbstractController)Activator.CreateInstance(controllerType)!;
             controller.AttachEntity(entity, new Parameters(controllerValue.Parameters));
             system.ControllerComponent[eid].Controller = controller;
 
-            if (component.Fields.TryGetValue("Ai", out var aiField)
+            if (!server && component.Fields.TryGetValue("Ai", out var aiField)
                 && aiField.Value is ControllerFormValue aiValue
                 && ClientEntityControllerLoader.AiMap.TryGetValue(aiValue.Name, out var aiType)
                 && controller is EntityControllerBase entityController)

@@ -52,7 +52,7 @@ public class ClientEntitySystemBridge : IEntitySystemBridge
 
     public void OnEntityRemove(EntityWrapper entity, EntityRemoveInfo removeInfo)
     {
-        EntityController.ForgetEntity(entity, removeInfo);
+        EntityController.ForgetEntity(entity, removeInfo, calledByEntityRemove: true);
     }
 
     /// <summary>

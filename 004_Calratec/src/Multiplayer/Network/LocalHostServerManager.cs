@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Calratec.CalratecUI;
+using Calratec.Database.Doodad;
 using Calratec.DebugTools;
 using Calratec.GameModels.Helpers;
 using Calratec.Scene;
@@ -84,6 +85,7 @@ public static class LocalHostServerManager
         var dataHolder = new ServerDataSetup();
         dataHolder.SetupDataFileLoading();
         dataHolder.Setup();
+        DoodadDatabaseManager.AddServerTemplates();
 
         Debug.WriteLine("Time to setup server " + stopwatch.Elapsed.TotalMilliseconds);
         stopwatch.Reset();

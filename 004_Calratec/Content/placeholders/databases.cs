@@ -1,0 +1,163 @@
+// Writes the doodad database (db/doodads: doodads.cdb and one .cdx file per doodad, as the editor's
+// DoodadDatabaseWriter writes them) and the sprite animation database (db/spacs/spacs.xnb, the
+// content that CdbSpacReader reads) that the game loads: blank placeholders, no art, carrying only
+// what the code reads. Each entity doodad holds the components that its controllers read, in the
+// component records the game registers (ComponentFieldFormReader.ComponentRecords, and the
+// controller's record); each animation of the player's collection has blank frames. To add an
+// entry, add it to the lists below and run, from the repository's root:
+//     dotnet run 004_Calratec/Content/placeholders/databases.cs
+#:project ../../../003_Shared/Shared.csproj
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Text;
+using DorleZa.Shared.Collision;
+using DorleZa.Shared.EntityComponentStuff;
+using DorleZa.Shared.Forms;
+using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models;
+using DorleZa.Shared.Models.SpritesAnimationCollections;
+using DorleZa.Shared.Serialization;
+using DorleZa.Shared.Storage;
+using Shared;
+using Shared.Entity.Loading;
+
+string db = Path.GetFullPath(Path.Combine(Here(), "..", "db"));
+EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
+
+var doodads = new DoodadDatabase();
+// The player's body: the client spawns the local player from it; carried things ride 24 above it.
+doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
+    Controller(),
+    Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
+    Record("Health"),
+    Record("Stats")));
+DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
+
+// The player's (and the citizens') animations: each state that their state machines set, in eight
+// directions, of three blank frames (a spear's thrust lands on frame 2).
+string[] animations =
+[
+    "idle", "run", "stopping", "attack1", "attack2", "attack3", "lifting", "lifting_running", "lifting_walking",
+    "lifting_idle", "bow_pull", "bow_hold", "bow_shoot", "shield_ready", "shield_hold", "shield_walk", "dash",
+    "spear", "unarmed", "construction_ready", "construction_performing", "chopping_ready", "chopping_performing",
+    "running_cart", "spear_shield", "attack_idle", "bow_walk", "hammer_ready", "hammer_hold", "hammer_walk",
+    "hammer_attack1", "hammer_attack2", "dagger_attack", "shield_ready_spear", "shield_hold_spear",
+    "shield_walk_spear", "spear_walk", "sitting", "crossbow", "dash2", "walking", "javelin_hold", "javelin_throw",
+    "javelin_walk",
+];
+var spac = new SpacData
+{
+    Name = "player_new_animations",
+    Directions = 8,
+    SpritesAnimations = animations.Select(name => new SpacDirectionsAnimationData
+    {
+        AnimationName = name,
+        SpritesAnimations = Enumerable.Range(0, 8).Select(_ => new SpacAnimationData
+        {
+            Frames = Enumerable.Range(0, 3).Select(_ => new SpacFrameData { Sprites = [], VfxTriggers = [], TickLength = 6 }).ToArray(),
+        }).ToArray(),
+    }).ToArray(),
+};
+WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), spac);
+
+static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
+
+// A doodad with a one-triangle mesh (no art) and its entity components, each under its record's name.
+static BaseDoodad Doodad(Guid id, string name, string path, params EntityComponent[] components)
+{
+    var mesh = new IndexedMesh { Verts = [new(0, 0, 0), new(1, 0, 0), new(0, 1, 0)], Uvs = [new(0, 0), new(1, 0), new(0, 1)], Faces = [] };
+    mesh.Faces.Add(new IndexedFace(0, 1, 2, mesh));
+    mesh.Surfaces = [new IndexedSurface(mesh.Faces, [0, 1, 2], mesh)];
+    return new BaseDoodad
+    {
+        Guid = id, Name = name, Path = path, Mesh = mesh, HasBeenChanged = true,
+        EntityComponents = components.ToDictionary(component => component.Name),
+    };
+}
+
+// A registered component record with the given field values.
+static EntityComponent Record(string name, params (string field, object? value)[] values)
+{
+    var component = EntityComponentsHelper.GetComponent(name)!;
+    foreach (var (field, value) in values)
+    {
+        component.Fields[field].SetValue(value!);
+    }
+
+    component.Fields = component.Fields.Where(field => values.Any(value => value.field == field.Key)).ToDictionary();
+    return component;
+}
+
+// The controller's record: the client's controller and AI and the server's controller, by name.
+static EntityComponent Controller(string? client = null, string? server = null, string? ai = null, params (string key, string value)[] parameters)
+{
+    var component = new EntityComponent("Controller");
+    foreach (var (field, name) in new[] { ("Controller", client), ("ServerController", server), ("Ai", ai) })
+    {
+        if (name != null)
+        {
+            component.Fields[field] = new EntityComponentField(field, new ControllerForm());
+            component.Fields[field].SetValue(new ControllerFormValue(name, new Parameters(parameters.ToDictionary())));
+        }
+    }
+
+    return component;
+}
+
+// The sprite animation collections as the content pipeline writes them for CdbSpacReader: an XNB
+// file (version 5, uncompressed) with that reader, holding the count and, for each collection, its
+// key, its name and its spac file.
+static void WriteSpacs(string path, params SpacData[] spacs)
+{
+    using var content = new MemoryStream();
+    using (var writer = new BinaryWriter(content, Encoding.UTF8, true))
+    {
+        writer.Write7BitEncodedInt(1);
+        writer.Write("DorleZa.Shared.Readers.CdbSpacReader, DorleZa.Shared");
+        writer.Write(0);
+        writer.Write7BitEncodedInt(0);
+        writer.Write7BitEncodedInt(1);
+        writer.Write(spacs.Length);
+        foreach (var spac in spacs)
+        {
+            using var file = new MemoryStream();
+            var serializer = new CandideSerializer { Properties = { CompactStrings = true } };
+            serializer.Serialize(CandideReflection.Instance, file, spac, true).Dispose();
+            writer.Write(spac.Name);
+            writer.Write(spac.Name);
+            writer.Write((int)file.Length);
+            writer.Write(file.ToArray());
+        }
+    }
+
+    using var xnb = new BinaryWriter(File.Create(path));
+    xnb.Write("XNBd"u8);
+    xnb.Write((byte)5);
+    xnb.Write((byte)0);
+    xnb.Write((int)content.Length + 10);
+    xnb.Write(content.ToArray());
+}
+
+// Writes a controller's name and parameters as ControllerSelectFormReader reads them.
+sealed class ControllerForm : IEntityForm
+{
+    public event PropertyChangedEventHandler? PropertyChanged;
+    private object? _value;
+    public object GetValue() => _value!;
+    public void SetValue(object value) => _value = value;
+    public void SetDefault() { }
+    public void SetValueFromString(string value) => throw new NotSupportedException();
+    public object Read(ExtendedBinaryReader reader) => throw new NotSupportedException();
+
+    public void Write(ExtendedBinaryWriter writer, object value)
+    {
+        var controller = (ControllerFormValue)value;
+        writer.Write(controller.Name);
+        writer.Write7BitEncodedInt(controller.Parameters.Dictionary.Count);
+        foreach (var (key, parameter) in controller.Parameters.Dictionary)
+        {
+            writer.Write(key);
+            writer.Write(parameter);
+        }
+    }
+}
