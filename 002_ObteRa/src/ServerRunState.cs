@@ -49,4 +49,5 @@ public static class ServerRunState
     public static Dictionary<Guid, Citizens.Base.CitizenSimulationController> CitizenSimulationControllers = new(); // Citizen id to the citizen in the simulation
     public static Dictionary<Guid, HashSet<ConnectedPeer>> TownPlayerListeners = new(); // Town id to the players that hear of its changes
     public static Dictionary<Guid, HashSet<ConnectedPeer>> TradeRoutesPlayerListeners = new(); // Trade route id to the players that hear of its changes
+    public static Dictionary<Guid, HashSet<ConnectedPeer>> ConstructionSitesPlayers = new(); // Construction site id to the players constructing it, who hear of its progress
 }

@@ -25,6 +25,7 @@ public static class ServerGameSetup
         ServerGameState.Citizens = new();
         ServerGameState.WildCitizens = new();
         ServerGameState.Decorations = new();
+        ServerGameState.ConstructionSites = new();
         ServerGameState.Inventories = new();
         ServerGameState.ItemInstances = new();
         ServerGameState.Crops = new();

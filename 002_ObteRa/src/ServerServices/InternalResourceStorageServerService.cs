@@ -1,6 +1,5 @@
 using ObteRa.MessageModels.InternalResourceStorage;
 using ObteRa.Server;
-using ObteRa.SyncStrategies;
 
 namespace ObteRa.ServerServices;
 
@@ -9,8 +8,14 @@ namespace ObteRa.ServerServices;
 /// </summary>
 public static class InternalResourceStorageServerService
 {
+    /// <summary>
+    /// Tells the players that listen to the storage.
+    /// </summary>
     public static void Send_StorageChanged(UpdateInternalResourceStorageChangedMessage message)
     {
-        BaseServer.Instance.SendHostMessage("internal-resource-storage-update-one", message, SyncStrategy.SendToAll);
+        foreach (var peer in ServerRunState.InternalResourceStoragesPlayerListeners.GetValueOrDefault(message.StorageId) ?? [])
+        {
+            BaseServer.Instance.SendHostMessageToPeer("internal-resource-storage-update-one", message, peer);
+        }
     }
 }

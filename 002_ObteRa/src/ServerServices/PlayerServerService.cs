@@ -338,6 +338,7 @@ public static class PlayerServerService
             CitizenSlots = ServerGameState.CitizenSlots,
             Citizens = ServerGameState.Citizens,
             Decorations = ServerGameState.Decorations,
+            ConstructionSites = ServerGameState.ConstructionSites,
             BossLocations = ServerGameState.BossLocations,
             BossFights = ServerRunState.BossFights,
             DungeonLocations = ServerGameState.DungeonLocations,

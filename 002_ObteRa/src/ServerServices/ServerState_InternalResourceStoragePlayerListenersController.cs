@@ -1,3 +1,5 @@
+using ObteRa.Server.Network;
+
 namespace ObteRa.ServerServices;
 
 /// <summary>
@@ -5,6 +7,17 @@ namespace ObteRa.ServerServices;
 /// </summary>
 public static class ServerState_InternalResourceStoragePlayerListenersController
 {
+    public static void AddListener(Guid storageId, ConnectedPeer peer)
+    {
+        ServerRunState.InternalResourceStoragesPlayerListeners.TryAdd(storageId, []);
+        ServerRunState.InternalResourceStoragesPlayerListeners[storageId].Add(peer);
+    }
+
+    public static void RemoveListener(Guid storageId, ConnectedPeer peer)
+    {
+        ServerRunState.InternalResourceStoragesPlayerListeners.GetValueOrDefault(storageId)?.Remove(peer);
+    }
+
     /// <summary>
     /// The storage is gone: nobody listens to it any more.
     /// </summary>

@@ -17,7 +17,39 @@ namespace Shared.Data
             SetupFurnitureConstructions(constructions);
             SetupUtilityConstructions(constructions);
             SetupDecorationsConstructions(constructions);
+            SetupBuildingConstructions(constructions);
             return constructions;
+        }
+
+        /// <summary>
+        /// The buildings' constructions, in their plainest form: the town core, which a town
+        /// starts from, and the material storage with its first upgrade. Each takes the 3 by 3
+        /// area of the placeholder construction and the standard progress, and costs nothing.
+        /// </summary>
+        private static void SetupBuildingConstructions(List<ConstructionModel> constructions)
+        {
+            ConstructionModel Building(string id, string name, string buildingId, string iconId, int upgradeLevel, string? upgradeForId, bool requiresTown) => new()
+            {
+                Id = id,
+                Name = name,
+                Type = ConstructionType.Building,
+                SpawnedId = buildingId,
+                IconId = iconId,
+                UpgradeLevel = upgradeLevel,
+                UpgradeForId = upgradeForId,
+                RequiresTown = requiresTown,
+                RequiredConstructionProgress = StandardConstructionProgress,
+                ConstructionMaterialsRequirement = NoMaterialRequirement,
+                ConstructionSpaceInfo = new ConstructionSpaceInfo
+                {
+                    Areas = [new ConstructionTileArea { TileBounds = ConstructionDataBase.MissingData.ConstructionSpaceInfo.GetMainArea.TileBounds, Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities }],
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.BuildingPlacement,
+                },
+                ConstructionUiCategory = ConstructionUiCategory.Building,
+            };
+            constructions.Add(Building("town_core:0", "Town Core", "building:town_core:0", "town_core", 0, null, false));
+            constructions.Add(Building("material_storage:0", "Material Storage", "building:material_storage:0", "material_storage", 0, null, true));
+            constructions.Add(Building("material_storage:1", "Material Storage - Level 2", "building:material_storage:1", "material_storage", 1, "building:material_storage:0", true));
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using ObteRa.Data.DataModels;
 using ObteRa.Data.Dungeons;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
@@ -41,7 +42,18 @@ public partial class ServerDataSetup
         ChallengeDungeonDataBase.AddData(ServerDataSetup_ChallengeDungeons.SetupChallengeDungeons());
         HandcraftedDungeonDataBase.AddData(ServerDataSetup_HandcraftedDungeons.SetupHandcraftedDungeons());
         DungeonRoomDataBase.AddDungeonRoomData(ServerDataSetup_DungeonRooms.SetupDungeonRoomData());
+        BuildingTypeDataBase.AddBuildingTypes(SetupBuildingTypes());
         SetupQuestHandlers();
+    }
+
+    /// <summary>
+    /// A building type for each kind that the buildings' data names, in its plainest form: its
+    /// name from its id, and no doing of its own.
+    /// </summary>
+    public static List<BuildingTypeData> SetupBuildingTypes()
+    {
+        return Shared.Data.BuildingDataBase.BuildingDataMap.Values.Select(building => building.BuildingTypeId).Distinct()
+            .Select(id => new BuildingTypeData { Id = id, Name = id }).ToList();
     }
 
     /// <summary>

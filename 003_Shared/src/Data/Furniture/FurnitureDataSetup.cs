@@ -1,5 +1,6 @@
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
+using Shared.Constants;
 using Shared.Models.Items;
 using Shared.Text;
 
@@ -10,10 +11,20 @@ namespace Shared.Data.Furniture;
 public static partial class FurnitureDataSetup
 {
 	/// <summary>
-	/// The furniture table. Its entries (the AddFurniture calls) are not in this source, so the
-	/// table is empty.
+	/// The furniture table, in its plainest form: the bed and the leather bedroll (the entities of
+	/// their constructions), each in two styles (its first two frames), placed on the floor
+	/// anywhere and made at a carpenter from the start, for nothing.
 	/// </summary>
-	public static List<FurnitureData> SetupFurniture() => [];
+	public static List<FurnitureData> SetupFurniture()
+	{
+		var state = new FurnitureSetupState { rotationsReUseList = [], list = [] };
+		WorkRecipeBuilder recipe = WorkRecipe(BuildingTypeIds.Carpenter, 0, [], [], true, null);
+		AddFurniture("bed", "Bed", null, [(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), Vector2.Zero)], ["bed"], [0, 1], recipe,
+			FurnitureData.FurniturePlacementStyle.Floor, FurnitureData.FurniturePlacementCriteria.Anywhere, false, false, false, true, ref state);
+		AddFurniture("leather_bed", "Leather Bedroll", null, [(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), Vector2.Zero)], ["bed"], [0, 1], recipe,
+			FurnitureData.FurniturePlacementStyle.Floor, FurnitureData.FurniturePlacementCriteria.Anywhere, false, false, false, true, ref state);
+		return state.list;
+	}
 
 	/// <summary>
 	/// Cost and unlock settings for one furniture recipe, filled by WorkRecipe and copied into a
