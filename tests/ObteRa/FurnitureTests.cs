@@ -1,0 +1,42 @@
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.MessageModels.Furniture;
+using ObteRa.MessageModels.Jobs;
+using ObteRa.Models.Job;
+using ObteRa.SimulationModels;
+using Tests.Shared;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class FurnitureTests
+{
+    [Fact]
+    public void APlayerPlacesAPieceOfFurnitureRestylesItPicksItUpAndHasOneMadeAtAJob()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        var place = new GetPlaceFurnitureMessage
+        {
+            FurnitureId = "bed", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 2, EntityId = Guid.NewGuid(),
+        };
+
+        Assert.False(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
+        place.Style = 0;
+        Assert.True(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
+        Assert.Equal(0, client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model.FrameOverride);
+        client.Send("furniture-change-style", new FurnitureChangeStyleMessage { EntityId = place.EntityId, Rotation = 0, Alternate = 0, Style = 1 });
+        Assert.Equal(1, client.WaitForMessage<FurnitureStyleMessage>("furniture-frame").Frame);
+        var pickedUp = Assert.IsType<GetPickupFurnitureResponse>(client.Get("get-pickup-furniture", new GetPickupFurnitureMessage { EntityId = place.EntityId, EntityIds = [place.EntityId] }));
+        Assert.Equal([("bed", 1)], pickedUp.PickedUp);
+        Assert.DoesNotContain(place.EntityId, ServerGameState.Entities.Keys);
+
+        var carpenter = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), BuildingTypeId = "carpenter" } };
+        ServerGameState.Buildings[carpenter.InstanceModel.Id] = carpenter;
+        var job = new JobModel { Id = Guid.NewGuid(), BaseId = "job:carpenter", BuildingId = carpenter.InstanceModel.Id };
+        ServerGameState.Jobs[job.Id] = job;
+        Assert.Equal("leather_bed", Assert.IsType<GetTryCraftFurnitureResponse>(client.Get("try-get-craft-furniture", new GetTryCraftFurnitureMessage { JobId = job.Id, FurnitureId = "leather_bed" })).FurnitureId);
+        Assert.Equal((byte)1, client.Get("try-get-craft-furniture", new GetTryCraftFurnitureMessage { JobId = Guid.NewGuid(), FurnitureId = "leather_bed" }));
+    }
+}
