@@ -57,6 +57,13 @@ public static class ServerGameState
     public static Dictionary<Point, FarmlandStatusModel> WetFarmlands = new(); // Tile to watered farmland
     public static Dictionary<string, WorldFlag> WorldFlags = new(); // Id to world flag
     public static Dictionary<string, GodProgression> GodProgression = new(); // God id to progression
+    public static int WorshipPoints; // The worship points the players have to spend on worship unlocks
+    public static Dictionary<string, int> CurrentOfferings = new(); // Id of an offering open at the altars to the times it was made
+    public static HashSet<string> AcquiredWorshipUnlocks = new(); // Ids of the worship unlocks bought
+    public static HashSet<string> UnlockedBlessings = new(); // Ids of the blessings unlocked
+    public static HashSet<string> UnlockedOrdinances = new(); // Ids of the world ordinances unlocked
+    public static string? CurrentOrdinance; // Id of the world ordinance in force
+    public static HashSet<string> GlobalPlayerAuras = new(); // Ids of the auras every player character has
     public static Dictionary<string, QuestInstanceModel> ActiveWorldQuests = new(); // Id to world quest under way
     public static HashSet<string> FinishedWorldQuests = new(); // Ids of the world quests completed
     public static HashSet<string> UnlockedRewards = new(); // Ids of the rewards unlocked

@@ -36,6 +36,13 @@ public static class ServerGameSetup
         ServerGameState.WetFarmlands = new();
         ServerGameState.WorldFlags = new();
         ServerGameState.GodProgression = new();
+        ServerGameState.WorshipPoints = 0;
+        ServerGameState.CurrentOfferings = new();
+        ServerGameState.AcquiredWorshipUnlocks = new();
+        ServerGameState.UnlockedBlessings = new();
+        ServerGameState.UnlockedOrdinances = new();
+        ServerGameState.CurrentOrdinance = null;
+        ServerGameState.GlobalPlayerAuras = new();
         ServerGameState.ActiveWorldQuests = new();
         ServerGameState.FinishedWorldQuests = new();
         ServerGameState.UnlockedRewards = new();

@@ -9,10 +9,13 @@ using Shared.Data;
 namespace ObteRa.ServerManagers;
 
 /// <summary>
-/// The rewards that the world unlocks, and the world's stats that their auras change.
+/// The rewards that the world unlocks, and the world's stats that their auras (and the world
+/// ordinance) change.
 /// </summary>
 public static class RewardsServerManager
 {
+    private static readonly Guid OrdinanceModifierId = Guid.NewGuid();
+
     /// <summary>
     /// The quest's reward is unlocked once, and its strategies applied (for the player named, if
     /// any); a quest without a reward unlocks nothing.
@@ -55,11 +58,16 @@ public static class RewardsServerManager
 
     /// <summary>
     /// The world's stats from their base values, with the world stat auras of the rewards
-    /// unlocked; the players are told when sendToNetwork.
+    /// unlocked and the world ordinance in force; the players are told when sendToNetwork.
     /// </summary>
     public static void RecalculateWorldStats(bool sendToNetwork)
     {
         ServerRunState.WorldStats.ResetModifiers();
+        if (WorldOrdinancesDataBase.GetWorldOrdinanceOrNull(ServerGameState.CurrentOrdinance)?.Stats is { } ordinanceStats)
+        {
+            ServerRunState.WorldStats.AddOrdinanceStats(OrdinanceModifierId, ordinanceStats);
+        }
+
         foreach (string rewardId in ServerGameState.UnlockedRewards)
         {
             foreach (var strategy in RewardDataBase.GetRewardOrMissing(rewardId).RewardStrategies.OfType<WorldStatAuraRewardStrategy>())

@@ -345,6 +345,13 @@ public static class PlayerServerService
             ActiveWorldQuests = ServerGameState.ActiveWorldQuests.Values.ToList(),
             FinishedWorldQuests = ServerGameState.FinishedWorldQuests,
             UnlockedRewards = ServerGameState.UnlockedRewards,
+            GlobalPlayerAuras = ServerGameState.GlobalPlayerAuras,
+            UnlockedBlessings = ServerGameState.UnlockedBlessings,
+            UnlockedOrdinances = ServerGameState.UnlockedOrdinances,
+            CurrentOrdinance = ServerGameState.CurrentOrdinance,
+            AcquiredWorshipUnlocks = ServerGameState.AcquiredWorshipUnlocks,
+            WorshipPoints = ServerGameState.WorshipPoints,
+            CurrentOfferingsAndRepeats = ServerGameState.CurrentOfferings,
             GodProgression = ServerGameState.GodProgression,
         };
     }

@@ -17,7 +17,8 @@ public partial class SharedDataSetup
     /// philosopher's research at the university, a recipe's scroll (a spell that unlocks it), else the
     /// list of reward ids. Each
     /// carries the name of what names it; a worship unlock's reward also puts on the world stat
-    /// aura of its name ("reward:ceres:harvest" the aura "world_aura:worship:harvest").
+    /// aura of its name ("reward:ceres:harvest" the aura "world_aura:worship:harvest"), and a god's
+    /// blessing unlock ("reward:ceres:blessing") its blessing ("blessing:ceres").
     /// </summary>
     public static List<RewardData> SetupRewards()
     {
@@ -33,8 +34,18 @@ public partial class SharedDataSetup
 
         foreach (var unlock in WorshipUnlocksDataBase.DataMap.Values)
         {
-            var aura = unlock.RewardId is { } id ? WorldStatAurasDataBase.GetAuraOrNull("world_aura:worship:" + id[(id.IndexOf(':', "reward:".Length) + 1)..]) : null;
-            Add(unlock.RewardId, RewardUnlockType.TownBuildLicense, unlock.Name, unlock.IconId, aura == null ? [] : [new WorldStatAuraRewardStrategy(aura)]);
+            var more = new List<IRewardStrategy>();
+            if (unlock.RewardId is { } id && WorldStatAurasDataBase.GetAuraOrNull("world_aura:worship:" + id[(id.IndexOf(':', "reward:".Length) + 1)..]) is { } aura)
+            {
+                more.Add(new WorldStatAuraRewardStrategy(aura));
+            }
+
+            if (unlock.RewardId == $"reward:{unlock.GodId}:blessing" && BlessingsDataBase.DataMap.GetValueOrDefault($"blessing:{unlock.GodId}") is { } blessing)
+            {
+                more.Add(new BlessingRewardStrategy(blessing));
+            }
+
+            Add(unlock.RewardId, RewardUnlockType.TownBuildLicense, unlock.Name, unlock.IconId, [..more]);
         }
 
         foreach (var quest in QuestsDataBase.DataMap.Values)
