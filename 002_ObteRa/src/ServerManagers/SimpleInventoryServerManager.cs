@@ -1,14 +1,18 @@
 using DorleZa.Shared.Helpers;
+using ObteRa.InventoryActions;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.MessageModels.Inventories;
 using ObteRa.Models.Player;
 using ObteRa.ServerControllers;
+using ObteRa.Server.Network;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Data;
 using Shared.Helpers;
+using Shared.Inventory;
 using Shared.Inventory.DeltaModels;
+using Shared.Inventory.Models;
 using Shared.Messages;
 using Shared.Models.Items;
 using Shared.Text;
@@ -934,8 +938,21 @@ namespace ObteRa.ServerManagers
         }
 
 
-        public static void LootAllFromMany(List<SharedInventoryModel> sourceInventories, SharedInventoryModel targetInventory)
+        /// <summary>
+        /// A player loots all of each source into the target (and into the priority inventory first,
+        /// as the strategy says): planned by the inventory rules, applied as the player's own moves.
+        /// </summary>
+        public static void LootAllFromMany(List<SharedInventoryModel> sourceInventories, SharedInventoryModel targetInventory,
+            SharedInventoryModel? priorityInventory, LootAllStrategy strategy, bool allowPartialStack, ConnectedPeer peer)
         {
+            foreach (SharedInventoryModel source in sourceInventories)
+            {
+                var plan = ComplexInventoryDeltaEngine.LootAll(source, targetInventory, allowPartialStack, strategy, priorityInventory!);
+                if (plan.Actions.Count > 0)
+                {
+                    ServerSimpleInventoryManager_Player.Player_InventoryApplyManyDelta(plan.Actions, peer);
+                }
+            }
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using ObteRa.SyncStrategies;
 using Microsoft.Xna.Framework;
 using Shared;
 using Shared.Entity;
+using Shared.Entity.Components;
 using Shared.Helpers;
 using System;
 using System.Collections.Generic;
@@ -474,6 +475,20 @@ namespace ObteRa.ServerServices
             EntityServerManager.EntityInteract(msg.InteractedEntityId, msg.InteractedWorldId, ServerGlobals.CurrentPlayer);
         }
         
+        /// <summary>
+        /// A player's shield blocked the entity's hit: the entity's controller answers.
+        /// </summary>
+        [EventBus("shield-block")]
+        public static void OnReceive_ShieldBlock(ShieldBlockMessage msg)
+        {
+            if (ServerGameState.Entities.TryGetValue(msg.BlockedEntityId, out var blocked) && blocked.EntityWrapper is { Removed: false } blockedEntity
+                && blockedEntity.Mask.HasFlags(Component.Controller)
+                && ServerGameState.Entities.TryGetValue(msg.BlockingEntityId, out var blocking) && blocking.EntityWrapper is { } blockingEntity)
+            {
+                blockedEntity.Controller.OnBlockedByShield(blockingEntity);
+            }
+        }
+
         [EventBus("ecm", true)]
         public static void OnReceive_EntityControllerMessage(EntitiesControllerMessage msg, EventBusArgs args)
         {

@@ -6,6 +6,7 @@ using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using System.Diagnostics.CodeAnalysis;
 using ObteRa.InventoryActions;
+using ObteRa.MessageModels;
 using ObteRa.MessageModels.Equipment;
 using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.PlayerCharacters;
@@ -296,6 +297,40 @@ public static class PlayerServerService
         if (JoinedPlayers.TryGetValue(args.Peer.Id, out var player))
         {
             player.ViewArea = message.ViewArea;
+        }
+    }
+
+    /// <summary>
+    /// A player's chat line goes to every player, the sender too (its log shows it then).
+    /// </summary>
+    [EventBus("chat-player-message")]
+    public static void OnReceive_ChatPlayerMessage(PlayerChatLogMessage message)
+    {
+        BaseServer.Instance.SendHostMessage("chat-player-message", message, SyncStrategy.SendToAll);
+    }
+
+    /// <summary>
+    /// A player took a new name: its character keeps it, and every player is told (player id, name).
+    /// </summary>
+    [EventBus("player-changed-name")]
+    public static void OnReceive_PlayerChangedName(string name)
+    {
+        if (ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            player.Character.Name = name;
+            BaseServer.Instance.SendHostMessage("player-changed-name", (player.PlayerId, name), SyncStrategy.SendToAll);
+        }
+    }
+
+    /// <summary>
+    /// With cheats on, the server kills the player who asks: every player is told it died.
+    /// </summary>
+    [EventBus("player-die-cheat")]
+    public static void OnReceive_PlayerDieCheat(PlayerDieCheatMessage message)
+    {
+        if (ServerGameState.Config.CheatsEnabled && ServerGlobals.CurrentPlayerCharacter is { } player)
+        {
+            BaseServer.Instance.SendHostMessage("player-died", new PlayerDiedMessage { PlayerId = player.PlayerId, DeathPosition = player.Character.Position }, SyncStrategy.SendToAll);
         }
     }
 

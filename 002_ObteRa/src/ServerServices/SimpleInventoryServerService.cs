@@ -127,6 +127,19 @@ public static class SimpleInventoryServerService
         }
     }
 
+    /// <summary>
+    /// A player takes all that an inventory holds into its own (equipment first, when it names it).
+    /// </summary>
+    [EventBus("inventory-loot-all")]
+    public static void OnReceive_LootAll(LootAllMessage message, EventBusArgs args)
+    {
+        if (ServerGameState.TryGetInventory(message.SourceInventoryId, out var source) && ServerGameState.TryGetInventory(message.TargetInventoryId, out var target))
+        {
+            SimpleInventoryServerManager.LootAllFromMany([source], target, message.EquipmentInventoryId is { } equipmentId ? ServerGameState.Inventories.GetValueOrDefault(equipmentId) : null,
+                message.Strategy, message.AllowPartialStack, args.Peer);
+        }
+    }
+
     [EventBus("inventory-apply-delta")]
     public static void OnReceive_InventoryApplyDelta(InventoryApplyDeltaMessage message, EventBusArgs args)
     {

@@ -1,3 +1,4 @@
+using ObteRa.MessageModels;
 using Shared.Models.Player;
 
 namespace ObteRa.Models.Player;
@@ -8,6 +9,11 @@ namespace ObteRa.Models.Player;
 public class ServerPlayerCharacter
 {
     public PlayerCharacterModel Character = new();
+    /// <summary>
+    /// What the player does now (its last action, and the movement keys it holds), for the players
+    /// that load it later.
+    /// </summary>
+    public PlayerCharacterActionState ActionState = new();
 
     public int PlayerId => Character.PlayerId;
 }

@@ -9,6 +9,7 @@ using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.MessageModels;
+using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -352,11 +353,45 @@ public class NetworkPlayerController : PlayerAnimationController
         }
     }
     
-    public void ReceivePlayerActionPlacing(int actionType, PlacingStateParameters arg)
+    /// <summary>
+    /// The placing that a player's message names by ids, resolved to local data; a missing crop or
+    /// construction leaves that field unset rather than failing.
+    /// </summary>
+    private static PlacingStateParameters ToPlacingParameters(PlacingStateParametersMessage message)
+    {
+        PlacingStateParameters p = new PlacingStateParameters
+        {
+            PlacingItemIconId = message.PlacingItemIconId,
+        };
+        // Crop data is applied only when both the crop and its display data resolve,
+        // so the two are always set together.
+        if (message.CropId != null)
+        {
+            var cropData = ObteRa.Database.CropDataBase.GetCropOrNull(message.CropId);
+            if (cropData != null)
+            {
+                var cropDisplayData = CropDisplayDataBase.GetCropDisplayDataOrNull(cropData.DisplayId);
+                if (cropDisplayData != null)
+                {
+                    p.CropData = cropData;
+                    p.CropDisplayData = cropDisplayData;
+                }
+            }
+        }
+
+        if (message.ConstructionId != null)
+        {
+            p.Construction = ConstructionDataBase.GetConstructionOrNull(message.ConstructionId);
+        }
+
+        return p;
+    }
+
+    public void ReceivePlayerActionPlacing(int actionType, PlacingStateParametersMessage arg)
     {
         if (actionType == (int)PlayerCharacterActionType.Placing)
         {
-            OnPlacing(arg);
+            OnPlacing(ToPlacingParameters(arg));
         }
         else
         {
@@ -483,38 +518,11 @@ public class NetworkPlayerController : PlayerAnimationController
             case (int)PlayerCharacterActionType.UnarmedAttack:
                 OnUnarmedAttack((UnarmedAttackVariant)state.IntArg1, state.FloatArg1);
                 break;
-            // Placing needs network ids resolved to local data; a missing crop or construction
-            // leaves that field unset rather than failing.
             case (int)PlayerCharacterActionType.Placing:
                 // A Placing state without parameters is ignored entirely.
                 if (state.PlacingArg1 != null)
                 {
-                    PlacingStateParameters p = new PlacingStateParameters
-                    {
-                        PlacingItemIconId = state.PlacingArg1.PlacingItemIconId,
-                    };
-                    // Crop data is applied only when both the crop and its display data resolve,
-                    // so the two are always set together.
-                    if (state.PlacingArg1.CropId != null)
-                    {
-                        var cropData = ObteRa.Database.CropDataBase.GetCropOrNull(state.PlacingArg1.CropId);
-                        if (cropData != null)
-                        {
-                            var cropDisplayData = CropDisplayDataBase.GetCropDisplayDataOrNull(cropData.DisplayId);
-                            if (cropDisplayData != null)
-                            {
-                                p.CropData = cropData;
-                                p.CropDisplayData = cropDisplayData;
-                            }
-                        }
-                    }
-
-                    if (state.PlacingArg1.ConstructionId != null)
-                    {
-                        p.Construction = ConstructionDataBase.GetConstructionOrNull(state.PlacingArg1.ConstructionId);
-                    }
-                
-                    OnPlacing(p);
+                    OnPlacing(ToPlacingParameters(state.PlacingArg1));
                 }
                 break;
             case (int)PlayerCharacterActionType.Dodge:

@@ -428,12 +428,8 @@ public static class PlayerActionService {
 
     #region PlayerAction
 
-    /// <summary>
-    /// The sender puts a PlacingStateParametersMessage in this slot, but this handler receives
-    /// PlacingStateParameters. Both must stay compatible for the channel to deliver.
-    /// </summary>
     [EventBus("player-action-placing")]
-    static void OnReceive_PlayerActionPlacing((int, int, PlacingStateParameters) arg1, EventBusArgs arg2) {
+    static void OnReceive_PlayerActionPlacing((int, int, PlacingStateParametersMessage) arg1, EventBusArgs arg2) {
         if (GetAndValidatePlayer(arg1.Item1, out var player)) return;
         player.Controller!.ReceivePlayerActionPlacing(arg1.Item2, arg1.Item3);
     }

@@ -45,6 +45,19 @@ public static class PlayerService
         }
     }
 
+    /// <summary>
+    /// A player took a new name (the server tells everyone, this player too): its name tag, the map and
+    /// the chat show it from now on.
+    /// </summary>
+    [EventBus("player-changed-name")]
+    public static void OnReceive_PlayerChangedName((int PlayerId, string Name) message)
+    {
+        if (GameState.PlayerCharacters.TryGetValue(message.PlayerId, out ClientPlayerCharacter player))
+        {
+            player.Character.Name = message.Name;
+        }
+    }
+
     [EventBus("player-disconnected")]
     public static void PlayerDisconnected(int playerId)
     {
