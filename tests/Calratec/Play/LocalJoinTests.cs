@@ -21,14 +21,13 @@ public class LocalJoinTests
         client.StartClient(server.Config, new ClientConfiguration { Address = "127.0.0.1", Port = server.Config.Port });
         try
         {
-            Pump(() => client.UpdateClient(), () => client.Server != null);
-            NetworkManager.ClientManager = client;
-            NetworkManager.ClientActive = true;
+            PlayClient.Pump(() => client.Server != null, client.UpdateClient);
+            (NetworkManager.ClientManager, NetworkManager.Lib, NetworkManager.ClientActive) = (client, NetworkLib.Riptide, true);
 
             CheckVersionResponse? version = null;
             LoginResponseMessage? login = null;
             NetworkManager.Get<CheckVersionResponse>("check-version", new CheckVersionRequest { Version = GameplayGlobals.Version }, response => version = response, 5);
-            Pump(() => NetworkManager.Update(TimeSpan.FromMilliseconds(10)), () => version != null);
+            PlayClient.Pump(() => version != null);
             NetworkManager.Get<LoginResponseMessage>("user-login", new LoginModelMessage
             {
                 Name = "Ann",
@@ -39,7 +38,7 @@ public class LocalJoinTests
                     Inventory = new ItemInstanceModel[36],
                 },
             }, response => login = response, 5);
-            Pump(() => NetworkManager.Update(TimeSpan.FromMilliseconds(10)), () => login != null);
+            PlayClient.Pump(() => login != null);
 
             Assert.True(version!.Compatible);
             Assert.Equal("Ann", Assert.Single(login!.FullGameState.Players, p => p.PlayerId == login.PlayerId).Model.Character.Name);
@@ -51,16 +50,5 @@ public class LocalJoinTests
             NetworkManager.ClientManager = null!;
             client.StopClient();
         }
-    }
-
-    private static void Pump(Action update, Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++)
-        {
-            update();
-            Thread.Sleep(10);
-        }
-
-        Assert.True(done());
     }
 }
