@@ -47,6 +47,7 @@ public static class ServerGameState
     public static Dictionary<Guid, WildCitizenInstanceModel> WildCitizens = new(); // Id to citizen met in the wild
     public static Dictionary<Guid, DecorationInstanceModel> Decorations = new(); // Id to decoration built
     public static Dictionary<Guid, ConstructionSiteModel> ConstructionSites = new(); // Id to construction site not built yet
+    public static HashSet<string> ConstructionRecipes = new(); // Ids of the constructions the players may build
     public static Dictionary<Guid, SharedInventoryModel> Inventories = new(); // Id to inventory
     public static Dictionary<Guid, ItemInstanceModel> ItemInstances = new(); // Id to item
     public static Dictionary<Point, CropServerModel> Crops = new(); // Tile to crop growing there

@@ -3,6 +3,7 @@ using ObteRa;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Buildings;
 using ObteRa.MessageModels.Constructions;
+using ObteRa.MessageModels.Players;
 using ObteRa.Models;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerManagers;
@@ -11,6 +12,7 @@ using Shared;
 using Shared.Entity;
 using Shared.Models.Construction;
 using Shared.Models.Items;
+using Shared.Models.Player;
 using Tests.Shared;
 
 namespace Tests.ObteRa;
@@ -47,11 +49,16 @@ public class ConstructionTests
     }
 
     [Fact]
-    public void ASiteMarkedOutIsKeptItsProgressToldAndOnceWholeItsBuildingIsMadeAndTheSiteGoes()
+    public void AJoiningPlayerMayBuildTheConstructionsItMarksASiteForWhoseProgressIsToldAndOnceWholeItsBuildingIsMade()
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
-        client.LogIn();
+        var login = Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
+        {
+            Name = "Ann",
+            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Ann"), Inventory = new ItemInstanceModel[36] },
+        }));
+        Assert.Contains("material_storage:0", login.FullGameState.ConstructionRecipes);
         BlankMaps("maps/building_exteriors/materialstorage_1");
         var message = new CreateConstructionSiteMessage
         {

@@ -10,7 +10,8 @@ namespace ObteRa.Game;
 /// <summary>
 /// Makes the game state of a new game: empty of all an old one held, with its outside world, which
 /// the world generator makes (or leaves a plain field, when the config asks for no generation),
-/// the spawn in its middle, and the world quests that are open from the start.
+/// the spawn in its middle, the world quests that are open from the start, and every construction of
+/// the data to build (the data names no other unlock for them).
 /// </summary>
 public static class ServerGameSetup
 {
@@ -26,6 +27,7 @@ public static class ServerGameSetup
         ServerGameState.WildCitizens = new();
         ServerGameState.Decorations = new();
         ServerGameState.ConstructionSites = new();
+        ServerGameState.ConstructionRecipes = Shared.Data.ConstructionDataBase.DataMap.Keys.ToHashSet();
         ServerGameState.Inventories = new();
         ServerGameState.ItemInstances = new();
         ServerGameState.Crops = new();

@@ -374,6 +374,7 @@ public static class PlayerServerService
             Citizens = ServerGameState.Citizens,
             Decorations = ServerGameState.Decorations,
             ConstructionSites = ServerGameState.ConstructionSites,
+            ConstructionRecipes = ServerGameState.ConstructionRecipes,
             BossLocations = ServerGameState.BossLocations,
             BossFights = ServerRunState.BossFights,
             DungeonLocations = ServerGameState.DungeonLocations,
