@@ -12,6 +12,7 @@ using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 using Shared.Text;
 using ObteRa.ServerServices;
+using ObteRa.MessageModels.Constructions;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.Quests;
 using Shared.Models.Items;
@@ -115,5 +116,18 @@ public class QuestTests
         Assert.Equal("solinus:phoenix", finished.Updates.Single().QuestId);
         Assert.Equal(0, ServerGameState.Inventories[character.CharacterInventoryModel.InventoryId].GetItemCount(ash.BaseDataId));
         Assert.Contains("solinus:phoenix", ServerGameState.FinishedWorldQuests);
+    }
+
+    [Fact]
+    public void PlacingTheWorkbenchAdvancesThePlayersQuestThatAsksForIt()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var workbench = new ItemInstanceModel("placeable:workbench") { Id = Guid.NewGuid(), StackCount = 1 };
+        QuestsSController.CreateActivePersonalQuest(client.LogIn(workbench), QuestsDataBase.GetQuestOrMissing("place_workbench"));
+
+        client.Get("get-place-construction", new GetPlaceConstructionRequest { ItemInstanceId = workbench.Id, TilePosition = ServerGameState.SpawnTile + new Point(2, 0) });
+        var placed = client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests").UpdateQuestsMessage.Updates.Single();
+        Assert.Equal(("place_workbench", QuestState.Completed), (placed.QuestId, placed.State));
     }
 }

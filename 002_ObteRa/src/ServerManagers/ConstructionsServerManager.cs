@@ -10,6 +10,7 @@ using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models.Construction;
+using ObteRa.Models.Quests.EventModels;
 
 namespace ObteRa.ServerManagers;
 
@@ -67,10 +68,22 @@ public static class ConstructionsServerManager
 
     /// <summary>
     /// Makes what the construction builds on the tiles, as its kind says: an entity (with its
-    /// inventory, if it has one), a decoration or a building; the players are told. False for the
-    /// other kinds, or when it can't be made.
+    /// inventory, if it has one), a decoration or a building; the players are told, and it is a
+    /// quest event (for the player whose request made it). False for the other kinds, or when it
+    /// can't be made.
     /// </summary>
     public static bool TrySpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId)
+    {
+        if (!SpawnConstruction(construction, tileBounds, spawnId, worldId, constructionSiteId, townId))
+        {
+            return false;
+        }
+
+        OnConstructionSpawnedEvent.Send(construction, ServerGlobals.CurrentPlayerCharacter?.Character.EntityId);
+        return true;
+    }
+
+    private static bool SpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId)
     {
         switch (construction.Type)
         {

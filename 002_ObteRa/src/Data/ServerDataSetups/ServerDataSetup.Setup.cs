@@ -6,6 +6,8 @@ using ObteRa.DataSystem;
 using ObteRa.MessageModels.Quests;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.World;
+using Shared.Data;
+using Shared.Models.Construction;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 
@@ -59,9 +61,9 @@ public partial class ServerDataSetup
     /// <summary>
     /// How each kind of quest objective follows the quest events: a kill of the objective's entity
     /// counts one up to the amount wanted, as does each of its items offered at an altar or handed
-    /// in for its quest; the items a player collects are those it carries, an item type is
-    /// equipped once one of that type is in its equipment; an interaction or a god's discovery
-    /// holds once made. An objective holds once it has that amount. Every kind of objective that
+    /// in for its quest, or of its construction made; the items a player collects are those it
+    /// carries, an item type is equipped once one of that type is in its equipment; an interaction,
+    /// a god's discovery or a building of its type constructed holds once made. An objective holds once it has that amount. Every kind of objective that
     /// the quests' data uses has its handler.
     /// </summary>
     public static void SetupQuestHandlers()
@@ -75,8 +77,8 @@ public partial class ServerDataSetup
             [typeof(PlayerInteractObjective)] = (UpdateInteractObjective, HasTargetAmount),
             [typeof(HandInItemObjective)] = (UpdateHandInItemObjective, HasTargetAmount),
             [typeof(DiscoverGodObjective)] = (UpdateDiscoverGodObjective, HasTargetAmount),
-            [typeof(ConstructBuildingObjective)] = (NoQuestEvent, HasTargetAmount),
-            [typeof(SpawnConstructionObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(ConstructBuildingObjective)] = (UpdateConstructBuildingObjective, HasTargetAmount),
+            [typeof(SpawnConstructionObjective)] = (UpdateSpawnConstructionObjective, HasTargetAmount),
             [typeof(RaidVictoryObjective)] = (NoQuestEvent, HasTargetAmount),
         });
     }
@@ -140,6 +142,23 @@ public partial class ServerDataSetup
     private static void UpdateDiscoverGodObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
     {
         if (questEvent is OnGodDiscoveredEvent discovered && objective is DiscoverGodObjective discover && (discover.GodId == DiscoverGodObjective.AnyGod || discover.GodId == discovered.GodId))
+        {
+            SetAmount(quest, objectiveId, objective, 1);
+        }
+    }
+
+    private static void UpdateSpawnConstructionObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnConstructionSpawnedEvent spawned && objective is SpawnConstructionObjective spawn && spawned.Construction.Id == spawn.ConstructionId)
+        {
+            SetAmount(quest, objectiveId, objective, objective.GetAmount(quest, objectiveId) + 1);
+        }
+    }
+
+    private static void UpdateConstructBuildingObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    {
+        if (questEvent is OnConstructionSpawnedEvent { Construction.Type: ConstructionType.Building } spawned && objective is ConstructBuildingObjective construct
+            && BuildingDataBase.GetBuildingOrNull(spawned.Construction.SpawnedId)?.BuildingTypeId == construct.BuildingTypeId)
         {
             SetAmount(quest, objectiveId, objective, 1);
         }

@@ -3,6 +3,7 @@ using Shared;
 using ObteRa.Models;
 using ObteRa.Models.Player;
 using Shared.Data;
+using Shared.Models.Construction;
 using Shared.Models.DropTables;
 using Shared.Models.Items;
 
@@ -159,5 +160,19 @@ public class OnGodDiscoveredEvent
     public static void Send(string godId, Guid? playerCharacterId)
     {
         QuestEvents.SendPublicAndToPlayer(new OnGodDiscoveredEvent { GodId = godId }, playerCharacterId);
+    }
+}
+
+/// <summary>
+/// A construction was made: placed from an item, or built on its site (for the world's quests,
+/// and those of the player who made it).
+/// </summary>
+public class OnConstructionSpawnedEvent
+{
+    public ConstructionModel Construction = null!;
+
+    public static void Send(ConstructionModel construction, Guid? playerCharacterId)
+    {
+        QuestEvents.SendPublicAndToPlayer(new OnConstructionSpawnedEvent { Construction = construction }, playerCharacterId);
     }
 }
