@@ -22,7 +22,7 @@ public class BuildingTests
     /// <summary>
     /// A material storage made by its construction in a new town, on blank maps.
     /// </summary>
-    private static BuildingSimulationModel MaterialStorage()
+    internal static BuildingSimulationModel MaterialStorage()
     {
         ConstructionTests.BlankMaps("maps/building_exteriors/materialstorage_1", "maps/building_exteriors/materialstorage_2");
         var town = new TownSimulationModel { Model = { Id = Guid.NewGuid() } };

@@ -204,7 +204,8 @@ public static class BuildingsServerManager
     /// <summary>
     /// Takes the amount of the resource from the building's output resource storage (its resource
     /// storage, when it has no other), whole or not at all, and tells the players: the amount of it
-    /// left there, or null.
+    /// left there, or null. With SpawnEntityArgs, what was taken comes out as the resource's
+    /// container entity, under the id and at the place given.
     /// </summary>
     public static int? TryDepleteOutputResourceStorage(DepleteOutputResourceStorageArgs args)
     {
@@ -216,6 +217,11 @@ public static class BuildingsServerManager
         }
 
         InternalResourceStorageServerService.Send_StorageChanged(update);
+        if (args.SpawnEntityArgs is { } spawn && ConstructionResourcesDataBase.GetConstructionResourceOrNull(args.ResourceId)?.DefaultBaseGuid is { } baseId)
+        {
+            EntityServerManager.SpawnEntity(new SpawnEntityArgs { Id = spawn.NewEntityId, BaseId = baseId, WorldId = spawn.WorldId, Position = spawn.Position });
+        }
+
         return storage.GetResourceAmount(args.ResourceId);
     }
 

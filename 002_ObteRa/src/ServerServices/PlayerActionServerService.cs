@@ -7,6 +7,7 @@ using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.Server;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
+using Shared.Combat;
 using Shared.Models.Player;
 
 namespace ObteRa.ServerServices;
@@ -153,9 +154,35 @@ public static class PlayerActionServerService
             return;
         }
 
-        Act(request.ActionId, guidArg: target.Id);
         BaseServer.Instance.SendGetResponseMessage(args, new GetPlayerAttachResponse());
-        Relay("player-attached-entity", new PlayerAttachedEntityMessage { NewState = ServerGlobals.CurrentPlayerCharacter.ActionState, AttachedEntityId = target.Id });
+        Lifted(target, request.ActionId);
+    }
+
+    /// <summary>
+    /// The player takes an amount of a resource from a building's storage, as the resource's
+    /// container entity (under the id the client gave it), and lifts it: it is told what is left
+    /// there.
+    /// </summary>
+    [EventBus("player-try-grab-lifting-deplete-resource-storage-endpoint")]
+    public static void OnReceive_GrabLiftFromResourceStorage(GetPlayerDepleteResourceStorageEndpointAndActionRequest request, EventBusArgs args)
+    {
+        if (PlayerEntity() is not { } player || !ServerGameState.TryGetBuilding(request.BuildingId, out var building)
+            || BuildingsServerManager.TryDepleteOutputResourceStorage(new DepleteOutputResourceStorageArgs
+            {
+                Building = building, ResourceId = request.ResourceId, Amount = request.Amount,
+                SpawnEntityArgs = new DepleteResourceStorageSpawnEntityArgs { NewEntityId = request.NewEntityId, Position = player.Position, WorldId = player.WorldId },
+            }) is not { } left)
+        {
+            BaseServer.Instance.SendGetResponseError(args, 1);
+            return;
+        }
+
+        if (ServerGameState.Entities.TryGetValue(request.NewEntityId, out var lifted) && EntityServerManager.TryAttach(player, lifted, EntityAttachPriority.Default, SyncStrategy.NoSync()))
+        {
+            Lifted(lifted, request.ActionId);
+        }
+
+        BaseServer.Instance.SendGetResponseMessage(args, new GetDepleteResourceStorageEndpointResponse { StackCountRemaining = left });
     }
 
     /// <summary>
@@ -169,6 +196,15 @@ public static class PlayerActionServerService
             player.ActionState.PlayerId = playerId;
             BaseServer.Instance.SendHostMessageToPeer("player-action-state", player.ActionState, args.Peer);
         }
+    }
+
+    /// <summary>
+    /// The player lifts the entity, as the other players are told.
+    /// </summary>
+    private static void Lifted(ServerEntityModel entity, int actionId)
+    {
+        Act(actionId, guidArg: entity.Id);
+        Relay("player-attached-entity", new PlayerAttachedEntityMessage { NewState = ServerGlobals.CurrentPlayerCharacter.ActionState, AttachedEntityId = entity.Id });
     }
 
     /// <summary>

@@ -79,4 +79,24 @@ public class PlayerActionTests
         Assert.Equal(Vector3.UnitY, bob.WaitForMessage<PlayerDetachedEntityMessage>("player-player-detach").DetachedPosition);
         Assert.Null(global::ObteRa.ServerGameState.Entities[rabbit.Id].CarrierEntityId);
     }
+
+    [Fact]
+    public void TheLocalPlayerLiftsABundleOffAStoragesStackWhichTheOtherPlayerSeesAndIsToldWhatIsLeft()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var storage = BuildingTests.MaterialStorage();
+        global::ObteRa.ServerGameState.InternalResourceStorages[storage.InstanceModel.ResourceStorageId!.Value].ResourceAmounts["resource:lumber"] = 3;
+        Guid bundleId = Guid.NewGuid();
+
+        int? left = null;
+        PlayerActionService.SendGetPlayerDepleteResourceStorageEndpointAndGrabLifting(bundleId, storage.InstanceModel.Id, "resource:lumber", 1,
+            response => left = response.StackCountRemaining, () => { });
+        PlayClient.Pump(() => left != null);
+
+        Assert.Equal(2, left);
+        Assert.Equal(bundleId, bob.WaitForMessage<PlayerAttachedEntityMessage>("player-attached-entity").AttachedEntityId);
+        Assert.Equal(ann.Character.EntityId, global::ObteRa.ServerGameState.Entities[bundleId].CarrierEntityId);
+    }
 }
