@@ -205,7 +205,8 @@ public static class EntityServerManager
     /// <summary>
     /// A player dealt damage to an entity, as it worked it out: the entity's health is the health
     /// after the hit, the server's simulation of it takes the hit (its creature reacting to who
-    /// dealt it), and unless the hit is not to be shared the other players are told.
+    /// dealt it), and unless the hit is not to be shared the other players are told. A gatherable
+    /// entity hit down (a tree, a stone) is gathered: it goes, and its resource lies where it stood.
     /// </summary>
     public static void DamageEntity(DealDamageMessage message, EventBusArgs args, SyncStrategy syncStrategy)
     {
@@ -230,6 +231,12 @@ public static class EntityServerManager
         if (!message.DoNotShareDamage)
         {
             Send("entity-deal-damage", message, model.Position, model.WorldId, syncStrategy);
+        }
+
+        if (model.Health <= 0 && model.EntityWrapper?.Gatherable is { Damageable: true } gatherable)
+        {
+            RemoveEntity(model.Id, new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed });
+            InternalResourceStorageServerManager.DropResource(gatherable.Ingredient.Name.Id!, gatherable.Ingredient.Quantity, model.Position, model.WorldId);
         }
     }
 

@@ -1,4 +1,5 @@
 using DorleZa.Shared.Helpers;
+using ObteRa.Entities;
 using ObteRa.ServerControllers;
 using Shared.Data;
 using Shared.Models.Construction;
@@ -24,28 +25,39 @@ public static class InternalResourceStorageServerManager
 
         foreach (var resourceAmount in storage.ToResourceAmountsArray())
         {
-            if (ConstructionResourcesDataBase.GetConstructionResourceOrNull(resourceAmount.ResourceId)?.DefaultBaseGuid is not { } baseId)
-            {
-                ServerWarningHelper.Warning($"{nameof(DropStorageAndDelete)}: Resource {resourceAmount.ResourceId} has no entity to drop {resourceAmount.Amount} of it as.");
-                continue;
-            }
-
-            var entity = EntityServerManager.SpawnEntity(new SpawnEntityArgs
-            {
-                Id = Guid.NewGuid(),
-                BaseId = baseId,
-                WorldId = worldId,
-                Position = position,
-            });
-            if (entity?.EntityWrapper is { } wrapper)
-            {
-                wrapper.ConstructionMaterials = new ConstructionMaterialsAggregate
-                {
-                    MaterialAmounts = { [resourceAmount.ResourceId] = resourceAmount.Amount }
-                };
-            }
+            DropResource(resourceAmount.ResourceId, resourceAmount.Amount, position, worldId);
         }
 
         InternalResourceStorageSController.RemoveStorage(storageId);
+    }
+
+    /// <summary>
+    /// The amount of the resource put in the world as an entity of the resource's own kind carrying
+    /// it; null, and the resource lost, when it has no entity of its own.
+    /// </summary>
+    public static ServerEntityModel? DropResource(string resourceId, int amount, Vector3 position, Guid worldId)
+    {
+        if (ConstructionResourcesDataBase.GetConstructionResourceOrNull(resourceId)?.DefaultBaseGuid is not { } baseId)
+        {
+            ServerWarningHelper.Warning($"{nameof(DropResource)}: Resource {resourceId} has no entity to drop {amount} of it as.");
+            return null;
+        }
+
+        var entity = EntityServerManager.SpawnEntity(new SpawnEntityArgs
+        {
+            Id = Guid.NewGuid(),
+            BaseId = baseId,
+            WorldId = worldId,
+            Position = position,
+        });
+        if (entity?.EntityWrapper is { } wrapper)
+        {
+            wrapper.ConstructionMaterials = new ConstructionMaterialsAggregate
+            {
+                MaterialAmounts = { [resourceId] = amount }
+            };
+        }
+
+        return entity;
     }
 }

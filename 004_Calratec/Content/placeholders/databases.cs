@@ -19,7 +19,9 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Storage;
 using Shared;
+using Shared.Entity.Components;
 using Shared.Entity.Loading;
+using Shared.Models.Construction;
 
 string db = Path.GetFullPath(Path.Combine(Here(), "..", "db"));
 EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
@@ -31,10 +33,26 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
     Record("Health"),
     Record("Stats")));
+// What a new world places (world generation's EntityIds): trees and stones are hit down for their
+// resource (Gatherable), bushes only stand in the way.
+doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Controller("tree"), Collision(6, 48), Health(10), Gatherable("resource:lumber")));
+doodads.AddDoodad(Doodad(EntityIds.BushGuid, "bush", "flora", Collision(6, 16), Health(5)));
+doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(10, 24), Health(5)));
+doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", Collision(5, 8), Health(10), Carriable("resource:stone"), Gatherable("resource:stone")));
+// The plainest one of each kind that a job needs: a resource pile to grab and carry (the lumber a
+// tree leaves), a creature of the spawn tables, a loot chest, a vehicle, the starting
+// construction, a town citizen and a wild one.
+doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", Collision(5, 8), Carriable("resource:lumber")));
+doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
+doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
+doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12)));
+doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12)));
+doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10)));
+doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
-// The player's (and the citizens') animations: each state that their state machines set, in eight
-// directions, of three blank frames (a spear's thrust lands on frame 2).
+// The animations of the player (and the citizens) and of the rat: each state that their state
+// machines set, in eight directions, of three blank frames (a spear's thrust lands on frame 2).
 string[] animations =
 [
     "idle", "run", "stopping", "attack1", "attack2", "attack3", "lifting", "lifting_running", "lifting_walking",
@@ -45,22 +63,35 @@ string[] animations =
     "shield_walk_spear", "spear_walk", "sitting", "crossbow", "dash2", "walking", "javelin_hold", "javelin_throw",
     "javelin_walk",
 ];
-var spac = new SpacData
+WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]));
+
+static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
+
+static SpacData Spac(string name, string[] animations) => new()
 {
-    Name = "player_new_animations",
+    Name = name,
     Directions = 8,
-    SpritesAnimations = animations.Select(name => new SpacDirectionsAnimationData
+    SpritesAnimations = animations.Select(animation => new SpacDirectionsAnimationData
     {
-        AnimationName = name,
+        AnimationName = animation,
         SpritesAnimations = Enumerable.Range(0, 8).Select(_ => new SpacAnimationData
         {
             Frames = Enumerable.Range(0, 3).Select(_ => new SpacFrameData { Sprites = [], VfxTriggers = [], TickLength = 6 }).ToArray(),
         }).ToArray(),
     }).ToArray(),
 };
-WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), spac);
 
-static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
+// A collision circle of the radius, as high as given.
+static EntityComponent Collision(float radius, float height) => Record("Collision", ("Shape", new CollisionCircle(radius) { Height3D = height }));
+
+static EntityComponent Health(float health) => Record("Health", ("Health", health), ("MaxHealth", health));
+
+// Hit down, it leaves one of the resource.
+static EntityComponent Gatherable(string resource) => Record("Gatherable", ("Damageable", true), ("Ingredient", new GatherableIngredient { Name = resource, Quantity = 1 }));
+
+// A pile of one of the resource, to lift and carry.
+static EntityComponent Carriable(string resource) => Record("Movable", ("Carriable", true),
+    ("ConstructionMaterials", new ConstructionMaterialsAggregate { MaterialAmounts = { [resource] = 1 } }));
 
 // A doodad with a one-triangle mesh (no art) and its entity components, each under its record's name.
 static BaseDoodad Doodad(Guid id, string name, string path, params EntityComponent[] components)

@@ -6,11 +6,13 @@ using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using ObteRa;
-using ObteRa.MessageModels.Players;
+using ObteRa.Entities;
+using ObteRa.MessageModels;
+using ObteRa.MessageModels.Entities;
 using Shared;
+using Shared.Combat;
 using Shared.Entity;
 using Shared.Entity.Components;
-using Shared.Models.Player;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -22,15 +24,18 @@ public class EntityTemplateTests
     /// <summary>
     /// The doodad database of the build's Content folder, read as the loading screen reads it (with
     /// the component records that the engine registers), and the server's templates made from it
-    /// as the local server's start makes them.
+    /// as the local server's start makes them. With no graphics device for the client's
+    /// controllers' sprites, the client's templates are made without controllers.
     /// </summary>
     internal static void LoadDoodads()
     {
         if (DoodadDatabaseManager.BaseDoodads.Count > 0)
             return;
         ((CandideEngine)RuntimeHelpers.GetUninitializedObject(typeof(CandideEngine))).ConfigureReflecton(Globals.Reflection);
-        ClientEntityControllerLoader.Initialize();
+        var controllers = ClientEntityControllerLoader.ControllerMap;
+        ClientEntityControllerLoader.ControllerMap = [];
         DoodadDatabaseManager.LoadDoodadDatabase(new ContentManager(new GameServiceContainer(), "Content"), "db/doodads", "doodads");
+        ClientEntityControllerLoader.ControllerMap = controllers;
         DoodadDatabaseManager.AddServerTemplates();
     }
 
@@ -44,9 +49,34 @@ public class EntityTemplateTests
 
         using var server = new TestServer();
         using var ann = new TestClient(server);
-        var character = TestClient.NewCharacter("Ann");
-        Assert.IsType<LoginResponseMessage>(ann.Get("user-login", new LoginModelMessage { Name = "Ann", CharacterInfo = new PlayerLoginModel { Character = character } }));
-        var simulated = ServerGameState.Entities[character.EntityId].EntityWrapper!;
-        Assert.IsType<CollisionCircle>(simulated.Shape);
+        var character = ann.LogIn();
+        Assert.IsType<CollisionCircle>(ServerGameState.Entities[character.EntityId].EntityWrapper!.Shape);
+    }
+
+    [Fact]
+    public void ATreeSpawnedFromTheTerminalIsAnEntityOnBothSidesAndHitDownLeavesItsLumber()
+    {
+        LoadDoodads();
+        // The terminal's spawn names the added entities.
+        Assert.Equal(EntityIds.TreeEntityGuid, DoodadDatabaseManager.Names["tree"]);
+        Assert.Subset(DoodadDatabaseManager.Names.Keys.ToHashSet(), new HashSet<string> { "bush", "big_bush", "stone", "lumber", "rat", "loot_chest_minor", "go_kart", "workbench", "citizen", "wild_citizen" });
+
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.TreeEntityGuid, Position = character.Position, WorldId = character.WorldId });
+        var tree = ann.WaitForMessage<ServerEntityModel>("spawn-entity");
+        Assert.True(DoodadDatabaseManager.SpawnDoodad(tree.BaseId, new EntitySystem(), ignoreControllers: true)!.Gatherable!.Damageable);
+        Assert.Equal(10, ServerGameState.Entities[tree.Id].EntityWrapper!.MaxHealth);
+
+        ann.Send("entity-deal-damage", new DealDamageMessage
+        {
+            VictimId = tree.Id, Damage = 10, BeforeHealth = 10, NewHealth = 0,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() },
+        });
+        Assert.Equal(tree.Id, ann.WaitForMessage<RemoveEntityMessage>("remove-entity").EntityId);
+        var lumber = ann.WaitForMessage<ServerEntityModel>("spawn-entity", spawned => spawned.Id != tree.Id);
+        Assert.Equal(EntityIds.LumberResourceEntityGuid, lumber.BaseId);
+        Assert.Equal(1, ServerGameState.Entities[lumber.Id].EntityWrapper!.ConstructionMaterials.GetAmountForResource("resource:lumber"));
     }
 }
