@@ -82,6 +82,7 @@ public class MainMenu : GameScene
         _lastWindowPos = Window.Position;
 
         Globals.GameTime = gameTime;
+        KeyboardInput.Update();
         Keybinds.Update();
         InputManager.Update(gameTime);
         InputState.Update();
