@@ -3,6 +3,7 @@ using Calratec.CandideUI;
 using Calratec.CandideUI.Helpers;
 using Calratec.Input;
 using Calratec.MainMenu.Ui;
+using Calratec.MainMenu.Ui.Steps;
 using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
 using Calratec.Scene;
@@ -55,7 +56,13 @@ public class MainMenu : GameScene
         CandideUiSystem.SetDesktop(_desktop);
         // The render target is built before the windows are shown, so the desktop has its size.
         OnUiSizeChange();
+        // Back from a game that asked to save, the menu starts over at the post-game step.
+        if (ConnectService.PostGameBehaviour != PostGameBehaviour.None)
+        {
+            MainMenuUi.Controller.Reset();
+        }
         MainMenuUi.ShowUi(_desktop);
+        PostGameWindow.HandlePostGameBehaviour();
     }
 
     public override void OnSceneDeactivated()
