@@ -33,8 +33,8 @@ namespace Calratec.CalratecUI
             {
                 if (PauseMenuWindow != null)
                 {
-                    // ResumeAction is cleared before Close, which presumably keeps the close from
-                    // being treated as a resume while the window is rebuilt.
+                    // ResumeAction is cleared before Close, which keeps the close from being
+                    // treated as a resume while the window is rebuilt.
                     PauseMenuWindow.ResumeAction = null;
                     PauseMenuWindow?.Close();
                     PauseMenuWindow = CreateWindow(fromMainMenu);

@@ -355,6 +355,16 @@ public class PauseMenuWindow : CalratecExtendedCustomGraphicsWindow {
 		}
 	}
 
+	/// <summary>
+	/// Closing the menu (its exit button, the close key, Back) resumes what it was opened from;
+	/// not while the display settings are applied, which close and reopen the windows.
+	/// </summary>
+	protected override void OnWindowClosed() {
+		if (!SettingsMainPanel.IgnoreAutoResetOnClose) {
+			ResumeAction?.Invoke();
+		}
+	}
+
 	private void CloseAndDisconnect() {
 		Close();
 		ConnectService.Disconnect(PostGameBehaviour.None);
