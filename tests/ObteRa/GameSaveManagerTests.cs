@@ -4,6 +4,7 @@ using ObteRa;
 using ObteRa.Entities;
 using ObteRa.Models.Worlds;
 using ObteRa.Saving;
+using ObteRa.Server;
 using Shared.Entity;
 
 namespace Tests.ObteRa;
@@ -43,6 +44,33 @@ public class GameSaveManagerTests
         finally
         {
             Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void ASaveAskedForWhileTheServerIsPausedIsWrittenWithoutUnpausingIt()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "obtera-save-" + Guid.NewGuid());
+        using var server = new TestServer();
+        BaseServer.Instance.Paused = true;
+        try
+        {
+            GameSaveManager.QueueSave(folder, true, false);
+            for (int i = 0; i < 250 && !File.Exists(Path.Combine(folder, GameSaveManager.GameStateFileName)); i++)
+            {
+                Thread.Sleep(20);
+            }
+
+            Assert.True(File.Exists(Path.Combine(folder, GameSaveManager.GameStateFileName)));
+            Assert.True(BaseServer.Instance.Paused);
+        }
+        finally
+        {
+            BaseServer.Instance.Paused = false;
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

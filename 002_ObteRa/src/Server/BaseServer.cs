@@ -66,7 +66,7 @@ public class BaseServer
     public volatile bool FailedToStart;
     /// <summary>
     /// While paused (or debug-paused) the world is not stepped, but the network still is;
-    /// DoOneUpdate steps it once.
+    /// DoOneUpdate steps it once. A queued save is made either way.
     /// </summary>
     public volatile bool Paused;
     public volatile bool DebugPaused;
@@ -164,6 +164,11 @@ public class BaseServer
                     Updating = true;
                     Update(elapsed);
                     Updating = false;
+                }
+                else
+                {
+                    // A save asked for while paused (the host's pause menu) is made all the same.
+                    GameSaveManager.Update(TimeSpan.Zero);
                 }
 
                 TimeSpan wait = step - (clock.Elapsed - now);
