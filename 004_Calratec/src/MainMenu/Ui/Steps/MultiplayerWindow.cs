@@ -34,7 +34,8 @@ public class MultiplayerWindow : AbstractStepsWindow
 
         var joinButton = MainMenuWindow.CreateMenuButton(StringDefinitions.GetString("MainMenu_JoinMultiplayer"), null, false, null);
         // Each button resets the controller before starting, so no selection left from an earlier
-        // attempt leaks into the new JoinGameState.
+        // attempt leaks into the new JoinGameState. Each flow starts at its step 1: this window is
+        // step 0, where Back returns to.
         joinButton.OnClickAction += () =>
         {
             MainMenuUi.Controller.Reset();
@@ -47,7 +48,7 @@ public class MultiplayerWindow : AbstractStepsWindow
                     Port = 0,
                     NetworkLib = NetworkLib.LiteNetLib
                 },
-                [MainMenuPanelState.Multiplayer, MainMenuPanelState.SelectingCharacter, MainMenuPanelState.SelectServer, MainMenuPanelState.IsConnectingToServer]);
+                [MainMenuPanelState.Multiplayer, MainMenuPanelState.SelectingCharacter, MainMenuPanelState.SelectServer, MainMenuPanelState.IsConnectingToServer], 1);
         };
 
         var hostButton = MainMenuWindow.CreateMenuButton(StringDefinitions.GetString("MainMenu_HostMultiplayer"), null, false, null);
@@ -72,7 +73,7 @@ public class MultiplayerWindow : AbstractStepsWindow
                     MainMenuPanelState.SelectingWorld,
                     MainMenuPanelState.HostServer,
                     MainMenuPanelState.IsConnectingToServer
-                ]);
+                ], 1);
         };
 
         var hostLanButton = MainMenuWindow.CreateMenuButton(StringDefinitions.GetString("MainMenu_HostLan"), null, false, null);
@@ -95,7 +96,7 @@ public class MultiplayerWindow : AbstractStepsWindow
                     MainMenuPanelState.SelectingWorld,
                     MainMenuPanelState.HostServer,
                     MainMenuPanelState.IsConnectingToServer
-                ]);
+                ], 1);
         };
 
         topPanel.AddChild(joinButton);
