@@ -217,6 +217,7 @@ public class BaseServer
         PlayerServerService.Update(GameTime.TotalGameTime);
         WorldItemServerManager.Update();
         CropServerSystem.Update(elapsed);
+        LogisticsServerManager_Repeating.Update();
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }

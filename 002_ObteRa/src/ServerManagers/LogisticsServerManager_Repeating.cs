@@ -33,6 +33,20 @@ public static class LogisticsServerManager_Repeating
     }
 
     /// <summary>
+    /// Each update, every building pushes what its output (else its storage) holds along its output
+    /// connections that carry repeating routes, as far as the buildings at their other end take it.
+    /// </summary>
+    public static void Update()
+    {
+        foreach (var building in ServerGameState.Buildings.Values.ToArray().Select(building => building.InstanceModel).Where(building => building.OutputConnectionIds.Count > 0))
+        {
+            var inventory = (building.OutputInventoryId ?? building.StorageInventoryId) is { } inventoryId ? ServerGameState.Inventories.GetValueOrDefault(inventoryId) : null;
+            var storage = (building.OutputResourceStorageId ?? building.ResourceStorageId) is { } storageId ? ServerGameState.InternalResourceStorages.GetValueOrDefault(storageId) : null;
+            MoveStuffIntoOutputConnectionIds(inventory, storage, building.OutputConnectionIds, inventory?.ToItemAmountsArray() ?? [], storage?.ToResourceAmountsArray() ?? [], true);
+        }
+    }
+
+    /// <summary>
     /// The buildings at one end of the known connections, with each connection's config.
     /// </summary>
     internal static List<(BuildingLogisticsConfig Config, BuildingInstanceModel Building)> ConnectedBuildings(List<Guid> connectionIds,
