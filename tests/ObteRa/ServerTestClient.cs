@@ -41,6 +41,20 @@ public sealed class TestServer : IDisposable
         }
     }
 
+    /// <summary>
+    /// Runs the action on the server's own thread at its next update, and waits for it.
+    /// </summary>
+    public static void OnServer(Action action)
+    {
+        using var done = new ManualResetEventSlim();
+        global::ObteRa.ServerSystems.ServerDebugSystem.Queue(() =>
+        {
+            action();
+            done.Set();
+        });
+        Assert.True(done.Wait(5000));
+    }
+
     public void Dispose()
     {
         BaseServer.Instance.Stop(true);
