@@ -8,6 +8,7 @@ using ObteRa.Models;
 using ObteRa.World.Generation.Biomes;
 using Shared.Data;
 using Shared.Models;
+using Shared;
 using RectangleF = DorleZa.Shared.Models.RectangleF;
 
 namespace ObteRa.World.Generation;
@@ -293,13 +294,14 @@ public class WorldGenerator
     /// <summary>
     /// One biome per region of about BiomeSize tiles, by its nearest center (the centers spread
     /// out at random over the world); a single biome when the config asks for one. The biomes
-    /// come from the database; without any, the default biome everywhere.
+    /// come from the database, but for the interiors'; without any, the default biome everywhere.
     /// </summary>
     private void PlaceBiomes(GameConfig config)
     {
         var random = new Random(_seed);
         BiomePlacements.Clear();
-        List<string> biomeIds = config.SingleBiome ? [config.SingleBiomeId] : BiomeDataBase.Data.Keys.ToList();
+        List<string> biomeIds = config.SingleBiome ? [config.SingleBiomeId]
+            : BiomeDataBase.Data.Values.Where(biome => biome.BiomeCategory != BiomeCategories.Interior).Select(biome => biome.Id).ToList();
         if (biomeIds.Count == 0)
         {
             biomeIds.Add("biome:error");
