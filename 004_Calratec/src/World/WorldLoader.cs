@@ -1,3 +1,4 @@
+using Calratec.Database.Doodad;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Tiled;
 using System.IO;
@@ -41,6 +42,10 @@ public static class WorldLoader
         var parser = new TiledMapParser(contentManager);
 
         var world = deserializer.Deserialize<DorleZa.Shared.Models.World>(reflection, binaryReader.BaseStream, false);
+        // A doodad is read without its template, whose Guid its extra data keeps: it is linked to
+        // that template of the doodad database, and left out when the database holds none.
+        world.Doodads.RemoveAll(doodad => deserializer.GetExtraData(doodad) is not ValueTuple<string, string, Guid, string, string, string> data
+                                          || !DoodadDatabaseManager.BaseDoodads.TryGetValue(data.Item3, out doodad.Base!));
         // The map is parsed separately and attached after deserialization. Anything set to Map
         // during deserialization is overwritten here.
         world.Map = parser.ParseXml(mapDocument, graphicsDevice);

@@ -1,0 +1,66 @@
+# Writes map.cmx and map.tmx, the blank placeholder that stands in for each map the data names
+# (maps.txt: the places of interest and the dungeon rooms, inside and outside; the build copies
+# map.cmx under each of those names and map.tmx as maps/placeholder.tmx). map.tmx is a Tiled map of
+# 16 by 16 tiles with no layers: the size is all that is read from it. map.cmx is a map file as
+# ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the world in the
+# engine's serialization (CandideSerializer, no string table), holding what the code reads from a
+# map: a door on each side (TransportNodes: where a player comes in and goes out, a dungeon room's
+# sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
+# known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
+#   Run: python3 map.py
+import struct
+import uuid
+
+TILES, TILE = 16, 16
+SIZE = TILES * TILE
+DUNGEON_ENTRANCE = "1dbf11dd-5b0d-47ab-bea6-c8dc1ccf6cc5"
+# Type codes (CandideFormat).
+INT32, OBJECT, STRING, GUID, ARRAY, VECTOR3 = 0x03, 0x10, 0x21, 0x25, 0x31, 0x43
+
+
+def varint(n):
+    out = b""
+    while n >= 0x80:
+        out += bytes([n & 0x7F | 0x80])
+        n >>= 7
+    return out + bytes([n])
+
+
+def string(s):
+    data = s.encode()
+    return varint(len(data)) + data
+
+
+def vector3(x, y, z):
+    return struct.pack("<3f", x, y, z)
+
+
+def obj(*fields):
+    """An object as GenericTypeHandler writes it: its fields by name, each with its length."""
+    body = b"".join(bytes([code]) + string(name) + varint(len(value)) + value for code, name, value in fields)
+    return varint(len(fields)) + varint(len(body)) + body
+
+
+def array(code, items):
+    return varint(len(items)) + bytes([code]) + b"".join(items)
+
+
+def node(name, direction, x, y, width, depth):
+    """A door: its box is (x, height, y) in pixels, and it faces into the room (CandideDirection)."""
+    box = obj((VECTOR3, "MinCorner", vector3(x, 0, y)), (VECTOR3, "MaxCorner", vector3(x + width, 32, y + depth)))
+    data = obj((STRING, "Name", string(name)), (INT32, "Direction", struct.pack("<i", direction)))
+    return obj((OBJECT, "Data", data), (OBJECT, "Box", box))
+
+
+middle = SIZE / 2 - TILE
+nodes = [node("right", 2, SIZE - TILE, middle, TILE, 2 * TILE), node("down", 3, middle, SIZE - TILE, 2 * TILE, TILE),
+         node("left", 0, 0, middle, TILE, 2 * TILE), node("up", 1, middle, 0, 2 * TILE, TILE)]
+entrance = obj((VECTOR3, "Position", vector3(SIZE / 2, SIZE / 2, 0)),
+               (OBJECT, "", obj((GUID, "Item3", uuid.UUID(DUNGEON_ENTRANCE).bytes_le))))
+world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", array(OBJECT, [entrance])))
+
+with open("map.cmx", "wb") as f:
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
+with open("map.tmx", "w") as f:
+    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
+            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}"/>\n')
