@@ -1,6 +1,11 @@
 using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.Data.ServerDataSetups;
+using ObteRa.Database;
+using ObteRa.Game;
+using ObteRa.Generators.Dungeon;
+using ObteRa.World.Generation;
 using ObteRa.Entities;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Player;
@@ -52,6 +57,41 @@ public class DungeonTests
             ServerRunState.LoggedInPlayerCharacters.Remove(elsewhere.EntityId);
             ServerGameState.Worlds.Remove(location.Id);
             ServerRunState.ActiveDungeons.Remove(location.Id);
+        }
+    }
+
+    [Fact]
+    public void AChallengeDungeonOfAPlaceOfInterestLoadsItsRoomsFromTheirMapsWithADoorOnEachSideLeadingOnAndBack()
+    {
+        var setup = new ServerDataSetup();
+        setup.SetupDataFileLoading();
+        setup.Setup();
+        ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
+        Assert.Equal((DungeonRoomDataModel.RoomOrientation)0b1111, DungeonRoomDataBase.DataMap["cavern_1"].Orientation);
+
+        // The forest's challenge temple: the grey satyrs' entrance, room of enemies and final room.
+        DungeonLocationModel location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["forest:tiny:dungeon:temple"], new Random(1))!;
+        try
+        {
+            Assert.True(ServerChallengeDungeonSetup.TryLoadInDungeonLayout(location, out WorldModel? entrance, out _));
+
+            DungeonLocationRoomModel[] rooms = location.Rooms.Values.ToArray();
+            Assert.Equal(["dungeon_entrance", "dungeon_horizontal_1", "dungeon_final"], rooms.Select(room => room.DataId));
+            Assert.Equal(location.Id, entrance.Id);
+            Assert.Equal("maps/dungeons/challenge_rooms/dungeon_horizontal_1", ServerGameState.Worlds[rooms[1].Id].MapName);
+            Assert.All(rooms, room => Assert.Equal([0, 1, 2, 3], room.TransitionAreas.Keys.Order()));
+            Assert.Equal(new Vector3(0, 0, 112), rooms[0].TransitionAreas[0].TransitionArea.MinCorner);
+            Assert.Equal(rooms[1].Id, rooms[0].TransitionAreas[0].NextRoomId);
+            Assert.Equal(rooms[0].Id, rooms[1].TransitionAreas[2].NextRoomId);
+            Assert.Null(rooms[0].TransitionAreas[1].NextRoomId);
+        }
+        finally
+        {
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+            foreach (Guid room in location.Rooms.Keys)
+            {
+                WorldSController.RemoveWorld(room, false);
+            }
         }
     }
 

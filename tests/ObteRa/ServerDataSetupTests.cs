@@ -3,6 +3,7 @@ using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.Models.Quests.EventModels;
+using Shared.Constants;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 
@@ -18,6 +19,9 @@ public class ServerDataSetupTests
 
         Assert.NotEmpty(ServerDropTablesDataBase.ServerDropTableDataMap);
         Assert.True(ChallengeDungeonDataBase.TryGetData("challenge_cavern:fallen:1", out _));
+        Assert.True(ChallengeDungeonConfigDataBase.TryGetConfigData("cd_config:fallen_cavern:1", out _));
+        Assert.True(ServerWeatherDataBase.TryGetWeatherData(WeatherIds.Rainy, out _));
+        Assert.True(DirectionalOffsetsDataBase.TryGetDirectionalOffsetData("magus_normal_attack_projectile", out _));
 
         var wolf = Guid.NewGuid();
         var objective = new KillEntityQuestObjective(wolf, 2, "Wolf");

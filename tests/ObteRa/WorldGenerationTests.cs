@@ -3,7 +3,11 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Models.Worlds;
 using ObteRa.World.Generation;
+using ObteRa.Entities;
+using ObteRa.Models.Dungeons;
+using Shared;
 using Shared.Models;
+using DorleZa.Shared.Helpers;
 
 namespace Tests.ObteRa;
 
@@ -31,5 +35,24 @@ public class WorldGenerationTests
 
         WorldTile[,] again = Generate(7);
         Assert.Equal(first.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)), again.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)));
+    }
+
+    [Fact]
+    public void ANewWorldHoldsItsBiomeAndPlacesOfInterestWithTheDungeonsTheyLeadInto()
+    {
+        var manager = new WorldGenerationManager();
+        manager.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, true, false, 0, BiomeIds.Forest), null!);
+        manager.FinishGenerating();
+
+        Assert.All(ServerGameState.BiomeIds.Cast<string>(), biome => Assert.Equal(BiomeIds.Forest, biome));
+        // A small and a tiny place: each map places a dungeon entrance, the small one's leads into its dungeon.
+        ServerEntityModel[] entrances = ServerGameState.Entities.Values.Where(entity => entity.BaseId == EntityIds.DungeonEntrance).ToArray();
+        Assert.Equal(2, entrances.Length);
+        DungeonLocationModel dungeon = Assert.Single(ServerGameState.DungeonLocations.Values);
+        Assert.Equal("forest:small:dungeon:aqueduct_room", dungeon.PoiDataId);
+        Assert.Equal("forest_tiny_visible_crypt-spiketraps", Assert.Single(dungeon.Rooms.Values).DataId);
+        ServerEntityModel entrance = Assert.Single(entrances, entity => entity.Parameters?.GetValueOrDefault("locationId") == dungeon.Id.ToString());
+        Assert.Equal(entrance.Position.ToVector2().ToPoint(), dungeon.EntrancePosition);
+        Assert.Equal(DungeonState.Undiscovered, dungeon.State);
     }
 }

@@ -49,5 +49,35 @@ namespace ObteRa.Data
                 Difficulty = 6, DungeonType = DungeonType.Cavern}
                 ];
         }
+
+        /// <summary>
+        /// The config of each challenge dungeon above: the base configs of its theme, and its rooms
+        /// (an entrance, one room of enemies, a final room) of the dungeon rooms of its kind.
+        /// </summary>
+        public static List<ChallengeDungeonConfig> SetupChallengeDungeonConfigs()
+        {
+            string[] crypt = ["dungeon_entrance", "dungeon_horizontal_1", "dungeon_final"], cavern = ["cavern_entrance", "cavern_1", "cavern_final"],
+                sandCrypt = ["sand_crypt_entrance", "sand_cavern_1", "sand_crypt_final"], sandCavern = ["sand_cavern_entrance", "sand_cavern_1", "sand_cavern_final"];
+            return [Config("cd_config:fallen_dungeon:1", "enemies:fallen", "destructables:satyrs:desert", "props:fallen:desert", crypt),
+                Config("cd_config:fallen_cavern:1", "enemies:fallen", "destructables:satyrs:desert", "props:satyrs:cavern", cavern),
+                Config("cd_config:grey_satyr_dungeon:0", "enemies:grey_satyrs", "destructables:satyrs:desert", "props:satyrs:cavern", crypt),
+                Config("cd_config:satyr_dungeon:4", "enemies:satyrs", "destructables:satyrs:desert", "props:satyrs:desert", sandCrypt),
+                Config("cd_config:satyr_cavern:4", "enemies:satyrs", "destructables:satyrs:desert", "props:satyrs:cavern", sandCavern),
+                Config("cd_config:fallen_dungeon:4", "enemies:fallen", "destructables:satyrs:desert", "props:fallen:desert", sandCrypt),
+                Config("cd_config:fallen_cavern:4", "enemies:fallen", "destructables:satyrs:desert", "props:fallen:desert", sandCavern),
+                Config("challenge_dungeon:fallen:volcanic:0", "enemies:fallen:volcanic", "destructables:volcanic:foundry", "props:volcanic:foundry", crypt),
+                Config("challenge_cavern:fallen:volcanic:0", "enemies:fallen:volcanic", "destructables:volcanic:foundry", "props:volcanic:cavern", cavern),
+                Config("challenge_dungeon:elite:volcanic:0", "enemies:fallen:volcanic:elite", "destructables:volcanic:foundry", "props:volcanic:foundry", crypt),
+                Config("challenge_cavern:elite:volcanic:0", "enemies:fallen:volcanic:elite", "destructables:volcanic:foundry", "props:volcanic:cavern", cavern)];
+        }
+
+        private static ChallengeDungeonConfig Config(string id, string enemies, string destructables, string props, string[] rooms)
+        {
+            return new ChallengeDungeonConfig
+            {
+                Id = id, EnemyBaseConfig = enemies, DestructablesBaseConfig = destructables, PropsBaseConfig = props, EntranceRoomDataId = rooms[0],
+                EnemyRoomConfigs = [new ChallengeDungeonConfig.EnemyRoomConfig { RoomId = rooms[1] }], FinalRoomDataIds = [rooms[2]],
+            };
+        }
     }
 }

@@ -9,9 +9,10 @@ namespace ObteRa.Game;
 
 /// <summary>
 /// Makes the game state of a new game: empty of all an old one held, with its outside world, which
-/// the world generator makes (or leaves a plain field, when the config asks for no generation),
-/// the spawn in its middle, the world quests that are open from the start, and every construction of
-/// the data to build (the data names no other unlock for them).
+/// the world generator makes with its places of interest and the dungeons they lead into (or leaves
+/// a plain field, when the config asks for no generation), the spawn in its middle, the world quests
+/// that are open from the start, and every construction of the data to build (the data names no
+/// other unlock for them).
 /// </summary>
 public static class ServerGameSetup
 {
@@ -60,6 +61,8 @@ public static class ServerGameSetup
         if (config.GenerateWorld)
         {
             generator.GenerateAll(config, false);
+            PoiServerManager.DecidePoiLocations(generator);
+            PoiServerManager.SpawnPois(generator);
         }
         else
         {

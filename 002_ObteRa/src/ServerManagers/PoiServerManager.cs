@@ -1,4 +1,10 @@
+using DorleZa.Shared.Helpers;
+using ObteRa.Database;
+using ObteRa.MessageModels.Dungeons;
 using ObteRa.Models;
+using ObteRa.Models.Dungeons;
+using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
 using ObteRa.World.Generation;
 using Shared.Models;
 using RectangleF = DorleZa.Shared.Models.RectangleF;
@@ -26,7 +32,9 @@ public static class PoiServerManager
     /// <summary>
     /// Stamps the poi's map into the middle of the area (in tiles). A flippable poi is mirrored at
     /// random unless overrideFlippable says whether to. The difficulty is the area's; the map's
-    /// entities keep their own settings.
+    /// entities keep their own settings. A poi that leads into a dungeon places it (its entrance
+    /// where the map's dungeon entrance stands, else in the middle of the area), and the players
+    /// are told.
     /// </summary>
     public static void SpawnPoi(PoiData poiData, RectangleF area, float difficulty, Random random, bool? overrideFlippable = null)
     {
@@ -38,7 +46,44 @@ public static class PoiServerManager
         bool flipped = overrideFlippable ?? (poiData.Flippable && random.Next(2) == 0);
         var map = PointOfInterestInserter.LoadTiledMap(poiData.Map);
         var topLeft = new Point((int)(area.Center.X - map.HorizontalTiles / 2f), (int)(area.Center.Y - map.VerticalTiles / 2f));
-        PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped);
+        DungeonLocationModel? location = DungeonServerManager.NewDungeonLocation(poiData, random);
+        Vector3? entrance = PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped, location?.Id);
+        if (location != null)
+        {
+            location.EntrancePosition = (entrance?.ToVector2() ?? area.Center * FarmGame.WORLD_TILE_SIZE).ToPoint();
+            DungeonServerController.UpdateDungeonLocation(location);
+            DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
+        }
+    }
+
+    /// <summary>
+    /// Puts a place of interest into each area that the world generator kept: one of the largest
+    /// size that the area holds and of its biome and location type, drawn by its weight at the
+    /// area's difficulty (rounded, as the spawn tables take it), and none whose tag one placed
+    /// before has.
+    /// </summary>
+    public static void SpawnPois(WorldGenerator worldGenerator)
+    {
+        var table = new PoiFastLookupTable();
+        table.Build(PoiDataBase.Data);
+        Random random = WorldGeneratorContext.Random ?? new Random();
+        var placedTags = new HashSet<string>();
+        foreach (var (_, area, biomeId, locationType, flippable) in worldGenerator.PoiTree)
+        {
+            PoiSize[] sizes = Enum.GetValues<PoiSize>().Where(size => GetAreaForSize(size) <= Math.Min(area.Width, area.Height)).ToArray();
+            Point center = area.Center.ToPoint();
+            int difficulty = (int)MathF.Round(ServerGameState.Difficulties[center.X, center.Y]);
+            if (sizes.Length == 0 || table.GetRandomPoi(biomeId, difficulty, sizes.Max(), random, locationType, placedTags) is not { } poi)
+            {
+                continue;
+            }
+
+            SpawnPoi(poi, area, difficulty, random, flippable ? null : false);
+            if (poi.Tag != null)
+            {
+                placedTags.Add(poi.Tag);
+            }
+        }
     }
 
     /// <summary>
@@ -55,7 +100,7 @@ public static class PoiServerManager
         }
 
         Random random = WorldGeneratorContext.Random ?? new Random();
-        for (PoiSize size = PoiSize.Giant; size >= PoiSize.Tiny; size--)
+        foreach (PoiSize size in Enum.GetValues<PoiSize>().Reverse())
         {
             int side = GetAreaForSize(size);
             int cell = side * 4;
@@ -67,7 +112,7 @@ public static class PoiServerManager
                     int y = cellY + random.Next(Math.Min(cell, worldGenerator.Height - cellY) - side + 1);
                     if (IsOpenGroundOfOneBiome(worldGenerator, x, y, side, out string biomeId))
                     {
-                        worldGenerator.TryAddPointOfInterest(size.ToString(), new RectangleF(x, y, side, side), biomeId, PoiLocationType.Clearing, true);
+                        worldGenerator.TryAddPointOfInterest(size.ToString(), new RectangleF(x, y, side, side), biomeId, PoiLocationType.None, true);
                     }
                 }
             }

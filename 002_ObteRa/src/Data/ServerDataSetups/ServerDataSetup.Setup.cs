@@ -1,11 +1,13 @@
 using ObteRa.Data.DataModels;
 using ObteRa.Data.Dungeons;
+using ObteRa.Data.SharedDataSetups;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.DataSystem;
 using ObteRa.MessageModels.Quests;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.World;
+using Shared.Constants;
 using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Models.Quests;
@@ -42,9 +44,12 @@ public partial class ServerDataSetup
         PropsBaseConfigDataBase.AddData(ServerDataSetup_PropsBaseConfigs.SetupPropsBaseConfigs());
         DestructablesBaseConfigDataBase.AddData(ServerDataSetup_DestructablesBaseConfigs.SetupDestructablesBaseConfigs());
         ChallengeDungeonDataBase.AddData(ServerDataSetup_ChallengeDungeons.SetupChallengeDungeons());
+        ChallengeDungeonConfigDataBase.AddData(ServerDataSetup_ChallengeDungeons.SetupChallengeDungeonConfigs());
         HandcraftedDungeonDataBase.AddData(ServerDataSetup_HandcraftedDungeons.SetupHandcraftedDungeons());
         DungeonRoomDataBase.AddDungeonRoomData(ServerDataSetup_DungeonRooms.SetupDungeonRoomData());
         BuildingTypeDataBase.AddBuildingTypes(SetupBuildingTypes());
+        ServerWeatherDataBase.AddWeatherData(SetupWeathers());
+        ServerDataSetup_DirectionalOffsets.UpdateDirectionalOffsets();
         SetupQuestHandlers();
     }
 
@@ -56,6 +61,16 @@ public partial class ServerDataSetup
     {
         return Shared.Data.BuildingDataBase.BuildingDataMap.Values.Select(building => building.BuildingTypeId).Distinct()
             .Select(id => new BuildingTypeData { Id = id, Name = id }).ToList();
+    }
+
+    /// <summary>
+    /// A weather for each weather id: none comes on its own and none does anything on the server;
+    /// each lasts as long as the weather cheat makes it (1200 seconds) at the size it gives.
+    /// </summary>
+    public static List<ServerWeatherData> SetupWeathers()
+    {
+        string[] ids = [WeatherIds.Normal, WeatherIds.Rainy, WeatherIds.Thunder, WeatherIds.OwlShadow, WeatherIds.Fog, WeatherIds.Sandstorm, WeatherIds.AshRain];
+        return ids.Select(id => new ServerWeatherData { Id = id, SpawnFrequency = 0f, DurationSpan = (1200f, 1200f), RadiusScaleSpan = (1f, 1f) }).ToList();
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Tiled;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.ServerControllers;
+using Shared;
 using Shared.Models;
 using Shared.World;
 
@@ -16,9 +17,10 @@ public static class PointOfInterestInserter
 {
     /// <summary>
     /// Puts the named map into the outside world with its top left corner at the tile position,
-    /// mirrored left to right when flipped.
+    /// mirrored left to right when flipped. With a dungeon location, the map's dungeon entrances lead
+    /// into it; tells where the last of them stands.
     /// </summary>
-    public static void LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false)
+    public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null)
     {
         ServerWorldData worldData = ServerWorldDataManager.GetWorldDataOrNull(mapName)
                                     ?? throw new ArgumentException($"No map named {mapName}", nameof(mapName));
@@ -27,6 +29,7 @@ public static class PointOfInterestInserter
             ServerGameState.WorldTiles, ServerRunState.TileHeights);
 
         Vector3 offset = (tilePosition.ToVector2() * FarmGame.WORLD_TILE_SIZE).ToVector3Xy();
+        Vector3? entrance = null;
         foreach (ServerEntitySpawnData spawnData in worldData.EntitySpawnData)
         {
             Vector3 position = spawnData.Position;
@@ -45,8 +48,16 @@ public static class PointOfInterestInserter
                 FrameOverride = spawnData.FrameOverride,
             };
             args.AddParameters(spawnData.Parameters);
+            if (dungeonLocationId != null && (spawnData.BaseId == EntityIds.DungeonEntrance || spawnData.BaseId == EntityIds.DungeonEntranceHidden))
+            {
+                args.AddParameters(new Dictionary<string, string> { ["locationId"] = dungeonLocationId.Value.ToString() });
+                entrance = args.Position;
+            }
+
             EntitySController.SpawnEntity(args);
         }
+
+        return entrance;
     }
 
     /// <summary>
