@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
+using ObteRa.Models.Quests.EventModels;
 using ObteRa.InventoryActions;
 using ObteRa.MessageModels.Inventories;
 using ObteRa.Server;
@@ -121,9 +122,10 @@ public static class SimpleInventoryServerService
     [EventBus("add-item-cheat")]
     public static void OnReceive_AddItemCheat(AddItemCheatMessage message)
     {
-        if (ServerGameState.Config.CheatsEnabled && ServerGlobals.CurrentPlayerCharacter is { } player)
+        if (ServerGameState.Config.CheatsEnabled && ServerGlobals.CurrentPlayerCharacter is { } player
+            && SimpleInventoryServerManager.TryAddItemAmounts(player.Character.CharacterInventoryModel.InventoryId, message.ItemId, message.Count, message.AuraId!, true, null))
         {
-            SimpleInventoryServerManager.TryAddItemAmounts(player.Character.CharacterInventoryModel.InventoryId, message.ItemId, message.Count, message.AuraId!, true, null);
+            OnPlayerInventoryChangedEvent.Send(player);
         }
     }
 
