@@ -74,6 +74,13 @@ public static class ServerEntitySystemManager
             entity.Health = model.Health;
         }
 
+        // As the client's spawn does, the stats are made from their base values before the
+        // controller reads them.
+        if (entity.Mask.HasFlags(Component.Stats))
+        {
+            entity.Stats.OnLoad();
+        }
+
         if (entity.Mask.HasFlags(Component.Controller))
         {
             AbstractController controller = entity.Controller;

@@ -49,10 +49,16 @@ doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go
 doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
+// What the other jobs name: a creature with a server controller (the snake of the spawn tables), a
+// piece of furniture (the placeable chest's construction), the boss of the first boss data.
+doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake"), Collision(5, 8), Health(10), Record("Stats")));
+doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
+doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
-// The animations of the player (and the citizens) and of the rat: each state that their state
-// machines set, in eight directions, of three blank frames (a spear's thrust lands on frame 2).
+// The animations of the player (and the citizens) and of the other doodads' controllers: each state
+// that their state machines set, in eight directions, of three blank frames (a spear's thrust
+// lands on frame 2).
 string[] animations =
 [
     "idle", "run", "stopping", "attack1", "attack2", "attack3", "lifting", "lifting_running", "lifting_walking",
@@ -63,7 +69,10 @@ string[] animations =
     "shield_walk_spear", "spear_walk", "sitting", "crossbow", "dash2", "walking", "javelin_hold", "javelin_throw",
     "javelin_walk",
 ];
-WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]));
+WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]),
+    Spac("snake_animations", ["idle", "slither"]), Spac("chest_bulky_animations", ["closed", "opening", "open", "closing"]),
+    Spac("minerva/minerva_head_animations", ["idle", "peck_charge", "peck", "lightning_charge", "lightning"]),
+    Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]));
 
 static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
 

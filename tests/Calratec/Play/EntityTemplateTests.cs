@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using ObteRa;
 using ObteRa.Entities;
+using ObteRa.Entities.ControllerSets.GoKart;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using Shared;
@@ -59,7 +60,8 @@ public class EntityTemplateTests
         LoadDoodads();
         // The terminal's spawn names the added entities.
         Assert.Equal(EntityIds.TreeEntityGuid, DoodadDatabaseManager.Names["tree"]);
-        Assert.Subset(DoodadDatabaseManager.Names.Keys.ToHashSet(), new HashSet<string> { "bush", "big_bush", "stone", "lumber", "rat", "loot_chest_minor", "go_kart", "workbench", "citizen", "wild_citizen" });
+        string[] added = ["bush", "big_bush", "stone", "lumber", "rat", "loot_chest_minor", "go_kart", "workbench", "citizen", "wild_citizen", "snake", "placeable_chest", "minervas_owl"];
+        Assert.Subset(DoodadDatabaseManager.Names.Keys.ToHashSet(), added.ToHashSet());
 
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
@@ -75,8 +77,18 @@ public class EntityTemplateTests
             HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() },
         });
         Assert.Equal(tree.Id, ann.WaitForMessage<RemoveEntityMessage>("remove-entity").EntityId);
-        var lumber = ann.WaitForMessage<ServerEntityModel>("spawn-entity", spawned => spawned.Id != tree.Id);
-        Assert.Equal(EntityIds.LumberResourceEntityGuid, lumber.BaseId);
+        var lumber = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.Id != tree.Id);
+        Assert.Equal((EntityIds.LumberResourceEntityGuid, tree.Position), (lumber.BaseId, lumber.Position));
         Assert.Equal(1, ServerGameState.Entities[lumber.Id].EntityWrapper!.ConstructionMaterials.GetAmountForResource("resource:lumber"));
+
+        // Each added entity is spawned on the server, with its server controller where it names one.
+        foreach (var name in added)
+        {
+            ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = DoodadDatabaseManager.Names[name], Position = character.Position, WorldId = character.WorldId });
+            var spawned = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == DoodadDatabaseManager.Names[name] && model.Id != lumber.Id);
+            Assert.NotNull(ServerGameState.Entities[spawned.Id].EntityWrapper);
+        }
+
+        Assert.IsType<ServerGoKartController>(ServerGameState.Entities.Values.Single(model => model.BaseId == DoodadDatabaseManager.Names["go_kart"]).EntityWrapper!.Controller);
     }
 }
