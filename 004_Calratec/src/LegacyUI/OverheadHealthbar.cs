@@ -1,5 +1,6 @@
 using System;
 using Calratec.Entities.Auras;
+using Shared.Aura;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
 using DorleZa.Shared.Helpers;

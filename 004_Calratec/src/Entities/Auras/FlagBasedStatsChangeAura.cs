@@ -15,7 +15,7 @@ namespace Calratec.Entities.Auras;
 /// gets them.
 /// </summary>
 public class FlagBasedStatsChangeAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null)
-    : ClientEntityAuraBase(info, context, new FlagBasedStatsChangeAuraState(info, AuraArgsHelper.GetArgs<FlagBasedStatsChangeAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
+    : EntityAuraBase(info, context, new FlagBasedStatsChangeAuraState(info, AuraArgsHelper.GetArgs<FlagBasedStatsChangeAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
 {
     private readonly Guid _statModifierId = Guid.NewGuid();
     

@@ -11,7 +11,7 @@ using Shared.Models.Auras;
 namespace Calratec.Entities.Auras;
 
 public class HealingOverTimeAura(EntityAuraInfo info, ApplyAuraContext context)
-    : ClientEntityAuraBase(info, context,
+    : EntityAuraBase(info, context,
         new HealingOverTimeAuraState(info, AuraArgsHelper.GetArgs<HealingOverTimeAuraArgs>(info.GetStateArgs.Invoke(context))))
 {
     public HealingOverTimeAuraArgs Args => (HealingOverTimeAuraArgs)BaseState.CurrentArgs;

@@ -17,7 +17,7 @@ using Shared.Models.Spells;
 namespace Calratec.Entities.Auras;
 
 public class HitCastSpellAura(EntityAuraInfo info, ApplyAuraContext context)
-    : ClientEntityAuraBase(info, context, new HitCastSpellAuraState(info, AuraArgsHelper.GetArgs<HitCastSpellAuraArgs>(info.GetStateArgs.Invoke(context))))
+    : EntityAuraBase(info, context, new HitCastSpellAuraState(info, AuraArgsHelper.GetArgs<HitCastSpellAuraArgs>(info.GetStateArgs.Invoke(context))))
 {
     private HitCastSpellAuraArgs Args => (HitCastSpellAuraArgs)BaseState.CurrentArgs;
 

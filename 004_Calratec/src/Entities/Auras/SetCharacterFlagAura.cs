@@ -12,7 +12,7 @@ namespace Calratec.Entities.Auras;
 /// <summary>
 /// Sets a static character flag on the matching player for as long as the aura lasts.
 /// </summary>
-public class SetCharacterFlagAura : ClientEntityAuraBase
+public class SetCharacterFlagAura : EntityAuraBase
 {
     public SetCharacterFlagAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
         info, context,

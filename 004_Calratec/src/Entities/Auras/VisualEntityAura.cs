@@ -10,6 +10,7 @@ using Calratec.Sound.AudioEvent;
 using DorleZa.Shared.Models.Particle.SpawnArea;
 using DorleZa.Shared.Models.VFX;
 using Microsoft.Xna.Framework;
+using Shared.Aura;
 using Shared.Entity;
 using System;
 using DorleZa.Shared.Helpers;
@@ -20,11 +21,11 @@ namespace Calratec.Entities.Auras
     /// Client-side presentation of one aura on an entity: sounds, particles, sprite and spac
     /// animations, a tether spring and a light source, all built once from an AuraDisplayInfo.
     /// </summary>
-    public class VisualEntityAura
+    public class VisualEntityAura : IAuraVisuals
     {
         private readonly string _auraTypeId;
         private readonly string? _auraInstanceId;
-        private readonly string _displayInfoId;
+        private readonly string? _displayInfoId;
         /// <summary>
         /// Only used to find the applier entity when the spring type is TetheredToApplier; without
         /// it no tether is created.
@@ -58,14 +59,20 @@ namespace Calratec.Entities.Auras
 
         public VisualEntityAura(string auraTypeId,
                                 string? auraInstanceId,
-                                AuraDisplayInfo info,
+                                AuraDisplayInfo? info,
                                 Nullable<Guid> ownerEntityId = null)
         {
             _auraTypeId = auraTypeId;
             _auraInstanceId = auraInstanceId;
 
-            _displayInfoId = info.Id;
+            _displayInfoId = info?.Id;
             _ownerEntityId = ownerEntityId;
+
+            // An aura without display info shows only what its own type plays (PlayLoopingVfx).
+            if (info == null)
+            {
+                return;
+            }
 
             _lightSourceArgs = info.VfxLightSource;
 
@@ -253,6 +260,14 @@ namespace Calratec.Entities.Auras
                 _onFinishParticleEmitter.Position = target.Position;
                 _onFinishParticleEmitter.Trigger();
             }
+        }
+
+        public void PlayLoopingVfx(string animationId, EntityWrapper target, Vector3 offset, string key, float duration)
+        {
+            var spacAnimationData = VfxSpacAnimationDataBase.GetAnimation(animationId);
+            var renderingArgs = spacAnimationData.SpacRenderingArgs;
+            renderingArgs.Offset = offset;
+            VfxPlayer.PlayLoopingSpacAnimation(spacAnimationData, target, renderingArgs, key, duration);
         }
 
         /// <summary>

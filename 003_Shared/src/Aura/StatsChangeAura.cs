@@ -1,5 +1,4 @@
 using System;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Entity;
@@ -7,12 +6,12 @@ using Shared.Entity.Components;
 using Shared.Models.Auras;
 using Shared.Models.Stats;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// Adds stats under one fixed id per instance, scaled by the current stack count.
 /// </summary>
-public class StatsChangeAura : ClientEntityAuraBase
+public class StatsChangeAura : EntityAuraBase
 {
     private readonly Guid _statModifierId = Guid.NewGuid();
     

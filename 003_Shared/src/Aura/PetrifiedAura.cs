@@ -1,18 +1,15 @@
-using Calratec.GameModels;
-using Calratec.Graphics.VFX;
 using Microsoft.Xna.Framework;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Models.Auras;
 using Shared.Entity;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// Stuns with resistances ignored and holds a grey flash color each frame while the aura lasts.
 /// </summary>
-public class PetrifiedAura : ClientEntityAuraBase
+public class PetrifiedAura : EntityAuraBase
 {
     public PetrifiedAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
         info, context,

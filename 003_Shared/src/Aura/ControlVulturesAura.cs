@@ -1,14 +1,13 @@
-using Shared.Aura;
 using Shared.Models.Auras;
 using Shared.Entity;
 using Shared.Entity.Components;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// Has no effect of its own on the target; only the display-based visuals from the base class run.
 /// </summary>
-public class ControlVulturesAura(EntityAuraInfo info, ApplyAuraContext context) : ClientEntityAuraBase(info, context, info.GetStateArgs.Invoke(context))
+public class ControlVulturesAura(EntityAuraInfo info, ApplyAuraContext context) : EntityAuraBase(info, context, info.GetStateArgs.Invoke(context))
 {
     protected override void ApplyEffect(EntityWrapper target, bool firstApply)
     {

@@ -1,4 +1,3 @@
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Combat;
 using Shared.Constants;
@@ -6,7 +5,7 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Auras;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// Sets the target's base stats outright instead of adding a modifier, and shows no visuals of its

@@ -1,14 +1,11 @@
-using Calratec.GameModels;
-using Calratec.Graphics.VFX;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Models.Auras;
 using Shared.Entity;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
-public class StunAura : ClientEntityAuraBase
+public class StunAura : EntityAuraBase
 {
     public StunAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
         info, context,
@@ -38,12 +35,9 @@ public class StunAura : ClientEntityAuraBase
             return;
         }
         
-        var spacAnimationData = Database.VfxSpacAnimationDataBase.GetAnimation("vfx:stun");
-        var renderingArgs = spacAnimationData.SpacRenderingArgs;
         // Puts the effect above the head: CollisionHeight less 6, negated, so a height of 30 gives
         // a y offset of -24.
-        renderingArgs.Offset = new(0, -(target.CollisionHeight - 6), 0);
-        VfxPlayer.PlayLoopingSpacAnimation(spacAnimationData, target, renderingArgs, $"stun{target.Eid}", Args.Duration);
+        Visuals?.PlayLoopingVfx("vfx:stun", target, new(0, -(target.CollisionHeight - 6), 0), $"stun{target.Eid}", Args.Duration);
     }
 
     protected override void ApplyEffect(EntityWrapper target, bool firstApply)

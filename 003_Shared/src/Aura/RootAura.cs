@@ -1,14 +1,11 @@
-using Calratec.GameModels;
-using Calratec.Graphics.VFX;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Models.Auras;
 using Shared.Entity;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
-public class RootAura : ClientEntityAuraBase
+public class RootAura : EntityAuraBase
 {
     public RootAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null) : base(
         info, context,

@@ -1,4 +1,3 @@
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Combat;
@@ -6,13 +5,13 @@ using Shared.Models.Auras;
 using Shared.Entity;
 using Shared.Entity.Components;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// overrideState, when given, takes the place of the args built from the context.
 /// </summary>
 public class DamageOverTimeAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null)
-    : ClientEntityAuraBase(info, context, new DamageOverTimeAuraState(info, AuraArgsHelper.GetArgs<DamageOverTimeAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
+    : EntityAuraBase(info, context, new DamageOverTimeAuraState(info, AuraArgsHelper.GetArgs<DamageOverTimeAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
 {
     public DamageOverTimeAuraArgs Args => (DamageOverTimeAuraArgs)BaseState.CurrentArgs;
 

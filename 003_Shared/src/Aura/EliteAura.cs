@@ -1,5 +1,4 @@
 using System;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Models.Auras;
@@ -7,14 +6,14 @@ using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Models.Stats;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// The stat modifier id is per instance, so each elite aura's stats can be told apart on the
 /// target.
 /// </summary>
 public class EliteAura(EntityAuraInfo info, ApplyAuraContext context)
-    : ClientEntityAuraBase(info, context, new EliteAuraState(info, AuraArgsHelper.GetArgs<EliteAuraArgs>(info.GetStateArgs.Invoke(context))))
+    : EntityAuraBase(info, context, new EliteAuraState(info, AuraArgsHelper.GetArgs<EliteAuraArgs>(info.GetStateArgs.Invoke(context))))
 {
     private readonly Guid _statModifierGuid = Guid.NewGuid();
 

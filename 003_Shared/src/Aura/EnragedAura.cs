@@ -1,18 +1,16 @@
 using System;
-using Calratec.Particles;
-using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Aura.State;
 using Shared.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Stats;
 
-namespace Calratec.Entities.Auras;
+namespace Shared.Aura;
 
 /// <summary>
 /// Raises melee damage by a multiplier that OnArgsUpdated reads from the args.
 /// </summary>
-public class EnragedAura(EntityAuraInfo info, ApplyAuraContext context) : ClientEntityAuraBase(info, context, new EnragedAuraState(info, AuraArgsHelper.GetArgs<EnragedAuraArgs>(info.GetStateArgs.Invoke(context))))
+public class EnragedAura(EntityAuraInfo info, ApplyAuraContext context) : EntityAuraBase(info, context, new EnragedAuraState(info, AuraArgsHelper.GetArgs<EnragedAuraArgs>(info.GetStateArgs.Invoke(context))))
 {
     private readonly Guid _statModifierGuid = Guid.NewGuid();
     /// <summary>
