@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization;
+using ObteRa.Entities.Bridge;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
@@ -8,7 +9,6 @@ using Shared.Combat.Projectiles;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using Shared.Entity;
-using Shared.Interfaces.Entity;
 
 namespace ObteRa.Entities;
 
@@ -26,9 +26,9 @@ public static class ServerEntitySystemManager
     {
         if (!WorldIdToSystemMap.TryGetValue(worldId, out var systems))
         {
-            var system = new EntitySystem { WorldId = worldId, Bridge = EmptyEntitySystemBridge.Instance };
+            var system = new EntitySystem { WorldId = worldId, Bridge = ServerEntitySystemBridge.Instance };
             system.WorldHandler = new ServerWorldHandlerBridge(system);
-            systems = (system, new ProjectileSystem { WorldId = worldId, WorldHandler = system.WorldHandler });
+            systems = (system, new ProjectileSystem { WorldId = worldId, WorldHandler = system.WorldHandler, SpellManager = ServerSpellManagerBridge.Instance });
             WorldIdToSystemMap[worldId] = systems;
         }
 

@@ -1,5 +1,5 @@
-using ObteRa.Database;
 using ObteRa.Entities;
+using ObteRa.Entities.Bridge;
 using ObteRa.SyncStrategies;
 using Shared.Aura.Args;
 using Shared.Data;
@@ -22,13 +22,12 @@ public static class AuraServerManager
     {
         EntityWrapper? wrapper = entity?.EntityWrapper;
         EntityAuraInfo? info = AuraDataBase.GetAuraOrNull(auraId);
-        if (wrapper == null || wrapper.Removed || info == null
-            || !ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap.TryGetValue(info.AuraTypeId, out var create))
+        if (wrapper == null || wrapper.Removed || info == null || ServerEntitySystemBridge.CreateAura(info, applier, args) is not { } aura)
         {
             return false;
         }
 
-        var context = new ApplyAuraContext { OwnerEntityId = applier };
-        return SharedEntityAuraManager.AddAura(wrapper, info, create(info, context, args ?? info.GetStateArgs(context)), false);
+        SharedEntityAuraManager.AddAura(wrapper, info, aura, false);
+        return true;
     }
 }

@@ -5,11 +5,17 @@ using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.DataSystem;
 using ObteRa.MessageModels.Quests;
+using ObteRa.Models.Auras;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.World;
 using Shared.Constants;
 using Shared.Data;
 using Shared.Models.Construction;
+using DorleZa.Shared;
+using Shared.Aura;
+using Shared.Aura.Args;
+using Shared.Entity;
+using Shared.Models.Auras;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 
@@ -51,6 +57,26 @@ public partial class ServerDataSetup
         ServerWeatherDataBase.AddWeatherData(SetupWeathers());
         ServerDataSetup_DirectionalOffsets.UpdateDirectionalOffsets();
         SetupQuestHandlers();
+        ServerEntityAuraTypesDataBase.AddEntityAuraTypes(SetupEntityAuraTypes());
+        ServerSpellTypesDataBase.AddSpellTypes(SetupSpellTypes());
+    }
+
+    /// <summary>
+    /// The server's aura types: those the client and the server build alike, and damage over time,
+    /// which the server deals. The auras that only a player's own client runs (its flags, its hits'
+    /// procs, its healing shown) have no server type.
+    /// </summary>
+    public static List<EntityAuraTypeData> SetupEntityAuraTypes()
+    {
+        List<EntityAuraTypeData> auraTypes = [];
+        void AddAuraType(string key, Func<EntityAuraInfo, ApplyAuraContext, AbstractAuraArgs?, AbstractAura<EntityWrapper>> create)
+        {
+            auraTypes.Add(new EntityAuraTypeData { Id = key, CreateAuraAction = create });
+        }
+
+        Shared.Data.Auras.SharedDataSetup.AddEntityAuraTypes(AddAuraType);
+        AddAuraType(AuraTypeIdNames.DamageOverTime, (info, context, overrideState) => new ServerDamageOverTimeAura(info, context, overrideState));
+        return auraTypes;
     }
 
     /// <summary>

@@ -16,11 +16,17 @@ public abstract class AbstractServerSpell
 }
 
 /// <summary>
-/// A spell whose check and casting are given as functions.
+/// A spell whose check and casting are given as functions; the casting takes the world's
+/// projectiles and the cast's snapshot, or the context alone.
 /// </summary>
-public sealed class ServerSimpleSpell(Func<ServerSpellCastingContext, CanCastSpellResult> canCast, Action<ServerSpellCastingContext> cast) : AbstractServerSpell
+public sealed class ServerSimpleSpell(Func<ServerSpellCastingContext, CanCastSpellResult> canCast, Action<ProjectileSystem, ServerSpellCastingContext, CastSpellArgs> cast) : AbstractServerSpell
 {
+    public ServerSimpleSpell(Func<ServerSpellCastingContext, CanCastSpellResult> canCast, Action<ServerSpellCastingContext> cast)
+        : this(canCast, (_, context, _) => cast(context))
+    {
+    }
+
     public override CanCastSpellResult CanCast(ServerSpellCastingContext context) => canCast(context);
 
-    public override void CastWithoutCanCastCheck(ProjectileSystem projectileSystem, ServerSpellCastingContext context, CastSpellArgs castSpellArgs) => cast(context);
+    public override void CastWithoutCanCastCheck(ProjectileSystem projectileSystem, ServerSpellCastingContext context, CastSpellArgs castSpellArgs) => cast(projectileSystem, context, castSpellArgs);
 }

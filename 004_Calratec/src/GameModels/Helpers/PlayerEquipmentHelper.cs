@@ -296,30 +296,11 @@ public static class PlayerEquipmentHelper
         return sInventory.Model.InventorySlots[itemIndex];
     }
 
-    /// <summary>
-    /// Checks only MainHand1 and then OffHand, in that order, so when both hold a weapon of this
-    /// type the main hand item is returned.
-    /// </summary>
     public static ItemInstanceModel GetEquippedItemForWeaponType(Guid equipmentInventoryId, WeaponTypeEnum weaponType) 
     {
         if (!GameState.TryGetActiveInventory(equipmentInventoryId, out var sInventory))
             return null;
 
-        int mainHand = ObteRa.Helpers.EquipmentSimpleInventoryHelper.GetInventorySlotIndexForType(EquipmentType.MainHand1);
-        if (mainHand >= 0 && mainHand < sInventory.Model.InventorySlots.Length) 
-        {
-            var item = sInventory.Model.InventorySlots[mainHand];
-            if (item != null && item.Data.Equippable?.WeaponStats?.Class.Type == weaponType)
-                return sInventory.Model.InventorySlots[mainHand];
-        }
-        int offHand = ObteRa.Helpers.EquipmentSimpleInventoryHelper.GetInventorySlotIndexForType(EquipmentType.OffHand);
-        if (offHand >= 0 && offHand < sInventory.Model.InventorySlots.Length) 
-        {
-            var item = sInventory.Model.InventorySlots[offHand];
-            if (item != null && item.Data.Equippable?.WeaponStats?.Class.Type == weaponType)
-                return sInventory.Model.InventorySlots[offHand];
-        }
-
-        return null;
+        return ObteRa.Helpers.EquipmentSimpleInventoryHelper.GetEquippedItemForWeaponType(sInventory.Model.InventorySlots, weaponType);
     }
 }

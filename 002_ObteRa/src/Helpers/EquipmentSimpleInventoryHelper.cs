@@ -27,6 +27,30 @@ public static class EquipmentSimpleInventoryHelper
     public static string GetIconForEquipmentIndex(int index) => EquipmentSlotsHelper.GetIcon(EquipmentSlotType[index]);
 
     public static string GetNameForEquipmentIndex(int index) => EquipmentSlotsHelper.GetName(EquipmentSlotType[index]);
+
+    /// <summary>
+    /// Checks only MainHand1 and then OffHand, in that order, so when both hold a weapon of this
+    /// type the main hand item is returned.
+    /// </summary>
+    public static ItemInstanceModel? GetEquippedItemForWeaponType(ItemInstanceModel?[] slots, WeaponTypeEnum weaponType)
+    {
+        int mainHand = GetInventorySlotIndexForType(EquipmentType.MainHand1);
+        if (mainHand >= 0 && mainHand < slots.Length) 
+        {
+            var item = slots[mainHand];
+            if (item != null && item.Data.Equippable?.WeaponStats?.Class.Type == weaponType)
+                return slots[mainHand];
+        }
+        int offHand = GetInventorySlotIndexForType(EquipmentType.OffHand);
+        if (offHand >= 0 && offHand < slots.Length) 
+        {
+            var item = slots[offHand];
+            if (item != null && item.Data.Equippable?.WeaponStats?.Class.Type == weaponType)
+                return slots[offHand];
+        }
+
+        return null;
+    }
 }
 
 /// <summary>

@@ -1,0 +1,231 @@
+using DorleZa.Shared.Helpers;
+using ObteRa.Data.DataModels;
+using ObteRa.Database;
+using ObteRa.Entities;
+using ObteRa.Entities.Bridge;
+using ObteRa.MessageModels.Bosses;
+using ObteRa.Models.Boss;
+using ObteRa.Models.Spells;
+using ObteRa.Server;
+using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
+using ObteRa.ServerServices;
+using ObteRa.SyncStrategies;
+using Shared.Combat.Projectiles;
+using Shared.Combat.Projectiles.Models;
+using Shared.Combat.Projectiles.ProjectileFactory;
+using Shared.Combat.Spells;
+using Shared.Combat.Spells.Casting;
+using Shared.Combat.Spells.Parameters;
+using Shared.Data;
+using Shared.Entity;
+using Shared.Entity.Components;
+using Shared.Helpers;
+
+namespace ObteRa.Data.ServerDataSetups;
+
+/// <summary>
+/// The server's side of the spell types that the spell data names (the client's is
+/// ClientDataSetup.SetupSpellTypes).
+/// </summary>
+public partial class ServerDataSetup
+{
+    /// <summary>
+    /// Each spell type's check and casting on the server. The attacks cast their projectiles and
+    /// hits into the world's projectiles through the shared spell code, where the server deals the
+    /// damage (and puts on the auras) of its own entities' casts on what is not a player; what only
+    /// the casting player's client shows or starts (placing, hooking, an action's progress, a
+    /// raid's question, healing players) does nothing here; what the server does for the client's
+    /// cast (summoning, unlocking a reward, weather, a boss's reset, a script) is done.
+    /// </summary>
+    public static List<ServerSpellTypeData> SetupSpellTypes()
+    {
+        return
+        [
+            new() { Id = "spelltype:cone_attack", Spell = new ServerSimpleSpell(context => SharedConeAttackSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                CastSpell.OnUpdateDelegate rotate = (_, spell, projectileId) => SharedConeAttackSpell.Rotate(spell, projectileId);
+                var (baseArgs, coneArgs) = SharedConeAttackSpell.GetProjectileArgs(system, context.Context, args,
+                    ((ConeAttackSpellArgs)context.Context.SpellTypeArgs).RotateAlongOwnerEntity ? rotate : null!);
+                SharedProjectileFactory.CreateConeProjectile(system, context.Context.CastingEntity, Owned(baseArgs), coneArgs);
+            }) },
+            new() { Id = "spelltype:line_attack", Spell = new ServerSimpleSpell(context => SharedLineAttackSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, lineArgs) = SharedLineAttackSpell.GetProjectileArgs(system, context.Context, args,
+                    ((LineAttackSpellArgs)context.Context.SpellTypeArgs).GrowOverTime ? SharedLineAttackSpell.UpdateLineCollision : null!);
+                SharedProjectileFactory.CreateLineProjectile(system, context.Context.CastingEntity, Owned(baseArgs), lineArgs);
+            }) },
+            new() { Id = "spelltype:single_projectile_attack", Spell = new ServerSimpleSpell(context => SharedSingleProjectileAttackSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, singleArgs) = SharedSingleProjectileAttackSpell.GetProjectileArgs(system, context.Context, args);
+                SharedProjectileFactory.CreateSingleProjectile(system, context.Context.CastingEntity, Owned(baseArgs), singleArgs);
+            }) },
+            new() { Id = "spelltype:multiple_projectile_attack", Spell = new ServerSimpleSpell(context => SharedMultipleProjectileAttackSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var projectiles = new List<(BaseProjectileArgs, SingleProjectileArgs)>();
+                SharedMultipleProjectileAttackSpell.CreateProjectiles(system, context.Context, args, projectiles);
+                // Each projectile of the volley has its own part index, from 1.
+                short part = 0;
+                foreach (var (baseArgs, singleArgs) in projectiles)
+                {
+                    SharedProjectileFactory.CreateSingleProjectile(system, context.Context.CastingEntity, Owned(baseArgs), singleArgs, ++part);
+                }
+            }) },
+            new() { Id = "spelltype:area_of_effect", Spell = new ServerSimpleSpell(context => SharedAreaOfEffectSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, areaArgs) = SharedAreaOfEffectSpell.GetProjectileArgs(system, context.Context, args, (hit, spell) =>
+                {
+                    if (hit.Victim is { } victim && victim.Mask.HasFlags(Component.Health))
+                    {
+                        ApplyAuraOnOwnHit(spell, victim, ((AreaOfEffectSpellArgs)spell.Context.SpellTypeArgs).ApplyAuraId, null);
+                    }
+                });
+                SharedProjectileFactory.CreateAreaOfEffectProjectile(system, context.Context.CastingEntity, Owned(baseArgs), areaArgs);
+            }) },
+            new() { Id = "spelltype:linear_shockwave", Spell = new ServerSimpleSpell(context => SharedLinearShockwaveSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, singleArgs) = SharedLinearShockwaveSpell.GetProjectileArgs(system, context.Context, args);
+                SharedProjectileFactory.CreateSingleProjectile(system, context.Context.CastingEntity, Owned(baseArgs), singleArgs);
+            }) },
+            new() { Id = "spelltype:explosion", Spell = new ServerSimpleSpell(context => SharedExplosionSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, areaArgs) = SharedExplosionSpell.GetProjectileArgs(system, context.Context, args);
+                SharedProjectileFactory.CreateAreaOfEffectProjectile(system, context.Context.CastingEntity, Owned(baseArgs), areaArgs);
+            }) },
+            new() { Id = "spelltype:place_tile", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is PlaceTileSpellArgs args && (args.Ground.HasValue || args.Structure.HasValue) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:place_crop", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is PlaceCropSpellArgs args && CropDataBase.GetCropOrNull(args.CropId) != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:place_construction", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is PlaceConstructionSpellArgs args && ConstructionDataBase.GetConstructionOrNull(args.ConstructionId) != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:heal", Spell = new ServerSimpleSpell(CanCastHeal, context =>
+            {
+                var args = (HealSpellArgs)context.Context.SpellTypeArgs;
+                var caster = context.Context.CastingEntity!;
+                // Casters without a Stats component heal at the base amount.
+                var healAmount = args.InstantHeal * (caster.Mask.HasFlags(Component.Stats) ? caster.Stats.Get("HealingDoneModifier") : 1f);
+                if (healAmount > 0 && caster.System.GetEntityById(context.Context.Target) is { } target)
+                {
+                    target.Heal(healAmount);
+                }
+            }) },
+            new() { Id = "spelltype:mass_heal", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is MassHealSpellArgs && context.Context.Position != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:instant_single_target", Spell = new ServerSimpleSpell(context => SharedInstantSingleTargetSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                SharedInstantSingleTargetSpell.Cast(system, context.Context, args, !IsPlayerCast(context.Context), (hit, spell) =>
+                {
+                    var spellArgs = (InstantSingleTargetSpellArgs)spell.Context.SpellTypeArgs;
+                    foreach (var applyAura in (spellArgs.ApplyAuras ?? []).Prepend(spellArgs.ApplyAura))
+                    {
+                        if (applyAura != null && hit.Victim is { } victim)
+                        {
+                            ApplyAuraOnOwnHit(spell, victim, applyAura.AuraId, applyAura.OverrideArgs);
+                        }
+                    }
+                });
+            }) },
+            new() { Id = "spelltype:summon_creature", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.CanCast, context =>
+            {
+                var args = (SummonCreatureSpellArgs)context.Context.SpellTypeArgs;
+                EntityServerManager.SpawnEntity(new SpawnEntityArgs
+                {
+                    Id = args.SetIdOfSpawnedEntity ?? Guid.NewGuid(),
+                    BaseId = args.SpawnBaseId,
+                    WorldId = context.WorldId,
+                    Position = context.Context.Position ?? context.Context.CastingEntity?.Position ?? Vector3.Zero,
+                    Direction = context.Context.CastingEntity?.Direction ?? 0f,
+                    Parameters = args.Parameters is { } parameters ? new Dictionary<string, string>(parameters) : null!,
+                    EntityType = args.EntityType ?? default,
+                    DynamicSpawn = args.IsDynamicSpawn,
+                });
+            }) },
+            new() { Id = "spelltype:progression_unlock_spell", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is UnlockProgressionSpellArgs { RewardId: { } rewardId } && !ServerGameState.UnlockedRewards.Contains(rewardId) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                context => RewardsServerManager.UnlockReward(((UnlockProgressionSpellArgs)context.Context.SpellTypeArgs).RewardId!, context.Context.CastingEntity?.Id, SyncStrategy.SendToAll)) },
+            new() { Id = "spelltype:line_grapple_hook", Spell = new ServerSimpleSpell(context => SharedLineGrappleHookSpell.CanCast(context.Context), (system, context, args) =>
+            {
+                var (baseArgs, singleArgs) = SharedLineGrappleHookSpell.GetProjectileArgs(system, context.Context, args);
+                SharedProjectileFactory.CreateSingleProjectile(system, context.Context.CastingEntity, Owned(baseArgs), singleArgs);
+            }) },
+            new() { Id = "spelltype:hook", Spell = new ServerSimpleSpell(context => SharedHookSpell.CanCast(context.Context),
+                (system, context, args) => SharedHookSpell.Cast(system, context.Context, args, !IsPlayerCast(context.Context))) },
+            new() { Id = "spelltype:scripted", Spell = new ServerSimpleSpell(context => SharedScriptedSpell.CanCast(context.Context), context =>
+            {
+                // A script runs for the player who cast it, on the target.
+                if (ServerScriptsDataBase.ServerScriptsDataMap.TryGetValue(((ScriptedSpellArgs)context.Context.SpellTypeArgs).Script, out var script)
+                    && PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.EntityId == context.Context.CastingEntity!.Id) is { } caster)
+                {
+                    script.Action(new ServerScriptDataArgs { CurrentPlayer = caster, GuidArg1 = context.Context.Target });
+                }
+            }) },
+            new() { Id = "spelltype:action_in_progress", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is ActionInProgressSpellArgs && context.Context.CastingEntity != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:reset_boss", Spell = new ServerSimpleSpell(context => context.Context.SpellTypeArgs is ResetBossSpellArgs ? CanCastSpellResult.CanCast : CanCastSpellResult.No, context =>
+            {
+                // The boss's places where it is gone or beaten become available again; everyone is told.
+                var bossId = ((ResetBossSpellArgs)context.Context.SpellTypeArgs).BossId;
+                foreach (var location in ServerGameState.BossLocations.Values.Where(location => location.BossId == bossId
+                             && location.LocationState is BossLocationState.Resetting or BossLocationState.Cleansing))
+                {
+                    location.LocationState = BossLocationState.Available;
+                    BaseServer.Instance.SendHostMessage("boss-spawn-location", new BossLocationMessage { Location = location }, SyncStrategy.SendToAll);
+                }
+            }) },
+            new() { Id = "spelltype:start_raid", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is StartRaidSpellArgs args && RaidDataBase.DataMap.ContainsKey(args.RaidId) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                _ => { }) },
+            new() { Id = "spelltype:weather", Spell = new ServerSimpleSpell(
+                context => context.Context.SpellTypeArgs is WeatherSpellArgs args && ServerWeatherDataBase.TryGetWeatherData(args.WeatherId, out _) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
+                context =>
+                {
+                    var args = (WeatherSpellArgs)context.Context.SpellTypeArgs;
+                    var position = context.Context.Position ?? context.Context.CastingEntity?.Position ?? Vector3.Zero;
+                    WeatherServerManager.SpawnWeather(args.WeatherId, position.ToVector2(), args.Radius, args.Radius, args.Duration, Vector2.Zero);
+                }) },
+        ];
+    }
+
+    /// <summary>
+    /// As on the client: a caster, a target still in the world, and no blocking aura on the caster.
+    /// </summary>
+    private static CanCastSpellResult CanCastHeal(ServerSpellCastingContext context)
+    {
+        if (context.Context.SpellTypeArgs is not HealSpellArgs args || context.Context.CastingEntity is not { } caster
+            || caster.System.GetEntityById(context.Context.Target) == null
+            || (!string.IsNullOrEmpty(args.BlockingAuraId) && SharedEntityAuraManager.EntityHasAura(args.BlockingAuraId, caster)))
+        {
+            return CanCastSpellResult.No;
+        }
+
+        return CanCastSpellResult.CanCast;
+    }
+
+    private static bool IsPlayerCast(SpellCastingContext context) => context.CastingEntity != null && ServerSpellManagerBridge.IsPlayer(context.CastingEntity);
+
+    /// <summary>
+    /// A player's cast is its client's to deal (another peer's, to the server), as the client's
+    /// projectile factory marks the casts of all but the local player.
+    /// </summary>
+    private static BaseProjectileArgs Owned(BaseProjectileArgs args)
+    {
+        args.CastSpell.OwnedByOtherPeer = args.CastSpell.Owner != null && ServerSpellManagerBridge.IsPlayer(args.CastSpell.Owner);
+        return args;
+    }
+
+    /// <summary>
+    /// The aura that a hit puts on, where the server deals the hit (its own cast, not on a player).
+    /// </summary>
+    private static void ApplyAuraOnOwnHit(CastSpell spell, EntityWrapper victim, string? auraId, Shared.Aura.Args.AbstractAuraArgs? args)
+    {
+        if (auraId != null && spell.System.SpellManager.ShouldApplyDamage(spell.OwnedByOtherPeer, victim))
+        {
+            AuraServerManager.TryApplyAuraToEntity(auraId, victim.ToServerEntity(), spell.Owner?.Id, args, SyncStrategy.NoSync());
+        }
+    }
+}
