@@ -13,11 +13,39 @@ public partial class SharedDataSetup {
     private const int MassiveStack = 100;
 
     /// <summary>
-    /// The armour and tool table. Its entries are not in this source, so it adds nothing.
+    /// The plainest armour and tools, under the ids the code names, each for the equipment slot of
+    /// its kind: the player classes' starting clothes (a tunic of each class's number, and the
+    /// trousers), the flint axe and pickaxe that the woodcutter and the miner start with (and the
+    /// first quests ask for), whose power is what they hit trees and rocks with, and the torch that
+    /// every new game can make, a light source.
     /// </summary>
     public static void SetupEquipmentItems(List<ItemData> items)
     {
+        foreach (var number in new[] { 1, 2, 3, 4, 6, 7, 8, 9 })
+        {
+            items.Add(Equipment($"armor:civilian:{number}", "Civilian Tunic", EquipmentType.Armor));
+        }
+
+        items.Add(Equipment("armor:civilian:legs", "Civilian Trousers", EquipmentType.Boots));
+        items.Add(Equipment("axe:flint", "Flint Axe", EquipmentType.LumberAxe, StatId.AxePower));
+        items.Add(Equipment("pickaxe:flint", "Flint Pickaxe", EquipmentType.Pickaxe, StatId.PickaxePower));
+        items.Add(Equipment("torch:0", "Torch", EquipmentType.LightSource));
     }
+
+    private static ItemData Equipment(string id, string name, EquipmentType type, string? powerStat = null) => new()
+    {
+        Id = id,
+        Name = name,
+        Icon = id,
+        MaxStackSize = 1,
+        Equippable = new EquippableItem
+        {
+            EquipmentType = type,
+            Material = EquipmentMaterial.Flint,
+            StatBonuses = powerStat == null ? null : new Dictionary<string, StatModificationData> { { powerStat, new StatModificationData { Additive = 1 } } },
+        },
+        Tier = 1,
+    };
 
     /// <summary>
     /// This appends the developer and test items to the shared list in a fixed order. It also adds

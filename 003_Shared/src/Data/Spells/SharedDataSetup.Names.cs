@@ -1,3 +1,7 @@
+using Microsoft.Xna.Framework;
+using Shared.Combat;
+using Shared.Combat.Spells.Parameters;
+using Shared.Helpers;
 using Shared.Models.Spells;
 
 namespace Shared.Data.Spells;
@@ -9,11 +13,57 @@ namespace Shared.Data.Spells;
 public partial class SharedDataSetup
 {
     /// <summary>
-    /// The spell table of the creatures. Its entries are not in this source, so it adds nothing.
+    /// The spells of the creatures that the server's controllers cast by the ids their parameters
+    /// default to: a hit within a tile of where the creature strikes (as the bosses' pecks and
+    /// slams are), a bolt at its target, the blastwave along the ground, and the skull summoned.
     /// </summary>
     public static void SetupNpcSpells(List<SpellDataModel> spells)
     {
+        foreach (var id in new[]
+                 {
+                     "zombie_sword_attack:0", "centurion_attack:0", "satyr_brute_punch:0", "satyr_bandit_first_slash_attack:0",
+                     "satyr_bandit_second_slash_attack:0", "bone_crab_normal_attack:0", "bone_crab_sneak_attack:0", "snake_bite:0", "magus_venus_enrage",
+                 })
+        {
+            spells.Add(NpcAttack(id, SpellType.Explosion, new ExplosionSpellArgs { Radius = SharedConstants.Meters(1), RelativeCastPosition = Vector3.Zero }, AttackType.Melee));
+        }
+
+        foreach (var id in new[] { "magus_venus_normal_attack:0", "magus_diana_normal_attack:0", "magus_diana_special_attack:0", "orcus_normal_attack:0", "magus_mars_normal_attack:0" })
+        {
+            spells.Add(NpcAttack(id, SpellType.SingleProjectileAttack, new SingleProjectileSpellArgs { RelativeCastPosition = Vector3.UnitZ, ProjectileVelocity = 160f, ProjectileCollisionCircleRadius = SmallProjectileRadius }, AttackType.Magic));
+        }
+
+        spells.Add(NpcAttack("magus_mars_blastwave:0", SpellType.LinearShockwave, new LinearShockwaveSpellArgs { TimeBetweenTicks = .1f }, AttackType.Magic));
+        spells.Add(new SpellDataModel
+        {
+            Id = "summon_skull:0",
+            SpellTypeId = SpellType.SummonCreature,
+            CastSoundEffect = Sfx.Effects.cast_spell_summon,
+            SpellTypeArgs = new SummonCreatureSpellArgs { SpawnBaseId = EntityIds.JumpingSkull },
+            SpellDuration = 5f,
+            CanHit = ProjectileHitFlags.None,
+        });
     }
+
+    private static SpellDataModel NpcAttack(string id, string spellTypeId, object spellTypeArgs, AttackType attackType) => new()
+    {
+        Id = id,
+        SpellTypeId = spellTypeId,
+        SpellTypeArgs = spellTypeArgs,
+        SpellDuration = 1f,
+        AttackSpellArgs = new AttackSpellArgs
+        {
+            BaseMinDamage = new DamageTypesArray { Bash = 4 },
+            BaseMaxDamage = new DamageTypesArray { Bash = 6 },
+            DamageMultiplier = 1f,
+            AttackType = attackType,
+            MaxTargets = 1,
+            CanKnockback = true,
+            BaseKnockback = 60f,
+        },
+        ProjectileBaseArgs = new ProjectileBaseArgs { AttachProjectileToEntity = false },
+        CanHit = ProjectileHitFlags.NoSharedFaction,
+    };
 
     private abstract class SpellType
     {
