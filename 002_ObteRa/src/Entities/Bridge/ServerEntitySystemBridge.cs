@@ -20,8 +20,8 @@ namespace ObteRa.Entities.Bridge;
 
 /// <summary>
 /// What the server's entity systems ask of the server, as the client's entity system bridge asks
-/// the client: auras built from the server's aura types, the players' favour and blessing auras
-/// and equipment from their state, the entities' casts through the server's spells, the damage
+/// the client: auras built from the server's aura types, the players' global, favour and blessing
+/// auras and equipment from their state, the entities' casts through the server's spells, the damage
 /// the server deals told to the players.
 /// </summary>
 public class ServerEntitySystemBridge : IEntitySystemBridge
@@ -153,8 +153,8 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
 
     /// <summary>
     /// Returns null for entities that are not logged-in players. Otherwise the list holds the
-    /// favour auras, then at most one blessing, of the types the server has (the server keeps no
-    /// global player auras). The list is the shared ReuseList.
+    /// global auras first, then the favour auras, then at most one blessing, of the types the server
+    /// has. The list is the shared ReuseList.
     /// </summary>
     public IReadOnlyCollection<AbstractAura<EntityWrapper>> GetFavourAndGlobalAuras(EntityWrapper entity)
     {
@@ -162,6 +162,11 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
             return null!;
 
         ReuseList.Clear();
+
+        foreach (var auraId in ServerGameState.GlobalPlayerAuras)
+        {
+            AddAura(AuraDataBase.GetAuraOrMissing(auraId), null);
+        }
 
         foreach (var favourIdPair in character.Skills.Favours)
         {
