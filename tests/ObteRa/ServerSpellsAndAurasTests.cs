@@ -109,7 +109,7 @@ public class ServerSpellsAndAurasTests
     }
 
     [Fact]
-    public void TheAxeThatAPlayerWearsGivesItsBodyOnTheServerItsPower()
+    public void TheAxeThatAPlayerJoinsWithGivesItsBodyOnTheServerItsPower()
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
@@ -131,9 +131,7 @@ public class ServerSpellsAndAurasTests
         float axePower = -1;
         OnServer(() =>
         {
-            EntityWrapper player = ServerGameState.Entities[character.EntityId].EntityWrapper!;
-            SharedEntityAuraManager.CalculateState(player);
-            axePower = player.Stats.Get(StatId.AxePower);
+            axePower = ServerGameState.Entities[character.EntityId].EntityWrapper!.Stats.Get(StatId.AxePower);
             if (added)
             {
                 ServerEntityDataManager.EntitySystems.Remove(EntityIds.PlayerBaseEntityGuid);

@@ -75,10 +75,13 @@ public static class ServerEntitySystemManager
         }
 
         // As the client's spawn does, the stats are made from their base values before the
-        // controller reads them.
+        // controller reads them, and the entity's state (a player's equipment and auras) is worked
+        // out.
         if (entity.Mask.HasFlags(Component.Stats))
         {
             entity.Stats.OnLoad();
+            SharedEntityAuraManager.CalculateState(entity);
+        }
         }
 
         if (entity.Mask.HasFlags(Component.Controller))

@@ -39,15 +39,11 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
     }
 
     /// <summary>
-    /// An entity that the simulation removes itself (carried along with its carrier, say) leaves
-    /// the game state too, and the players are told.
+    /// The game state keeps its record: an entity leaves it when the players' clients report its
+    /// end (a death and what it drops) or the server removes it.
     /// </summary>
     public void OnEntityRemove(EntityWrapper entity, EntityRemoveInfo removeInfo)
     {
-        if (ServerGameState.Entities.TryGetValue(entity.Id, out var model) && model.EntityWrapper == entity)
-        {
-            EntityServerManager.RemoveEntity(entity.Id, removeInfo);
-        }
     }
 
     /// <summary>
