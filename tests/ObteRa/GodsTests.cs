@@ -71,7 +71,7 @@ public class GodsTests
         })).FullGameState;
         Assert.Equal((0, 1), (state.WorshipPoints, state.GodProgression["ceres"].TotalWorshipPoints));
         Assert.Contains("ceres_unlock:harvest", state.AcquiredWorshipUnlocks);
-        Assert.Equal(changed.GodProgression["ceres"].Level, state.GodProgression["ceres"].Level);
+        Assert.Equal((changed.GodProgression["ceres"].Level, "ceres"), (state.GodProgression["ceres"].Level, state.GodProgression["ceres"].GodId));
     }
 
     [Fact]
