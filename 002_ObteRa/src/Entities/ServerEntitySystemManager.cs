@@ -82,7 +82,6 @@ public static class ServerEntitySystemManager
             entity.Stats.OnLoad();
             SharedEntityAuraManager.CalculateState(entity);
         }
-        }
 
         if (entity.Mask.HasFlags(Component.Controller))
         {
