@@ -222,6 +222,13 @@ public static class PlayerServerService
             entity.Position = message.Position;
             entity.Direction = message.Direction;
             entity.Health = message.Health;
+            // The player's body in the server's simulation (what the creatures go for) follows.
+            if (entity.EntityWrapper is { Removed: false } body)
+            {
+                body.Position = message.Position;
+                body.Direction = message.Direction;
+                body.Health = message.Health;
+            }
         }
         PendingUpdates[message.PlayerId] = message;
     }

@@ -66,7 +66,8 @@ public class EntityTemplateTests
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.TreeEntityGuid, Position = character.Position, WorldId = character.WorldId });
+        // Away from the player's body, which would push it.
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.TreeEntityGuid, Position = character.Position + new Vector3(64, 0, 0), WorldId = character.WorldId });
         var tree = ann.WaitForMessage<ServerEntityModel>("spawn-entity");
         Assert.True(DoodadDatabaseManager.SpawnDoodad(tree.BaseId, new EntitySystem(), ignoreControllers: true)!.Gatherable!.Damageable);
         Assert.Equal(10, ServerGameState.Entities[tree.Id].EntityWrapper!.MaxHealth);
