@@ -3,6 +3,8 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
+using ObteRa.Server.RiptideSteam;
+using Steamworks;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.ObteRa;
@@ -13,12 +15,16 @@ namespace Tests.Calratec.Play;
 [Collection(SharedDataCollection.Name)]
 public class LocalJoinTests
 {
-    [Fact]
-    public void TheClientJoinsTheLocalServerOverRiptideAndReadsTheLongFullGameStateAfterTheShortVersionAnswer()
+    // A host through Steam is found by its user's Steam id, which the Steam stand-in's one user
+    // has on this machine.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheClientJoinsTheLocalServerOverRiptideAndReadsTheLongFullGameStateAfterTheShortVersionAnswer(bool bySteamId)
     {
-        using var server = new TestServer(lib: NetworkLib.Riptide);
-        var client = new RiptideClientManager(new Riptide.Transports.Udp.UdpClient());
-        client.StartClient(server.Config, new ClientConfiguration { Address = "127.0.0.1", Port = server.Config.Port });
+        using var server = new TestServer(lib: bySteamId ? NetworkLib.RiptideSteam : NetworkLib.Riptide);
+        var client = new RiptideClientManager(bySteamId ? new SteamClient(false, null) : new Riptide.Transports.Udp.UdpClient());
+        client.StartClient(server.Config, new ClientConfiguration { Address = bySteamId ? SteamUser.GetSteamID().ToString() : "127.0.0.1", Port = server.Config.Port });
         try
         {
             PlayClient.Pump(() => client.Server != null, client.UpdateClient);

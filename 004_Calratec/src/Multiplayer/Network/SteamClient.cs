@@ -1,6 +1,7 @@
 using System.Net;
 using Riptide.Transports;
 using Riptide.Transports.Udp;
+using Steamworks;
 
 namespace ObteRa.Server.RiptideSteam;
 
@@ -23,8 +24,20 @@ public class SteamClient : IClient
 
     public SteamServer? LocalHost { get; }
 
-    public bool Connect(string hostAddress, out EndPoint? remoteEndPoint, out string? connectError) =>
-        _udp.Connect(hostAddress, out remoteEndPoint, out connectError);
+    /// <summary>
+    /// A host given by its Steam id (id:port, as Steam's clients find a host) is the signed-in
+    /// user's own on this machine: the Steam stand-in knows no other user and has no relay.
+    /// </summary>
+    public bool Connect(string hostAddress, out EndPoint? remoteEndPoint, out string? connectError)
+    {
+        int colon = hostAddress.LastIndexOf(':');
+        if (colon > 0 && ulong.TryParse(hostAddress[..colon], out ulong steamId) && steamId == SteamUser.GetSteamID().m_SteamID)
+        {
+            hostAddress = IPAddress.Loopback + hostAddress[colon..];
+        }
+
+        return _udp.Connect(hostAddress, out remoteEndPoint, out connectError);
+    }
 
     public void Send(byte[] datagram, int length) => _udp.Send(datagram, length);
 
