@@ -1,5 +1,6 @@
 // Stand-in for the Steam client API (Steamworks): the signed-in user, friends, apps and stats.
-// The signed-in user is the local user of this machine; the friends list is empty.
+// The signed-in user is the local user of this machine; the friends list is empty; the overlay writes
+// the page it would show to standard error.
 namespace Steamworks;
 
 public static class SteamUser
@@ -51,10 +52,11 @@ public static class SteamFriends
     public static int GetMediumFriendAvatar(CSteamID steamIDFriend) => 0;
 
     /// <summary>
-    /// There is no overlay to open the page in.
+    /// There is no overlay to open the page in: the address it would show goes to standard error.
     /// </summary>
     public static void ActivateGameOverlayToWebPage(string pchURL)
     {
+        Console.Error.WriteLine($"Steam overlay: {pchURL}");
     }
 }
 
