@@ -1,8 +1,9 @@
 # Writes effect.xnb, the blank placeholder that stands in for each shader the game loads
 # (Content.Load<Effect>): MonoGame's compiled effect content (an MGFX effect for OpenGL, as
 # MonoGame.Framework's EffectReader and Effect read it) with a pass-through GLSL vertex shader and
-# a fragment shader that draws nothing (transparent black). It declares every parameter that the
-# code sets on its effects, typed as the SetValue calls need, and every technique that the code
+# a fragment shader that draws opaque black (the game keeps the back buffer between frames, so a
+# transparent world would leave each closed window on the screen). It declares every parameter that
+# the code sets on its effects, typed as the SetValue calls need, and every technique that the code
 # selects by name, so that the draw calls run.   Run: python3 effect.py
 import struct
 import zlib
@@ -51,7 +52,7 @@ void main()
 """
 FRAGMENT = b"""void main()
 {
-    gl_FragColor = vec4(0.0);
+    gl_FragColor = vec4(0.0, 0.0, 0.0, 1.0);
 }
 """
 
