@@ -13,7 +13,7 @@ public partial class SharedDataSetup {
 	/// register each recipe Id twice. Each recipe's LevelRequirement is what gates it; the region
 	/// names only group the entries.
 	/// </summary>
-	private static void SetupBakeryRecipes(List<WorkRecipeModel> BakeryRecipes) {
+	public static void SetupBakeryRecipes(List<WorkRecipeModel> BakeryRecipes) {
 		#region Level 1
 		// Bread needs a lit fire and one flour for one loaf. Its output, food:bread, is also an
 		// ingredient of moretum and meatballs, so changing this CraftedId cuts those recipes off

@@ -14,7 +14,7 @@ namespace Shared.Data
         /// list or checks Ids, so calling it twice on the same list adds every recipe a second
         /// time. The order of the Add calls is the order the recipes have in the list.
         /// </summary>
-        private static void SetupBlacksmithRecipes(List<WorkRecipeModel> BlacksmithRecipes)
+        public static void SetupBlacksmithRecipes(List<WorkRecipeModel> BlacksmithRecipes)
         {
             // Quality effects each weapon tier can roll, keyed by ItemAuraTier. One dictionary
             // instance is assigned to every recipe below that names it. A change to it after

@@ -13,7 +13,7 @@ public partial class SharedDataSetup {
     /// Appends to the caller's list and never clears it. Calling this twice adds every recipe again
     /// with duplicate Ids. Recipes appear in the list in the order they are added here.
     /// </summary>
-    private static void SetupCarpenterRecipes(List<WorkRecipeModel> CarpenterRecipes) {
+    public static void SetupCarpenterRecipes(List<WorkRecipeModel> CarpenterRecipes) {
 		// The war table takes 8 planks plus 1 lumber. That is 2 plank batches (12 planks, 4 left
 		// over) plus the extra lumber, so 3 lumber in total.
 		CarpenterRecipes.Add(new WorkRecipeModel() {

@@ -22,7 +22,7 @@ public partial class SharedDataSetup
     /// match the producing recipe's CraftedId character for character. A recipe's Id does not have
     /// to share a name with its output.
     /// </summary>
-    private static void SetupLeatherworkerRecipes(List<WorkRecipeModel> LeatherworkerRecipes)
+    public static void SetupLeatherworkerRecipes(List<WorkRecipeModel> LeatherworkerRecipes)
     {
 
         // The Normal tier maps to null rather than an empty list. Any code that looks up a tier's

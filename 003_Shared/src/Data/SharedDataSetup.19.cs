@@ -10,7 +10,7 @@ public partial class SharedDataSetup
     /// This method appends to the caller's list, in the order written. It never clears the list, so
     /// calling it twice adds every recipe twice with the same Ids.
     /// </summary>
-    private static void SetupPhilosopherRecipes(List<WorkRecipeModel> philosopherRecipes)
+    public static void SetupPhilosopherRecipes(List<WorkRecipeModel> philosopherRecipes)
     {
         #region Research
 
@@ -399,7 +399,7 @@ public partial class SharedDataSetup
     /// the building's fuel source is active. Clay is taken from ResourceAmounts, the resource pool,
     /// not from ItemIngredients. This means clay is never an item input here.
     /// </summary>
-    private static void SetupPotteryRecipes(List<WorkRecipeModel> PotteryRecipes)
+    public static void SetupPotteryRecipes(List<WorkRecipeModel> PotteryRecipes)
     {
         #region Setup Recipes
 
@@ -572,7 +572,7 @@ public partial class SharedDataSetup
     /// <summary>
     /// This method adds a single recipe.
     /// </summary>
-    private static void SetupPriestRecipes(List<WorkRecipeModel> PriestRecipes)
+    public static void SetupPriestRecipes(List<WorkRecipeModel> PriestRecipes)
     {
         // Nothing is consumed up front because the ingredient list is empty. The output is
         // Scripted, so what the offering takes and what it gives is decided by code outside this
