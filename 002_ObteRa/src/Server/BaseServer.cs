@@ -218,6 +218,8 @@ public class BaseServer
         WorldItemServerManager.Update();
         CropServerSystem.Update(elapsed);
         LogisticsServerManager_Repeating.Update();
+        JobsServerManager.Update(elapsed);
+        TradeRoutesServerManager.Update(elapsed);
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }

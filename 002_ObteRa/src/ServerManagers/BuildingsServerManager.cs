@@ -184,13 +184,15 @@ public static class BuildingsServerManager
     }
 
     /// <summary>
-    /// A citizen slot for each of the kind's slots that the building does not have yet.
+    /// A citizen slot for each of the kind's slots that the building does not have yet, with the job
+    /// of its kind.
     /// </summary>
     private static void AddCitizenSlots(BuildingSimulationModel building, BuildingData data)
     {
         foreach (CitizenSlotData slotData in data.CitizenSlots.Skip(building.InstanceModel.CitizenSlots.Count))
         {
-            var slot = new CitizenSlotSimulationModel { Model = { Id = Guid.NewGuid(), BuildingId = building.InstanceModel.Id, JobBaseId = slotData.JobId } };
+            var slot = new CitizenSlotSimulationModel { Model = { Id = Guid.NewGuid(), BuildingId = building.InstanceModel.Id, JobBaseId = slotData.JobId, AssociatedJobId = Guid.NewGuid() } };
+            JobsSController.CreateJob(slot.Model.AssociatedJobId.Value, slotData.JobId, building.InstanceModel.Id);
             ServerGameState.CitizenSlots[slot.Model.Id] = slot;
             building.InstanceModel.CitizenSlots.Add(slot.Model.Id);
         }

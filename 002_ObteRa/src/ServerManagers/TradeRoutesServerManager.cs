@@ -117,6 +117,37 @@ public static class TradeRoutesServerManager
     }
 
     /// <summary>
+    /// Each update every route's timer runs on and the stage of its status is run; the players that
+    /// listen to it hear of a changed status or load.
+    /// </summary>
+    public static void Update(TimeSpan elapsed)
+    {
+        foreach (var tradeRoute in ServerGameState.TradeRoutes.Values.ToArray())
+        {
+            var (status, units) = (tradeRoute.Status, tradeRoute.FulfilledUnits);
+            tradeRoute.Timer += (float)elapsed.TotalSeconds;
+            Action<TradeRouteSimulationModel> stage = tradeRoute.Status switch
+            {
+                TradeRouteStatus.Initializing => Do_Initialize,
+                TradeRouteStatus.WaitingToLoadAtHome => Do_WaitingToLoadAtHome,
+                TradeRouteStatus.TravellingToDestination => Do_TravellingToDestination,
+                TradeRouteStatus.WaitingToUnloadAtDestination => Do_WaitingToUnloadAtDestination,
+                TradeRouteStatus.WaitingToLoadAtDestination => Do_WaitingToLoadAtDestination,
+                TradeRouteStatus.TravellingToHome => Do_TravellingToHome,
+                TradeRouteStatus.WaitingToUnloadAtHome => Do_WaitingToUnloadAtHome,
+                TradeRouteStatus.Cancelled_DumpEverythingAtHome => Do_CancelledDumpEverythingAtHome,
+                TradeRouteStatus.Cancelled_DumpEverythingAtDestination => Do_CancelledDumpEverythingAtDestination,
+                _ => Do_Deleting,
+            };
+            stage(tradeRoute);
+            if (ServerGameState.TradeRoutes.ContainsKey(tradeRoute.TradeRouteInstance.Id) && (tradeRoute.Status != status || tradeRoute.FulfilledUnits != units))
+            {
+                TradeRoutesServerService.Send_TradeRouteChanged(tradeRoute);
+            }
+        }
+    }
+
+    /// <summary>
     /// Each tick either loads one more unit at home or leaves the status unchanged and waits.
     /// FulfilledUnits counts units held. For example, with UnitAmount 3, three successful loads
     /// raise it 0→1→2→3, and then the carrier leaves.

@@ -1,3 +1,5 @@
+using ObteRa.Server.Network;
+
 namespace ObteRa.ServerServices;
 
 /// <summary>
@@ -5,6 +7,17 @@ namespace ObteRa.ServerServices;
 /// </summary>
 public static class ServerState_JobsPlayerListenersController
 {
+    public static void AddListener(Guid jobId, ConnectedPeer peer)
+    {
+        ServerRunState.JobsPlayerListeners.TryAdd(jobId, []);
+        ServerRunState.JobsPlayerListeners[jobId].Add(peer);
+    }
+
+    public static void RemoveListener(Guid jobId, ConnectedPeer peer)
+    {
+        ServerRunState.JobsPlayerListeners.GetValueOrDefault(jobId)?.Remove(peer);
+    }
+
     /// <summary>
     /// The job is gone: nobody listens to it any more.
     /// </summary>

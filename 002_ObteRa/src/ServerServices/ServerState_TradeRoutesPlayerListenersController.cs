@@ -28,6 +28,23 @@ public static class ServerState_TradeRoutesPlayerListenersController
         }
     }
 
+    public static void AddListener(Guid tradeRouteId, ConnectedPeer peer)
+    {
+        ServerRunState.TradeRoutesPlayerListeners.TryAdd(tradeRouteId, []);
+        ServerRunState.TradeRoutesPlayerListeners[tradeRouteId].Add(peer);
+    }
+
+    /// <summary>
+    /// The player listens to no route any more.
+    /// </summary>
+    public static void RemoveListener(ConnectedPeer peer)
+    {
+        foreach (var listeners in ServerRunState.TradeRoutesPlayerListeners.Values)
+        {
+            listeners.Remove(peer);
+        }
+    }
+
     /// <summary>
     /// The route is gone: nobody listens to it any more.
     /// </summary>

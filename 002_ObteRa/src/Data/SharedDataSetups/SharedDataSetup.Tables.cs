@@ -15,13 +15,14 @@ public partial class SharedDataSetup
 
     /// <summary>
     /// Fills the databases that the client and the server both read: the shared game data, the rewards it names, the
-    /// biomes, the crops, the places of interest and the spawn tables (before the server's biomes name them).
+    /// biomes, the job windows' recipe groups, the crops, the places of interest and the spawn tables (before the server's biomes name them).
     /// </summary>
     public void SharedSetup()
     {
         Shared.Data.SharedDataSetup.Setup();
         RewardDataBase.AddRewards(SetupRewards());
         BiomeDataBase.AddBiomeData(SetupBiomes());
+        WorkRecipeGroupDataBase.AddRecipeGroups(SetupWorkRecipeGroups());
         SetupCrops();
         CropDataBase.AddCrops(Crops);
         PoiDataBase.AddPoiData(SetupPoiData());

@@ -1,4 +1,7 @@
+using ObteRa.Database;
 using ObteRa.Models.Citizen;
+using Shared.Data;
+using Shared.Data.DataModels;
 
 namespace ObteRa.MessageModels.Citizens.Jobs;
 
@@ -19,12 +22,29 @@ public class UpdateJobRecipesMessage
     {
     }
 
-    public UpdateJobRecipesMessage(Guid jobId, CitizenModel citizen)
+    /// <summary>
+    /// The job's group is the one of its kind's id; a job with a shop keeps the shops of its
+    /// building's biome (or of none) up to its citizen's level in the job (the first without one).
+    /// </summary>
+    public UpdateJobRecipesMessage(Guid jobId, CitizenModel? citizen)
     {
         JobId = jobId;
         if (!ServerGameState.Jobs.TryGetValue(jobId, out var job))
         {
             return;
+        }
+
+        if (WorkRecipeGroupDataBase.DataMap.ContainsKey(job.BaseId))
+        {
+            WorkRecipeGroupIds.Add(job.BaseId);
+        }
+
+        if (JobDataBase.GetJobOrMissing(job.BaseId).UiJobControlFlags.HasFlag(UiJobControls.Shop))
+        {
+            int level = citizen?.JobExperience.GetValueOrDefault(job.BaseId)?.Level ?? 1;
+            string? biome = job.BuildingId is { } homeId ? ServerGameState.Buildings.GetValueOrDefault(homeId)?.InstanceModel.BiomeCategory : null;
+            Shops.AddRange(ShopDataBase.ShopDataMap.Values.Where(shop => shop.MerchantLevel <= level && (shop.BiomeCategory == null || shop.BiomeCategory == biome))
+                .Select(shop => shop.Id));
         }
 
         UnlockedWorkRecipeIds.AddRange(ServerRunState.UnlockedJobRecipes.GetValueOrDefault(job.BaseId) ?? []);
