@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.TradeRoutes;
@@ -54,19 +55,46 @@ public class TradeRouteTests
             Name = "Ann",
             CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[36] },
         }));
-        ServerRunState.TradeRoutesPlayerListeners = new() { [Guid.NewGuid()] = [PlayerServerService.JoinedPlayers.Values.Single().Peer] };
-        var home = TradingPost();
-        var carrier = Carrier(home.InstanceModel.Id);
-        var args = Args(home, TradingPost(), carrier, []);
+        // On the server's thread, which runs the routes' stages between its updates.
+        (TradeRouteResult Result, bool Kept, CitizenStatus Carrier, TradeRouteResult Again) created = default;
+        TestServer.OnServer(() =>
+        {
+            ServerRunState.TradeRoutesPlayerListeners = new() { [Guid.NewGuid()] = [PlayerServerService.JoinedPlayers.Values.Single().Peer] };
+            var home = TradingPost();
+            var carrier = Carrier(home.InstanceModel.Id);
+            var args = Args(home, TradingPost(), carrier, []);
+            var (result, route) = TradeRoutesServerManager.TryCreateNewTradeRoute(args);
+            // A carrier on a route is given to no other.
+            created = (result, ServerGameState.TradeRoutes[args.NewId] == route, carrier.Status, TradeRoutesServerManager.TryCreateNewTradeRoute(args with { NewId = Guid.NewGuid() }).Item1);
+        });
 
-        var (result, route) = TradeRoutesServerManager.TryCreateNewTradeRoute(args);
+        Assert.Equal((TradeRouteResult.Success, true, CitizenStatus.OnTradeRoute, TradeRouteResult.CitizenError), created);
+        client.WaitForMessage<NewTradeRouteCreatedAndListenerAdded>("trade-routes-server-new");
+    }
 
-        Assert.Equal(TradeRouteResult.Success, result);
-        Assert.Same(route, ServerGameState.TradeRoutes[args.NewId]);
-        Assert.Equal(CitizenStatus.OnTradeRoute, carrier.Status);
-        Assert.Equal(args.NewId, client.WaitForMessage<NewTradeRouteCreatedAndListenerAdded>("trade-routes-server-new").Model.TradeRouteInstance.Id);
-        // A carrier on a route is given to no other.
-        Assert.Equal(TradeRouteResult.CitizenError, TradeRoutesServerManager.TryCreateNewTradeRoute(args with { NewId = Guid.NewGuid() }).Item1);
+    [Fact]
+    public void APlayerSetsATradeRouteUpSeesItAmongItsTownsAndItsCarrierRunsItsStagesThereAndBackUntilItIsRemoved()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        TradeRouteArgs args = default;
+        TestServer.OnServer(() =>
+        {
+            var (home, destination) = (TradingPost(), TradingPost());
+            destination.InstanceModel.TileBounds = new Rectangle(3, 0, 1, 1);
+            args = Args(home, destination, Carrier(home.InstanceModel.Id), []);
+        });
+
+        var set = Assert.IsType<GetSetTradeRouteArgsResponse>(client.Get("trade-routes-get-set-trade-route-args", new GetSetTradeRouteArgsRequest { Args = args, IsNewTradeRoute = true }));
+        Assert.Equal((TradeRouteResult.Success, args.NewId), (set.Result, set.Model!.TradeRouteInstance.Id));
+        var town = ServerGameState.Buildings[args.HomeTradingPostId].InstanceModel.TownId!.Value;
+        var listed = Assert.IsType<GetAndListenOnTradeRoutesForTownResponse>(client.Get("trade-routes-get-trade-routes-for-town", new GetAndListenOnTradeRoutesForTownRequest { TownId = town }));
+        Assert.Equal(args.NewId, listed.TradeRoutes.Single().TradeRouteInstance.Id);
+
+        Assert.Equal(args.NewId, client.WaitForMessage<TradeRouteRemovedMessage>("trade-routes-removed").TradeRouteId);
+        Assert.Contains(client.Received, received => received.Message is UpdateTradeRouteMessage { Status: TradeRouteStatus.TravellingToHome });
+        Assert.Equal(CitizenStatus.Default, ServerGameState.Citizens[args.CitizenId].Status);
     }
 
     [Fact]

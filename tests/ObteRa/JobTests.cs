@@ -1,0 +1,89 @@
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.MessageModels.Jobs;
+using ObteRa.Models.Citizen;
+using ObteRa.Models.Job;
+using ObteRa.Models.WorkOrders;
+using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
+using ObteRa.SimulationModels;
+using Shared.Messages;
+using Shared.Models.Construction;
+using Shared.Models.Stats;
+using Shared.Text;
+using Tests.Shared;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class JobTests
+{
+    /// <summary>
+    /// A citizen working at its job's pace: an efficiency of 10 is a progress of 1 a second.
+    /// </summary>
+    private static CitizenModel Baker(JobModel job)
+    {
+        var citizen = new CitizenModel(new CitizenArgs { CitizenBaseId = "citizen", Name = new StringId("Ann"), CitizenPersonality = "", CitizenBackground = "" }) { Id = Guid.NewGuid() };
+        citizen.CitizenStats.SetBaseStats(new() { [StatId.Citizen_Efficiency] = 10 }, []);
+        ServerGameState.Citizens[citizen.Id] = citizen;
+        job.CitizenId = citizen.Id;
+        return citizen;
+    }
+
+    [Fact]
+    public void ABakerysJobIsMadeWithItSentToItsWindowWithItsRecipesAndAnOrderQueuedThereIsToldAndCancelled()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        Guid jobId = default;
+        TestServer.OnServer(() =>
+        {
+            ConstructionTests.BlankMaps("maps/building_exteriors/bakery_1");
+            var bakery = BuildingsServerManager.TryCreateBuilding(new ConstructionModel { Id = "bakery:0", SpawnedId = "building:bakery:0" },
+                new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), null, null)!;
+            jobId = ServerGameState.CitizenSlots[bakery.InstanceModel.CitizenSlots.Single()].Model.AssociatedJobId!.Value;
+            Baker(ServerGameState.Jobs[jobId]);
+        });
+
+        var job = Assert.IsType<GetJobResponse>(client.Get("job-get-and-listen-on-job", new GetJobMessage { JobId = jobId }));
+        Assert.Equal(("job:baker", "job:baker"), (job.BaseId, job.GetWorkRecipeGroupsResponse!.WorkRecipeGroupIds.Single()));
+        Assert.NotNull(job.GetStorageInventoryAndAvailableStuff);
+        var order = Guid.NewGuid();
+        client.Send("job-create-work-order", new CreateWorkOrderMessage { JobId = jobId, NewGuid = order, RecipeId = "recipe:bread" });
+        var queued = client.WaitForMessage<UpdateJobMessage>("job-update-job").WorkQueue.Single();
+        Assert.Equal((order, "material:flour"), (queued.Id, queued.CommittedIngredients.ItemIngredients.Single().ItemId));
+
+        client.Send("job-cancel-work-order", new CancelWorkOrderMessage { JobId = jobId, WorkOrderId = order });
+        Assert.Equal(order, client.WaitForMessage<CancelWorkOrderMessage>("job-cancel-work-order").WorkOrderId);
+        Assert.Empty(ServerGameState.Jobs[jobId].WorkQueue);
+    }
+
+    [Fact]
+    public void AnOrderWaitsForItsIngredientsTakesThemFromTheStorageAsItStartsAndPutsItsOutputIntoTheOutputOnceItsProgressIsWhole()
+    {
+        var (storage, output) = (Guid.NewGuid(), Guid.NewGuid());
+        foreach (Guid id in new[] { storage, output })
+        {
+            SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage { NewId = id, InventorySize = 4 }, false);
+        }
+
+        var building = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), StorageInventoryId = storage, OutputInventoryId = output } };
+        ServerGameState.Buildings[building.InstanceModel.Id] = building;
+        var jobId = Guid.NewGuid();
+        JobsSController.CreateJob(jobId, "job:baker", building.InstanceModel.Id);
+        var job = ServerGameState.Jobs[jobId];
+        Baker(job);
+        Assert.True(JobsSController.TryCreateWorkOrder(Guid.NewGuid(), "recipe:bread", jobId, false));
+
+        JobsServerManager.Update(TimeSpan.FromSeconds(1));
+        Assert.Equal(WorkOrderStatus.MissingIngredients, job.WorkQueue.Single().LatestEvaluatedStatus);
+        SimpleInventorySController.TryAddItemAmount(ServerGameState.Inventories[storage], "material:flour", 1, null, false, null, []);
+        JobsServerManager.Update(TimeSpan.FromSeconds(1));
+        Assert.Equal((0, 1f, WorkOrderStatus.Executing), (ServerGameState.Inventories[storage].GetItemCount("material:flour"), job.WorkQueue.Single().CurrentProgress, job.WorkQueue.Single().LatestEvaluatedStatus));
+
+        JobsServerManager.Update(TimeSpan.FromSeconds(29));
+        Assert.Equal(1, ServerGameState.Inventories[output].GetItemCount("food:bread"));
+        Assert.Empty(job.WorkQueue);
+    }
+}
