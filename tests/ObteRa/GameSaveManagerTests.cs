@@ -18,8 +18,10 @@ public class GameSaveManagerTests
         string folder = Path.Combine(Path.GetTempPath(), "obtera-save-" + Guid.NewGuid());
         var worldId = Guid.NewGuid();
         var entityId = Guid.NewGuid();
-        ServerGameState.Worlds = new() { [worldId] = new WorldModel { Id = worldId, Name = "Outside", Type = WorldModel.WorldType.Outside } };
-        ServerGameState.Entities = new() { [entityId] = new ServerEntityModel { Id = entityId, WorldId = worldId, EntityType = EntityType.Player, Position = new Vector3(1, 2, 3) } };
+        // The entity stands in its world as well, as a spawned one does.
+        var entity = new ServerEntityModel { Id = entityId, WorldId = worldId, EntityType = EntityType.Player, Position = new Vector3(1, 2, 3) };
+        ServerGameState.Worlds = new() { [worldId] = new WorldModel { Id = worldId, Name = "Outside", Type = WorldModel.WorldType.Outside, Entities = { [entityId] = entity } } };
+        ServerGameState.Entities = new() { [entityId] = entity };
         ServerGameState.Difficulties = new float[,] { { 1, 2 }, { 3, 4 } };
         var description = new GameDescription { Name = "Saved", GameId = Guid.NewGuid(), Size = GameDescription.WorldSize.Tiny };
 

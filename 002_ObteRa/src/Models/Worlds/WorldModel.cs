@@ -44,6 +44,11 @@ public class WorldModel
     /// </summary>
     public bool Temporary;
     public int? OwnerPlayerId;
+    /// <summary>
+    /// The world's entities, of the game state's entities (ServerGameState.Entities): not saved nor
+    /// sent with the world, but put together again from those when a game is loaded.
+    /// </summary>
+    [DorleZa.Shared.Serialization.Attributes.Unmanaged]
     public Dictionary<Guid, ServerEntityModel> Entities = new();
     /// <summary>
     /// The world's own flags (a lever's, a pressure plate's, a boss fight's phase) by name; a flag
