@@ -12,10 +12,11 @@ public static class TemperatureCache
     public static Vector3 GetColor(float temperature)
     {
         // Dividing by ten gives a fractional index. For example, 125 becomes 12.5: entries 12 and
-        // 13 are blended half and half. Negative input clamps to entry 0.
-        temperature = Math.Clamp(temperature/10, 0, 4000f);
+        // 13 are blended half and half. Negative input clamps to entry 0, and input past the table
+        // to its last entry.
+        temperature = Math.Clamp(temperature/10, 0, TemperatureColors.Length - 1);
         var index1 = (int)temperature;
-        var index2 = (int)(temperature+1);
+        var index2 = Math.Min(index1 + 1, TemperatureColors.Length - 1);
         // The fractional part is the blend weight between the lower and the upper entry.
         var colout = temperature-index1;
         return Vector3.Lerp(TemperatureColors[index1], TemperatureColors[index2], colout);

@@ -11,6 +11,8 @@ public class ParticleRulesTests
         var expected = Vector3.Lerp(TemperatureCache.TemperatureColors[12], TemperatureCache.TemperatureColors[13], 0.5f);
         Assert.Equal(expected, TemperatureCache.GetColor(125f));
         Assert.Equal(TemperatureCache.TemperatureColors[0], TemperatureCache.GetColor(-50f));
+        // A floating ember flickers up to 1550, past the table's end: its last entry.
+        Assert.Equal(TemperatureCache.TemperatureColors[^1], TemperatureCache.GetColor(1550f));
     }
 
     [Fact]
