@@ -20,11 +20,10 @@ namespace Tests.ObteRa;
 public class BuildingTests
 {
     /// <summary>
-    /// A material storage made by its construction in a new town, on blank maps.
+    /// A material storage made by its construction in a new town.
     /// </summary>
     internal static BuildingSimulationModel MaterialStorage()
     {
-        ConstructionTests.BlankMaps("maps/building_exteriors/materialstorage_1", "maps/building_exteriors/materialstorage_2");
         var town = new TownSimulationModel { Model = { Id = Guid.NewGuid() } };
         ServerGameState.Towns[town.Model.Id] = town;
         return BuildingsServerManager.TryCreateBuilding(ConstructionDataBase.GetConstructionOrMissing("material_storage:0"),

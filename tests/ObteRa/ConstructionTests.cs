@@ -59,7 +59,6 @@ public class ConstructionTests
             CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Ann"), Inventory = new ItemInstanceModel[36] },
         }));
         Assert.Contains("material_storage:0", login.FullGameState.ConstructionRecipes);
-        BlankMaps("maps/building_exteriors/materialstorage_1");
         var message = new CreateConstructionSiteMessage
         {
             ConstructionId = "material_storage:0", NewId = Guid.NewGuid(), TilePosition = ServerGameState.SpawnTile + new Point(3, 3), TileWidth = 3, TileHeight = 3, TownId = null,

@@ -7,6 +7,8 @@
 # map: a door on each side (TransportNodes: where a player comes in and goes out, a dungeon room's
 # sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
+# building.cmx stands in for each map the buildings of the constructions name (buildings.txt: their
+# exteriors, copied the same way): the same Tiled map, with no door and no doodad.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -61,6 +63,8 @@ world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", 
 
 with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
+with open("building.cmx", "wb") as f:
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
 with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}"/>\n')
