@@ -112,9 +112,9 @@ public class CalratecHorizontalSlider : CandideUiContainerSingleItemFocusable
         if (Desktop == null) return 0;
         Vector2 mouseLocal = ToLocal(MouseUiInputSystem.MouseWindowPosition);
         Rectangle buttonBounds = _button.ActualBounds;
-        // The mouse X is shifted by half the button width so the handle's centre follows the
-        // cursor.
-        return (int)(mouseLocal.X - buttonBounds.Width / 2f);
+        // The mouse X, from the track's left edge (ToLocal gives layout space), is shifted by half
+        // the button width so the handle's centre follows the cursor.
+        return (int)(mouseLocal.X - ActualBounds.X - buttonBounds.Width / 2f);
     }
 
     void SyncHintWithValue()
