@@ -257,13 +257,15 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			return Vector2.Zero;
 		}
 		Vector2 used = Child.Measure(availableSize);
-		// Reports extra width for the bar so parents leave room for it.
+		// Reports extra width for the bar so parents leave room for it, and no more height than
+		// there is: the rest scrolls.
 		bool flag = ShowVerticalScrollBar && used.Y > availableSize.Y;
 		if (flag)
 		{
 			if (flag)
 			{
 				used.X += VerticalScrollbarWidth;
+				used.Y = availableSize.Y;
 			}
 		}
 		return used;
