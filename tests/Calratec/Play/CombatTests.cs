@@ -1,6 +1,16 @@
+using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.Database;
+using ObteRa.MessageModels.Auras;
 using ObteRa.MessageModels.Spell;
+using Shared.Models.Auras;
+using Shared.Aura.State;
+using Shared.Data;
+using Shared.Entity;
+using Shared.Helpers;
+using Shared.Models.Items;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -20,5 +30,57 @@ public class CombatTests
 
         var removed = bob.WaitForMessage<RemoveCastPlayerSpellMessage>("remove-spell-cast-player");
         Assert.Equal((ann.Login.PlayerId, (ushort)7, (short)1), (removed.PlayerId, removed.CastId, removed.Part));
+    }
+
+    [Fact]
+    public void TheLocalPlayersCastIsCastOnTheServerSpendingItsArrowAndReachesTheOtherPlayer()
+    {
+        // The player's body on the server (its template) casts.
+        EntityTemplateTests.LoadDoodads();
+        var arrows = new ItemInstanceModel("ammo:flint:arrow") { Id = Guid.NewGuid(), StackCount = 5 };
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann", arrows);
+        using var bob = PlayClient.JoinOther(server);
+        var spell = SpellDataBase.GetSpellOrNull("ballista:straight")!;
+
+        SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
+        {
+            CastSpellArgs = SpellManager.CreateSpellArgs(spell, (EntityWrapper?)null)!,
+            CastingContext = new SpellCastingArgs
+            {
+                Position = ann.Character.Position, Direction = 0, CastingEntityId = ann.Character.EntityId, ItemInstanceId = arrows.Id, WorldId = ann.Character.WorldId,
+            },
+        });
+
+        var cast = bob.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast");
+        Assert.Equal(("ballista:straight", ann.Character.EntityId, arrows.Id), (cast.CastSpellArgs.SpellId, cast.CastContext.CastingEntityId, cast.ItemInstance!.Id));
+        Assert.Equal(4, ServerGameState.ItemInstances[arrows.Id].StackCount);
+    }
+
+    [Fact]
+    public void AnAuraTheLocalPlayerPutsOnIsHeldByTheServerUntilTakenOffAndReachesTheOtherPlayer()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        Guid body = ann.Character.EntityId;
+        var info = AuraDataBase.GetAuraOrNull("aura:favour:dagger_movement_speed")!;
+        var context = new ApplyAuraContext();
+        var state = ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap[info.AuraTypeId](info, context, info.GetStateArgs(context)).BaseState;
+        List<(string id, AuraBaseState state)>? auras = null;
+
+        AuraService.Send_ApplyEntityAura(new ApplyEntityAuraMessage { EntityId = body, AuraId = info.Id, State = state });
+        Assert.Equal(info.Id, bob.WaitForMessage<ApplyEntityAuraMessage>("auras-apply-entity-aura").AuraId);
+        AuraService.TryGetEntityAuras(body, response => auras = response);
+        PlayClient.Pump(() => auras != null);
+        Assert.Contains(auras!, aura => aura.id == info.Id);
+
+        AuraService.Send_RemoveAuraFromEntity(new RemoveAuraFromEntity { EntityId = body, AuraId = info.Id });
+        Assert.Equal(info.Id, bob.WaitForMessage<RemoveAuraFromEntity>("auras-remove-aura-from-entity").AuraId);
+        auras = null;
+        AuraService.TryGetEntityAuras(body, response => auras = response);
+        PlayClient.Pump(() => auras != null);
+        Assert.DoesNotContain(auras!, aura => aura.id == info.Id);
     }
 }

@@ -4,6 +4,7 @@ using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
+using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.ObteRa;
 
@@ -17,7 +18,7 @@ public sealed class PlayClient : IDisposable
 {
     public readonly LoginResponseMessage Login;
 
-    public PlayClient(TestServer server, string name)
+    public PlayClient(TestServer server, string name, params ItemInstanceModel[] carried)
     {
         // Joined as the test asks, not by the menu's connect steps (they start the game scene).
         ConnectService.State.Config = server.Config;
@@ -29,7 +30,7 @@ public sealed class PlayClient : IDisposable
         NetworkManager.Get<LoginResponseMessage>("user-login", new LoginModelMessage
         {
             Name = name,
-            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter(name) },
+            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter(name), Inventory = [.. carried, .. new ItemInstanceModel[36 - carried.Length]] },
         }, response => login = response, 5);
         Pump(() => login != null);
         Login = login!;
