@@ -17,6 +17,7 @@ using Shared.Models;
 using Shared.Models.Gods;
 using Shared.Models.Items;
 using Shared.Models.Quests;
+using Shared.Models.Raids;
 using Shared.Models.Weather;
 using ObteRa.SimulationModels;
 
@@ -71,6 +72,7 @@ public static class ServerGameState
     public static Dictionary<Guid, BuildingSimulationModel> Buildings = new(); // Id to building
     public static Dictionary<Guid, CitizenSlotSimulationModel> CitizenSlots = new(); // Id to a building's citizen slot
     public static Dictionary<Guid, TownSimulationModel> Towns = new(); // Id to town
+    public static Dictionary<Guid, RaidInstanceModel> Raids = new(); // Id to raid on a town under way
     public static Dictionary<Guid, InternalResourceStorageModel> InternalResourceStorages = new(); // Id to resource storage
     public static Dictionary<Guid, JobModel> Jobs = new(); // Id to job
     public static Dictionary<Guid, ServerWorldItemModel> WorldItems = new(); // Id to item lying in a world

@@ -5,6 +5,7 @@ using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
 using ObteRa.Game;
 using ObteRa.Generators.Dungeon;
+using ObteRa.World;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
 using ObteRa.Models.Dungeons;
@@ -71,6 +72,10 @@ public class DungeonTests
 
         // The forest's challenge temple: the grey satyrs' entrance, room of enemies and final room.
         DungeonLocationModel location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["forest:tiny:dungeon:temple"], new Random(1))!;
+        // A wild citizen stands in the room of enemies.
+        var marked = ServerWorldDataManager.GetWorldDataOrNull("maps/dungeons/challenge_rooms/dungeon_horizontal_1")!.EntitySpawnData;
+        var wildCitizen = new ServerEntitySpawnData { BaseId = EntityIds.WildCitizen, UniqueId = 900 };
+        marked.Add(wildCitizen);
         try
         {
             Assert.True(ServerChallengeDungeonSetup.TryLoadInDungeonLayout(location, out WorldModel? entrance, out _));
@@ -84,9 +89,13 @@ public class DungeonTests
             Assert.Equal(rooms[1].Id, rooms[0].TransitionAreas[0].NextRoomId);
             Assert.Equal(rooms[0].Id, rooms[1].TransitionAreas[2].NextRoomId);
             Assert.Null(rooms[0].TransitionAreas[1].NextRoomId);
+            // Its record is made as it is placed, under the id its entity is given.
+            var placed = ServerGameState.Worlds[rooms[1].Id].Entities.Values.Single(entity => entity.BaseId == EntityIds.WildCitizen);
+            Assert.Equal(placed.Id, ServerGameState.WildCitizens[Guid.Parse(placed.Parameters!["wild_citizen_id"])].EntityId);
         }
         finally
         {
+            marked.Remove(wildCitizen);
             ServerRunState.ActiveDungeons.Remove(location.Id);
             foreach (Guid room in location.Rooms.Keys)
             {

@@ -26,6 +26,8 @@ public static class ServerGameSetup
         ServerGameState.PlayerGraves = new();
         ServerGameState.Citizens = new();
         ServerGameState.WildCitizens = new();
+        ServerGameState.Towns = new();
+        ServerGameState.Raids = new();
         ServerGameState.Decorations = new();
         ServerGameState.ConstructionSites = new();
         ServerGameState.ConstructionRecipes = Shared.Data.ConstructionDataBase.DataMap.Keys.ToHashSet();

@@ -220,6 +220,7 @@ public class BaseServer
         LogisticsServerManager_Repeating.Update();
         JobsServerManager.Update(elapsed);
         TradeRoutesServerManager.Update(elapsed);
+        RaidsServerManager.Update((float)elapsed.TotalSeconds);
         ServerWeatherController.Update((float)elapsed.TotalSeconds);
         GameSaveManager.Update(elapsed);
     }

@@ -6,15 +6,15 @@ namespace ObteRa.ServerControllers;
 public static class TownsServerController
 {
     /// <summary>
-    /// Once a game is loaded, each town holds the buildings that name it and the citizens of
-    /// their slots.
+    /// Once a game is loaded, each town holds the buildings that name it, and the citizens it was
+    /// saved with that are still there and those of their slots.
     /// </summary>
     public static void OnWorldGameStateLoaded()
     {
         foreach (var town in ServerGameState.Towns.Values)
         {
             town.Model.BuildingIds.Clear();
-            town.Model.CitizenIds.Clear();
+            town.Model.CitizenIds.RemoveWhere(citizenId => !ServerGameState.Citizens.ContainsKey(citizenId));
         }
 
         foreach (var building in ServerGameState.Buildings.Values)

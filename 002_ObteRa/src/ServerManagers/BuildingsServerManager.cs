@@ -82,7 +82,8 @@ public static class BuildingsServerManager
     /// Makes the building that the construction names on the tiles, in the town given: its
     /// exterior world (and interior, where its kind has one), a resource storage where its
     /// logistics take or give resources, a storage and an output inventory where they take or give
-    /// items, and its citizen slots. The players are told, and the decorations in its reach counted.
+    /// items, and its citizen slots. The players are told, the building joins its town (one that
+    /// starts a town, given none, founds a new one), and the decorations in its reach are counted.
     /// Null when the building or its exterior map is unknown.
     /// </summary>
     public static BuildingSimulationModel? TryCreateBuilding(ConstructionModel construction, Rectangle tileBounds, Guid? townId, Guid? constructionSiteId)
@@ -99,7 +100,7 @@ public static class BuildingsServerManager
             BuildingTypeId = data.BuildingTypeId,
             ConstructionId = construction.Id,
             TileBounds = tileBounds,
-            TownId = townId,
+            TownId = townId ?? (data.CanStartTown ? Guid.NewGuid() : null),
             Input = data.Input,
             Output = data.Output,
             Parameters = new(data.Parameters ?? []),
@@ -133,10 +134,6 @@ public static class BuildingsServerManager
         var building = new BuildingSimulationModel { InstanceModel = instance };
         ServerGameState.Buildings[instance.Id] = building;
         AddCitizenSlots(building, data);
-        if (townId is { } id && ServerGameState.Towns.TryGetValue(id, out var town))
-        {
-            town.Model.BuildingIds.Add(instance.Id);
-        }
 
         WorldTileServerManager.FillRectangle(tileBounds, null, WorldTile.StructureType.OccupiedFloor);
         BaseServer.Instance.SendHostMessage("buildings-new-building-spawned", new BuildingSpawnedMessage
@@ -147,6 +144,11 @@ public static class BuildingsServerManager
             ExteriorWorldModel = exterior,
             InteriorWorldModel = interior,
         }, SyncStrategy.SendToAll);
+        if (instance.TownId is { } id)
+        {
+            TownsServerManager.AddBuilding(id, instance, data, construction.Name.Id ?? "");
+        }
+
         DecorationsSController.NewBuildingCreatedGetDecorations(building);
         return building;
     }

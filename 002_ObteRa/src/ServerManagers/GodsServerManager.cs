@@ -64,7 +64,7 @@ public static class GodsServerManager
     }
 
     /// <summary>
-    /// The citizen leaves the game for the gods: each but Minerva has the game's base worship of a
+    /// The citizen leaves the game (its slot and town, everyone told) for the gods: each but Minerva has the game's base worship of a
     /// sacrifice, and the god of each job it learned that job's worship for each level above the
     /// first.
     /// </summary>
@@ -89,8 +89,7 @@ public static class GodsServerManager
             }
         }
 
-        ServerGameState.Citizens.Remove(citizenId);
-        ServerRunState.CitizenSimulationControllers.Remove(citizenId);
+        CitizenServerManager.RemoveCitizen(citizenId, Shared.Models.Citizens.CitizenDeathType.Sacrificed);
         CreditWorship(worship, null, citizenId, playerCharacterId);
     }
 

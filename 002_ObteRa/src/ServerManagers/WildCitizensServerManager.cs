@@ -3,8 +3,12 @@ using System.Collections.Generic;
 using DorleZa.Shared.Helpers;
 using ObteRa.Database;
 using ObteRa.Helpers;
+using ObteRa.MessageModels.Citizens.WildCitizens;
 using ObteRa.Models.Citizen;
+using ObteRa.Server;
 using ObteRa.ServerControllers;
+using ObteRa.SyncStrategies;
+using Shared.Entity;
 using Shared.Models.Citizens;
 using Shared.Models.Stats;
 using Shared.Text;
@@ -83,5 +87,44 @@ public static class WildCitizensServerManager
         gaiusSolinus.CitizenStats.SetBaseStats(genericData.DefaultStats, RandomCitizenGenerator.GetStatsBaseVariance(7));
         
         WildCitizensSController.AddWildCitizen(wildCitizenId, gaiusSolinus);
+    }
+
+    /// <summary>
+    /// The wild citizen joins the town nearest its entity as a generic citizen with all it would
+    /// bring (its name, looks, background, stats, auras and jobs); its entity and record go, a
+    /// dungeon room keeps it gone, and everyone is told.
+    /// </summary>
+    public static bool TrySendWildCitizenToClosestTown(Guid entityId, Guid wildCitizenId)
+    {
+        if (!ServerGameState.WildCitizens.TryGetValue(wildCitizenId, out var wild) || !ServerGameState.TryGetServerEntity(entityId, out var entity)
+            || TownsServerManager.GetClosestTown(entity.Position.ToVector2()) is not { } town
+            || CitizenServerManager.CreateCitizen(RandomCitizenGenerator.GenericCitizenId, wildCitizenId) is not { } citizen)
+        {
+            return false;
+        }
+
+        (citizen.Name, citizen.Appearance, citizen.CharacterBackground, citizen.CharacterPersonality) = (wild.Name, wild.Appearance, wild.CharacterBackground, wild.CharacterPersonality);
+        (citizen.LoyaltyLevel, citizen.JobExperience, citizen.CitizenStats) = (wild.LoyaltyLevel, wild.JobExperience, wild.CitizenStats);
+        foreach (string auraId in wild.CitizenAuras)
+        {
+            CitizenServerManager.TryApplyAura(citizen, auraId);
+        }
+
+        WildCitizensSController.RemoveWildCitizen(wildCitizenId);
+        foreach (var room in ServerGameState.DungeonLocations.Values.SelectMany(location => location.Rooms.Values))
+        {
+            foreach (var (count, id) in room.WildCitizens?.ToArray() ?? [])
+            {
+                if (id == wildCitizenId)
+                {
+                    room.WildCitizens![count] = default;
+                }
+            }
+        }
+
+        EntityServerManager.RemoveEntity(entityId, new EntityRemoveInfo { RemoveType = EntityRemoveType.Recruited });
+        BaseServer.Instance.SendHostMessage("wild-citizens-remove-wild-citizen", new RemoveWildCitizenMessage { WildCitizenId = wildCitizenId }, SyncStrategy.SendToAll);
+        TownsServerManager.AddCitizen(town, citizen);
+        return true;
     }
 }

@@ -385,6 +385,7 @@ public static class PlayerServerService
             BossLocations = ServerGameState.BossLocations,
             BossFights = ServerRunState.BossFights,
             DungeonLocations = ServerGameState.DungeonLocations,
+            Raids = ServerGameState.Raids,
             ActiveWorldQuests = ServerGameState.ActiveWorldQuests.Values.ToList(),
             FinishedWorldQuests = ServerGameState.FinishedWorldQuests,
             UnlockedRewards = ServerGameState.UnlockedRewards,

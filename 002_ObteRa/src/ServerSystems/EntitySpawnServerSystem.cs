@@ -4,6 +4,7 @@ using ObteRa.MessageModels.Entities;
 using ObteRa.Models.SpawnSystem;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
+using ObteRa.Entities;
 
 namespace ObteRa.ServerSystems;
 
@@ -70,25 +71,31 @@ public static class EntitySpawnServerSystem
             TimeSpawnTable times = biome.DifficultyToSpawnTables[key];
             if ((night ? times.Night : times.Day) is { } table && SpawnTableDataBase.GetSpawnTableOrNull(table.SpawnTableId) is { } spawnTable)
             {
-                Spawn(Pick(spawnTable.Spawns, spawnTable.TotalWeight), NearPlayer(position), outside.Id);
+                SpawnFromTable(spawnTable, NearPlayer(position), outside.Id, []);
             }
         }
+    }
+
+    /// <summary>
+    /// One pick of the table spawned at the position, what it brings added to the list.
+    /// </summary>
+    public static void SpawnFromTable(SpawnTable table, Vector3 position, Guid worldId, List<ServerEntityModel> spawned)
+    {
+        Spawn(Pick(table.Spawns, table.TotalWeight), position, worldId, spawned);
     }
 
     /// <summary>
     /// The spawn's own creature, and the groups of its sub tables (each with its chance, of a
     /// number between its bounds).
     /// </summary>
-    private static void Spawn(SpawnModel? spawn, Vector3 position, Guid worldId)
+    private static void Spawn(SpawnModel? spawn, Vector3 position, Guid worldId, List<ServerEntityModel> spawned)
     {
         if (spawn == null)
         {
             return;
         }
 
-        if (spawn.EntityBaseId != Guid.Empty)
-        {
-            EntityServerManager.SpawnEntity(new SpawnEntityArgs
+        if (spawn.EntityBaseId != Guid.Empty && EntityServerManager.SpawnEntity(new SpawnEntityArgs
             {
                 Id = Guid.NewGuid(),
                 BaseId = spawn.EntityBaseId,
@@ -96,7 +103,9 @@ public static class EntitySpawnServerSystem
                 WorldId = worldId,
                 Position = position + new Vector3(RandomHelper.NextPointInCircle(ServerGlobals.Random) * 16, 0),
                 DynamicSpawn = true,
-            });
+            }) is { } model)
+        {
+            spawned.Add(model);
         }
 
         foreach (var (count, chance, spawns) in spawn.SubSpawnTables ?? [])
@@ -108,7 +117,7 @@ public static class EntitySpawnServerSystem
 
             for (int i = ServerGlobals.Random.Next(count.min, count.max + 1); i > 0; i--)
             {
-                Spawn(Pick(spawns, spawns.Sum(entry => entry.chance)), position, worldId);
+                Spawn(Pick(spawns, spawns.Sum(entry => entry.chance)), position, worldId, spawned);
             }
         }
     }

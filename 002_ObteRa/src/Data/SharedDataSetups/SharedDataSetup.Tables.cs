@@ -15,7 +15,8 @@ public partial class SharedDataSetup
 
     /// <summary>
     /// Fills the databases that the client and the server both read: the shared game data, the rewards it names, the
-    /// biomes, the job windows' recipe groups, the crops, the places of interest and the spawn tables (before the server's biomes name them).
+    /// biomes, the job windows' recipe groups, the crops, the places of interest, the spawn tables (before the server's biomes
+    /// name them) and the citizens' kinds.
     /// </summary>
     public void SharedSetup()
     {
@@ -28,6 +29,17 @@ public partial class SharedDataSetup
         PoiDataBase.AddPoiData(SetupPoiData());
         SetupSpawnTables();
         SpawnTableDataBase.AddSpawnTables(SpawnTables);
+        CitizenDataBase.AddCitizens(SetupCitizens());
+    }
+
+    /// <summary>
+    /// The citizens' kinds, in their plainest form: the generic citizen that the citizens made up
+    /// and met in the wild are, the town citizen's entity, with each citizen stat at its default.
+    /// </summary>
+    public static List<CitizenData> SetupCitizens()
+    {
+        var stats = Shared.Data.SharedDataSetup.SetupCitizenStats().ToDictionary(stat => stat.Id, stat => stat.DefaultValue);
+        return [new CitizenData { Id = Helpers.RandomCitizenGenerator.GenericCitizenId, BaseEntityGuid = Shared.EntityIds.GenericCitizenBaseId, IconId = "citizen", DefaultStats = stats }];
     }
 
     private static DropTables CreateDropTables(string minor, string major, string supplies, string poi)

@@ -1,6 +1,7 @@
 using ObteRa.Data.Dungeons;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
+using ObteRa.Entities.Controllers;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerControllers;
@@ -370,11 +371,23 @@ public static class ServerChallengeDungeonSetup
                 wildCitizenCount++;
                 Dictionary<string, string> wildCitizenParameters = new Dictionary<string, string>();
                 _dungeonRoomModel.WildCitizens ??= new Dictionary<int, Guid>();
+                Guid wildCitizenEntityId = Guid.NewGuid();
                 if (!_dungeonRoomModel.WildCitizens.TryGetValue(wildCitizenCount, out Guid wildCitizenId))
                 {
                     wildCitizenId = Guid.NewGuid();
                     wildCitizenParameters["wild_citizen_id"] = wildCitizenId.ToString();
                     _dungeonRoomModel.WildCitizens[wildCitizenCount] = wildCitizenId;
+                    // The citizen the marker stands for is made with its id: Gaius Solinus where
+                    // the map names him, else one of a tier the dungeon's difficulty gives.
+                    if (spawnData.Parameters?.GetValueOrDefault("special") == "solinus")
+                    {
+                        WildCitizensServerManager.CreateGaiusSolinus(wildCitizenEntityId, wildCitizenId);
+                    }
+                    else
+                    {
+                        WildCitizensServerManager.GenerateWildCitizenForEntity(wildCitizenEntityId,
+                            ServerWildCitizenEntityController.GetTierFromDifficulty(_dungeonData?.Difficulty ?? 0), wildCitizenId);
+                    }
                 }
                 else
                 {
@@ -383,6 +396,10 @@ public static class ServerChallengeDungeonSetup
                         continue;
                     }
                     wildCitizenParameters["wild_citizen_id"] = wildCitizenId.ToString();
+                    if (ServerGameState.WildCitizens.TryGetValue(wildCitizenId, out var wildCitizen))
+                    {
+                        wildCitizen.EntityId = wildCitizenEntityId;
+                    }
                 }
                 // The assigned wild_citizen_id wins over any map parameter with the same key.
                 wildCitizenParameters.CopyUndefinedParameters(spawnData.Parameters);
@@ -392,7 +409,7 @@ public static class ServerChallengeDungeonSetup
                     BaseId = spawnData.BaseId,
                     Direction = spawnData.Direction,
                     EntityType = EntityType.SceneObject,
-                    Id = Guid.NewGuid(),
+                    Id = wildCitizenEntityId,
                     Parameters = wildCitizenParameters,
                     WorldId = model.Id,
                     MapUniqueId = spawnData.UniqueId,

@@ -19,4 +19,17 @@ public class CitizenTownOverviewData
     public float CurrentHunger;
     public string? CurrentJob;
     public Dictionary<string, JobProgress> JobExperience = new();
+
+    public static CitizenTownOverviewData FromCitizenModel(CitizenModel citizen) => new()
+    {
+        Id = citizen.Id,
+        Name = citizen.Name,
+        CitizenBaseId = citizen.CitizenBaseId,
+        Appearance = citizen.Appearance,
+        HomeBuildingId = citizen.HomeBuildingId,
+        CitizenSlotId = citizen.CitizenSlotId,
+        CurrentHunger = citizen.CurrentHunger,
+        CurrentJob = citizen.CurrentJob,
+        JobExperience = citizen.JobExperience,
+    };
 }

@@ -50,7 +50,7 @@ public static class QuestEvents
 
 /// <summary>
 /// An entity was killed, by whom (empty ids when by nothing in particular) and with what kind of
-/// weapon; a player's kill also counts for that player's quests.
+/// weapon; a player's kill also counts for that player's quests, and a raider's for its raid.
 /// </summary>
 public class OnEntityKilledEvent
 {
@@ -67,6 +67,7 @@ public class OnEntityKilledEvent
             EntityId = entityId, EntityBaseId = entityBaseId, KillerEntityId = killerEntityId, KillerBaseId = killerBaseId, WeaponType = weaponType,
         };
         QuestEvents.SendPublicAndToPlayer(killed, killerBaseId == EntityIds.PlayerBaseEntityGuid ? killerEntityId : null);
+        ServerManagers.RaidsServerManager.OnEntityKilled(entityBaseId);
     }
 }
 

@@ -1,0 +1,86 @@
+using ObteRa;
+using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Raids;
+using ObteRa.ServerManagers;
+using ObteRa.ServerServices;
+using Shared.Data;
+using Shared.Entity;
+using Shared.Models.DropTables;
+using Shared.Models.Items;
+using Shared.Models.Raids;
+using Tests.Shared;
+
+namespace Tests.ObteRa;
+
+[Collection(SharedDataCollection.Name)]
+public class RaidTests
+{
+    [Fact]
+    public void ThePlayerDeclaresWarOnItsTownAndTheRaidApproachesArrivesWithItsRaidersAndIsBeatenOnceTheyAreKilled()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var declaration = new ItemInstanceModel("wardeclaration:rats") { Id = Guid.NewGuid() };
+        var character = client.LogIn(declaration);
+        Guid townId = Guid.Empty;
+        TestServer.OnServer(() => townId = TownTests.Town().Town.Model.Id);
+
+        client.Send("use-war-declaration", new UseWarDeclarationMessage { ItemInstanceId = declaration.Id });
+        RaidInstanceModel raid = client.WaitForMessage<NewRaidMessage>("new-raid").RaidInstanceModel;
+        Assert.Equal((townId, "raid:rats", true), (raid.TargetTownId, raid.RaidDataId, raid.StartedByWarDeclaration));
+        Assert.DoesNotContain(ServerGameState.Inventories[character.CharacterInventoryModel.InventoryId].InventorySlots, item => item?.Id == declaration.Id);
+        var approaching = client.WaitForMessage<UpdateRaidMessage>("update-raid");
+        Assert.Equal((RaidMessageIds.Approaching, (byte)RaidInstanceModel.RaidState.Approaching), (approaching.Message, approaching.RaidState));
+
+        TestServer.OnServer(() => RaidsServerManager.Arrive(ServerGameState.Raids[raid.Id]));
+        Assert.Equal((byte)RaidInstanceModel.RaidState.Attacking, client.WaitForMessage<UpdateRaidMessage>("update-raid", m => m.Message == RaidMessageIds.Arrived).RaidState);
+        // The rats, big and giant, count as the data weighs them.
+        var weights = RaidDataBase.GetRaidOrNull("raid:rats")!.EntityProgressWeights;
+        var raiders = ServerGameState.Entities.Values.Where(entity => weights.ContainsKey(entity.BaseId)).ToArray();
+        Assert.NotEmpty(raiders);
+        Assert.Equal(raiders.Sum(raider => weights[raider.BaseId]), ServerGameState.Raids[raid.Id].RequiredProgress);
+        foreach (var raider in raiders)
+        {
+            client.Send("droptable-entity-die-and-drop-goods", new EntityDieAndDropGoodsMessage
+            {
+                EntityId = raider.Id, DroppedGoods = new DroppedGoods { ItemAmounts = [] }, EntityRemoveInfo = new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed },
+            });
+        }
+
+        Assert.Equal(RaidMessageIds.Beaten, client.WaitForMessage<RemoveRaidMessage>("remove-raid").Message);
+        Assert.Empty(ServerGameState.Raids);
+    }
+
+    [Fact]
+    public void TheTerminalStartsBringsBeatsAndFailsARaidAndARaidThatLastsOutItsAttackFailsTheTown()
+    {
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        Guid townId = Guid.Empty;
+        TestServer.OnServer(() => townId = TownTests.Town().Town.Model.Id);
+
+        foreach (var (end, endMessage, message) in new (string, object, byte)[]
+                 { ("cheat-beat-raid", new BeatRaidCheatMessage { TargetTownId = townId }, RaidMessageIds.Beaten), ("cheat-fail-raid", new FailRaidCheatMessage { TargetTownId = townId }, RaidMessageIds.Failed) })
+        {
+            client.Received.Clear();
+            client.Send("cheat-spawn-raid", new SpawnRaidCheatMessage { RaidDataId = "raid:potmen", TargetTownId = townId });
+            Guid raidId = client.WaitForMessage<NewRaidMessage>("new-raid").RaidInstanceModel.Id;
+            client.Send("cheat-arrive-raid", new ArriveRaidCheatMessage { TargetTownId = townId });
+            Assert.Equal(raidId, client.WaitForMessage<UpdateRaidMessage>("update-raid", m => m.Message == RaidMessageIds.Arrived).RaidId);
+            client.Send(end, endMessage);
+            Assert.Equal(message, client.WaitForMessage<RemoveRaidMessage>("remove-raid").Message);
+        }
+
+        client.Received.Clear();
+        TestServer.OnServer(() =>
+        {
+            var raid = RaidsServerManager.TryStartRaid("raid:rats", townId, false)!;
+            RaidsServerManager.Arrive(raid);
+            RaidsServerManager.Update(RaidsServerManager.AttackingTime - 1);
+            Assert.Contains(raid.Id, ServerGameState.Raids.Keys);
+            RaidsServerManager.Update(1);
+        });
+        Assert.Equal(RaidMessageIds.Failed, client.WaitForMessage<RemoveRaidMessage>("remove-raid").Message);
+    }
+}
