@@ -133,9 +133,8 @@ public static class PlayerServerService
         character.PlayerId = ++_lastPlayerId;
         if (!ServerGameState.Worlds.ContainsKey(character.WorldId) && ServerRunState.OutsideWorld != null)
         {
-            Point tileSize = ServerGameState.Config.TileSize;
             character.WorldId = ServerRunState.OutsideWorld.Id;
-            character.Position = new Vector3((ServerGameState.SpawnTile.ToVector2() + new Vector2(0.5f)) * tileSize.ToVector2(), 0);
+            character.Position = PlayerServerManager.SpawnPosition;
         }
 
         PlayerLoginModel login = message.CharacterInfo!;
@@ -339,6 +338,23 @@ public static class PlayerServerService
         {
             BaseServer.Instance.SendHostMessage("player-died", new PlayerDiedMessage { PlayerId = player.PlayerId, DeathPosition = player.Character.Position }, SyncStrategy.SendToAll);
         }
+    }
+
+    /// <summary>
+    /// A player's client tells that its player died (in a fight, or as the die cheat has it): the
+    /// other players are told, and the server makes its grave and respawns it.
+    /// </summary>
+    [EventBus("player-died")]
+    public static void OnReceive_PlayerDied(PlayerDiedMessage message, EventBusArgs args)
+    {
+        if (GetPlayerInfoFromPeerId(args.Peer.Id) is not var (player, _))
+        {
+            return;
+        }
+
+        message.PlayerId = player.Character.PlayerId;
+        BaseServer.Instance.SendHostMessage("player-died", message, SyncStrategy.SkipPeer(args.Peer.Id));
+        PlayerServerManager.PlayerDied(player, message.DeathPosition ?? player.Character.Position);
     }
 
     /// <summary>

@@ -54,6 +54,8 @@ doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Cont
 doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake"), Collision(5, 8), Health(10), Record("Stats")));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
+// A player's grave, where it died, holding what it carried.
+doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12)));
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state
