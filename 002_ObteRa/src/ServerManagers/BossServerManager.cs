@@ -20,20 +20,20 @@ namespace ObteRa.ServerManagers;
 public static class BossServerManager
 {
     /// <summary>
-    /// Spawns the boss (the location's, unless one is named) and starts its fight; everyone is
-    /// told. Its health is its base health, and the health scaling more for each player past the
-    /// first.
+    /// Spawns the boss (the location's, unless one is named; a cheat's boss has no location) and
+    /// starts its fight; everyone is told. Its health is its base health, and the health scaling
+    /// (a percentage of it) more for each player past the first.
     /// </summary>
-    public static BossFightModel? SpawnBoss(string? bossId, Guid locationId, Vector3 position, Guid worldId)
+    public static BossFightModel? SpawnBoss(string? bossId, Guid? locationId, Vector3 position, Guid worldId)
     {
-        bossId ??= ServerGameState.BossLocations.GetValueOrDefault(locationId)?.BossId;
+        bossId ??= ServerGameState.BossLocations.GetValueOrDefault(locationId ?? Guid.Empty)?.BossId;
         if (BossDataBase.GetBossOrNull(bossId) is not { } bossData)
         {
             ServerWarningHelper.Warning($"No boss {bossId} to spawn at location {locationId}");
             return null;
         }
 
-        float maxHealth = bossData.BaseHealth * (1 + bossData.HealthScalingPerExtraPlayer * Math.Max(0, PlayerServerService.JoinedPlayers.Count - 1));
+        float maxHealth = bossData.BaseHealth * (1 + bossData.HealthScalingPerExtraPlayer / 100f * Math.Max(0, PlayerServerService.JoinedPlayers.Count - 1));
         ServerEntityModel? boss = EntityServerManager.SpawnEntity(new SpawnEntityArgs
         {
             Id = Guid.NewGuid(),

@@ -1,0 +1,103 @@
+using Calratec.GameModels.Services;
+using DorleZa.Shared.Models;
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.Data.DataModels;
+using ObteRa.Data.ServerDataSetups;
+using ObteRa.Database;
+using ObteRa.Game;
+using ObteRa.MessageModels;
+using ObteRa.MessageModels.Bosses;
+using ObteRa.MessageModels.Dungeons;
+using ObteRa.Server;
+using ObteRa.ServerServices;
+using ObteRa.World;
+using Tests.ObteRa;
+using Tests.Shared;
+
+namespace Tests.Calratec.Play;
+
+/// <summary>
+/// The terminal's commands that change the server's game (the clock, the config, the debug flag,
+/// a boss, a place of interest, a server script), as the local player's client sends them.
+/// </summary>
+[Collection(SharedDataCollection.Name)]
+public class TerminalCheatTests
+{
+    [Fact]
+    public void TheServerKeepsTheTimeTheConfigAndTheDebugFlagAPlayerSetsAndTellsTheOthers()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var time = new DateTime(1, 1, 3, 13, 0, 0);
+
+        GameStateService.Send_UpdateGameConfig(new GameConfig { DayNightCycleSpeedMultiplier = 0, DisableSpawnSystem = true });
+        TimeService.SendTime(new TimeMessage { Time = time });
+        GameStateService.Send_DebugActivated(true);
+
+        Assert.Equal(time, bob.WaitForMessage<TimeMessage>("set-time").Time);
+        Assert.True(bob.WaitForMessage<GameConfig>("update-gameconfig").DisableSpawnSystem);
+        Assert.True(bob.WaitForMessage<bool>("debug-activated"));
+        // The day stands still at the time set.
+        Assert.Equal(time, ServerGameState.Time);
+        Assert.True(ServerGameState.HadDebugActivated && ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character.HadDebugActivated);
+    }
+
+    [Fact]
+    public void WithCheatsOnABossSpawnsWhereThePlayerStandsAndItsFightStarts()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+
+        BossService.Send_SpawnBossCheat("boss:minervas_owl", ann.Character.Position);
+
+        var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
+        Assert.Equal(("boss:minervas_owl", null, 225 * 1.7f), (fight.BossId, fight.BossFightLocationId, fight.MaxHealth));
+        Assert.Equal(ann.Character.WorldId, ServerGameState.Entities[fight.BossEntityId].WorldId);
+    }
+
+    [Fact]
+    public void WithCheatsOnAPlaceOfInterestIsPutWhereThePlayerAsksAndItsDungeonIsTold()
+    {
+        if (ServerWorldDataManager.WorldData.Count == 0)
+            new ServerDataSetup().SetupDataFileLoading();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+
+        WorldService.SpawnPoiCheat(new RectangleF(new Vector2(32, 32)).InflateReturn(20f, 20f), "forest:tiny:dungeon:temple", 0);
+
+        var location = bob.WaitForMessage<DungeonLocationMessage>("update-dungeon-location").Location;
+        Assert.Equal("forest:tiny:dungeon:temple", location.PoiDataId);
+        Assert.Contains(location.Id, ServerGameState.DungeonLocations.Keys);
+    }
+
+    [Fact]
+    public void ADialoguesServerScriptRunsForThePlayerAndAnUnknownOneIsLogged()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        var ran = new List<(int, Guid?)>();
+        var logged = new List<string>();
+        ServerScriptsDataBase.AddServerScripts([new ServerScriptData { Id = "test:script", Action = args => ran.Add((args.CurrentPlayer.Id, args.GuidArg1)) }]);
+        DorleZa.Shared.Helpers.ServerWarningHelper.SecretCallback = logged.Add;
+        var target = Guid.NewGuid();
+        try
+        {
+            ServerScriptsService.Send_RunServerScript(new RunServerScriptMessage { ServerScriptId = "nothing" });
+            ServerScriptsService.Send_RunServerScript(new RunServerScriptMessage { ServerScriptId = "test:script", GuidArg1 = target });
+
+            PlayClient.Pump(() => ran.Count == 1);
+            Assert.Equal((PlayerServerService.JoinedPlayers.Values.Single().Id, (Guid?)target), ran[0]);
+            Assert.Contains(logged, line => line.Contains("nothing"));
+        }
+        finally
+        {
+            ServerScriptsDataBase.ServerScriptsDataMap.Remove("test:script");
+            DorleZa.Shared.Helpers.ServerWarningHelper.SecretCallback = null;
+        }
+    }
+}
