@@ -3,7 +3,9 @@ namespace Calratec.Entities.PlayerState;
 /// <summary>
 /// What a player does, as the client sends it to the server and the server hands it to the other
 /// players (PlayerCharacterActionState.ActionType). The second names are those that the sending
-/// side uses for the same actions.
+/// side uses for the same actions. The client sends three of them by number (PlayerController): a throw
+/// as 17 (Throw), a drop while lifting as 11 (StopLifting) and a drop while carrying as 18, which no
+/// action of a remote player answers.
 /// </summary>
 public enum PlayerCharacterActionType
 {
@@ -18,14 +20,14 @@ public enum PlayerCharacterActionType
     BowSecondaryAttack,
     SledgehammerChargeUp,
     SledgehammerStartAttack,
-    SledgehammerSecondary,
+    StopLifting,
     SpellTomeChargeUp,
     SpellTomeUse,
     HoldingShield,
     HoldingShieldWithSpear,
     ShieldDash,
-    ShieldDashSpearOut,
-    Dodge,
+    Throw,
+    JavelinChargeUp,
     SpearDash,
     SpearStartAttack,
     SpearThrustAttack,
@@ -35,11 +37,11 @@ public enum PlayerCharacterActionType
     SpearHolding,
     SpearHoldingStop,
     SpearThrow,
-    JavelinChargeUp,
+    Dodge,
     LiftingStart,
     Carrying,
-    StopLifting,
-    Throw,
+    SledgehammerSecondary,
+    ShieldDashSpearOut,
     EntitySitting,
     Placing,
     ActionInProgressStart,
