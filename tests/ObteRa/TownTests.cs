@@ -67,7 +67,7 @@ public class TownTests
         Assert.Equal((core.TownId, core.Id), (town.Id, town.TownCoreId));
         Assert.Equal([core.Id], town.BuildingIds);
         Assert.Equal(new Rectangle(ServerGameState.SpawnTile - new Point(64), new Point(131)), town.TileBounds);
-        Assert.Equal(ConstructionDataBase.GetConstructionOrMissing("town_core:0").Name.Id, town.Name);
+        Assert.StartsWith("Towns_Name_", town.Name);
 
         client.Send("create-construction-cheat", new CreateConstructionCheatMessage { ConstructionId = "material_storage:0", WorldPosition = spawn + new Vector2(80, 0), TownId = town.Id });
         TownModel updated = client.WaitForMessage<TownUpdatedMessage>("town-buildings-updated").Town;

@@ -146,7 +146,7 @@ public static class BuildingsServerManager
         }, SyncStrategy.SendToAll);
         if (instance.TownId is { } id)
         {
-            TownsServerManager.AddBuilding(id, instance, data, construction.Name.Id ?? "");
+            TownsServerManager.AddBuilding(id, instance, data);
         }
 
         DecorationsSController.NewBuildingCreatedGetDecorations(building);

@@ -38,10 +38,10 @@ public static class TownsServerManager
 
     /// <summary>
     /// The building joins its town, whose bounds take it in; a building that starts a town (the
-    /// town core) founds it when it is not there yet, named after its construction, as its core.
-    /// The players are told.
+    /// town core) founds it when it is not there yet, with a town's name drawn at random, as its
+    /// core. The players are told.
     /// </summary>
-    public static void AddBuilding(Guid townId, BuildingInstanceModel building, BuildingData data, string name)
+    public static void AddBuilding(Guid townId, BuildingInstanceModel building, BuildingData data)
     {
         Rectangle bounds = building.TileBounds;
         bounds.Inflate(TownBorder, TownBorder);
@@ -53,7 +53,7 @@ public static class TownsServerManager
         }
         else if (data.CanStartTown)
         {
-            town = new TownSimulationModel { Model = { Id = townId, Name = name, IconId = data.IconId, TileBounds = bounds, TownCoreId = building.Id, BuildingIds = [building.Id] } };
+            town = new TownSimulationModel { Model = { Id = townId, Name = CitizenNameServerManager.GetRandomName("town").Id!, IconId = data.IconId, TileBounds = bounds, TownCoreId = building.Id, BuildingIds = [building.Id] } };
             ServerGameState.Towns[townId] = town;
             BaseServer.Instance.SendHostMessage("town-created", new TownCreatedMessage { Town = town.Model }, SyncStrategy.SendToAll);
         }
