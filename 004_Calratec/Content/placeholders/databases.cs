@@ -6,7 +6,7 @@
 // controller's record); each animation of the player's collection has blank frames. To add an
 // entry, add it to the lists below and run, from the repository's root:
 //     dotnet run 004_Calratec/Content/placeholders/databases.cs
-#:project ../../../003_Shared/Shared.csproj
+#:project ../../../002_ObteRa/ObteRa.csproj
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -22,6 +22,8 @@ using Shared;
 using Shared.Entity.Components;
 using Shared.Entity.Loading;
 using Shared.Models.Construction;
+using static ObteRa.World.Generation.BiomeGenerators.DesertBiomeEntityGenerator;
+using static ObteRa.World.Generation.BiomeGenerators.VolcanicBiomeEntityGenerator;
 
 string db = Path.GetFullPath(Path.Combine(Here(), "..", "db"));
 EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
@@ -35,8 +37,8 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Record("Stats")));
 // What a new world places (world generation's EntityIds): trees and stones are hit down for their
 // resource (Gatherable), bushes only stand in the way.
-doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Controller("tree"), Collision(6, 48), Health(10), Gatherable("resource:lumber")));
-doodads.AddDoodad(Doodad(EntityIds.BushGuid, "bush", "flora", Collision(6, 16), Health(5)));
+doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Tree()));
+doodads.AddDoodad(Doodad(EntityIds.BushGuid, "bush", "flora", Bush()));
 doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(10, 24), Health(5)));
 doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", Collision(5, 8), Health(10), Carriable("resource:stone"), Gatherable("resource:stone")));
 // The plainest one of each kind that a job needs: a resource pile to grab and carry (the lumber a
@@ -56,6 +58,55 @@ doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Contro
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
 // A player's grave, where it died, holding what it carried.
 doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12)));
+// What the places of interest's maps place: a dungeon entrance, which the player walks into
+// (DungeonEntranceController: its shape's bounds, the location id its spawn gives it).
+doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeons", [Controller("dungeonentrance", "serverdungeonentrance"), .. Ground(12)]));
+// What the desert's and the volcanic biome's generators place, by the ids they name: trees as the
+// tree, bushes as the bush; rocks, vents and ore veins stand in the way (veins and geodes are hit
+// down, for nothing: no ore resource has an entity to drop); craters, fissures, bones and corpses
+// lie on the ground; a pot breaks; the well fills a carried empty bucket (WellController, on
+// interaction); the vulture is a creature of the desert's old trees.
+(Guid id, string name, string path, EntityComponent[] components)[] biomes =
+[
+    (PalmTree, "palm_tree", "flora", Tree()), (OldDesertTree, "old_desert_tree", "flora", Tree()),
+    (EntityIds.ApricotTreeEntityGuid, "apricot_tree", "flora", Tree()), (TreeAshen, "ashen_tree", "flora", Tree()),
+    (TreeAshenStump, "ashen_tree_stump", "flora", Tree()), (TreeAshenTall, "ashen_tree_tall", "flora", Tree()),
+    (SpikyBush, "spiky_bush", "flora", Bush()), (RoundDesertBush, "round_desert_bush", "flora", Bush()),
+    (DeadDesertBush, "dead_desert_bush", "flora", Bush()), (PurpleFlowerBush, "purple_flower_bush", "flora", Bush()),
+    (SmallBrownBush, "small_brown_bush", "flora", Bush()), (AloePlant, "aloe_plant", "flora", Bush()),
+    (BushSulfur, "sulfur_bush", "flora", Bush()), (ShrubSulfur, "sulfur_shrub", "flora", Bush()),
+    (BushAshen, "ashen_bush", "flora", Bush()), (FruitExplosiveSpawner, "explosive_fruit_plant", "flora", Bush()),
+    (IndestructibleRock1, "indestructible_rock_1", "rocks", Rock(8)), (IndestructibleRock2, "indestructible_rock_2", "rocks", Rock(8)),
+    (IndestructibleRock3, "indestructible_rock_3", "rocks", Rock(8)), (IndestructibleRock4, "indestructible_rock_4", "rocks", Rock(8)),
+    (IndestructibleRock5, "indestructible_rock_5", "rocks", Rock(8)), (IndestructibleRock6, "indestructible_rock_6", "rocks", Rock(8)),
+    (SmallDesertRock, "small_desert_rock", "rocks", Rock(5)), (RockVolcanic, "volcanic_rock", "rocks", Rock(6)),
+    (BasaltRock1, "basalt_rock_1", "rocks", Rock(6)), (BasaltRock2, "basalt_rock_2", "rocks", Rock(6)),
+    (BasaltRock3, "basalt_rock_3", "rocks", Rock(6)), (BasaltRock4, "basalt_rock_4", "rocks", Rock(6)),
+    (BasaltRock5, "basalt_rock_5", "rocks", Rock(22)), (BasaltRock6, "basalt_rock_6", "rocks", Rock(22)),
+    (BasaltRockLava, "basalt_rock_lava", "rocks", Rock(22)), (VolcanicRockLarge2, "volcanic_rock_large_2", "rocks", Rock(22)),
+    (VolcanicRockLarge3, "volcanic_rock_large_3", "rocks", Rock(14)),
+    (RockMagmaSharp1, "magma_rock_1", "rocks", Rock(6)), (RockMagmaSharp2, "magma_rock_2", "rocks", Rock(6)),
+    (RockMagmaSharp3, "magma_rock_3", "rocks", Rock(6)), (RockMagmaSharp4, "magma_rock_4", "rocks", Rock(6)),
+    (RockMagmaSharp5, "magma_rock_5", "rocks", Rock(6)), (RockMagmaSharp1Left, "magma_rock_1_left", "rocks", Rock(6)),
+    (RockMagmaSharp2Left, "magma_rock_2_left", "rocks", Rock(6)), (RockMagmaSharp3Left, "magma_rock_3_left", "rocks", Rock(6)),
+    (RockMagmaSharp4Left, "magma_rock_4_left", "rocks", Rock(6)), (RockMagmaSharp5Left, "magma_rock_5_left", "rocks", Rock(6)),
+    (VolcanicVent, "volcanic_vent", "rocks", Rock(22)), (VolcanicVentLarge, "volcanic_vent_large", "rocks", Rock(30)),
+    (SulfurVent, "sulfur_vent", "rocks", Rock(22)), (SulfurVentLarge, "sulfur_vent_large", "rocks", Rock(22)),
+    (EntityIds.TinVeinGuid, "tin_vein", "resources", [Collision(8, 16), Health(10)]),
+    (EntityIds.CopperVeinGuid, "copper_vein", "resources", [Collision(8, 16), Health(10)]),
+    (EntityIds.IronVeinGuid, "iron_vein", "resources", [Collision(14, 16), Health(10)]),
+    (Geode, "geode", "resources", [Collision(14, 16), Health(10)]),
+    (CraterImpact, "impact_crater", "ground", Ground(14)), (FissureLava, "lava_fissure", "ground", Ground(14)),
+    (BonePile, "bone_pile", "ground", Ground(6)), (CorpseAshen, "ashen_corpse", "ground", Ground(6)),
+    (EntityIds.PotAsh, "ash_pot", "furniture", [Collision(5, 10), Health(1)]),
+    (DesertWell, "desert_well", "furniture", [Controller("well"), Collision(22, 24), Record("Interact")]),
+    (EntityIds.Vulture, "vulture", "creatures", [Controller("vulture"), Collision(6, 12), Health(10)]),
+];
+foreach (var (id, name, path, components) in biomes)
+{
+    doodads.AddDoodad(Doodad(id, name, path, components));
+}
+
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state
@@ -73,6 +124,7 @@ string[] animations =
 ];
 WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]),
     Spac("snake_animations", ["idle", "slither"]), Spac("chest_bulky_animations", ["closed", "opening", "open", "closing"]),
+    Spac("vulture_animations", ["idle", "fly", "glide", "attack", "eat"]),
     Spac("minerva/minerva_head_animations", ["idle", "peck_charge", "peck", "lightning_charge", "lightning"]),
     Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]));
 
@@ -94,6 +146,18 @@ static SpacData Spac(string name, string[] animations) => new()
 
 // A collision circle of the radius, as high as given.
 static EntityComponent Collision(float radius, float height) => Record("Collision", ("Shape", new CollisionCircle(radius) { Height3D = height }));
+
+// A tree: hit down, it leaves one lumber. A bush: hit down, it leaves nothing.
+static EntityComponent[] Tree() => [Controller("tree"), Collision(6, 48), Health(10), Gatherable("resource:lumber")];
+
+static EntityComponent[] Bush() => [Collision(6, 16), Health(5)];
+
+// A rock of the radius, in the way, not hit down (an entity holds two components at least: its
+// general one, which every entity has, and its collision).
+static EntityComponent[] Rock(float radius) => [Record("General"), Collision(radius, 16)];
+
+// A flat thing on the ground that the player walks over.
+static EntityComponent[] Ground(float radius) => [Record("General"), Record("Collision", ("Shape", new CollisionCircle(radius) { Height3D = 1 }), ("NoEntityCollision", true))];
 
 static EntityComponent Health(float health) => Record("Health", ("Health", health), ("MaxHealth", health));
 

@@ -10,6 +10,7 @@ using ObteRa.Entities;
 using ObteRa.Entities.ControllerSets.GoKart;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
+using ObteRa.World.Generation;
 using Shared;
 using Shared.Combat;
 using Shared.Entity;
@@ -91,5 +92,28 @@ public class EntityTemplateTests
         }
 
         Assert.IsType<ServerGoKartController>(ServerGameState.Entities.Values.Single(model => model.BaseId == DoodadDatabaseManager.Names["go_kart"]).EntityWrapper!.Controller);
+    }
+
+    [Fact]
+    public void TheEntitiesThatANewWorldPlacesHaveTheirDoodadOnTheClientAndTheirTemplateOnTheServer()
+    {
+        LoadDoodads();
+        // The desert's and the volcanic biome's own entities; the forest's places of interest, whose
+        // maps place dungeon entrances.
+        foreach (var biome in new[] { BiomeIds.Desert, BiomeIds.Volcanic, BiomeIds.Forest })
+        {
+            var manager = new WorldGenerationManager();
+            manager.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, true, false, 0, biome), null!);
+            manager.FinishGenerating();
+
+            Assert.All(ServerGameState.Entities.Values, entity =>
+            {
+                Assert.True(DoodadDatabaseManager.EntitySystems.ContainsKey(entity.BaseId), $"{biome}: no doodad {entity.BaseId}");
+                Assert.NotNull(entity.EntityWrapper);
+            });
+        }
+
+        var entrance = ServerGameState.Entities.Values.First(entity => entity.BaseId == EntityIds.DungeonEntrance);
+        Assert.IsType<global::ObteRa.Entities.ControllerSets.DungeonEntrance.ServerDungeonEntranceController>(entrance.EntityWrapper!.Controller);
     }
 }
