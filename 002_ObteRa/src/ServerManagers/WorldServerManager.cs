@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Worlds;
 using ObteRa.Models.Dungeons;
+using ObteRa.Models.Player;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
 using ObteRa.ServerServices;
@@ -35,10 +36,17 @@ public static class WorldServerManager
                 || !location.Rooms.ContainsKey(player.Character.WorldId))
                 continue;
 
-            player.Character.WorldId = location.ParentWorldId;
-            player.Character.Position = outside;
-            BaseServer.Instance.SendHostMessageToPeer("move-player",
-                new MovePlayerMessage { PlayerCharacterId = entityId, WorldId = location.ParentWorldId, Position = outside }, joinedPlayer.Peer);
+            MovePlayer(player, joinedPlayer, location.ParentWorldId, outside);
         }
+    }
+
+    /// <summary>
+    /// The server puts the player somewhere (in that world), and tells its client to go there.
+    /// </summary>
+    public static void MovePlayer(ServerPlayerCharacter player, ServerJoinedPlayerModel joinedPlayer, Guid worldId, Vector3 position)
+    {
+        PlayerServerManager.MovePlayer(player, worldId, position);
+        BaseServer.Instance.SendHostMessageToPeer("move-player",
+            new MovePlayerMessage { PlayerCharacterId = player.Character.EntityId, WorldId = worldId, Position = position }, joinedPlayer.Peer);
     }
 }

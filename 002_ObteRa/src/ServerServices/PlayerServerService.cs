@@ -13,6 +13,8 @@ using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
 using ObteRa.Server.Network;
+using ObteRa.Toolkit;
+using DorleZa.Shared.Helpers;
 using ObteRa.ServerControllers;
 using ObteRa.Entities;
 using Shared.Entity;
@@ -355,6 +357,38 @@ public static class PlayerServerService
         message.PlayerId = player.Character.PlayerId;
         BaseServer.Instance.SendHostMessage("player-died", message, SyncStrategy.SkipPeer(args.Peer.Id));
         PlayerServerManager.PlayerDied(player, message.DeathPosition ?? player.Character.Position);
+    }
+
+    /// <summary>
+    /// A player went into another world (through a door, into an interior or a dungeon's room, out
+    /// again): its character stands there now, and the other players are told.
+    /// </summary>
+    [EventBus("player-switch-world")]
+    public static void OnReceive_PlayerSwitchWorld(PlayerSwitchWorldMessage message, EventBusArgs args)
+    {
+        if (GetPlayerInfoFromPeerId(args.Peer.Id) is not var (player, _))
+        {
+            return;
+        }
+
+        PlayerServerManager.MovePlayer(player, message.NewWorldId, message.Position);
+        BaseServer.Instance.SendHostMessage("player-switched-world",
+            new PlayerSwitchedWorldMessage { PlayerId = player.Character.PlayerId, NewWorldId = message.NewWorldId }, SyncStrategy.SkipPeer(args.Peer.Id));
+    }
+
+    /// <summary>
+    /// A player teleports to a building (from an altar): it is moved to the middle of the building in
+    /// the outside world.
+    /// </summary>
+    [EventBus("player-teleport")]
+    public static void OnReceive_PlayerTeleport(TeleportMessage message, EventBusArgs args)
+    {
+        if (GetPlayerInfoFromPeerId(args.Peer.Id) is var (player, joinedPlayer) && ServerRunState.OutsideWorld is { } outside
+            && ServerGameState.Buildings.TryGetValue(message.TargetBuildingId.GetValueOrDefault(), out var building))
+        {
+            WorldServerManager.MovePlayer(player, joinedPlayer, outside.Id,
+                TileBoundsHelper.GetCenteredPositionFromTileBounds(building.InstanceModel.TileBounds).ToVector3Xy());
+        }
     }
 
     /// <summary>

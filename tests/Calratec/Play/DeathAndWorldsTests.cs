@@ -1,11 +1,17 @@
 using Calratec.Multiplayer.Network;
 using Microsoft.Xna.Framework;
 using ObteRa;
+using Calratec.Multiplayer.Services;
+using ObteRa.Entities;
+using ObteRa.MessageModels.Interiors;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
+using ObteRa.Models.Worlds;
+using ObteRa.SimulationModels;
+using Shared;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -39,5 +45,51 @@ public class DeathAndWorldsTests
         Assert.All(bag.InventorySlots, Assert.Null);
         var respawn = bob.WaitForMessage<RespawnPlayerMessage>("respawn-player");
         Assert.Equal((ann.Login.PlayerId, PlayerServerManager.SpawnPosition), (respawn.PlayerId, respawn.Position));
+    }
+
+    [Fact]
+    public void APlayerGoingIntoAnInteriorStandsThereForTheOthersAndLoadsItsEntities()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var interior = new WorldModel { Id = Guid.NewGuid(), Type = WorldModel.WorldType.Interior, Interior = WorldModel.InteriorType.Building };
+        ServerEntityModel? chest = null;
+        TestServer.OnServer(() =>
+        {
+            ServerGameState.Worlds[interior.Id] = interior;
+            chest = EntitySController.SpawnEntity(new SpawnEntityArgs { Id = Guid.NewGuid(), BaseId = EntityIds.LootChestMinor, WorldId = interior.Id });
+        });
+
+        // As WorldManager.MovePlayerToWorldAndPosition and InteriorService.GetInteriorData ask.
+        NetworkManager.SendMessage("player-switch-world", new PlayerSwitchWorldMessage { NewWorldId = interior.Id, Position = new Vector3(64, 64, 0) }, 2);
+        InteriorDataGetResponse? data = null;
+        NetworkManager.Get<InteriorDataGetResponse>("get-interior-data", new InteriorDataGetRequest { WorldId = interior.Id }, response => data = response, 4f);
+        PlayClient.Pump(() => data != null);
+
+        Assert.Equal(chest!.Id, Assert.Single(data!.Value.Entities).Id);
+        var switched = bob.WaitForMessage<PlayerSwitchedWorldMessage>("player-switched-world");
+        Assert.Equal((ann.Login.PlayerId, interior.Id), (switched.PlayerId, switched.NewWorldId));
+        Assert.Equal(interior.Id, ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character.WorldId);
+    }
+
+    [Fact]
+    public void APlayerTeleportsToTheMiddleOfTheBuilding()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        var altar = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), TileBounds = new Rectangle(10, 20, 4, 2) } };
+        TestServer.OnServer(() => ServerGameState.Buildings[altar.InstanceModel.Id] = altar);
+        try
+        {
+            PlayerService.SendTeleport(new TeleportMessage { TargetBuildingId = altar.InstanceModel.Id });
+
+            var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
+            PlayClient.Pump(() => character.Position == new Vector3(12 * 16, 21 * 16, 0));
+        }
+        finally
+        {
+            TestServer.OnServer(() => ServerGameState.Buildings.Remove(altar.InstanceModel.Id));
+        }
     }
 }
