@@ -1,4 +1,5 @@
 using ObteRa;
+using ObteRa.Data.ServerDataSetups;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Raids;
 using ObteRa.ServerManagers;
@@ -23,7 +24,12 @@ public class RaidTests
         var declaration = new ItemInstanceModel("wardeclaration:rats") { Id = Guid.NewGuid() };
         var character = client.LogIn(declaration);
         Guid townId = Guid.Empty;
-        TestServer.OnServer(() => townId = TownTests.Town().Town.Model.Id);
+        ServerDataSetup.SetupQuestHandlers();
+        TestServer.OnServer(() =>
+        {
+            townId = TownTests.Town().Town.Model.Id;
+            QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.DataMap["mars:1"]);
+        });
 
         client.Send("use-war-declaration", new UseWarDeclarationMessage { ItemInstanceId = declaration.Id });
         RaidInstanceModel raid = client.WaitForMessage<NewRaidMessage>("new-raid").RaidInstanceModel;
@@ -49,6 +55,9 @@ public class RaidTests
 
         Assert.Equal(RaidMessageIds.Beaten, client.WaitForMessage<RemoveRaidMessage>("remove-raid").Message);
         Assert.Empty(ServerGameState.Raids);
+        // The war won is the victory the god of war's quest asks.
+        TestServer.OnServer(() => { });
+        Assert.Equal(1, ServerGameState.ActiveWorldQuests["mars:1"].ObjectivesState["1"]);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Database;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Raids;
+using ObteRa.Models.Quests.EventModels;
 using ObteRa.Server;
 using ObteRa.ServerServices;
 using ObteRa.ServerSystems;
@@ -133,13 +134,19 @@ public static class RaidsServerManager
     }
 
     /// <summary>
-    /// The raid is over, beaten or failed; everyone is told.
+    /// The raid is over, beaten (a quest event) or failed; everyone is told.
     /// </summary>
     public static void End(RaidInstanceModel raid, byte message)
     {
-        if (ServerGameState.Raids.Remove(raid.Id))
+        if (!ServerGameState.Raids.Remove(raid.Id))
         {
-            BaseServer.Instance.SendHostMessage("remove-raid", new RemoveRaidMessage { RaidId = raid.Id, Message = message }, SyncStrategy.SendToAll);
+            return;
+        }
+
+        BaseServer.Instance.SendHostMessage("remove-raid", new RemoveRaidMessage { RaidId = raid.Id, Message = message }, SyncStrategy.SendToAll);
+        if (message == RaidMessageIds.Beaten)
+        {
+            OnRaidVictoryEvent.Send(raid.RaidDataId);
         }
     }
 

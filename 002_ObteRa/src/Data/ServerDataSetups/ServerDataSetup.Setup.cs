@@ -104,8 +104,8 @@ public partial class ServerDataSetup
     /// counts one up to the amount wanted, as does each of its items offered at an altar or handed
     /// in for its quest, or of its construction made; the items a player collects are those it
     /// carries, an item type is equipped once one of that type is in its equipment; an interaction,
-    /// a god's discovery or a building of its type constructed holds once made. An objective holds once it has that amount. Every kind of objective that
-    /// the quests' data uses has its handler.
+    /// a god's discovery or a building of its type constructed holds once made, and each raid beaten counts one. An objective holds once it has that
+    /// amount. Every kind of objective that the quests' data uses has its handler.
     /// </summary>
     public static void SetupQuestHandlers()
     {
@@ -120,15 +120,16 @@ public partial class ServerDataSetup
             [typeof(DiscoverGodObjective)] = (UpdateDiscoverGodObjective, HasTargetAmount),
             [typeof(ConstructBuildingObjective)] = (UpdateConstructBuildingObjective, HasTargetAmount),
             [typeof(SpawnConstructionObjective)] = (UpdateSpawnConstructionObjective, HasTargetAmount),
-            [typeof(RaidVictoryObjective)] = (NoQuestEvent, HasTargetAmount),
+            [typeof(RaidVictoryObjective)] = (UpdateRaidVictoryObjective, HasTargetAmount),
         });
     }
 
-    /// <summary>
-    /// The objectives of the quests' data that none of the server's quest events advances yet.
-    /// </summary>
-    private static void NoQuestEvent(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
+    private static void UpdateRaidVictoryObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)
     {
+        if (questEvent is OnRaidVictoryEvent)
+        {
+            SetAmount(quest, objectiveId, objective, objective.GetAmount(quest, objectiveId) + 1);
+        }
     }
 
     private static void UpdateKillEntityObjective(QuestInstanceModel quest, string objectiveId, QuestObjective objective, object questEvent)

@@ -72,6 +72,16 @@ public class OnEntityKilledEvent
 }
 
 /// <summary>
+/// A raid on a town was beaten (for the world's quests).
+/// </summary>
+public class OnRaidVictoryEvent
+{
+    public string RaidDataId = "";
+
+    public static void Send(string raidDataId) => QuestEvents.SendPublic(new OnRaidVictoryEvent { RaidDataId = raidDataId });
+}
+
+/// <summary>
 /// A player crafted an item by a recipe (for the world's quests, and its character's when known).
 /// </summary>
 public class OnPlayerCraftedItemEvent
