@@ -1,6 +1,6 @@
 // Stand-in for the Yarn dialogue runtime, which no package registry serves: the Dialogue runs a
-// Program node by node. It stops at each line and command until Continue is called (a handler may
-// call it at once), and at each set of options until one is chosen with SetSelectedOption.
+// Program node by node. It stops at each line until Continue is called (a handler may call it at
+// once), and ends the dialogue at the end of its node.
 using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 
@@ -8,16 +8,17 @@ namespace Yarn;
 
 public partial class Dialogue
 {
-    private readonly IVariableStorage _storage;
-    private readonly Stack<(List<Statement> Block, int Next)> _frames = new();
     private Program? _program;
-    private OptionsStatement? _waitingOptions;
+    private string[] _lines = [];
+    private int _nextLine;
     private bool _running;
     private bool _continueRequested;
 
+    /// <summary>
+    /// Takes the storage of the script's variables; no program here sets one.
+    /// </summary>
     public Dialogue(IVariableStorage variableStorage)
     {
-        _storage = variableStorage;
     }
 
     public Action<string>? LogDebugMessage { get; set; }
@@ -26,13 +27,19 @@ public partial class Dialogue
     /// </summary>
     public Action<string>? LogErrorMessage { get; set; }
     public Action<Line>? LineHandler { get; set; }
+    /// <summary>
+    /// Taken for the caller's sake: the programs here hold no commands.
+    /// </summary>
     public Action<Command>? CommandHandler { get; set; }
+    /// <summary>
+    /// Taken for the caller's sake: the programs here offer no options.
+    /// </summary>
     public Action<OptionSet>? OptionsHandler { get; set; }
     public Action<string>? NodeStartHandler { get; set; }
     public Action<string>? NodeCompleteHandler { get; set; }
     public Action? DialogueCompleteHandler { get; set; }
     /// <summary>
-    /// Given the ids of every line and option of a node as it starts.
+    /// Given the ids of every line of a node as it starts.
     /// </summary>
     public Action<IEnumerable<string>>? PrepareForLinesHandler { get; set; }
 
@@ -68,18 +75,17 @@ public partial class Dialogue
     /// </summary>
     public void SetNode(string nodeName)
     {
-        if (_program == null || !_program.Nodes.TryGetValue(nodeName, out List<Statement>? body))
+        if (_program == null || !_program.Nodes.TryGetValue(nodeName, out string[]? lines))
         {
             throw new ArgumentException($"No node named '{nodeName}' in the program.", nameof(nodeName));
         }
 
-        _frames.Clear();
-        _frames.Push((body, 0));
-        _waitingOptions = null;
+        _lines = lines;
+        _nextLine = 0;
         CurrentNode = nodeName;
         LogDebugMessage?.Invoke($"Running node {nodeName}");
         NodeStartHandler?.Invoke(nodeName);
-        PrepareForLinesHandler?.Invoke(LineIds(body));
+        PrepareForLinesHandler?.Invoke(lines);
     }
 
     /// <summary>
@@ -87,38 +93,23 @@ public partial class Dialogue
     /// </summary>
     public void Stop()
     {
-        _frames.Clear();
-        _waitingOptions = null;
         CurrentNode = null;
     }
 
+    /// <summary>
+    /// The programs here offer no options, so the dialogue never waits for one.
+    /// </summary>
     public void SetSelectedOption(int selectedOptionID)
     {
-        if (_waitingOptions == null)
-        {
-            throw new InvalidOperationException("The dialogue is not waiting for an option to be chosen.");
-        }
-
-        if (selectedOptionID < 0 || selectedOptionID >= _waitingOptions.Options.Count)
-        {
-            throw new ArgumentOutOfRangeException(nameof(selectedOptionID), selectedOptionID, "No option has this id.");
-        }
-
-        _frames.Push((_waitingOptions.Options[selectedOptionID].Body, 0));
-        _waitingOptions = null;
+        throw new InvalidOperationException("The dialogue is not waiting for an option to be chosen.");
     }
 
     /// <summary>
-    /// Runs until the next line, command or set of options, or the end of the dialogue. Called
-    /// from inside a handler, it lets the run go on past what that handler was given.
+    /// Runs to the next line, or to the end of the node, which ends the dialogue. Called from
+    /// inside a handler, it lets the run go on past the line that handler was given.
     /// </summary>
     public void Continue()
     {
-        if (_waitingOptions != null)
-        {
-            throw new InvalidOperationException("The dialogue is waiting for an option to be chosen.");
-        }
-
         if (_running)
         {
             _continueRequested = true;
@@ -128,8 +119,23 @@ public partial class Dialogue
         _running = true;
         try
         {
-            while (CurrentNode != null && _waitingOptions == null && Step())
+            while (CurrentNode != null)
             {
+                if (_nextLine >= _lines.Length)
+                {
+                    string node = CurrentNode;
+                    CurrentNode = null;
+                    NodeCompleteHandler?.Invoke(node);
+                    DialogueCompleteHandler?.Invoke();
+                    break;
+                }
+
+                _continueRequested = false;
+                LineHandler?.Invoke(new Line(_lines[_nextLine++], []));
+                if (!_continueRequested)
+                {
+                    break;
+                }
             }
         }
         finally
@@ -169,105 +175,6 @@ public partial class Dialogue
         return new MarkupParseResult(line, [new MarkupAttribute("character", 0, speaker.Length, properties)]);
     }
 
-    /// <summary>
-    /// Runs one statement; false when the run stops there for the caller.
-    /// </summary>
-    private bool Step()
-    {
-        if (_frames.Count == 0)
-        {
-            string node = CurrentNode!;
-            CurrentNode = null;
-            NodeCompleteHandler?.Invoke(node);
-            DialogueCompleteHandler?.Invoke();
-            return false;
-        }
-
-        (List<Statement> block, int next) = _frames.Pop();
-        if (next >= block.Count)
-        {
-            return true;
-        }
-
-        _frames.Push((block, next + 1));
-        switch (block[next])
-        {
-            case LineStatement line:
-                LineHandler?.Invoke(ToLine(line));
-                return Resume();
-            case CommandStatement command:
-                string text = ExpandSubstitutions(command.Template, Evaluate(command.Expressions));
-                CommandHandler?.Invoke(new Command(text));
-                return Resume();
-            case SetStatement set:
-                Store(set.Variable, set.Value.Evaluate(this));
-                return true;
-            case IfStatement conditional:
-                foreach ((Expression? condition, List<Statement> body) in conditional.Branches)
-                {
-                    if (condition == null || Expression.ToBool(condition.Evaluate(this)))
-                    {
-                        _frames.Push((body, 0));
-                        break;
-                    }
-                }
-
-                return true;
-            case OptionsStatement options:
-                _waitingOptions = options;
-                OptionsHandler?.Invoke(new OptionSet(options.Options.Select((o, i) =>
-                    new Option(ToLine(o.Line), i, o.Condition == null || Expression.ToBool(o.Condition.Evaluate(this)))).ToArray()));
-                return false;
-            case JumpStatement jump:
-                string target = Expression.ToText(jump.Target.Evaluate(this));
-                NodeCompleteHandler?.Invoke(CurrentNode!);
-                SetNode(target);
-                return true;
-            default:
-                _frames.Clear();
-                return true;
-        }
-    }
-
-    /// <summary>
-    /// After handing out a line or command: go on only if a handler asked to.
-    /// </summary>
-    private bool Resume()
-    {
-        bool requested = _continueRequested;
-        _continueRequested = false;
-        return requested;
-    }
-
-    private Line ToLine(LineStatement line) => new(line.Id, Evaluate(line.Expressions));
-
-    private string[] Evaluate(Expression[] expressions) =>
-        expressions.Select(e => Expression.ToText(e.Evaluate(this))).ToArray();
-
-    private void Store(string name, object? value)
-    {
-        switch (value)
-        {
-            case bool b:
-                _storage.SetValue(name, b);
-                break;
-            case string s:
-                _storage.SetValue(name, s);
-                break;
-            default:
-                _storage.SetValue(name, Expression.ToNumber(value));
-                break;
-        }
-    }
-
-    private static IEnumerable<string> LineIds(List<Statement> block) => block.SelectMany(statement => statement switch
-    {
-        LineStatement line => new[] { line.Id },
-        IfStatement conditional => conditional.Branches.SelectMany(b => LineIds(b.Body)),
-        OptionsStatement options => options.Options.SelectMany(o => LineIds(o.Body).Prepend(o.Line.Id)),
-        _ => Enumerable.Empty<string>(),
-    });
-
     [GeneratedRegex(@"^([^:\[\]{}<>]*[^:\[\]{}<>\s]):\s*")]
     private static partial Regex SpeakerRegex();
 }
@@ -295,15 +202,10 @@ public sealed class Library
 }
 
 /// <summary>
-/// Where the dialogue keeps the variables that a program's &lt;&lt;set&gt;&gt; gives a value.
+/// Where the dialogue keeps the variables that a program sets; the programs here set none.
 /// </summary>
 public interface IVariableStorage
 {
-    void SetValue(string variableName, string stringValue);
-
-    void SetValue(string variableName, float floatValue);
-
-    void SetValue(string variableName, bool boolValue);
 }
 
 /// <summary>
