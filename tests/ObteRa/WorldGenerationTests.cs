@@ -15,7 +15,7 @@ namespace Tests.ObteRa;
 public class WorldGenerationTests
 {
     [Fact]
-    public void ANewWorldIsGeneratedTheSameFromItsSeedAndGivesItsGameStateToSave()
+    public void ANewWorldIsGeneratedTheSameFromItsSeedKeepsNothingOfTheGameBeforeAndGivesItsGameStateToSave()
     {
         WorldTile[,] Generate(int seed)
         {
@@ -33,8 +33,10 @@ public class WorldGenerationTests
         Assert.Equal(new Point(32, 32), ServerGameState.SpawnTile);
         Assert.NotEmpty(ServerGameState.Entities);
 
+        ServerGameState.Buildings[Guid.NewGuid()] = new global::ObteRa.SimulationModels.BuildingSimulationModel();
         WorldTile[,] again = Generate(7);
         Assert.Equal(first.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)), again.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)));
+        Assert.Empty(ServerGameState.Buildings);
     }
 
     [Fact]

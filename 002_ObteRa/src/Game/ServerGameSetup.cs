@@ -51,6 +51,14 @@ public static class ServerGameSetup
         ServerGameState.ActiveWorldQuests = new();
         ServerGameState.FinishedWorldQuests = new();
         ServerGameState.UnlockedRewards = new();
+        ServerGameState.Buildings = new();
+        ServerGameState.CitizenSlots = new();
+        ServerGameState.InternalResourceStorages = new();
+        ServerGameState.Jobs = new();
+        ServerGameState.WorldItems = new();
+        ServerGameState.Sources = new();
+        ServerGameState.TradeRoutes = new();
+        ServerGameState.LogisticsConnections = new();
         ServerEntitySystemManager.BeforeWorldGameStateLoaded();
 
         var outside = new WorldModel { Id = Guid.NewGuid(), Name = "Outside", Type = WorldModel.WorldType.Outside };
