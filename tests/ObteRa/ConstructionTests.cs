@@ -10,6 +10,7 @@ using ObteRa.ServerManagers;
 using ObteRa.World;
 using Shared;
 using Shared.Entity;
+using Shared.Entity.Components;
 using Shared.Models.Construction;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -34,6 +35,7 @@ public class ConstructionTests
     [Fact]
     public void ThePlayerPlacesTheWorkbenchItHoldsTheOthersAreToldAndTheSpentItemIsNotPlacedAgain()
     {
+        Calratec.Play.EntityTemplateTests.LoadDoodads();
         using var server = new TestServer();
         using var client = new TestClient(server);
         var workbench = new ItemInstanceModel("placeable:workbench") { Id = Guid.NewGuid(), StackCount = 1 };
@@ -44,6 +46,8 @@ public class ConstructionTests
         ServerEntityModel placed = client.WaitForMessage<ConstructionSpawnEntityMessage>("construction-spawn-entity").Model;
         Assert.Equal((request.EntityId, EntityIds.WorkbenchGuid), (placed.Id, placed.BaseId));
         Assert.Equal(new Vector3((request.TilePosition.X + 1) * 16, (request.TilePosition.Y + 0.5f) * 16, 0), placed.Position);
+        // The player uses it: it is an interactable entity.
+        Assert.True(ServerGameState.Entities[placed.Id].EntityWrapper!.Mask.HasFlags(Component.Interactable));
         request.EntityId = Guid.NewGuid();
         Assert.Equal((byte)1, client.Get("get-place-construction", request));
     }

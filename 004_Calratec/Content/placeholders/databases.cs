@@ -48,7 +48,7 @@ doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resource
 doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
 doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12)));
-doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12)));
+doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
 // What the other jobs name: a creature with a server controller (the snake of the spawn tables), a
@@ -107,6 +107,10 @@ foreach (var (id, name, path, components) in biomes)
     doodads.AddDoodad(Doodad(id, name, path, components));
 }
 
+// The bed and the leather bedroll, which the furniture table holds (two styles each: frames 0 and 1);
+// they and the workbench are interacted with (the Interact record).
+doodads.AddDoodad(Doodad(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), "bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact")));
+doodads.AddDoodad(Doodad(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), "leather_bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact")));
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state

@@ -17,12 +17,14 @@ public class WorldModel
         Interior,
         Building,
         Dungeon,
-        City,
         Village,
         Region,
         Model,
         Outdoor = Outside,
         Overworld = Outside,
+        // Placing a construction that stands only outside asks for a city world (PlaceConstructionSpell):
+        // the outside world, as it is called there.
+        City = Outside,
     }
 
     public enum InteriorType

@@ -42,6 +42,8 @@ public enum Component : ulong
     STATS = Stats, Strength = Stats,
     INTERACT = Interactable, Interaction = Interactable, InteractableComponent = Interactable, InteractionAPI = Interactable,
     ClickInteract = Interactable, HoverInteract = Interactable,
+    // The doodads' record of InteractComponent.
+    Interact = Interactable,
     LIGHTSOURCE = LightSource, LightSourceComponent = LightSource, EntityLightSource = LightSource, EmitsLight = LightSource,
     Light = LightSource, RenderLightSource = LightSource, Lit = LightSource,
     MOVABLE = Movable, MovableComponent = Movable, Movement = Movable, Locomotion = Movable,
