@@ -66,4 +66,35 @@ public class BehaviorMachineTests
         machine.Update(context);
         Assert.Same(idle, machine.StateMachine.CurrentState);
     }
+
+    [Fact]
+    public void AStatesTreeRunsBeforeItsWayOutIsCheckedSoItLeavesOnlyOnceItsTreeFindsNoTarget()
+    {
+        var machine = new Machine();
+        machine.StateMachine = new SMBuilder()
+            .Branch("Root", out State _)
+            .Leaf("Wander", out State wander)
+            .Leaf("Aggro", out State aggro)
+            .End()
+            .Build();
+        wander.AddTransition(aggro).Condition = ConditionHelper.Leaf(new BoolCondition("enemy"));
+        // The aggro looks its target up each tick, and leaves once it finds none.
+        aggro.UpdateBehaviorTree = BTBuilderPool.Get().Leaf(new Custom((_, blackboard, _) =>
+        {
+            blackboard.SetValue("target", blackboard.GetValue<bool>("enemy"));
+            return Node.Status.Success;
+        })).Build();
+        aggro.AddTransition(wander).Condition = ConditionHelper.Leaf(new BoolCondition("target", false));
+        var context = new BTUpdateContext { Machine = machine };
+        machine.Update(context);
+        machine.Blackboard.SetValue("enemy", true);
+        machine.Update(context);
+
+        machine.Update(context);
+        Assert.Same(aggro, machine.StateMachine.CurrentState);
+
+        machine.Blackboard.SetValue("enemy", false);
+        machine.Update(context);
+        Assert.Same(wander, machine.StateMachine.CurrentState);
+    }
 }

@@ -163,27 +163,27 @@ public class StateMachine(State root)
             return;
         }
 
-        if (TryTransition(context, blackboard))
-        {
-            return;
-        }
-
         if (_pendingEnterTree != null)
         {
             context.State = CurrentState;
             if (_pendingEnterTree.Tick(context, blackboard, []) == Node.Status.InProgress)
             {
+                TryTransition(context, blackboard);
                 return;
             }
 
             _pendingEnterTree = null;
         }
 
+        // The active states' trees run before their ways out are checked, so a condition reads
+        // what this tick's trees found (the aggro's target looked up before its loss is checked).
         foreach (State state in _active.ToArray())
         {
             context.State = state;
             state.UpdateBehaviorTree?.Tick(context, blackboard, []);
         }
+
+        TryTransition(context, blackboard);
     }
 
     private bool TryTransition(BTUpdateContext context, Blackboard blackboard)
