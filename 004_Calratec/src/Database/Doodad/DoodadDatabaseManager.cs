@@ -309,7 +309,17 @@ public static class DoodadDatabaseManager
             && (server ? ServerControllerMap : ClientEntityControllerLoader.ControllerMap).TryGetValue(controllerValue.Name, out var controllerType))
         {
             var controller = (AbstractController)Activator.CreateInstance(controllerType)!;
-            controller.AttachEntity(entity, new Parameters(controllerValue.Parameters));
+            var parameters = new Parameters(controllerValue.Parameters);
+            // A parameter that the doodad does not set takes the value the controller declares.
+            foreach (var declared in controllerType.GetCustomAttributes<ControllerParameterAttribute>())
+            {
+                if (declared.DefaultValue != null && !parameters.Dictionary.ContainsKey(declared.Name))
+                {
+                    parameters.Dictionary[declared.Name] = Convert.ToString(declared.DefaultValue, System.Globalization.CultureInfo.InvariantCulture)!;
+                }
+            }
+
+            controller.AttachEntity(entity, parameters);
             system.ControllerComponent[eid].Controller = controller;
 
             if (!server && component.Fields.TryGetValue("Ai", out var aiField)
