@@ -19,6 +19,7 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Storage;
 using Shared;
+using Shared.Entity.Aggro;
 using Shared.Entity.Components;
 using Shared.Entity.Loading;
 using Shared.Models.Construction;
@@ -34,7 +35,8 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Controller(),
     Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
     Record("Health"),
-    Record("Stats")));
+    Record("Stats"),
+    Record("Faction", ("FactionMask", FactionMask.Player))));
 // What a new world places (world generation's EntityIds): trees and stones are hit down for their
 // resource (Gatherable), bushes only stand in the way.
 doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Tree()));
@@ -53,7 +55,10 @@ doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", 
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
 // What the other jobs name: a creature with a server controller (the snake of the spawn tables), a
 // piece of furniture (the placeable chest's construction), the boss of the first boss data.
-doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake"), Collision(5, 8), Health(10), Record("Stats")));
+// The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
+// server controller names) within a tile, which its body and a player's leave room for.
+doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Collision(5, 8), Health(10), Record("Stats"),
+    Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
 // A player's grave, where it died, holding what it carried.
