@@ -5,6 +5,7 @@ using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
+using Shared.Entity;
 using Shared.Entity.Base;
 
 namespace ObteRa.Entities.Controllers;
@@ -28,8 +29,8 @@ public abstract class ServerBehaviorMachineController : AbstractController
     /// <summary>
     /// What the machine is ticked with: the entity and the time step of its last update.
     /// </summary>
-    protected readonly EntityBTUpdateContext Context = new();
-    private readonly HashSet<string> _behaviorRequests = new();
+    protected EntityBTUpdateContext Context = new();
+    private HashSet<string> _behaviorRequests = new();
     private string? _pendingServerState;
 
     public Blackboard Blackboard => BehaviorMachine.Blackboard;
@@ -42,6 +43,18 @@ public abstract class ServerBehaviorMachineController : AbstractController
         IsTemporary = Parameters.GetBool("temporary_spawn", false);
         BehaviorMachine = new Machine();
         BehaviorMachine.StateMachine = CreateStateMachine();
+    }
+
+    /// <summary>
+    /// A copy (an entity spawned from its template) is ticked with its own context and hears its
+    /// own requests: sharing them, a live entity's machine ended up in its template's context.
+    /// </summary>
+    public override AbstractController Clone(EntityWrapper entity)
+    {
+        var copy = (ServerBehaviorMachineController)base.Clone(entity);
+        copy.Context = new EntityBTUpdateContext();
+        copy._behaviorRequests = new HashSet<string>();
+        return copy;
     }
 
     public override void Update(GameTime gameTime)
