@@ -12,16 +12,20 @@ namespace Tests.Calratec.Play;
 public class CreatureSpellTests
 {
     [Fact]
-    public void ASnakeSpawnedNearAPlayerGoesForItAndBitesItThroughTheServer()
+    public void SnakesSpawnedNearAPlayerGoForItAndBiteItThroughTheServer()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Snake, Position = character.Position + new Vector3(12, 0, 0), WorldId = character.WorldId });
-        var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake);
+        // A second snake, spawned from the same template once the first has run, runs on its own.
+        foreach (var x in new[] { 12, -12 })
+        {
+            ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Snake, Position = character.Position + new Vector3(x, 0, 0), WorldId = character.WorldId });
+            var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake && model.Position.X == character.Position.X + x);
 
-        var bite = ann.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast");
-        Assert.Equal(("snake_bite:0", snake.Id, character.EntityId), (bite.CastSpellArgs.SpellId, bite.CastContext.CastingEntityId, bite.Target));
+            var bite = ann.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast", cast => cast.CastContext.CastingEntityId == snake.Id);
+            Assert.Equal(("snake_bite:0", character.EntityId), (bite.CastSpellArgs.SpellId, bite.Target));
+        }
     }
 }
