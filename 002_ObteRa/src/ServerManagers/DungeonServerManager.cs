@@ -3,7 +3,12 @@ using ObteRa.Database.Dungeons;
 using ObteRa.Models;
 using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.Models.Dungeons;
+using ObteRa.Generators.Dungeon;
+using ObteRa.MessageModels.Dungeons;
+using ObteRa.Models.Worlds;
 using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
+using DorleZa.Shared.Models;
 using ObteRa.World;
 using DorleZa.Shared.Helpers;
 using Shared;
@@ -79,6 +84,63 @@ public static class DungeonServerManager
         }
 
         return location;
+    }
+
+    /// <summary>
+    /// The dungeon's rooms loaded as worlds and the dungeon made active, everyone told, unless it is
+    /// already: a challenge dungeon's layout (ServerChallengeDungeonSetup.TryLoadInDungeonLayout),
+    /// any other dungeon's one room from its map, with its ways out (each leading out) and the graves
+    /// kept in it, and the location with them. False when its rooms could not be loaded.
+    /// </summary>
+    public static bool TryActivateDungeon(DungeonLocationModel location)
+    {
+        if (ServerRunState.ActiveDungeons.ContainsKey(location.Id))
+        {
+            return true;
+        }
+
+        if (location.IsChallengeDungeon)
+        {
+            return ServerChallengeDungeonSetup.TryLoadInDungeonLayout(location, out _, out _);
+        }
+
+        if (!location.Rooms.TryGetValue(location.Id, out var room) || !DungeonRoomDataBase.TryGetDungeonRoomData(room.DataId, out var data)
+            || data.InteriorWorldMapId == null || ServerGameState.Worlds.ContainsKey(location.Id)
+            || WorldSController.CreateInterior(data.InteriorWorldMapId, WorldModel.InteriorType.Dungeon, location.Id, true) is not { } world)
+        {
+            return false;
+        }
+
+        world.ParentWorldId = location.ParentWorldId;
+        ServerChallengeDungeonSetup.ReadRoomTransitions(room, world, location);
+        var active = new ActiveDungeonModel { Id = location.Id, LastActive = ServerGameState.Time };
+        DungeonServerController.UpdateActiveDungeon(active);
+        DungeonServerService.Send_ActiveDungeon(new ActiveDungeonMessage { ActiveDungeon = active, WorldModel = world });
+        DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
+        PlayerServerManager.LoadInPlayerGravesInDungeon(location);
+        return true;
+    }
+
+    /// <summary>
+    /// Where a player comes into the room through its way on that side (without a side, its first way
+    /// out of the dungeon): just inside the way's box, as the client puts a player at a door
+    /// (WorldManager.ExitBuilding): the box's middle moved to its edge on the side it faces and 4
+    /// further, on its floor. The room's corner when it has no such way.
+    /// </summary>
+    public static Vector3 GetRoomSpawnPosition(DungeonLocationRoomModel room, int? side)
+    {
+        DungeonTransitionArea? area = side is { } way ? room.TransitionAreas.GetValueOrDefault(way)
+            : room.TransitionAreas.Values.FirstOrDefault(area => area.NextRoomId == null);
+        if (area == null)
+        {
+            return default;
+        }
+
+        AxisAlignedBox box = area.TransitionArea;
+        Vector3 facing = area.Side.DirectionToVector3();
+        Vector3 position = box.Center.ToXzy() + box.Size.ToXzy() * facing / 2 + facing * 4;
+        position.Z = box.Bottom;
+        return position;
     }
 
     public static void SetupDungeonQuest(DungeonLocationModel location, string questId)

@@ -181,6 +181,15 @@ public static class ServerChallengeDungeonSetup
             model.ParentWorldId = location.Id;
         }
 
+        ReadRoomTransitions(roomModel, model, location);
+        return model;
+    }
+
+    /// <summary>
+    /// The room's ways out, from the transport nodes of its world's map.
+    /// </summary>
+    public static void ReadRoomTransitions(DungeonLocationRoomModel roomModel, WorldModel model, DungeonLocationModel location)
+    {
         // Transition boxes are copied from the map only while the location has not yet been
         // checked; this method never sets TransitionZonesChecked itself.
         if (!location.TransitionZonesChecked)
@@ -203,7 +212,6 @@ public static class ServerChallengeDungeonSetup
                 }
             }
         }
-        return model;
     }
 
     private static void SpawnRoomEntities(WorldModel model)

@@ -3,6 +3,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Tiled;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
 using Shared;
 using Shared.Models;
 using Shared.World;
@@ -18,7 +19,8 @@ public static class PointOfInterestInserter
     /// <summary>
     /// Puts the named map into the outside world with its top left corner at the tile position,
     /// mirrored left to right when flipped. With a dungeon location, the map's dungeon entrances lead
-    /// into it; tells where the last of them stands.
+    /// into it; tells where the last of them stands. The players that have the place loaded are told of
+    /// the entities it places.
     /// </summary>
     public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null)
     {
@@ -54,7 +56,7 @@ public static class PointOfInterestInserter
                 entrance = args.Position;
             }
 
-            EntitySController.SpawnEntity(args);
+            EntityServerManager.SpawnEntity(args);
         }
 
         return entrance;

@@ -1,0 +1,76 @@
+using Calratec.GameModels.Services;
+using Microsoft.Xna.Framework;
+using ObteRa;
+using ObteRa.Data.ServerDataSetups;
+using ObteRa.MessageModels.Dungeons;
+using ObteRa.Models.Dungeons;
+using ObteRa.World;
+using Tests.ObteRa;
+using Tests.Shared;
+
+namespace Tests.Calratec.Play;
+
+/// <summary>
+/// A dungeon spawned from the terminal, found and walked through by the local player.
+/// </summary>
+[Collection(SharedDataCollection.Name)]
+public class DungeonEntryTests
+{
+    public DungeonEntryTests()
+    {
+        if (ServerWorldDataManager.WorldData.Count == 0)
+            new ServerDataSetup().SetupDataFileLoading();
+    }
+
+    /// <summary>
+    /// The dungeon that the terminal's dungeon commands spawn, with its entrance's outside map (the
+    /// placeholder's 16 by 16 tiles) from that top left corner, as the other player hears of it.
+    /// </summary>
+    private static DungeonLocationModel SpawnDungeon(string id, TestClient other)
+    {
+        DungeonService.Send_SpawnDungeonCheat(id, new Vector3(320, 320, 0));
+        return other.WaitForMessage<DungeonLocationMessage>("update-dungeon-location").Location;
+    }
+
+    [Fact]
+    public void AChallengeDungeonSpawnedFromTheTerminalIsDiscoveredAndWalkedIntoRoomByRoom()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
+
+        // Its entrance in the middle of the map.
+        var location = SpawnDungeon("challenge_dungeon:grey_satyrs:0", bob);
+        Assert.Equal(new Point(448, 448), location.EntrancePosition);
+        DungeonService.Send_DiscoverDungeonLocation(location.Id);
+        Assert.Equal(DungeonState.Discovered, bob.WaitForMessage<DiscoverDungeonLocationMessage>("discover-dungeon-location").Location.State);
+
+        DungeonService.Send_TryEnterDungeon(location.Id);
+        PlayClient.Pump(() => character.WorldId == location.Id);
+        Guid next = ServerGameState.DungeonLocations[location.Id].Rooms[location.Id].TransitionAreas[0].NextRoomId!.Value;
+
+        // Out of the entrance's side 0, in at the next room's side 2: its right door, which faces
+        // left into the room.
+        DungeonService.Send_TryEnterDoor(location.Id, next, 2);
+        PlayClient.Pump(() => character.WorldId == next);
+        Assert.True(Vector3.Distance(new Vector3(236, 128, 0), character.Position) < 0.01f);
+    }
+
+    [Fact]
+    public void ADungeonRoomSpawnedFromTheTerminalIsADungeonOfThatOneRoomWhoseWaysAllLeadOut()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
+        var location = SpawnDungeon("trailer_temple", bob);
+
+        DungeonService.Send_TryEnterDungeon(location.Id);
+
+        PlayClient.Pump(() => character.WorldId == location.Id);
+        Assert.Equal(("maps/dungeons/dev/trailer_temple", ServerRunState.OutsideWorld!.Id), (ServerGameState.Worlds[location.Id].MapName, ServerGameState.Worlds[location.Id].ParentWorldId));
+        var room = bob.WaitForMessage<DungeonLocationMessage>("update-dungeon-location", message => message.Location.Rooms[location.Id].TransitionAreas.Count > 0).Location.Rooms[location.Id];
+        Assert.All(room.TransitionAreas.Values, way => Assert.Null(way.NextRoomId));
+    }
+}
