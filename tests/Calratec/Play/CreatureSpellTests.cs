@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.Spell;
 using Shared;
 using Tests.ObteRa;
@@ -27,5 +28,10 @@ public class CreatureSpellTests
             var bite = ann.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast", cast => cast.CastContext.CastingEntityId == snake.Id);
             Assert.Equal(("snake_bite:0", character.EntityId), (bite.CastSpellArgs.SpellId, bite.Target));
         }
+
+        // The player thrown back out of their reach, they come after it and bite it there.
+        var away = character.Position + new Vector3(0, 48, 0);
+        ann.Send("player-update", new PlayerUpdateMessage { Position = away, Health = 100 });
+        ann.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast", cast => Vector3.Distance(cast.CastContext.Position!.Value, away) < 16);
     }
 }
