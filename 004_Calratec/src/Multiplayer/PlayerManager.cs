@@ -63,6 +63,9 @@ namespace Calratec.Multiplayer
 
             newEntity.MaskRef.SetFlag(Component.Network);
 
+            // The body's doodad names no controller of its own: it takes the player's, and is updated
+            // through it.
+            newEntity.MaskRef.SetFlag(Component.Controller);
             newEntity.Controller = controller;
             controller.AttachEntity(newEntity);
             newEntity.Position = model.Character.Position;

@@ -13,8 +13,9 @@ public enum InteractionType
     Gravestone,
     Repair,
     EmptyBucket,
-    Pickup,
-    // The same kinds under the names that the client uses.
+    // The same kinds under the names that the client uses (an interaction's entity is read under
+    // Pickup: Interaction.GetEntity).
+    Pickup = Entity,
     Container = FillBucket,
     BucketTarget = FillBucket,
     WaterBucket = FillBucket,
