@@ -20,7 +20,8 @@ public class CraftingAndShopTests
         int weaponSlot = Array.IndexOf(SlotsFilters.StandardEquipmentsSlotsFilter, SlotsFilter.Equipment_Weapon);
 
         client.Send("player-craft-item", new CraftItemMessage { CraftingRecipeId = "food:bread", PlayerCharacterId = bag.EntityId, CraftAmount = 1 });
-        client.Send("player-craft-item", new CraftItemMessage { CraftingRecipeId = "weapon:flint:spear", PlayerCharacterId = bag.EntityId, CraftAmount = 1 });
+        // Aimed at the slot that the shards fill, the spear goes where it fits; the shards are not lost.
+        client.Send("player-craft-item", new CraftItemMessage { CraftingRecipeId = "weapon:flint:spear", PlayerCharacterId = bag.EntityId, CraftAmount = 1, SlotIndex = 0 });
         bag = Inventories(client, bag.EntityId);
         Assert.Equal((1, 0, 2, 1), (bag.InventoryModel.GetItemCount("weapon:flint:spear"), bag.InventoryModel.GetItemCount("food:bread"),
             bag.InventoryModel.GetItemCount("material:flint_shard"), bag.InventoryModel.GetItemCount("material:wood_stick")));

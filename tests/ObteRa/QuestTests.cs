@@ -14,6 +14,8 @@ using Shared.Text;
 using ObteRa.ServerServices;
 using ObteRa.MessageModels.Constructions;
 using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.PlayerCharacters;
+using ObteRa.Helpers;
 using ObteRa.MessageModels.Quests;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -116,6 +118,26 @@ public class QuestTests
         Assert.Equal("solinus:phoenix", finished.Updates.Single().QuestId);
         Assert.Equal(0, ServerGameState.Inventories[character.CharacterInventoryModel.InventoryId].GetItemCount(ash.BaseDataId));
         Assert.Contains("solinus:phoenix", ServerGameState.FinishedWorldQuests);
+    }
+
+    [Fact]
+    public void CraftingAPickaxeAnAxeAndAWeaponStraightIntoTheEquipmentCompletesTheQuestThatAsksForThem()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var character = client.LogIn(new ItemInstanceModel("material:flint_shard") { Id = Guid.NewGuid(), StackCount = 6 },
+            new ItemInstanceModel("material:wood_stick") { Id = Guid.NewGuid(), StackCount = 3 });
+        QuestsSController.CreateActivePersonalQuest(character, QuestsDataBase.GetQuestOrMissing("gear_up"));
+
+        foreach (var (recipe, type) in new[] { ("pickaxe:flint", EquipmentType.Pickaxe), ("axe:flint", EquipmentType.LumberAxe), ("weapon:flint:spear", EquipmentType.Weapon) })
+        {
+            client.Send("player-craft-item-and-equip", new CraftItemAndEquipMessage
+            {
+                CraftingRecipeId = recipe, PlayerCharacterId = character.EntityId, CraftAmount = 1, TargetSlotIndex = EquipmentSimpleInventoryHelper.GetInventorySlotIndexForType(type),
+            });
+        }
+
+        client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests", m => m.UpdateQuestsMessage.Updates.Any(u => u is { QuestId: "gear_up", State: QuestState.Completed }));
     }
 
     [Fact]

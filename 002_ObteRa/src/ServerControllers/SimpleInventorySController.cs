@@ -48,8 +48,9 @@ public static class SimpleInventorySController
     /// <summary>
     /// Adds an amount of the item, as new instances (with the aura, if one is named), to the
     /// inventory: coins into its money, where it keeps money; else onto the stacks of the same item
-    /// first (items with an aura never stack) and then into empty slots, only the target slot when
-    /// one is named. Without allowPartialStack all of it must fit. The changed slots are added to
+    /// first (items with an aura never stack) and then into empty slots, the target slot first when
+    /// one is named (what it cannot take goes where it fits, as the room was checked in the whole
+    /// inventory). Without allowPartialStack all of it must fit. The changed slots are added to
     /// changedIndices.
     /// </summary>
     public static bool TryAddItemAmount(SharedInventoryModel inventory, string itemId, int amount, string? auraId, bool allowPartialStack, int? targetSlotIndex, HashSet<int> changedIndices)
@@ -291,7 +292,8 @@ public static class SimpleInventorySController
 
     private static IEnumerable<int> Slots(SharedInventoryModel inventory, int? targetSlotIndex)
     {
-        return targetSlotIndex is { } slot ? [slot] : Enumerable.Range(0, inventory.InventorySlots.Length);
+        var slots = Enumerable.Range(0, inventory.InventorySlots.Length);
+        return targetSlotIndex is { } slot ? [slot, ..slots.Where(other => other != slot)] : slots;
     }
 
     private static void Expend(SharedInventoryModel inventory, int slot, ItemInstanceModel item, int amount)

@@ -2,6 +2,7 @@ using ObteRa.SyncStrategies;
 using ObteRa.ServerManagers;
 using ObteRa.MessageModels.Skills;
 using ObteRa.Models.Player;
+using ObteRa.Models.Quests.EventModels;
 using DorleZa.Shared.Models;
 using ObteRa.EventBus;
 using System.Diagnostics.CodeAnalysis;
@@ -241,36 +242,32 @@ public static class PlayerServerService
 
     /// <summary>
     /// A player crafts a recipe from the items in its bag, into its bag (at the slot it names, if
-    /// any) or, with a direction, onto the ground that way.
+    /// any) or, with a direction, onto the ground that way; what it carries changed (its quests).
     /// </summary>
     [EventBus("player-craft-item")]
     public static void OnReceive_CraftItem(CraftItemMessage message)
     {
-        if (!TryGetCraftingBag(message.PlayerCharacterId, message.CraftingRecipeId, out var player, out var recipe, out var bag))
+        if (TryGetCraftingBag(message.PlayerCharacterId, message.CraftingRecipeId, out var player, out var recipe, out var bag)
+            && (message.DropOnGroundDirection is { } direction
+                ? SimpleInventoryServerManager.TryCraftItemRecipeAndDrop(recipe, bag, player.Character.EntityId, direction, message.CraftAmount)
+                : SimpleInventoryServerManager.TryCraftItemRecipe(recipe, bag, null, message.SlotIndex, player.Character.EntityId, false, message.CraftAmount)))
         {
-            return;
-        }
-
-        if (message.DropOnGroundDirection is { } direction)
-        {
-            SimpleInventoryServerManager.TryCraftItemRecipeAndDrop(recipe, bag, player.Character.EntityId, direction, message.CraftAmount);
-        }
-        else
-        {
-            SimpleInventoryServerManager.TryCraftItemRecipe(recipe, bag, null, message.SlotIndex, player.Character.EntityId, false, message.CraftAmount);
+            OnPlayerInventoryChangedEvent.Send(player);
         }
     }
 
     /// <summary>
-    /// A player crafts a recipe from the items in its bag straight into a slot of its equipment.
+    /// A player crafts a recipe from the items in its bag straight into a slot of its equipment
+    /// (its quests hear what it has equipped).
     /// </summary>
     [EventBus("player-craft-item-and-equip")]
     public static void OnReceive_CraftItemAndEquip(CraftItemAndEquipMessage message)
     {
         if (TryGetCraftingBag(message.PlayerCharacterId, message.CraftingRecipeId, out var player, out var recipe, out var bag)
-            && ServerGameState.TryGetInventory(player.Character.CharacterInventoryModel.EquipmentInventoryId, out var equipment))
+            && ServerGameState.TryGetInventory(player.Character.CharacterInventoryModel.EquipmentInventoryId, out var equipment)
+            && SimpleInventoryServerManager.TryCraftItemRecipe(recipe, equipment, bag, message.TargetSlotIndex, player.Character.EntityId, false, message.CraftAmount))
         {
-            SimpleInventoryServerManager.TryCraftItemRecipe(recipe, equipment, bag, message.TargetSlotIndex, player.Character.EntityId, false, message.CraftAmount);
+            OnPlayerInventoryChangedEvent.Send(player);
         }
     }
 

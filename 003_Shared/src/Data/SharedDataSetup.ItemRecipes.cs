@@ -9,10 +9,11 @@ public partial class SharedDataSetup
     /// The plainest player crafting recipes for the items that the starting unlocks
     /// (GameState.SetupNewGameState) and the first quest's reward ("get_sticks") name, under the
     /// crafted item's id: one of what the item is made of by its name (the bakery's flour for bread,
-    /// a potion's grade below it), at the station of its kind (food at the campfire, salves, poisons
-    /// and potions in the cauldron, war declarations at the war table). The flint weapons take two
-    /// flint shards and a wood stick, as the shards and sticks that the first quests gather make
-    /// the three pieces "gear_up" asks for. Unlocks whose item the data lacks (the torches) get none.
+    /// a potion's grade below it, a wood stick for the torch), at the station of its kind (food at
+    /// the campfire, salves, poisons and potions in the cauldron, war declarations at the war
+    /// table). The flint tools and weapons take two flint shards and a wood stick, as the six
+    /// shards and three sticks that the first quests gather make the three pieces "gear_up" asks
+    /// for (a pickaxe, an axe, a weapon). An unlock whose item the data lacks (torch:2) gets none.
     /// </summary>
     public static List<ItemRecipe> SetupItemRecipes()
     {
@@ -21,13 +22,17 @@ public partial class SharedDataSetup
 
         var recipes = new List<ItemRecipe>
         {
-            Recipe("weapon:flint:sword", null, new("material:flint_shard", 2), new("material:wood_stick", 1)),
-            Recipe("weapon:flint:spear", null, new("material:flint_shard", 2), new("material:wood_stick", 1)),
+            Recipe("torch:0", null, new ItemAmount("material:wood_stick", 1)),
             Recipe("food:bread", "campfire", new ItemAmount("material:flour", 1)),
             Recipe("consumable:antidote", "cauldron", new ItemAmount("material:poison_gland", 1)),
             Recipe("consumable:aloe_salve", "cauldron", new ItemAmount("material:aloe_vera", 1)),
             Recipe("consumable:poison:major", "cauldron", new ItemAmount("material:poison_gland", 1)),
         };
+        foreach (var id in new[] { "weapon:flint:sword", "weapon:flint:spear", "pickaxe:flint", "axe:flint" })
+        {
+            recipes.Add(Recipe(id, null, new("material:flint_shard", 2), new("material:wood_stick", 1)));
+        }
+
         foreach (var size in new[] { "small", "medium", "large" })
         {
             recipes.Add(Recipe($"food:meat_{size}", "campfire", new ItemAmount($"material:meat_{size}", 1)));
