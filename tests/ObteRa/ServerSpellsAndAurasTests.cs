@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Entities;
 using ObteRa.MessageModels;
+using ObteRa.MessageModels.Auras;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Players;
@@ -93,14 +94,15 @@ public class ServerSpellsAndAurasTests
     }
 
     [Fact]
-    public void APoisonPutOnOnTheServerDealsItsTicksThereAndThePlayersHearOfThem()
+    public void APoisonPutOnOnTheServerReachesThePlayersAndDealsItsTicksThereAndThePlayersHearOfThem()
     {
         using var server = new TestServer(cheats: true);
         using var client = new TestClient(server);
         PlayerCharacterModel player = client.LogIn();
         ServerEntityModel creature = Spawn(client, player, Template(FactionMask.Wildlife), 30);
 
-        OnServer(() => Assert.True(AuraServerManager.TryApplyAuraToEntity("aura:general:poisoned", ServerGameState.Entities[creature.Id], null, null, SyncStrategy.NoSync())));
+        OnServer(() => Assert.True(AuraServerManager.TryApplyAuraToEntity("aura:general:poisoned", ServerGameState.Entities[creature.Id], null, null, SyncStrategy.SendToAll)));
+        Assert.Equal("aura:general:poisoned", client.WaitForMessage<ApplyEntityAuraMessage>("auras-apply-entity-aura", aura => aura.EntityId == creature.Id).AuraId);
 
         // One nature damage a second, the first after a second.
         var first = client.WaitForMessage<DealDamageMessage>("entity-deal-damage", hit => hit.VictimId == creature.Id);

@@ -1,5 +1,6 @@
 using ObteRa.Entities;
 using ObteRa.Entities.Bridge;
+using ObteRa.MessageModels.Auras;
 using ObteRa.SyncStrategies;
 using Shared.Aura.Args;
 using Shared.Data;
@@ -16,7 +17,8 @@ public static class AuraServerManager
     /// <summary>
     /// Puts the aura on the entity's simulated body, from the applier (if any), with the given
     /// arguments or the aura's own. False when the entity is not simulated or the aura or its type
-    /// is unknown. The one caller syncs nothing, so no sync is sent.
+    /// is unknown. The players that have the entity's place loaded are told (auras-apply-entity-aura)
+    /// as the sync strategy says.
     /// </summary>
     public static bool TryApplyAuraToEntity(string auraId, ServerEntityModel? entity, Guid? applier, AbstractAuraArgs? args, SyncStrategy syncStrategy)
     {
@@ -28,6 +30,8 @@ public static class AuraServerManager
         }
 
         SharedEntityAuraManager.AddAura(wrapper, info, aura, false);
+        Server.BaseServer.Instance.SendHostMessageToPlayersWithLoadedChunks("auras-apply-entity-aura",
+            new ApplyEntityAuraMessage { EntityId = wrapper.Id, AuraId = auraId, State = aura.BaseState }, wrapper.Position2, syncStrategy, wrapper.System.WorldId);
         return true;
     }
 }

@@ -219,13 +219,14 @@ public partial class ServerDataSetup
     }
 
     /// <summary>
-    /// The aura that a hit puts on, where the server deals the hit (its own cast, not on a player).
+    /// The aura that a hit puts on, where the server deals the hit (its own cast, not on a player),
+    /// told to the players as the hit's damage is.
     /// </summary>
     private static void ApplyAuraOnOwnHit(CastSpell spell, EntityWrapper victim, string? auraId, Shared.Aura.Args.AbstractAuraArgs? args)
     {
         if (auraId != null && spell.System.SpellManager.ShouldApplyDamage(spell.OwnedByOtherPeer, victim))
         {
-            AuraServerManager.TryApplyAuraToEntity(auraId, victim.ToServerEntity(), spell.Owner?.Id, args, SyncStrategy.NoSync());
+            AuraServerManager.TryApplyAuraToEntity(auraId, victim.ToServerEntity(), spell.Owner?.Id, args, SyncStrategy.SendToAll);
         }
     }
 }
