@@ -1,8 +1,11 @@
 using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization;
 using ObteRa.Entities.Bridge;
+using ObteRa.Models;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
+using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
 using ObteRa.World;
 using Shared.Combat.Projectiles;
@@ -14,19 +17,26 @@ namespace ObteRa.Entities;
 
 /// <summary>
 /// The server's simulation of the entities: one entity system (with its projectiles) per world,
-/// in which each entity of the game state that has a template runs with its server controller.
-/// Each update steps every world and copies where the entities went back into the game state.
+/// in which each entity of the game state that has a template runs with its server controller;
+/// in the outside world, as on a client, only the players and the entities on the chunks that a
+/// player has loaded (the others stay records until one does). Each update steps every world and
+/// copies where the entities went back into the game state.
 /// </summary>
 public static class ServerEntitySystemManager
 {
     public static readonly Dictionary<Guid, (EntitySystem System, ProjectileSystem ProjectileSystem)> WorldIdToSystemMap = new();
+
+    /// <summary>
+    /// The chunks of the outside world that some player has loaded.
+    /// </summary>
+    private static HashSet<Point> _activeChunks = new();
 
 
     public static (EntitySystem System, ProjectileSystem ProjectileSystem) GetOrCreateSystems(Guid worldId)
     {
         if (!WorldIdToSystemMap.TryGetValue(worldId, out var systems))
         {
-            var system = new EntitySystem { WorldId = worldId, Bridge = ServerEntitySystemBridge.Instance };
+            var system = new EntitySystem(4096) { WorldId = worldId, Bridge = ServerEntitySystemBridge.Instance };
             system.WorldHandler = new ServerWorldHandlerBridge(system);
             systems = (system, new ProjectileSystem { WorldId = worldId, WorldHandler = system.WorldHandler, SpellManager = ServerSpellManagerBridge.Instance });
             WorldIdToSystemMap[worldId] = systems;
@@ -38,11 +48,12 @@ public static class ServerEntitySystemManager
     /// <summary>
     /// Puts the entity into its world's simulation, copied from the template of its base and set
     /// as the game state has it. False, and the entity stays a record only, when its base has no
-    /// template or the world is full.
+    /// template, it stands on a chunk of the outside world that no player has loaded, or the world
+    /// is full.
     /// </summary>
     public static bool TryAddEntity(ServerEntityModel model)
     {
-        if (!ServerEntityDataManager.EntitySystems.TryGetValue(model.BaseId, out var template) || template.Mask[0] == Component.None)
+        if (!IsSimulated(model) || !ServerEntityDataManager.EntitySystems.TryGetValue(model.BaseId, out var template) || template.Mask[0] == Component.None)
         {
             return false;
         }
@@ -146,6 +157,7 @@ public static class ServerEntitySystemManager
         }
 
         WorldIdToSystemMap.Clear();
+        _activeChunks.Clear();
     }
 
     public static void UpdateEntityParameter(EntityWrapper entity, string key, string value, SyncStrategy syncStrategy, bool updateController)
@@ -158,6 +170,7 @@ public static class ServerEntitySystemManager
     /// </summary>
     public static void Update(GameTime gameTime)
     {
+        UpdateActiveChunks();
         foreach (var (worldId, (system, projectileSystem)) in WorldIdToSystemMap.ToArray())
         {
             if (!ServerGameState.Worlds.TryGetValue(worldId, out var world))
@@ -187,7 +200,64 @@ public static class ServerEntitySystemManager
                     {
                         model.ControllerState = entity.Controller.State;
                     }
+
+                    if (!IsSimulated(model))
+                    {
+                        RemoveEntity(model, new EntityRemoveInfo { RemoveType = EntityRemoveType.RemoveFromSimulation });
+                    }
                 }
+            }
+        }
+    }
+
+    private static bool IsSimulated(ServerEntityModel model)
+    {
+        return model.EntityType == EntityType.Player || model.WorldId != ServerRunState.OutsideWorld?.Id
+            || _activeChunks.Contains(ServerRunState.ServerChunkedWorld.WorldToChunkPosition(model.Position.ToVector2()));
+    }
+
+    /// <summary>
+    /// The chunks around each player in the outside world that it has loaded
+    /// (PlayerServerService.HasLoaded) are active; the entities of those that were not come into
+    /// the simulation.
+    /// </summary>
+    private static void UpdateActiveChunks()
+    {
+        if (ServerRunState.OutsideWorld is not { } outside)
+        {
+            return;
+        }
+
+        ServerChunkedWorld world = ServerRunState.ServerChunkedWorld;
+        Vector2 chunkPixels = (world.ChunkSize * world.TileSize).ToVector2();
+        HashSet<Point> wasActive = _activeChunks;
+        _activeChunks = new HashSet<Point>();
+        foreach (ServerJoinedPlayerModel player in PlayerServerService.JoinedPlayers.Values)
+        {
+            if (player.EntityId is not { } entityId || !ServerGameState.Entities.TryGetValue(entityId, out var body) || body.WorldId != outside.Id)
+            {
+                continue;
+            }
+
+            Point center = world.WorldToChunkPosition(body.Position.ToVector2());
+            Point reach = new Point(player.ViewArea.X / world.ChunkSize.X / 2 + 2, player.ViewArea.Y / world.ChunkSize.Y / 2 + 2);
+            for (int x = Math.Max(0, center.X - reach.X); x <= Math.Min(world.ChunkCount.X - 1, center.X + reach.X); x++)
+            {
+                for (int y = Math.Max(0, center.Y - reach.Y); y <= Math.Min(world.ChunkCount.Y - 1, center.Y + reach.Y); y++)
+                {
+                    if (PlayerServerService.HasLoaded(player, new RectangleF(new Vector2(x, y) * chunkPixels, chunkPixels), outside.Id))
+                    {
+                        _activeChunks.Add(new Point(x, y));
+                    }
+                }
+            }
+        }
+
+        foreach (Point chunk in _activeChunks.Where(chunk => !wasActive.Contains(chunk)))
+        {
+            foreach (ServerEntityModel entity in world.GetWorldChunk(chunk).Entities.Where(entity => entity.EntityWrapper == null).ToArray())
+            {
+                TryAddEntity(entity);
             }
         }
     }

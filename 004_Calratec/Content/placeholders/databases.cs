@@ -31,8 +31,11 @@ EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
 
 var doodads = new DoodadDatabase();
 // The player's body: the client spawns the local player from it; carried things ride 24 above it.
+// It moves by the terminal's `speed` default acceleration scale, its ground friction keeping
+// 1e-16 of its speed a second (a stand-in: the data names none).
 doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Controller(),
+    Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)),
     Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
     Record("Health"),
     Record("Stats"),

@@ -2,15 +2,22 @@ using System.Runtime.CompilerServices;
 using Calratec;
 using Calratec.Database.Doodad;
 using Calratec.Entities;
+using Calratec.Entities.PlayerState;
+using Calratec.GameModels;
+using Calratec.Multiplayer;
+using Calratec.Multiplayer.Models;
 using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using ObteRa;
 using ObteRa.Entities;
 using ObteRa.Entities.ControllerSets.GoKart;
+using ObteRa.Models;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.World.Generation;
+using ObteRa.MessageModels.Players;
+using ObteRa.World;
 using Shared;
 using Shared.Combat;
 using Shared.Entity;
@@ -53,6 +60,72 @@ public class EntityTemplateTests
         using var ann = new TestClient(server);
         var character = ann.LogIn();
         Assert.IsType<CollisionCircle>(ServerGameState.Entities[character.EntityId].EntityWrapper!.Shape);
+    }
+
+    /// <summary>
+    /// Drives the body it is given to the right, as the player's input does.
+    /// </summary>
+    private sealed class DrivenController : PlayerAnimationController
+    {
+        public override void EntityInitialize()
+        {
+        }
+
+        public override void Update(GameTime gameTime) => Entity.Accelerate(Vector2.UnitX);
+    }
+
+    [Fact]
+    public void ThePlayersBodyRunsItsControllerAndMovesWhereItIsDriven()
+    {
+        LoadDoodads();
+        var body = PlayerManager.CreatePlayerEntity(new ClientPlayerCharacter { Character = TestClient.NewCharacter("Ann"), IsLocalPlayer = true }, new DrivenController())!;
+        // On flat ground, with no terrain loaded.
+        var world = GameState.EntitySystem.WorldHandler;
+        GameState.EntitySystem.WorldHandler = new ServerWorldHandlerBridge(GameState.EntitySystem);
+        for (int frame = 0; frame < 30; frame++)
+        {
+            GameState.EntitySystem.UpdateAll(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60f)));
+        }
+
+        GameState.EntitySystem.WorldHandler = world;
+        body.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
+        Assert.InRange(body.Position.X, 16, 160);
+    }
+
+    [Fact]
+    public void AnOutsideEntityIsSimulatedOnlyWhileAPlayerHasItsChunkLoaded()
+    {
+        LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        Vector3 home = character.Position, far = new Vector3(800, 800, 0) * 16;
+        TestServer.OnServer(() => ServerRunState.ServerChunkedWorld = new ServerChunkedWorld(new Point(1024, 1024), new Point(32, 32), new Point(42, 36), new Point(16, 16)) { WorldId = character.WorldId });
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.TreeEntityGuid, Position = far, WorldId = character.WorldId });
+        ServerEntityModel? tree = null;
+        for (int update = 0; update < 200 && tree == null; update++)
+        {
+            TestServer.OnServer(() => tree = ServerGameState.Entities.Values.SingleOrDefault(model => model.Position == far));
+        }
+
+        Assert.Null(tree!.EntityWrapper);
+
+        // The player goes there; the tree is simulated, or not, once the server has heard of it.
+        void PlayerGoes(Vector3 to, bool simulated)
+        {
+            ann.Send("player-update", new PlayerUpdateMessage { Position = to, Health = 50 });
+            bool done = false;
+            for (int update = 0; update < 200 && !done; update++)
+            {
+                TestServer.OnServer(() => done = (tree.EntityWrapper != null) == simulated);
+            }
+
+            Assert.True(done);
+        }
+
+        PlayerGoes(far, true);
+        PlayerGoes(home, false);
+        Assert.True(ServerGameState.Entities.ContainsKey(tree.Id));
     }
 
     [Fact]
@@ -109,11 +182,11 @@ public class EntityTemplateTests
             Assert.All(ServerGameState.Entities.Values, entity =>
             {
                 Assert.True(DoodadDatabaseManager.EntitySystems.ContainsKey(entity.BaseId), $"{biome}: no doodad {entity.BaseId}");
-                Assert.NotNull(entity.EntityWrapper);
+                Assert.True(ServerEntityDataManager.EntitySystems.ContainsKey(entity.BaseId), $"{biome}: no template {entity.BaseId}");
             });
         }
 
         var entrance = ServerGameState.Entities.Values.First(entity => entity.BaseId == EntityIds.DungeonEntrance);
-        Assert.IsType<global::ObteRa.Entities.ControllerSets.DungeonEntrance.ServerDungeonEntranceController>(entrance.EntityWrapper!.Controller);
+        Assert.IsType<global::ObteRa.Entities.ControllerSets.DungeonEntrance.ServerDungeonEntranceController>(ServerEntityDataManager.EntitySystems[entrance.BaseId].GetWrapper(0)!.Controller);
     }
 }
