@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace Calratec.CandideUI.Containers;
 
@@ -72,11 +73,17 @@ public class CandideGrid : CandideUiContainerMultipleItems
         var (columns, rows) = CountCells();
         var widths = new float[columns];
         var heights = new float[rows];
-        foreach (var child in Children)
+        // Auto and Pixels rows are measured first, top down, each child offered the height that the
+        // rows above it leave; Part and Fill rows then the height that all of those leave (a scroll
+        // viewer below other rows scrolls in what is left, not in the whole height).
+        float taken = 0;
+        int lastRow = -1;
+        foreach (var child in Children.Where(c => c.Visible).OrderBy(c => IsShared(GetRowProportion(c.GridRow))).ThenBy(c => c.GridRow))
         {
-            if (!child.Visible)
-                continue;
-            var size = child.Measure(availableSize);
+            if (lastRow >= 0 && child.GridRow != lastRow && !IsShared(GetRowProportion(lastRow)))
+                taken += heights[lastRow];
+            lastRow = child.GridRow;
+            var size = child.Measure(new Vector2(availableSize.X, Math.Max(availableSize.Y - taken, 0)));
             if (Math.Max(child.GridColumnSpan, 1) == 1)
                 widths[child.GridColumn] = Math.Max(widths[child.GridColumn], size.X);
             if (Math.Max(child.GridRowSpan, 1) == 1)
@@ -103,6 +110,8 @@ public class CandideGrid : CandideUiContainerMultipleItems
         return new Vector2(width, height);
     }
 
+    private static bool IsShared(Proportion p) => p.Type is ProportionType.Part or ProportionType.Fill;
+
     /// <summary>
     /// Gives the space left after Auto and Pixels sizes to the Part and Fill ones, by Value.
     /// </summary>
@@ -113,7 +122,7 @@ public class CandideGrid : CandideUiContainerMultipleItems
         for (int i = 0; i < sizes.Length; i++)
         {
             var p = proportion(i);
-            if (p.Type is ProportionType.Part or ProportionType.Fill)
+            if (IsShared(p))
                 parts += p.Value;
             else
                 used += sizes[i];
@@ -125,7 +134,7 @@ public class CandideGrid : CandideUiContainerMultipleItems
         for (int i = 0; i < sizes.Length; i++)
         {
             var p = proportion(i);
-            if (p.Type is ProportionType.Part or ProportionType.Fill)
+            if (IsShared(p))
                 result[i] = left * p.Value / parts;
         }
         return result;
