@@ -52,7 +52,7 @@ doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources"
 doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", Collision(5, 8), Carriable("resource:lumber")));
 doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
-doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12)));
+doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
@@ -66,7 +66,7 @@ doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snak
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
 // A player's grave, where it died, holding what it carried.
-doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12)));
+doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12), Record("Interact")));
 // What the places of interest's maps place: a dungeon entrance, which the player walks into
 // (DungeonEntranceController: its shape's bounds, the location id its spawn gives it).
 doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeons", [Controller("dungeonentrance", "serverdungeonentrance"), .. Ground(12)]));

@@ -105,7 +105,8 @@ public static class InteriorWorldHandler
                 PlayerGameState.Analytics.Log($"dungeon2:{GameState.CurrentWorld.MapName.Replace('/', '_')}:time", dt, AnalyticsHandler.LogType.TotalTime);
             }
 
-            Microsoft.Xna.Framework.Vector3 playerPosition = Globals.Game.Player.Position;
+            // The ways' boxes are their maps' transport-node boxes, laid out in the axis order of ToXzy.
+            Microsoft.Xna.Framework.Vector3 playerPosition = Globals.Game.Player.Position.ToXzy();
 
             foreach ((int transitionIndex, DungeonTransitionArea transition) in room.TransitionAreas)
             {
