@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Gods;
@@ -6,6 +7,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.Quests;
 using ObteRa.Models.Citizen;
 using ObteRa.ServerControllers;
+using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
 using Shared.Data;
 using Shared.Messages;
@@ -28,18 +30,12 @@ public class GodsTests
         client.LogIn();
         ItemData wheat = ItemDataBase.GetItemDataOrMissing("material:wheat");
         Assert.Equal("ceres", wheat.Worship.AssociatedGodId);
-        var storage = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
-        {
-            InventorySize = 3,
-            Items =
-            [
-                new ItemInstanceModel(wheat.Id) { Id = Guid.NewGuid(), StackCount = 30 },
-                new ItemInstanceModel("material:wood_plank") { Id = Guid.NewGuid(), StackCount = 10 },
-                new ItemInstanceModel("material:owl_eye") { Id = Guid.NewGuid(), StackCount = 1 },
-            ],
-        }, false);
-        var altar = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), StorageInventoryId = storage.Id } };
-        ServerGameState.Buildings[altar.InstanceModel.Id] = altar;
+        // The altar made by its construction holds what is offered at it in its storage.
+        BuildingSimulationModel altar = null!;
+        TestServer.OnServer(() => altar = BuildingsServerManager.TryCreateBuilding(ConstructionDataBase.GetConstructionOrMissing("altar:0"),
+            new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), null, null)!);
+        var storage = ServerGameState.Inventories[altar.InstanceModel.StorageInventoryId!.Value];
+        SimpleInventoryServerManager.AddItemsToInventory([(wheat.Id, 30), ("material:wood_plank", 10), ("material:owl_eye", 1)], storage.Id, false, false);
 
         // The items leave the altar: the wheat is Ceres' experience, the ten planks make their
         // offering once (a worship point), the owl's eye is the offering Minerva's quest asks for.

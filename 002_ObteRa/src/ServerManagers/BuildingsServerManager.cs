@@ -11,6 +11,7 @@ using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
 using ObteRa.SyncStrategies;
 using Shared;
+using Shared.Constants;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Helpers;
@@ -126,10 +127,12 @@ public static class BuildingsServerManager
             })?.Id;
         }
 
-        Guid? NewInventory(BuildingLogisticsConfig config, int size) => config.AcceptsRepeatingItems || config.AcceptsRequestingItems
+        Guid? NewInventory(bool takesItems, int size) => takesItems
             ? SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage { InventorySize = size, InventoryType = InventoryType.Default }, false).Id : null;
-        instance.StorageInventoryId = NewInventory(input, SharedGlobals.DefaultStorageInventorySize);
-        instance.OutputInventoryId = NewInventory(output, SharedGlobals.DefaultOutputInventorySize);
+        // An altar holds what is offered at it in its storage, which its offering view shows.
+        instance.StorageInventoryId = NewInventory(input.AcceptsRepeatingItems || input.AcceptsRequestingItems || data.BuildingTypeId == BuildingTypeIds.Altar,
+            SharedGlobals.DefaultStorageInventorySize);
+        instance.OutputInventoryId = NewInventory(output.AcceptsRepeatingItems || output.AcceptsRequestingItems, SharedGlobals.DefaultOutputInventorySize);
 
         var building = new BuildingSimulationModel { InstanceModel = instance };
         ServerGameState.Buildings[instance.Id] = building;
