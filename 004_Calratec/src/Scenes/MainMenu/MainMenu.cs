@@ -110,6 +110,9 @@ public class MainMenu : GameScene
         }
 
         CandideExtendedInteractionsHandler.Update(gameTime);
+        // The close key goes to the windows first, as in the game scene (a step goes back, the
+        // settings close).
+        CandideUiSystem.PreUpdate();
         CandideUiSystem.Update(gameTime);
     }
 
