@@ -3,6 +3,7 @@ using System.Text;
 using DorleZa.Shared.Serialization;
 using LiteNetLib;
 using Microsoft.Xna.Framework;
+using ObteRa.Entities.Serialization;
 using ObteRa.World.Generation;
 using ObteRa.Server;
 using ObteRa.MessageModels.Players;
@@ -201,7 +202,8 @@ public sealed class TestClient : IDisposable
         bool compressed = (type & RiptideServer.CompressedFlag) != 0;
         var messageType = (MessageType)(type & 127);
         ushort id = messageType is MessageType.GetResponse or MessageType.GetResponseError ? reader.ReadUInt16() : (ushort)0;
-        string? key = messageType == MessageType.Message ? reader.ReadString() : null;
+        // The entities' motion ("ei", type 7) is written compactly, not serialized: kept as its moving entities.
+        string? key = messageType is MessageType.Message or (MessageType)7 ? reader.ReadString() : null;
         if (messageType == MessageType.GetResponseError)
         {
             return (messageType, id, key, reader.ReadByte());
@@ -210,6 +212,11 @@ public sealed class TestClient : IDisposable
         var payload = new MemoryStream();
         (compressed ? new GZipStream(stream, CompressionMode.Decompress) : (Stream)stream).CopyTo(payload);
         payload.Position = 0;
+        if (messageType == (MessageType)7)
+        {
+            return (MessageType.Message, id, key, EntityInfoSerializer.Read(payload).Entities);
+        }
+
         return (messageType, id, key, new CandideDeserializer(null!, null!).Deserialize<object>(CandideReflection.Instance, payload, true));
     }
 }

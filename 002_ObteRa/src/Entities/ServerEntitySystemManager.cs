@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Serialization;
 using ObteRa.Entities.Bridge;
+using ObteRa.MessageModels.Entities;
 using ObteRa.Models;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
@@ -19,8 +20,9 @@ namespace ObteRa.Entities;
 /// The server's simulation of the entities: one entity system (with its projectiles) per world,
 /// in which each entity of the game state that has a template runs with its server controller;
 /// in the outside world, as on a client, only the players and the entities on the chunks that a
-/// player has loaded (the others stay records until one does). Each update steps every world and
-/// copies where the entities went back into the game state.
+/// player has loaded (the others stay records until one does). Each update steps every world,
+/// copies where the entities went back into the game state and tells the players that have them
+/// loaded those that move and those that stopped or changed ("ei").
 /// </summary>
 public static class ServerEntitySystemManager
 {
@@ -166,7 +168,8 @@ public static class ServerEntitySystemManager
     }
 
     /// <summary>
-    /// Steps every world's entities and projectiles, and copies their motion into the game state.
+    /// Steps every world's entities and projectiles, copies their motion into the game state and
+    /// tells it to the players.
     /// </summary>
     public static void Update(GameTime gameTime)
     {
@@ -184,10 +187,27 @@ public static class ServerEntitySystemManager
             system.UpdateAll(gameTime);
             projectileSystem.ApplyUpdateSystems(gameTime);
 
+            var moving = new List<EntityInfoMessage2>();
+            var still = new List<(Vector3, ImmovableEntityInfoMessage2)>();
             foreach (EntityWrapper entity in system.GetEntityWrappers())
             {
                 if (ServerGameState.Entities.TryGetValue(entity.Id, out var model) && model.EntityType != EntityType.Player)
                 {
+                    int? state = entity.Mask.HasFlags(Component.Controller) ? entity.Controller.State : null;
+                    float health = entity.Mask.HasFlags(Component.Health) ? entity.Health : model.Health;
+                    if (entity.Velocity != Vector3.Zero)
+                    {
+                        moving.Add(new EntityInfoMessage2
+                        {
+                            EntityId = entity.Id, Position = entity.Position, Velocity = entity.Velocity, Acceleration = entity.Acceleration,
+                            AccelerationScale = entity.AccelerationScale, Direction = entity.Direction, Health = health, ControllerState = state,
+                        });
+                    }
+                    else if (model.Velocity != Vector3.Zero || model.Direction != entity.Direction || model.Health != health || model.ControllerState != state)
+                    {
+                        still.Add((entity.Position, new ImmovableEntityInfoMessage2 { EntityId = entity.Id, Direction = entity.Direction, Health = health, ControllerState = state }));
+                    }
+
                     EntitySController.MoveEntity(model, entity.Position);
                     model.Velocity = entity.Velocity;
                     model.Direction = entity.Direction;
@@ -207,6 +227,8 @@ public static class ServerEntitySystemManager
                     }
                 }
             }
+
+            EntityServerService.SendEntitiesInformation(worldId, moving, still);
         }
     }
 

@@ -93,6 +93,22 @@ namespace ObteRa.ServerServices
             BaseServer.Instance.SendHostMessageToPlayersWithLoadedChunks("signal", msg, pos, SyncStrategy.SendToAll, worldId);
         }
 
+        /// <summary>
+        /// Tells each player the moving and the changed still entities of the world that it has loaded.
+        /// </summary>
+        public static void SendEntitiesInformation(Guid worldId, List<EntityInfoMessage2> entityInfo, List<(Vector3 Position, ImmovableEntityInfoMessage2 Info)> immovableEntityInfo)
+        {
+            foreach (ServerJoinedPlayerModel player in PlayerServerService.JoinedPlayers.Values)
+            {
+                var moving = entityInfo.Where(info => PlayerServerService.HasLoaded(player, new RectangleF(info.Position.ToVector2()), worldId)).ToList();
+                var still = immovableEntityInfo.Where(info => PlayerServerService.HasLoaded(player, new RectangleF(info.Position.ToVector2()), worldId)).Select(info => info.Info).ToList();
+                if (moving.Count > 0 || still.Count > 0)
+                {
+                    SendEntitiesInformation(moving, still, player.Peer);
+                }
+            }
+        }
+
         public static void SendEntitiesInformation(List<EntityInfoMessage2> entityInfo, List<ImmovableEntityInfoMessage2> immovableEntityInfo, ConnectedPeer peer)
         {
             var baseServer = BaseServer.Instance;

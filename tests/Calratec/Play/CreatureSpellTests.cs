@@ -34,4 +34,17 @@ public class CreatureSpellTests
         ann.Send("player-update", new PlayerUpdateMessage { Position = away, Health = 100 });
         ann.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast", cast => Vector3.Distance(cast.CastContext.Position!.Value, away) < 16);
     }
+
+    [Fact]
+    public void APlayerSeesASnakeSpawnedNearItComeForIt()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Snake, Position = character.Position + new Vector3(48, 0, 0), WorldId = character.WorldId });
+        var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake);
+
+        ann.WaitForMessage<List<EntityInfoMessage2>>("ei", moving => moving.Any(info => info.EntityId == snake.Id && info.Velocity.X < 0 && info.Position.X < snake.Position.X));
+    }
 }
