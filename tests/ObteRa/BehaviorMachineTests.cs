@@ -1,4 +1,6 @@
 using BehaviorMachine;
+using Microsoft.Xna.Framework;
+using Shared.Entity;
 
 namespace Tests.ObteRa;
 
@@ -85,7 +87,7 @@ public class BehaviorMachineTests
             return Node.Status.Success;
         })).Build();
         aggro.AddTransition(wander).Condition = ConditionHelper.Leaf(new BoolCondition("target", false));
-        var context = new BTUpdateContext { Machine = machine };
+        var context = new BTUpdateContext { Machine = machine, Entity = new EntitySystem(1).NewEntityWrapper()! };
         machine.Update(context);
         machine.Blackboard.SetValue("enemy", true);
         machine.Update(context);
@@ -96,5 +98,32 @@ public class BehaviorMachineTests
         machine.Blackboard.SetValue("enemy", false);
         machine.Update(context);
         Assert.Same(wander, machine.StateMachine.CurrentState);
+    }
+
+    [Fact]
+    public void WhatAStatesTreeSetMovingStopsWhenTheStateIsLeft()
+    {
+        var machine = new Machine();
+        machine.StateMachine = new SMBuilder()
+            .Branch("Root", out State _)
+            .Leaf("Chase", out State chase)
+            .Leaf("Bite", out State bite)
+            .End()
+            .Build();
+        chase.UpdateBehaviorTree = BTBuilderPool.Get().Leaf(new Custom((context, _, _) =>
+        {
+            EnemyUtil.Move(context.Entity, Vector2.UnitX, 1f);
+            return Node.Status.InProgress;
+        })).Build();
+        chase.AddTransition(bite).Condition = ConditionHelper.Leaf(new BoolCondition("close"));
+        var context = new BTUpdateContext { Machine = machine, Entity = new EntitySystem(1).NewEntityWrapper()! };
+        machine.Update(context);
+        machine.Update(context);
+        Assert.NotEqual(Vector3.Zero, context.Entity.Acceleration);
+
+        machine.Blackboard.SetValue("close", true);
+        machine.Update(context);
+        Assert.Same(bite, machine.StateMachine.CurrentState);
+        Assert.Equal(Vector3.Zero, context.Entity.Acceleration);
     }
 }

@@ -267,7 +267,8 @@ public class StateMachine(State root)
 
     /// <summary>
     /// Leaves the active states from the deepest up to the one at index keep, running their exit
-    /// trees.
+    /// trees. What a state's update tree set moving stops with it (a creature's bite that follows
+    /// its chase holds still).
     /// </summary>
     private void Leave(int keep, BTUpdateContext context, Blackboard blackboard)
     {
@@ -275,6 +276,11 @@ public class StateMachine(State root)
         {
             State leaving = _active[i];
             context.State = leaving;
+            if (leaving.UpdateBehaviorTree != null)
+            {
+                EnemyUtil.Move(context.Entity, Vector2.Zero, 0f);
+            }
+
             if (leaving.ExitBehaviorTree != null)
             {
                 leaving.ExitBehaviorTree.Reset();
