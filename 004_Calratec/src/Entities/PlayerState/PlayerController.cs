@@ -1269,13 +1269,16 @@ public partial class PlayerController : PlayerAnimationController
     }
 
     /// <summary>
-    /// The body animates first, then the current state moves the player. Over the void the fall
-    /// timer runs after the state, so the state's input cannot steer the fall.
+    /// The body animates first, then the cooldowns run down and the current state moves the
+    /// player. Over the void the fall timer runs after the state, so the state's input cannot
+    /// steer the fall.
     /// </summary>
     public override void Update(GameTime gameTime)
     {
         base.Update(gameTime);
         if (WeaponSwitchCooldown > 0) WeaponSwitchCooldown -= Entity.Fdt;
+        if (AttackCooldown > 0) AttackCooldown -= Entity.Fdt;
+        if (SecondaryCooldown > 0) SecondaryCooldown -= Entity.Fdt;
         StateMachine.CurrentState.Update(gameTime);
         if (Entity.FloorHeight <= -SharedGlobals.TileSize) UpdatePlayerResetTimer();
     }
