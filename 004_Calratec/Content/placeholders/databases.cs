@@ -139,7 +139,17 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     Spac("snake_animations", ["idle", "slither"]), Spac("chest_bulky_animations", ["closed", "opening", "open", "closing"]),
     Spac("vulture_animations", ["idle", "fly", "glide", "attack", "eat"]),
     Spac("minerva/minerva_head_animations", ["idle", "peck_charge", "peck", "lightning_charge", "lightning"]),
-    Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]));
+    Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]),
+    // The effects that the client plays by name: those of its effect table and those it names
+    // where it plays them (bites, slashes, deaths, auras).
+    Spac("combat/vfx_attack1", ["variant1"]), Spac("shockwave", ["shockwave"]), Spac("vfx_explosion1", ["new_animation"]),
+    Spac("vfx_dust", ["poof_big"]), Spac("vfx_dustcircle", ["dustcircle"]), Spac("vfx_hits", ["thud", "small", "med", "crit"]),
+    Spac("vfx_tools", ["pick", "axe"]), Spac("vfx_stun", ["stun"]), Spac("vfx_quest_marker", ["exclamation", "question"]),
+    Spac("boss/cyclops/cyclops_slam", ["slam"]), Spac("boss/phoenix/phoenix_vfx", ["slam"]), Spac("minerva/minerva_vfx", ["gust", "slam"]),
+    Spac("vfx_bite", ["bite"]), Spac("vfx_bear_bite", ["bear_bite"]), Spac("vfx_claw", ["claw_swipe"]), Spac("vfx_crab_snap", ["crab_snap"]),
+    Spac("vfx_dagger", ["stab1"]), Spac("vfx_swordslash", ["whirlwind"]), Spac("vfx_wraith", ["slash3"]), Spac("vfx_arrow", ["arrow_impact"]),
+    Spac("vfx_death2", ["small2", "medium2", "large2", "three2", "four2"]), Spac("vfx_poof", ["big_poof"]), Spac("vfx_rooted", ["roots"]),
+    Spac("vfx_skull", ["skull"]));
 
 static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
 
