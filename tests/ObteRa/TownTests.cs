@@ -1,10 +1,12 @@
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.Entities;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Buildings;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Citizens.WildCitizens;
 using ObteRa.MessageModels.Constructions;
+using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Job;
@@ -125,6 +127,30 @@ public class TownTests
         client.Send("town-stop-listening-to-town", new StopListeningToTownMessage { TownId = townId });
         client.Get("citizens-get-and-listen-to-citizens", new GetAndListenToCitizensRequest { Citizens = [] });
         Assert.Empty(ServerRunState.TownPlayerListeners[townId]);
+    }
+
+    [Fact]
+    public void ACitizenAddedToATownStandsBelowItsCoreAsAnEntityWithItsIdToTalkToAndLeavesTheWorldWhenItDies()
+    {
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        var core = ServerGameState.Buildings[Town().Town.Model.TownCoreId].InstanceModel.TileBounds;
+
+        client.Send("citizens-add-generic-citizen", 0);
+        Guid citizenId = client.WaitForMessage<CreateOverviewCitizenForTownMessage>("citizens-create-overview-citizen-for-town").CitizenOverviewData.Id;
+        var entity = client.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.GenericCitizenBaseId);
+        Assert.Equal(citizenId.ToString(), entity.Parameters!["citizen_id"]);
+        Assert.Equal(ServerGameState.Citizens[citizenId].Name.Id, entity.Parameters["citizen_name"]);
+        Assert.Equal((entity.Id, ServerRunState.OutsideWorld!.Id), (ServerGameState.Citizens[citizenId].EntityId, entity.WorldId));
+        Assert.Equal(new Vector3(core.Center.X + 0.5f, core.Bottom + 1.5f, 0) * 16, entity.Position);
+        // Talked to, its controller asks for the citizen of that id.
+        var talked = Assert.IsType<GetAndListenToCitizensResponse>(client.Get("citizens-get-and-listen-to-citizens", new GetAndListenToCitizensRequest { Citizens = [Guid.Parse(entity.Parameters["citizen_id"])] }));
+        Assert.Equal(citizenId, Assert.Single(talked.CitizenResponses).Id);
+
+        client.Send("citizens-kill-all-citizens", 0);
+        Assert.Equal(entity.Id, client.WaitForMessage<RemoveEntityMessage>("remove-entity").EntityId);
+        Assert.False(ServerGameState.Entities.ContainsKey(entity.Id));
     }
 
     [Fact]

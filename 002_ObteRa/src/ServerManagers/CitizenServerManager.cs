@@ -5,6 +5,7 @@ using ObteRa.Models.Citizen;
 using ObteRa.Server;
 using ObteRa.SyncStrategies;
 using Shared.Data;
+using Shared.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Citizens;
 
@@ -55,8 +56,8 @@ public static class CitizenServerManager
     }
 
     /// <summary>
-    /// The citizen is gone, out of its slot and its town (dead, if a death is given); everyone is
-    /// told.
+    /// The citizen is gone, out of its slot and its town, its entity out of the world (dead, if a
+    /// death is given); everyone is told.
     /// </summary>
     public static void RemoveCitizen(Guid citizenId, CitizenDeathType? deathType)
     {
@@ -69,6 +70,7 @@ public static class CitizenServerManager
         TownsServerManager.GetTownOfCitizen(citizenId)?.Model.CitizenIds.Remove(citizenId);
         ServerRunState.CitizenSimulationControllers.Remove(citizenId);
         ServerRunState.CitizensPlayerListeners.Remove(citizenId);
+        EntityServerManager.RemoveEntity(citizen.EntityId, new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed });
         BaseServer.Instance.SendHostMessage("citizens-remove-overview-citizen", new RemoveCitizenMessage { Id = citizenId, DeathType = deathType }, SyncStrategy.SendToAll);
     }
 

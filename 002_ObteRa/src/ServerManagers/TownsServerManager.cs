@@ -1,3 +1,4 @@
+using DorleZa.Shared.Helpers;
 using ObteRa.Data.Citizens;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Towns;
@@ -5,8 +6,11 @@ using ObteRa.Models.Buildings;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Town;
 using ObteRa.Server;
+using ObteRa.ServerControllers;
 using ObteRa.SimulationModels;
 using ObteRa.SyncStrategies;
+using ObteRa.Toolkit;
+using Shared.Entity;
 using Shared.Models.Buildings;
 
 namespace ObteRa.ServerManagers;
@@ -75,12 +79,26 @@ public static class TownsServerManager
 
     /// <summary>
     /// The citizen joins the town, in no slot yet: everyone is told, and those who look at the town
-    /// see it.
+    /// see it. A citizen with no entity yet has one come into the world below the town's core, its
+    /// controller given the citizen's id, name and job.
     /// </summary>
     public static void AddCitizen(TownSimulationModel town, CitizenModel citizen)
     {
         ServerGameState.Citizens[citizen.Id] = citizen;
         town.Model.CitizenIds.Add(citizen.Id);
+        if (!ServerGameState.Entities.ContainsKey(citizen.EntityId) && ServerRunState.OutsideWorld is { } outside
+            && ServerGameState.Buildings.TryGetValue(town.Model.TownCoreId, out var core))
+        {
+            Rectangle bounds = core.InstanceModel.TileBounds;
+            citizen.SpawnPosition = (TileBoundsHelper.GetCenteredPositionFromTileBounds(bounds) + new Vector2(0, bounds.Height * FarmGame.WORLD_TILE_SIZE)).ToVector3Xy();
+            (citizen.EntityId, citizen.SpawnWorldId, citizen.CurrentWorldId) = (Guid.NewGuid(), outside.Id, outside.Id);
+            EntityServerManager.SpawnEntity(new SpawnEntityArgs
+            {
+                Id = citizen.EntityId, BaseId = citizen.BaseEntityGuid, WorldId = outside.Id, Position = citizen.SpawnPosition, EntityType = EntityType.Friendly,
+                Parameters = new() { ["citizen_id"] = citizen.Id.ToString(), ["citizen_name"] = citizen.Name.Id ?? "", ["citizen_job"] = citizen.CurrentJob ?? "" },
+            });
+        }
+
         BaseServer.Instance.SendHostMessage("citizens-create-overview-citizen-for-town",
             new CreateOverviewCitizenForTownMessage { TownId = town.Model.Id, CitizenOverviewData = CitizenOverviewData.FromCitizenData(citizen) }, SyncStrategy.SendToAll);
         SendTownOverviewUpdate(town.Model.Id, new() { [citizen.Id] = CitizenTownOverviewData.FromCitizenModel(citizen) });

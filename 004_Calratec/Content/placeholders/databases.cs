@@ -48,14 +48,14 @@ doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(1
 doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", Collision(5, 8), Health(10), Carriable("resource:stone"), Gatherable("resource:stone")));
 // The plainest one of each kind that a job needs: a resource pile to grab and carry (the lumber a
 // tree leaves), a creature of the spawn tables, a loot chest, a vehicle, the starting
-// construction, a town citizen and a wild one.
+// construction, a town citizen and a wild one (the player talks to them: the Interact record).
 doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", Collision(5, 8), Carriable("resource:lumber")));
 doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
 doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12), Record("Interact")));
-doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10)));
-doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10)));
+doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10), Record("Interact")));
+doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10), Record("Interact")));
 // What the other jobs name: a creature with a server controller (the snake of the spawn tables), a
 // piece of furniture (the placeable chest's construction), the boss of the first boss data.
 // The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
@@ -65,6 +65,11 @@ doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snak
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
+// The town core's interaction area (placeholders/map.py puts it on the town core's map), where the
+// player stands to open the town's overview: it covers the core's middle tile, flat (no height), so
+// the player walks onto it.
+doodads.AddDoodad(Doodad(Guid.Parse("046f8d88-e811-4425-a0ec-24c82d9711ea"), "town_core_interaction_area", "buildings", Controller("towncoreinteractionarea"),
+    Record("Collision", ("Shape", new CollisionCircle(8))), Record("Interact", ("IsInteractionArea", true))));
 // A player's grave, where it died, holding what it carried.
 doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12), Record("Interact")));
 // What the places of interest's maps place: a dungeon entrance, which the player walks into

@@ -8,7 +8,10 @@
 # sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each map the buildings of the constructions name (buildings.txt: their
-# exteriors, copied the same way): the same Tiled map, with no door and no doodad.
+# exteriors, copied the same way): the same Tiled map, with no door and no doodad. town_core.cmx is the
+# town core's exterior: the same, with the town core's interaction area (the doodad
+# town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
+# opens the town's overview.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -16,6 +19,7 @@ import uuid
 TILES, TILE = 16, 16
 SIZE = TILES * TILE
 DUNGEON_ENTRANCE = "1dbf11dd-5b0d-47ab-bea6-c8dc1ccf6cc5"
+TOWN_CORE_INTERACTION_AREA = "046f8d88-e811-4425-a0ec-24c82d9711ea"
 # Type codes (CandideFormat).
 INT32, OBJECT, STRING, GUID, ARRAY, VECTOR3 = 0x03, 0x10, 0x21, 0x25, 0x31, 0x43
 
@@ -57,14 +61,22 @@ def node(name, direction, x, y, width, depth):
 middle = SIZE / 2 - TILE
 nodes = [node("right", 2, SIZE - TILE, middle, TILE, 2 * TILE), node("down", 3, middle, SIZE - TILE, 2 * TILE, TILE),
          node("left", 0, 0, middle, TILE, 2 * TILE), node("up", 1, middle, 0, 2 * TILE, TILE)]
-entrance = obj((VECTOR3, "Position", vector3(SIZE / 2, SIZE / 2, 0)),
-               (OBJECT, "", obj((GUID, "Item3", uuid.UUID(DUNGEON_ENTRANCE).bytes_le))))
-world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", array(OBJECT, [entrance])))
+
+
+def doodad(guid, x, y):
+    """A doodad where it stands, known by the Guid of its template."""
+    return obj((VECTOR3, "Position", vector3(x, y, 0)), (OBJECT, "", obj((GUID, "Item3", uuid.UUID(guid).bytes_le))))
+
+
+world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", array(OBJECT, [doodad(DUNGEON_ENTRANCE, SIZE / 2, SIZE / 2)])))
 
 with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
 with open("building.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
+with open("town_core.cmx", "wb") as f:
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
+            + obj((ARRAY, "Doodads", array(OBJECT, [doodad(TOWN_CORE_INTERACTION_AREA, 1.5 * TILE, 1.5 * TILE)]))))
 with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}"/>\n')

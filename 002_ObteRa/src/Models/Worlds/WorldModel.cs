@@ -15,7 +15,6 @@ public class WorldModel
         Outside,
         Exterior,
         Interior,
-        Building,
         Dungeon,
         Village,
         Region,
@@ -25,6 +24,9 @@ public class WorldModel
         // Placing a construction that stands only outside asks for a city world (PlaceConstructionSpell):
         // the outside world, as it is called there.
         City = Outside,
+        // A building's exterior world, whose entities stand at the building's place, as the
+        // client's distances between worlds call it (WorldHandler.GetDistance).
+        Building = Exterior,
     }
 
     public enum InteriorType

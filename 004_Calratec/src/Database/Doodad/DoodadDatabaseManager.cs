@@ -203,7 +203,9 @@ public static class DoodadDatabaseManager
     }
 
     /// <summary>
-    /// Spawns the world's entity doodads where they stand; complex null takes both kinds.
+    /// Spawns the world's entity doodads where they stand, each controller initialized there (as a
+    /// spawned entity's is: an exterior's reads the building being updated); complex null takes
+    /// both kinds.
     /// </summary>
     private static void LoadWorldDoodads(DorleZa.Shared.Models.World world, EntitySystem system, bool? complex)
     {
@@ -228,6 +230,10 @@ public static class DoodadDatabaseManager
 
             entity.Position = doodad.Position;
             entity.Direction = doodad.Direction;
+            if (entity.Mask.HasFlags(Component.Controller))
+            {
+                entity.Controller.EntityInitialize();
+            }
         }
     }
 
