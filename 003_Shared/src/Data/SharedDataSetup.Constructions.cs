@@ -45,7 +45,7 @@ namespace Shared.Data
                 ConstructionSpaceInfo = new ConstructionSpaceInfo
                 {
                     Areas = [new ConstructionTileArea { TileBounds = ConstructionDataBase.MissingData.ConstructionSpaceInfo.GetMainArea.TileBounds, Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities }],
-                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.BuildingPlacement,
+                    PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single,
                 },
                 ConstructionUiCategory = ConstructionUiCategory.Building,
             };
