@@ -1,16 +1,20 @@
+using Calratec.GameModels.Managers;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Buildings;
 using ObteRa.MessageModels.Constructions;
 using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.Spell;
 using ObteRa.Models;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerManagers;
 using ObteRa.World;
 using Shared;
+using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
+using Shared.Helpers;
 using Shared.Models.Construction;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -39,8 +43,15 @@ public class ConstructionTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         var workbench = new ItemInstanceModel("placeable:workbench") { Id = Guid.NewGuid(), StackCount = 1 };
-        client.LogIn(workbench);
+        var ann = client.LogIn(workbench);
         var request = new GetPlaceConstructionRequest { ItemInstanceId = workbench.Id, TilePosition = ServerGameState.SpawnTile + new Point(2, 0), EntityId = Guid.NewGuid() };
+        // Using it casts its spell (which starts the client's placing) before the placing's request.
+        var spell = SpellDataBase.GetSpellOrNull(workbench.Data.Usable!.SpellId)!;
+        client.Send("spells-cast-spell", new PlayerCastSpellMessage
+        {
+            CastSpellArgs = SpellManager.CreateSpellArgs(spell, (EntityWrapper?)null)!,
+            CastingContext = new SpellCastingArgs { Position = ann.Position, Direction = 0, CastingEntityId = ann.EntityId, ItemInstanceId = workbench.Id, OverrideSpellTypeArgs = workbench.Data.Usable.SpellTypeArgs, WorldId = ann.WorldId },
+        });
 
         Assert.Equal(0, Assert.IsType<GetPlaceConstructionResponse>(client.Get("get-place-construction", request)).StackCountRemaining);
         ServerEntityModel placed = client.WaitForMessage<ConstructionSpawnEntityMessage>("construction-spawn-entity").Model;

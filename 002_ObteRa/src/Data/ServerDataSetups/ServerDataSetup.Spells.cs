@@ -95,12 +95,11 @@ public partial class ServerDataSetup
             new() { Id = "spelltype:place_tile", Spell = new ServerSimpleSpell(
                 context => context.Context.SpellTypeArgs is PlaceTileSpellArgs args && (args.Ground.HasValue || args.Structure.HasValue) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
                 _ => { }) },
-            new() { Id = "spelltype:place_crop", Spell = new ServerSimpleSpell(
-                context => context.Context.SpellTypeArgs is PlaceCropSpellArgs args && CropDataBase.GetCropOrNull(args.CropId) != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
-                _ => { }) },
-            new() { Id = "spelltype:place_construction", Spell = new ServerSimpleSpell(
-                context => context.Context.SpellTypeArgs is PlaceConstructionSpellArgs args && ConstructionDataBase.GetConstructionOrNull(args.ConstructionId) != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
-                _ => { }) },
+            // A crop's or a construction's cast only starts the player's placing on its client; its
+            // item is spent by the placing's request (get-place-crop, get-place-construction), so
+            // the server casts nothing, which would spend it first.
+            new() { Id = "spelltype:place_crop", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
+            new() { Id = "spelltype:place_construction", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:heal", Spell = new ServerSimpleSpell(CanCastHeal, context =>
             {
                 var args = (HealSpellArgs)context.Context.SpellTypeArgs;
