@@ -12,6 +12,9 @@
 # town core's exterior: the same, with the town core's interaction area (the doodad
 # town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
 # opens the town's overview.
+# building_altar.cmx, building_job.cmx and building_trading_post.cmx are the altar's, the bakery's and
+# the market's (the job of their first citizen slot) and the trading post's exteriors: the same, with
+# the interaction area that opens their window there (Calratec.csproj copies them).
 #   Run: python3 map.py
 import struct
 import uuid
@@ -20,6 +23,9 @@ TILES, TILE = 16, 16
 SIZE = TILES * TILE
 DUNGEON_ENTRANCE = "1dbf11dd-5b0d-47ab-bea6-c8dc1ccf6cc5"
 TOWN_CORE_INTERACTION_AREA = "046f8d88-e811-4425-a0ec-24c82d9711ea"
+ALTAR_INTERACTION_AREA = "0538f0ee-3469-41fe-af50-38878ed45716"
+JOB_INTERACTION_AREA = "8bd65cc8-9d0f-4b55-8f78-8b9a251893da"
+TRADING_POST_INTERACTION = "6185b102-35bc-4826-8301-e1d50d9b21c6"
 # Type codes (CandideFormat).
 INT32, OBJECT, STRING, GUID, ARRAY, VECTOR3 = 0x03, 0x10, 0x21, 0x25, 0x31, 0x43
 
@@ -74,9 +80,11 @@ with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
 with open("building.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
-with open("town_core.cmx", "wb") as f:
-    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
-            + obj((ARRAY, "Doodads", array(OBJECT, [doodad(TOWN_CORE_INTERACTION_AREA, 1.5 * TILE, 1.5 * TILE)]))))
+for name, area in [("town_core", TOWN_CORE_INTERACTION_AREA), ("building_altar", ALTAR_INTERACTION_AREA),
+                   ("building_job", JOB_INTERACTION_AREA), ("building_trading_post", TRADING_POST_INTERACTION)]:
+    with open(name + ".cmx", "wb") as f:
+        f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
+                + obj((ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}"/>\n')
