@@ -45,10 +45,9 @@ public class CandideSerializer
 
     public readonly SerializationProperties Properties = new();
     /// <summary>
-    /// Locked as a whole, so one instance serializes one graph at a time. The objects written, by
-    /// reference: two equal objects (records) are each written.
+    /// Locked as a whole, so one instance serializes one graph at a time.
     /// </summary>
-    public readonly HashSet<object> Visited = new(ReferenceEqualityComparer.Instance);
+    public readonly HashSet<object> Visited = new();
 
     #region Writing
     
