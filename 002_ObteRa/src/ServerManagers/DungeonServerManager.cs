@@ -88,14 +88,21 @@ public static class DungeonServerManager
 
     /// <summary>
     /// The dungeon's rooms loaded as worlds and the dungeon made active, everyone told, unless it is
-    /// already: a challenge dungeon's layout (ServerChallengeDungeonSetup.TryLoadInDungeonLayout),
-    /// any other dungeon's one room from its map, with its ways out (each leading out) and the graves
-    /// kept in it, and the location with them. False when its rooms could not be loaded.
+    /// already: the rooms that a saved game kept as they are, else a challenge dungeon's layout
+    /// (ServerChallengeDungeonSetup.TryLoadInDungeonLayout), any other dungeon's one room from its
+    /// map, with its ways out (each leading out) and the graves kept in it, and the location with
+    /// them. False when its rooms could not be loaded.
     /// </summary>
     public static bool TryActivateDungeon(DungeonLocationModel location)
     {
         if (ServerRunState.ActiveDungeons.ContainsKey(location.Id))
         {
+            return true;
+        }
+
+        if (ServerGameState.Worlds.TryGetValue(location.Id, out var kept))
+        {
+            Activate(location, kept);
             return true;
         }
 
@@ -105,7 +112,7 @@ public static class DungeonServerManager
         }
 
         if (!location.Rooms.TryGetValue(location.Id, out var room) || !DungeonRoomDataBase.TryGetDungeonRoomData(room.DataId, out var data)
-            || data.InteriorWorldMapId == null || ServerGameState.Worlds.ContainsKey(location.Id)
+            || data.InteriorWorldMapId == null
             || WorldSController.CreateInterior(data.InteriorWorldMapId, WorldModel.InteriorType.Dungeon, location.Id, true) is not { } world)
         {
             return false;
@@ -113,12 +120,17 @@ public static class DungeonServerManager
 
         world.ParentWorldId = location.ParentWorldId;
         ServerChallengeDungeonSetup.ReadRoomTransitions(room, world, location);
-        var active = new ActiveDungeonModel { Id = location.Id, LastActive = ServerGameState.Time };
-        DungeonServerController.UpdateActiveDungeon(active);
-        DungeonServerService.Send_ActiveDungeon(new ActiveDungeonMessage { ActiveDungeon = active, WorldModel = world });
-        DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
+        Activate(location, world);
         PlayerServerManager.LoadInPlayerGravesInDungeon(location);
         return true;
+    }
+
+    private static void Activate(DungeonLocationModel location, WorldModel entrance)
+    {
+        var active = new ActiveDungeonModel { Id = location.Id, LastActive = ServerGameState.Time };
+        DungeonServerController.UpdateActiveDungeon(active);
+        DungeonServerService.Send_ActiveDungeon(new ActiveDungeonMessage { ActiveDungeon = active, WorldModel = entrance });
+        DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
     }
 
     /// <summary>

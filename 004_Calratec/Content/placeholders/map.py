@@ -1,11 +1,12 @@
 # Writes map.cmx and map.tmx, the blank placeholder that stands in for each map the data names
 # (maps.txt: the places of interest and the dungeon rooms, inside and outside; the build copies
 # map.cmx under each of those names and map.tmx as maps/placeholder.tmx). map.tmx is a Tiled map of
-# 16 by 16 tiles with no layers: the size is all that is read from it. map.cmx is a map file as
-# ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the world in the
-# engine's serialization (CandideSerializer, no string table), holding what the code reads from a
-# map: a door on each side (TransportNodes: where a player comes in and goes out, a dungeon room's
-# sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
+# 16 by 16 tiles whose one layer, ground, holds no tile: an interior of it has its floor at height 0
+# everywhere (a room is walked in, not fallen through), and outside it stamps nothing. map.cmx is
+# a map file as ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the
+# world in the engine's serialization (CandideSerializer, no string table), holding what the code
+# reads from a map: a door on each side (TransportNodes: where a player comes in and goes out, a
+# dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each map the buildings of the constructions name (buildings.txt: their
 # exteriors, copied the same way): the same Tiled map, with no door and no doodad. town_core.cmx is the
@@ -85,6 +86,8 @@ for name, area in [("town_core", TOWN_CORE_INTERACTION_AREA), ("building_altar",
     with open(name + ".cmx", "wb") as f:
         f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
                 + obj((ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
+ground = ",".join("0" * TILES * TILES)
 with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
-            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}"/>\n')
+            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
+            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')

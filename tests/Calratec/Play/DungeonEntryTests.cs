@@ -73,4 +73,26 @@ public class DungeonEntryTests
         var room = bob.WaitForMessage<DungeonLocationMessage>("update-dungeon-location", message => message.Location.Rooms[location.Id].TransitionAreas.Count > 0).Location.Rooms[location.Id];
         Assert.All(room.TransitionAreas.Values, way => Assert.Null(way.NextRoomId));
     }
+
+    [Fact]
+    public void ADungeonWhoseRoomASavedGameKeptIsEnteredAgain()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
+        var location = SpawnDungeon("trailer_temple", bob);
+        DungeonService.Send_TryEnterDungeon(location.Id);
+        PlayClient.Pump(() => character.WorldId == location.Id);
+
+        // As after loading the game: its room's world stands, the dungeon is no longer active.
+        TestServer.OnServer(() =>
+        {
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+            character.WorldId = ServerRunState.OutsideWorld!.Id;
+        });
+        DungeonService.Send_TryEnterDungeon(location.Id);
+
+        PlayClient.Pump(() => character.WorldId == location.Id);
+    }
 }
