@@ -230,6 +230,8 @@ public static class ServerEntitySystemManager
 
             EntityServerService.SendEntitiesInformation(worldId, moving, still);
         }
+
+        ServerEntitySystemBridge.RemoveKilled();
     }
 
     private static bool IsSimulated(ServerEntityModel model)

@@ -1,9 +1,12 @@
 using Microsoft.Xna.Framework;
 using ObteRa.Entities;
+using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.Spell;
 using Shared;
+using Shared.Entity;
+using Shared.Combat;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -46,5 +49,25 @@ public class CreatureSpellTests
         var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake);
 
         ann.WaitForMessage<List<EntityInfoMessage2>>("ei", moving => moving.Any(info => info.EntityId == snake.Id && info.Velocity.X < 0 && info.Position.X < snake.Position.X));
+    }
+
+    [Fact]
+    public void ASnakeKilledByThePlayersHitLeavesTheGameAndThePlayerIsTold()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Snake, Position = character.Position + new Vector3(12, 0, 0), WorldId = character.WorldId });
+        var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake);
+
+        ann.Send("entity-deal-damage", new DealDamageMessage
+        {
+            VictimId = snake.Id, OwnerId = character.EntityId, Damage = 1000, BeforeHealth = snake.Health, NewHealth = 0,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 1000 }, Resisted = new DamageTypesArray() },
+        });
+
+        Assert.Equal(EntityRemoveType.Killed, ann.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == snake.Id).EntityRemoveInfo.RemoveType);
+        Assert.False(global::ObteRa.ServerGameState.Entities.ContainsKey(snake.Id));
     }
 }

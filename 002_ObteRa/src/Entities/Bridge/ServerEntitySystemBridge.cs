@@ -3,6 +3,7 @@ using ObteRa.MessageModels;
 using ObteRa.Server;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
+using ObteRa.ServerServices;
 using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Combat;
@@ -11,6 +12,8 @@ using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Helpers;
+using Shared.Models.DropTables;
+using Shared.Entity.Components;
 using Shared.Interfaces.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Items;
@@ -22,7 +25,8 @@ namespace ObteRa.Entities.Bridge;
 /// What the server's entity systems ask of the server, as the client's entity system bridge asks
 /// the client: auras built from the server's aura types, the players' global, favour and blessing
 /// auras and equipment from their state, the entities' casts through the server's spells, the damage
-/// the server deals told to the players.
+/// the server deals told to the players, the entities killed taken out of the game with what they
+/// drop.
 /// </summary>
 public class ServerEntitySystemBridge : IEntitySystemBridge
 {
@@ -140,11 +144,31 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
     }
 
     /// <summary>
-    /// A death is its players' to tell: their clients report what the killed entity leaves (and
-    /// the entity is removed then).
+    /// The entities killed since the last update, with what their drop tables give and the player
+    /// who killed them; they leave the game once the worlds have been stepped (RemoveKilled).
     /// </summary>
+    private static readonly List<(Guid EntityId, DroppedGoods Goods, int? KillerPlayerId)> Killed = new();
+
     public void OnEntityKilled(DamageInfo damageInfo, OnKilledBehaviour handledInfo, float damageDone)
     {
+        EntityWrapper victim = damageInfo.Victim;
+        DroppedGoods goods = victim.Mask.HasFlags(Component.DropTable) ? LootServerManager.GenerateDroppedGoods(victim.DropTable, 0f) : new DroppedGoods { ItemAmounts = [] };
+        int? killer = PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.EntityId is { } id && id == damageInfo.SourceEntity?.Id)?.Id;
+        Killed.Add((victim.Id, goods, killer));
+    }
+
+    /// <summary>
+    /// The killed entities leave the game state, what they drop lying where they died, and the
+    /// players are told (EntityServerManager.RemoveAndDropGoods, a quest event of the kill).
+    /// </summary>
+    public static void RemoveKilled()
+    {
+        foreach (var (entityId, goods, killer) in Killed.ToArray())
+        {
+            EntityServerManager.RemoveAndDropGoods(entityId, goods, new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed }, killer, null);
+        }
+
+        Killed.Clear();
     }
 
     /// <summary>
