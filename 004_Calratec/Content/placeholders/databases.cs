@@ -60,8 +60,9 @@ doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Cont
 // piece of furniture (the placeable chest's construction), the boss of the first boss data.
 // The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
 // server controller names) within a tile, which its body and a player's leave room for; it moves
-// at the acceleration scale that the terminal's speed command names its default (2560).
-doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("AccelerationScale", 2560f)), Collision(5, 8), Health(10), Record("Stats"),
+// at the acceleration scale that the terminal's speed command names its default (2560), with the
+// player's stand-in ground friction (with none its speed grew with each update's length).
+doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 8), Health(10), Record("Stats"),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
