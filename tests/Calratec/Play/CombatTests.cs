@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Database;
 using ObteRa.MessageModels.Auras;
+using ObteRa.MessageModels.Raids;
 using ObteRa.MessageModels.Spell;
 using Shared.Models.Auras;
 using Shared.Aura.State;
@@ -55,6 +56,34 @@ public class CombatTests
         var cast = bob.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast");
         Assert.Equal(("ballista:straight", ann.Character.EntityId, arrows.Id), (cast.CastSpellArgs.SpellId, cast.CastContext.CastingEntityId, cast.ItemInstance!.Id));
         Assert.Equal(4, ServerGameState.ItemInstances[arrows.Id].StackCount);
+    }
+
+    [Fact]
+    public void TheLocalPlayersWarDeclarationIsSpentOnlyOnceConfirmedAndStartsTheRaidOnItsTown()
+    {
+        EntityTemplateTests.LoadDoodads();
+        var declaration = new ItemInstanceModel("wardeclaration:rats") { Id = Guid.NewGuid() };
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann", declaration);
+        using var bob = PlayClient.JoinOther(server);
+        Guid townId = Guid.Empty;
+        TestServer.OnServer(() => townId = TownTests.Town().Town.Model.Id);
+
+        // Used from the bag, the client casts its spell (its confirmation asked), then confirms.
+        SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
+        {
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:start_raid")!, (EntityWrapper?)null)!,
+            CastingContext = new SpellCastingArgs
+            {
+                Position = ann.Character.Position, CastingEntityId = ann.Character.EntityId, ItemInstanceId = declaration.Id, WorldId = ann.Character.WorldId,
+                OverrideSpellTypeArgs = declaration.Data.Usable!.SpellTypeArgs,
+            },
+        });
+        RaidsService.Send_UseWarDeclaration(declaration.Id);
+
+        var raid = bob.WaitForMessage<NewRaidMessage>("new-raid").RaidInstanceModel;
+        Assert.Equal((townId, "raid:rats"), (raid.TargetTownId, raid.RaidDataId));
+        Assert.DoesNotContain(ServerGameState.Inventories[ann.Character.CharacterInventoryModel.InventoryId].InventorySlots, item => item?.Id == declaration.Id);
     }
 
     [Fact]

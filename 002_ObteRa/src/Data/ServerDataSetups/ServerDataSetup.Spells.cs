@@ -176,9 +176,9 @@ public partial class ServerDataSetup
                     BaseServer.Instance.SendHostMessage("boss-spawn-location", new BossLocationMessage { Location = location }, SyncStrategy.SendToAll);
                 }
             }) },
-            new() { Id = "spelltype:start_raid", Spell = new ServerSimpleSpell(
-                context => context.Context.SpellTypeArgs is StartRaidSpellArgs args && RaidDataBase.DataMap.ContainsKey(args.RaidId) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
-                _ => { }) },
+            // A war declaration starts its raid once the player confirms it (use-war-declaration), not
+            // by its cast, which the client sends as it asks: the cast spends nothing.
+            new() { Id = "spelltype:start_raid", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:weather", Spell = new ServerSimpleSpell(
                 context => context.Context.SpellTypeArgs is WeatherSpellArgs args && ServerWeatherDataBase.TryGetWeatherData(args.WeatherId, out _) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
                 context =>
