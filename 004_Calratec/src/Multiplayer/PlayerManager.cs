@@ -62,6 +62,8 @@ namespace Calratec.Multiplayer
             newEntity.Stats.OnLoad();
 
             newEntity.MaskRef.SetFlag(Component.Network);
+            // The body holds the character's inventory, as constructing a site asks of who does it.
+            newEntity.MaskRef.SetFlag(Component.Inventory);
 
             // The body's doodad names no controller of its own: it takes the player's, and is updated
             // through it.
