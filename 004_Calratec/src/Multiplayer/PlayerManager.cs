@@ -69,7 +69,6 @@ namespace Calratec.Multiplayer
             // through it.
             newEntity.MaskRef.SetFlag(Component.Controller);
             newEntity.Controller = controller;
-            newEntity.MaskRef.SetFlag(Component.Controller);
             controller.AttachEntity(newEntity);
             newEntity.Position = model.Character.Position;
             newEntity.Direction = model.Character.Direction;
