@@ -331,7 +331,7 @@ public static class WorldHandler
         //Entity 1 in building
         if (world1.Type == WorldModel.WorldType.Building)
         {
-            // Building interiors are moved into outdoor space using the building's tile origin at
+            // A building's exterior is moved into outdoor space using the building's tile origin at
             // 16 units per tile. For example, a building at tile (3,5) adds (48,80).
             if (world1.BuildingId.HasValue && GameState.Buildings.TryGetValue(world1.BuildingId.Value, out var building))
                 position1 += building.Model.TileBounds.Location.ToVector2() * 16f;
