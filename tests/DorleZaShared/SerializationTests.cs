@@ -16,6 +16,8 @@ public class SerializationTests
         public Vector3 Size;
     }
 
+    public record Way(int Side, Vector3 Corner);
+
     public class Sample
     {
         public int Count;
@@ -28,6 +30,7 @@ public class SerializationTests
         public Part? Child;
         public Color Tint;
         public IndexedMesh? Mesh;
+        public List<Way>? Ways;
     }
 
     private static Sample RoundTrip(Sample source, bool compactStrings)
@@ -108,5 +111,14 @@ public class SerializationTests
         var surface = Assert.Single(copy.Surfaces);
         Assert.Equal([0, 1, 2, 3, 0], surface.Hull);
         Assert.Same(copy.Faces[1], surface.Faces[1]);
+    }
+
+    [Fact]
+    public void TwoEqualRecordsAreEachWritten()
+    {
+        // As two dungeon rooms of the same map hold equal ways out.
+        var copy = RoundTrip(new Sample { Ways = [new Way(1, Vector3.One), new Way(1, Vector3.One)] }, true);
+
+        Assert.Equal([new Way(1, Vector3.One), new Way(1, Vector3.One)], copy.Ways!);
     }
 }

@@ -45,9 +45,10 @@ public class CandideSerializer
 
     public readonly SerializationProperties Properties = new();
     /// <summary>
-    /// Locked as a whole, so one instance serializes one graph at a time.
+    /// Locked as a whole, so one instance serializes one graph at a time. The objects written, by
+    /// reference: two equal objects (records) are each written.
     /// </summary>
-    public readonly HashSet<object> Visited = new();
+    public readonly HashSet<object> Visited = new(ReferenceEqualityComparer.Instance);
 
     #region Writing
     
