@@ -117,12 +117,26 @@ public static class EntityServerManager
             model.Position, model.WorldId, syncStrategy);
     }
 
+    /// <summary>
+    /// Sets parameters of the entity, in its record and on its server controller, which takes them
+    /// as the clients' controllers do (OnServerSetState: a kart its steering), and tells the players.
+    /// </summary>
     public static void UpdateEntityParameters(ServerEntityModel model, Dictionary<string, string> parameters, SyncStrategy syncStrategy)
     {
         model.Parameters ??= new Dictionary<string, string>();
         foreach (var (key, value) in parameters)
         {
             model.Parameters[key] = value;
+        }
+
+        if (model.EntityWrapper is { Removed: false } entity && entity.Mask.HasFlags(Component.Controller))
+        {
+            foreach (var (key, value) in parameters)
+            {
+                entity.Controller.Parameters.Set(key, value);
+            }
+
+            entity.Controller.OnServerSetState(entity.Controller.State);
         }
 
         Send("update-entity-parameters", new UpdateEntityParametersMessage { EntityId = model.Id, Parameters = parameters, State = model.ControllerState ?? -1 },

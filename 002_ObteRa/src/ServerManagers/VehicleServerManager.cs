@@ -162,6 +162,7 @@ public static class VehicleServerManager
         // Entity and run state both hold the driver and must be updated together.
         vehicleEntity.DriverId = enteringEntityId;
         vehicleState.DriverEntityId = enteringEntityId;
+        vehicleController.Parameters.Set("vehicle_driver", enteringEntityId);
 
         EntityServerService.Send_UpdateEntityParameter(
             new UpdateEntityParameterMessage
@@ -211,6 +212,7 @@ public static class VehicleServerManager
 
         entity.DriverId = null;
         vehicle.DriverEntityId = null;
+        controller.Parameters.Set("vehicle_driver", string.Empty);
         // Clearing the action lets the next driver trigger the same action again, since
         // UseVehicleAction rejects repeats.
         vehicle.Action = null;

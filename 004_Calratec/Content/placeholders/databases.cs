@@ -52,7 +52,9 @@ doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources"
 doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", Collision(5, 8), Carriable("resource:lumber")));
 doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
-doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"), Collision(8, 12), Record("Interact")));
+// The go kart moves by the terminal speed's default acceleration scale, as the player does.
+doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"),
+    Record("General", ("AccelerationScale", 2560f)), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10), Record("Interact")));

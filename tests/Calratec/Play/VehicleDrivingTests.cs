@@ -41,6 +41,9 @@ public class VehicleDrivingTests
         VehicleService.Send_UpdateVehicle(new UpdateVehicleMessage { EntityId = kart.Id, DriverEntityId = driver, VehicleMode = VehicleMode.GoKart, Value1 = -0.5f, Value2 = 1.5f });
         var steering = bob.WaitForMessage<UpdateEntityParametersMessage>("update-entity-parameters").Parameters;
         Assert.Equal(("-0.5", "1.5"), (steering["speed_percentage_velocity"], steering["angle_rotation_velocity"]));
+        // The server's kart, driven, takes the steering and goes.
+        var start = ann.Character.Position + new Vector3(64, 0, 0);
+        PlayClient.Pump(() => Vector3.Distance(ServerGameState.Entities[kart.Id].EntityWrapper!.Position, start) > 1);
 
         VehicleService.Send_LeaveVehicle(new LeaveVehicleMessage { VehicleEntityId = kart.Id, LeavingEntityId = driver });
         Assert.Equal("", bob.WaitForMessage<UpdateEntityParameterMessage>("update-entity-parameter", message => message.Value != driver.ToString()).Value);
