@@ -27,9 +27,9 @@ public enum WeaponTypeEnum
     Arrows = Arrow,
     BowCone = Bow,
     JavelinThrower = Javelin,
+    Staff = SpellTome,
     // The server's name for a kill whose weapon is not told.
     Melee = Undefined,
     // Values that only the client tells apart.
-    Staff = 14,
     Sling = 15
 }
