@@ -10,6 +10,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Text;
+using Shared.Models.Stats;
 using DorleZa.Shared.Collision;
 using DorleZa.Shared.EntityComponentStuff;
 using DorleZa.Shared.Forms;
@@ -32,13 +33,16 @@ EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
 var doodads = new DoodadDatabase();
 // The player's body: the client spawns the local player from it; carried things ride 24 above it.
 // It moves by the terminal's `speed` default acceleration scale, its ground friction keeping
-// 1e-16 of its speed a second (a stand-in: the data names none).
+// 1e-16 of its speed a second, and has 100 energy, 20 of it back a second, for its dashes, shield
+// and spells (stand-ins: the data names none, and the energy stat's default is none).
+var playerStats = new EntityStats();
+playerStats.SetBaseStats(new() { ["Energy"] = 100, ["EnergyRegeneration"] = 20 });
 doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Controller(),
     Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)),
     Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
     Record("Health"),
-    Record("Stats"),
+    Record("Stats", ("Stats", playerStats)),
     Record("Faction", ("FactionMask", FactionMask.Player))));
 // What a new world places (world generation's EntityIds): trees and stones are hit down for their
 // resource (Gatherable), bushes only stand in the way.
@@ -161,7 +165,7 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     // The effects that the client plays by name: those of its effect table and those it names
     // where it plays them (bites, slashes, deaths, auras).
     Spac("combat/vfx_attack1", ["variant1"]), Spac("shockwave", ["shockwave"]), Spac("vfx_explosion1", ["new_animation"]),
-    Spac("vfx_dust", ["poof_big"]), Spac("vfx_dustcircle", ["dustcircle"]), Spac("vfx_hits", ["thud", "small", "med", "crit"]),
+    Spac("vfx_dust", ["poof_big", "dustgenericsmall"]), Spac("vfx_dustcircle", ["dustcircle", "dustcircle_small", "bang_big"]), Spac("vfx_hits", ["thud", "small", "med", "crit"]),
     Spac("vfx_tools", ["pick", "axe"]), Spac("vfx_stun", ["stun"]), Spac("vfx_quest_marker", ["exclamation", "question"]),
     Spac("boss/cyclops/cyclops_slam", ["slam"]), Spac("boss/phoenix/phoenix_vfx", ["slam"]), Spac("minerva/minerva_vfx", ["gust", "slam"]),
     Spac("vfx_bite", ["bite"]), Spac("vfx_bear_bite", ["bear_bite"]), Spac("vfx_claw", ["claw_swipe"]), Spac("vfx_crab_snap", ["crab_snap"]),
