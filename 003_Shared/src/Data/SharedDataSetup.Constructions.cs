@@ -23,7 +23,8 @@ namespace Shared.Data
 
         /// <summary>
         /// The buildings' constructions, in their plainest form: the town core, which a town
-        /// starts from, the material storage with its first upgrade, and the first level of the
+        /// starts from, the material storage with its first upgrade, the carpenter, whose building
+        /// an upgrade is paid through (UpgradeBuildingWindow), and the first level of the
         /// buildings that the worship, jobs, shops and trade routes are run at (the altar, the
         /// bakery, the market, the trading post). Each takes the 3 by 3 area of the placeholder
         /// construction and the standard progress, and costs nothing.
@@ -52,6 +53,7 @@ namespace Shared.Data
             constructions.Add(Building("town_core:0", "Town Core", "building:town_core:0", "town_core", 0, null, false));
             constructions.Add(Building("material_storage:0", "Material Storage", "building:material_storage:0", "material_storage", 0, null, true));
             constructions.Add(Building("material_storage:1", "Material Storage - Level 2", "building:material_storage:1", "material_storage", 1, "building:material_storage:0", true));
+            constructions.Add(Building("carpenter:0", "Carpenter", "building:carpenter:0", "carpenter", 0, null, true));
             foreach (var (type, name) in new[] { ("altar", "Altar"), ("bakery", "Bakery"), ("market", "Market"), ("trading_post", "Trading Post") })
             {
                 constructions.Add(Building($"{type}:0", name, $"building:{type}:0", type, 0, null, true));
