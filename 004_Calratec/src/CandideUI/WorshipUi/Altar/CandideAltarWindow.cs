@@ -64,7 +64,8 @@ public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
         layout.AddChild(Dialogue);
         SetChild(layout);
 
-        ShowContext(MainMenu.Offerings);
+        // The offerings are picked as a click picks them: their view is given the altar's state.
+        MainMenu.OptionOfferings.IsToggled = true;
     }
 
     /// <summary>
@@ -72,6 +73,9 @@ public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
     /// </summary>
     private void ShowContext(CandideUiElement view)
     {
+        // Shown again, a view would be dismounted and lose what its state fetched.
+        if (view.Parent == _content)
+            return;
         _content.ClearChildren();
         _content.AddChild(view);
         if (view is IAltarContext context)
