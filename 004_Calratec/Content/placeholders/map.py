@@ -15,7 +15,10 @@
 # opens the town's overview.
 # building_altar.cmx, building_job.cmx and building_trading_post.cmx are the altar's, the bakery's and
 # the market's (the job of their first citizen slot) and the trading post's exteriors: the same, with
-# the interaction area that opens their window there (Calratec.csproj copies them).
+# the interaction area that opens their window there (Calratec.csproj copies them); the bakery's and
+# the trading post's with a door on the lower left tile of their 3 by 3, which leads into their
+# interior: interior.cmx, the same Tiled map with the lower door of map.cmx, where a player comes in
+# and goes out.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -81,11 +84,15 @@ with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
 with open("building.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
-for name, area in [("town_core", TOWN_CORE_INTERACTION_AREA), ("building_altar", ALTAR_INTERACTION_AREA),
-                   ("building_job", JOB_INTERACTION_AREA), ("building_trading_post", TRADING_POST_INTERACTION)]:
+with open("interior.cmx", "wb") as f:
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
+for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
+                          ("building_job", JOB_INTERACTION_AREA, [node("door", 1, 0, 2 * TILE, TILE, TILE)]),
+                          ("building_trading_post", TRADING_POST_INTERACTION, [node("door", 1, 0, 2 * TILE, TILE, TILE)])]:
     with open(name + ".cmx", "wb") as f:
         f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
-                + obj((ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
+                + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
+                      (ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 ground = ",".join("0" * TILES * TILES)
 with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
