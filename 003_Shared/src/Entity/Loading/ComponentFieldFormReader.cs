@@ -5,6 +5,7 @@ using DorleZa.Shared.EntityComponentStuff;
 using DorleZa.Shared.Forms;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Storage;
+using Microsoft.Xna.Framework.Graphics;
 
 namespace Shared.Entity.Loading;
 
@@ -39,7 +40,10 @@ public class ComponentFieldFormReader(Type type) : IEntityForm
 
     public object? Read(ExtendedBinaryReader reader)
     {
-        return new CandideDeserializer(null!, null!).Deserialize(CandideReflection.Instance, reader, type);
+        // The client's content loads a value's art (a sprite sheet); the server has none and reads it as null.
+        var content = DorleZa.Shared.Content.Manager;
+        var graphics = (content?.ServiceProvider.GetService(typeof(IGraphicsDeviceService)) as IGraphicsDeviceService)?.GraphicsDevice;
+        return new CandideDeserializer(graphics!, content!).Deserialize(CandideReflection.Instance, reader, type);
     }
 
     public void SetValueFromString(string value)
