@@ -1,4 +1,5 @@
 using System;
+using Calratec.CalratecUI.WorshipUi.Altar;
 using Calratec.CalratecUI.WorshipUi.Altar2;
 using Calratec.CandideUI.Components.Dialogue;
 using Calratec.CandideUI.Containers;
@@ -7,6 +8,8 @@ using Calratec.CandideUI.Windows;
 using Calratec.GameModels.Models;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
+using Shared.Data;
+using Shared.Models.Gods;
 
 namespace Calratec.CandideUI.WorshipUi.Altar;
 
@@ -40,6 +43,7 @@ public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
     {
         MainMenu = new AltarMainMenu(buildingId, town);
         MainMenu.ContextChanged += (_, view) => ShowContext(view);
+        AltarTopBar.GodChanged += (_, god) => ShowContext(GodWorshipUnlocks(god));
 
         var middle = new CandideGrid
         {
@@ -66,6 +70,18 @@ public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
 
         // The offerings are picked as a click picks them: their view is given the altar's state.
         MainMenu.OptionOfferings.IsToggled = true;
+    }
+
+    /// <summary>
+    /// The god picked on the top bar: its worship unlocks, each on its tier's row and in its column,
+    /// bought with a click (WorshipUnlockHolder).
+    /// </summary>
+    private static CandideGrid GodWorshipUnlocks(GodData god)
+    {
+        var grid = new CandideGrid { Margin = new CandideThickness(8) };
+        foreach (var unlock in WorshipUnlocksDataBase.GetWorshipUnlocksForGod(god.Id))
+            grid.AddChild(new WorshipUnlockHolder(unlock, false) { GridRow = unlock.TierRow, GridColumn = unlock.UiColumn });
+        return grid;
     }
 
     /// <summary>
