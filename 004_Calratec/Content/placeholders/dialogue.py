@@ -7,14 +7,7 @@
 #   Run: python3 dialogue.py
 import struct
 
-
-def string(s):
-    data = s.encode()
-    n, out = len(data), b""
-    while n >= 0x80:
-        out += bytes([n & 0x7F | 0x80])
-        n >>= 7
-    return out + bytes([n]) + data
+from effect import string  # a string as the content reader reads it: its 7-bit encoded length, then UTF-8
 
 
 LINE = "line_Start"
