@@ -211,14 +211,10 @@ public static class ServerEntitySystemManager
                     EntitySController.MoveEntity(model, entity.Position);
                     model.Velocity = entity.Velocity;
                     model.Direction = entity.Direction;
-                    if (entity.Mask.HasFlags(Component.Health))
+                    model.Health = health;
+                    if (state.HasValue)
                     {
-                        model.Health = entity.Health;
-                    }
-
-                    if (entity.Mask.HasFlags(Component.Controller))
-                    {
-                        model.ControllerState = entity.Controller.State;
+                        model.ControllerState = state;
                     }
 
                     if (!IsSimulated(model))
