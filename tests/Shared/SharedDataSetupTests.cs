@@ -1,5 +1,6 @@
 using Shared.Data;
 using Shared.Models.Buildings;
+using Shared.Models.Construction;
 using Shared.Models.Quests;
 
 namespace Tests.Shared;
@@ -26,5 +27,13 @@ public class SharedDataSetupTests(SharedDataFixture _)
         instance.ObjectivesState[objectiveId] = 4;
         Assert.Equal(4, objective.GetAmount(instance, objectiveId));
         Assert.Equal(6, objective.TargetAmount);
+    }
+
+    [Fact]
+    public void EachBuildingTypeHasAConstructionOfItsFirstLevel()
+    {
+        var built = ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Building && construction.UpgradeLevel == 0)
+            .Select(construction => BuildingDataBase.GetBuildingOrMissing(construction.SpawnedId).BuildingTypeId);
+        Assert.Equal(BuildingDataBase.BuildingDataMap.Values.Select(building => building.BuildingTypeId).ToHashSet(), built.ToHashSet());
     }
 }

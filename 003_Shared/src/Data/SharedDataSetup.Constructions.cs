@@ -24,10 +24,11 @@ namespace Shared.Data
         /// <summary>
         /// The buildings' constructions, in their plainest form: the town core, which a town
         /// starts from, the material storage with its first upgrade, the carpenter, whose building
-        /// an upgrade is paid through (UpgradeBuildingWindow), and the first level of the
-        /// buildings that the worship, jobs, shops and trade routes are run at (the altar, the
-        /// bakery, the market, the trading post). Each takes the 3 by 3 area of the placeholder
-        /// construction and the standard progress, and costs nothing.
+        /// an upgrade is paid through (UpgradeBuildingWindow), and the first level of each other
+        /// building of the building data (its id that of the building, less "building:"; the
+        /// watermill's its south facing), the logistics tent's among them, which construction
+        /// mode's logistics wait for. Each takes the 3 by 3 area of the placeholder construction
+        /// and the standard progress, and costs nothing.
         /// </summary>
         private static void SetupBuildingConstructions(List<ConstructionModel> constructions)
         {
@@ -54,10 +55,22 @@ namespace Shared.Data
             constructions.Add(Building("material_storage:0", "Material Storage", "building:material_storage:0", "material_storage", 0, null, true));
             constructions.Add(Building("material_storage:1", "Material Storage - Level 2", "building:material_storage:1", "material_storage", 1, "building:material_storage:0", true));
             constructions.Add(Building("carpenter:0", "Carpenter", "building:carpenter:0", "carpenter", 0, null, true));
-            foreach (var (type, name) in new[] { ("altar", "Altar"), ("bakery", "Bakery"), ("market", "Market"), ("trading_post", "Trading Post") })
+            foreach (var (type, name) in new[]
+                     {
+                         ("altar", "Altar"), ("bakery", "Bakery"), ("market", "Market"), ("trading_post", "Trading Post"),
+                         ("blacksmith", "Blacksmith"), ("farmstead", "Farmstead"), ("quarry", "Quarry"), ("clay_pit", "Clay Pit"),
+                         ("lumber_yard", "Lumber Yard"), ("player_house", "Player House"), ("film_studio", "Film Studio"),
+                         ("insula", "Insula"), ("food_storage", "Food Storage"), ("manual_mill", "Manual Mill"), ("well", "Well"),
+                         ("dolium_beer", "Dolium (Beer)"), ("dolium_olive_oil", "Dolium (Olive Oil)"), ("dolium_wine", "Dolium (Wine)"),
+                         ("dolium_garum", "Dolium (Garum)"), ("dolium_mead", "Dolium (Mead)"), ("beehive", "Beehive"),
+                         ("leatherworker", "Leatherworker"), ("pottery", "Pottery"), ("bathhouse", "Bathhouse"), ("barracks", "Barracks"),
+                         ("university", "University"), ("tavern", "Tavern"), ("sculptor", "Sculptor"), ("temple", "Temple"),
+                         ("concrete_mixer", "Concrete Mixer"), ("brick_oven", "Brick Oven"), ("logistics_tent", "Logistics Tent"),
+                     })
             {
-                constructions.Add(Building($"{type}:0", name, $"building:{type}:0", type, 0, null, true));
+                constructions.Add(Building($"{type}:0", name, $"building:{type}:0", type == "film_studio" ? "film" : type, 0, null, true));
             }
+            constructions.Add(Building("watermill:0", "Watermill", "building:watermill:0:south", "watermill", 0, null, true));
         }
 
         /// <summary>
