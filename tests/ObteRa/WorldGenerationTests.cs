@@ -4,10 +4,12 @@ using ObteRa;
 using ObteRa.Models.Worlds;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
+using ObteRa.Models;
 using ObteRa.Models.Dungeons;
 using Shared;
 using Shared.Models;
 using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models;
 
 namespace Tests.ObteRa;
 
@@ -56,5 +58,33 @@ public class WorldGenerationTests
         ServerEntityModel entrance = Assert.Single(entrances, entity => entity.Parameters?.GetValueOrDefault("locationId") == dungeon.Id.ToString());
         Assert.Equal(entrance.Position.ToVector2().ToPoint(), dungeon.EntrancePosition);
         Assert.Equal(DungeonState.Undiscovered, dungeon.State);
+        // Each place kept is one of the squares looked at, of its size (the debug views draw both).
+        WorldGenerator generator = WorldGeneratorContext.WorldGenerator!;
+        Assert.Equal(2, generator.PoiTree.Count);
+        Assert.All(generator.PoiTree, poi => Assert.Contains((poi.TileBounds, poi.Size), generator.PoiPotentialPositions));
+        Assert.True(generator.PoiPotentialPositions.Count > 2);
+    }
+
+    [Fact]
+    public void APlaceOfInterestTakesTheLargestSizeItsAreaHoldsAndNoneOverlapsAnother()
+    {
+        var generator = new WorldGenerator();
+        Assert.True(generator.TryAddPointOfInterest("desert-dry", new RectangleF(0, 0, 40, 50), BiomeIds.Desert, PoiLocationType.Clearing, false));
+        Assert.False(generator.TryAddPointOfInterest("desert-wet", new RectangleF(30, 30, 20, 20), BiomeIds.Desert, PoiLocationType.Clearing, false));
+        Assert.True(generator.TryAddPointOfInterest("desert-wet", new RectangleF(40, 0, 10, 10), BiomeIds.Desert, PoiLocationType.Clearing, false));
+        Assert.Equal([PoiSize.Small, PoiSize.Tiny], generator.PoiTree.Select(poi => poi.Size));
+    }
+
+    [Fact]
+    public void ANewWorldsRegionsAreItsKeyBiomesWithTheTownWhereItsGameSpawns()
+    {
+        var keyBiomeIds = Enum.GetValues<KeyBiomes>().Select(WorldGenerator.GetKeyBiomeId).OfType<string>().ToHashSet();
+        foreach (int seed in new[] { 1, 2, 3 })
+        {
+            var config = WorldGenerationManager.CreateGameConfig(new Point(1152, 64), false, false, false, seed, "");
+            new WorldGenerator().GenerateBaseMaps(config);
+            Assert.All(ServerGameState.BiomeIds.Cast<string>().Distinct(), biome => Assert.Contains(biome, keyBiomeIds));
+            Assert.Equal(BiomeIds.Plains, ServerGameState.BiomeIds[576, 32]);
+        }
     }
 }

@@ -298,6 +298,11 @@ public struct RectangleF : IEquatable<RectangleF>
         return new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
     }
 
+    public static RectangleF operator *(RectangleF rectangle, Vector2 scale)
+    {
+        return new RectangleF(rectangle.X * scale.X, rectangle.Y * scale.Y, rectangle.Width * scale.X, rectangle.Height * scale.Y);
+    }
+
     public static bool operator ==(RectangleF a, RectangleF b) => a.Equals(b);
     public static bool operator !=(RectangleF a, RectangleF b) => !a.Equals(b);
 

@@ -10,4 +10,6 @@ public enum PoiSize : byte
     Medium,
     Large,
     Giant,
+    // The same value under the name that the client's debug view of the places uses.
+    Huge = Giant,
 }

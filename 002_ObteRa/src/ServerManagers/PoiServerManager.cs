@@ -57,8 +57,8 @@ public static class PoiServerManager
     }
 
     /// <summary>
-    /// Puts a place of interest into each area that the world generator kept: one of the largest
-    /// size that the area holds and of its biome and location type, drawn by its weight at the
+    /// Puts a place of interest into each area that the world generator kept: one of the area's
+    /// size (if it holds it) and of its biome and location type, drawn by its weight at the
     /// area's difficulty (rounded, as the spawn tables take it), and none whose tag one placed
     /// before has.
     /// </summary>
@@ -68,12 +68,11 @@ public static class PoiServerManager
         table.Build(PoiDataBase.Data);
         Random random = WorldGeneratorContext.Random ?? new Random();
         var placedTags = new HashSet<string>();
-        foreach (var (_, area, biomeId, locationType, flippable) in worldGenerator.PoiTree)
+        foreach (var (_, area, size, biomeId, locationType, flippable) in worldGenerator.PoiTree)
         {
-            PoiSize[] sizes = Enum.GetValues<PoiSize>().Where(size => GetAreaForSize(size) <= Math.Min(area.Width, area.Height)).ToArray();
             Point center = area.Center.ToPoint();
             int difficulty = (int)MathF.Round(ServerGameState.Difficulties[center.X, center.Y]);
-            if (sizes.Length == 0 || table.GetRandomPoi(biomeId, difficulty, sizes.Max(), random, locationType, placedTags) is not { } poi)
+            if (GetAreaForSize(size) > Math.Min(area.Width, area.Height) || table.GetRandomPoi(biomeId, difficulty, size, random, locationType, placedTags) is not { } poi)
             {
                 continue;
             }
@@ -89,8 +88,8 @@ public static class PoiServerManager
     /// <summary>
     /// Decides where places of interest go in the generated world, largest first: a square of each
     /// size at a random spot of every cell four times its side, kept where all its tiles are of one
-    /// biome and free of structures, and where it overlaps none kept before. Nothing when pois are
-    /// disabled.
+    /// biome and free of structures, and where it overlaps none kept before (each square looked at is
+    /// kept in PoiPotentialPositions). Nothing when pois are disabled.
     /// </summary>
     public static void DecidePoiLocations(WorldGenerator worldGenerator)
     {
@@ -100,7 +99,8 @@ public static class PoiServerManager
         }
 
         Random random = WorldGeneratorContext.Random ?? new Random();
-        foreach (PoiSize size in Enum.GetValues<PoiSize>().Reverse())
+        worldGenerator.PoiPotentialPositions.Clear();
+        foreach (PoiSize size in Enum.GetValues<PoiSize>().Distinct().Reverse())
         {
             int side = GetAreaForSize(size);
             int cell = side * 4;
@@ -110,6 +110,7 @@ public static class PoiServerManager
                 {
                     int x = cellX + random.Next(Math.Min(cell, worldGenerator.Width - cellX) - side + 1);
                     int y = cellY + random.Next(Math.Min(cell, worldGenerator.Height - cellY) - side + 1);
+                    worldGenerator.PoiPotentialPositions.Add((new RectangleF(x, y, side, side), size));
                     if (IsOpenGroundOfOneBiome(worldGenerator, x, y, side, out string biomeId))
                     {
                         worldGenerator.TryAddPointOfInterest(size.ToString(), new RectangleF(x, y, side, side), biomeId, PoiLocationType.None, true);

@@ -523,7 +523,7 @@ namespace Calratec.Data
                     VfxSpringData = new VfxSpringData()
                     {
                         RetractingTime = 0.3f,
-                        Type = DorleZa.Shared.Models.VFX.SpringType.EntityToEntity,
+                        Type = SpringType.EntityToEntity,
                     }
                 },
                 new AuraDisplayInfo()

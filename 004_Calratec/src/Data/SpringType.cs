@@ -2,5 +2,7 @@ namespace Calratec.Data;
 
 public enum SpringType
 {
-    EntityToEntity
+    EntityToEntity,
+    // The same value under the name that the aura's visuals use (VfxSpringType).
+    TetheredToApplier = EntityToEntity
 }

@@ -1757,25 +1757,62 @@ public static partial class ExteriorWorldHandler
             batch.DrawCircle(playerPosition, 960, 32, Color.Pink, 2f);
         }
 
-        // The places of interest the world generator kept, by the tiles they take: filled with
-        // ShowPois, outlined with either.
-        if ((ShowPois || ShowPotentialPois) && WorldGeneratorContext.WorldGenerator?.PoiTree is { } pois)
+        if (ShowPois)
         {
-            var cameraBox = Globals.Game.Camera.HitBox;
-            foreach (var poi in pois)
+            if (WorldGeneratorContext.WorldGenerator?.PoiTree is { } poiSpaceModels)
             {
-                var visualBounds = poi.Area * 16;
-                if (!cameraBox.Intersects(visualBounds))
-                    continue;
-
-                if (ShowPois)
+                var cameraBox = Globals.Game.Camera.HitBox;
+                foreach (var poiSpaceModel in poiSpaceModels)
                 {
+                    var poiBounds = poiSpaceModel.TileBounds * tileSize;
+                    if (!cameraBox.Intersects(poiBounds))
+                        continue;
+
+                    var visualBounds = new RectangleF(poiSpaceModel.TileBounds.Center.ToPoint());
+
+                    var area = PoiServerManager.GetAreaForSize(poiSpaceModel.Size);
+                    visualBounds.HalfInflate(area, area);
+                    // Odd areas are shifted by half a tile so the box is centred on the tile.
+                    if (area % 2 == 1)
+                        visualBounds.Position += new Vector2(0.5f, 0.5f);
+                    visualBounds *= 16;
+
                     Color color = Color.Red;
+                    if (poiSpaceModel.Size == PoiSize.Tiny)
+                        color = Color.White;
+                    else if (poiSpaceModel.Size == PoiSize.Small)
+                        color = Color.Yellow;
+                    else if (poiSpaceModel.Size == PoiSize.Medium)
+                        color = Color.DarkViolet;
+                    else if (poiSpaceModel.Size == PoiSize.Large)
+                        color = Color.OrangeRed;
+                    else if (poiSpaceModel.Size == PoiSize.Huge)
+                        color = Color.Green;
                     color.A = 100;
                     batch.DrawRect(visualBounds.Position, visualBounds.Width, visualBounds.Height, color);
+                    batch.DrawRectangle(visualBounds, Color.LightGray, 1f);
                 }
+            }
+        }
 
-                batch.DrawRectangle(visualBounds, Color.LightGray, 1f);
+        if (ShowPotentialPois)
+        {
+            if (WorldGeneratorContext.WorldGenerator?.PoiPotentialPositions is { } poiSpaceModels)
+            {
+                var cameraBox = Globals.Game.Camera.HitBox;
+                foreach (var poiSpaceModel in poiSpaceModels)
+                {
+                    var poiBounds = poiSpaceModel.TileBounds * tileSize;
+                    if (!cameraBox.Intersects(poiBounds))
+                        continue;
+
+                    var visualBounds = poiBounds;
+
+                    Color color = Color.Pink;
+                    color.A = 100;
+                    batch.DrawRect(visualBounds.Position, visualBounds.Width, visualBounds.Height, color);
+                    batch.DrawRectangle(poiBounds, Color.LightGray, 1f);
+                }
             }
         }
     }

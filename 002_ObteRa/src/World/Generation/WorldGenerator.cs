@@ -5,6 +5,7 @@ using ObteRa.Exceptions;
 using ObteRa.Game;
 using ObteRa.Helpers;
 using ObteRa.Models;
+using ObteRa.ServerManagers;
 using ObteRa.World.Generation.Biomes;
 using Shared.Data;
 using Shared.Models;
@@ -67,9 +68,13 @@ public class WorldGenerator
     public (Vector2 Position, float Size)[] EntitySpots = [];
 
     /// <summary>
-    /// The places of interest decided on, by the area they take.
+    /// The places of interest decided on, by the tiles they take and the largest size these hold.
     /// </summary>
-    public readonly List<(string Name, RectangleF Area, string BiomeId, PoiLocationType LocationType, bool Flippable)> PoiTree = new();
+    public readonly List<(string Name, RectangleF TileBounds, PoiSize Size, string BiomeId, PoiLocationType LocationType, bool Flippable)> PoiTree = new();
+    /// <summary>
+    /// The squares that PoiServerManager.DecidePoiLocations looked at, kept or not.
+    /// </summary>
+    public readonly List<(RectangleF TileBounds, PoiSize Size)> PoiPotentialPositions = new();
 
     // Debug views of the maps, made when asked for.
     public Color[] Colors = [];
@@ -275,38 +280,48 @@ public class WorldGenerator
     }
 
     /// <summary>
-    /// Keeps a place of interest in the area, unless it overlaps one already kept.
+    /// Keeps a place of interest in the area, unless it overlaps one already kept; its size is the
+    /// largest whose area fits in it (Tiny when none does).
     /// </summary>
     public bool TryAddPointOfInterest(string name, RectangleF area, string biomeId, PoiLocationType locationType, bool flippable)
     {
         foreach (var poi in PoiTree)
         {
-            if (poi.Area.Intersects(area))
+            if (poi.TileBounds.Intersects(area))
             {
                 return false;
             }
         }
 
-        PoiTree.Add((name, area, biomeId, locationType, flippable));
+        PoiSize size = Enum.GetValues<PoiSize>().LastOrDefault(size => PoiServerManager.GetAreaForSize(size) <= Math.Min(area.Width, area.Height));
+        PoiTree.Add((name, area, size, biomeId, locationType, flippable));
         return true;
     }
 
     /// <summary>
+    /// The biome that a key biome is made of; the Placeholder is none.
+    /// </summary>
+    public static string? GetKeyBiomeId(KeyBiomes keyBiome) => keyBiome switch
+    {
+        KeyBiomes.Town => BiomeIds.Plains,
+        KeyBiomes.Desert => BiomeIds.Desert,
+        KeyBiomes.Lake => BiomeIds.Lake,
+        KeyBiomes.Volcano => BiomeIds.Volcanic,
+        KeyBiomes.Forest => BiomeIds.Forest,
+        _ => null,
+    };
+
+    /// <summary>
     /// One biome per region of about BiomeSize tiles, by its nearest center (the centers spread
-    /// out at random over the world); a single biome when the config asks for one. The biomes
-    /// come from the database, but for the interiors'; without any, the default biome everywhere.
+    /// out at random over the world), drawn from the key biomes, the Town's in the region of the
+    /// world's middle, where a new game spawns; a single biome when the config asks for one.
     /// </summary>
     private void PlaceBiomes(GameConfig config)
     {
         var random = new Random(_seed);
         BiomePlacements.Clear();
         List<string> biomeIds = config.SingleBiome ? [config.SingleBiomeId]
-            : BiomeDataBase.Data.Values.Where(biome => biome.BiomeCategory != BiomeCategories.Interior).Select(biome => biome.Id).ToList();
-        if (biomeIds.Count == 0)
-        {
-            biomeIds.Add("biome:error");
-        }
-
+            : Enum.GetValues<KeyBiomes>().Select(GetKeyBiomeId).OfType<string>().ToList();
         int across = Math.Max(1, (int)MathF.Round(Width / BiomeSize));
         int down = Math.Max(1, (int)MathF.Round(Height / BiomeSize));
         for (int cy = 0; cy < down; cy++)
@@ -317,6 +332,12 @@ public class WorldGenerator
                     (cy + 0.2f + 0.6f * random.NextSingle()) * Height / down);
                 BiomePlacements.Add(new BiomePlacement { Biome = new BiomeInstance(biomeIds[random.Next(biomeIds.Count)]), Center = center });
             }
+        }
+
+        if (!config.SingleBiome)
+        {
+            int town = NearestPlacement(Width / 2, Height / 2);
+            BiomePlacements[town] = BiomePlacements[town] with { Biome = new BiomeInstance(GetKeyBiomeId(KeyBiomes.Town)!) };
         }
 
         VolcanoCenterTile = BiomePlacements.FirstOrDefault(p => p.Biome.BaseId.Contains("volcan")).Center;
@@ -335,25 +356,35 @@ public class WorldGenerator
             for (int x = 0; x < Width; x++)
             {
                 int i = x + y * Width;
-                // The borders between biomes wander with the coarse structure noise.
-                var point = new Vector2(x, y) + new Vector2(StructureValues4[i], HumidityValues2[i]) * BiomeSize * 0.15f;
-                BiomeInstance biome = BiomePlacements[0].Biome;
-                float nearest = float.MaxValue;
-                foreach (BiomePlacement placement in BiomePlacements)
-                {
-                    float distance = Vector2.DistanceSquared(point, placement.Center);
-                    if (distance < nearest)
-                    {
-                        nearest = distance;
-                        biome = placement.Biome;
-                    }
-                }
-
+                BiomeInstance biome = BiomePlacements[NearestPlacement(x, y)].Biome;
                 Biomes[i] = biome;
                 ServerGameState.BiomeIds[x, y] = biome.BaseId;
                 ServerGameState.Difficulties[x, y] = Vector2.Distance(new Vector2(x, y), middle) / farthest;
             }
         }
+    }
+
+    /// <summary>
+    /// The index of the biome placement whose region holds the tile.
+    /// </summary>
+    private int NearestPlacement(int x, int y)
+    {
+        int i = x + y * Width;
+        // The borders between biomes wander with the coarse structure noise.
+        var point = new Vector2(x, y) + new Vector2(StructureValues4[i], HumidityValues2[i]) * BiomeSize * 0.15f;
+        int nearestIndex = 0;
+        float nearest = float.MaxValue;
+        for (int index = 0; index < BiomePlacements.Count; index++)
+        {
+            float distance = Vector2.DistanceSquared(point, BiomePlacements[index].Center);
+            if (distance < nearest)
+            {
+                nearest = distance;
+                nearestIndex = index;
+            }
+        }
+
+        return nearestIndex;
     }
 
     private void GenerateDebugColors()

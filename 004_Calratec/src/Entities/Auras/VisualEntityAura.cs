@@ -14,6 +14,7 @@ using Shared.Aura;
 using Shared.Entity;
 using System;
 using DorleZa.Shared.Helpers;
+using VfxSpringType = Calratec.Data.SpringType;
 
 namespace Calratec.Entities.Auras
 {
@@ -227,7 +228,7 @@ namespace Calratec.Entities.Auras
 
             // The tether needs the applier to still exist in GameState; if it is gone the spring
             // is silently skipped.
-            if (_vfxSpringData?.Type == DorleZa.Shared.Models.VFX.SpringType.EntityToEntity && _ownerEntityId.HasValue && GameState.TryGetEntity(_ownerEntityId.Value, out EntityWrapper? owner))
+            if (_vfxSpringData?.Type == VfxSpringType.TetheredToApplier && _ownerEntityId.HasValue && GameState.TryGetEntity(_ownerEntityId.Value, out EntityWrapper? owner))
             {
                 _spring = new VfxSpring(owner, target);
                 VfxPlayer.CreateSpring(_spring);

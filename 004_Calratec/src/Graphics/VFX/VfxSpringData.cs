@@ -1,3 +1,5 @@
+using Calratec.Data;
+
 namespace DorleZa.Shared.Models.VFX;
 
 /// <summary>
@@ -7,12 +9,4 @@ public class VfxSpringData
 {
     public SpringType Type;
     public float RetractingTime;
-}
-
-public enum SpringType
-{
-    /// <summary>
-    /// From the entity that applied the aura to the entity that has it.
-    /// </summary>
-    EntityToEntity,
 }
