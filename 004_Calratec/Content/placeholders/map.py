@@ -9,7 +9,11 @@
 # dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each map the buildings of the constructions name (buildings.txt: their
-# exteriors, copied the same way): the same Tiled map, with no door and no doodad. town_core.cmx is the
+# exteriors, copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map
+# with, on a building's 3 by 3 tiles, dirt and the walkable construction structure, which the
+# exterior stamps into the outside world where its building stands, so that no other construction is
+# placed over it (ConstructionHelper: FreeTiles, a NoBuild structure); its tile sets are the blank
+# texture (Content.mgcb: tilesets/placeholder), with no door and no doodad. town_core.cmx is the
 # town core's exterior: the same, with the town core's interaction area (the doodad
 # town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
 # opens the town's overview.
@@ -83,14 +87,14 @@ world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", 
 with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
 with open("building.cmx", "wb") as f:
-    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
+    f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
 with open("interior.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
 for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
                           ("building_job", JOB_INTERACTION_AREA, [node("door", 1, 0, 2 * TILE, TILE, TILE)]),
                           ("building_trading_post", TRADING_POST_INTERACTION, [node("door", 1, 0, 2 * TILE, TILE, TILE)])]:
     with open(name + ".cmx", "wb") as f:
-        f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
+        f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
                       (ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 ground = ",".join("0" * TILES * TILES)
@@ -98,3 +102,20 @@ with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
             f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
+
+
+def footprint(gid):
+    """A layer's tiles: gid on the 3 by 3 in the top left corner, none elsewhere."""
+    return ",".join(str(gid if x < 3 and y < 3 else 0) for y in range(TILES) for x in range(TILES))
+
+
+# Tile ids: the ground's first (GroundType.Dirt = 2) and the structure's after its 64
+# (StructureType.ConstructionWalkable = 28: no building on it, walked on).
+DIRT, CONSTRUCTION_WALKABLE = 1 + 2, 65 + 28
+with open("building.tmx", "w") as f:
+    tileset = '<tileset firstgid="{}" name="{}" tilewidth="16" tileheight="16" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>'
+    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
+            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
+            f' {tileset.format(1, "world_tile_ground")}\n {tileset.format(65, "world_tile_structure")}\n'
+            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{footprint(DIRT)}</data></layer>\n'
+            f' <layer name="structure" width="{TILES}" height="{TILES}"><data encoding="csv">{footprint(CONSTRUCTION_WALKABLE)}</data></layer>\n</map>\n')

@@ -90,11 +90,6 @@ public class ConstructionSpaceInfo
     public enum PlacementRequirements
     {
         None = 0,
-        FreeTiles = 1 << 0,
-        NoEntities = 1 << 1,
-        InteriorOnly = 1 << 2,
-        ExteriorOnly = 1 << 3,
-        NoFurniture = 1 << 4,
         AllowCrops = 1 << 5,
         ObstructionEntity = 1 << 6,
         ObstructionWorldItem = 1 << 7,
@@ -108,6 +103,14 @@ public class ConstructionSpaceInfo
         RequireTerrain = 1 << 15,
         RequireWater = 1 << 16,
         WaterConnected = 1 << 17,
+        // The same flags under the names that the data uses, as ConstructionHelper's check reads
+        // them: tiles that a building may stand on (RequireTerrain), no entity in the way
+        // (ObstructionEntity), no placed object (RequireEntity), inside or outside only.
+        FreeTiles = RequireTerrain,
+        NoEntities = ObstructionEntity,
+        InteriorOnly = RequireInterior,
+        ExteriorOnly = RequireExterior,
+        NoFurniture = RequireEntity,
         FreeTilesAndNoEntities = FreeTiles | NoEntities,
         FreeTilesAndNoFurniture = FreeTiles | NoFurniture
     }

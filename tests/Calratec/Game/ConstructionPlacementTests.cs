@@ -1,0 +1,48 @@
+using Calratec.Database.Doodad;
+using Calratec.GameModels;
+using Calratec.GameModels.Helpers;
+using Microsoft.Xna.Framework;
+using ObteRa.World.Generation;
+using Shared;
+using Shared.Data;
+using Shared.Entity;
+using Shared.Models;
+using Tests.Shared;
+
+namespace Tests.Calratec.Game;
+
+[Collection(SharedDataCollection.Name)]
+public class ConstructionPlacementTests
+{
+    [Fact]
+    public void ASiteOverABuildingTheWorkbenchOrATreeIsRefusedAndOneOnFreeGroundIsNot()
+    {
+        Play.EntityTemplateTests.LoadDoodads();
+        var (tiles, system) = (GameState.WorldTiles, GameState.EntitySystem);
+        GameState.WorldTiles = new WorldTile[64, 32];
+        GameState.EntitySystem = new EntitySystem(8);
+        try
+        {
+            // The town core's exterior is stamped where it stands, as the client adds it.
+            PointOfInterestInserter.PlaceTilesBasedOnTileMapShared(new Point(2, 10), false, PointOfInterestInserter.LoadTiledMap("maps/building_exteriors/town_core"),
+                "town_core", false, true, GameState.WorldTiles, new sbyte[64, 32]);
+            foreach (var (id, tileX) in new[] { (EntityIds.WorkbenchGuid, 20), (EntityIds.TreeEntityGuid, 30) })
+            {
+                DoodadDatabaseManager.SpawnDoodad(id, GameState.EntitySystem, ignoreControllers: true)!.Position = new Vector3(tileX * 16 + 8, 11 * 16 + 8, 0);
+            }
+
+            GameState.EntitySystem.Initialize();
+            var area = ConstructionDataBase.GetConstructionOrMissing("bakery:0").ConstructionSpaceInfo.GetMainArea;
+            foreach (var tileX in new[] { 4, 19, 29 })
+            {
+                Assert.Equal(ConstructionHelper.ConstructionValidEnum.Invalid, ConstructionHelper.IsValidConstructionPosition(area, new Point(tileX, 10)));
+            }
+
+            Assert.Equal(ConstructionHelper.ConstructionValidEnum.Valid, ConstructionHelper.IsValidConstructionPosition(area, new Point(40, 10)));
+        }
+        finally
+        {
+            (GameState.WorldTiles, GameState.EntitySystem) = (tiles, system);
+        }
+    }
+}
