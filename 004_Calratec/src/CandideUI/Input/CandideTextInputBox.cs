@@ -124,10 +124,11 @@ public class CandideTextInputBox : AbstractInputFocusableUiElement
         switch (k)
         {
             case Keys.Back:
+                var back = _cursorPosition - 1;
                 if (_selectAll)
                     Insert(string.Empty);
-                else if (_cursorPosition > 0 && SetText(_text.Remove(_cursorPosition - 1, 1), true))
-                    _cursorPosition--;
+                else if (back >= 0 && SetText(_text.Remove(back, 1), true))
+                    CursorPosition = back;
                 break;
             case Keys.Delete:
                 if (_selectAll)
