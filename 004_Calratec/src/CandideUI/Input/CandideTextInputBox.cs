@@ -9,7 +9,8 @@ namespace Calratec.CandideUI.Input;
 /// <summary>
 /// One-line (or, with Multiline, several-line) text field. Clicking it takes the keyboard focus;
 /// typed characters go in at the cursor, Backspace/Delete remove, Left/Right/Home/End move the
-/// cursor, Enter ends a one-line edit. Each change is offered to ValueChanging first, whose
+/// cursor, Enter starts a new line in a Multiline box (a one-line box leaves it to its window, as
+/// the chat window's send reads it). Each change is offered to ValueChanging first, whose
 /// handlers may cancel it, then reported by TextChanged.
 /// </summary>
 public class CandideTextInputBox : AbstractInputFocusableUiElement
@@ -155,8 +156,6 @@ public class CandideTextInputBox : AbstractInputFocusableUiElement
             case Keys.Enter:
                 if (Multiline)
                     Insert("\n");
-                else
-                    Unfocus();
                 break;
         }
         _blinkTimer = 0;
