@@ -87,18 +87,8 @@ namespace Calratec.Toolkit
                 var buttons = new List<Buttons?>();
                 for (int i = 0; i < 3; i++)
                 {
-                    // 0 or null reads back as an unbound slot, so a Buttons value of 0 cannot be
-                    // stored.
-                    int value = reader.TokenType == JsonTokenType.Number ? reader.GetInt32() : 0;
-
-                    if (value == 0)
-                    {
-                        buttons.Add(null);
-                    }
-                    else
-                    {
-                        buttons.Add((Buttons)value);
-                    }
+                    // Null reads back as an unbound slot and 0 as Buttons.None, as Write writes them.
+                    buttons.Add(reader.TokenType == JsonTokenType.Number ? (Buttons)reader.GetInt32() : null);
 
                     reader.Read();
                 }

@@ -1,5 +1,6 @@
 using Calratec.GameModels.Helpers;
 using Calratec.UserSettings;
+using Microsoft.Xna.Framework.Input;
 
 namespace Tests.Calratec.UI;
 
@@ -8,9 +9,7 @@ public class UserSettingsTests
     [Fact]
     public void ASettingAppliedInTheSettingsWindowIsReadBackFromItsFileAtTheNextStart()
     {
-        string file = Path.Combine(GamePathHelper.GetFolderPath(GameFolder.Settings), "sound.json");
-        byte[]? before = File.Exists(file) ? File.ReadAllBytes(file) : null;
-        try
+        WithSettingsFile("sound.json", () =>
         {
             var applied = new SoundUserSettings { MasterVolume = 0.3f };
             Assert.True(applied.HasChanges);
@@ -22,6 +21,37 @@ public class UserSettingsTests
 
             Assert.Equal(0.3f, read.MasterVolume);
             Assert.False(read.IsDefault);
+        });
+    }
+
+    /// <summary>
+    /// The default gamepad binding of furniture hitting mode, an action that may not be left
+    /// unbound, is Buttons.None: read back as unbound, the Controls page refused every Apply.
+    /// </summary>
+    [Fact]
+    public void TheControlsReadBackFromTheirFileKeepTheirGamepadBindings()
+    {
+        WithSettingsFile("controls.json", () =>
+        {
+            ControlsUserSettings.SaveToFile(new ControlsUserSettings());
+
+            var read = new ControlsUserSettings();
+            read.LoadFromFileAndApply();
+
+            Assert.Equal([Buttons.None, null, null], read.KeybindMap[PlayerKeyAction.ToggleFurnitureHittingMode].Buttons);
+        });
+    }
+
+    /// <summary>
+    /// Runs body on the user's settings file of that name, then puts back what the file held.
+    /// </summary>
+    private static void WithSettingsFile(string name, Action body)
+    {
+        string file = Path.Combine(GamePathHelper.GetFolderPath(GameFolder.Settings), name);
+        byte[]? before = File.Exists(file) ? File.ReadAllBytes(file) : null;
+        try
+        {
+            body();
         }
         finally
         {
