@@ -24,11 +24,13 @@ namespace Calratec.CalratecUI
 
             public Dictionary<string, string> SavedParameters { get; set; } = new();
 
-            public readonly CandideWindowDefaultPositioning DefaultPositioning;
+            [JsonInclude]
+            public CandideWindowDefaultPositioning DefaultPositioning;
             
+            [JsonInclude]
             public SavedWindowPositionSetting SavedWindowPositionSetting;
 
-            public CalratecWindowSetting(string id, Point? position, CandideWindowDefaultPositioning defaultPositioning)
+            public CalratecWindowSetting(string id, CandideWindowDefaultPositioning defaultPositioning)
             {
                 this.Id = id;
                 this.DefaultPositioning = defaultPositioning;
@@ -55,7 +57,7 @@ namespace Calratec.CalratecUI
 
             if (!this.WindowSettings.ContainsKey(window.MouseSettingsId))
             {
-                WindowSettings[window.MouseSettingsId] = new CalratecWindowSetting(window.MouseSettingsId, null, defaultPositioning);
+                WindowSettings[window.MouseSettingsId] = new CalratecWindowSetting(window.MouseSettingsId, defaultPositioning);
             }
 
             window.Closing += (_, _) =>
@@ -219,6 +221,7 @@ namespace Calratec.CalratecUI
     /// </summary>
     public struct SavedWindowPositionSetting
     {
+        [JsonInclude]
         public bool ValueSet;
         
         [JsonConverter(typeof(PointJsonConverter))]
@@ -227,6 +230,7 @@ namespace Calratec.CalratecUI
         /// <summary>
         /// This value is compared against the viewport size, not the UI render-target size.
         /// </summary>
+        [JsonConverter(typeof(PointJsonConverter))]
         public Point SavedResolution { get; set; }
     }
 }

@@ -1,5 +1,8 @@
+using Calratec.CalratecUI;
+using Calratec.CandideUI;
 using Calratec.GameModels.Helpers;
 using Calratec.UserSettings;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
 namespace Tests.Calratec.UI;
@@ -39,6 +42,28 @@ public class UserSettingsTests
             read.LoadFromFileAndApply();
 
             Assert.Equal([Buttons.None, null, null], read.KeybindMap[PlayerKeyAction.ToggleFurnitureHittingMode].Buttons);
+        });
+    }
+
+    [Fact]
+    public void AWindowsSavedPositionIsReadBackFromItsFile()
+    {
+        WithSettingsFile("mouse_ui.json", () =>
+        {
+            var chat = new MouseUiUserSettings.CalratecWindowSetting("chat", CandideWindowDefaultPositioning.ChatWindow);
+            chat.SavedWindowPositionSetting.Position = new Point(430, 240);
+            chat.SavedWindowPositionSetting.SavedResolution = new Point(1280, 720);
+            chat.SavedWindowPositionSetting.ValueSet = true;
+            var saved = new MouseUiUserSettings();
+            saved.WindowSettings[chat.Id] = chat;
+            MouseUiUserSettings.SaveToFile(saved);
+
+            var read = new MouseUiUserSettings();
+            read.LoadFromFileAndApply();
+
+            var setting = read.WindowSettings["chat"];
+            Assert.Equal(CandideWindowDefaultPositioning.ChatWindow, setting.DefaultPositioning);
+            Assert.Equal(chat.SavedWindowPositionSetting, setting.SavedWindowPositionSetting);
         });
     }
 
