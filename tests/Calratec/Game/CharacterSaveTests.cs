@@ -1,8 +1,15 @@
 using Calratec;
+using Calratec.GameModels;
+using Calratec.Multiplayer.Models;
+using Calratec.Multiplayer.Services;
+using ObteRa.EventBus;
 using Shared.Models.Player;
+using Tests.Shared;
 
 namespace Tests.Calratec.Game;
 
+// In the shared data collection so that it does not run beside the other tests that fill GameState.
+[Collection(SharedDataCollection.Name)]
 public class CharacterSaveTests
 {
     [Fact]
@@ -27,6 +34,31 @@ public class CharacterSaveTests
         {
             File.Delete(paths.SaveFilePath);
             File.Delete(paths.BackupFilePath);
+        }
+    }
+
+    /// <summary>
+    /// Leaving saves the character only while its name is the one it was loaded with.
+    /// </summary>
+    [Fact]
+    public void AfterTheServerRenamesThePlayerItsLoadedCharacterBearsTheNameTheGameCharacterHas()
+    {
+        var bus = new EventBusManager();
+        bus.Subscribe(typeof(GameState).Assembly);
+        var loadedBefore = ConnectService.State.Character;
+        var loaded = ConnectService.State.Character = new PlayerCharacterSaveModel { CharacterModel = new PlayerCharacterModel { Name = "Ann" } };
+        var inGame = GameState.PlayerCharacters[GameState.LocalPlayerId = 7] = new ClientPlayerCharacter { Character = new PlayerCharacterModel { Name = "Ann" } };
+        try
+        {
+            bus.SendEvent("player-changed-name", (7, "Anna"));
+
+            Assert.Equal("Anna", inGame.Character.Name);
+            Assert.Equal("Anna", loaded.CharacterModel.Name);
+        }
+        finally
+        {
+            ConnectService.State.Character = loadedBefore;
+            GameState.PlayerCharacters.Remove(7);
         }
     }
 }

@@ -47,7 +47,8 @@ public static class PlayerService
 
     /// <summary>
     /// A player took a new name (the server tells everyone, this player too): its name tag, the map and
-    /// the chat show it from now on.
+    /// the chat show it from now on; the local player's loaded character takes it too, so that leaving
+    /// saves the character under it.
     /// </summary>
     [EventBus("player-changed-name")]
     public static void OnReceive_PlayerChangedName((int PlayerId, string Name) message)
@@ -55,6 +56,10 @@ public static class PlayerService
         if (GameState.PlayerCharacters.TryGetValue(message.PlayerId, out ClientPlayerCharacter player))
         {
             player.Character.Name = message.Name;
+        }
+        if (message.PlayerId == GameState.LocalPlayerId && ConnectService.State.Character is { } loaded)
+        {
+            loaded.CharacterModel.Name = message.Name;
         }
     }
 
