@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.Helpers;
 using ObteRa.MessageModels.Jobs;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Job;
@@ -7,6 +8,7 @@ using ObteRa.Models.WorkOrders;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
+using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Construction;
 using Shared.Models.Stats;
@@ -19,35 +21,44 @@ namespace Tests.ObteRa;
 public class JobTests
 {
     /// <summary>
-    /// A citizen working at its job's pace: an efficiency of 10 is a progress of 1 a second.
+    /// The generic citizen at the job: its efficiency, 10, is a progress of 1 a second.
     /// </summary>
     private static CitizenModel Baker(JobModel job)
     {
-        var citizen = new CitizenModel(new CitizenArgs { CitizenBaseId = "citizen", Name = new StringId("Ann"), CitizenPersonality = "", CitizenBackground = "" }) { Id = Guid.NewGuid() };
-        citizen.CitizenStats.SetBaseStats(new() { [StatId.Citizen_Efficiency] = 10 }, []);
+        var citizen = CitizenServerManager.CreateCitizen(RandomCitizenGenerator.GenericCitizenId, Guid.NewGuid())!;
         ServerGameState.Citizens[citizen.Id] = citizen;
         job.CitizenId = citizen.Id;
         return citizen;
     }
 
+    /// <summary>
+    /// A building of the construction made at the spawn, the generic citizen put in its first slot.
+    /// </summary>
+    private static Guid StaffedJob(string construction, string exteriorMap)
+    {
+        ConstructionTests.BlankMaps(exteriorMap);
+        var building = BuildingsServerManager.TryCreateBuilding(new ConstructionModel { Id = construction, SpawnedId = "building:" + construction },
+            new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), null, null)!;
+        var slot = ServerGameState.CitizenSlots[building.InstanceModel.CitizenSlots.First()];
+        var citizen = CitizenServerManager.CreateCitizen(RandomCitizenGenerator.GenericCitizenId, Guid.NewGuid())!;
+        ServerGameState.Citizens[citizen.Id] = citizen;
+        TownsServerManager.SetCitizenSlot(citizen, slot);
+        return slot.Model.AssociatedJobId!.Value;
+    }
+
     [Fact]
-    public void ABakerysJobIsMadeWithItSentToItsWindowWithItsRecipesAndAnOrderQueuedThereIsToldAndCancelled()
+    public void ABakerysJobIsMadeWithItSentToItsWindowWithItsRecipesAtItsCitizensLevelAndAnOrderQueuedThereIsToldAndCancelled()
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
         client.LogIn();
         Guid jobId = default;
-        TestServer.OnServer(() =>
-        {
-            ConstructionTests.BlankMaps("maps/building_exteriors/bakery_1");
-            var bakery = BuildingsServerManager.TryCreateBuilding(new ConstructionModel { Id = "bakery:0", SpawnedId = "building:bakery:0" },
-                new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), null, null)!;
-            jobId = ServerGameState.CitizenSlots[bakery.InstanceModel.CitizenSlots.Single()].Model.AssociatedJobId!.Value;
-            Baker(ServerGameState.Jobs[jobId]);
-        });
+        TestServer.OnServer(() => jobId = StaffedJob("bakery:0", "maps/building_exteriors/bakery_1"));
 
         var job = Assert.IsType<GetJobResponse>(client.Get("job-get-and-listen-on-job", new GetJobMessage { JobId = jobId }));
         Assert.Equal(("job:baker", "job:baker"), (job.BaseId, job.GetWorkRecipeGroupsResponse!.WorkRecipeGroupIds.Single()));
+        // A citizen put in a job begins it at level 1, which the bread asks for.
+        Assert.Equal((1, 1), (job.GetCitizenResponse!.JobExperience["job:baker"].Level, WorkRecipeDataBase.GetRecipeOrMissing("recipe:bread").LevelRequirement));
         Assert.NotNull(job.GetStorageInventoryAndAvailableStuff);
         var order = Guid.NewGuid();
         client.Send("job-create-work-order", new CreateWorkOrderMessage { JobId = jobId, NewGuid = order, RecipeId = "recipe:bread" });
@@ -85,5 +96,21 @@ public class JobTests
         JobsServerManager.Update(TimeSpan.FromSeconds(29));
         Assert.Equal(1, ServerGameState.Inventories[output].GetItemCount("food:bread"));
         Assert.Empty(job.WorkQueue);
+    }
+
+    [Fact]
+    public void AMarketsMerchantListsTheShopsUpToItsLevelInItsWindow()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        Guid jobId = default;
+        TestServer.OnServer(() => jobId = StaffedJob("market:0", "maps/building_exteriors/market_1"));
+
+        var job = Assert.IsType<GetJobResponse>(client.Get("job-get-and-listen-on-job", new GetJobMessage { JobId = jobId }));
+        Assert.Equal("job:merchant", job.BaseId);
+        // Its citizen begins the job at level 1: the first level's shops (a job with no level listed none).
+        Assert.Contains("all:1", job.GetShopResponse!.ShopIds);
+        Assert.All(job.GetShopResponse.ShopIds, shop => Assert.Equal(1, ShopDataBase.ShopDataMap[shop].MerchantLevel));
     }
 }

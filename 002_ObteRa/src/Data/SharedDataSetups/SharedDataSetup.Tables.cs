@@ -34,11 +34,13 @@ public partial class SharedDataSetup
 
     /// <summary>
     /// The citizens' kinds, in their plainest form: the generic citizen that the citizens made up
-    /// and met in the wild are, the town citizen's entity, with each citizen stat at its default.
+    /// and met in the wild are, the town citizen's entity, with each citizen stat at its default but
+    /// its efficiency, 10: a work order's progress of 1 a second (that stat's default, 0, makes none).
     /// </summary>
     public static List<CitizenData> SetupCitizens()
     {
         var stats = Shared.Data.SharedDataSetup.SetupCitizenStats().ToDictionary(stat => stat.Id, stat => stat.DefaultValue);
+        stats[Shared.Models.Stats.StatId.Citizen_Efficiency] = 10;
         return [new CitizenData { Id = Helpers.RandomCitizenGenerator.GenericCitizenId, BaseEntityGuid = Shared.EntityIds.GenericCitizenBaseId, IconId = "citizen", DefaultStats = stats }];
     }
 

@@ -69,10 +69,11 @@ public class CitizenModel
 }
 
 /// <summary>
-/// A citizen's level in one job, and the experience it gathered toward the next.
+/// A citizen's level in one job, and the experience it gathered toward the next. A job is
+/// begun at level 1, as the job window shows a citizen with none.
 /// </summary>
 public class JobProgress
 {
-    public int Level;
+    public int Level = 1;
     public float Experience;
 }
