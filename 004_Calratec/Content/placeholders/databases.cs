@@ -142,12 +142,13 @@ doodads.AddDoodad(Doodad(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), "be
 doodads.AddDoodad(Doodad(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), "leather_bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet))));
 // What the buildings' exterior maps place (placeholders/map.py): the area that a player standing in
 // it interacts with to open the building's window, the altar's, the job's of its first citizen slot,
-// the trading post's (an Interact record that is an interaction area, on the ground; map.py names
-// them by their ids).
+// the trading post's (an Interact record that is an interaction area, flat like the town core's, so
+// the player walks onto it; map.py names them by their ids).
 foreach (var (id, name, controller) in new[] { (Guid.Parse("0538f0ee-3469-41fe-af50-38878ed45716"), "altar_interaction_area", "altarinteractionarea"),
     (Guid.Parse("8bd65cc8-9d0f-4b55-8f78-8b9a251893da"), "job_interaction_area", "jobinteractionarea"), (Guid.Parse("6185b102-35bc-4826-8301-e1d50d9b21c6"), "trading_post_interaction", "tradingpostinteraction") })
 {
-    doodads.AddDoodad(Doodad(id, name, "buildings", [Controller(controller), .. Ground(16), Record("Interact", ("IsInteractionArea", true))]));
+    doodads.AddDoodad(Doodad(id, name, "buildings", Controller(controller), Record("General"), Record("Collision", ("Shape", new CollisionCircle(16)), ("NoEntityCollision", true)),
+        Record("Interact", ("IsInteractionArea", true))));
 }
 
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
