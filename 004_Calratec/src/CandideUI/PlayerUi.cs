@@ -15,6 +15,7 @@ using Calratec.CandideUI.TownReport;
 using Calratec.CandideUI.Tutorial;
 using Calratec.CalratecUI.Tutorial;
 using Calratec.CalratecUI.TradingPost;
+using Calratec.CalratecUI.TradingPost.Contexts;
 using Calratec.CandideUI.Windows;
 using Calratec.CalratecUI.Windows;
 using Calratec.CandideUI.WorshipUi.Altar;
@@ -763,7 +764,7 @@ public static class PlayerUi
 
         /// <summary>
         /// This opens only for a known building whose type is "trading_post" and which belongs to a
-        /// known town.
+        /// known town, which the window shows selected.
         /// </summary>
         private static bool ShowTradingPost(Guid buildingId)
         {
@@ -802,6 +803,7 @@ public static class PlayerUi
             };
 
             TradingPostWindow.Show(Globals.Game.ModeManager.CandideDesktop);
+            TradingPostContext.SetSelectedTown(townModel.Model.Id, buildingId);
             return true;
         }
 

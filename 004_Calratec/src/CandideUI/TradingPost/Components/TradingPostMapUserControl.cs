@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Calratec.CalratecUI.TradingPost.Contexts;
 using Calratec.CalratecUI.TradingPost.DisplayStates;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Containers;
@@ -13,7 +14,7 @@ namespace Calratec.CandideUI.TradingPost.Components;
 
 /// <summary>
 /// The world map of the trading post: a holder on every town of the list, the selected one
-/// highlighted, and a line for each trade route of the selected town. Holders and lines follow the
+/// highlighted (a click on a town with a trading post selects it), and a line for each trade route of the selected town. Holders and lines follow the
 /// map as it is dragged and zoomed.
 /// </summary>
 public class TradingPostMapUserControl : AbstractMapControl
@@ -92,6 +93,8 @@ public class TradingPostMapUserControl : AbstractMapControl
         foreach (var (townId, town) in towns)
         {
             var holder = new TownHolder(townId, this) { Highlight = selectedTown?.TownId == townId };
+            if (town.TradingPostBuildingId is { } tradingPostId)
+                holder.Clicked += (_, _) => TradingPostContext.SetSelectedTown(townId, tradingPostId);
             _towns[townId] = holder;
             _overlay.AddChild(holder);
             if (selectedTown?.TownId == townId)
