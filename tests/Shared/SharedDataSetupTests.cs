@@ -1,6 +1,7 @@
 using Shared.Data;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
+using Shared.Models.Gods;
 using Shared.Models.Quests;
 
 namespace Tests.Shared;
@@ -27,6 +28,10 @@ public class SharedDataSetupTests(SharedDataFixture _)
         instance.ObjectivesState[objectiveId] = 4;
         Assert.Equal(4, objective.GetAmount(instance, objectiveId));
         Assert.Equal(6, objective.TargetAmount);
+
+        // An offering of items asks for an item of the data by its id (the bones' asked for "bone").
+        Assert.All(OfferingDataBase.OfferingDataMap.Values.Where(offering => offering.RequirementType == OfferingRequirementType.Items),
+            offering => Assert.NotNull(ItemDataBase.GetItemDataOrNull(offering.RequirementId)));
     }
 
     [Fact]

@@ -487,7 +487,7 @@ public partial class SharedDataSetup
                 IconId = "bone",
                 Name = "Bones",
                 RequirementAmount = 6,
-                RequirementId = "bone",
+                RequirementId = "material:bone",
                 RequirementType = OfferingRequirementType.Items,
                 WorshipRewardAmount = 1
             },
