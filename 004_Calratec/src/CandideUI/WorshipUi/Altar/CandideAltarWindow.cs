@@ -5,6 +5,7 @@ using Calratec.CandideUI.Components.Dialogue;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.ProximityWindows;
 using Calratec.CandideUI.Windows;
+using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
@@ -82,6 +83,27 @@ public class CandideAltarWindow : CustomGraphicsProximityExtendedWindow
         foreach (var unlock in WorshipUnlocksDataBase.GetWorshipUnlocksForGod(god.Id))
             grid.AddChild(new WorshipUnlockHolder(unlock, false) { GridRow = unlock.TierRow, GridColumn = unlock.UiColumn });
         return grid;
+    }
+
+    protected override void OnMount()
+    {
+        base.OnMount();
+        WorshipManager.AcquiredWorshipUnlocksChanged += OnAcquiredWorshipUnlocksChanged;
+    }
+
+    protected override void OnDismount()
+    {
+        base.OnDismount();
+        WorshipManager.AcquiredWorshipUnlocksChanged -= OnAcquiredWorshipUnlocksChanged;
+    }
+
+    /// <summary>
+    /// An unlock bought opens those that follow it: the god's unlocks shown take their state again.
+    /// </summary>
+    private void OnAcquiredWorshipUnlocksChanged(string worshipUnlockId)
+    {
+        foreach (var holder in _content.ChildrenEnumerable.OfType<CandideGrid>().SelectMany(grid => grid.ChildrenEnumerable).OfType<WorshipUnlockHolder>())
+            holder.UpdateState();
     }
 
     /// <summary>
