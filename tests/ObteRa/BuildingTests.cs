@@ -8,6 +8,7 @@ using ObteRa.MessageModels.Worlds;
 using ObteRa.Models;
 using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
+using ObteRa.World;
 using Shared;
 using Shared.Data;
 using Shared.Helpers;
@@ -20,14 +21,20 @@ namespace Tests.ObteRa;
 public class BuildingTests
 {
     /// <summary>
-    /// A material storage made by its construction in a new town.
+    /// A material storage made by its construction in a new town, on the server's thread (its worlds'
+    /// collisions are set up beside the server's updates).
     /// </summary>
     internal static BuildingSimulationModel MaterialStorage()
     {
         var town = new TownSimulationModel { Model = { Id = Guid.NewGuid() } };
-        ServerGameState.Towns[town.Model.Id] = town;
-        return BuildingsServerManager.TryCreateBuilding(ConstructionDataBase.GetConstructionOrMissing("material_storage:0"),
-            new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), town.Model.Id, null)!;
+        BuildingSimulationModel storage = null!;
+        TestServer.OnServer(() =>
+        {
+            ServerGameState.Towns[town.Model.Id] = town;
+            storage = BuildingsServerManager.TryCreateBuilding(ConstructionDataBase.GetConstructionOrMissing("material_storage:0"),
+                new Rectangle(ServerGameState.SpawnTile + new Point(4, 4), new Point(3, 3)), town.Model.Id, null)!;
+        });
+        return storage;
     }
 
     [Fact]
@@ -45,6 +52,18 @@ public class BuildingTests
         Assert.Equal((storage.InstanceModel.ExteriorWorldId, "maps/building_exteriors/materialstorage_2"), (changed.WorldId, changed.NewMapName));
         Assert.Equal("maps/building_exteriors/materialstorage_2", storage.InstanceModel.ExteriorMapName);
         Assert.Equal((byte)1, client.Get("try-upgrade-building", request));
+    }
+
+    [Fact]
+    public void ABuildingOfAConstructionThatHasAnInteriorHasADoorInItAndInItsExterior()
+    {
+        using var server = new TestServer();
+        var buildings = ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Building)
+            .Select(construction => BuildingDataBase.GetBuildingOrMissing(construction.SpawnedId)).Where(building => building.InteriorMap != null).ToList();
+
+        Assert.Contains(buildings, building => building.BuildingTypeId == "carpenter");
+        Assert.All(buildings.SelectMany(building => new[] { building.ExteriorMap, building.InteriorMap }),
+            map => Assert.NotEmpty(ServerWorldDataManager.GetWorldDataOrNull(map)!.Data.TransportNodes));
     }
 
     [Fact]

@@ -8,12 +8,14 @@
 # reads from a map: a door on each side (TransportNodes: where a player comes in and goes out, a
 # dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
-# building.cmx stands in for each map the buildings of the constructions name (buildings.txt: their
-# exteriors, copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map
+# building.cmx stands in for each exterior that the buildings of the constructions name (buildings.txt,
+# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map
 # with, on a building's 3 by 3 tiles, dirt and the walkable construction structure, which the
 # exterior stamps into the outside world where its building stands, so that no other construction is
 # placed over it (ConstructionHelper: FreeTiles, a NoBuild structure); its tile sets are the blank
-# texture (Content.mgcb: tilesets/placeholder), with no door and no doodad. town_core.cmx is the
+# texture (Content.mgcb: tilesets/placeholder), with no doodad and a door on the lower left tile of the
+# 3 by 3, which leads into the building's interior and which a player leaving it comes out by; their
+# interiors are interior.cmx (interiors.txt), below. town_core.cmx is the
 # town core's exterior: the same, with the town core's interaction area (the doodad
 # town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
 # opens the town's overview.
@@ -21,8 +23,8 @@
 # the market's (the job of their first citizen slot) and the trading post's exteriors: the same, with
 # the interaction area that opens their window there (Calratec.csproj copies them); the bakery's and
 # the trading post's with a door on the lower left tile of their 3 by 3, which leads into their
-# interior: interior.cmx, the same Tiled map with the lower door of map.cmx, where a player comes in
-# and goes out.
+# interior: interior.cmx, each building's interior, the same Tiled map as map.cmx with its lower
+# door, where a player comes in and goes out.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -86,13 +88,13 @@ world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", 
 
 with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
+door = node("door", 1, 0, 2 * TILE, TILE, TILE)
 with open("building.cmx", "wb") as f:
-    f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj())
+    f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, [door]))))
 with open("interior.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
 for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
-                          ("building_job", JOB_INTERACTION_AREA, [node("door", 1, 0, 2 * TILE, TILE, TILE)]),
-                          ("building_trading_post", TRADING_POST_INTERACTION, [node("door", 1, 0, 2 * TILE, TILE, TILE)])]:
+                          ("building_job", JOB_INTERACTION_AREA, [door]), ("building_trading_post", TRADING_POST_INTERACTION, [door])]:
     with open(name + ".cmx", "wb") as f:
         f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
