@@ -9,6 +9,7 @@ using ObteRa.Models.Citizen;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.SimulationModels;
+using Shared;
 using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Items;
@@ -68,6 +69,19 @@ public class GodsTests
         Assert.Equal((0, 1), (state.WorshipPoints, state.GodProgression["ceres"].TotalWorshipPoints));
         Assert.Contains("ceres_unlock:harvest", state.AcquiredWorshipUnlocks);
         Assert.Equal((changed.GodProgression["ceres"].Level, "ceres"), (state.GodProgression["ceres"].Level, state.GodProgression["ceres"].GodId));
+    }
+
+    [Fact]
+    public void TheAltarTeleportBoughtSetsItsWorldFlagForEveryone()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        TestServer.OnServer(() => (ServerGameState.WorshipPoints, ServerGameState.GodProgression["mercury"].TotalWorshipPoints) = (2, 2));
+
+        client.Send("gods-buy-worship-unlock", new BuyWorshipUnlockMessage { WorshipUnlockId = "mercury_unlock:altar_teleport" });
+        Assert.Equal(WorldFlagNames.MercuryAltarTeleport, client.WaitForMessage<WorldFlagChangedMessage>("world-flag-changed").WorldFlagName);
+        Assert.True(ServerGameState.WorldFlags.ContainsKey(WorldFlagNames.MercuryAltarTeleport));
     }
 
     [Fact]

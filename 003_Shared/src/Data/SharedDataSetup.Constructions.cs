@@ -27,7 +27,8 @@ namespace Shared.Data
         /// an upgrade is paid through (UpgradeBuildingWindow), and the first level of each other
         /// building of the building data (its id that of the building, less "building:"; the
         /// watermill's its south facing), the logistics tent's among them, which construction
-        /// mode's logistics wait for. Each takes the 3 by 3 area of the placeholder construction
+        /// mode's logistics wait for, and the altar's upgrade, which its teleport asks for
+        /// (AltarMainMenu). Each takes the 3 by 3 area of the placeholder construction
         /// and the standard progress, and costs nothing.
         /// </summary>
         private static void SetupBuildingConstructions(List<ConstructionModel> constructions)
@@ -71,6 +72,7 @@ namespace Shared.Data
                 constructions.Add(Building($"{type}:0", name, $"building:{type}:0", type == "film_studio" ? "film" : type, 0, null, true));
             }
             constructions.Add(Building("watermill:0", "Watermill", "building:watermill:0:south", "watermill", 0, null, true));
+            constructions.Add(Building("altar:1", "Altar - Level 2", "building:altar:1", "altar", 1, "building:altar:0", true));
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using ObteRa.Data.DataModels;
 using ObteRa.MessageModels;
 using ObteRa.Models.Rewards;
+using Shared;
 using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Data.DataModels;
@@ -17,25 +18,29 @@ public partial class SharedDataSetup
     /// philosopher's research at the university, a recipe's scroll (a spell that unlocks it), else the
     /// list of reward ids. Each
     /// carries the name of what names it; a worship unlock's reward also puts on the world stat
-    /// aura of its name ("reward:ceres:harvest" the aura "world_aura:worship:harvest"), and a god's
-    /// blessing unlock ("reward:ceres:blessing") its blessing ("blessing:ceres").
+    /// aura of its name ("reward:ceres:harvest" the aura "world_aura:worship:harvest") and sets the
+    /// world flag of its name that WorldFlagNames holds ("reward:mercury:altar_teleport" the flag
+    /// "worship_flag:altar_teleport"), and a god's blessing unlock ("reward:ceres:blessing") unlocks
+    /// its blessing ("blessing:ceres").
     /// </summary>
     public static List<RewardData> SetupRewards()
     {
         var rewards = new Dictionary<string, RewardData>();
 
-        void Add(string? id, RewardUnlockType unlockType, StringId name, string? icon, params IRewardStrategy[] more)
+        void Add(string? id, RewardUnlockType unlockType, StringId name, string? icon, string? worldFlag = null, params IRewardStrategy[] more)
         {
             if (id != null && !rewards.ContainsKey(id))
             {
-                rewards[id] = new RewardData { Id = id, Icon = icon ?? "", RewardStrategies = [new UnlockRewardStrategy(id, unlockType, name), ..more] };
+                rewards[id] = new RewardData { Id = id, Icon = icon ?? "", RewardStrategies = [new UnlockRewardStrategy(id, unlockType, name, worldFlag), ..more] };
             }
         }
 
+        var worldFlags = typeof(WorldFlagNames).GetFields().Select(field => (string)field.GetRawConstantValue()!).ToHashSet();
         foreach (var unlock in WorshipUnlocksDataBase.DataMap.Values)
         {
             var more = new List<IRewardStrategy>();
-            if (unlock.RewardId is { } id && WorldStatAurasDataBase.GetAuraOrNull("world_aura:worship:" + id[(id.IndexOf(':', "reward:".Length) + 1)..]) is { } aura)
+            string? name = unlock.RewardId?[(unlock.RewardId.IndexOf(':', "reward:".Length) + 1)..];
+            if (WorldStatAurasDataBase.GetAuraOrNull("world_aura:worship:" + name) is { } aura)
             {
                 more.Add(new WorldStatAuraRewardStrategy(aura));
             }
@@ -45,7 +50,7 @@ public partial class SharedDataSetup
                 more.Add(new BlessingRewardStrategy(blessing));
             }
 
-            Add(unlock.RewardId, RewardUnlockType.TownBuildLicense, unlock.Name, unlock.IconId, [..more]);
+            Add(unlock.RewardId, RewardUnlockType.TownBuildLicense, unlock.Name, unlock.IconId, worldFlags.Contains("worship_flag:" + name) ? "worship_flag:" + name : null, [..more]);
         }
 
         foreach (var quest in QuestsDataBase.DataMap.Values)
