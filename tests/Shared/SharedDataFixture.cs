@@ -1,5 +1,9 @@
 using Shared.Data;
 
+// The game's state is static (its globals, the server's game state, the databases): the test
+// classes run one after another, not beside each other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests.Shared;
 
 /// <summary>
