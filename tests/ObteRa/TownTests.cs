@@ -84,7 +84,9 @@ public class TownTests
         using var server = new TestServer(cheats: true);
         using var client = new TestClient(server);
         client.LogIn();
-        var (town, workshop, slots) = Town();
+        (TownSimulationModel Town, Guid Workshop, Guid[] Slots) founded = default;
+        TestServer.OnServer(() => founded = Town());
+        var (town, workshop, slots) = founded;
         Guid townId = town.Model.Id;
 
         var listened = Assert.IsType<GetAndListenToTownResponse>(client.Get("town-get-and-listen-to-town", new GetAndListenToTownRequest { TownGuid = townId }));
@@ -135,7 +137,8 @@ public class TownTests
         using var server = new TestServer(cheats: true);
         using var client = new TestClient(server);
         client.LogIn();
-        var core = ServerGameState.Buildings[Town().Town.Model.TownCoreId].InstanceModel.TileBounds;
+        Rectangle core = default;
+        TestServer.OnServer(() => core = ServerGameState.Buildings[Town().Town.Model.TownCoreId].InstanceModel.TileBounds);
 
         client.Send("citizens-add-generic-citizen", 0);
         Guid citizenId = client.WaitForMessage<CreateOverviewCitizenForTownMessage>("citizens-create-overview-citizen-for-town").CitizenOverviewData.Id;

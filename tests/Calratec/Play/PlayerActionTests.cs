@@ -87,7 +87,7 @@ public class PlayerActionTests
         using var ann = new PlayClient(server, "Ann");
         using var bob = PlayClient.JoinOther(server);
         var storage = BuildingTests.MaterialStorage();
-        global::ObteRa.ServerGameState.InternalResourceStorages[storage.InstanceModel.ResourceStorageId!.Value].ResourceAmounts["resource:lumber"] = 3;
+        TestServer.OnServer(() => global::ObteRa.ServerGameState.InternalResourceStorages[storage.InstanceModel.ResourceStorageId!.Value].ResourceAmounts["resource:lumber"] = 3);
         Guid bundleId = Guid.NewGuid();
 
         int? left = null;
