@@ -18,7 +18,30 @@ namespace Shared.Data
             SetupUtilityConstructions(constructions);
             SetupDecorationsConstructions(constructions);
             SetupBuildingConstructions(constructions);
+            SetupServiceConstructions(constructions);
             return constructions;
+        }
+
+        /// <summary>
+        /// The services of construction mode that PlacingConstruction handles by their ids, in their
+        /// plainest form, on the one tile under the cursor: the demolition of a building (the
+        /// demolition tab's) and the removal of a construction site, which holding the secondary
+        /// button selects.
+        /// </summary>
+        private static void SetupServiceConstructions(List<ConstructionModel> constructions)
+        {
+            foreach (var (id, name, iconId) in new[] { ("service:demolish_building", "Demolish", "remove_building"), ("service:remove_construction_site", "Remove Construction Site", "remove_construction_site") })
+            {
+                constructions.Add(new ConstructionModel
+                {
+                    Id = id,
+                    Name = name,
+                    IconId = iconId,
+                    Type = ConstructionType.Service,
+                    ConstructionSpaceInfo = new ConstructionSpaceInfo { Areas = [new ConstructionTileArea { TileBounds = new Rectangle(0, 0, 1, 1) }], PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single },
+                    ConstructionUiCategory = ConstructionUiCategory.Demolition,
+                });
+            }
         }
 
         /// <summary>

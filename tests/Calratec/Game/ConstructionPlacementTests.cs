@@ -1,12 +1,14 @@
 using Calratec.Database.Doodad;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
+using Calratec.PlayerMode.Construction;
 using Microsoft.Xna.Framework;
 using ObteRa.World.Generation;
 using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models;
+using Shared.Models.Construction;
 using Tests.Shared;
 
 namespace Tests.Calratec.Game;
@@ -43,6 +45,16 @@ public class ConstructionPlacementTests
         finally
         {
             (GameState.WorldTiles, GameState.EntitySystem) = (tiles, system);
+        }
+    }
+
+    [Fact]
+    public void TheDemolitionAndTheSiteRemovalThatTheSecondaryButtonSelectsArePlacedAsServices()
+    {
+        foreach (var id in new[] { "service:demolish_building", "service:remove_construction_site" })
+        {
+            var placing = new PlacingConstruction(id);
+            Assert.Equal((1, ConstructionUiCategory.Demolition), (placing.CursorIconFrame, ConstructionDataBase.GetConstructionOrMissing(id).ConstructionUiCategory));
         }
     }
 }

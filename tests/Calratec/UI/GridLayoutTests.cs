@@ -1,4 +1,5 @@
 using Calratec.CandideUI;
+using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Microsoft.Xna.Framework;
 
@@ -21,5 +22,22 @@ public class GridLayoutTests
         page.AddChild(new TakesWhatIsOffered());
 
         Assert.Equal(100, page.Measure(new Vector2(200, 100)).Y);
+    }
+
+    [Fact]
+    public void EmptyPlaceholdersKeepTheRoomOfTheirCellsSoTheEntriesBesideThemDoNotOverlap()
+    {
+        // Construction mode's list: a tab of two constructions, the rest of its row placeholders.
+        var row = new CandideGrid();
+        for (int column = 0; column < 10; column++)
+        {
+            CandideUiElement cell = column < 2 ? new CandidePanel { Width = 36, Height = 36 } : new CandideHolderBase();
+            (cell.GridColumn, cell.Margin) = (column, new CandideThickness(2));
+            row.AddChild(cell);
+        }
+
+        var entries = row.ChildrenCopy.Take(2).ToList();
+        row.Arrange(new Rectangle(0, 0, (int)row.Measure(new Vector2(413, 100)).X, 36));
+        Assert.False(entries[0].Bounds.Intersects(entries[1].Bounds));
     }
 }

@@ -68,6 +68,14 @@ public class CandideHolderBase : CandideUiContainerSingleItem, ITooltipContent
     public override CandideUiElement GetFocusable() => this;
 
     /// <summary>
+    /// An empty holder keeps the room of a large icon's slot (the icon and the 2 pixel border of an
+    /// icon button), as the placeholders of construction mode's list keep its grid's size: with
+    /// none, a tab of few constructions drew them over each other.
+    /// </summary>
+    protected override Vector2 InternalMeasure(Vector2 availableSize) =>
+        Child == null ? (CandideIcon.GetIconSizeForFlags(IconFlag.Large) + new Vector2(4)) * CandideUiSystem.Scale : base.InternalMeasure(availableSize);
+
+    /// <summary>
     /// The content a pickup from this holder drags; null when there is nothing to pick up.
     /// </summary>
     public virtual ICandideDraggableHolderContent GetPickupContent() => null;
