@@ -1,9 +1,12 @@
+using Calratec.GameModels;
+using Calratec.PlayerMode.Furniture;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels.Furniture;
 using ObteRa.MessageModels.Jobs;
 using ObteRa.Models.Job;
 using ObteRa.SimulationModels;
+using Tests.Calratec.Play;
 using Tests.Shared;
 
 namespace Tests.ObteRa;
@@ -38,5 +41,23 @@ public class FurnitureTests
         ServerGameState.Jobs[job.Id] = job;
         Assert.Equal("leather_bed", Assert.IsType<GetTryCraftFurnitureResponse>(client.Get("try-get-craft-furniture", new GetTryCraftFurnitureMessage { JobId = job.Id, FurnitureId = "leather_bed" })).FurnitureId);
         Assert.Equal((byte)1, client.Get("try-get-craft-furniture", new GetTryCraftFurnitureMessage { JobId = Guid.NewGuid(), FurnitureId = "leather_bed" }));
+    }
+
+    [Fact]
+    public void FurnitureModesListTakesTheBedsThePlayerHas()
+    {
+        EntityTemplateTests.LoadDoodads();
+        var list = new FurnitureListView { FurnitureViewStyle = FurnitureListView.ViewStyle.Inventory };
+        var had = PlayerGameState.FurnitureAmounts;
+        PlayerGameState.FurnitureAmounts = new() { ["bed"] = 1 };
+        try
+        {
+            Assert.True(list.CanSelectOption(("bed", 0, 0, 0)));
+            Assert.False(list.CanSelectOption(("leather_bed", 0, 0, 0)));
+        }
+        finally
+        {
+            PlayerGameState.FurnitureAmounts = had;
+        }
     }
 }

@@ -403,7 +403,10 @@ public abstract class CandideUiElement
     /// </summary>
     public Rectangle ActualBounds => Shrink(Bounds, Padding);
 
-    public virtual Rectangle InteractionBounds => BorderBounds;
+    /// <summary>
+    /// The border bounds in the element's own space (Transform takes them to the screen).
+    /// </summary>
+    public virtual Rectangle InteractionBounds => new(Point.Zero, BorderBounds.Size);
 
     private static Rectangle Shrink(Rectangle rect, CandideThickness thickness)
     {
@@ -609,16 +612,31 @@ public abstract class CandideUiElement
     }
 
     /// <summary>
-    /// From this element's layout space to the screen: the parent's transform after this one's
-    /// own scale and rotation.
+    /// From this element's own space, whose origin is its top left corner (where its interaction
+    /// bounds lie and its callers draw and hit test from), to the screen.
     /// </summary>
     public Transform Transform
     {
         get
         {
+            var transform = LayoutTransform;
+            var position = new Transform(BorderBounds.Location.ToVector2(), Vector2.Zero, Vector2.One, 0f);
+            transform.AddTransform(ref position);
+            return transform;
+        }
+    }
+
+    /// <summary>
+    /// From the layout space that the bounds are arranged in to the screen: the parent's after this
+    /// element's own scale and rotation. The drawing takes it.
+    /// </summary>
+    internal Transform LayoutTransform
+    {
+        get
+        {
             if (!_transformDirty)
                 return _transform;
-            var transform = Parent?.Transform ?? new Transform(Vector2.Zero, Vector2.Zero, Vector2.One, 0f);
+            var transform = Parent?.LayoutTransform ?? new Transform(Vector2.Zero, Vector2.Zero, Vector2.One, 0f);
             if (_transformScale != Vector2.One || _rotation != 0f)
             {
                 var bounds = BorderBounds;
@@ -637,14 +655,14 @@ public abstract class CandideUiElement
         _transformDirty = true;
     }
 
-    public Vector2 CalculateScreenPosition() => Transform.Apply(BorderBounds.Location.ToVector2());
+    public Vector2 CalculateScreenPosition() => Transform.Apply(Vector2.Zero);
 
     /// <summary>
     /// A screen position in this element's layout space.
     /// </summary>
     public Vector2 ToLocal(Vector2 screenPosition)
     {
-        var inverse = Matrix.Invert(Transform.Matrix);
+        var inverse = Matrix.Invert(LayoutTransform.Matrix);
         return screenPosition.Transform(ref inverse);
     }
 
@@ -667,13 +685,13 @@ public abstract class CandideUiElement
         var oldOpacity = context.Opacity;
         var oldScissor = context.Scissor;
         var oldScissorEnabled = context.ScissorEnabled;
-        context.Transform = Transform;
+        context.Transform = LayoutTransform;
         context.AddOpacity(Opacity);
 
         if (ClipToBounds)
         {
             context.ScissorEnabled = true;
-            context.Scissor = Rectangle.Intersect(oldScissor, Transform.Apply(BorderBounds));
+            context.Scissor = Rectangle.Intersect(oldScissor, LayoutTransform.Apply(BorderBounds));
         }
 
         if (Background.HasValue)

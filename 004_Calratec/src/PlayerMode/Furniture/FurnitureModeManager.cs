@@ -86,7 +86,7 @@ public class FurnitureModeManager : AbstractModeManager
 
         if (!InWorkbench)
         {
-            if (GameState.CurrentWorld.Type == WorldModel.WorldType.Exterior)
+            if (GameState.CurrentWorld.Type == WorldModel.WorldType.Outside)
             {
                 TownId = TownsManager.GetClosestTown(Globals.Game.Player.Position2)?.Model.Id;
             }

@@ -121,8 +121,8 @@ public class TradingPostMapUserControl : AbstractMapControl
 
         foreach (var (line, from, to) in _routes.Values)
         {
-            line.StartPosition = TownScreenPosition(from, ref tileToScreen);
-            line.EndPosition = TownScreenPosition(to, ref tileToScreen);
+            line.StartPosition = TownScreenPosition(from, ref tileToScreen) - line.CalculateScreenPosition();
+            line.EndPosition = TownScreenPosition(to, ref tileToScreen) - line.CalculateScreenPosition();
         }
     }
 
