@@ -4,11 +4,14 @@ using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Raids;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
+using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models.DropTables;
 using Shared.Models.Items;
 using Shared.Models.Raids;
+using Tests.Calratec.Play;
 using Tests.Shared;
 
 namespace Tests.ObteRa;
@@ -19,6 +22,7 @@ public class RaidTests
     [Fact]
     public void ThePlayerDeclaresWarOnItsTownAndTheRaidApproachesArrivesWithItsRaidersAndIsBeatenOnceTheyAreKilled()
     {
+        EntityTemplateTests.LoadDoodads();
         using var server = new TestServer();
         using var client = new TestClient(server);
         var declaration = new ItemInstanceModel("wardeclaration:rats") { Id = Guid.NewGuid() };
@@ -58,6 +62,35 @@ public class RaidTests
         // The war won is the victory the god of war's quest asks.
         TestServer.OnServer(() => { });
         Assert.Equal(1, ServerGameState.ActiveWorldQuests["mars:1"].ObjectivesState["1"]);
+    }
+
+    [Fact]
+    public void ARaidsRaidersMakeForItsTownAndOnlyThoseTheServerCanSimulateCome()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        (Guid Id, Vector2 Middle) raid = default;
+        TestServer.OnServer(() =>
+        {
+            var town = TownTests.Town().Town;
+            var instance = RaidsServerManager.TryStartRaid("raid:satyr", town.Model.Id, false)!;
+            // Where the player at the town's core sees them: out of reach of its aggro.
+            instance.StartPosition = town.Model.TileBounds.Center.ToVector2() * 16 + new Vector2(320, 0);
+            RaidsServerManager.Arrive(instance);
+            raid = (instance.Id, town.Model.TileBounds.Center.ToVector2() * 16);
+        });
+
+        // The satyrs' rangers and tiny ones have no doodad: only the brutes and barbarians come, and
+        // they alone make the raid's progress.
+        var raiders = ServerGameState.Entities.Values.Where(entity => entity.Parameters?.GetValueOrDefault("raid_id") == raid.Id.ToString()).ToArray();
+        Assert.NotEmpty(raiders);
+        Assert.All(raiders, raider => Assert.Contains(raider.BaseId, new[] { EntityIds.SatyrBrute, EntityIds.SatyrBarbarian }));
+        var weights = RaidDataBase.GetRaidOrNull("raid:satyr")!.EntityProgressWeights;
+        Assert.Equal(raiders.Sum(raider => weights[raider.BaseId]), ServerGameState.Raids[raid.Id].RequiredProgress);
+        var ids = raiders.Select(raider => raider.Id).ToHashSet();
+        client.WaitForMessage<List<EntityInfoMessage2>>("ei", moving => moving.Any(info => ids.Contains(info.EntityId) && Vector2.Distance(new Vector2(info.Position.X, info.Position.Y), raid.Middle) < 128));
     }
 
     [Fact]

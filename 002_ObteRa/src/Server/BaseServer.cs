@@ -350,9 +350,11 @@ public class BaseServer
         {
             if (_liteNetLibPeers.TryGetValue(peer.Id, out NetPeer? netPeer))
             {
-                // The type byte was written first, without the compression bit.
+                // The type byte was written first, without the compression bit. What is longer than
+                // one of its unreliable packets goes reliably (in fragments): sent unreliably it threw.
                 buffer[0] = id;
-                netPeer.Send(buffer, 0, length, reliable ? DeliveryMethod.ReliableOrdered : DeliveryMethod.Unreliable);
+                bool fits = length <= netPeer.GetMaxSinglePacketSize(DeliveryMethod.Unreliable);
+                netPeer.Send(buffer, 0, length, reliable || !fits ? DeliveryMethod.ReliableOrdered : DeliveryMethod.Unreliable);
             }
 
             return;

@@ -42,6 +42,11 @@ public static class EntitySController
             args.AddParameter("inventory_id", inventoryId.ToString());
         }
 
+        if (args.RaidId is { } raidId)
+        {
+            args.AddParameter("raid_id", raidId.ToString());
+        }
+
         var model = new ServerEntityModel
         {
             Id = args.Id,

@@ -55,6 +55,16 @@ public static class RaidsServerManager
         return raid;
     }
 
+    /// <summary>
+    /// Where the raid's raiders make for: the middle of its town. Null when there is no such raid.
+    /// </summary>
+    public static Vector2? GetTargetPosition(Guid? raidId)
+    {
+        return raidId is { } id && ServerGameState.Raids.TryGetValue(id, out var raid) && ServerGameState.TryGetTown(raid.TargetTownId, out var town)
+            ? town.Model.TileBounds.Center.ToVector2() * FarmGame.WORLD_TILE_SIZE
+            : null;
+    }
+
     public static RaidInstanceModel? GetRaidOnTown(Guid townId)
     {
         return ServerGameState.Raids.Values.FirstOrDefault(raid => raid.TargetTownId == townId);
@@ -98,7 +108,7 @@ public static class RaidsServerManager
             int size = (int)MathF.Round(data.RaidSize * (1 + data.RaidSizeVariance * (ServerGlobals.Random.NextSingle() * 2 - 1)));
             for (int i = 0; i < size; i++)
             {
-                EntitySpawnServerSystem.SpawnFromTable(table, new Vector3(raid.StartPosition, 0), outside.Id, spawned);
+                EntitySpawnServerSystem.SpawnFromTable(table, new Vector3(raid.StartPosition, 0), outside.Id, spawned, raid.Id);
             }
         }
 

@@ -77,25 +77,27 @@ public static class EntitySpawnServerSystem
     }
 
     /// <summary>
-    /// One pick of the table spawned at the position, what it brings added to the list.
+    /// One pick of the table spawned at the position (for the raid, when it brings raiders), what
+    /// it brings added to the list.
     /// </summary>
-    public static void SpawnFromTable(SpawnTable table, Vector3 position, Guid worldId, List<ServerEntityModel> spawned)
+    public static void SpawnFromTable(SpawnTable table, Vector3 position, Guid worldId, List<ServerEntityModel> spawned, Guid? raidId = null)
     {
-        Spawn(Pick(table.Spawns, table.TotalWeight), position, worldId, spawned);
+        Spawn(Pick(table.Spawns, table.TotalWeight), position, worldId, spawned, raidId);
     }
 
     /// <summary>
-    /// The spawn's own creature, and the groups of its sub tables (each with its chance, of a
-    /// number between its bounds).
+    /// The spawn's own creature (one the server has a template of: no other could be simulated nor
+    /// seen), and the groups of its sub tables (each with its chance, of a number between its
+    /// bounds).
     /// </summary>
-    private static void Spawn(SpawnModel? spawn, Vector3 position, Guid worldId, List<ServerEntityModel> spawned)
+    private static void Spawn(SpawnModel? spawn, Vector3 position, Guid worldId, List<ServerEntityModel> spawned, Guid? raidId)
     {
         if (spawn == null)
         {
             return;
         }
 
-        if (spawn.EntityBaseId != Guid.Empty && EntityServerManager.SpawnEntity(new SpawnEntityArgs
+        if (ServerEntityDataManager.TryGetEntityBaseData(spawn.EntityBaseId, out _) && EntityServerManager.SpawnEntity(new SpawnEntityArgs
             {
                 Id = Guid.NewGuid(),
                 BaseId = spawn.EntityBaseId,
@@ -103,6 +105,7 @@ public static class EntitySpawnServerSystem
                 WorldId = worldId,
                 Position = position + new Vector3(RandomHelper.NextPointInCircle(ServerGlobals.Random) * 16, 0),
                 DynamicSpawn = true,
+                RaidId = raidId,
             }) is { } model)
         {
             spawned.Add(model);
@@ -117,7 +120,7 @@ public static class EntitySpawnServerSystem
 
             for (int i = ServerGlobals.Random.Next(count.min, count.max + 1); i > 0; i--)
             {
-                Spawn(Pick(spawns, spawns.Sum(entry => entry.chance)), position, worldId, spawned);
+                Spawn(Pick(spawns, spawns.Sum(entry => entry.chance)), position, worldId, spawned, raidId);
             }
         }
     }

@@ -81,6 +81,24 @@ doodads.AddDoodad(Doodad(Guid.Parse("046f8d88-e811-4425-a0ec-24c82d9711ea"), "to
     Record("Collision", ("Shape", new CollisionCircle(8))), Record("Interact", ("IsInteractionArea", true))));
 // A player's grave, where it died, holding what it carried.
 doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Controller("playergrave"), Collision(6, 12), Record("Interact")));
+// The raiders of the raids' spawn tables whose server controllers stand (the satyrs' barbarian and
+// brute, the fallen's sword and centurion; the centurion has no client controller), as the snake:
+// they go for a player within 5 tiles and strike within a tile, and move at the terminal speed's
+// default acceleration scale with the player's ground friction. Their health stat is their 10
+// health (the stat's default would make it 50).
+var raiderStats = new EntityStats();
+raiderStats.SetBaseStats(new() { ["Health"] = 10 });
+foreach (var (id, name, client, server, faction) in new (Guid, string, string?, string, FactionMask)[]
+{
+    (EntityIds.SatyrBarbarian, "satyr_barbarian", "satyrbarbarian", "serversatyrbarbarian", FactionMask.Satyr),
+    (EntityIds.SatyrBrute, "satyr_brute", "satyrbrute", "serversatyrbrute", FactionMask.Satyr),
+    (EntityIds.FallenSword, "fallen_sword", "fallensword", "serverfallensword", FactionMask.Undead),
+    (EntityIds.FallenCenturion, "fallen_centurion", null, "serverfallencenturion", FactionMask.Undead),
+})
+{
+    doodads.AddDoodad(Doodad(id, name, "creatures", Controller(client, server, parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)),
+        Collision(6, 24), Health(10), Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
+}
 // What the places of interest's maps place: a dungeon entrance, which the player walks into
 // (DungeonEntranceController: its shape's bounds, the location id its spawn gives it).
 doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeons", [Controller("dungeonentrance", "serverdungeonentrance"), .. Ground(12)]));
@@ -174,6 +192,8 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     Spac("vulture_animations", ["idle", "fly", "glide", "attack", "eat"]),
     Spac("minerva/minerva_head_animations", ["idle", "peck_charge", "peck", "lightning_charge", "lightning"]),
     Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]),
+    Spac("satyr_bandit_animations", ["idle", "walk", "attack", "die"]), Spac("satyr_brute", ["idle", "walk", "punch", "die"]),
+    Spac("fallen_sword_animations", ["idle", "walk", "attack"]),
     // The effects that the client plays by name: those of its effect table and those it names
     // where it plays them (bites, slashes, deaths, auras).
     Spac("combat/vfx_attack1", ["variant1"]), Spac("shockwave", ["shockwave"]), Spac("vfx_explosion1", ["new_animation"]),

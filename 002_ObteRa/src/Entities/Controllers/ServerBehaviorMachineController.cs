@@ -13,9 +13,9 @@ namespace ObteRa.Entities.Controllers;
 /// <summary>
 /// A controller whose entity behaves by a state machine of behaviour trees. A subclass builds its
 /// machine in CreateStateMachine; EntityInitialize puts it in place (where the entity stands is
-/// its spawn position), and each update ticks it. On the server the machine's animation states
-/// and effects go out to the clients; a client that runs the same machine is moved along by the
-/// server's states (IsServerStateTransitionPending).
+/// its spawn position, a raider's its raid's town), and each update ticks it. On the server the
+/// machine's animation states and effects go out to the clients; a client that runs the same
+/// machine is moved along by the server's states (IsServerStateTransitionPending).
 /// </summary>
 public abstract class ServerBehaviorMachineController : AbstractController
 {
@@ -39,7 +39,8 @@ public abstract class ServerBehaviorMachineController : AbstractController
 
     public override void EntityInitialize()
     {
-        SpawnPosition = Entity.Position2;
+        // A raider's home is its raid's town, which it makes for.
+        SpawnPosition = RaidsServerManager.GetTargetPosition(Parameters.GetGuidOrNull("raid_id")) ?? Entity.Position2;
         IsTemporary = Parameters.GetBool("temporary_spawn", false);
         BehaviorMachine = new Machine();
         BehaviorMachine.StateMachine = CreateStateMachine();
