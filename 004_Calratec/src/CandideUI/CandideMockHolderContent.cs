@@ -322,7 +322,7 @@ namespace Calratec.CandideUI
                                     // the ammunition slots.
                                     if (!EquipmentSimpleInventoryHelper.AmmunitionSlots.Contains(targetContent.SlotIndex)) return false;
                                     //should check that they are same item or whatever kind of thing
-                                    SimpleInventoryManager.SplitStack((Guid)ItemContent.ItemInstance.Id, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
+                                    SimpleInventoryManager.SplitStack((Guid)sourceInventory, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
                                     return true;
 
 
@@ -333,7 +333,7 @@ namespace Calratec.CandideUI
                                     if (holder is CandideInventorySlot holderInventorySlot &&  EquipmentSimpleInventoryHelper.AmmunitionSlots.Contains(holderInventorySlot.SlotIndex))
                                     {
                                         //should check that they are same item or whatever kind of thing
-                                        SimpleInventoryManager.SplitStack((Guid)ItemContent.ItemInstance.Id, holderInventorySlot.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, holderInventorySlot.SlotIndex);
+                                        SimpleInventoryManager.SplitStack((Guid)sourceInventory, holderInventorySlot.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, holderInventorySlot.SlotIndex);
                                         return true;
                                     }
                                     return false;
@@ -375,12 +375,12 @@ namespace Calratec.CandideUI
                                     // Here the source slot index, not the target's, must be an
                                     // ammunition slot.
                                     if (!EquipmentSimpleInventoryHelper.AmmunitionSlots.Contains(targetInventory.SlotIndex)) return false;
-                                    SimpleInventoryManager.SplitStack((Guid)ItemContent.ItemInstance.Id, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
+                                    SimpleInventoryManager.SplitStack((Guid)sourceInventory, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
                                     return true;
                                 case CandideHolderType.InventorySlot:
                                     // Moves SplitValue items from the source slot into the target
                                     // slot.
-                                    SimpleInventoryManager.SplitStack((Guid)ItemContent.ItemInstance.Id, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
+                                    SimpleInventoryManager.SplitStack((Guid)sourceInventory, targetContent.Inventory.Model.Id, SplitValue, targetInventory.SlotIndex, targetContent.SlotIndex);
                                     break;
                                 default: throw new ArgumentOutOfRangeException();
                             }

@@ -96,7 +96,7 @@ public class PlayerGraveController : AbstractController
 
         PlayerUi.ShowItemStorage(
             _inventoryId,
-            Entity);
+            Entity, 40);
     }
 
     public override void OnRemove(EntityRemoveInfo entityRemoveInfo)
