@@ -140,6 +140,14 @@ public static class PlayerServerService
             character.Position = PlayerServerManager.SpawnPosition;
         }
 
+        // A character that left in a dungeon's room comes back into it as walking in does: the
+        // dungeon is made active (with the rooms that the saved game kept), and its client told.
+        var dungeon = ServerGameState.DungeonLocations.Values.FirstOrDefault(location => location.Rooms.ContainsKey(character.WorldId));
+        if (dungeon != null)
+        {
+            DungeonServerManager.TryActivateDungeon(dungeon);
+        }
+
         PlayerLoginModel login = message.CharacterInfo!;
         CharacterInventoryModel inventories = character.CharacterInventoryModel;
         if (inventories.TrashId == Guid.Empty)
@@ -174,10 +182,12 @@ public static class PlayerServerService
             ViewArea = message.ViewArea,
         };
 
+        GetFullGameStateResponse fullGameState = GetFullGameState();
+        fullGameState.ActiveDungeon = dungeon != null ? ServerRunState.ActiveDungeons.GetValueOrDefault(dungeon.Id) : null;
         BaseServer.Instance.SendGetResponseMessage(args, new LoginResponseMessage
         {
             PlayerId = character.PlayerId,
-            FullGameState = GetFullGameState(),
+            FullGameState = fullGameState,
         });
         BaseServer.Instance.SendHostMessage("player-joined", ToServerPlayerMessage(character), SyncStrategy.SkipPeer(args.Peer.Id));
     }

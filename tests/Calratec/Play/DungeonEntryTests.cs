@@ -3,8 +3,11 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.MessageModels.Dungeons;
+using ObteRa.MessageModels.Players;
 using ObteRa.Models.Dungeons;
 using ObteRa.World;
+using Shared.Models.Items;
+using Shared.Models.Player;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -75,7 +78,7 @@ public class DungeonEntryTests
     }
 
     [Fact]
-    public void ADungeonWhoseRoomASavedGameKeptIsEnteredAgain()
+    public void ADungeonWhoseRoomASavedGameKeptIsEnteredAgainAndLoggedInto()
     {
         using var server = new TestServer(cheats: true);
         using var ann = new PlayClient(server, "Ann");
@@ -94,5 +97,16 @@ public class DungeonEntryTests
         DungeonService.Send_TryEnterDungeon(location.Id);
 
         PlayClient.Pump(() => character.WorldId == location.Id);
+
+        // A character that left in its room logs in there, the dungeon made active again.
+        TestServer.OnServer(() => ServerRunState.ActiveDungeons.Remove(location.Id));
+        using var carl = new TestClient(server);
+        var saved = TestClient.NewCharacter("Carl");
+        saved.WorldId = location.Id;
+        var login = Assert.IsType<LoginResponseMessage>(carl.Get("user-login",
+            new LoginModelMessage { Name = "Carl", CharacterInfo = new PlayerLoginModel { Character = saved, Inventory = new ItemInstanceModel[36] } }));
+
+        Assert.Equal(location.Id, login.FullGameState.ActiveDungeon!.Id);
+        Assert.Equal(location.Id, ServerRunState.LoggedInPlayerCharacters[saved.EntityId].Character.WorldId);
     }
 }
