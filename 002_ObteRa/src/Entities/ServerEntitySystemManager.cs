@@ -70,6 +70,12 @@ public static class ServerEntitySystemManager
 
         EntityCopyHelper.DeepCopyEntity(template, 0, system, entity.Eid, false, false, CandideReflection.Instance);
         entity.Id = model.Id;
+        if (model.EntityType == EntityType.Player)
+        {
+            // A player's body, which the controllers tell by its flag, as on its client.
+            entity.MaskRef.SetFlag(Component.Player);
+        }
+
         entity.Position = model.Position;
         entity.Velocity = model.Velocity;
         entity.Direction = model.Direction;

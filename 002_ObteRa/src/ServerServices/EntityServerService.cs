@@ -1,4 +1,5 @@
 using ObteRa.Entities;
+using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.Entities.Serialization;
 using ObteRa.EventBus;
 using ObteRa.MessageModels;
@@ -24,6 +25,7 @@ using System.Linq;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Shared.Combat;
+using Shared.Models.Entities;
 using Shared.Models.Items;
 
 namespace ObteRa.ServerServices
@@ -188,6 +190,14 @@ namespace ObteRa.ServerServices
         {
             if (!ServerGameState.Config.CheatsEnabled)
                 return;
+
+            // A loot chest comes with what its biome's chest drop table gives, as the server's own do.
+            if (msg.EntityBaseId == EntityIds.LootChestMinor)
+            {
+                ServerHiddenTreasureController.SpawnChestFromEntity(msg.Position, msg.WorldId, new Parameters(msg.Parameters ?? []),
+                    ServerChestController.LootableChestType.Minor, ChestStyle.Castle);
+                return;
+            }
             
             EntityServerManager.SpawnEntity(new SpawnEntityArgs()
             {

@@ -22,6 +22,7 @@ using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Storage;
 using Shared;
+using Shared.Combat;
 using Shared.Entity.Aggro;
 using Shared.Entity.Components;
 using Shared.Entity.Loading;
@@ -33,7 +34,8 @@ string db = Path.GetFullPath(Path.Combine(Here(), "..", "db"));
 EntityComponentsHelper.Load(ComponentFieldFormReader.ComponentRecords());
 
 var doodads = new DoodadDatabase();
-// The player's body: the client spawns the local player from it; carried things ride 24 above it.
+// The player's body: the client spawns the local player from it; it carries what it lifts (the
+// Carrier record), which rides 24 above it.
 // It moves by the terminal's `speed` default acceleration scale, its ground friction keeping
 // 1e-16 of its speed a second, and has 100 energy, 20 of it back a second, for its dashes, shield
 // and spells (stand-ins: the data names none, and the energy stat's default is none).
@@ -45,19 +47,22 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Record("Collision", ("Shape", new CollisionCircle(6) { Height3D = 24 })),
     Record("Health"),
     Record("Stats", ("Stats", playerStats)),
-    Record("Faction", ("FactionMask", FactionMask.Player))));
+    Record("Faction", ("FactionMask", FactionMask.Player)), Record("Carrier")));
 // What a new world places (world generation's EntityIds): trees and stones are hit down for their
 // resource (Gatherable), bushes only stand in the way.
 doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Tree()));
 doodads.AddDoodad(Doodad(EntityIds.BushGuid, "bush", "flora", Bush()));
 doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(10, 24), Health(5)));
-doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", Collision(5, 8), Health(10), Carriable("resource:stone"), Gatherable("resource:stone")));
+// Stones, lumber and creatures are 16 high: a spell's bolt (11 to 31 above the ground) and a
+// sword's cone (1 to 21) reach them.
+doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", [Collision(5, 16), Health(10), .. Carriable("resource:stone"), Gatherable("resource:stone")]));
 // The plainest one of each kind that a job needs: a resource pile to grab and carry (the lumber a
 // tree leaves), a creature of the spawn tables, a loot chest, a vehicle, the starting
-// construction, a town citizen and a wild one (the player talks to them: the Interact record).
-doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", Collision(5, 8), Carriable("resource:lumber")));
-doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 8), Health(10)));
-doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12)));
+// construction, a town citizen and a wild one (the player opens the chest and talks to them: the
+// Interact record).
+doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", [Collision(5, 16), .. Carriable("resource:lumber")]));
+doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 16), Health(10)));
+doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12), Record("Interact")));
 // The go kart moves by the terminal speed's default acceleration scale, as the player does.
 doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"),
     Record("General", ("AccelerationScale", 2560f)), Collision(8, 12), Record("Interact")));
@@ -70,7 +75,7 @@ doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Cont
 // server controller names) within a tile, which its body and a player's leave room for; it moves
 // at the acceleration scale that the terminal's speed command names its default (2560), with the
 // player's stand-in ground friction (with none its speed grew with each update's length).
-doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 8), Health(10), Record("Stats"),
+doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats"),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
@@ -175,8 +180,8 @@ foreach (var (id, name, controller) in new[] { (Guid.Parse("0538f0ee-3469-41fe-a
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state
-// that their state machines set, in eight directions, of three blank frames (a spear's thrust
-// lands on frame 2).
+// that their state machines set, in eight directions, of three blank frames of 6 ticks (a spear's
+// thrust lands on frame 2); a lift's of 9, as a lift waits 0.43 s and the lifting's end (LiftingState).
 string[] animations =
 [
     "idle", "run", "stopping", "attack1", "attack2", "attack3", "lifting", "lifting_running", "lifting_walking",
@@ -189,6 +194,7 @@ string[] animations =
 ];
 WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]),
     Spac("snake_animations", ["idle", "slither"]), Spac("chest_bulky_animations", ["closed", "opening", "open", "closing"]),
+    Spac("chest_animations", ["closed", "opening_glowing", "open_glowing", "closing_glowing", "opening", "open", "closing"]),
     Spac("vulture_animations", ["idle", "fly", "glide", "attack", "eat"]),
     Spac("minerva/minerva_head_animations", ["idle", "peck_charge", "peck", "lightning_charge", "lightning"]),
     Spac("minerva/Minerva_animations", ["idle", "blur", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_lightning", "fly_end", "death"]),
@@ -216,7 +222,7 @@ static SpacData Spac(string name, string[] animations) => new()
         AnimationName = animation,
         SpritesAnimations = Enumerable.Range(0, 8).Select(_ => new SpacAnimationData
         {
-            Frames = Enumerable.Range(0, 3).Select(_ => new SpacFrameData { Sprites = [], VfxTriggers = [], TickLength = 6 }).ToArray(),
+            Frames = Enumerable.Range(0, 3).Select(_ => new SpacFrameData { Sprites = [], VfxTriggers = [], TickLength = animation == "lifting" ? 9 : 6 }).ToArray(),
         }).ToArray(),
     }).ToArray(),
 };
@@ -241,9 +247,10 @@ static EntityComponent Health(float health) => Record("Health", ("Health", healt
 // Hit down, it leaves one of the resource.
 static EntityComponent Gatherable(string resource) => Record("Gatherable", ("Damageable", true), ("Ingredient", new GatherableIngredient { Name = resource, Quantity = 1 }));
 
-// A pile of one of the resource, to lift and carry.
-static EntityComponent Carriable(string resource) => Record("Movable", ("Carriable", true),
-    ("ConstructionMaterials", new ConstructionMaterialsAggregate { MaterialAmounts = { [resource] = 1 } }));
+// A pile of one of the resource, to lift, carry and throw: a throw's hit deals its damage (none), and
+// it keeps its speed in the air (with no air friction, a thrown pile dropped where it was let go).
+static EntityComponent[] Carriable(string resource) => [Record("General", ("AirFriction", 1d)), Record("Movable", ("Carriable", true), ("Damage", new DamageTypesArray()),
+    ("ConstructionMaterials", new ConstructionMaterialsAggregate { MaterialAmounts = { [resource] = 1 } }))];
 
 // A doodad with a one-triangle mesh (no art) and its entity components, each under its record's name.
 static BaseDoodad Doodad(Guid id, string name, string path, params EntityComponent[] components)

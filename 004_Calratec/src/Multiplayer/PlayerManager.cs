@@ -64,6 +64,8 @@ namespace Calratec.Multiplayer
             newEntity.MaskRef.SetFlag(Component.Network);
             // The body holds the character's inventory, as constructing a site asks of who does it.
             newEntity.MaskRef.SetFlag(Component.Inventory);
+            // It is a player's body, which the shield and the renderer tell by its flag.
+            newEntity.MaskRef.SetFlag(Component.Player);
 
             // The body's doodad names no controller of its own: it takes the player's, and is updated
             // through it.

@@ -4,6 +4,7 @@ using Calratec.Database.Doodad;
 using Calratec.Entities;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels;
+using Calratec.GameModels.Managers;
 using Calratec.Multiplayer;
 using Calratec.Multiplayer.Models;
 using DorleZa.Shared.Collision;
@@ -60,6 +61,8 @@ public class EntityTemplateTests
         using var ann = new TestClient(server);
         var character = ann.LogIn();
         Assert.IsType<CollisionCircle>(ServerGameState.Entities[character.EntityId].EntityWrapper!.Shape);
+        // A player's body, as the controllers tell it (the client's shield drains its energy).
+        Assert.True(ServerGameState.Entities[character.EntityId].EntityWrapper!.Mask.HasFlags(Component.Player));
     }
 
     /// <summary>
@@ -90,6 +93,45 @@ public class EntityTemplateTests
         GameState.EntitySystem.WorldHandler = world;
         body.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
         Assert.InRange(body.Position.X, 16, 160);
+    }
+
+    [Fact]
+    public void ALumberBesideThePlayersBodyIsGrabbedCarriedWhereTheBodyGoesAndThrown()
+    {
+        LoadDoodads();
+        var body = PlayerManager.CreatePlayerEntity(new ClientPlayerCharacter { Character = TestClient.NewCharacter("Ann"), IsLocalPlayer = true }, new DrivenController())!;
+        Assert.True(body.Mask.HasFlags(Component.Player));
+        var lumber = DoodadDatabaseManager.SpawnDoodad(EntityIds.LumberResourceEntityGuid, GameState.EntitySystem, false)!;
+        lumber.Id = Guid.NewGuid();
+        lumber.Position = body.Position + new Vector3(10, 0, 0);
+        EntityManager.SyncRegister(lumber.Id, lumber);
+        var world = GameState.EntitySystem.WorldHandler;
+        GameState.EntitySystem.WorldHandler = new ServerWorldHandlerBridge(GameState.EntitySystem);
+        void Update(int frames)
+        {
+            for (int frame = 0; frame < frames; frame++)
+                GameState.EntitySystem.UpdateAll(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60f)));
+        }
+
+        try
+        {
+            Update(1);
+            Assert.Same(lumber, GrabActionHelper.TryPlayerGrabActionProximity(body, 16));
+            Assert.True(SharedEntitySystemController.TryAttach(body, lumber));
+            Update(20);
+            Assert.Equal(body.Position.X, lumber.Position.X);
+
+            // Thrown from above the body, it flies on.
+            Assert.True(EntityManager.TryThrow(body, lumber, body.Position + new Vector3(0, 0, 24), new Vector3(0, 200, 100), false));
+            Update(10);
+            Assert.True(lumber.Position.Y > body.Position.Y + 16);
+        }
+        finally
+        {
+            GameState.EntitySystem.WorldHandler = world;
+            lumber.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
+            body.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
+        }
     }
 
     [Fact]
@@ -165,6 +207,22 @@ public class EntityTemplateTests
         }
 
         Assert.IsType<ServerGoKartController>(ServerGameState.Entities.Values.Single(model => model.BaseId == DoodadDatabaseManager.Names["go_kart"]).EntityWrapper!.Controller);
+    }
+
+    [Fact]
+    public void ALootChestSpawnedFromTheTerminalHoldsWhatItsBiomesChestDropTableGives()
+    {
+        LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        TestServer.OnServer(() => ServerGameState.BiomeIds[(int)character.Position.X / 16, (int)character.Position.Y / 16] = BiomeIds.Plains);
+
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.LootChestMinor, Position = character.Position, WorldId = character.WorldId });
+
+        var chest = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.LootChestMinor);
+        // plains:minor always gives a minor health potion.
+        Assert.Contains(ServerGameState.Inventories[Guid.Parse(chest.Parameters!["inventory_id"])].InventorySlots, item => item?.BaseDataId == "potion:health:minor:0");
     }
 
     [Fact]

@@ -1279,6 +1279,9 @@ public partial class PlayerController : PlayerAnimationController
         if (WeaponSwitchCooldown > 0) WeaponSwitchCooldown -= Entity.Fdt;
         if (AttackCooldown > 0) AttackCooldown -= Entity.Fdt;
         if (SecondaryCooldown > 0) SecondaryCooldown -= Entity.Fdt;
+        // A held lock keeps the press that set it from starting an attack, until its button is let go.
+        if (PlayerControllerKeyBinds.BindAttack.Up()) AttackHeldLock = false;
+        if (PlayerControllerKeyBinds.BindAltAttack.Up()) AltAttackHeldLock = false;
         StateMachine.CurrentState.Update(gameTime);
         if (Entity.FloorHeight <= -SharedGlobals.TileSize) UpdatePlayerResetTimer();
     }

@@ -42,10 +42,10 @@ public static class ServerChestController
             InventoryType = InventoryType.TreasureLootOnly,
             InventorySize = Math.Max(1, items.Length),
         }, false);
-        var changed = new HashSet<int>();
+        // A loot-only inventory's filter takes no item, so the loot is put in past it.
         foreach (var (itemId, quantity, auraId) in items)
         {
-            SimpleInventorySController.TryAddItemAmount(inventory, itemId, quantity, string.IsNullOrEmpty(auraId) ? null : auraId, true, null, changed);
+            SimpleInventoryServerManager.TryAddItemAmounts(inventory.Id, itemId, quantity, string.IsNullOrEmpty(auraId) ? null! : auraId, true, null, ignoreInventoryFilter: true);
         }
 
         return EntityServerManager.SpawnEntity(new SpawnEntityArgs
