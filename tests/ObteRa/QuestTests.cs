@@ -2,6 +2,9 @@ using Tests.Shared;
 using ObteRa;
 using Microsoft.Xna.Framework;
 using ObteRa.Data.ServerDataSetups;
+using ObteRa.Database;
+using ObteRa.World;
+using Shared;
 using ObteRa.Game;
 using ObteRa.World.Generation;
 using ObteRa.Models.Quests.EventModels;
@@ -72,6 +75,37 @@ public class QuestTests
         QuestsServerManager.ForceFinishQuest("minerva:tier:1");
         Assert.Contains("reward:minerva:tier:1", ServerGameState.UnlockedRewards);
         Assert.Contains("minerva:discover:gods", ServerGameState.ActiveWorldQuests.Keys);
+    }
+
+    [Fact]
+    public void AFetchQuestsItemsGoIntoTheFirstMajorChestOfADungeonNearby()
+    {
+        var setup = new ServerDataSetup();
+        setup.SetupDataFileLoading();
+        setup.Setup();
+        ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
+        // A dungeon of the plains by the world's middle, whose room was loaded once: its map holds a
+        // minor chest and then a major one.
+        var location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["plains:tiny:dungeon:crypt"], new Random(1))!;
+        location.EntrancePosition = new Point(560, 512);
+        var room = location.Rooms[location.Id];
+        room.ChestInventories = [];
+        ServerGameState.DungeonLocations[location.Id] = location;
+        var chests = ServerWorldDataManager.GetWorldDataOrNull("maps/dungeons/plains/plains_prison")!.EntitySpawnData;
+        ServerEntitySpawnData[] marked = [new() { BaseId = EntityIds.LootChestMinor }, new() { BaseId = EntityIds.LootChestMajor }];
+        chests.AddRange(marked);
+        try
+        {
+            QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.GetQuestOrMissing("diana:0"));
+
+            Assert.Equal("diana:0", location.QuestId);
+            Assert.Equal(1, ServerGameState.Inventories[room.ChestInventories[2]].GetItemCount("quest:moonstring"));
+        }
+        finally
+        {
+            chests.RemoveAll(marked.Contains);
+            ServerGameState.ActiveWorldQuests.Remove("diana:0");
+        }
     }
 
     [Fact]

@@ -204,10 +204,10 @@ public static class DungeonServerManager
                 }
 
                 room.ChestInventories[chestIdx] = inventoryId;
-                var changed = new HashSet<int>();
+                // A loot-only inventory's filter takes no item, so the items are put in past it.
                 foreach (var item in items)
                 {
-                    SimpleInventorySController.TryAddItemAmount(inventory, item.ItemId, item.Amount, null, true, null, changed);
+                    SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true);
                 }
 
                 return;

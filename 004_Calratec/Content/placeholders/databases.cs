@@ -69,15 +69,14 @@ doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go
 doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Controller("workbench"), Collision(8, 12), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10), Record("Interact")));
-// What the other jobs name: a creature with a server controller (the snake of the spawn tables), a
-// piece of furniture (the placeable chest's construction), the boss of the first boss data.
+// What the other jobs name: a creature with a server controller (the snake of the spawn tables), the
+// boss of the first boss data.
 // The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
 // server controller names) within a tile, which its body and a player's leave room for; it moves
 // at the acceleration scale that the terminal's speed command names its default (2560), with the
 // player's stand-in ground friction (with none its speed grew with each update's length).
 doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats"),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
-doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12)));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
 // The town core's interaction area (placeholders/map.py puts it on the town core's map), where the
 // player stands to open the town's overview: it covers the core's middle tile, flat (no height), so
@@ -153,9 +152,9 @@ foreach (var (id, name, path, components) in biomes)
     doodads.AddDoodad(Doodad(id, name, path, components));
 }
 
-// The bed and the leather bedroll, which the furniture table holds (two styles each: frames 0 and 1;
-// their Furniture record lets furniture mode take them); they and the workbench are interacted with
-// (the Interact record).
+// The bed, the leather bedroll and the placeable chest (the entities of their constructions), which
+// the furniture table holds (two styles each: frames 0 and 1; their Furniture record lets furniture
+// mode take them); the beds and the workbench are interacted with (the Interact record).
 // Furniture mode lays its list out by their sprite sheet's frames: a blank one (a texture name no
 // content holds, which loads as the default texture) of the bed's 2 by 3 tiles.
 var furnitureTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
@@ -166,6 +165,8 @@ doodads.AddDoodad(Doodad(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), "be
     Record("Furniture")));
 doodads.AddDoodad(Doodad(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), "leather_bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet)),
     Record("Furniture")));
+doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12),
+    Record("General", ("SpriteSheet", furnitureSheet)), Record("Furniture")));
 // What the buildings' exterior maps place (placeholders/map.py): the area that a player standing in
 // it interacts with to open the building's window, the altar's, the job's of its first citizen slot,
 // the trading post's (an Interact record that is an interaction area, flat like the town core's, so

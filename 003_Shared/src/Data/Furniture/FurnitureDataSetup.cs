@@ -11,9 +11,9 @@ namespace Shared.Data.Furniture;
 public static partial class FurnitureDataSetup
 {
 	/// <summary>
-	/// The furniture table, in its plainest form: the bed and the leather bedroll (the entities of
-	/// their constructions), each in two styles (its first two frames), placed on the floor
-	/// anywhere and made at a carpenter from the start, for nothing.
+	/// The furniture table, in its plainest form: the bed, the leather bedroll and the placeable
+	/// chest (the entities of their constructions), each in two styles (its first two frames),
+	/// placed on the floor anywhere and made at a carpenter from the start, for nothing.
 	/// </summary>
 	public static List<FurnitureData> SetupFurniture()
 	{
@@ -22,6 +22,8 @@ public static partial class FurnitureDataSetup
 		AddFurniture("bed", "Bed", null, [(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), Vector2.Zero)], ["bed"], [0, 1], recipe,
 			FurnitureData.FurniturePlacementStyle.Floor, FurnitureData.FurniturePlacementCriteria.Anywhere, false, false, false, true, ref state);
 		AddFurniture("leather_bed", "Leather Bedroll", null, [(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), Vector2.Zero)], ["bed"], [0, 1], recipe,
+			FurnitureData.FurniturePlacementStyle.Floor, FurnitureData.FurniturePlacementCriteria.Anywhere, false, false, false, true, ref state);
+		AddFurniture("placeable_chest", "Chest", null, [(EntityIds.Chest, Vector2.Zero)], ["chest"], [0, 1], recipe,
 			FurnitureData.FurniturePlacementStyle.Floor, FurnitureData.FurniturePlacementCriteria.Anywhere, false, false, false, true, ref state);
 		return state.list;
 	}
