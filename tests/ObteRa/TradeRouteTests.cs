@@ -5,9 +5,11 @@ using ObteRa.MessageModels.TradeRoutes;
 using ObteRa.Models;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Logistics;
+using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
+using Shared.Messages;
 using Shared.Models.Buildings;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -98,7 +100,7 @@ public class TradeRouteTests
     }
 
     [Fact]
-    public void ARouteLoadsWholeUnitsAtHomeThroughARequestingConnectionAndUnloadsThemThroughARepeatingOne()
+    public void ARouteLoadsWholeUnitsOfResourcesAndItemsAtHomeThroughARequestingConnectionAndUnloadsThemThroughARepeatingOne()
     {
         var home = TradingPost();
         var destination = TradingPost();
@@ -111,21 +113,25 @@ public class TradeRouteTests
             from.InstanceModel.OutputConnectionIds.Add(connection.Id);
             to.InstanceModel.InputConnectionIds.Add(connection.Id);
         }
-        foreach (var (storage, requesting) in new[] { (source, true), (target, false) })
+        var (sourceItems, targetItems) = (Guid.NewGuid(), Guid.NewGuid());
+        foreach (var (storage, items, requesting) in new[] { (source, sourceItems, true), (target, targetItems, false) })
         {
             ServerGameState.InternalResourceStorages[storage.Id] = storage;
-            var building = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), ResourceStorageId = storage.Id } };
+            SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage { NewId = items, InventorySize = 4 }, false);
+            var building = new BuildingSimulationModel { InstanceModel = { Id = Guid.NewGuid(), ResourceStorageId = storage.Id, StorageInventoryId = items } };
             ServerGameState.Buildings[building.InstanceModel.Id] = building;
             if (requesting)
             {
-                Connect(building, home, new BuildingLogisticsConfig { AcceptsRequestingResources = true });
+                Connect(building, home, new BuildingLogisticsConfig { AcceptsRequestingResources = true, AcceptsRequestingItems = true });
             }
             else
             {
-                Connect(destination, building, new BuildingLogisticsConfig { AcceptsRepeatingResources = true });
+                Connect(destination, building, new BuildingLogisticsConfig { AcceptsRepeatingResources = true, AcceptsRepeatingItems = true });
             }
         }
-        var route = TradeRoutesServerManager.TryCreateNewTradeRoute(Args(home, destination, Carrier(home.InstanceModel.Id), [new ResourceAmount("resource:lumber", 2)])).Item2!;
+        SimpleInventorySController.TryAddItemAmount(ServerGameState.Inventories[sourceItems], "food:bread", 4, null, false, null, []);
+        var args = Args(home, destination, Carrier(home.InstanceModel.Id), [new ResourceAmount("resource:lumber", 2)]) with { SendItemRatio = [new ItemAmount("food:bread", 1)] };
+        var route = TradeRoutesServerManager.TryCreateNewTradeRoute(args).Item2!;
         TradeRoutesServerManager.Do_Initialize(route);
 
         TradeRoutesServerManager.Do_WaitingToLoadAtHome(route);
@@ -134,11 +140,13 @@ public class TradeRouteTests
         Assert.Equal((1, 1, TradeRouteStatus.WaitingToLoadAtHome), (route.FulfilledUnits, source.GetResourceAmount("resource:lumber"), route.Status));
         source.ResourceAmounts["resource:lumber"] = 2;
         TradeRoutesServerManager.Do_WaitingToLoadAtHome(route);
-        Assert.Equal((0, TradeRouteStatus.TravellingToDestination), (source.GetResourceAmount("resource:lumber"), route.Status));
+        Assert.Equal((0, 2, TradeRouteStatus.TravellingToDestination), (source.GetResourceAmount("resource:lumber"), ServerGameState.Inventories[sourceItems].GetItemCount("food:bread"), route.Status));
 
         route.Timer = route.CalculatedRouteTime + 1;
         TradeRoutesServerManager.Do_TravellingToDestination(route);
         TradeRoutesServerManager.Do_WaitingToUnloadAtDestination(route);
-        Assert.Equal((2, 2, TradeRouteStatus.WaitingToLoadAtDestination), (target.GetResourceAmount("resource:lumber"), ServerGameState.InternalResourceStorages[route.AssociatedResourceStorageId!.Value].GetResourceAmount("resource:lumber"), route.Status));
+        // A unit at a time: 2 lumber and 1 bread.
+        Assert.Equal((2, 1, 2, TradeRouteStatus.WaitingToLoadAtDestination), (target.GetResourceAmount("resource:lumber"), ServerGameState.Inventories[targetItems].GetItemCount("food:bread"),
+            ServerGameState.InternalResourceStorages[route.AssociatedResourceStorageId!.Value].GetResourceAmount("resource:lumber"), route.Status));
     }
 }

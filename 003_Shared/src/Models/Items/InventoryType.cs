@@ -12,9 +12,10 @@ public enum InventoryType
     SecondaryEquipment,
     Trash,
     /// <summary>
-    /// The goods a carrier holds while they are moved between buildings (a trade route's cargo).
+    /// The goods a carrier holds while they are moved between buildings (a trade route's cargo): it
+    /// takes any item, as a Default one (the slot checks know no other kind and throw on it).
     /// </summary>
-    Transfer,
+    Transfer = Default,
     /// <summary>
     /// A character's own bag, the only kind that may be sorted: the server makes it a Default one.
     /// </summary>
