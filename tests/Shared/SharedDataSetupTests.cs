@@ -41,4 +41,12 @@ public class SharedDataSetupTests(SharedDataFixture _)
             .Select(construction => BuildingDataBase.GetBuildingOrMissing(construction.SpawnedId).BuildingTypeId);
         Assert.Equal(BuildingDataBase.BuildingDataMap.Values.Select(building => building.BuildingTypeId).ToHashSet(), built.ToHashSet());
     }
+
+    [Fact]
+    public void EachRecipeThatTheStartingQuestsRewardIsMadeOfItems()
+    {
+        var recipes = QuestsDataBase.GetAllQuestsOfType(QuestType.Personal).SelectMany(quest => quest.RewardPlayerCraftingRecipeIds ?? []).ToList();
+        Assert.Contains("placeable:workbench", recipes);
+        Assert.All(recipes, id => Assert.All(ItemRecipeDataBase.ItemRecipeDataMap[id].ItemsAmounts, ingredient => Assert.True(ItemDataBase.DataMap.ContainsKey(ingredient.ItemId))));
+    }
 }

@@ -13,7 +13,11 @@ public partial class SharedDataSetup
     /// the campfire, salves, poisons and potions in the cauldron, war declarations at the war
     /// table). The flint tools and weapons take two flint shards and a wood stick, as the six
     /// shards and three sticks that the first quests gather make the three pieces "gear_up" asks
-    /// for (a pickaxe, an axe, a weapon). An unlock whose item the data lacks (torch:2) gets none.
+    /// for (a pickaxe, an axe, a weapon). The other starting quests' rewards are made of wood with
+    /// no station: the workbench of the four planks that "obtain_planks" gathers for it, the wood
+    /// stick, the wood shield and the crossbow of a plank, the bow and the campfire of a wood stick,
+    /// the flint arrow of a flint shard and a wood stick, and the barricade (which the carpenter
+    /// makes of lumber) of a plank. An unlock whose item the data lacks (torch:2) gets none.
     /// </summary>
     public static List<ItemRecipe> SetupItemRecipes()
     {
@@ -23,6 +27,14 @@ public partial class SharedDataSetup
         var recipes = new List<ItemRecipe>
         {
             Recipe("torch:0", null, new ItemAmount("material:wood_stick", 1)),
+            Recipe("placeable:workbench", null, new ItemAmount("material:wood_plank", 4)),
+            Recipe("material:wood_stick", null, new ItemAmount("material:wood_plank", 1)),
+            Recipe("weapon:wood:shield", null, new ItemAmount("material:wood_plank", 1)),
+            Recipe("weapon:wood:crossbow", null, new ItemAmount("material:wood_plank", 1)),
+            Recipe("weapon:wood:bow", null, new ItemAmount("material:wood_stick", 1)),
+            Recipe("placeable:campfire", null, new ItemAmount("material:wood_stick", 1)),
+            Recipe("ammo:flint:arrow", null, new("material:flint_shard", 1), new("material:wood_stick", 1)),
+            Recipe("furniture:barricade", null, new ItemAmount("material:wood_plank", 1)),
             Recipe("food:bread", "campfire", new ItemAmount("material:flour", 1)),
             Recipe("consumable:antidote", "cauldron", new ItemAmount("material:poison_gland", 1)),
             Recipe("consumable:aloe_salve", "cauldron", new ItemAmount("material:aloe_vera", 1)),

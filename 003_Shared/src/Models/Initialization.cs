@@ -273,12 +273,14 @@ public struct WorldTile : IEquatable<WorldTile>
         LavaPools = Lava,
         TreeSmallTop = Tree,
         Wall = WallBrick,
+        // A building's tiles (the client fills them so, as the server does where it makes one): the
+        // walkable construction structure, which nothing is built over.
+        OccupiedFloor = ConstructionWalkable,
         // Values that only the client tells apart.
         WallWater = 32,
         Well = 33,
         Floor = 34,
         Floor1 = 35,
-        OccupiedFloor = 36,
         Stone = 37,
         TreasureRuins = 38,
         SmallDungeonEntrance = 39,

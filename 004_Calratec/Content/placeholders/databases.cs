@@ -178,6 +178,11 @@ foreach (var (id, name, controller) in new[] { (Guid.Parse("0538f0ee-3469-41fe-a
         Record("Interact", ("IsInteractionArea", true))));
 }
 
+// The food storage's store, which its exterior places (map.py): interacted with, it opens the
+// building's storage (BuildingStorageController), and its template is the one whose opening counts
+// as the food storage's interaction for the quests (PlayerUi.ShowItemStorage).
+doodads.AddDoodad(Doodad(Guid.Parse("9a331e84-de3b-426f-94b8-456140e8ea3a"), "food_storage_store", "buildings", Controller("buildingstorage"), Collision(8, 12), Record("Interact")));
+
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state

@@ -9,13 +9,13 @@
 # dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each exterior that the buildings of the constructions name (buildings.txt,
-# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map
-# with, on a building's 3 by 3 tiles, dirt and the walkable construction structure, which the
-# exterior stamps into the outside world where its building stands, so that no other construction is
-# placed over it (ConstructionHelper: FreeTiles, a NoBuild structure); its tile sets are the blank
-# texture (Content.mgcb: tilesets/placeholder), with no doodad and a door on the lower left tile of the
-# 3 by 3, which leads into the building's interior and which a player leaving it comes out by; their
-# interiors are interior.cmx (interiors.txt), below. town_core.cmx is the
+# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map with its
+# ground tile set declared (its image the blank texture, Content.mgcb: tilesets/placeholder), so that
+# its empty cells read as no ground and the exterior, which the client stamps into the outside world
+# where its building stands, stamps nothing (with no tile set they read as grass, which wiped the
+# building's occupied floor and whatever else lay in the 16 by 16 tiles from its corner), with no
+# doodad and a door on the lower left tile of the 3 by 3, which leads into the building's interior
+# and which a player leaving it comes out by; their interiors are interior.cmx (interiors.txt), below. town_core.cmx is the
 # town core's exterior: the same, with the town core's interaction area (the doodad
 # town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
 # opens the town's overview.
@@ -24,7 +24,8 @@
 # the interaction area that opens their window there (Calratec.csproj copies them); the bakery's and
 # the trading post's with a door on the lower left tile of their 3 by 3, which leads into their
 # interior: interior.cmx, each building's interior, the same Tiled map as map.cmx with its lower
-# door, where a player comes in and goes out.
+# door, where a player comes in and goes out. building_food_storage.cmx is the food storage's
+# exterior: the same, with its store (the doodad food_storage_store) in the middle, which opens its storage.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -36,6 +37,7 @@ TOWN_CORE_INTERACTION_AREA = "046f8d88-e811-4425-a0ec-24c82d9711ea"
 ALTAR_INTERACTION_AREA = "0538f0ee-3469-41fe-af50-38878ed45716"
 JOB_INTERACTION_AREA = "8bd65cc8-9d0f-4b55-8f78-8b9a251893da"
 TRADING_POST_INTERACTION = "6185b102-35bc-4826-8301-e1d50d9b21c6"
+FOOD_STORAGE_STORE = "9a331e84-de3b-426f-94b8-456140e8ea3a"
 # Type codes (CandideFormat).
 INT32, OBJECT, STRING, GUID, ARRAY, VECTOR3 = 0x03, 0x10, 0x21, 0x25, 0x31, 0x43
 
@@ -94,7 +96,8 @@ with open("building.cmx", "wb") as f:
 with open("interior.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
 for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
-                          ("building_job", JOB_INTERACTION_AREA, [door]), ("building_trading_post", TRADING_POST_INTERACTION, [door])]:
+                          ("building_job", JOB_INTERACTION_AREA, [door]), ("building_trading_post", TRADING_POST_INTERACTION, [door]),
+                          ("building_food_storage", FOOD_STORAGE_STORE, [door])]:
     with open(name + ".cmx", "wb") as f:
         f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
@@ -104,20 +107,8 @@ with open("map.tmx", "w") as f:
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
             f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
-
-
-def footprint(gid):
-    """A layer's tiles: gid on the 3 by 3 in the top left corner, none elsewhere."""
-    return ",".join(str(gid if x < 3 and y < 3 else 0) for y in range(TILES) for x in range(TILES))
-
-
-# Tile ids: the ground's first (GroundType.Dirt = 2) and the structure's after its 64
-# (StructureType.ConstructionWalkable = 28: no building on it, walked on).
-DIRT, CONSTRUCTION_WALKABLE = 1 + 2, 65 + 28
 with open("building.tmx", "w") as f:
-    tileset = '<tileset firstgid="{}" name="{}" tilewidth="16" tileheight="16" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>'
     f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
             f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
-            f' {tileset.format(1, "world_tile_ground")}\n {tileset.format(65, "world_tile_structure")}\n'
-            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{footprint(DIRT)}</data></layer>\n'
-            f' <layer name="structure" width="{TILES}" height="{TILES}"><data encoding="csv">{footprint(CONSTRUCTION_WALKABLE)}</data></layer>\n</map>\n')
+            f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
+            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')

@@ -25,7 +25,9 @@ public class ConstructionPlacementTests
         GameState.EntitySystem = new EntitySystem(8);
         try
         {
-            // The town core's exterior is stamped where it stands, as the client adds it.
+            // A building's tiles are its occupied floor, as the client fills them, and its exterior,
+            // stamped where it stands as the client adds it, leaves them so.
+            ClientWorldTileHelper.FillBounds(2, 10, 5, 13, WorldTile.StructureType.OccupiedFloor);
             PointOfInterestInserter.PlaceTilesBasedOnTileMapShared(new Point(2, 10), false, PointOfInterestInserter.LoadTiledMap("maps/building_exteriors/town_core"),
                 "town_core", false, true, GameState.WorldTiles, new sbyte[64, 32]);
             foreach (var (id, tileX) in new[] { (EntityIds.WorkbenchGuid, 20), (EntityIds.TreeEntityGuid, 30) })
