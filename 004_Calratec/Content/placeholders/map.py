@@ -1,19 +1,20 @@
 # Writes map.cmx and map.tmx, the blank placeholder that stands in for each map the data names
 # (maps.txt: the places of interest and the dungeon rooms, inside and outside; the build copies
 # map.cmx under each of those names and map.tmx as maps/placeholder.tmx). map.tmx is a Tiled map of
-# 16 by 16 tiles whose one layer, ground, holds no tile: an interior of it has its floor at height 0
-# everywhere (a room is walked in, not fallen through), and outside it stamps nothing. map.cmx is
+# 16 by 16 tiles whose one layer, ground, holds no tile, with its ground tile set declared (its image
+# the blank texture, Content.mgcb: tilesets/placeholder), so that its empty cells read as no ground
+# (with no tile set they read as grass): an interior of it has its floor at height 0 everywhere (a
+# room is walked in, not fallen through), and outside it stamps nothing. map.cmx is
 # a map file as ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the
 # world in the engine's serialization (CandideSerializer, no string table), holding what the code
 # reads from a map: a door on each side (TransportNodes: where a player comes in and goes out, a
 # dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each exterior that the buildings of the constructions name (buildings.txt,
-# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map with its
-# ground tile set declared (its image the blank texture, Content.mgcb: tilesets/placeholder), so that
-# its empty cells read as no ground and the exterior, which the client stamps into the outside world
-# where its building stands, stamps nothing (with no tile set they read as grass, which wiped the
-# building's occupied floor and whatever else lay in the 16 by 16 tiles from its corner), with no
+# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map, so that
+# the exterior, which the client stamps into the outside world where its building stands, stamps
+# nothing (read as grass, its cells wiped the building's occupied floor and whatever else lay in the
+# 16 by 16 tiles from its corner), with no
 # doodad and a door on the lower left tile of the 3 by 3, which leads into the building's interior
 # and which a player leaving it comes out by; their interiors are interior.cmx (interiors.txt), below. town_core.cmx is the
 # town core's exterior: the same, with the town core's interaction area (the doodad
@@ -103,12 +104,9 @@ for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("build
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
                       (ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 ground = ",".join("0" * TILES * TILES)
-with open("map.tmx", "w") as f:
-    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
-            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
-            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
-with open("building.tmx", "w") as f:
-    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
-            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
-            f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
-            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
+for name in ["map.tmx", "building.tmx"]:
+    with open(name, "w") as f:
+        f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
+                f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
+                f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
+                f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')

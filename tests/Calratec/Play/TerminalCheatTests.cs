@@ -14,6 +14,7 @@ using ObteRa.ServerServices;
 using ObteRa.World;
 using Tests.ObteRa;
 using Tests.Shared;
+using static Shared.Models.WorldTile;
 
 namespace Tests.Calratec.Play;
 
@@ -67,12 +68,15 @@ public class TerminalCheatTests
         using var server = new TestServer(cheats: true);
         using var ann = new PlayClient(server, "Ann");
         using var bob = PlayClient.JoinOther(server);
+        ServerGameState.WorldTiles[30, 30].Ground = GroundType.Sand;
 
         WorldService.SpawnPoiCheat(new RectangleF(new Vector2(32, 32)).InflateReturn(20f, 20f), "forest:tiny:dungeon:temple", 0);
 
         var location = bob.WaitForMessage<DungeonLocationMessage>("update-dungeon-location").Location;
         Assert.Equal("forest:tiny:dungeon:temple", location.PoiDataId);
         Assert.Contains(location.Id, ServerGameState.DungeonLocations.Keys);
+        // Its blank map, 16 by 16 tiles from (24, 24), stamps no ground.
+        Assert.Equal(GroundType.Sand, ServerGameState.WorldTiles[30, 30].Ground);
     }
 
     [Fact]
