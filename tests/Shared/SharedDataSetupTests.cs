@@ -1,3 +1,4 @@
+using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
@@ -48,5 +49,8 @@ public class SharedDataSetupTests(SharedDataFixture _)
         var recipes = QuestsDataBase.GetAllQuestsOfType(QuestType.Personal).SelectMany(quest => quest.RewardPlayerCraftingRecipeIds ?? []).ToList();
         Assert.Contains("placeable:workbench", recipes);
         Assert.All(recipes, id => Assert.All(ItemRecipeDataBase.ItemRecipeDataMap[id].ItemsAmounts, ingredient => Assert.True(ItemDataBase.DataMap.ContainsKey(ingredient.ItemId))));
+        // What a reward's item places is a construction of the data (the campfire's and the barricade's were none).
+        Assert.All(recipes, id => Assert.True(ItemDataBase.GetItemDataOrMissing(ItemRecipeDataBase.ItemRecipeDataMap[id].CraftedItemId).Usable?.SpellTypeArgs is not PlaceConstructionSpellArgs args
+            || ConstructionDataBase.GetConstructionOrNull(args.ConstructionId) != null));
     }
 }

@@ -19,7 +19,32 @@ namespace Shared.Data
             SetupDecorationsConstructions(constructions);
             SetupBuildingConstructions(constructions);
             SetupServiceConstructions(constructions);
+            SetupPlaceableConstructions(constructions);
             return constructions;
+        }
+
+        /// <summary>
+        /// The constructions that the campfire's and the barricade's items place (campfire:0,
+        /// barricade:0), in the plainest form of the cauldron's: one free tile with no entity, made at
+        /// once and for nothing; their entities (placeholders/databases.cs) the campfire, the crafting
+        /// station of the campfire's recipes, and the barricade.
+        /// </summary>
+        private static void SetupPlaceableConstructions(List<ConstructionModel> constructions)
+        {
+            foreach (var (id, name, entityId) in new[] { ("campfire:0", "Campfire", "aaf39116-bcb7-4d53-b6a9-01e7c9bc8b64"), ("barricade:0", "Barricade", "751dacfc-8425-413d-a0b4-8326fb9a7f8d") })
+            {
+                constructions.Add(new ConstructionModel
+                {
+                    Id = id,
+                    Name = name,
+                    IconId = id.Split(':')[0],
+                    ConstructionMaterialsRequirement = new ConstructionMaterialsAggregate(),
+                    ConstructionSpaceInfo = new ConstructionSpaceInfo { Areas = [new ConstructionTileArea { TileBounds = new Rectangle(0, 0, 1, 1), Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities }], PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single },
+                    Type = ConstructionType.Entity,
+                    SpawnedId = entityId,
+                    ConstructionUiCategory = ConstructionUiCategory.Infrastructure,
+                });
+            }
         }
 
         /// <summary>
@@ -49,7 +74,8 @@ namespace Shared.Data
         /// starts from, the material storage with its first upgrade, the carpenter, whose building
         /// an upgrade is paid through (UpgradeBuildingWindow), and the first level of each other
         /// building of the building data (its id that of the building, less "building:"; the
-        /// watermill's its south facing), the logistics tent's among them, which construction
+        /// watermill's its south facing, and one of each facing, which placing it selects among),
+        /// the logistics tent's among them, which construction
         /// mode's logistics wait for, and the altar's upgrade, which its teleport asks for
         /// (AltarMainMenu). Each takes the 3 by 3 area of the placeholder construction
         /// and the standard progress, and costs nothing.
@@ -95,6 +121,10 @@ namespace Shared.Data
                 constructions.Add(Building($"{type}:0", name, $"building:{type}:0", type == "film_studio" ? "film" : type, 0, null, true));
             }
             constructions.Add(Building("watermill:0", "Watermill", "building:watermill:0:south", "watermill", 0, null, true));
+            foreach (var facing in new[] { "South", "West", "North", "East" })
+            {
+                constructions.Add(Building($"watermill:0:{facing.ToLower()}", $"Watermill ({facing})", $"building:watermill:0:{facing.ToLower()}", "watermill", 0, null, true));
+            }
             constructions.Add(Building("altar:1", "Altar - Level 2", "building:altar:1", "altar", 1, "building:altar:0", true));
         }
 

@@ -183,6 +183,14 @@ foreach (var (id, name, controller) in new[] { (Guid.Parse("0538f0ee-3469-41fe-a
 // as the food storage's interaction for the quests (PlayerUi.ShowItemStorage).
 doodads.AddDoodad(Doodad(Guid.Parse("9a331e84-de3b-426f-94b8-456140e8ea3a"), "food_storage_store", "buildings", Controller("buildingstorage"), Collision(8, 12), Record("Interact")));
 
+// What the campfire's and the barricade's constructions place (campfire:0, barricade:0): the
+// campfire, interacted with, opens the crafting of its station's recipes (its Furniture record's
+// crafting station flags, which CampfireController hands on); the barricade stands in the way
+// until it is hit down.
+doodads.AddDoodad(Doodad(Guid.Parse("aaf39116-bcb7-4d53-b6a9-01e7c9bc8b64"), "campfire", "furniture", Controller("campfire"), Collision(8, 12), Record("Interact"),
+    Record("Furniture", ("CraftingStationFlags", new[] { "campfire" }))));
+doodads.AddDoodad(Doodad(Guid.Parse("751dacfc-8425-413d-a0b4-8326fb9a7f8d"), "barricade", "furniture", Controller("barricade"), Collision(8, 16), Health(10)));
+
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state

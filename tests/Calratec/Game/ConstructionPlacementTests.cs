@@ -59,4 +59,15 @@ public class ConstructionPlacementTests
             Assert.Equal((1, ConstructionUiCategory.Demolition), (placing.CursorIconFrame, ConstructionDataBase.GetConstructionOrMissing(id).ConstructionUiCategory));
         }
     }
+
+    [Fact]
+    public void TheWatermillIsPlacedInEachOfItsFacings()
+    {
+        var placing = new PlacingConstruction("watermill:0");
+        for (var i = 0; i < placing.SubSelectedConstruction!.Constructions.Length; i++)
+        {
+            placing.SubSelectedConstruction.SetSelectedIndex(i);
+            Assert.Equal($"building:{placing.ConstructionId}", ConstructionDataBase.GetConstructionOrMissing(placing.ConstructionId).SpawnedId);
+        }
+    }
 }
