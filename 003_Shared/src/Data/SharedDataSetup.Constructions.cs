@@ -51,7 +51,9 @@ namespace Shared.Data
         /// The services of construction mode that PlacingConstruction handles by their ids, in their
         /// plainest form, on the one tile under the cursor: the demolition of a building (the
         /// demolition tab's) and the removal of a construction site, which holding the secondary
-        /// button selects.
+        /// button selects. They are dragged, as a tool that stays selected (a single placing drops
+        /// the demolition as its click opens the confirmation, and the same press then selected
+        /// the building under it, whose details window took the confirmation's clicks).
         /// </summary>
         private static void SetupServiceConstructions(List<ConstructionModel> constructions)
         {
@@ -63,7 +65,7 @@ namespace Shared.Data
                     Name = name,
                     IconId = iconId,
                     Type = ConstructionType.Service,
-                    ConstructionSpaceInfo = new ConstructionSpaceInfo { Areas = [new ConstructionTileArea { TileBounds = new Rectangle(0, 0, 1, 1) }], PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single },
+                    ConstructionSpaceInfo = new ConstructionSpaceInfo { Areas = [new ConstructionTileArea { TileBounds = new Rectangle(0, 0, 1, 1) }], PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Draggable },
                     ConstructionUiCategory = ConstructionUiCategory.Demolition,
                 });
             }

@@ -2,6 +2,7 @@ using Calratec.Database.Doodad;
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
 using Calratec.PlayerMode.Construction;
+using Calratec.PlayerMode.Construction.Constructing;
 using Microsoft.Xna.Framework;
 using ObteRa.World.Generation;
 using Shared;
@@ -56,7 +57,10 @@ public class ConstructionPlacementTests
         foreach (var id in new[] { "service:demolish_building", "service:remove_construction_site" })
         {
             var placing = new PlacingConstruction(id);
-            Assert.Equal((1, ConstructionUiCategory.Demolition), (placing.CursorIconFrame, ConstructionDataBase.GetConstructionOrMissing(id).ConstructionUiCategory));
+            // Kept selected once placed, so the press that places it selects no building under it.
+            var handler = new ConstructingHandler();
+            handler.SetSelectedConstruction(id);
+            Assert.Equal((1, ConstructionUiCategory.Demolition, true), (placing.CursorIconFrame, ConstructionDataBase.GetConstructionOrMissing(id).ConstructionUiCategory, handler.InfinitePlacing));
         }
     }
 
