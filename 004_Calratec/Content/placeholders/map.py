@@ -11,10 +11,9 @@
 # dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
 # known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
 # building.cmx stands in for each exterior that the buildings of the constructions name (buildings.txt,
-# copied the same way): building.tmx (maps/placeholder_building.tmx), the same Tiled map, so that
-# the exterior, which the client stamps into the outside world where its building stands, stamps
-# nothing (read as grass, its cells wiped the building's occupied floor and whatever else lay in the
-# 16 by 16 tiles from its corner), with no
+# copied the same way): the same Tiled map, so that the exterior, which the client stamps into the
+# outside world where its building stands, stamps nothing (read as grass, its cells wiped the
+# building's occupied floor and whatever else lay in the 16 by 16 tiles from its corner), with no
 # doodad and a door on the lower left tile of the 3 by 3, which leads into the building's interior
 # and which a player leaving it comes out by; their interiors are interior.cmx (interiors.txt), below. town_core.cmx is the
 # town core's exterior: the same, with the town core's interaction area (the doodad
@@ -93,20 +92,19 @@ with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)
 door = node("door", 1, 0, 2 * TILE, TILE, TILE)
 with open("building.cmx", "wb") as f:
-    f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, [door]))))
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, [door]))))
 with open("interior.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
 for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
                           ("building_job", JOB_INTERACTION_AREA, [door]), ("building_trading_post", TRADING_POST_INTERACTION, [door]),
                           ("building_food_storage", FOOD_STORAGE_STORE, [door])]:
     with open(name + ".cmx", "wb") as f:
-        f.write(string("maps/placeholder_building") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
+        f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
                       (ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 ground = ",".join("0" * TILES * TILES)
-for name in ["map.tmx", "building.tmx"]:
-    with open(name, "w") as f:
-        f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
-                f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
-                f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
-                f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
+with open("map.tmx", "w") as f:
+    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
+            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
+            f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
+            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
