@@ -121,8 +121,9 @@ public class TradingPostMapUserControl : AbstractMapControl
 
         foreach (var (line, from, to) in _routes.Values)
         {
-            line.StartPosition = TownScreenPosition(from, ref tileToScreen) - line.CalculateScreenPosition();
-            line.EndPosition = TownScreenPosition(to, ref tileToScreen) - line.CalculateScreenPosition();
+            var lineScreenPosition = line.CalculateScreenPosition();
+            line.StartPosition = TownScreenPosition(from, ref tileToScreen) - lineScreenPosition;
+            line.EndPosition = TownScreenPosition(to, ref tileToScreen) - lineScreenPosition;
         }
     }
 
