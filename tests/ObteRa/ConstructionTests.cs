@@ -56,6 +56,7 @@ public class ConstructionTests
         Assert.Equal(0, Assert.IsType<GetPlaceConstructionResponse>(client.Get("get-place-construction", request)).StackCountRemaining);
         ServerEntityModel placed = client.WaitForMessage<ConstructionSpawnEntityMessage>("construction-spawn-entity").Model;
         Assert.Equal((request.EntityId, EntityIds.WorkbenchGuid), (placed.Id, placed.BaseId));
+        Assert.Equal(ann.EntityId.ToString(), placed.Parameters!["owner_character_id"]);
         Assert.Equal(new Vector3((request.TilePosition.X + 1) * 16, (request.TilePosition.Y + 0.5f) * 16, 0), placed.Position);
         // The player uses it: it is an interactable entity.
         Assert.True(ServerGameState.Entities[placed.Id].EntityWrapper!.Mask.HasFlags(Component.Interactable));

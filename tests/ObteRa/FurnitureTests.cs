@@ -44,6 +44,20 @@ public class FurnitureTests
     }
 
     [Fact]
+    public void AChestPlacedInFurnitureModeIsThePlayersOwnWithTheInventoryOfTheChestsConstruction()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var ann = client.LogIn();
+        var place = new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() };
+
+        Assert.True(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
+        var placed = client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
+        Assert.Equal(ann.EntityId.ToString(), placed.Parameters!["owner_character_id"]);
+        Assert.Equal(25, ServerGameState.Inventories[Guid.Parse(placed.Parameters["inventory_id"])].InventorySlots.Length);
+    }
+
+    [Fact]
     public void FurnitureModesListTakesTheBedsThePlayerHas()
     {
         EntityTemplateTests.LoadDoodads();

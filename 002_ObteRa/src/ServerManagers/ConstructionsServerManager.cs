@@ -57,7 +57,7 @@ public static class ConstructionsServerManager
         if (!ServerGameState.ItemInstances.TryGetValue(request.ItemInstanceId, out var item) || !SimpleInventoryServerManager.CanExpendItem(item, inventoryId)
             || item.Data.Usable?.SpellTypeArgs is not PlaceConstructionSpellArgs args || ConstructionDataBase.GetConstructionOrNull(args.ConstructionId) is not { } construction
             || !TrySpawnConstruction(construction, new Rectangle(request.TilePosition, construction.ConstructionSpaceInfo.GetMainArea.TileBounds.Size),
-                request.EntityId == Guid.Empty ? Guid.NewGuid() : request.EntityId, player.Character.WorldId, null, null))
+                request.EntityId == Guid.Empty ? Guid.NewGuid() : request.EntityId, player.Character.WorldId, null, null, player.Character.EntityId))
         {
             return null;
         }
@@ -69,12 +69,12 @@ public static class ConstructionsServerManager
     /// <summary>
     /// Makes what the construction builds on the tiles, as its kind says: an entity (with its
     /// inventory, if it has one), a decoration or a building; the players are told, and it is a
-    /// quest event (for the player whose request made it). False for the other kinds, or when it
-    /// can't be made.
+    /// quest event (for the player whose request made it). An entity that a player placed names
+    /// its character (owner_character_id). False for the other kinds, or when it can't be made.
     /// </summary>
-    public static bool TrySpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId)
+    public static bool TrySpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId, Guid? ownerCharacterId = null)
     {
-        if (!SpawnConstruction(construction, tileBounds, spawnId, worldId, constructionSiteId, townId))
+        if (!SpawnConstruction(construction, tileBounds, spawnId, worldId, constructionSiteId, townId, ownerCharacterId))
         {
             return false;
         }
@@ -83,7 +83,7 @@ public static class ConstructionsServerManager
         return true;
     }
 
-    private static bool SpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId)
+    private static bool SpawnConstruction(ConstructionModel construction, Rectangle tileBounds, Guid spawnId, Guid worldId, Guid? constructionSiteId, Guid? townId, Guid? ownerCharacterId)
     {
         switch (construction.Type)
         {
@@ -94,6 +94,7 @@ public static class ConstructionsServerManager
                         BaseId = baseId,
                         WorldId = worldId,
                         Position = TileBoundsHelper.GetCenteredPositionFromTileBounds(tileBounds).ToVector3Xy() + construction.SpawnOffset,
+                        Parameters = ownerCharacterId is { } owner ? new() { ["owner_character_id"] = owner.ToString() } : null,
                         InventoryId = construction.SpawnInventory && construction.SpawnInventoryParameters is { } inventory
                             ? SimpleInventorySController.CreateNewInventory(inventory, false).Id : null,
                     }) is not { } model)

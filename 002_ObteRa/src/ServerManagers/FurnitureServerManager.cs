@@ -4,9 +4,11 @@ using ObteRa.MessageModels.Jobs;
 using ObteRa.MessageModels.InternalResourceStorage;
 using ObteRa.ServerControllers;
 using ObteRa.ServerServices;
+using Shared.Data;
 using Shared.Data.Furniture;
 using Shared.Entity;
 using Shared.Helpers;
+using Shared.Models.Player;
 
 namespace ObteRa.ServerManagers;
 
@@ -40,13 +42,21 @@ public static class FurnitureServerManager
 
     /// <summary>
     /// The piece of furniture stands where the player put it, in the world it is in, under the id
-    /// the player chose; the players are told. Null when there is no such furniture or style.
+    /// the player chose, as placed by its character (owner_character_id), with the inventory of
+    /// the construction that spawns its entity with one (the chest's); the players are told. Null
+    /// when there is no such furniture or style.
     /// </summary>
-    public static ServerEntityModel? TryPlaceFurniture(GetPlaceFurnitureMessage message, Guid worldId)
+    public static ServerEntityModel? TryPlaceFurniture(GetPlaceFurnitureMessage message, PlayerCharacterModel character)
     {
         if (FurnitureDataBase.GetOrNull(message.FurnitureId) is not { } furniture
             || !TryGetStyle(furniture, message.Rotation, message.Alternate, message.Style, message.EntityId, out Guid baseId, out int frame)
-            || EntitySController.SpawnEntity(new SpawnEntityArgs { Id = message.EntityId, BaseId = baseId, WorldId = worldId, Position = message.Position, FrameOverride = frame }) is not { } model)
+            || EntitySController.SpawnEntity(new SpawnEntityArgs
+            {
+                Id = message.EntityId, BaseId = baseId, WorldId = character.WorldId, Position = message.Position, FrameOverride = frame,
+                Parameters = new() { ["owner_character_id"] = character.EntityId.ToString() },
+                InventoryId = ConstructionDataBase.DataMap.Values.FirstOrDefault(construction => construction.SpawnInventory && construction.SpawnedId == baseId.ToString())?.SpawnInventoryParameters
+                    is { } inventory ? SimpleInventorySController.CreateNewInventory(inventory, false).Id : null,
+            }) is not { } model)
         {
             return null;
         }

@@ -33,7 +33,7 @@ public static class FurnitureServerService
     public static void OnReceive_GetPlaceFurniture(GetPlaceFurnitureMessage message, EventBusArgs args)
     {
         bool placed = PlayerServerService.GetPlayerInfoFromPeer(args.Peer) is var (player, _)
-            && FurnitureServerManager.TryPlaceFurniture(message, player.Character.WorldId) != null;
+            && FurnitureServerManager.TryPlaceFurniture(message, player.Character) != null;
         BaseServer.Instance.SendGetResponseMessage(args, new GetPlaceFurnitureResponse { Success = placed });
     }
 
