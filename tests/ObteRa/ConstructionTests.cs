@@ -65,6 +65,33 @@ public class ConstructionTests
     }
 
     [Fact]
+    public void EachConstructionOfAnEntityPlacesAnEntityThatStandsInTheWorld()
+    {
+        Calratec.Play.EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        var ann = client.LogIn();
+        var standing = new List<string>();
+        TestServer.OnServer(() =>
+        {
+            var tile = ServerGameState.SpawnTile + new Point(-30, 4);
+            foreach (ConstructionModel construction in ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Entity))
+            {
+                var id = Guid.NewGuid();
+                tile.X += 4;
+                if (ConstructionsServerManager.TrySpawnConstruction(construction, new Rectangle(tile, construction.ConstructionSpaceInfo.GetMainArea.TileBounds.Size), id, ann.WorldId, null, null)
+                    && ServerGameState.Entities[id].EntityWrapper != null)
+                {
+                    standing.Add(construction.Id);
+                }
+            }
+        });
+
+        Assert.Equal(ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Entity).Select(construction => construction.Id), standing);
+        Assert.Contains("cauldron:0", standing);
+    }
+
+    [Fact]
     public void AJoiningPlayerMayBuildTheConstructionsItMarksASiteForWhoseProgressIsToldAndOnceWholeItsBuildingIsMade()
     {
         using var server = new TestServer();

@@ -31,7 +31,7 @@ namespace Shared.Data
         /// </summary>
         private static void SetupPlaceableConstructions(List<ConstructionModel> constructions)
         {
-            foreach (var (id, name, entityId) in new[] { ("campfire:0", "Campfire", "aaf39116-bcb7-4d53-b6a9-01e7c9bc8b64"), ("barricade:0", "Barricade", "751dacfc-8425-413d-a0b4-8326fb9a7f8d") })
+            foreach (var (id, name, entityId) in new[] { ("campfire:0", "Campfire", EntityIds.CampFire.ToString()), ("barricade:0", "Barricade", "751dacfc-8425-413d-a0b4-8326fb9a7f8d") })
             {
                 constructions.Add(new ConstructionModel
                 {
