@@ -22,6 +22,7 @@ using ObteRa.Helpers;
 using ObteRa.MessageModels.Quests;
 using Shared.Models.Items;
 using Shared.Models.Player;
+using RectangleF = DorleZa.Shared.Models.RectangleF;
 
 namespace Tests.ObteRa;
 
@@ -78,33 +79,33 @@ public class QuestTests
     }
 
     [Fact]
-    public void AFetchQuestsItemsGoIntoTheFirstMajorChestOfADungeonNearby()
+    public void AFetchQuestsItemsGoIntoTheMajorChestOfADungeonNearbyWhichItsRoomPlacesWithThemAndItsLoot()
     {
         var setup = new ServerDataSetup();
         setup.SetupDataFileLoading();
         setup.Setup();
         ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
-        // A dungeon of the plains by the world's middle, whose room was loaded once: its map holds a
-        // minor chest and then a major one.
-        var location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["plains:tiny:dungeon:crypt"], new Random(1))!;
-        location.EntrancePosition = new Point(560, 512);
-        var room = location.Rooms[location.Id];
-        room.ChestInventories = [];
-        ServerGameState.DungeonLocations[location.Id] = location;
-        var chests = ServerWorldDataManager.GetWorldDataOrNull("maps/dungeons/plains/plains_prison")!.EntitySpawnData;
-        ServerEntitySpawnData[] marked = [new() { BaseId = EntityIds.LootChestMinor }, new() { BaseId = EntityIds.LootChestMajor }];
-        chests.AddRange(marked);
+        // A dungeon of the plains placed by the world's middle, its entrance at the tile (35, 32).
+        PoiServerManager.SpawnPoi(PoiDataBase.Data["plains:tiny:dungeon:crypt"], new RectangleF(27, 24, 16, 16), 0, new Random(1), false);
+        var location = ServerGameState.DungeonLocations.Values.Single();
         try
         {
             QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.GetQuestOrMissing("diana:0"));
-
             Assert.Equal("diana:0", location.QuestId);
-            Assert.Equal(1, ServerGameState.Inventories[room.ChestInventories[2]].GetItemCount("quest:moonstring"));
+
+            // Walked into, its room places its major chest with the quest's item, and its loot.
+            Assert.True(DungeonServerManager.TryActivateDungeon(location));
+            var chest = ServerGameState.Worlds[location.Id].Entities.Values.Single(entity => entity.BaseId == EntityIds.LootChestMajor);
+            var inventory = ServerGameState.Inventories[Guid.Parse(chest.Parameters!["inventory_id"])];
+            Assert.Equal(1, inventory.GetItemCount("quest:moonstring"));
+            Assert.Contains(inventory.InventorySlots, item => item != null && item.BaseDataId != "quest:moonstring");
+            Assert.Equal(inventory.Id, location.Rooms[location.Id].ChestInventories![1]);
         }
         finally
         {
-            chests.RemoveAll(marked.Contains);
             ServerGameState.ActiveWorldQuests.Remove("diana:0");
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+            WorldSController.RemoveWorld(location.Id, false);
         }
     }
 

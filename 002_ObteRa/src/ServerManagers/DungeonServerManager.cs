@@ -29,8 +29,8 @@ public static class DungeonServerManager
     /// challenge dungeon's rooms are its config's entrance, enemy rooms and one of its final rooms,
     /// each leading on to the next through its side 0 and back through side 2 (where the room is
     /// entered from); any other dungeon is its one dungeon room (a random dungeon's drawn from its
-    /// list). The entrance room's data gives its icon, boss flag and exit direction. Null when the
-    /// place leads into none.
+    /// list), its chests numbered as it loads. The entrance room's data gives its icon, boss flag
+    /// and exit direction. Null when the place leads into none.
     /// </summary>
     public static DungeonLocationModel? NewDungeonLocation(PoiData poi, Random random)
     {
@@ -65,7 +65,7 @@ public static class DungeonServerManager
         DungeonLocationRoomModel? previous = null;
         foreach (string roomId in roomIds)
         {
-            var room = new DungeonLocationRoomModel { Id = previous == null ? location.Id : Guid.NewGuid(), DataId = roomId };
+            var room = new DungeonLocationRoomModel { Id = previous == null ? location.Id : Guid.NewGuid(), DataId = roomId, ChestInventories = [] };
             if (previous != null)
             {
                 previous.TransitionAreas[0] = new DungeonTransitionArea(room.Id, default, 0);
@@ -113,7 +113,8 @@ public static class DungeonServerManager
 
         if (!location.Rooms.TryGetValue(location.Id, out var room) || !DungeonRoomDataBase.TryGetDungeonRoomData(room.DataId, out var data)
             || data.InteriorWorldMapId == null
-            || WorldSController.CreateInterior(data.InteriorWorldMapId, WorldModel.InteriorType.Dungeon, location.Id, true) is not { } world)
+            || WorldSController.CreateInterior(data.InteriorWorldMapId, WorldModel.InteriorType.Dungeon, location.Id, true,
+                ServerChallengeDungeonSetup.NumberRoomChests(location, room)) is not { } world)
         {
             return false;
         }
@@ -162,8 +163,9 @@ public static class DungeonServerManager
 
     /// <summary>
     /// Puts the items into the inventory of the first major chest (by the chests' numbering in the
-    /// room's map, supply crates aside) of the first room that has one: a new inventory when the
-    /// chest has none yet or was looted away, else into the one it has when overriding is allowed.
+    /// room's map, supply crates aside) of the first room that has one: a new inventory with the
+    /// chest's loot when the chest has none yet or was looted away, else into the one it has when
+    /// overriding is allowed.
     /// </summary>
     public static void SetupFetchQuestLoot(DungeonLocationModel location, List<ItemAmount> items, string questId, bool overrideChestInventory)
     {
@@ -188,14 +190,10 @@ public static class DungeonServerManager
                 if (!room.ChestInventories.TryGetValue(chestIdx, out var inventoryId) || inventoryId == Guid.Empty)
                     inventoryId = Guid.NewGuid();
 
-                if (!ServerGameState.Inventories.TryGetValue(inventoryId, out var inventory))
+                if (!ServerGameState.Inventories.ContainsKey(inventoryId))
                 {
-                    inventory = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
-                    {
-                        NewId = inventoryId,
-                        InventoryType = InventoryType.TreasureLootOnly,
-                        InventorySize = Math.Max(1, items.Count),
-                    }, false);
+                    ServerChestController.CreateLootInventory(ServerHiddenTreasureController.DropTableId(location.EntrancePosition.ToVector2(),
+                        ServerChestController.LootableChestType.Major), inventoryId, items.Count);
                 }
                 else if (!overrideChestInventory)
                 {

@@ -63,6 +63,8 @@ doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources"
 doodads.AddDoodad(Doodad(EntityIds.LumberResourceEntityGuid, "lumber", "resources", [Collision(5, 16), .. Carriable("resource:lumber")]));
 doodads.AddDoodad(Doodad(EntityIds.Rat, "rat", "creatures", Controller("rat"), Collision(5, 16), Health(10)));
 doodads.AddDoodad(Doodad(EntityIds.LootChestMinor, "loot_chest_minor", "furniture", Controller("lootablechest"), Collision(8, 12), Record("Interact")));
+// A dungeon room's chest (the rooms' placeholder map places one) and a boss's.
+doodads.AddDoodad(Doodad(EntityIds.LootChestMajor, "loot_chest_major", "furniture", Controller("lootablechest"), Collision(8, 12), Record("Interact")));
 // The go kart moves by the terminal speed's default acceleration scale, as the player does.
 doodads.AddDoodad(Doodad(Guid.Parse("6f0f3d4e-8a51-4c7e-9d3b-2c1e5a7b9d10"), "go_kart", "vehicles", Controller("gokart", "servergokart"),
     Record("General", ("AccelerationScale", 2560f)), Collision(8, 12), Record("Interact")));

@@ -8,8 +8,9 @@
 # a map file as ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the
 # world in the engine's serialization (CandideSerializer, no string table), holding what the code
 # reads from a map: a door on each side (TransportNodes: where a player comes in and goes out, a
-# dungeon room's sides), and a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
-# known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by.
+# dungeon room's sides), a dungeon entrance in the middle (the doodad whose template is EntityIds.DungeonEntrance,
+# known by its Guid in the doodad's extra data), which a place of interest's dungeon is entered by, and a major
+# loot chest 3 tiles above it (EntityIds.LootChestMajor), a dungeon room's chest.
 # building.cmx stands in for each exterior that the buildings of the constructions name (buildings.txt,
 # copied the same way): the same Tiled map, so that the exterior, which the client stamps into the
 # outside world where its building stands, stamps nothing (read as grass, its cells wiped the
@@ -33,6 +34,7 @@ import uuid
 TILES, TILE = 16, 16
 SIZE = TILES * TILE
 DUNGEON_ENTRANCE = "1dbf11dd-5b0d-47ab-bea6-c8dc1ccf6cc5"
+LOOT_CHEST_MAJOR = "5c213b58-94fd-46ba-ab23-ac3e88d75adc"
 TOWN_CORE_INTERACTION_AREA = "046f8d88-e811-4425-a0ec-24c82d9711ea"
 ALTAR_INTERACTION_AREA = "0538f0ee-3469-41fe-af50-38878ed45716"
 JOB_INTERACTION_AREA = "8bd65cc8-9d0f-4b55-8f78-8b9a251893da"
@@ -86,7 +88,8 @@ def doodad(guid, x, y):
     return obj((VECTOR3, "Position", vector3(x, y, 0)), (OBJECT, "", obj((GUID, "Item3", uuid.UUID(guid).bytes_le))))
 
 
-world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", array(OBJECT, [doodad(DUNGEON_ENTRANCE, SIZE / 2, SIZE / 2)])))
+world = obj((ARRAY, "TransportNodes", array(OBJECT, nodes)), (ARRAY, "Doodads", array(OBJECT, [doodad(DUNGEON_ENTRANCE, SIZE / 2, SIZE / 2),
+                                                                                       doodad(LOOT_CHEST_MAJOR, SIZE / 2, SIZE / 2 - 3 * TILE)])))
 
 with open("map.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + world)

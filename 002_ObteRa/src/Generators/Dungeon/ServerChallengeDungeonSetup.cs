@@ -2,6 +2,7 @@ using ObteRa.Data.Dungeons;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.Entities.Controllers;
+using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerControllers;
@@ -214,6 +215,43 @@ public static class ServerChallengeDungeonSetup
         }
     }
 
+    private static bool IsNumberedChest(ServerEntitySpawnData spawnData) =>
+        EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId);
+
+    /// <summary>
+    /// The inventory id of the room's chest of that number; null for one that must not appear again.
+    /// </summary>
+    private static Guid? GetChestInventoryId(DungeonLocationModel location, DungeonLocationRoomModel room, ServerEntitySpawnData spawnData, int chestCount)
+    {
+        room.ChestInventories ??= new Dictionary<int, Guid>();
+        if (room.ChestInventories.TryGetValue(chestCount, out Guid chestId))
+        {
+            // A stored empty Guid marks a chest that must not appear again, so it is
+            // skipped.
+            return chestId == default ? null : chestId;
+        }
+
+        // The first time a slot is seen, a new inventory id is made and stored, so the
+        // same chest reopens with the same inventory after a reset; the inventory holds what the
+        // chest drop table of the dungeon's biome (its entrance's) gives.
+        chestId = Guid.NewGuid();
+        room.ChestInventories[chestCount] = chestId;
+        ServerChestController.CreateLootInventory(ServerHiddenTreasureController.DropTableId(location.EntrancePosition.ToVector2(),
+            ServerChestController.GetChestType(spawnData.BaseId)), chestId);
+        return chestId;
+    }
+
+    /// <summary>
+    /// For a room loaded from its map alone (WorldSController.CreateInterior's beforeSpawnAction):
+    /// its chests numbered as a challenge room's are, each with its inventory id, and those that
+    /// must not appear again left out.
+    /// </summary>
+    public static Func<SpawnEntityArgs, ServerEntitySpawnData, bool> NumberRoomChests(DungeonLocationModel location, DungeonLocationRoomModel room)
+    {
+        int chestCount = 0;
+        return (args, spawnData) => !IsNumberedChest(spawnData) || (args.InventoryId = GetChestInventoryId(location, room, spawnData, ++chestCount)) != null;
+    }
+
     private static void SpawnRoomEntities(WorldModel model)
     {
         // With no world data nothing spawns, not even exits, chests or lights.
@@ -328,28 +366,15 @@ public static class ServerChallengeDungeonSetup
             // This is a separate if, not part of the chain above, so a spot marker can still reach
             // the final else and be spawned as a plain scene object too. Supply crates are left
             // out of the chest numbering.
-            if (EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId))
+            if (IsNumberedChest(spawnData))
             {
                 // Chests are numbered by their order in EntitySpawnData, starting at 1; the number
                 // maps to a saved inventory id, so reordering markers in the map swaps chest
                 // contents between slots.
                 chestCount++;
-                _dungeonRoomModel.ChestInventories ??= new Dictionary<int, Guid>();
-                if (_dungeonRoomModel.ChestInventories.TryGetValue(chestCount, out Guid chestId))
+                if (GetChestInventoryId(_location, _dungeonRoomModel, spawnData, chestCount) is not { } chestId)
                 {
-                    // A stored empty Guid marks a chest that must not appear again, so it is
-                    // skipped.
-                    if (chestId == default)
-                    {
-                        continue;
-                    }
-                }
-                else
-                {
-                    // The first time a slot is seen, a new inventory id is made and stored, so the
-                    // same chest reopens with the same inventory after a reset.
-                    chestId = Guid.NewGuid();
-                    _dungeonRoomModel.ChestInventories[chestCount] = chestId;
+                    continue;
                 }
                 Dictionary<string, string> chestParameters = new Dictionary<string, string>()
                     {

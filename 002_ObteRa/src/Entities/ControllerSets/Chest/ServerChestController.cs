@@ -30,8 +30,17 @@ public static class ServerChestController
     /// </summary>
     public static bool IsMajorChest(ServerEntitySpawnData entity) => entity.BaseId == EntityIds.LootChestMajor;
 
-    public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId,
-        IReadOnlyDictionary<string, string>? parameters = null)
+    /// <summary>
+    /// The kind of loot chest that a map's chest marker places.
+    /// </summary>
+    public static LootableChestType GetChestType(Guid baseId) =>
+        baseId == EntityIds.LootChestMajor ? LootableChestType.Major : baseId == EntityIds.LootChestPoi ? LootableChestType.Poi : LootableChestType.Minor;
+
+    /// <summary>
+    /// A loot chest's inventory (under the id, when one is given): what its drop table gives, with
+    /// room for as many more items as asked.
+    /// </summary>
+    public static SharedInventoryModel CreateLootInventory(string? dropTableId, Guid? id = null, int room = 0)
     {
         DroppedGoods goods = ServerDropTablesDataBase.GetDropTableItemListOrNull(dropTableId) is { } table
             ? LootServerManager.GenerateDroppedGoods(table.DropTable, 0f)
@@ -39,8 +48,9 @@ public static class ServerChestController
         var items = goods.ItemAmounts ?? [];
         SharedInventoryModel inventory = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
         {
+            NewId = id,
             InventoryType = InventoryType.TreasureLootOnly,
-            InventorySize = Math.Max(1, items.Length),
+            InventorySize = Math.Max(1, items.Length + room),
         }, false);
         // A loot-only inventory's filter takes no item, so the loot is put in past it.
         foreach (var (itemId, quantity, auraId) in items)
@@ -48,6 +58,13 @@ public static class ServerChestController
             SimpleInventoryServerManager.TryAddItemAmounts(inventory.Id, itemId, quantity, string.IsNullOrEmpty(auraId) ? null! : auraId, true, null, ignoreInventoryFilter: true);
         }
 
+        return inventory;
+    }
+
+    public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId,
+        IReadOnlyDictionary<string, string>? parameters = null)
+    {
+        SharedInventoryModel inventory = CreateLootInventory(dropTableId);
         return EntityServerManager.SpawnEntity(new SpawnEntityArgs
         {
             Id = Guid.NewGuid(),

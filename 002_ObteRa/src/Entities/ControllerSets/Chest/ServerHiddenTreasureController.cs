@@ -14,27 +14,22 @@ public static class ServerHiddenTreasureController
 {
     public static ServerEntityModel? SpawnChestFromEntity(Vector3 position, Guid worldId, Parameters parameters, ServerChestController.LootableChestType type, ChestStyle style)
     {
-        string? dropTableId = BiomeIdAt(position, worldId) is { } biomeId
-            ? $"{BiomeDataBase.GetBiomeDataOrDefault(biomeId).BiomeCategory}:{type.ToString().ToLowerInvariant()}"
-            : null;
-        return ServerChestController.SpawnLootChest(position, worldId, type, style, dropTableId, parameters.Dictionary);
+        Vector2? outside = worldId == ServerRunState.OutsideWorld?.Id ? position.ToVector2()
+            : ServerGameState.Worlds.TryGetValue(worldId, out var world) && world.ParentWorldId is { } locationId
+              && ServerGameState.DungeonLocations.TryGetValue(locationId, out var location) ? location.EntrancePosition.ToVector2() : null;
+        return ServerChestController.SpawnLootChest(position, worldId, type, style, outside is { } at ? DropTableId(at, type) : null, parameters.Dictionary);
     }
 
-    private static string? BiomeIdAt(Vector3 position, Guid worldId)
+    /// <summary>
+    /// The chest drop table of the kind for the biome at the position in the outside world; none
+    /// off the world.
+    /// </summary>
+    public static string? DropTableId(Vector2 position, ServerChestController.LootableChestType type)
     {
-        Point tile = (position.ToVector2() / ServerGameState.Config.TileSize.ToVector2()).ToPoint();
-        if (worldId != ServerRunState.OutsideWorld?.Id)
-        {
-            if (!ServerGameState.Worlds.TryGetValue(worldId, out var world) || world.ParentWorldId is not { } locationId
-                || !ServerGameState.DungeonLocations.TryGetValue(locationId, out var location))
-            {
-                return null;
-            }
-
-            tile = location.EntrancePosition;
-        }
-
+        Point tile = (position / ServerGameState.Config.TileSize.ToVector2()).ToPoint();
         string[,] biomes = ServerGameState.BiomeIds;
-        return tile.X >= 0 && tile.Y >= 0 && tile.X < biomes.GetLength(0) && tile.Y < biomes.GetLength(1) ? biomes[tile.X, tile.Y] : null;
+        return tile.X >= 0 && tile.Y >= 0 && tile.X < biomes.GetLength(0) && tile.Y < biomes.GetLength(1)
+            ? $"{BiomeDataBase.GetBiomeDataOrDefault(biomes[tile.X, tile.Y]).BiomeCategory}:{type.ToString().ToLowerInvariant()}"
+            : null;
     }
 }
