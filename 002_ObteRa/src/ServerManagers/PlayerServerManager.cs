@@ -9,6 +9,7 @@ using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
 using Shared;
 using Shared.Entity;
+using Shared.Models.Items;
 using Shared.Models.Player;
 
 namespace ObteRa.ServerManagers;
@@ -98,6 +99,22 @@ public static class PlayerServerManager
         }
 
         character.WorldId = worldId;
+    }
+
+    /// <summary>
+    /// A grave whose inventory is emptied goes, from the game state and its world, and the players
+    /// are told (their world maps drop it).
+    /// </summary>
+    public static void RemoveGraveIfEmptied(SharedInventoryModel inventory)
+    {
+        if (!inventory.IsEmpty() || ServerGameState.PlayerGraves.Values.FirstOrDefault(grave => grave.Parameters?.GetValueOrDefault("inventory_id") == inventory.Id.ToString()) is not { } grave)
+        {
+            return;
+        }
+
+        ServerGameState.PlayerGraves.Remove(grave.Id);
+        EntityServerManager.RemoveEntity(grave.Id, new EntityRemoveInfo { RemoveType = EntityRemoveType.Looted });
+        BaseServer.Instance.SendHostMessage("remove-players-grave", new RemovePlayersGraveMessage { GraveEntityId = grave.Id }, SyncStrategy.SendToAll);
     }
 
     /// <summary>

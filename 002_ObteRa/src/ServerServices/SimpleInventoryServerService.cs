@@ -130,7 +130,8 @@ public static class SimpleInventoryServerService
     }
 
     /// <summary>
-    /// A player takes all that an inventory holds into its own (equipment first, when it names it).
+    /// A player takes all that an inventory holds into its own (equipment first, when it names it);
+    /// a grave so emptied goes.
     /// </summary>
     [EventBus("inventory-loot-all")]
     public static void OnReceive_LootAll(LootAllMessage message, EventBusArgs args)
@@ -139,6 +140,7 @@ public static class SimpleInventoryServerService
         {
             SimpleInventoryServerManager.LootAllFromMany([source], target, message.EquipmentInventoryId is { } equipmentId ? ServerGameState.Inventories.GetValueOrDefault(equipmentId) : null,
                 message.Strategy, message.AllowPartialStack, args.Peer);
+            PlayerServerManager.RemoveGraveIfEmptied(source);
         }
     }
 

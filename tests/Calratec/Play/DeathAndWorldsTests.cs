@@ -1,3 +1,5 @@
+using Calratec.GameModels.Managers;
+using Calratec.GameModels.Models.Items;
 using Calratec.Multiplayer.Network;
 using Microsoft.Xna.Framework;
 using ObteRa;
@@ -12,6 +14,7 @@ using ObteRa.ServerManagers;
 using ObteRa.Models.Worlds;
 using ObteRa.SimulationModels;
 using Shared;
+using Shared.Inventory.Models;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -45,6 +48,27 @@ public class DeathAndWorldsTests
         Assert.All(bag.InventorySlots, Assert.Null);
         var respawn = bob.WaitForMessage<RespawnPlayerMessage>("respawn-player");
         Assert.Equal((ann.Login.PlayerId, PlayerServerManager.SpawnPosition), (respawn.PlayerId, respawn.Position));
+    }
+
+    [Fact]
+    public void AGraveEmptiedByLootAllIsGoneAndThePlayersAreTold()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var inventories = ann.Character.CharacterInventoryModel;
+        var bag = ServerGameState.Inventories[inventories.InventoryId];
+        TestServer.OnServer(() => bag.InventorySlots[0] = ItemInstanceSController.CreateNewItemInstance("material:wheat", 2, Guid.NewGuid(), bag.Id));
+        NetworkManager.SendMessage("player-died", new PlayerDiedMessage { PlayerId = ann.Login.PlayerId, DeathPosition = ann.Character.Position }, (byte)RiptideServer.MessageType.Event);
+        Guid graveId = bob.WaitForMessage<UpdatePlayersGraveMessage>("update-players-grave").GraveEntityId;
+        var grave = ServerGameState.Inventories[Guid.Parse(ServerGameState.PlayerGraves[graveId].Parameters!["inventory_id"])];
+
+        SimpleInventoryManager.LootAll(new SimpleInventory { Model = grave }, new SimpleInventory { Model = bag },
+            new SimpleInventory { Model = ServerGameState.Inventories[inventories.EquipmentInventoryId] }, LootAllStrategy.EquipmentFirst);
+
+        Assert.Equal(graveId, bob.WaitForMessage<RemovePlayersGraveMessage>("remove-players-grave").GraveEntityId);
+        Assert.DoesNotContain(graveId, ServerGameState.Entities.Keys);
+        Assert.DoesNotContain(graveId, ServerGameState.PlayerGraves.Keys);
     }
 
     [Fact]
