@@ -6,10 +6,10 @@ using Microsoft.Xna.Framework.Input;
 namespace Calratec;
 
 /// <summary>
-/// Keyboard events for text entry and key binding: each Update raises KeyPressed for every key
-/// that went down since the previous Update (and, with repeat on, again for a key held past the
-/// repeat delay, at the repeat rate), then CharPressed for every character typed meanwhile (the
-/// game window's text input), each with this update's keyboard state.
+/// Keyboard events for text entry and key binding: each Update raises CharPressed for every
+/// character typed since the previous Update (the game window's text input), then KeyPressed for
+/// every key that went down meanwhile (and, with repeat on, again for a key held past the repeat
+/// delay, at the repeat rate), each with this update's keyboard state.
 /// </summary>
 public static class KeyboardInput
 {
@@ -65,6 +65,13 @@ public static class KeyboardInput
         }
 
         KeyboardState state = Keyboard.GetState();
+        // The characters typed since the previous update come before the keys that went down, so a
+        // line typed and entered at once is whole when its Return is raised.
+        while (TypedCharacters.TryDequeue(out char character))
+        {
+            CharPressed?.Invoke(new CharacterEventArgs(character), state);
+        }
+
         double now = Clock.Elapsed.TotalMilliseconds;
         foreach (Keys key in state.GetPressedKeys())
         {
@@ -87,11 +94,6 @@ public static class KeyboardInput
                 _nextRepeatAt = now + _repeatIntervalMilliseconds;
                 KeyPressed?.Invoke(new KeyEventArgs(held), state);
             }
-        }
-
-        while (TypedCharacters.TryDequeue(out char character))
-        {
-            CharPressed?.Invoke(new CharacterEventArgs(character), state);
         }
 
         _previousState = state;
