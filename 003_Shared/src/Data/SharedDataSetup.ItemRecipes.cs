@@ -9,7 +9,7 @@ public partial class SharedDataSetup
     /// The plainest player crafting recipes for the items that the starting unlocks
     /// (GameState.SetupNewGameState) and the first quest's reward ("get_sticks") name, under the
     /// crafted item's id: one of what the item is made of by its name (the bakery's flour for bread,
-    /// a potion's grade below it, a wood stick for the torch), at the station of its kind (food at
+    /// a potion's grade below it, a wood stick for each torch), at the station of its kind (food at
     /// the campfire, salves, poisons and potions in the cauldron, war declarations at the war
     /// table). The flint tools and weapons take two flint shards and a wood stick, as the six
     /// shards and three sticks that the first quests gather make the three pieces "gear_up" asks
@@ -17,7 +17,7 @@ public partial class SharedDataSetup
     /// no station: the workbench of the four planks that "obtain_planks" gathers for it, the wood
     /// stick, the wood shield and the crossbow of a plank, the bow and the campfire of a wood stick,
     /// the flint arrow of a flint shard and a wood stick, and the barricade (which the carpenter
-    /// makes of lumber) of a plank. An unlock whose item the data lacks (torch:2) gets none.
+    /// makes of lumber) of a plank.
     /// </summary>
     public static List<ItemRecipe> SetupItemRecipes()
     {
@@ -27,6 +27,7 @@ public partial class SharedDataSetup
         var recipes = new List<ItemRecipe>
         {
             Recipe("torch:0", null, new ItemAmount("material:wood_stick", 1)),
+            Recipe("torch:2", null, new ItemAmount("material:wood_stick", 1)),
             Recipe("placeable:workbench", null, new ItemAmount("material:wood_plank", 4)),
             Recipe("material:wood_stick", null, new ItemAmount("material:wood_plank", 1)),
             Recipe("weapon:wood:shield", null, new ItemAmount("material:wood_plank", 1)),

@@ -16,8 +16,8 @@ public partial class SharedDataSetup {
     /// The plainest armour and tools, under the ids the code names, each for the equipment slot of
     /// its kind: the player classes' starting clothes (a tunic of each class's number, and the
     /// trousers), the flint axe and pickaxe that the woodcutter and the miner start with (and the
-    /// first quests ask for), whose power is what they hit trees and rocks with, and the torch that
-    /// every new game can make, a light source.
+    /// first quests ask for), whose power is what they hit trees and rocks with, and the two torches
+    /// that every new game can make (torch:0, torch:2), light sources.
     /// </summary>
     public static void SetupEquipmentItems(List<ItemData> items)
     {
@@ -30,6 +30,7 @@ public partial class SharedDataSetup {
         items.Add(Equipment("axe:flint", "Flint Axe", EquipmentType.LumberAxe, StatId.AxePower));
         items.Add(Equipment("pickaxe:flint", "Flint Pickaxe", EquipmentType.Pickaxe, StatId.PickaxePower));
         items.Add(Equipment("torch:0", "Torch", EquipmentType.LightSource));
+        items.Add(Equipment("torch:2", "Torch", EquipmentType.LightSource));
     }
 
     private static ItemData Equipment(string id, string name, EquipmentType type, string? powerStat = null) => new()
