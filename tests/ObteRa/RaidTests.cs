@@ -1,5 +1,7 @@
 using ObteRa;
 using ObteRa.Data.ServerDataSetups;
+using ObteRa.Database;
+using ObteRa.Models.SpawnSystem;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Raids;
 using ObteRa.ServerManagers;
@@ -65,7 +67,7 @@ public class RaidTests
     }
 
     [Fact]
-    public void ARaidsRaidersMakeForItsTownAndOnlyThoseTheServerCanSimulateCome()
+    public void ARaidsRaidersMakeForItsTown()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer(cheats: true);
@@ -82,15 +84,43 @@ public class RaidTests
             raid = (instance.Id, town.Model.TileBounds.Center.ToVector2() * 16);
         });
 
-        // The satyrs' rangers and tiny ones have no doodad: only the brutes and barbarians come, and
-        // they alone make the raid's progress.
+        // Each raider makes the raid's progress; the brutes and barbarians, with their server
+        // controllers, make for the town.
         var raiders = ServerGameState.Entities.Values.Where(entity => entity.Parameters?.GetValueOrDefault("raid_id") == raid.Id.ToString()).ToArray();
         Assert.NotEmpty(raiders);
-        Assert.All(raiders, raider => Assert.Contains(raider.BaseId, new[] { EntityIds.SatyrBrute, EntityIds.SatyrBarbarian }));
         var weights = RaidDataBase.GetRaidOrNull("raid:satyr")!.EntityProgressWeights;
         Assert.Equal(raiders.Sum(raider => weights[raider.BaseId]), ServerGameState.Raids[raid.Id].RequiredProgress);
-        var ids = raiders.Select(raider => raider.Id).ToHashSet();
+        var ids = raiders.Where(raider => raider.BaseId == EntityIds.SatyrBrute || raider.BaseId == EntityIds.SatyrBarbarian).Select(raider => raider.Id).ToHashSet();
         client.WaitForMessage<List<EntityInfoMessage2>>("ei", moving => moving.Any(info => ids.Contains(info.EntityId) && Vector2.Distance(new Vector2(info.Position.X, info.Position.Y), raid.Middle) < 128));
+    }
+
+    /// <summary>
+    /// The raid's raiders are of its table's kinds, and each kind that is no rare pick of its table
+    /// (a tenth of the weights or more) comes.
+    /// </summary>
+    [Theory]
+    [InlineData("raid:potmen")]
+    [InlineData("raid:grey_satyr")]
+    [InlineData("raid:fallen:1")]
+    public void ARaidBringsTheCreaturesOfItsSpawnTable(string raidId)
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        Guid id = default;
+        TestServer.OnServer(() =>
+        {
+            var instance = RaidsServerManager.TryStartRaid(raidId, TownTests.Town().Town.Model.Id, false)!;
+            RaidsServerManager.Arrive(instance);
+            id = instance.Id;
+        });
+
+        var table = SpawnTableDataBase.GetSpawnTableOrNull(raidId)!;
+        IEnumerable<Guid> Kinds(SpawnModel spawn) => spawn.SubSpawnTables?.SelectMany(sub => sub.spawns).SelectMany(entry => Kinds(entry.spawn)).Prepend(spawn.EntityBaseId) ?? [spawn.EntityBaseId];
+        var raiders = ServerGameState.Entities.Values.Where(entity => entity.Parameters?.GetValueOrDefault("raid_id") == id.ToString()).Select(entity => entity.BaseId).ToHashSet();
+        Assert.Subset(table.Spawns.SelectMany(entry => Kinds(entry.spawn)).ToHashSet(), raiders);
+        Assert.Superset(table.Spawns.Where(entry => entry.Probability >= table.TotalWeight / 10).Select(entry => entry.spawn.EntityBaseId).ToHashSet(), raiders);
     }
 
     [Fact]

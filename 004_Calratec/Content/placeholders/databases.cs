@@ -105,6 +105,61 @@ foreach (var (id, name, client, server, faction) in new (Guid, string, string?, 
     doodads.AddDoodad(Doodad(id, name, "creatures", Controller(client, server, parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)),
         Collision(6, 24), Health(10), Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 }
+// The other creatures of EntityIds.AllCreatureGuids and of the raids' spawn tables, each with the
+// controllers the code holds for it, and the parameters by which a controller tells a variant (a
+// male goat, an explosive turtle, a lava lizard or snake, a burning fallen, an ashen skeleton).
+// Those with a server controller fight as the raiders above (the bone crab's normal attack reaching
+// a tile, as their attack range); the others stand where they are spawned, their client controllers
+// animating the states the server gives them (none), with 10 health, 16 high, and stats where their
+// controllers read them (the lava construct's, the phoenix's stun). The deer, the swamp plant and
+// the bloated fallen have no controller in the code.
+foreach (var (id, name, client, server, faction, parameters) in new (Guid, string, string?, string?, FactionMask, (string, string)[])[]
+{
+    (EntityIds.Deer, "deer", null, null, 0, []), (EntityIds.DeerWhite, "deer_white", null, null, 0, []),
+    (EntityIds.Frog, "frog", "frog", null, 0, []), (EntityIds.Rabbit, "rabbit", "rabbit", null, 0, []),
+    (EntityIds.Mouse, "mouse", "mouse", null, 0, []), (EntityIds.Bird, "bird", "bird", null, 0, []),
+    (EntityIds.GoatMale, "goat_male", "goat", null, 0, [("is_male", "true")]), (EntityIds.GoatFemale, "goat_female", "goat", null, 0, []),
+    (EntityIds.Squirrel, "squirrel", "squirrel", null, 0, []), (EntityIds.Turtle, "turtle", "turtle", null, 0, []),
+    (EntityIds.TurtleExplosive, "turtle_explosive", "turtle", null, 0, [("is_explosive", "true")]),
+    (EntityIds.Potman, "potman", "potman", null, 0, []), (EntityIds.RatBig, "rat_big", "rat", null, 0, []),
+    (EntityIds.RatGiant, "rat_giant", "rat", null, 0, []), (EntityIds.Boar, "boar", "boar", null, 0, []),
+    (EntityIds.Wolf, "wolf", "wolf", null, 0, []), (EntityIds.WolfAlpha, "wolf_alpha", "alphawolf", null, 0, []),
+    (EntityIds.Bear, "bear", "bear", null, 0, []), (EntityIds.BearCub, "bear_cub", "bearcub", null, 0, []),
+    (EntityIds.Bushcrab, "bushcrab", "bushcrab", null, 0, []), (EntityIds.CrabRock, "crab_rock", "rockcrab", null, 0, []),
+    (EntityIds.CrabBone, "crab_bone", "bonecrab", "serverbonecrab", FactionMask.WildlifePredator, [("normal_attack_range", "16")]),
+    (EntityIds.Lizard, "lizard", "lizard", null, 0, []), (EntityIds.LavaLizard, "lava_lizard", "lizard", null, 0, [("is_lava_lizard", "true")]),
+    (EntityIds.Scarab, "scarab", "scarab", null, 0, []), (EntityIds.ScorpionSmall, "scorpion_small", "smallscorpion", null, 0, []),
+    (EntityIds.ScorpionBig, "scorpion_big", "bigscorpion", null, 0, []),
+    (EntityIds.SnakeLava, "snake_lava", "snake", "serversnake", FactionMask.WildlifePredator, [("is_lava_snake", "true"), ("attack_range", "16")]),
+    (EntityIds.LavaConstruct, "lava_construct", "lavaconstruct", null, 0, []), (EntityIds.LavaSpitter, "lava_spitter", "lavaspitter", null, 0, []),
+    (EntityIds.Phoenix, "phoenix", "phoenix", null, 0, []), (EntityIds.Ashman, "ashman", "ashman", null, 0, []),
+    (EntityIds.FireElemental, "fire_elemental", "fireelemental", null, 0, []),
+    (EntityIds.MasterEngineer, "master_engineer", "masterengineer", null, 0, []), (EntityIds.Engineer, "engineer", "engineer", null, 0, []),
+    (EntityIds.SwampPlant, "swamp_plant", null, null, 0, []), (EntityIds.JumpingSkull, "jumping_skull", "jumpingskull", null, 0, []),
+    (EntityIds.Fallen, "fallen", "fallen", null, 0, []), (EntityIds.FallenBloat, "fallen_bloat", null, null, 0, []),
+    (EntityIds.FallenCrawler, "fallen_crawler", "fallencrawler", null, 0, []), (EntityIds.FallenSpear, "fallen_spear", "fallenspear", null, 0, []),
+    (EntityIds.SkeletonArcher, "skeleton_archer", "skeletonarcher", null, 0, []), (EntityIds.SkeletonWarrior, "skeleton_warrior", "skeletonwarrior", null, 0, []),
+    (EntityIds.Wraith, "wraith", "wraith", null, 0, []),
+    (EntityIds.BurningFallen, "burning_fallen", "fallen", null, 0, [("is_burning_fallen", "true")]),
+    (EntityIds.BurningFallenBloat, "burning_fallen_bloat", null, null, 0, []),
+    (EntityIds.BurningFallenCrawler, "burning_fallen_crawler", "fallencrawler", null, 0, []),
+    (EntityIds.BurningFallenCenturion, "burning_fallen_centurion", null, "serverfallencenturion", FactionMask.Undead, [("is_burning_fallen", "true"), ("attack_range", "16")]),
+    (EntityIds.AshenSkeletonArcher, "ashen_skeleton_archer", "skeletonarcher", null, 0, [("is_ashen", "true")]),
+    (EntityIds.AshenSkeletonWarrior, "ashen_skeleton_warrior", "skeletonwarrior", null, 0, [("is_ashen", "true")]),
+    (EntityIds.AshenJumpingSkull, "ashen_jumping_skull", "jumpingskull", null, 0, []),
+    (EntityIds.SatyrTiny, "satyr_tiny", "satyrtiny", null, 0, []), (EntityIds.SatyrRanger, "satyr_ranger", "satyrranger", null, 0, []),
+    (EntityIds.SatyrWatchtower, "satyr_watchtower", "satyrwatchtower", null, 0, []),
+    (EntityIds.GreySatyrTiny, "grey_satyr_tiny", "satyrtiny", null, 0, []), (EntityIds.GreySatyrRanger, "grey_satyr_ranger", "satyrranger", null, 0, []),
+    (EntityIds.GreySatyrBarbarian, "grey_satyr_barbarian", "satyrbarbarian", "serversatyrbarbarian", FactionMask.Satyr, [("attack_range", "16")]),
+    (EntityIds.GreySatyrBrute, "grey_satyr_brute", "satyrbrute", "serversatyrbrute", FactionMask.Satyr, [("attack_range", "16")]),
+})
+{
+    EntityComponent[] components = server != null
+        ? [Controller(client, server, parameters: parameters), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(6, 24), Health(10),
+            Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))]
+        : [client != null ? Controller(client, parameters: parameters) : Record("General"), Collision(6, 16), Health(10), .. client is "lavaconstruct" or "phoenix" ? [Record("Stats")] : Array.Empty<EntityComponent>()];
+    doodads.AddDoodad(Doodad(id, name, "creatures", components));
+}
 // What the places of interest's maps place: a dungeon entrance, which the player walks into
 // (DungeonEntranceController: its shape's bounds, the location id its spawn gives it).
 doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeons", [Controller("dungeonentrance", "serverdungeonentrance"), .. Ground(12)]));
@@ -236,6 +291,36 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     Spac("satyr_bandit_animations", ["idle", "walk", "attack", "die"]), Spac("satyr_brute", ["idle", "walk", "punch", "die"]),
     Spac("fallen_sword_animations", ["idle", "walk", "attack"]),
     Spac("cauldron_animations", ["active"]), Spac("target_dummy", ["idle", "hit", "critical"]),
+    // The other creatures' (a goat's, a boar's, a crab's ... collections; the lava construct's and
+    // the wraith's upper and lower halves); the fallen's holds one blank sheet, which its controller
+    // swaps for its variant's.
+    Spac("frog_new_animations", ["idle", "croak", "jump", "tongue"]), Spac("rabbit_new_animations", ["idle", "run"]),
+    Spac("mouse_new_animations", ["idle", "idle_tail", "run"]), Spac("bird_animations", ["idle", "hop", "fly", "peck"]),
+    Spac("goat_body_animations", ["idle", "walk", "run", "charge"]), Spac("goat_male_head_animations", ["idle", "walk", "run", "charge"]),
+    Spac("goat_female_head_animations", ["idle", "walk", "run", "charge"]), Spac("squirrel_new_animations", ["idle", "run"]),
+    Spac("new_turtle_animations", ["idle", "walk", "shell", "withdraw", "emerge"]),
+    Spac("potman_new_animations", ["idle", "run", "walk", "pickup", "throw", "idle_still"]),
+    Spac("boar_body_animations", ["idle", "walk", "run", "attack_to_idle"]), Spac("boar_head_animations", ["idle", "walk", "run", "charge", "attack", "attack_to_idle"]),
+    Spac("wolf_new_animations", ["idle", "run", "walk"]), Spac("bear_new_animations", ["idle", "walk", "run", "attack", "bite"]),
+    Spac("bear_cub_new_animations", ["idle", "walk", "run"]),
+    Spac("bushcrab_new_animations", ["idle", "walk", "attack", "sneakattack", "hidden", "hidden_eyes"]),
+    Spac("rockcrab_animations", ["idle", "walk", "attack", "sneakattack", "hidden", "hidden_eyes"]),
+    Spac("lizard_animations", ["idle", "walk", "run"]), Spac("scarab_animations", ["idle", "walk", "fly", "wings"]),
+    Spac("small_scorpion_animations", ["idle", "walk", "attack"]),
+    Spac("big_scorpion_animations", ["idle", "walk", "walk2", "attack_right_pincer", "attack_left_pincer", "attack_sting", "attack_double_pincer"]),
+    Spac("lava_construct_upper_animations", ["dormant", "wake_up", "idle", "attack", "walk", "start_spin", "spin", "stop_spin", "aoe_start", "aoe_windup", "aoe_attack"]),
+    Spac("lava_construct_lower_animations", ["idle", "walk", "attack", "aoe_start", "aoe_windup", "aoe_attack"]),
+    Spac("lava_spitter_animations", ["hidden", "idle", "emerge", "submerge", "attack"]), Spac("new_phoenix_animations", ["fly", "attack"]),
+    Spac("fire_elemental_animations", ["idle", "melee_windup", "melee", "ranged"]), Spac("engineer_animations", ["idle", "walk", "attack"]),
+    Spac("skull_animations", ["idle", "jump", "bite"]), Spac("fallen", ["idle", "walk", "attack"], furnitureSheet),
+    Spac("fallen_crawler_animations", ["idle", "crawl", "attack"]), Spac("fallen_spear_animations", ["idle", "walk", "throw"]),
+    Spac("skeleton_ranger_animations", ["idle", "walk", "grab_arrow", "load_arrow", "draw_bowstring", "shoot_arrow", "shoot_arrow_blend"]),
+    Spac("skeleton_ranger_ash_animations", ["idle", "walk", "grab_arrow", "load_arrow", "draw_bowstring", "shoot_arrow", "shoot_arrow_blend"]),
+    Spac("skeleton_animations", ["idle", "walk", "attack", "attack_windup", "attack_swing"]),
+    Spac("skeleton_ash_animations", ["idle", "walk", "attack", "attack_windup", "attack_swing"]),
+    Spac("wraith_new_animations", ["idle_neutral", "idle_aggro", "attack1", "attack2"]), Spac("wraith_lower_animations", ["hover"]),
+    Spac("satyr_tiny_body_animations", ["idle", "run", "attack"]), Spac("satyr_tiny_head_animations", ["idle", "run", "attack"]),
+    Spac("satyr_ranger_animations", ["idle", "walk", "aim", "attack", "die"]),
     // The effects that the client plays by name: those of its effect table and those it names
     // where it plays them (bites, slashes, deaths, auras).
     Spac("combat/vfx_attack1", ["variant1"]), Spac("shockwave", ["shockwave"]), Spac("vfx_explosion1", ["new_animation"]),
@@ -249,10 +334,11 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
 
 static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path)!;
 
-static SpacData Spac(string name, string[] animations) => new()
+static SpacData Spac(string name, string[] animations, params SpriteSheet[] sheets) => new()
 {
     Name = name,
     Directions = 8,
+    SpriteSheets = sheets,
     SpritesAnimations = animations.Select(animation => new SpacDirectionsAnimationData
     {
         AnimationName = animation,

@@ -13,7 +13,9 @@ using Microsoft.Xna.Framework.Content;
 using ObteRa;
 using ObteRa.Entities;
 using ObteRa.Entities.ControllerSets.GoKart;
+using ObteRa.Database;
 using ObteRa.Models;
+using ObteRa.Models.SpawnSystem;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.World.Generation;
@@ -223,6 +225,19 @@ public class EntityTemplateTests
         var chest = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.LootChestMinor);
         // plains:minor always gives a minor health potion.
         Assert.Contains(ServerGameState.Inventories[Guid.Parse(chest.Parameters!["inventory_id"])].InventorySlots, item => item?.BaseDataId == "potion:health:minor:0");
+    }
+
+    [Fact]
+    public void EveryCreatureOfTheCreatureListAndOfTheRaidsTablesHasItsDoodadAndItsServerTemplate()
+    {
+        LoadDoodads();
+        IEnumerable<Guid> Creatures(SpawnModel spawn) => spawn.SubSpawnTables?.SelectMany(table => table.spawns).SelectMany(entry => Creatures(entry.spawn)).Prepend(spawn.EntityBaseId) ?? [spawn.EntityBaseId];
+        var raids = new[] { "raid:potmen", "raid:grey_satyr", "raid:fallen:1" }.SelectMany(id => SpawnTableDataBase.GetSpawnTableOrNull(id)!.Spawns).SelectMany(entry => Creatures(entry.spawn));
+        Assert.All(EntityIds.AllCreatureGuids.Concat(raids).Where(id => id != Guid.Empty && id != EntityIds.Medusa), id =>
+        {
+            Assert.True(DoodadDatabaseManager.EntitySystems.ContainsKey(id), $"no doodad {id}");
+            Assert.True(ServerEntityDataManager.EntitySystems.ContainsKey(id), $"no template {id}");
+        });
     }
 
     [Fact]
