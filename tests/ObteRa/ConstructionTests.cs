@@ -102,6 +102,10 @@ public class ConstructionTests
             CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Ann"), Inventory = new ItemInstanceModel[36] },
         }));
         Assert.Contains("material_storage:0", login.FullGameState.ConstructionRecipes);
+        // Construction mode lists the watermill, the wall and the gate once: their facings and
+        // pieces are placed through them.
+        Assert.Subset(login.FullGameState.ConstructionRecipes, new HashSet<string> { "watermill:0", "wall_wood", "gate_wood" });
+        Assert.DoesNotContain(login.FullGameState.ConstructionRecipes, id => id.StartsWith("watermill:0:") || id.StartsWith("wall_wood_") || id.StartsWith("gate_wood_"));
         var message = new CreateConstructionSiteMessage
         {
             ConstructionId = "material_storage:0", NewId = Guid.NewGuid(), TilePosition = ServerGameState.SpawnTile + new Point(3, 3), TileWidth = 3, TileHeight = 3, TownId = null,

@@ -12,7 +12,8 @@ namespace ObteRa.Game;
 /// the world generator makes with its places of interest and the dungeons they lead into (or leaves
 /// a plain field, when the config asks for no generation), the spawn in its middle, the world quests
 /// that are open from the start, and every construction of the data to build (the data names no
-/// other unlock for them).
+/// other unlock for them) but those that another is placed as (the group of its id: construction
+/// mode lists the watermill once, not beside each of its facings).
 /// </summary>
 public static class ServerGameSetup
 {
@@ -30,7 +31,8 @@ public static class ServerGameSetup
         ServerGameState.Raids = new();
         ServerGameState.Decorations = new();
         ServerGameState.ConstructionSites = new();
-        ServerGameState.ConstructionRecipes = Shared.Data.ConstructionDataBase.DataMap.Keys.ToHashSet();
+        ServerGameState.ConstructionRecipes = Shared.Data.ConstructionDataBase.DataMap.Keys.Except(Shared.Data.ConstructionsGroupDataBase.ConstructionsGroupDataMap.Values
+            .Where(group => Shared.Data.ConstructionDataBase.DataMap.ContainsKey(group.Id)).SelectMany(group => group.ConstructionIds)).ToHashSet();
         ServerGameState.Inventories = new();
         ServerGameState.ItemInstances = new();
         ServerGameState.Crops = new();

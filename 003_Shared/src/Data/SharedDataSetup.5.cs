@@ -129,6 +129,7 @@ public partial class SharedDataSetup
 		BuildingDataBase.AddBuildings(SetupBuildings());
 		ConstructionDataBase.AddConstructions(SetupConstructions());
 		ConstructionsGroupDataBase.AddData(SetupConstructionsGroups());
+		ConstructionsGroupDataBase.AddData(SetupPlacedAsGroups());
 		ItemDataBase.AddItems(SetupItems());
 		ShopDataBase.AddData(SetupShops());
 		CitizenRequestDataBase.AddCitizenRequestData(SetupCitizenRequests());

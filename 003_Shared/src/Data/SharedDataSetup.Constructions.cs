@@ -20,7 +20,56 @@ namespace Shared.Data
             SetupBuildingConstructions(constructions);
             SetupServiceConstructions(constructions);
             SetupPlaceableConstructions(constructions);
+            SetupDefenseConstructions(constructions);
             return constructions;
+        }
+
+        /// <summary>
+        /// The constructions that another is placed as, each group named by that one's id
+        /// (PlacingConstruction expands it into them): the watermill's facings, the wooden wall's
+        /// and the wooden gate's pieces. They are no recipes of their own (ServerGameSetup), so
+        /// construction mode lists the one they are placed through.
+        /// </summary>
+        public static List<ConstructionsGroupData> SetupPlacedAsGroups() =>
+        [
+            new() { Id = "watermill:0", ConstructionIds = ["watermill:0:south", "watermill:0:west", "watermill:0:north", "watermill:0:east"] },
+            new() { Id = "wall_wood", ConstructionIds = ["wall_wood_horizontal", "wall_wood_vertical", "wall_wood_corner"] },
+            new() { Id = "gate_wood", ConstructionIds = ["gate_wood_horizontal", "gate_wood_vertical"] },
+        ];
+
+        /// <summary>
+        /// The Defense tab's wooden wall and wooden gate (wall_wood, gate_wood), which
+        /// PlacingConstruction places as their pieces (the wall's horizontal, vertical and corner,
+        /// the gate's horizontal and vertical): each piece one free tile, its entity the piece's
+        /// (EntityIds), made with the standard progress (a site made with none would never be hit)
+        /// and for nothing; the wall is dragged in a line.
+        /// </summary>
+        private static void SetupDefenseConstructions(List<ConstructionModel> constructions)
+        {
+            foreach (var (id, name, iconId, entityId, style) in new[]
+                     {
+                         ("wall_wood", "Wooden Wall", "wall_wood", EntityIds.WoodWallHorizontal, ConstructionSpaceInfo.PlacementStyle.Line),
+                         ("wall_wood_horizontal", "Wooden Wall (Horizontal)", "wall_horizontal", EntityIds.WoodWallHorizontal, ConstructionSpaceInfo.PlacementStyle.Line),
+                         ("wall_wood_vertical", "Wooden Wall (Vertical)", "wall_vertical", EntityIds.WoodWallVertical, ConstructionSpaceInfo.PlacementStyle.Line),
+                         ("wall_wood_corner", "Wooden Wall (Corner)", "wall_corner", EntityIds.WoodWallCorner, ConstructionSpaceInfo.PlacementStyle.Line),
+                         ("gate_wood", "Wooden Gate", "gate_wood", EntityIds.WoodGateHorizontal, ConstructionSpaceInfo.PlacementStyle.Single),
+                         ("gate_wood_horizontal", "Wooden Gate (Horizontal)", "gate_wood_horizontal", EntityIds.WoodGateHorizontal, ConstructionSpaceInfo.PlacementStyle.Single),
+                         ("gate_wood_vertical", "Wooden Gate (Vertical)", "gate_wood_vertical", EntityIds.WoodGateVertical, ConstructionSpaceInfo.PlacementStyle.Single),
+                     })
+            {
+                constructions.Add(new ConstructionModel
+                {
+                    Id = id,
+                    Name = name,
+                    IconId = iconId,
+                    RequiredConstructionProgress = StandardConstructionProgress,
+                    ConstructionMaterialsRequirement = NoMaterialRequirement,
+                    ConstructionSpaceInfo = new ConstructionSpaceInfo { Areas = [new ConstructionTileArea { TileBounds = new Rectangle(0, 0, 1, 1), Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities }], PlacingStyle = style },
+                    Type = ConstructionType.Entity,
+                    SpawnedId = entityId.ToString(),
+                    ConstructionUiCategory = ConstructionUiCategory.Defense,
+                });
+            }
         }
 
         /// <summary>
@@ -53,11 +102,14 @@ namespace Shared.Data
         /// demolition tab's) and the removal of a construction site, which holding the secondary
         /// button selects. They are dragged, as a tool that stays selected (a single placing drops
         /// the demolition as its click opens the confirmation, and the same press then selected
-        /// the building under it, whose details window took the confirmation's clicks).
+        /// the building under it, whose details window took the confirmation's clicks). The removal
+        /// of a wall tile and of a wall or gate entity, any material's (service:remove_wall,
+        /// service:remove_all_walls), are of the same form.
         /// </summary>
         private static void SetupServiceConstructions(List<ConstructionModel> constructions)
         {
-            foreach (var (id, name, iconId) in new[] { ("service:demolish_building", "Demolish", "remove_building"), ("service:remove_construction_site", "Remove Construction Site", "remove_construction_site") })
+            foreach (var (id, name, iconId) in new[] { ("service:demolish_building", "Demolish", "remove_building"), ("service:remove_construction_site", "Remove Construction Site", "remove_construction_site"),
+                         ("service:remove_wall", "Remove Wall", "remove_wall"), ("service:remove_all_walls", "Remove All Walls", "remove_wall") })
             {
                 constructions.Add(new ConstructionModel
                 {

@@ -267,6 +267,16 @@ foreach (var (id, name, faction) in new (string, string, EntityComponent[])[] { 
     doodads.AddDoodad(Doodad(Guid.Parse(id), name, "furniture", [Controller("targetdummy"), Collision(5, 16), Health(1_000_000), .. faction]));
 }
 
+// The wooden wall's and the wooden gate's pieces (what their constructions place, wall_wood and
+// gate_wood): a circle filling their tile, in the way, which the wall's removal finds at the tile's
+// middle; the wall is hit down and repaired (WallController), the gate opened and closed by the
+// player's interaction (GateController), open letting it through.
+foreach (var (id, name, controller) in new[] { (EntityIds.WoodWallHorizontal, "wood_wall_horizontal", "wall"), (EntityIds.WoodWallVertical, "wood_wall_vertical", "wall"),
+    (EntityIds.WoodWallCorner, "wood_wall_corner", "wall"), (EntityIds.WoodGateHorizontal, "wood_gate_horizontal", "gate"), (EntityIds.WoodGateVertical, "wood_gate_vertical", "gate") })
+{
+    doodads.AddDoodad(Doodad(id, name, "furniture", Controller(controller), Collision(8, 24), Health(10), Record("Interact")));
+}
+
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
 
 // The animations of the player (and the citizens) and of the other doodads' controllers: each state
