@@ -13,13 +13,14 @@ public enum QuestType
 
     StoryWorld,
 
-    // The same kinds under the names that the client and server use: NPC quests may be held as
-    // personal or as world quests, as may a quest that a cheat finishes.
+    // The same kinds under the names that the client and server use: a world quest is turned in at
+    // an altar (WorldNpc); NPC quests may be held as personal or as world quests (WorldDirectOrRemote),
+    // as may a quest that a cheat finishes.
     Personal = PlayerCharacter,
     Milestone = PlayerCharacter,
     Regular = World,
-    WorldDirectOrRemote = World,
-    WorldNpc = Npc,
+    WorldNpc = World,
+    WorldDirectOrRemote = Npc,
     WorldQuest = Npc,
     NPCQuest = Npc,
     Mixed = Npc,
