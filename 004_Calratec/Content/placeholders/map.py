@@ -1,8 +1,9 @@
 # Writes map.cmx and map.tmx, the blank placeholder that stands in for each map the data names
 # (maps.txt: the places of interest and the dungeon rooms, inside and outside; the build copies
-# map.cmx under each of those names and map.tmx as maps/placeholder.tmx). map.tmx is a Tiled map of
-# 16 by 16 tiles whose one layer, ground, holds no tile, with its ground tile set declared (its image
-# the blank texture, Content.mgcb: tilesets/placeholder), so that its empty cells read as no ground
+# map.cmx under each of those names and map.tmx as maps/placeholder.tmx, interior.tmx as
+# maps/placeholder_interior.tmx). map.tmx is a Tiled map of 16 by 16 tiles whose one layer, ground,
+# holds no tile, with its ground tile set declared (its image the blank texture, Content.mgcb:
+# tilesets/placeholder), so that its empty cells read as no ground
 # (with no tile set they read as grass): an interior of it has its floor at height 0 everywhere (a
 # room is walked in, not fallen through), and outside it stamps nothing. map.cmx is
 # a map file as ServerWorldDataManager and WorldLoader read it: the name of its Tiled map, then the
@@ -20,12 +21,14 @@
 # town core's exterior: the same, with the town core's interaction area (the doodad
 # town_core_interaction_area of databases.cs) in the middle of its 3 by 3 tiles, where the player
 # opens the town's overview.
-# building_altar.cmx, building_job.cmx and building_trading_post.cmx are the altar's, the bakery's and
-# the market's (the job of their first citizen slot) and the trading post's exteriors: the same, with
-# the interaction area that opens their window there (Calratec.csproj copies them); the bakery's and
-# the trading post's with a door on the lower left tile of their 3 by 3, which leads into their
-# interior: interior.cmx, each building's interior, the same Tiled map as map.cmx with its lower
-# door, where a player comes in and goes out. building_food_storage.cmx is the food storage's
+# building_altar.cmx, building_job.cmx and building_trading_post.cmx are the altar's, the exterior of
+# each building whose citizen slots have a job (job_buildings.txt: the job of its first slot) and the
+# trading post's: the same, with the interaction area that opens their window there (Calratec.csproj
+# copies them); the job buildings' and the trading post's with a door on the lower left tile of their
+# 3 by 3, which leads into their interior: interior.cmx, each building's interior, with its lower
+# door, where a player comes in and goes out, and its Tiled map interior.tmx (maps/placeholder_interior):
+# map.tmx with the interior-tile-type layer (hidden) of the interior_tile_type tile set, floor on every
+# tile, which furniture mode places on. building_food_storage.cmx is the food storage's
 # exterior: the same, with its store (the doodad food_storage_store) in the middle, which opens its storage.
 #   Run: python3 map.py
 import struct
@@ -97,7 +100,7 @@ door = node("door", 1, 0, 2 * TILE, TILE, TILE)
 with open("building.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, [door]))))
 with open("interior.cmx", "wb") as f:
-    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
+    f.write(string("maps/placeholder_interior") + struct.pack("<I", 0x00626563) + bytes([OBJECT]) + obj((ARRAY, "TransportNodes", array(OBJECT, nodes[1:2]))))
 for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("building_altar", ALTAR_INTERACTION_AREA, []),
                           ("building_job", JOB_INTERACTION_AREA, [door]), ("building_trading_post", TRADING_POST_INTERACTION, [door]),
                           ("building_food_storage", FOOD_STORAGE_STORE, [door])]:
@@ -106,8 +109,10 @@ for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("build
                 + obj(*[(ARRAY, "TransportNodes", array(OBJECT, doors))] * (len(doors) > 0),
                       (ARRAY, "Doodads", array(OBJECT, [doodad(area, 1.5 * TILE, 1.5 * TILE)]))))
 ground = ",".join("0" * TILES * TILES)
-with open("map.tmx", "w") as f:
-    f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
-            f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
-            f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
-            f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n</map>\n')
+for name, interior in [("map.tmx", ""), ("interior.tmx", f' <tileset firstgid="65" name="interior_tile_type" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
+                       f' <layer name="interior-tile-type" width="{TILES}" height="{TILES}" visible="0"><data encoding="csv">{",".join(["66"] * TILES * TILES)}</data></layer>\n')]:
+    with open(name, "w") as f:
+        f.write(f'<?xml version="1.0" encoding="UTF-8"?>\n<map version="1.10" orientation="orthogonal" width="{TILES}" '
+                f'height="{TILES}" tilewidth="{TILE}" tileheight="{TILE}">\n'
+                f' <tileset firstgid="1" name="world_tile_ground" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
+                f' <layer name="ground" width="{TILES}" height="{TILES}"><data encoding="csv">{ground}</data></layer>\n{interior}</map>\n')
