@@ -5,6 +5,7 @@ using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.WorldItems;
 using Shared;
+using Shared.Combat;
 using Shared.Entity;
 using Shared.Models.DropTables;
 using Shared.Models.Player;
@@ -36,7 +37,7 @@ public class FightTests
 
         ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Rabbit, Position = character.Position, WorldId = character.WorldId });
         ServerEntityModel rabbit = bob.WaitForMessage<ServerEntityModel>("spawn-entity");
-        ann.Send("entity-deal-damage", new DealDamageMessage { VictimId = rabbit.Id, Damage = 3, BeforeHealth = 5, NewHealth = 2 });
+        ann.Send("entity-deal-damage", new DealDamageMessage { VictimId = rabbit.Id, Damage = 3, BeforeHealth = 5, NewHealth = 2, HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 3 }, Resisted = new DamageTypesArray() } });
         Assert.Equal(2, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage").NewHealth);
 
         ann.Send("droptable-entity-die-and-drop-goods", new EntityDieAndDropGoodsMessage
