@@ -72,6 +72,7 @@ public class ConstructionTests
         using var client = new TestClient(server);
         var ann = client.LogIn();
         var standing = new List<string>();
+        var chestOpens = false;
         TestServer.OnServer(() =>
         {
             var tile = ServerGameState.SpawnTile + new Point(-30, 4);
@@ -80,15 +81,18 @@ public class ConstructionTests
                 var id = Guid.NewGuid();
                 tile.X += 4;
                 if (ConstructionsServerManager.TrySpawnConstruction(construction, new Rectangle(tile, construction.ConstructionSpaceInfo.GetMainArea.TileBounds.Size), id, ann.WorldId, null, null)
-                    && ServerGameState.Entities[id].EntityWrapper != null)
+                    && ServerGameState.Entities[id].EntityWrapper is { } entity)
                 {
                     standing.Add(construction.Id);
+                    // The player opens the chest: it is an interactable entity.
+                    chestOpens |= construction.Id == "placeable_chest:0" && entity.Mask.HasFlags(Component.Interactable);
                 }
             }
         });
 
         Assert.Equal(ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Entity).Select(construction => construction.Id), standing);
         Assert.Contains("cauldron:0", standing);
+        Assert.True(chestOpens);
     }
 
     [Fact]
