@@ -256,7 +256,7 @@ public static class EntityServerManager
 
     /// <summary>
     /// The entity died and leaves its goods where it stood (or where told), each in stacks of the
-    /// most that stack; a player's kill counts for its quests.
+    /// most that stack; a player's kill counts for its quests, and a boss's ends its fights.
     /// </summary>
     public static void RemoveAndDropGoods(Guid entityId, DroppedGoods goods, EntityRemoveInfo removeInfo, int? owningPlayerId, Vector3? overrideDropLocation)
     {
@@ -276,6 +276,7 @@ public static class EntityServerManager
         }
 
         RemoveEntity(entityId, removeInfo);
+        BossServerManager.OnBossEntityKilled(entityId);
         var killer = PlayerServerService.JoinedPlayers.Values.FirstOrDefault(player => player.Id == owningPlayerId);
         OnEntityKilledEvent.Send(entityId, model.BaseId, killer?.EntityId ?? Guid.Empty, killer != null ? EntityIds.PlayerBaseEntityGuid : Guid.Empty, WeaponTypeEnum.Melee);
     }

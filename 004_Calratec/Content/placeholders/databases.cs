@@ -80,6 +80,21 @@ doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Cont
 doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats"),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
+// The entities of the other bosses of the boss data (the cyclops's eye shares the cyclops's), as
+// the owl's: the client's and the server's controller that stand for each (the arenas of the
+// cyclops and Talos, whose fights' health is updated by hand; Di Inferi has none), its base health
+// the boss data's.
+var bosses = Shared.Data.SharedDataSetup.SetupBosses().ToDictionary(boss => boss.Id);
+foreach (var (boss, name, client, server) in new (string, string, string?, string?)[]
+{
+    ("boss:cyclops", "cyclops", "cyclopsarena", null), ("boss:talos", "talos", "talosarena", "servertalosarena"),
+    ("boss:di_inferi", "di_inferi", null, null), ("boss:phoenix", "phoenix_boss", "phoenixboss", null),
+    ("boss:medusa", "medusa", "medusa", null), ("boss:satyrboss", "pyzifax", "pyzifax", null),
+})
+{
+    EntityComponent[] controller = (client ?? server) is null ? [] : [Controller(client, server)];
+    doodads.AddDoodad(Doodad(bosses[boss].BossEntityBaseId, name, "bosses", [.. controller, Collision(9, 48), Health(bosses[boss].BaseHealth)]));
+}
 // The town core's interaction area (placeholders/map.py puts it on the town core's map), where the
 // player stands to open the town's overview: it covers the core's middle tile, flat (no height), so
 // the player walks onto it.
@@ -292,6 +307,8 @@ string[] animations =
     "shield_walk_spear", "spear_walk", "sitting", "crossbow", "dash2", "walking", "javelin_hold", "javelin_throw",
     "javelin_walk",
 ];
+string[] phoenixHead = ["idle", "peck_charge", "peck", "fire_charge", "fire", "escape"];
+string[] phoenix = ["idle", "egg_crack", "egg", "walk", "fly", "flap_charge", "flap", "fly_charge", "charge_fire", "fly_end", "death", "escape"];
 WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations", animations), Spac("rat_animations", ["idle", "run", "attack", "land", "tail_wag"]),
     Spac("snake_animations", ["idle", "slither"]), Spac("chest_bulky_animations", ["closed", "opening", "open", "closing"]),
     Spac("chest_animations", ["closed", "opening_glowing", "open_glowing", "closing_glowing", "opening", "open", "closing"]),
@@ -331,6 +348,11 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     Spac("wraith_new_animations", ["idle_neutral", "idle_aggro", "attack1", "attack2"]), Spac("wraith_lower_animations", ["hover"]),
     Spac("satyr_tiny_body_animations", ["idle", "run", "attack"]), Spac("satyr_tiny_head_animations", ["idle", "run", "attack"]),
     Spac("satyr_ranger_animations", ["idle", "walk", "aim", "attack", "die"]),
+    // The bosses' (the phoenix's phase 2 ones once it is reborn).
+    Spac("medusa_new_animations", ["idle", "slither", "petrify", "whip", "summon"]),
+    Spac("satyr_boss_animations", ["attack_windup", "attack", "attack_recover", "grab", "idle", "point", "spin_start", "spin", "spin_end", "throw_windup", "throw", "walk", "jump", "jump_land"]),
+    Spac("boss/phoenix/phoenix_head_animations", phoenixHead), Spac("boss/phoenix/phoenix_animations", phoenix),
+    Spac("boss/phoenix/phoenix_head_phase2_animations", phoenixHead), Spac("boss/phoenix/phoenix_phase2_animations", phoenix),
     // The effects that the client plays by name: those of its effect table and those it names
     // where it plays them (bites, slashes, deaths, auras).
     Spac("combat/vfx_attack1", ["variant1"]), Spac("shockwave", ["shockwave"]), Spac("vfx_explosion1", ["new_animation"]),

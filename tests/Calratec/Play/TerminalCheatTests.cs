@@ -1,3 +1,4 @@
+using Calratec.Database.Doodad;
 using Calratec.GameModels.Services;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
@@ -12,6 +13,8 @@ using ObteRa.MessageModels.Dungeons;
 using ObteRa.Server;
 using ObteRa.ServerServices;
 using ObteRa.World;
+using Shared.Combat;
+using Shared.Data;
 using Tests.ObteRa;
 using Tests.Shared;
 using static Shared.Models.WorldTile;
@@ -58,6 +61,30 @@ public class TerminalCheatTests
         var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
         Assert.Equal(("boss:minervas_owl", null, 225 * 1.7f), (fight.BossId, fight.BossFightLocationId, fight.MaxHealth));
         Assert.Equal(ann.Character.WorldId, ServerGameState.Entities[fight.BossEntityId].WorldId);
+    }
+
+    [Fact]
+    public void EachBossOfTheDataSpawnsWithItsEntityOnBothSidesAndItsFightEndsWhenItIsKilled()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+
+        foreach (var boss in BossDataBase.DataMap.Values)
+        {
+            Assert.True(DoodadDatabaseManager.EntitySystems.ContainsKey(boss.BossEntityBaseId), $"no doodad for {boss.Id}");
+            BossService.Send_SpawnBossCheat(boss.Id, ann.Character.Position);
+            var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update", message => message.FightModel.BossId == boss.Id).FightModel;
+            Assert.NotNull(ServerGameState.Entities[fight.BossEntityId].EntityWrapper);
+
+            bob.Send("entity-deal-damage", new DealDamageMessage
+            {
+                VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth, NewHealth = 0,
+                HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() },
+            });
+            Assert.True(bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight", message => message.BossFightId == fight.BossFightId).Defeated, boss.Id);
+        }
     }
 
     [Fact]
