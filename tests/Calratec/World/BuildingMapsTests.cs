@@ -1,11 +1,14 @@
 using System.Runtime.CompilerServices;
 using System.Xml;
 using Calratec.Database.Doodad;
+using DorleZa.Shared.Collision;
 using DorleZa.Shared.Tiled;
+using Microsoft.Xna.Framework;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.World;
 using Shared.Constants;
 using Shared.Data;
+using Shared.Entity;
 using Shared.Models;
 using Shared.Models.Construction;
 using Tests.Calratec.Play;
@@ -30,6 +33,25 @@ public class BuildingMapsTests
         var tiles = world.LoadInteriorTilesFromMap()!;
         Assert.Equal((16, 16), (tiles.GetLength(0), tiles.GetLength(1)));
         Assert.All(tiles.Cast<InteriorTile>(), tile => Assert.Equal(InteriorTile.Floor, tile));
+    }
+
+    [Fact]
+    public void APlacedPieceOfFurnitureStandsInTheWayOfAnotherPlacedOverItInsideABuilding()
+    {
+        // Inside a building furniture mode checks a new piece against the static collisions only.
+        EntityTemplateTests.LoadDoodads();
+        var system = new EntitySystem();
+        var bed = DoodadDatabaseManager.SpawnDoodad(DoodadDatabaseManager.Names["bed"], system, false, true)!;
+        bed.Position = new Vector3(32, 99, 0);
+        system.CollisionGroup.Initialize(system);
+        var chest = DoodadDatabaseManager.SpawnDoodad(DoodadDatabaseManager.Names["placeable_chest"], new EntitySystem(), false, true)!;
+        var collisions = new List<CollisionData>();
+
+        system.CollisionGroup.GetAllStaticCollisions(new Vector3(36, 101, 0), Vector2.Zero, chest.Shape, CollisionMasks.None, 0, collisions);
+        Assert.NotEmpty(collisions);
+        collisions.Clear();
+        system.CollisionGroup.GetAllStaticCollisions(new Vector3(64, 99, 0), Vector2.Zero, chest.Shape, CollisionMasks.None, 0, collisions);
+        Assert.Empty(collisions);
     }
 
     [Fact]
