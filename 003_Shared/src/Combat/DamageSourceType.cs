@@ -11,7 +11,6 @@ public enum DamageSourceType : byte
     Vitals,
     // The same values under the names that the client uses.
     Attack = Impact,
-    Melee = Impact,
     EntityMeleeHit = Impact,
     Entity = Impact,
     Player = Impact,
@@ -30,7 +29,9 @@ public enum DamageSourceType : byte
     HEAL = Vitals,
     // The server's name for a projectile's hit, which projectiles cast as Impact.
     MobProjectile = Impact,
+    // A swing (a cone attack casts DamagingArea) and a projectile's hit, which the client tells apart.
+    Melee = DamagingArea,
+    Ranged = Impact,
     // Values that only the client tells apart.
-    Ranged = 4,
     UserActionBlocked = 5
 }
