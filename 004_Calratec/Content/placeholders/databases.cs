@@ -109,6 +109,11 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Con
 // health (the stat's default would make it 50).
 var raiderStats = new EntityStats();
 raiderStats.SetBaseStats(new() { ["Health"] = 10 });
+EntityComponent[] Raider(string? client, string server, FactionMask faction, params (string, string)[] parameters) =>
+[
+    Controller(client, server, parameters: parameters), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(6, 24), Health(10),
+    Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5))),
+];
 foreach (var (id, name, client, server, faction) in new (Guid, string, string?, string, FactionMask)[]
 {
     (EntityIds.SatyrBarbarian, "satyr_barbarian", "satyrbarbarian", "serversatyrbarbarian", FactionMask.Satyr),
@@ -117,8 +122,7 @@ foreach (var (id, name, client, server, faction) in new (Guid, string, string?, 
     (EntityIds.FallenCenturion, "fallen_centurion", null, "serverfallencenturion", FactionMask.Undead),
 })
 {
-    doodads.AddDoodad(Doodad(id, name, "creatures", Controller(client, server, parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)),
-        Collision(6, 24), Health(10), Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
+    doodads.AddDoodad(Doodad(id, name, "creatures", Raider(client, server, faction, ("attack_range", "16"))));
 }
 // The other creatures of EntityIds.AllCreatureGuids and of the raids' spawn tables, each with the
 // controllers the code holds for it, and the parameters by which a controller tells a variant (a
@@ -170,8 +174,7 @@ foreach (var (id, name, client, server, faction, parameters) in new (Guid, strin
 })
 {
     EntityComponent[] components = server != null
-        ? [Controller(client, server, parameters: parameters), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(6, 24), Health(10),
-            Record("Stats", ("Stats", raiderStats)), Record("Faction", ("FactionMask", faction)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))]
+        ? Raider(client, server, faction, parameters)
         : [client != null ? Controller(client, parameters: parameters) : Record("General"), Collision(6, 16), Health(10), .. client is "lavaconstruct" or "phoenix" ? [Record("Stats")] : Array.Empty<EntityComponent>()];
     doodads.AddDoodad(Doodad(id, name, "creatures", components));
 }
