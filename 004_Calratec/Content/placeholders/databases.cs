@@ -233,17 +233,18 @@ foreach (var (id, name, path, components) in biomes)
 // Each is immovable, so that a placed piece stands in the collision tree that furniture mode checks
 // a new piece against inside a building (the static one) and is not pushed aside.
 // Furniture mode lays its list out by their sprite sheet's frames: a blank one (a texture name no
-// content holds, which loads as the default texture) of the bed's 2 by 3 tiles.
+// content holds, which loads as the default texture) of the bed's 2 by 3 tiles. Each has the health
+// and the hits in furniture's hitting mode that FurnitureController's comment names (90, 3).
 var furnitureTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
 furnitureTexture.Name = "media/sprites/furniture/placeholder";
 var furnitureSheet = (SpriteSheet)RuntimeHelpers.GetUninitializedObject(typeof(SpriteSheet));
 (furnitureSheet.Texture, furnitureSheet.SpriteWidth, furnitureSheet.SpriteHeight) = (furnitureTexture, 32, 48);
 doodads.AddDoodad(Doodad(Guid.Parse("d49fde53-18e7-48af-a747-dcbf49d54ee3"), "bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet), ("Immovable", true)),
-    Record("Furniture")));
+    Health(90), Record("Furniture", ("RequiredFurnitureModeHits", 3f))));
 doodads.AddDoodad(Doodad(Guid.Parse("7c17463d-c1b5-45ed-93c1-e6fd273140bb"), "leather_bed", "furniture", Controller("bed"), Collision(8, 12), Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet), ("Immovable", true)),
-    Record("Furniture")));
+    Health(90), Record("Furniture", ("RequiredFurnitureModeHits", 3f))));
 doodads.AddDoodad(Doodad(EntityIds.Chest, "placeable_chest", "furniture", Controller("placeablechest", parameters: ("chest_type", "PlaceableChest")), Collision(8, 12),
-    Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet), ("Immovable", true)), Record("Furniture")));
+    Record("Interact"), Record("General", ("SpriteSheet", furnitureSheet), ("Immovable", true)), Health(90), Record("Furniture", ("RequiredFurnitureModeHits", 3f))));
 // What the buildings' exterior maps place (placeholders/map.py): the area that a player standing in
 // it interacts with to open the building's window, the altar's, the job's of its first citizen slot,
 // the trading post's (an Interact record that is an interaction area, flat like the town core's, so

@@ -1,8 +1,10 @@
 using Calratec.CandideUI;
 using Calratec.CandideUI.ImmediateUi;
 using Calratec.CandideUI.Windows;
+using Calratec.GameModels;
 using Calratec.GameModels.Systems;
 using Calratec.Input;
+using Calratec.Multiplayer.Services;
 using Calratec.PlayerMode.Construction;
 using Calratec.Scripts;
 using Calratec.Scene;
@@ -19,8 +21,8 @@ using Calratec.CalratecUI;
 namespace Calratec.PlayerMode;
 
 /// <summary>
-/// Normal play mode: it handles shortcut keys for the player windows, the pause menu and the
-/// cursor.
+/// Normal play mode: it handles shortcut keys for the player windows, the pause menu, furniture's
+/// hitting mode and the cursor.
 /// </summary>
 public class StandardModeManager : AbstractModeManager
 {
@@ -146,6 +148,13 @@ public class StandardModeManager : AbstractModeManager
             return;
         }
         
+        if (PlayerControllerKeyBinds.BindSwitchHittingMode.Pressed())
+        {
+            GameState.FurnitureMode = !GameState.FurnitureMode;
+            PlayerService.SendSetFurnitureMode(GameState.FurnitureMode);
+            return;
+        }
+
         if (PlayerControllerKeyBinds.BindInteractiveWorldMap.Pressed()
             && ControllerUiInputSystem.FocusedElement == null
             && CandideUiSystem.InputFocusableElement == null)

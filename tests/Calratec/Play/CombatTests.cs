@@ -1,3 +1,12 @@
+using Calratec.Database.Doodad;
+using Calratec.Entities.Bridge;
+using Calratec.Entities.Controllers.Other;
+using Calratec.GameModels;
+using DorleZa.Shared.Helpers;
+using ObteRa.MessageModels;
+using ObteRa.MessageModels.Furniture;
+using Shared.Combat;
+using Shared.Entity.Components;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
@@ -111,5 +120,45 @@ public class CombatTests
         AuraService.TryGetEntityAuras(body, response => auras = response);
         PlayClient.Pump(() => auras != null);
         Assert.DoesNotContain(auras!, aura => aura.id == info.Id);
+    }
+
+    [Fact]
+    public void ABedPlacedInFurnitureModeTakesTheLocalPlayersHitsOnlyInTheHittingModeEachAShareOfItsRequiredHits()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        bob.Get("get-place-furniture", new GetPlaceFurnitureMessage { FurnitureId = "bed", Position = ann.Character.Position + new Vector3(32, 0, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() });
+        var placed = bob.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
+        var system = GameState.EntitySystem;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance };
+        try
+        {
+            // The client holds the bed as placed, with its controller, and the local player's body.
+            var bed = DoodadDatabaseManager.SpawnDoodad(placed.BaseId, GameState.EntitySystem, ignoreControllers: true)!;
+            bed.Id = placed.Id;
+            bed.MaskRef.SetFlag(Component.Controller);
+            bed.Controller = new BedController();
+            bed.Controller.AttachEntity(bed, new Parameters(placed.Parameters!));
+            bed.Controller.EntityInitialize();
+            var body = GameState.EntitySystem.NewEntityWrapper()!;
+            body.Id = ann.Character.EntityId;
+            void Swing() => SharedCombatHandler.DoDamage(new DamageInfo(default, DamageSourceType.Melee, bed,
+                new HitInfo { Damage = new DamageTypesArray { Impact = 5 }, Resisted = new DamageTypesArray() }, body, null, null, AttackType.Melee));
+
+            Swing();
+            Assert.Equal(90, bed.Health);
+            // R turns the hitting mode on: a hit takes a third of the health (its required hits),
+            // which the server and the other player hear of.
+            GameState.FurnitureMode = true;
+            Swing();
+            Swing();
+            Assert.Equal(30, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage", hit => hit.NewHealth < 31).NewHealth, 0.01f);
+        }
+        finally
+        {
+            (GameState.EntitySystem, GameState.FurnitureMode) = (system, false);
+        }
     }
 }
