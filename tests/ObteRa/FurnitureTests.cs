@@ -4,7 +4,9 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.MessageModels.Furniture;
 using ObteRa.MessageModels.Jobs;
+using ObteRa.MessageModels.WorldItems;
 using ObteRa.Models.Job;
+using ObteRa.ServerControllers;
 using ObteRa.SimulationModels;
 using Tests.Calratec.Play;
 using Tests.Shared;
@@ -44,7 +46,7 @@ public class FurnitureTests
     }
 
     [Fact]
-    public void AChestPlacedInFurnitureModeIsThePlayersOwnWithTheInventoryOfTheChestsConstruction()
+    public void AChestPlacedInFurnitureModeIsThePlayersOwnWithTheInventoryOfTheChestsConstructionAndPickedUpLeavesItsItems()
     {
         using var server = new TestServer();
         using var client = new TestClient(server);
@@ -54,7 +56,15 @@ public class FurnitureTests
         Assert.True(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
         var placed = client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
         Assert.Equal(ann.EntityId.ToString(), placed.Parameters!["owner_character_id"]);
-        Assert.Equal(25, ServerGameState.Inventories[Guid.Parse(placed.Parameters["inventory_id"])].InventorySlots.Length);
+        var inventoryId = Guid.Parse(placed.Parameters["inventory_id"]);
+        Assert.Equal(25, ServerGameState.Inventories[inventoryId].InventorySlots.Length);
+
+        // Picked up, what it holds lies where it stood.
+        TestServer.OnServer(() => ServerGameState.Inventories[inventoryId].InventorySlots[3] = ItemInstanceSController.CreateNewItemInstance("material:wood_plank", 5, default, inventoryId));
+        client.Get("get-pickup-furniture", new GetPickupFurnitureMessage { EntityId = place.EntityId, EntityIds = null });
+        var dropped = client.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel;
+        Assert.Equal(("material:wood_plank", 5, placed.Position), (dropped.DataId, dropped.StackCount, dropped.Position));
+        Assert.DoesNotContain(inventoryId, ServerGameState.Inventories.Keys);
     }
 
     [Fact]

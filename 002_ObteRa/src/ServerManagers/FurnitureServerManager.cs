@@ -66,7 +66,8 @@ public static class FurnitureServerManager
     }
 
     /// <summary>
-    /// The pieces of furniture among the entities go: how many of each were picked up.
+    /// The pieces of furniture among the entities go, what a piece's inventory holds (a chest's)
+    /// dropped where it stood: how many of each were picked up.
     /// </summary>
     public static List<(string id, int amount)> PickupFurniture(IEnumerable<Guid> entityIds)
     {
@@ -76,6 +77,11 @@ public static class FurnitureServerManager
             if (ServerGameState.Entities.TryGetValue(entityId, out var entity) && FurnitureDataBase.TryGetFurnitureIdFromEntity(entity.BaseId, entity.FrameOverride, out var furnitureId))
             {
                 EntityServerManager.RemoveEntity(entityId, new EntityRemoveInfo { RemoveType = EntityRemoveType.Furniture });
+                if (Guid.TryParse(entity.Parameters?.GetValueOrDefault("inventory_id"), out var inventoryId) && ServerGameState.TryGetInventory(inventoryId, out var inventory))
+                {
+                    LootServerManager.DropInventoryAndDelete(inventory, entity.Position, Vector3.Zero, entity.WorldId, null);
+                }
+
                 pickedUp[furnitureId] = pickedUp.GetValueOrDefault(furnitureId) + 1;
             }
         }
