@@ -273,7 +273,7 @@ doodads.AddDoodad(Doodad(Guid.Parse("751dacfc-8425-413d-a0b4-8326fb9a7f8d"), "ba
 // that it holds for them: the tent is sat in, the cauldron opens the crafting of its station's
 // recipes, the war table an empty crafting window, the light bench the light mode, the camera
 // bench the cinematic camera; the dummies are hit (health a stand-in that many hits don't spend),
-// the aggro dummy drawing the creatures as a player does (its faction).
+// the aggro dummy drawing the creatures as a player does (its faction), the invisible one not drawn.
 foreach (var (id, name, controller) in new[] { ("5a34399a-9a36-4447-ad3c-908ffbad824a", "player_tent", "tentfurniture"), ("afb970c9-276f-45cf-ae70-2bb9e26138e7", "war_table", "wartable"),
     ("7c35383c-893f-4209-8218-fc0072c02f89", "lightbench", "lightbench"), ("143c1d35-e3f0-4d6f-98ea-f004bfeefd2f", "camerabench", "camerabench") })
 {
@@ -282,10 +282,10 @@ foreach (var (id, name, controller) in new[] { ("5a34399a-9a36-4447-ad3c-908ffba
 
 doodads.AddDoodad(Doodad(Guid.Parse("e293bda6-4b78-4cb8-8287-d91b6a9129dc"), "cauldron", "furniture", Controller("cauldron"), Collision(8, 12), Record("Interact"),
     Record("Furniture", ("CraftingStationFlags", new[] { "cauldron" }))));
-foreach (var (id, name, faction) in new (string, string, EntityComponent[])[] { ("88242e93-8ea1-4805-8b7d-a05253d89f22", "target_dummy", []),
-    ("ec7d2e9a-564d-4b45-bff8-f0b9000bf006", "aggro_dummy", [Record("Faction", ("FactionMask", FactionMask.Player))]), ("0de95c14-3692-411e-a716-15a20cad8ae9", "invisible_dummy", []) })
+foreach (var (id, name, own) in new (string, string, EntityComponent[])[] { ("88242e93-8ea1-4805-8b7d-a05253d89f22", "target_dummy", []),
+    ("ec7d2e9a-564d-4b45-bff8-f0b9000bf006", "aggro_dummy", [Record("Faction", ("FactionMask", FactionMask.Player))]), ("0de95c14-3692-411e-a716-15a20cad8ae9", "invisible_dummy", [Record("General", ("Visible", false))]) })
 {
-    doodads.AddDoodad(Doodad(Guid.Parse(id), name, "furniture", [Controller("targetdummy"), Collision(5, 16), Health(1_000_000), .. faction]));
+    doodads.AddDoodad(Doodad(Guid.Parse(id), name, "furniture", [Controller("targetdummy"), Collision(5, 16), Health(1_000_000), .. own]));
 }
 
 // The wooden wall's and the wooden gate's pieces (what their constructions place, wall_wood and
