@@ -130,8 +130,9 @@ foreach (var (id, name, client, server, faction) in new (Guid, string, string?, 
 // Those with a server controller fight as the raiders above (the bone crab's normal attack reaching
 // a tile, as their attack range); the others stand where they are spawned, their client controllers
 // animating the states the server gives them (none), with 10 health, 16 high, and stats where their
-// controllers read them (the lava construct's, the phoenix's stun). The deer, the swamp plant and
-// the bloated fallen have no controller in the code.
+// controllers read them (the lava construct's, the phoenix's stun). The deer, the swamp plant, the
+// bloated fallen and the gorgon have no controller in the code. The magus of Mars, the boss of the
+// fallen's elite (ServerDataSetup_EnemiesBaseConfigs), fights as an undead.
 foreach (var (id, name, client, server, faction, parameters) in new (Guid, string, string?, string?, FactionMask, (string, string)[])[]
 {
     (EntityIds.Deer, "deer", null, null, 0, []), (EntityIds.DeerWhite, "deer_white", null, null, 0, []),
@@ -171,6 +172,8 @@ foreach (var (id, name, client, server, faction, parameters) in new (Guid, strin
     (EntityIds.GreySatyrTiny, "grey_satyr_tiny", "satyrtiny", null, 0, []), (EntityIds.GreySatyrRanger, "grey_satyr_ranger", "satyrranger", null, 0, []),
     (EntityIds.GreySatyrBarbarian, "grey_satyr_barbarian", "satyrbarbarian", "serversatyrbarbarian", FactionMask.Satyr, [("attack_range", "16")]),
     (EntityIds.GreySatyrBrute, "grey_satyr_brute", "satyrbrute", "serversatyrbrute", FactionMask.Satyr, [("attack_range", "16")]),
+    (EntityIds.Gorgon, "gorgon", null, null, 0, []), (EntityIds.MagusMercury, "magus_mercury", "magusmercury", null, 0, []),
+    (EntityIds.MagusMars, "magus_mars", "magusmars", "servermagusmars", FactionMask.Undead, []), (EntityIds.MagusCeres, "magus_ceres", "magusceres", null, 0, []),
 })
 {
     EntityComponent[] components = server != null
@@ -354,6 +357,7 @@ WriteSpacs(Path.Combine(db, "spacs", "spacs.xnb"), Spac("player_new_animations",
     Spac("wraith_new_animations", ["idle_neutral", "idle_aggro", "attack1", "attack2"]), Spac("wraith_lower_animations", ["hover"]),
     Spac("satyr_tiny_body_animations", ["idle", "run", "attack"]), Spac("satyr_tiny_head_animations", ["idle", "run", "attack"]),
     Spac("satyr_ranger_animations", ["idle", "walk", "aim", "attack", "die"]),
+    Spac("magus_animations", ["idle", "walk", "channel", "hit", "cast_up", "cast_forward", "death"]),
     // The bosses' (the phoenix's phase 2 ones once it is reborn).
     Spac("medusa_new_animations", ["idle", "slither", "petrify", "whip", "summon"]),
     Spac("satyr_boss_animations", ["attack_windup", "attack", "attack_recover", "grab", "idle", "point", "spin_start", "spin", "spin_end", "throw_windup", "throw", "walk", "jump", "jump_land"]),

@@ -23,6 +23,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.World;
 using Shared;
 using Shared.Combat;
+using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Tests.ObteRa;
@@ -232,7 +233,7 @@ public class EntityTemplateTests
     {
         LoadDoodads();
         IEnumerable<Guid> Creatures(SpawnModel spawn) => spawn.SubSpawnTables?.SelectMany(table => table.spawns).SelectMany(entry => Creatures(entry.spawn)).Prepend(spawn.EntityBaseId) ?? [spawn.EntityBaseId];
-        var raids = new[] { "raid:potmen", "raid:grey_satyr", "raid:fallen:1" }.SelectMany(id => SpawnTableDataBase.GetSpawnTableOrNull(id)!.Spawns).SelectMany(entry => Creatures(entry.spawn));
+        var raids = RaidDataBase.DataMap.Values.SelectMany(raid => SpawnTableDataBase.GetSpawnTableOrNull(raid.SpawnTableId)!.Spawns).SelectMany(entry => Creatures(entry.spawn));
         Assert.All(EntityIds.AllCreatureGuids.Concat(raids).Where(id => id != Guid.Empty && id != EntityIds.Medusa), id =>
         {
             Assert.True(DoodadDatabaseManager.EntitySystems.ContainsKey(id), $"no doodad {id}");
