@@ -5,6 +5,7 @@ using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
 using ObteRa.Game;
 using ObteRa.Generators.Dungeon;
+using ObteRa.MessageModels.Entities;
 using ObteRa.World;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
@@ -102,6 +103,36 @@ public class DungeonTests
                 WorldSController.RemoveWorld(room, false);
             }
         }
+    }
+
+    /// <summary>
+    /// A dungeon of the plains, its entrance on a plains tile, walked into: its one room places its
+    /// major chest, which holds its inventory's id.
+    /// </summary>
+    private static DungeonLocationModel EnterPlainsDungeon()
+    {
+        var location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["plains:tiny:dungeon:crypt"], new Random(1))!;
+        location.EntrancePosition = new Point(512, 512);
+        ServerGameState.BiomeIds[32, 32] = BiomeIds.Plains;
+        DungeonServerController.UpdateDungeonLocation(location);
+        Assert.True(DungeonServerManager.TryActivateDungeon(location));
+        return location;
+    }
+
+    [Fact]
+    public void ALootChestSpawnedFromTheTerminalInADungeonsEntranceRoomHoldsWhatItsEntrancesBiomeGives()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        DungeonLocationModel location = null!;
+        TestServer.OnServer(() => location = EnterPlainsDungeon());
+
+        ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.LootChestMinor, Position = new Vector3(64, 64, 0), WorldId = location.Id });
+        ServerEntityModel? chest = null;
+        Assert.True(SpinWait.SpinUntil(() => (chest = ServerGameState.Worlds[location.Id].Entities.Values.FirstOrDefault(entity => entity.BaseId == EntityIds.LootChestMinor)) != null, 5000));
+        // plains:minor always gives a minor health potion.
+        Assert.True(ServerGameState.Inventories[Guid.Parse(chest!.Parameters!["inventory_id"])].GetItemCount("potion:health:minor:0") > 0);
+        ServerRunState.ActiveDungeons.Remove(location.Id);
     }
 
     [Fact]

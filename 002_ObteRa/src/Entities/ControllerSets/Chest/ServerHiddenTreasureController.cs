@@ -14,10 +14,21 @@ public static class ServerHiddenTreasureController
 {
     public static ServerEntityModel? SpawnChestFromEntity(Vector3 position, Guid worldId, Parameters parameters, ServerChestController.LootableChestType type, ChestStyle style)
     {
+        return ServerChestController.SpawnLootChest(position, worldId, type, style, DropTableId(position, worldId, type), parameters.Dictionary);
+    }
+
+    /// <summary>
+    /// The chest drop table of the kind for a chest at the position in the world: the biome's there
+    /// in the outside world; in a dungeon's room (the entrance room's id is its dungeon's, a further
+    /// room's parent is, as DungeonServerController finds a room's dungeon), the biome's at the
+    /// dungeon's entrance; none elsewhere.
+    /// </summary>
+    public static string? DropTableId(Vector3 position, Guid worldId, ServerChestController.LootableChestType type)
+    {
         Vector2? outside = worldId == ServerRunState.OutsideWorld?.Id ? position.ToVector2()
-            : ServerGameState.Worlds.TryGetValue(worldId, out var world) && world.ParentWorldId is { } locationId
-              && ServerGameState.DungeonLocations.TryGetValue(locationId, out var location) ? location.EntrancePosition.ToVector2() : null;
-        return ServerChestController.SpawnLootChest(position, worldId, type, style, outside is { } at ? DropTableId(at, type) : null, parameters.Dictionary);
+            : ServerGameState.DungeonLocations.TryGetValue(worldId, out var location) || ServerGameState.Worlds.TryGetValue(worldId, out var world)
+              && world.ParentWorldId is { } locationId && ServerGameState.DungeonLocations.TryGetValue(locationId, out location) ? location.EntrancePosition.ToVector2() : null;
+        return outside is { } at ? DropTableId(at, type) : null;
     }
 
     /// <summary>
