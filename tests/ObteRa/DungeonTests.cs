@@ -6,6 +6,8 @@ using ObteRa.Database;
 using ObteRa.Game;
 using ObteRa.Generators.Dungeon;
 using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Inventories;
+using ObteRa.Saving;
 using ObteRa.World;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
@@ -117,6 +119,28 @@ public class DungeonTests
         DungeonServerController.UpdateDungeonLocation(location);
         Assert.True(DungeonServerManager.TryActivateDungeon(location));
         return location;
+    }
+
+    [Fact]
+    public void ADungeonIsClearedAtASaveOnceItsRoomsChestWasOpenedWhichThenHoldsItsEntrancesLoot()
+    {
+        using var server = new TestServer();
+        using var ann = new TestClient(server);
+        DungeonLocationModel location = null!;
+        TestServer.OnServer(() =>
+        {
+            location = EnterPlainsDungeon();
+            GameSaveManager.SaveGameState(false);
+        });
+        Assert.Equal(DungeonState.Discovered, location.State);
+
+        var chest = ServerGameState.Worlds[location.Id].Entities.Values.Single(entity => entity.BaseId == EntityIds.LootChestMajor);
+        var opened = ann.Get("inventory-get-and-register-for-simple-inventory", new GetSimpleInventoryMessage { InventoryId = Guid.Parse(chest.Parameters!["inventory_id"]) });
+        // plains:major always gives copper bars.
+        Assert.True(Assert.IsType<GetSimpleInventoryResponse>(opened).Model.GetItemCount("material:copper_bar") > 0);
+        TestServer.OnServer(() => GameSaveManager.SaveGameState(false));
+        Assert.Equal(DungeonState.Cleared, location.State);
+        ServerRunState.ActiveDungeons.Remove(location.Id);
     }
 
     [Fact]

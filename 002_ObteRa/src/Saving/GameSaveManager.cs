@@ -2,6 +2,7 @@ using System.Reflection;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Serialization.Attributes;
+using ObteRa.Server;
 
 namespace ObteRa.Saving;
 
@@ -91,10 +92,12 @@ public static class GameSaveManager
 
     /// <summary>
     /// The files of the game state as it is now, by their name in the world's folder; as the
-    /// backup's with backup.
+    /// backup's with backup. The server's own state is brought up to date first
+    /// (before-servergamestate-saved: the active dungeons' kills and cleared state).
     /// </summary>
     public static List<(string filePath, object dataObject)> SaveGameState(bool backup)
     {
+        BaseServer.Instance.ServerEventBusManager.SendEvent("before-servergamestate-saved", ServerGlobals.CurrentGameDescription, true);
         var state = new Dictionary<string, object?>();
         foreach (FieldInfo field in SavedFields())
         {

@@ -107,8 +107,8 @@ public class DungeonServerController
 
                 foreach (var storageId in roomChest.Values)
                 {
-                    // A chest counts as opened once its inventory id is gone from the game state;
-                    // an empty id is ignored.
+                    // A chest counts as opened once its inventory stands in the game state (it is
+                    // made as the chest is first opened); an empty id is ignored.
                     if (storageId != Guid.Empty && !ServerGameState.Inventories.ContainsKey(storageId))
                         return false;
                 }

@@ -114,7 +114,7 @@ public static class DungeonServerManager
         if (!location.Rooms.TryGetValue(location.Id, out var room) || !DungeonRoomDataBase.TryGetDungeonRoomData(room.DataId, out var data)
             || data.InteriorWorldMapId == null
             || WorldSController.CreateInterior(data.InteriorWorldMapId, WorldModel.InteriorType.Dungeon, location.Id, true,
-                ServerChallengeDungeonSetup.NumberRoomChests(location, room)) is not { } world)
+                ServerChallengeDungeonSetup.NumberRoomChests(room)) is not { } world)
         {
             return false;
         }

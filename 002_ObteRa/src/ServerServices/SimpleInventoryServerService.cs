@@ -1,4 +1,5 @@
 using DorleZa.Shared.Helpers;
+using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.EventBus;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.InventoryActions;
@@ -60,12 +61,13 @@ public static class SimpleInventoryServerService
     }
 
     /// <summary>
-    /// As a get, and the player hears of the inventory's changes until it stops listening.
+    /// As a get, and the player hears of the inventory's changes until it stops listening. A loot
+    /// chest's inventory that is not made yet is made as the chest is so opened.
     /// </summary>
     [EventBus("inventory-get-and-register-for-simple-inventory")]
     public static void OnReceive_GetAndRegisterForSimpleInventory(GetSimpleInventoryMessage message, EventBusArgs args)
     {
-        if (!ServerGameState.TryGetInventory(message.InventoryId, out var inventory))
+        if (!ServerGameState.Inventories.TryGetValue(message.InventoryId, out var inventory) && (inventory = ServerChestController.OpenLootChest(message.InventoryId)) == null)
         {
             BaseServer.Instance.SendGetResponseError(args, 1);
             return;

@@ -215,13 +215,10 @@ public static class ServerChallengeDungeonSetup
         }
     }
 
-    private static bool IsNumberedChest(ServerEntitySpawnData spawnData) =>
-        EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId);
-
     /// <summary>
     /// The inventory id of the room's chest of that number; null for one that must not appear again.
     /// </summary>
-    private static Guid? GetChestInventoryId(DungeonLocationModel location, DungeonLocationRoomModel room, ServerEntitySpawnData spawnData, int chestCount)
+    private static Guid? GetChestInventoryId(DungeonLocationRoomModel room, int chestCount)
     {
         room.ChestInventories ??= new Dictionary<int, Guid>();
         if (room.ChestInventories.TryGetValue(chestCount, out Guid chestId))
@@ -232,12 +229,11 @@ public static class ServerChallengeDungeonSetup
         }
 
         // The first time a slot is seen, a new inventory id is made and stored, so the
-        // same chest reopens with the same inventory after a reset; the inventory holds what the
-        // chest drop table of the dungeon's biome (its entrance's) gives.
+        // same chest reopens with the same inventory after a reset; the inventory itself is made
+        // as the chest is first opened (ServerChestController.OpenLootChest), which is what counts
+        // the chest opened (DungeonServerController.CheckIsDungeonCleared).
         chestId = Guid.NewGuid();
         room.ChestInventories[chestCount] = chestId;
-        ServerChestController.CreateLootInventory(ServerHiddenTreasureController.DropTableId(location.EntrancePosition.ToVector2(),
-            ServerChestController.GetChestType(spawnData.BaseId)), chestId);
         return chestId;
     }
 
@@ -246,10 +242,10 @@ public static class ServerChallengeDungeonSetup
     /// its chests numbered as a challenge room's are, each with its inventory id, and those that
     /// must not appear again left out.
     /// </summary>
-    public static Func<SpawnEntityArgs, ServerEntitySpawnData, bool> NumberRoomChests(DungeonLocationModel location, DungeonLocationRoomModel room)
+    public static Func<SpawnEntityArgs, ServerEntitySpawnData, bool> NumberRoomChests(DungeonLocationRoomModel room)
     {
         int chestCount = 0;
-        return (args, spawnData) => !IsNumberedChest(spawnData) || (args.InventoryId = GetChestInventoryId(location, room, spawnData, ++chestCount)) != null;
+        return (args, spawnData) => !ServerChestController.IsLootChest(spawnData.BaseId) || (args.InventoryId = GetChestInventoryId(room, ++chestCount)) != null;
     }
 
     private static void SpawnRoomEntities(WorldModel model)
@@ -366,13 +362,13 @@ public static class ServerChallengeDungeonSetup
             // This is a separate if, not part of the chain above, so a spot marker can still reach
             // the final else and be spawned as a plain scene object too. Supply crates are left
             // out of the chest numbering.
-            if (IsNumberedChest(spawnData))
+            if (EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId))
             {
                 // Chests are numbered by their order in EntitySpawnData, starting at 1; the number
                 // maps to a saved inventory id, so reordering markers in the map swaps chest
                 // contents between slots.
                 chestCount++;
-                if (GetChestInventoryId(_location, _dungeonRoomModel, spawnData, chestCount) is not { } chestId)
+                if (GetChestInventoryId(_dungeonRoomModel, chestCount) is not { } chestId)
                 {
                     continue;
                 }

@@ -31,6 +31,11 @@ public static class ServerChestController
     public static bool IsMajorChest(ServerEntitySpawnData entity) => entity.BaseId == EntityIds.LootChestMajor;
 
     /// <summary>
+    /// Whether a map's chest marker places a loot chest (a chest that is no supply crate).
+    /// </summary>
+    public static bool IsLootChest(Guid baseId) => EntityIds.ChestIds.Contains(baseId) && !EntityIds.SupplyCrateIds.Contains(baseId);
+
+    /// <summary>
     /// The kind of loot chest that a map's chest marker places.
     /// </summary>
     public static LootableChestType GetChestType(Guid baseId) =>
@@ -59,6 +64,19 @@ public static class ServerChestController
         }
 
         return inventory;
+    }
+
+    /// <summary>
+    /// The inventory of the loot chest that names the id and has none yet, made as the chest is
+    /// first opened (a dungeon room's chest): what the chest drop table of its kind where it stands
+    /// gives. Null when no chest names it.
+    /// </summary>
+    public static SharedInventoryModel? OpenLootChest(Guid inventoryId)
+    {
+        string id = inventoryId.ToString();
+        return ServerGameState.Entities.Values.FirstOrDefault(entity => IsLootChest(entity.BaseId) && entity.Parameters?.GetValueOrDefault("inventory_id") == id) is { } chest
+            ? CreateLootInventory(ServerHiddenTreasureController.DropTableId(chest.Position, chest.WorldId, GetChestType(chest.BaseId)), inventoryId)
+            : null;
     }
 
     public static ServerEntityModel? SpawnLootChest(Vector3 position, Guid worldId, LootableChestType type, ChestStyle style, string? dropTableId,
