@@ -2,6 +2,10 @@ using Tests.Shared;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Models.Worlds;
+using ObteRa.Data.ServerDataSetups;
+using ObteRa.Database;
+using ObteRa.Game;
+using ObteRa.ServerManagers;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
 using ObteRa.Models;
@@ -63,6 +67,20 @@ public class WorldGenerationTests
         Assert.Equal(2, generator.PoiTree.Count);
         Assert.All(generator.PoiTree, poi => Assert.Contains((poi.TileBounds, poi.Size), generator.PoiPotentialPositions));
         Assert.True(generator.PoiPotentialPositions.Count > 2);
+    }
+
+    [Fact]
+    public void APlaceOfInterestsLootChestHoldsWhatItsPlacesChestDropTableOfItsKindGives()
+    {
+        var setup = new ServerDataSetup();
+        setup.SetupDataFileLoading();
+        setup.Setup();
+        ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
+        PoiServerManager.SpawnPoi(PoiDataBase.Data["start:tiny:tiny_ruins"], new RectangleF(27, 24, 16, 16), 0, new Random(1), false);
+
+        var chest = ServerGameState.Entities.Values.Single(entity => entity.BaseId == EntityIds.LootChestMajor);
+        // A start place's major chest table is start:poi, which always gives coal.
+        Assert.True(ServerGameState.Inventories[Guid.Parse(chest.Parameters!["inventory_id"])].GetItemCount("material:coal") > 0);
     }
 
     [Fact]

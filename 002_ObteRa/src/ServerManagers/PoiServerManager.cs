@@ -32,7 +32,7 @@ public static class PoiServerManager
     /// <summary>
     /// Stamps the poi's map into the middle of the area (in tiles). A flippable poi is mirrored at
     /// random unless overrideFlippable says whether to. The difficulty is the area's; the map's
-    /// entities keep their own settings. A poi that leads into a dungeon places it (its entrance
+    /// entities keep their own settings, its loot chests filled from the poi's drop tables. A poi that leads into a dungeon places it (its entrance
     /// where the map's dungeon entrance stands, else in the middle of the area), and the players
     /// are told.
     /// </summary>
@@ -47,7 +47,7 @@ public static class PoiServerManager
         var map = PointOfInterestInserter.LoadTiledMap(poiData.Map);
         var topLeft = new Point((int)(area.Center.X - map.HorizontalTiles / 2f), (int)(area.Center.Y - map.VerticalTiles / 2f));
         DungeonLocationModel? location = DungeonServerManager.NewDungeonLocation(poiData, random);
-        Vector3? entrance = PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped, location?.Id);
+        Vector3? entrance = PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped, location?.Id, poiData.DropTables);
         if (location != null)
         {
             location.EntrancePosition = (entrance?.ToVector2() ?? area.Center * FarmGame.WORLD_TILE_SIZE).ToPoint();

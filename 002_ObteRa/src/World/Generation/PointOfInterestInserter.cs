@@ -2,6 +2,8 @@ using System.Xml;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Tiled;
 using ObteRa.Data.ServerDataSetups;
+using ObteRa.Entities.ControllerSets.Chest;
+using ObteRa.Models;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using Shared;
@@ -19,10 +21,11 @@ public static class PointOfInterestInserter
     /// <summary>
     /// Puts the named map into the outside world with its top left corner at the tile position,
     /// mirrored left to right when flipped. With a dungeon location, the map's dungeon entrances lead
-    /// into it; tells where the last of them stands. The players that have the place loaded are told of
-    /// the entities it places.
+    /// into it; tells where the last of them stands. With a place of interest's chest drop tables, its
+    /// loot chests hold what the table of their kind gives. The players that have the place loaded
+    /// are told of the entities it places.
     /// </summary>
-    public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null)
+    public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null, DropTables? dropTables = null)
     {
         ServerWorldData worldData = ServerWorldDataManager.GetWorldDataOrNull(mapName)
                                     ?? throw new ArgumentException($"No map named {mapName}", nameof(mapName));
@@ -54,6 +57,16 @@ public static class PointOfInterestInserter
             {
                 args.AddParameters(new Dictionary<string, string> { ["locationId"] = dungeonLocationId.Value.ToString() });
                 entrance = args.Position;
+            }
+
+            if (dropTables is { } tables && ServerChestController.IsLootChest(spawnData.BaseId))
+            {
+                args.InventoryId = ServerChestController.CreateLootInventory(ServerChestController.GetChestType(spawnData.BaseId) switch
+                {
+                    ServerChestController.LootableChestType.Major => tables.Major,
+                    ServerChestController.LootableChestType.Poi => tables.Poi,
+                    _ => tables.Minor,
+                }).Id;
             }
 
             EntityServerManager.SpawnEntity(args);
