@@ -16,6 +16,7 @@ using Shared.Models.Quests.Objectives;
 using Shared.Text;
 using ObteRa.ServerServices;
 using ObteRa.MessageModels.Constructions;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.Helpers;
@@ -79,7 +80,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void AFetchQuestsItemsGoIntoTheMajorChestOfADungeonNearbyWhichItsRoomPlacesWithThemAndItsLoot()
+    public void AFetchQuestsItemsGoIntoTheMajorChestOfADungeonNearbyWhichItsRoomPlacesWithThemAndItsLootUntilTheQuestIsFinished()
     {
         var setup = new ServerDataSetup();
         setup.SetupDataFileLoading();
@@ -100,10 +101,19 @@ public class QuestTests
             Assert.Equal(1, inventory.GetItemCount("quest:moonstring"));
             Assert.Contains(inventory.InventorySlots, item => item != null && item.BaseDataId != "quest:moonstring");
             Assert.Equal(inventory.Id, location.Rooms[location.Id].ChestInventories![1]);
+
+            // Its item taken and the quest finished, the dungeon is left to the next fetch quest, whose item goes into that chest.
+            Assert.True(SimpleInventoryServerManager.TryRemoveItems(new RemoveItemsFromInventoryMessage { InventoryId = inventory.Id, RemoveItemsArgs = [new("quest:moonstring", 1)] }));
+            QuestsServerManager.ForceFinishQuest("diana:0");
+            Assert.Null(location.QuestId);
+            QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.GetQuestOrMissing("mars:0"));
+            Assert.Equal("mars:0", location.QuestId);
+            Assert.Equal(1, inventory.GetItemCount("quest:crystallized_blood"));
         }
         finally
         {
             ServerGameState.ActiveWorldQuests.Remove("diana:0");
+            ServerGameState.ActiveWorldQuests.Remove("mars:0");
             ServerRunState.ActiveDungeons.Remove(location.Id);
             WorldSController.RemoveWorld(location.Id, false);
         }

@@ -1,5 +1,7 @@
 using ObteRa.Database;
+using ObteRa.MessageModels.Dungeons;
 using ObteRa.MessageModels.Quests;
+using ObteRa.ServerServices;
 using Shared.Data;
 using Shared.Models.Player;
 using Shared.Models.Quests;
@@ -76,7 +78,8 @@ public static class QuestsSController
     }
 
     /// <summary>
-    /// The quest leaves the active quests for the finished ones.
+    /// The quest leaves the active quests for the finished ones, and the dungeon it was for (a fetch
+    /// quest's) is free for another, everyone told.
     /// </summary>
     public static bool QuestSetFinished(QuestData questData, QuestInstanceModel quest, Dictionary<string, QuestInstanceModel> activeCollection, HashSet<string> finishedCollection)
     {
@@ -85,6 +88,12 @@ public static class QuestsSController
 
         quest.State = QuestState.Finished;
         finishedCollection.Add(questData.Id);
+        foreach (var location in ServerGameState.DungeonLocations.Values.Where(location => location.QuestId == questData.Id))
+        {
+            DungeonServerController.ClearQuestTag(location);
+            DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
+        }
+
         return true;
     }
 }

@@ -156,9 +156,13 @@ public static class DungeonServerManager
         return position;
     }
 
+    /// <summary>
+    /// The dungeon tagged with the quest it is for, everyone told (the world map marks it).
+    /// </summary>
     public static void SetupDungeonQuest(DungeonLocationModel location, string questId)
     {
         location.QuestId = questId;
+        DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
     }
 
     /// <summary>
