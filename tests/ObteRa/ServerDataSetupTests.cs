@@ -4,6 +4,8 @@ using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.Models.Quests.EventModels;
 using Shared.Constants;
+using Shared.Data;
+using Shared.Data.DataModels;
 using Shared.Models.Quests;
 using Shared.Models.Quests.Objectives;
 
@@ -35,5 +37,23 @@ public class ServerDataSetupTests
         update(quest, "kill", objective, new OnEntityKilledEvent { EntityBaseId = wolf });
         Assert.Equal(2, quest.ObjectivesState["kill"]);
         Assert.True(check(quest, "kill", objective));
+    }
+
+    [Fact]
+    public void EachItemThatTheShopsRecipesDropTablesAndQuestsNameHasItsItem()
+    {
+        new ServerDataSetup().Setup();
+        var drops = ServerDropTablesDataBase.ServerDropTableDataMap.Values
+            .SelectMany(table => table.DropTable._itemDrops.Concat(table.DropTable._dropTableSlots.Values.SelectMany(slot => slot.ItemDrops)));
+        var named = ShopDataBase.ShopDataMap.Values.SelectMany(shop => shop.ItemIds)
+            .Concat(ItemRecipeDataBase.ItemRecipeDataMap.Values.SelectMany(recipe => recipe.ItemsAmounts.Select(ingredient => ingredient.ItemId).Append(recipe.CraftedItemId)))
+            .Concat(WorkRecipeDataBase.DataMap.Values.SelectMany(recipe => recipe.ItemIngredients.Select(ingredient => ingredient.ItemId)
+                .Concat(recipe.Output.Type == WorkOrderType.Item ? [recipe.Output.CraftedId] : [])))
+            .Concat(drops.Select(drop => drop.ItemId!).Where(id => id != "(empty)"))
+            .Concat(QuestsDataBase.DataMap.Values.SelectMany(quest => (quest.FetchQuest?.FetchItems.Select(item => item.ItemId) ?? []).Concat(quest.Objectives
+                .Select(objective => objective.objective switch { HandInItemObjective o => o.ItemId, OfferItemQuestObjective o => o.ItemId, PlayerCollectItemsObjective o => o.ItemId, _ => null })
+                .OfType<string>())));
+
+        Assert.Empty(named.Where(id => !ItemDataBase.DataMap.ContainsKey(id)).Distinct());
     }
 }

@@ -760,9 +760,9 @@ namespace Shared.Data
                 FuelSourceRequirements = new FuelSourceRequirements { Active = true },
                 ItemIngredients = new[]
                 {
-                        new ItemAmount { ItemId = "ammo:unique:community_ashwind", Amount = 1 },
-                        new ItemAmount { ItemId = "ammo:unique:community_greyheron", Amount = 1 },
-                        new ItemAmount { ItemId = "ammo:unique:community_stonebrook", Amount = 1 },
+                        new ItemAmount { ItemId = "ammo:unique:community_contributor_a", Amount = 1 },
+                        new ItemAmount { ItemId = "ammo:unique:community_contributor_b", Amount = 1 },
+                        new ItemAmount { ItemId = "ammo:unique:community_contributor_c", Amount = 1 },
 
                     },
                 LevelRequirement = 7,

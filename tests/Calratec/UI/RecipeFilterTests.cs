@@ -25,12 +25,11 @@ public class RecipeFilterTests
 
         Assert.Equal(["Job_Recipes_Category_Weapons"], Categories(RecipeMaking("weapon:copper:sword")));
         Assert.Equal(["Job_Recipes_Category_Misc"], Categories(RecipeMaking("material:copper_bar")));
+        Assert.Equal(["Job_Recipes_Category_Armor"], Categories(RecipeMaking("armor:copper:chest")));
 
-        // A recipe that makes no item, or an item the item tables do not hold (the armour's), is in
-        // no item category, while the first tab passes everything.
+        // A recipe that makes no item is in no item category, while the first tab passes everything.
         var unlock = WorkRecipeDataBase.DataMap.Values.First(recipe => recipe.Output.Type == WorkOrderType.RewardUnlock);
         Assert.Empty(Categories(unlock));
-        Assert.Empty(Categories(RecipeMaking("armor:copper:chest")));
         Assert.True(WorkRecipeFilterHelper.AllPassFilter.SatisfiesFilter(unlock));
     }
 }

@@ -569,7 +569,7 @@ namespace ObteRa.Data.ServerDataSetups{
             // The pilum ammo is a separate roll at 100 for 2 to 5 pilums.
             ServerDropTableData fallen_javelin = DropTable("enemy:fallen_javelin", [
                 Item("weapon:fallen:quiver", 4),
-                Item("ammo:flint:pilum", 100, 2, 5)
+                Item("ammo:flint:javelin", 100, 2, 5)
             ]);
 
             ServerDropTableData fallen_sword = DropTable("enemy:fallen_sword", [

@@ -1435,6 +1435,36 @@ public partial class SharedDataSetup
 			}
 		} );
 
+		// The silver thread and the heart of Di Inferi that the work recipes take: the plainest
+		// materials, sold for 10.
+		items.Add( new ItemData()
+		{
+			Id = "material:silver_needle",
+			Name = "Silver Thread",
+			Icon = "thread:silver",
+			MaxStackSize = BigStack,
+			Tier = 1,
+			Flags = ItemFlag.Material,
+			Tradable = new TradableItem()
+			{
+				Price = 10
+			}
+		} );
+
+		items.Add( new ItemData()
+		{
+			Id = "material:di_inferi_heart",
+			Name = "Di Inferi Heart",
+			Icon = "di_inferi_heart",
+			MaxStackSize = BigStack,
+			Tier = 1,
+			Flags = ItemFlag.Material,
+			Tradable = new TradableItem()
+			{
+				Price = 10
+			}
+		} );
+
 		//
 		// Misc
 		//

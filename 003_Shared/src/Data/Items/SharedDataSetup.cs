@@ -17,7 +17,8 @@ public partial class SharedDataSetup {
     /// its kind: the player classes' starting clothes (a tunic of each class's number, and the
     /// trousers), the flint axe and pickaxe that the woodcutter and the miner start with (and the
     /// first quests ask for), whose power is what they hit trees and rocks with, and the two torches
-    /// that every new game can make (torch:0, torch:2), light sources.
+    /// that every new game can make (torch:0, torch:2), light sources; and the equipment that the
+    /// other data names.
     /// </summary>
     public static void SetupEquipmentItems(List<ItemData> items)
     {
@@ -31,9 +32,61 @@ public partial class SharedDataSetup {
         items.Add(Equipment("pickaxe:flint", "Flint Pickaxe", EquipmentType.Pickaxe, StatId.PickaxePower));
         items.Add(Equipment("torch:0", "Torch", EquipmentType.LightSource));
         items.Add(Equipment("torch:2", "Torch", EquipmentType.LightSource));
+
+        // The equipment that the shops' lists, the work recipes and the drop tables name and no table
+        // held, each of the slot its id names, named by its id's words and sold for 10: an armour
+        // set's head a helmet, its chest the armour and its legs worn as the civilian trousers; the
+        // axes and pickaxes with their power, as the flint ones; the cloaks on the back; the third
+        // torch a light source; the trinkets.
+        foreach (var set in new[]
+                 {
+                     "augur", "basalt", "bearserker", "bonesplint", "bronze", "camillus", "chitin", "copper", "crystalline", "cultus", "druid",
+                     "feathered", "firescale", "flamines_minor", "gold", "iron", "leather", "mechanicus", "mirage", "onager", "pontifex", "pyroclast",
+                     "scorpio", "silver", "spectral", "tectonic", "thick_leather", "velites",
+                 })
+        {
+            items.Add(Equipment($"armor:{set}:head", $"{Words(set)} Helmet", EquipmentType.Helmet, price: 10));
+            items.Add(Equipment($"armor:{set}:chest", $"{Words(set)} Armor", EquipmentType.Armor, price: 10));
+            items.Add(Equipment($"armor:{set}:legs", $"{Words(set)} Trousers", EquipmentType.Boots, price: 10));
+        }
+
+        items.Add(Equipment("armor:adventuring:head", "Adventuring Helmet", EquipmentType.Helmet, price: 10));
+        items.Add(Equipment("armor:adventuring:legs", "Adventuring Trousers", EquipmentType.Boots, price: 10));
+        items.Add(Equipment("armor:mercury_helmet:head", "Mercury Helmet", EquipmentType.Helmet, price: 10));
+        items.Add(Equipment("armor:withered_laurel:head", "Withered Laurel", EquipmentType.Helmet, price: 10));
+        items.Add(Equipment("armor:root_boots:legs", "Root Boots", EquipmentType.Boots, price: 10));
+        foreach (var material in new[] { "bronze", "copper", "iron", "rusted", "silver" })
+        {
+            items.Add(Equipment($"axe:{material}", $"{Words(material)} Axe", EquipmentType.LumberAxe, StatId.AxePower, 10));
+            items.Add(Equipment($"pickaxe:{material}", $"{Words(material)} Pickaxe", EquipmentType.Pickaxe, StatId.PickaxePower, 10));
+        }
+
+        items.Add(Equipment("back:adventuring_cloak", "Adventuring Cloak", EquipmentType.Back, price: 10));
+        items.Add(Equipment("back:thick_cloak", "Thick Cloak", EquipmentType.Back, price: 10));
+        items.Add(Equipment("back:bearserker", "Bearserker Cloak", EquipmentType.Back, price: 10));
+        items.Add(Equipment("torch:1", "Torch", EquipmentType.LightSource, price: 10));
+        foreach (var trinket in new[]
+                 {
+                     "abacus", "archers_gloves", "ashen_ring", "barkback", "bedouin_cloak", "birch_idol", "blacksmiths_gloves", "blessed_waterskin",
+                     "bracelet_of_rage", "brittonic_ring", "broken_fibulae", "burning_fallen_cape", "burnt_oak_gall", "cart_wheel", "carved_antler",
+                     "cinder_leaf", "clay_face", "clay_sword", "cloak_of_protection", "cloudy_bead", "community_symbol", "cornucopia", "crab_fossil",
+                     "cursed_walking_stick", "cyclopelli_tools", "decayed_pinecone", "dino_tooth", "elemental_core", "fallen_Cape", "fallen_star",
+                     "fascinus", "flaming_bowstring", "flammable_oil", "fools_gold", "fossilised_amber", "gardener_gloves", "ghostly_ring",
+                     "giants_gloves", "gold_leaf", "grandiose_plans", "heatproof_sandals", "horseshoe_crab", "incense_box", "ivory_charm",
+                     "lobber_wristguard", "lobster", "lucky_dice", "magus_vulcan_cape", "mechanicus_fibulae", "mechanicus_schematic", "mirror",
+                     "nitrodi_trace", "obsidian_necklace", "obsidian_shards", "orcus_idol", "petrified_finger", "petrified_wood", "phoenix_feather",
+                     "phoenix_feather_cape", "physicians_robe", "pinecone", "plutonic_idol", "pomonas_gift", "potman_charm", "pumice",
+                     "pyromancers_ring", "pyzifax", "robigus_idol", "silvanic_idol", "sinew_bowstring", "smoldering_ring", "spiritual_stone",
+                     "strange_machinery", "walking_stick", "warm_rock", "wicker_man",
+                 })
+        {
+            items.Add(Equipment($"trinket:{trinket}", Words(trinket), EquipmentType.Trinket, price: 10));
+        }
     }
 
-    private static ItemData Equipment(string id, string name, EquipmentType type, string? powerStat = null) => new()
+    private static string Words(string idPart) => System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(idPart.Replace('_', ' '));
+
+    private static ItemData Equipment(string id, string name, EquipmentType type, string? powerStat = null, ulong? price = null) => new()
     {
         Id = id,
         Name = name,
@@ -45,6 +98,7 @@ public partial class SharedDataSetup {
             Material = EquipmentMaterial.Flint,
             StatBonuses = powerStat == null ? null : new Dictionary<string, StatModificationData> { { powerStat, new StatModificationData { Additive = 1 } } },
         },
+        Tradable = price == null ? null : new TradableItem { Price = price.Value },
         Tier = 1,
     };
 
