@@ -11,6 +11,7 @@ using ObteRa.SimulationModels;
 using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Construction;
+using Shared.Models.Items;
 using Shared.Models.Stats;
 using Shared.Text;
 using Tests.Shared;
@@ -68,6 +69,31 @@ public class JobTests
         client.Send("job-cancel-work-order", new CancelWorkOrderMessage { JobId = jobId, WorkOrderId = order });
         Assert.Equal(order, client.WaitForMessage<CancelWorkOrderMessage>("job-cancel-work-order").WorkOrderId);
         Assert.Empty(ServerGameState.Jobs[jobId].WorkQueue);
+    }
+
+    [Fact]
+    public void AStartedOrderKeepsNoCommitmentOfTheIngredientsItTookSoWhatIsLeftCoversASecondOrderOfTheSameRecipe()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        Guid jobId = default;
+        SharedInventoryModel storage = null!;
+        TestServer.OnServer(() =>
+        {
+            jobId = StaffedJob("bakery:0", "maps/building_exteriors/bakery_1");
+            storage = ServerGameState.Inventories[ServerGameState.Buildings[ServerGameState.Jobs[jobId].BuildingId!.Value].InstanceModel.StorageInventoryId!.Value];
+            SimpleInventorySController.TryAddItemAmount(storage, "material:flour", 2, null, false, null, []);
+        });
+        client.Get("job-get-and-listen-on-job", new GetJobMessage { JobId = jobId });
+
+        client.Send("job-create-work-order", new CreateWorkOrderMessage { JobId = jobId, NewGuid = Guid.NewGuid(), RecipeId = "recipe:bread" });
+        var started = client.WaitForMessage<UpdateJobMessage>("job-update-job", update => update.WorkQueue.Single().LatestEvaluatedStatus == WorkOrderStatus.Executing).WorkQueue.Single();
+        Assert.Empty(started.CommittedIngredients.ItemIngredients);
+        client.Send("job-create-work-order", new CreateWorkOrderMessage { JobId = jobId, NewGuid = Guid.NewGuid(), RecipeId = "recipe:bread" });
+        // The client counts the storage less the queue's commitments: the flour left, committed to the second.
+        var queue = client.WaitForMessage<UpdateJobMessage>("job-update-job", update => update.WorkQueue.Count == 2).WorkQueue;
+        Assert.Equal((1, 1), (storage.GetItemCount("material:flour"), queue.Sum(order => order.CommittedIngredients.ItemIngredients.Sum(item => item.Amount))));
     }
 
     [Fact]

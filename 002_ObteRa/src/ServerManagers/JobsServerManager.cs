@@ -116,6 +116,7 @@ public static class JobsServerManager
             return false;
         }
 
+        order.CommittedIngredients = new() { ItemIngredients = [], ResourceAmounts = [] };
         job.CurrentWorkOrderId = order.Id;
         order.ProgressVelocity = citizen.CitizenStats.GetJobProgressTick();
         SetStatus(job, order, WorkOrderStatus.Executing);
