@@ -273,18 +273,21 @@ doodads.AddDoodad(Doodad(EntityIds.CampFire, "campfire", "furniture", Controller
 doodads.AddDoodad(Doodad(Guid.Parse("751dacfc-8425-413d-a0b4-8326fb9a7f8d"), "barricade", "furniture", Controller("barricade"), Collision(8, 16), Health(10)));
 // What the first commit's other entity constructions place (player_tent:0, cauldron:0,
 // construction:wartable, lightbench:0, camerabench:0 and the three dummies), with the controllers
-// that it holds for them: the tent is sat in, the cauldron opens the crafting of its station's
-// recipes, the war table an empty crafting window, the light bench the light mode, the camera
-// bench the cinematic camera; the dummies are hit (health a stand-in that many hits don't spend),
+// that it holds for them: the tent is sat in, the cauldron and the war table open the crafting of
+// their station's recipes (the war table's, the war declarations), the light bench the light mode,
+// the camera bench the cinematic camera; the dummies are hit (health a stand-in that many hits don't spend),
 // the aggro dummy drawing the creatures as a player does (its faction), the invisible one not drawn.
-foreach (var (id, name, controller) in new[] { ("5a34399a-9a36-4447-ad3c-908ffbad824a", "player_tent", "tentfurniture"), ("afb970c9-276f-45cf-ae70-2bb9e26138e7", "war_table", "wartable"),
-    ("7c35383c-893f-4209-8218-fc0072c02f89", "lightbench", "lightbench"), ("143c1d35-e3f0-4d6f-98ea-f004bfeefd2f", "camerabench", "camerabench") })
+foreach (var (id, name, controller) in new[] { ("5a34399a-9a36-4447-ad3c-908ffbad824a", "player_tent", "tentfurniture"), ("7c35383c-893f-4209-8218-fc0072c02f89", "lightbench", "lightbench"),
+    ("143c1d35-e3f0-4d6f-98ea-f004bfeefd2f", "camerabench", "camerabench") })
 {
     doodads.AddDoodad(Doodad(Guid.Parse(id), name, "furniture", Controller(controller), Collision(8, 12), Record("Interact")));
 }
 
-doodads.AddDoodad(Doodad(Guid.Parse("e293bda6-4b78-4cb8-8287-d91b6a9129dc"), "cauldron", "furniture", Controller("cauldron"), Collision(8, 12), Record("Interact"),
-    Record("Furniture", ("CraftingStationFlags", new[] { "cauldron" }))));
+foreach (var (id, name, controller, station) in new[] { ("e293bda6-4b78-4cb8-8287-d91b6a9129dc", "cauldron", "cauldron", "cauldron"),
+    ("afb970c9-276f-45cf-ae70-2bb9e26138e7", "war_table", "wartable", "war-table") })
+{
+    doodads.AddDoodad(Doodad(Guid.Parse(id), name, "furniture", Controller(controller), Collision(8, 12), Record("Interact"), Record("Furniture", ("CraftingStationFlags", new[] { station }))));
+}
 foreach (var (id, name, own) in new (string, string, EntityComponent[])[] { ("88242e93-8ea1-4805-8b7d-a05253d89f22", "target_dummy", []),
     ("ec7d2e9a-564d-4b45-bff8-f0b9000bf006", "aggro_dummy", [Record("Faction", ("FactionMask", FactionMask.Player))]), ("0de95c14-3692-411e-a716-15a20cad8ae9", "invisible_dummy", [Record("General", ("Visible", false))]) })
 {

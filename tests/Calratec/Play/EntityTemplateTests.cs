@@ -68,6 +68,16 @@ public class EntityTemplateTests
         Assert.True(ServerGameState.Entities[character.EntityId].EntityWrapper!.Mask.HasFlags(Component.Player));
     }
 
+    [Fact]
+    public void TheWarTableIsTheCraftingStationOfTheWarDeclarations()
+    {
+        LoadDoodads();
+        var table = DoodadDatabaseManager.SpawnDoodad(Guid.Parse(ConstructionDataBase.GetConstructionOrMissing("construction:wartable").SpawnedId), new EntitySystem(), false, true)!;
+        Assert.True(table.Mask.HasFlags(Component.CraftingStation));
+        Assert.Equal(["wardeclaration:satyr:desert", "wardeclaration:satyr:forest", "wardeclaration:potmen", "wardeclaration:rats"],
+            ItemRecipeDataBase.ItemRecipeDataMap.Values.Where(recipe => table.CraftingStationFlags.Contains(recipe.RequiredCraftingStation)).Select(recipe => recipe.CraftedItemId));
+    }
+
     /// <summary>
     /// Drives the body it is given to the right, as the player's input does.
     /// </summary>
