@@ -153,7 +153,7 @@ namespace Shared.Data
                     Areas = [new ConstructionTileArea { TileBounds = ConstructionDataBase.MissingData.ConstructionSpaceInfo.GetMainArea.TileBounds, Requirements = ConstructionSpaceInfo.PlacementRequirements.FreeTilesAndNoEntities }],
                     PlacingStyle = ConstructionSpaceInfo.PlacementStyle.Single,
                 },
-                ConstructionUiCategory = ConstructionUiCategory.Building,
+                ConstructionUiCategory = ConstructionUiCategory.Buildings,
             };
             constructions.Add(Building("town_core:0", "Town Core", "building:town_core:0", "town_core", 0, null, false));
             constructions.Add(Building("material_storage:0", "Material Storage", "building:material_storage:0", "material_storage", 0, null, true));

@@ -9,6 +9,5 @@ public enum ConstructionUiCategory
     Infrastructure,
     Defense,
     Decorations,
-    Demolition,
-    Building = Buildings,
+    Demolition
 }

@@ -135,7 +135,7 @@ public class ConstructionsOptionsControl : CandidePanel
 
         _categoriesPanel.AddChild(
             CreateCategoryButton("player_house", StringDefinitions.GetString("Constructions_Category_Buildings"),
-                ConstructionUiCategory.Building));
+                ConstructionUiCategory.Buildings));
         _categoriesPanel.AddChild(
             CreateCategoryButton("wooden_cart", StringDefinitions.GetString("Constructions_Category_Infrastructure"),
                 ConstructionUiCategory.Infrastructure));
@@ -207,8 +207,8 @@ public class ConstructionsOptionsControl : CandidePanel
 
             return _tab switch
             {
-                ConstructionUiCategory.Building =>
-                    construction.ConstructionUiCategory == ConstructionUiCategory.Building &&
+                ConstructionUiCategory.Buildings =>
+                    construction.ConstructionUiCategory == ConstructionUiCategory.Buildings &&
                     BuildingDataBase.GetBuildingOrNull(construction.SpawnedId)?.CanStartTown == !HasTown,
                 ConstructionUiCategory.Decorations =>
                     construction.ConstructionUiCategory == ConstructionUiCategory.Decorations,
