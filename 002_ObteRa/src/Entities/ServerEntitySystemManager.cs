@@ -7,6 +7,7 @@ using ObteRa.Models;
 using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
+using ObteRa.SimulationModels;
 using ObteRa.SyncStrategies;
 using ObteRa.World;
 using Shared.Combat.Projectiles;
@@ -115,12 +116,18 @@ public static class ServerEntitySystemManager
                 controller.State = model.ControllerState.Value;
             }
 
+            // As a world's update does, the controller starts with its world's building (an
+            // exterior's pit and stacks read it), and the building being updated is put back.
+            BuildingSimulationModel? updating = ServerTempState.CurrentlyUpdatingBuilding;
+            ServerTempState.CurrentlyUpdatingBuilding = BuildingOf(model.WorldId);
             controller.EntityInitialize();
             if (system.Initialized)
             {
                 controller.WorldInitialize();
                 controller.WorldLoad();
             }
+
+            ServerTempState.CurrentlyUpdatingBuilding = updating;
         }
 
         return true;
@@ -189,7 +196,7 @@ public static class ServerEntitySystemManager
 
             ServerTempState.CurrentlyUpdatingWorldId = worldId;
             ServerTempState.CurrentlyUpdatingWorldModel = world;
-            ServerTempState.CurrentlyUpdatingBuilding = world.BuildingId is { } buildingId && ServerGameState.Buildings.TryGetValue(buildingId, out var building) ? building : null;
+            ServerTempState.CurrentlyUpdatingBuilding = BuildingOf(worldId);
             system.UpdateAll(gameTime);
             projectileSystem.ApplyUpdateSystems(gameTime);
 
@@ -234,6 +241,15 @@ public static class ServerEntitySystemManager
         }
 
         ServerEntitySystemBridge.RemoveKilled();
+    }
+
+    /// <summary>
+    /// The building whose world (its exterior or interior) it is, or null.
+    /// </summary>
+    private static BuildingSimulationModel? BuildingOf(Guid worldId)
+    {
+        return ServerGameState.Worlds.TryGetValue(worldId, out var world) && world.BuildingId is { } buildingId
+            && ServerGameState.Buildings.TryGetValue(buildingId, out var building) ? building : null;
     }
 
     private static bool IsSimulated(ServerEntityModel model)

@@ -111,8 +111,12 @@ public static class BuildingsServerManager
             WorldId = Guid.NewGuid(), Name = data.Id, MapName = mapName, Type = type, ParentWorldId = outside.Id, BuildingId = instance.Id,
             Interior = type == WorldModel.WorldType.Interior ? WorldModel.InteriorType.Building : WorldModel.InteriorType.None,
         });
+        // The building is known before its worlds are made, so that their entities start with it.
+        var building = new BuildingSimulationModel { InstanceModel = instance };
+        ServerGameState.Buildings[instance.Id] = building;
         if (NewWorld(data.ExteriorMap, WorldModel.WorldType.Exterior) is not { } exterior)
         {
+            ServerGameState.Buildings.Remove(instance.Id);
             return null;
         }
 
@@ -129,13 +133,12 @@ public static class BuildingsServerManager
 
         Guid? NewInventory(bool takesItems, int size) => takesItems
             ? SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage { InventorySize = size, InventoryType = InventoryType.Default }, false).Id : null;
-        // An altar holds what is offered at it in its storage, which its offering view shows.
-        instance.StorageInventoryId = NewInventory(input.AcceptsRepeatingItems || input.AcceptsRequestingItems || data.BuildingTypeId == BuildingTypeIds.Altar,
+        // An altar holds what is offered at it in its storage, which its offering view shows, and a
+        // material storage the items that its pit takes.
+        instance.StorageInventoryId = NewInventory(input.AcceptsRepeatingItems || input.AcceptsRequestingItems || data.BuildingTypeId is BuildingTypeIds.Altar or BuildingTypeIds.MaterialStorage,
             SharedGlobals.DefaultStorageInventorySize);
         instance.OutputInventoryId = NewInventory(output.AcceptsRepeatingItems || output.AcceptsRequestingItems, SharedGlobals.DefaultOutputInventorySize);
 
-        var building = new BuildingSimulationModel { InstanceModel = instance };
-        ServerGameState.Buildings[instance.Id] = building;
         AddCitizenSlots(building, data);
 
         WorldTileServerManager.FillRectangle(tileBounds, null, WorldTile.StructureType.OccupiedFloor);

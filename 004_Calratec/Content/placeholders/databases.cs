@@ -263,6 +263,9 @@ foreach (var (id, name, controller) in new[] { (Guid.Parse("0538f0ee-3469-41fe-a
 // building's storage (BuildingStorageController), and its template is the one whose opening counts
 // as the food storage's interaction for the quests (PlayerUi.ShowItemStorage).
 doodads.AddDoodad(Doodad(Guid.Parse("9a331e84-de3b-426f-94b8-456140e8ea3a"), "food_storage_store", "buildings", Controller("buildingstorage"), Collision(8, 12), Record("Interact")));
+// The material storage's pit, which its exterior places (map.py): what lands in its 6 by 2 tiles
+// goes into the building's resource storage (ServerMaterialStoragePitController); nothing in the way.
+doodads.AddDoodad(Doodad(Guid.Parse("3f6c2a1e-7b4d-4e8a-9c05-d2e1f0a8b7c3"), "material_storage_pit", "buildings", Controller("materialstoragepit", "servermaterialstoragepit"), Record("General")));
 
 // What the campfire's and the barricade's constructions place (campfire:0, barricade:0): the
 // campfire, interacted with, opens the crafting of its station's recipes (its Furniture record's

@@ -7,6 +7,7 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.MessageModels.Players;
+using ObteRa.ServerManagers;
 using Shared;
 using Shared.Combat;
 using Shared.Entity;
@@ -98,5 +99,33 @@ public class PlayerActionTests
         Assert.Equal(2, left);
         Assert.Equal(bundleId, bob.WaitForMessage<PlayerAttachedEntityMessage>("player-attached-entity").AttachedEntityId);
         Assert.Equal(ann.Character.EntityId, global::ObteRa.ServerGameState.Entities[bundleId].CarrierEntityId);
+    }
+
+    [Fact]
+    public void ALumberAndAStoneThrownIntoTheMaterialStoragesPitGoIntoItsResourceStorage()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var storage = BuildingTests.MaterialStorage();
+        // An item lies elsewhere in the world: the pit takes those in its tiles into the storage's inventory.
+        TestServer.OnServer(() => WorldItemServerManager.SpawnNewItemAsWorldItem("material:wood_plank", 1, ann.Character.Position - new Vector3(200, 0, 0), Vector3.Zero, ann.Character.WorldId));
+        // Its map's pit lies across the middle of the storage's tiles.
+        var pit = new Vector3((storage.InstanceModel.TileBounds.Center.ToVector2() + new Vector2(0.5f)) * 16, 0);
+        foreach (Guid resource in new[] { EntityIds.LumberResourceEntityGuid, EntityIds.StoneResourceEntityGuid })
+        {
+            bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = resource, Position = ann.Character.Position, WorldId = ann.Character.WorldId });
+            ServerEntityModel pile = bob.WaitForMessage<ServerEntityModel>("spawn-entity", spawned => spawned.BaseId == resource);
+            GetPlayerAttachResponse? lifted = null;
+            PlayerActionService.SendRequestLifting(pile.Id, EntityAttachPriority.Default, response => lifted = response, () => { });
+            PlayClient.Pump(() => lifted != null);
+
+            PlayerActionService.SendThrowing(new PlayerThrowMessage { ActionId = 17, TargetEntityId = pile.Id, ThrowStartPosition = pit, Velocity = Vector3.UnitX });
+            PlayClient.Pump(() => !global::ObteRa.ServerGameState.Entities.ContainsKey(pile.Id));
+        }
+
+        var amounts = global::ObteRa.ServerGameState.InternalResourceStorages[storage.InstanceModel.ResourceStorageId!.Value].ResourceAmounts;
+        Assert.Equal((1, 1), (amounts["resource:lumber"], amounts["resource:stone"]));
     }
 }
