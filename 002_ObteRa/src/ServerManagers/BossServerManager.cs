@@ -9,13 +9,14 @@ using Microsoft.Xna.Framework;
 using ObteRa.ServerControllers;
 using ObteRa.ServerServices;
 using Shared.Data;
+using Shared.Entity;
 using Shared.Helpers;
 
 namespace ObteRa.ServerManagers;
 
 /// <summary>
-/// Boss fights: a boss spawned at its location starts one; at its end, the boss's loot chest where
-/// it fell, and its fights over.
+/// Boss fights: a boss spawned at its location starts one, its health told as it is hit; at its end,
+/// the boss's loot chest where it fell, and its fights over.
 /// </summary>
 public static class BossServerManager
 {
@@ -80,6 +81,26 @@ public static class BossServerManager
             location.LocationState = BossLocationState.Discovered;
             BaseServer.Instance.SendHostMessage("discover-boss-spawn-location",
                 new DiscoverBossLocationMessage { Location = location, DiscoveredThroughObject = true }, SyncStrategy.SendToAll);
+        }
+    }
+
+    /// <summary>
+    /// The boss was hit: the fights whose health is the boss entity's own (the boss data's
+    /// ManualHealthUpdates unset) take its health and place; everyone is told.
+    /// </summary>
+    public static void OnBossEntityDamaged(EntityWrapper boss)
+    {
+        foreach (BossFightModel fight in ServerRunState.BossFights.Values.Where(fight => fight.BossEntityId == boss.Id))
+        {
+            if (BossDataBase.GetBossOrNull(fight.BossId) is { ManualHealthUpdates: false })
+            {
+                fight.CurrentHealth = boss.Health;
+                fight.CurrentBossLocation = boss.Position2;
+                BaseServer.Instance.SendHostMessage("boss-update", new BossUpdateMessage
+                {
+                    BossFightId = fight.BossFightId, CurrentHealth = fight.CurrentHealth, MaxHealth = fight.MaxHealth, Position = fight.CurrentBossLocation,
+                }, SyncStrategy.SendToAll);
+            }
         }
     }
 

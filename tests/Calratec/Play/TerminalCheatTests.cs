@@ -88,6 +88,26 @@ public class TerminalCheatTests
     }
 
     [Fact]
+    public void ABossHitTellsThePlayersItsFightsHealth()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        BossService.Send_SpawnBossCheat("boss:medusa", ann.Character.Position);
+        var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
+
+        bob.Send("entity-deal-damage", new DealDamageMessage
+        {
+            VictimId = fight.BossEntityId, Damage = 100, BeforeHealth = fight.MaxHealth, NewHealth = fight.MaxHealth - 100,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 100 }, Resisted = new DamageTypesArray() },
+        });
+
+        var update = bob.WaitForMessage<BossUpdateMessage>("boss-update");
+        Assert.Equal((fight.BossFightId, fight.MaxHealth - 100, fight.MaxHealth), (update.BossFightId, update.CurrentHealth, update.MaxHealth));
+    }
+
+    [Fact]
     public void WithCheatsOnAPlaceOfInterestIsPutWhereThePlayerAsksAndItsDungeonIsTold()
     {
         if (ServerWorldDataManager.WorldData.Count == 0)

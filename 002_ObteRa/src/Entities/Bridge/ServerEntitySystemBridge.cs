@@ -59,12 +59,13 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
     }
 
     /// <summary>
-    /// Damage that the server dealt itself (not a player's hit it was told of) is told to the
-    /// players near the victim.
+    /// A boss's fights take its health. Damage that the server dealt itself (not a player's hit it
+    /// was told of) is told to the players near the victim.
     /// </summary>
     public void OnEntityTookDamage(EntityWrapper entity, float actualDamage, float displayDamage, float blockedDamage, DamageInfo damageInfo,
         float beforeDamagedHealth, bool countAsHit)
     {
+        BossServerManager.OnBossEntityDamaged(entity);
         if (damageInfo.FromNetwork || (actualDamage < 0 && !countAsHit))
         {
             return;
