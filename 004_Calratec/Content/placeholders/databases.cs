@@ -72,14 +72,15 @@ doodads.AddDoodad(Doodad(EntityIds.WorkbenchGuid, "workbench", "furniture", Cont
 doodads.AddDoodad(Doodad(EntityIds.GenericCitizenBaseId, "citizen", "citizens", Controller("citizen"), Collision(6, 24), Health(10), Record("Interact")));
 doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Controller("wildcitizen"), Collision(6, 24), Health(10), Record("Interact")));
 // What the other jobs name: a creature with a server controller (the snake of the spawn tables), the
-// boss of the first boss data.
+// boss of the first boss data (no stats record, whose health stat, 50 by default, would stand for
+// its 225 and its fight's scaling).
 // The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
 // server controller names) within a tile, which its body and a player's leave room for; it moves
 // at the acceleration scale that the terminal's speed command names its default (2560), with the
 // player's stand-in ground friction (with none its speed grew with each update's length).
 doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats"),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
-doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225), Record("Stats")));
+doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225)));
 // The entities of the other bosses of the boss data (the cyclops's eye shares the cyclops's), as
 // the owl's: the client's and the server's controller that stand for each (the arenas of the
 // cyclops and Talos, whose fights' health is updated by hand; Di Inferi has none), its base health

@@ -6,13 +6,16 @@ using ObteRa;
 using ObteRa.Data.DataModels;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
+using ObteRa.Entities;
 using ObteRa.Game;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Bosses;
 using ObteRa.MessageModels.Dungeons;
+using ObteRa.MessageModels.Entities;
 using ObteRa.Server;
 using ObteRa.ServerServices;
 using ObteRa.World;
+using Shared;
 using Shared.Combat;
 using Shared.Data;
 using Tests.ObteRa;
@@ -105,6 +108,30 @@ public class TerminalCheatTests
 
         var update = bob.WaitForMessage<BossUpdateMessage>("boss-update");
         Assert.Equal((fight.BossFightId, fight.MaxHealth - 100, fight.MaxHealth), (update.BossFightId, update.CurrentHealth, update.MaxHealth));
+    }
+
+    [Fact]
+    public void TheOwlStandsWithItsHealthAndKilledDropsOneChestAndGoesOnceItsDeathHasPlayed()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        BossService.Send_SpawnBossCheat("boss:minervas_owl", ann.Character.Position);
+        var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
+        Assert.Equal(fight.MaxHealth, ServerGameState.Entities[fight.BossEntityId].EntityWrapper!.MaxHealth);
+
+        bob.Send("entity-deal-damage", new DealDamageMessage
+        {
+            VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth, NewHealth = 0,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() },
+        });
+        bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight");
+        // Its body stays for the five seconds of its death.
+        Thread.Sleep(5000);
+
+        bob.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == fight.BossEntityId);
+        Assert.Single(bob.Received, received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor);
     }
 
     [Fact]

@@ -43,11 +43,22 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
     }
 
     /// <summary>
-    /// The game state keeps its record: an entity leaves it when the players' clients report its
-    /// end (a death and what it drops) or the server removes it.
+    /// The entities that the simulation removed itself (the owl's body deleted once its death has
+    /// played), still in the game state; they leave it with the killed ones (RemoveKilled).
+    /// </summary>
+    private static readonly List<(Guid EntityId, EntityRemoveInfo RemoveInfo)> Removed = new();
+
+    /// <summary>
+    /// The game state keeps its record while the entity is only taken out of the simulation: an
+    /// entity leaves it when the players' clients report its end (a death and what it drops), the
+    /// server removes it, or its simulation does.
     /// </summary>
     public void OnEntityRemove(EntityWrapper entity, EntityRemoveInfo removeInfo)
     {
+        if (ServerGameState.Entities.TryGetValue(entity.Id, out var model) && model.EntityWrapper == entity)
+        {
+            Removed.Add((entity.Id, removeInfo));
+        }
     }
 
     /// <summary>
@@ -160,7 +171,8 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
 
     /// <summary>
     /// The killed entities leave the game state, what they drop lying where they died, and the
-    /// players are told (EntityServerManager.RemoveAndDropGoods, a quest event of the kill).
+    /// players are told (EntityServerManager.RemoveAndDropGoods, a quest event of the kill); then
+    /// those that the simulation removed.
     /// </summary>
     public static void RemoveKilled()
     {
@@ -169,7 +181,13 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
             EntityServerManager.RemoveAndDropGoods(entityId, goods, new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed }, killer, null);
         }
 
+        foreach (var (entityId, removeInfo) in Removed.ToArray())
+        {
+            EntityServerManager.RemoveEntity(entityId, removeInfo);
+        }
+
         Killed.Clear();
+        Removed.Clear();
     }
 
     /// <summary>

@@ -141,6 +141,13 @@ namespace ObteRa.Entities.ControllerSets.MinervasOwl
         /// </summary>
         public override bool OnOutOfHealth(DamageResult damageResult)
         {
+            // The entity system asks again on each update while the health is 0 or less; the death
+            // (Immovable from here on) runs once, so its timer runs out and one chest is spawned.
+            if (Entity.Immovable)
+            {
+                return false;
+            }
+
             State = States.DeathAnimation;
             Entity.Immovable = true;
             // Clearing Unselectable lets players interact with the dying boss.
