@@ -12,10 +12,13 @@ using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Database;
+using ObteRa.Entities;
 using ObteRa.MessageModels.Auras;
+using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Raids;
 using ObteRa.MessageModels.Spell;
 using Shared.Models.Auras;
+using Shared;
 using Shared.Aura.State;
 using Shared.Data;
 using Shared.Entity;
@@ -65,6 +68,34 @@ public class CombatTests
         var cast = bob.WaitForMessage<OnSpellCastMessage>("spells-on-spell-cast");
         Assert.Equal(("ballista:straight", ann.Character.EntityId, arrows.Id), (cast.CastSpellArgs.SpellId, cast.CastContext.CastingEntityId, cast.ItemInstance!.Id));
         Assert.Equal(4, ServerGameState.ItemInstances[arrows.Id].StackCount);
+    }
+
+    [Fact]
+    public void AKnockbackOnTheClientMovesTheCreatureOnTheServerFromWhereTheClientSeesIt()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Rat, Position = ann.Character.Position + new Vector3(64, 0, 0), WorldId = ann.Character.WorldId });
+        var rat = bob.WaitForMessage<ServerEntityModel>("spawn-entity");
+        var system = GameState.EntitySystem;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance };
+        try
+        {
+            // The client sees the rat a little further on than the server holds it.
+            var seen = DoodadDatabaseManager.SpawnDoodad(rat.BaseId, GameState.EntitySystem, ignoreControllers: true)!;
+            (seen.Id, seen.Position) = (rat.Id, rat.Position + new Vector3(32, 0, 0));
+
+            SharedCombatHandler.ApplyKnockback(seen, new Vector3(60, 0, 0), SharedCombatHandler.StandardKnockbackDuration);
+
+            PlayClient.Pump(() => ServerGameState.Entities[rat.Id].Position.X > rat.Position.X + 32);
+            Assert.InRange(ServerGameState.Entities[rat.Id].Position.X, seen.Position.X, seen.Position.X + 16);
+        }
+        finally
+        {
+            GameState.EntitySystem = system;
+        }
     }
 
     [Fact]

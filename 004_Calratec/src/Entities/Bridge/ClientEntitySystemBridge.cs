@@ -8,6 +8,7 @@ using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Items;
+using Calratec.GameModels.Services;
 using Calratec.Multiplayer;
 using Calratec.Multiplayer.Network;
 using Calratec.Sound;
@@ -673,8 +674,12 @@ public class ClientEntitySystemBridge : IEntitySystemBridge
         SpellManager.CastSnapshotSpell(context, castSpellArgs, canHit, castingEntity.System.WorldId, true);
     }
 
+    /// <summary>
+    /// The server takes the knockback too, from where this client sees the victim.
+    /// </summary>
     public void ApplyKnockback(EntityWrapper victim, Vector3 knockBackVelocity, float duration)
     {
+        EntityService.SendSetKnockback(victim, knockBackVelocity, duration);
     }
 
     public void OnThrownHit(EntityWrapper entityWrapper, bool kill)
