@@ -208,8 +208,8 @@ public static class DeathHelper
         var totalFrames = parts.ColumnCount * parts.RowCount;
 
         // How many parts to spawn depends on the damage type: blood-like types give 75% of max (at
-        // least min), impact-like types give only min, and the rest give max. Any other type
-        // throws.
+        // least min), impact-like types give only min, and the rest give max (the hit kinds that no
+        // name here folds onto, a sword's, an arrow's, a blunt or piercing hit, among them).
         int GetPartsAmount()
         {
             var minFrames = args.MinFrames ?? 2;
@@ -221,7 +221,7 @@ public static class DeathHelper
                 { DamageVfx.Type: DamageVfxType.Blood or DamageVfxType.BloodNoDecal or DamageVfxType.Burn or DamageVfxType.Poison or DamageVfxType.Shock or DamageVfxType.Acid or DamageVfxType.Slime } => (int) Math.Max(maxFrames * 0.75f, minFrames),
                 { DamageVfx.Type: DamageVfxType.Spark or DamageVfxType.Explosion or DamageVfxType.Pure } => minFrames,
                 { DamageVfx.Type: DamageVfxType.Heal or DamageVfxType.Freeze or DamageVfxType.Edge } => maxFrames,
-                _ => throw new ArgumentOutOfRangeException()
+                _ => maxFrames
             };
         }
 

@@ -1,5 +1,10 @@
+using System.Runtime.CompilerServices;
+using Calratec.Combat;
 using Calratec.Graphics;
+using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
+using Shared.Combat;
+using Shared.Entity;
 
 namespace Tests.Calratec.World;
 
@@ -13,6 +18,27 @@ public class ParticleRulesTests
         Assert.Equal(TemperatureCache.TemperatureColors[0], TemperatureCache.GetColor(-50f));
         // A floating ember flickers up to 1550, past the table's end: its last entry.
         Assert.Equal(TemperatureCache.TemperatureColors[^1], TemperatureCache.GetColor(1550f));
+    }
+
+    [Fact]
+    public void ACreaturesDeathSpawnsItsPartsForEachKindOfHit()
+    {
+        var satyr = new EntitySystem(1).NewEntityWrapper()!;
+        foreach (var kind in Enum.GetValues<DamageVfxType>())
+        {
+            // A satyr's parts, as its controller's death passes them (a sheet of four frames; its
+            // texture needs a graphics device).
+            var sheet = (SpriteSheet)RuntimeHelpers.GetUninitializedObject(typeof(SpriteSheet));
+            (sheet.ColumnCount, sheet.RowCount, sheet.SpriteHeight) = (4, 1, 16);
+            var args = new DeathHelper.DeathPartsArgs { PartsSpriteSheet = sheet, MinFrames = 1 };
+            var hit = new HitInfo { Damage = new DamageTypesArray(), Resisted = new DamageTypesArray() };
+            var vfx = new DamageVfx { Type = kind };
+
+            DeathHelper.SpawnDeathParts(args, satyr, new DamageResult { DamageVfx = vfx, HitInfo = hit, DamageInfo = new DamageInfo(vfx, DamageSourceType.Impact, satyr, hit, null!, null, null, AttackType.None) }, null, 0);
+
+            int parts = Enumerable.Range(0, ParticleSystem.MaxParticleCount).Count(i => ParticleSystem.Mask[i] != ParticleMasks.None && ParticleSystem.Drawable[i].Sprite == args.PartsSpriteSheet);
+            Assert.InRange(parts, 1, 4);
+        }
     }
 
     [Fact]
