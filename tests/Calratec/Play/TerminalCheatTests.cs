@@ -12,6 +12,7 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Bosses;
 using ObteRa.MessageModels.Dungeons;
 using ObteRa.MessageModels.Entities;
+using ObteRa.Models.Boss;
 using ObteRa.Server;
 using ObteRa.ServerServices;
 using ObteRa.World;
@@ -52,7 +53,7 @@ public class TerminalCheatTests
     }
 
     [Fact]
-    public void WithCheatsOnABossSpawnsWhereThePlayerStandsAndItsFightStarts()
+    public void WithCheatsTheOwlSpawnsWhereThePlayerStandsAndKilledDropsOneChestAndGoesOnceItsDeathHasPlayed()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer(cheats: true);
@@ -63,7 +64,14 @@ public class TerminalCheatTests
 
         var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
         Assert.Equal(("boss:minervas_owl", null, 225 * 1.7f), (fight.BossId, fight.BossFightLocationId, fight.MaxHealth));
-        Assert.Equal(ann.Character.WorldId, ServerGameState.Entities[fight.BossEntityId].WorldId);
+        Assert.Equal((ann.Character.WorldId, fight.MaxHealth), (ServerGameState.Entities[fight.BossEntityId].WorldId, ServerGameState.Entities[fight.BossEntityId].EntityWrapper!.MaxHealth));
+
+        Hit(bob, fight, fight.MaxHealth);
+        bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight");
+        // Its body stays for the five seconds of its death.
+        Thread.Sleep(5000);
+        bob.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == fight.BossEntityId);
+        Assert.Single(bob.Received, received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor);
     }
 
     [Fact]
@@ -81,11 +89,7 @@ public class TerminalCheatTests
             var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update", message => message.FightModel.BossId == boss.Id).FightModel;
             Assert.NotNull(ServerGameState.Entities[fight.BossEntityId].EntityWrapper);
 
-            bob.Send("entity-deal-damage", new DealDamageMessage
-            {
-                VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth, NewHealth = 0,
-                HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() },
-            });
+            Hit(bob, fight, fight.MaxHealth);
             Assert.True(bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight", message => message.BossFightId == fight.BossFightId).Defeated, boss.Id);
         }
     }
@@ -100,38 +104,22 @@ public class TerminalCheatTests
         BossService.Send_SpawnBossCheat("boss:medusa", ann.Character.Position);
         var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
 
-        bob.Send("entity-deal-damage", new DealDamageMessage
-        {
-            VictimId = fight.BossEntityId, Damage = 100, BeforeHealth = fight.MaxHealth, NewHealth = fight.MaxHealth - 100,
-            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 100 }, Resisted = new DamageTypesArray() },
-        });
+        Hit(bob, fight, 100);
 
         var update = bob.WaitForMessage<BossUpdateMessage>("boss-update");
         Assert.Equal((fight.BossFightId, fight.MaxHealth - 100, fight.MaxHealth), (update.BossFightId, update.CurrentHealth, update.MaxHealth));
     }
 
-    [Fact]
-    public void TheOwlStandsWithItsHealthAndKilledDropsOneChestAndGoesOnceItsDeathHasPlayed()
+    /// <summary>
+    /// The other player's hit on the boss at its full health, as its client tells it.
+    /// </summary>
+    private static void Hit(TestClient player, BossFightModel fight, float damage)
     {
-        EntityTemplateTests.LoadDoodads();
-        using var server = new TestServer(cheats: true);
-        using var ann = new PlayClient(server, "Ann");
-        using var bob = PlayClient.JoinOther(server);
-        BossService.Send_SpawnBossCheat("boss:minervas_owl", ann.Character.Position);
-        var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
-        Assert.Equal(fight.MaxHealth, ServerGameState.Entities[fight.BossEntityId].EntityWrapper!.MaxHealth);
-
-        bob.Send("entity-deal-damage", new DealDamageMessage
+        player.Send("entity-deal-damage", new DealDamageMessage
         {
-            VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth, NewHealth = 0,
-            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() },
+            VictimId = fight.BossEntityId, Damage = damage, BeforeHealth = fight.MaxHealth, NewHealth = fight.MaxHealth - damage,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = damage }, Resisted = new DamageTypesArray() },
         });
-        bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight");
-        // Its body stays for the five seconds of its death.
-        Thread.Sleep(5000);
-
-        bob.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == fight.BossEntityId);
-        Assert.Single(bob.Received, received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor);
     }
 
     [Fact]
