@@ -77,8 +77,11 @@ doodads.AddDoodad(Doodad(EntityIds.WildCitizen, "wild_citizen", "citizens", Cont
 // The snake goes for a player within 5 tiles (and loses it beyond 10) and bites (the spell its
 // server controller names) within a tile, which its body and a player's leave room for; it moves
 // at the acceleration scale that the terminal's speed command names its default (2560), with the
-// player's stand-in ground friction (with none its speed grew with each update's length).
-doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats"),
+// player's stand-in ground friction (with none its speed grew with each update's length). Its health
+// stat, as the raiders' below, is its 10 health (the stat's default would make it 50).
+var raiderStats = new EntityStats();
+raiderStats.SetBaseStats(new() { ["Health"] = 10 });
+doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats", ("Stats", raiderStats)),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225)));
 // The entities of the other bosses of the boss data (the cyclops's eye shares the cyclops's), as
@@ -108,8 +111,6 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerGrave, "player_grave", "furniture", Con
 // they go for a player within 5 tiles and strike within a tile, and move at the terminal speed's
 // default acceleration scale with the player's ground friction. Their health stat is their 10
 // health (the stat's default would make it 50).
-var raiderStats = new EntityStats();
-raiderStats.SetBaseStats(new() { ["Health"] = 10 });
 EntityComponent[] Raider(string? client, string server, FactionMask faction, params (string, string)[] parameters) =>
 [
     Controller(client, server, parameters: parameters), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(6, 24), Health(10),

@@ -60,6 +60,8 @@ public class CreatureSpellTests
         var character = ann.LogIn();
         ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.Snake, Position = character.Position + new Vector3(12, 0, 0), WorldId = character.WorldId });
         var snake = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.Snake);
+        // It stands with its 10 health (its health stat's default, 50, made it stand with that).
+        Assert.Equal(10, global::ObteRa.ServerGameState.Entities[snake.Id].EntityWrapper!.MaxHealth);
 
         ann.Send("entity-deal-damage", new DealDamageMessage
         {
