@@ -132,9 +132,13 @@ foreach (var (id, name, client, server, faction) in new (Guid, string, string?, 
 // Those with a server controller fight as the raiders above (the bone crab's normal attack reaching
 // a tile, as their attack range); the others stand where they are spawned, their client controllers
 // animating the states the server gives them (none), with 10 health, 16 high, and stats where their
-// controllers read them (the lava construct's, the phoenix's stun). The deer, the swamp plant, the
-// bloated fallen and the gorgon have no controller in the code. The magus of Mars, the boss of the
-// fallen's elite (ServerDataSetup_EnemiesBaseConfigs), fights as an undead.
+// controllers read them: the lava construct's and the phoenix's deaths set their stun status (none
+// while they live, as with no such stat), and their health stat is their 10 health (the stat's
+// default would make it 50). The deer, the swamp plant, the bloated fallen and the gorgon have no
+// controller in the code. The magus of Mars, the boss of the fallen's elite
+// (ServerDataSetup_EnemiesBaseConfigs), fights as an undead.
+var stunnedStats = new EntityStats();
+stunnedStats.SetBaseStats(new() { ["Health"] = 10, ["status:stun"] = 0 });
 foreach (var (id, name, client, server, faction, parameters) in new (Guid, string, string?, string?, FactionMask, (string, string)[])[]
 {
     (EntityIds.Deer, "deer", null, null, 0, []), (EntityIds.DeerWhite, "deer_white", null, null, 0, []),
@@ -180,7 +184,7 @@ foreach (var (id, name, client, server, faction, parameters) in new (Guid, strin
 {
     EntityComponent[] components = server != null
         ? Raider(client, server, faction, parameters)
-        : [client != null ? Controller(client, parameters: parameters) : Record("General"), Collision(6, 16), Health(10), .. client is "lavaconstruct" or "phoenix" ? [Record("Stats")] : Array.Empty<EntityComponent>()];
+        : [client != null ? Controller(client, parameters: parameters) : Record("General"), Collision(6, 16), Health(10), .. client is "lavaconstruct" or "phoenix" ? [Record("Stats", ("Stats", stunnedStats))] : Array.Empty<EntityComponent>()];
     doodads.AddDoodad(Doodad(id, name, "creatures", components));
 }
 // What the places of interest's maps place: a dungeon entrance, which the player walks into

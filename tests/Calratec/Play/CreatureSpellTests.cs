@@ -1,3 +1,8 @@
+using Calratec.Database.Doodad;
+using Calratec.Entities.Bridge;
+using Calratec.Entities.Controllers.Creatures;
+using Calratec.GameModels;
+using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using ObteRa.Entities;
 using ObteRa.MessageModels;
@@ -7,6 +12,7 @@ using ObteRa.MessageModels.Spell;
 using Shared;
 using Shared.Entity;
 using Shared.Combat;
+using Shared.Entity.Components;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -71,5 +77,45 @@ public class CreatureSpellTests
 
         Assert.Equal(EntityRemoveType.Killed, ann.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == snake.Id).EntityRemoveInfo.RemoveType);
         Assert.False(global::ObteRa.ServerGameState.Entities.ContainsKey(snake.Id));
+    }
+
+    [Fact]
+    public void ALavaConstructStandsWithItsHealthAndKilledByTheLocalPlayersHitIsStunnedAsItLeavesTheGame()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.LavaConstruct, Position = ann.Character.Position + new Vector3(32, 0, 0), WorldId = ann.Character.WorldId });
+        var spawned = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.LavaConstruct);
+        // It stands with its 10 health (its health stat's default, 50, made it stand with that).
+        Assert.Equal(10, global::ObteRa.ServerGameState.Entities[spawned.Id].EntityWrapper!.MaxHealth);
+        var system = GameState.EntitySystem;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance };
+        try
+        {
+            // The client holds it as its spawn makes it (its stats loaded and its state calculated),
+            // with its controller, and the local player's body.
+            var construct = DoodadDatabaseManager.SpawnDoodad(EntityIds.LavaConstruct, GameState.EntitySystem, ignoreControllers: true)!;
+            construct.Id = spawned.Id;
+            construct.Stats.OnLoad();
+            SharedEntityAuraManager.CalculateState(construct);
+            Assert.Equal(10, construct.MaxHealth);
+            construct.MaskRef.SetFlag(Component.Controller);
+            construct.Controller = new LavaConstructController();
+            construct.Controller.AttachEntity(construct, new Parameters());
+            var body = GameState.EntitySystem.NewEntityWrapper()!;
+            body.Id = ann.Character.EntityId;
+
+            // Its death stuns it (its stats had no stun status: KeyNotFoundException).
+            SharedCombatHandler.DoDamage(new DamageInfo(default, DamageSourceType.Weapon, construct,
+                new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() }, body, null, null, AttackType.Melee));
+            Assert.Equal(1, construct.Stats.Get("status:stun"));
+            Assert.Equal(EntityRemoveType.Killed, bob.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == spawned.Id).EntityRemoveInfo.RemoveType);
+        }
+        finally
+        {
+            GameState.EntitySystem = system;
+        }
     }
 }
