@@ -66,7 +66,10 @@ public class StandardModeManager : AbstractModeManager
             return;
 
         if (Globals.Game.PlayerController.JustCancelledAction)
+        {
+            Globals.Game.PlayerController.JustCancelledAction = false;
             return;
+        }
 
         if (Keybinds.CancelAction.Pressed())
         {
