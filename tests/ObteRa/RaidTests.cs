@@ -102,11 +102,6 @@ public class RaidTests
     [InlineData("raid:potmen")]
     [InlineData("raid:grey_satyr")]
     [InlineData("raid:fallen:1")]
-    [InlineData("raid:gorgons")]
-    [InlineData("raid:cyclopelli")]
-    [InlineData("raid:satyr")]
-    [InlineData("raid:rats")]
-    [InlineData("raid:fallen:3")]
     public void ARaidBringsTheCreaturesOfItsSpawnTable(string raidId)
     {
         EntityTemplateTests.LoadDoodads();

@@ -1,7 +1,9 @@
+using Calratec;
 using Calratec.Database.Doodad;
 using Calratec.Entities.Bridge;
 using Calratec.Entities.Controllers.Other;
 using Calratec.GameModels;
+using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Furniture;
@@ -10,6 +12,7 @@ using Shared.Entity.Components;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using ObteRa;
 using ObteRa.Database;
 using ObteRa.Entities;
@@ -24,6 +27,7 @@ using Shared.Data;
 using Shared.Entity;
 using Shared.Helpers;
 using Shared.Models.Items;
+using Tests.Calratec.Game;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -182,14 +186,15 @@ public class CombatTests
             Assert.Equal(90, bed.Health);
             // R turns the hitting mode on: a hit takes a third of the health (its required hits),
             // which the server and the other player hear of.
-            GameState.FurnitureMode = true;
+            KeyBindsTests.StartStandardMode();
+            KeyBindsTests.Frame(Keys.R);
             Swing();
             Swing();
             Assert.Equal(30, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage", hit => hit.NewHealth < 31).NewHealth, 0.01f);
         }
         finally
         {
-            (GameState.EntitySystem, GameState.FurnitureMode) = (system, false);
+            (GameState.EntitySystem, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture) = (system, false, null, null);
         }
     }
 }

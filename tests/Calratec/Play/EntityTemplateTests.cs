@@ -74,8 +74,11 @@ public class EntityTemplateTests
         LoadDoodads();
         var table = DoodadDatabaseManager.SpawnDoodad(Guid.Parse(ConstructionDataBase.GetConstructionOrMissing("construction:wartable").SpawnedId), new EntitySystem(), false, true)!;
         Assert.True(table.Mask.HasFlags(Component.CraftingStation));
+        // A new game's recipes, as the table's crafting window lists them.
+        GameState.SetupNewGameState();
+        GameState.LocalPlayer.Character = new ClientPlayerCharacter { Character = TestClient.NewCharacter("Ann"), IsLocalPlayer = true };
         Assert.Equal(["wardeclaration:satyr:desert", "wardeclaration:satyr:forest", "wardeclaration:potmen", "wardeclaration:rats"],
-            ItemRecipeDataBase.ItemRecipeDataMap.Values.Where(recipe => table.CraftingStationFlags.Contains(recipe.RequiredCraftingStation)).Select(recipe => recipe.CraftedItemId));
+            ItemRecipeManager.GetLocalPlayerRecipesForStation(table.CraftingStationFlags).Select(recipe => recipe.CraftedItemId));
     }
 
     /// <summary>
