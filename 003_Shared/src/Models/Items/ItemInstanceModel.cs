@@ -1,3 +1,4 @@
+using DorleZa.Shared.Serialization.Attributes;
 using Shared.Aura;
 using Shared.Data;
 
@@ -14,15 +15,26 @@ public class ItemInstanceModel
     public int StackCount = 1;
     public Guid? InventoryId;
     public readonly List<AbstractAura<ItemData>> Auras = new();
-    public ItemData Data { get; private set; }
+    // Not sent: many instances share one definition, which a message writes once; an instance read
+    // from a message or a save (no constructor run) builds it from BaseDataId and its auras.
+    [Unmanaged] private ItemData? _data;
+    public ItemData Data
+    {
+        get
+        {
+            if (_data == null) CalculateStats();
+            return _data!;
+        }
+    }
 
     public string DataId => Data.Id;
 
     /// <summary>
-    /// How the instance is used, when it can be: its data's usable part, kept with the instance so
-    /// that item updates carry it.
+    /// How the instance is used, when it can be: its data's usable part unless set; not sent, as the
+    /// definition's part is shared.
     /// </summary>
-    public UsableItem? UsableInfo;
+    [Unmanaged] private UsableItem? _usableInfo;
+    public UsableItem? UsableInfo { get => _usableInfo ?? Data.Usable; set => _usableInfo = value; }
 
     public bool CanUseItem() => Data.Usable != null;
 
@@ -34,8 +46,7 @@ public class ItemInstanceModel
     public ItemInstanceModel(ItemData data)
     {
         BaseDataId = data.Id;
-        Data = data;
-        UsableInfo = data.Usable;
+        _data = data;
     }
 
     /// <summary>
@@ -46,15 +57,15 @@ public class ItemInstanceModel
         ItemData baseData = ItemDataBase.GetItemDataOrMissing(BaseDataId);
         if (Auras.Count == 0)
         {
-            Data = baseData;
+            _data = baseData;
             return;
         }
 
-        Data = baseData.Clone();
+        _data = baseData.Clone();
         foreach (var aura in Auras)
         {
             aura.HasAppliedOnce = false;
-            aura.OnApply(Data);
+            aura.OnApply(_data);
         }
     }
 
