@@ -53,4 +53,14 @@ public class SharedDataSetupTests(SharedDataFixture _)
         Assert.All(recipes, id => Assert.True(ItemDataBase.GetItemDataOrMissing(ItemRecipeDataBase.ItemRecipeDataMap[id].CraftedItemId).Usable?.SpellTypeArgs is not PlaceConstructionSpellArgs args
             || ConstructionDataBase.GetConstructionOrNull(args.ConstructionId) != null));
     }
+
+    [Fact]
+    public void EachRecipeThatMinervasQuestsRewardMakesItsItem()
+    {
+        var recipes = new[] { "minerva:tier:1", "minerva:tier:2", "minerva:tier:3" }.SelectMany(id => QuestsDataBase.GetQuestOrMissing(id).RewardPlayerCraftingRecipeIds).ToList();
+        Assert.Equal(8, recipes.Count);
+        // Each stood nowhere, so the reward and the crafting list read "Missing item".
+        Assert.All(recipes, id => Assert.Equal(id, ItemRecipeDataBase.GetItemRecipeOrMissing(id).CraftedItemId));
+        Assert.All(recipes.SelectMany(id => ItemRecipeDataBase.GetItemRecipeOrMissing(id).ItemsAmounts), ingredient => Assert.NotNull(ItemDataBase.GetItemDataOrNull(ingredient.ItemId)));
+    }
 }

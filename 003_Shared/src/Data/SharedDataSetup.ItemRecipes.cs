@@ -17,7 +17,10 @@ public partial class SharedDataSetup
     /// no station: the workbench of the four planks that "obtain_planks" gathers for it, the wood
     /// stick, the wood shield and the crossbow of a plank, the bow and the campfire of a wood stick,
     /// the flint arrow of a flint shard and a wood stick, and the barricade (which the carpenter
-    /// makes of lumber) of a plank.
+    /// makes of lumber) of a plank. Minerva's quests reward the cooked scorpion meat, the salamander
+    /// jerky and the phoenix wing, each of its raw meat at the campfire, three war declarations,
+    /// and the two effigies, made with no station of a feather of the owl and a shard of the
+    /// cyclops whose fights they start again.
     /// </summary>
     public static List<ItemRecipe> SetupItemRecipes()
     {
@@ -40,6 +43,11 @@ public partial class SharedDataSetup
             Recipe("consumable:antidote", "cauldron", new ItemAmount("material:poison_gland", 1)),
             Recipe("consumable:aloe_salve", "cauldron", new ItemAmount("material:aloe_vera", 1)),
             Recipe("consumable:poison:major", "cauldron", new ItemAmount("material:poison_gland", 1)),
+            Recipe("consumable:owl_effigy", null, new ItemAmount("material:guardians_feather", 1)),
+            Recipe("consumable:cyclops_effigy", null, new ItemAmount("material:cyclops_shard", 1)),
+            Recipe("food:scorpion_meat", "campfire", new ItemAmount("material:meat_scorpion", 1)),
+            Recipe("food:salamander_jerky", "campfire", new ItemAmount("material:meat_salamander", 1)),
+            Recipe("food:phoenix_wing", "campfire", new ItemAmount("material:meat_phoenix", 1)),
         };
         foreach (var id in new[] { "weapon:flint:sword", "weapon:flint:spear", "pickaxe:flint", "axe:flint" })
         {
@@ -59,7 +67,7 @@ public partial class SharedDataSetup
             }
         }
 
-        foreach (var enemy in new[] { "satyr:desert", "satyr:forest", "potmen", "rats" })
+        foreach (var enemy in new[] { "satyr:desert", "satyr:forest", "potmen", "rats", "gorgons", "fallen:3", "cyclopelli" })
         {
             recipes.Add(Recipe($"wardeclaration:{enemy}", "war-table", new ItemAmount(ItemIds.ResearchPaper, 1)));
         }
