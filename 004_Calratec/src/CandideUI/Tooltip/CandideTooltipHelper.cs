@@ -53,9 +53,8 @@ public static class CandideTooltipHelper
             list.Add(Line(itemData.Tradable.Price.ToString(), StyleHelper.TextYellowColor));
         if (showDescription)
         {
-            var description = itemData.Description.GetTranslation();
-            if (!string.IsNullOrEmpty(description))
-                list.Add(Description(description));
+            if (!string.IsNullOrEmpty(itemData.Description.Id))
+                list.Add(Description(itemData.Description.GetTranslation()));
         }
         if (extraContent != null)
             list.AddRange(extraContent);
