@@ -1,8 +1,11 @@
 using Calratec;
 using Calratec.GameModels;
+using Calratec.GameModels.Controllers;
 using Calratec.Multiplayer.Models;
 using Calratec.Multiplayer.Services;
 using ObteRa.EventBus;
+using Shared.Data;
+using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.Shared;
 
@@ -32,6 +35,38 @@ public class CharacterSaveTests
         }
         finally
         {
+            File.Delete(paths.SaveFilePath);
+            File.Delete(paths.BackupFilePath);
+        }
+    }
+
+    /// <summary>
+    /// A character saved after a full game state emptied the client's inventories, before the answer
+    /// to its inventory request, keeps the bag and the money it was loaded with.
+    /// </summary>
+    [Fact]
+    public async Task ACharacterSavedBeforeItsBagIsBackKeepsTheBagItHad()
+    {
+        string name = "test-" + Guid.NewGuid().ToString("N");
+        var paths = CharacterSaveManager.GetCharacterSavePath(name);
+        var loadedBefore = ConnectService.State.Character;
+        var character = new PlayerCharacterModel { CharacterInventoryModel = new CharacterInventoryModel { InventoryId = Guid.NewGuid() } };
+        ConnectService.State.Character = new PlayerCharacterSaveModel
+        {
+            SaveFileName = name, CharacterModel = character, Money = 5, Inventory = [new ItemInstanceModel(ItemDataBase.DataMap.Keys.First())],
+        };
+        SimpleInventoryController.ClearActiveInventories();
+        try
+        {
+            await CharacterSaveManager.SaveCharacter(character, name, false, 0);
+
+            var saved = CharacterSaveManager.TryLoadCharacter(name)!;
+            Assert.Equal(ItemDataBase.DataMap.Keys.First(), Assert.Single(saved.Inventory).BaseDataId);
+            Assert.Equal(5, saved.Money);
+        }
+        finally
+        {
+            ConnectService.State.Character = loadedBefore;
             File.Delete(paths.SaveFilePath);
             File.Delete(paths.BackupFilePath);
         }

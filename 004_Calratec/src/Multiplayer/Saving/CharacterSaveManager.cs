@@ -1,5 +1,6 @@
 using Calratec.GameModels;
 using Calratec.GameModels.Helpers;
+using Calratec.Multiplayer.Services;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization;
 using ObteRa;
@@ -88,9 +89,16 @@ public static class CharacterSaveManager
         character.TimePlayed = timePlayed;
         character.LastPlayedDateTime = DateTime.Now;
 
+        var loaded = ConnectService.State.Character;
         var save = new PlayerCharacterSaveModel
         {
             SaveFileName = saveFileName,
+            // The inventories it was loaded with, until the client has them again (a full game
+            // state empties them; the answer to the inventory request brings them back).
+            Inventory = loaded.Inventory,
+            Money = loaded.Money,
+            Equipment = loaded.Equipment,
+            SecondaryEquipment = loaded.SecondaryEquipment,
             CharacterModel = character,
             TimePlayedAtLoad = timePlayed,
             PlayerWorldFlagsFloats = PlayerGameState.PlayerWorldFlagsFloats,
