@@ -2,12 +2,14 @@ using Calratec.GameModels;
 using Calratec.PlayerMode.Furniture;
 using Microsoft.Xna.Framework;
 using ObteRa;
+using ObteRa.MessageModels;
 using ObteRa.MessageModels.Furniture;
 using ObteRa.MessageModels.Jobs;
 using ObteRa.MessageModels.WorldItems;
 using ObteRa.Models.Job;
 using ObteRa.ServerControllers;
 using ObteRa.SimulationModels;
+using Shared.Combat;
 using Tests.Calratec.Play;
 using Tests.Shared;
 
@@ -64,6 +66,28 @@ public class FurnitureTests
         client.Get("get-pickup-furniture", new GetPickupFurnitureMessage { EntityId = place.EntityId, EntityIds = null });
         var dropped = client.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel;
         Assert.Equal(("material:wood_plank", 5, placed.Position), (dropped.DataId, dropped.StackCount, dropped.Position));
+        Assert.DoesNotContain(inventoryId, ServerGameState.Inventories.Keys);
+    }
+
+    [Fact]
+    public void AChestBrokenByHitsLeavesItsItemsWhereItStood()
+    {
+        using var server = new TestServer();
+        using var client = new TestClient(server);
+        client.LogIn();
+        client.Get("get-place-furniture", new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() });
+        var placed = client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
+        var inventoryId = Guid.Parse(placed.Parameters!["inventory_id"]);
+        TestServer.OnServer(() => ServerGameState.Inventories[inventoryId].InventorySlots[3] = ItemInstanceSController.CreateNewItemInstance("material:wood_plank", 5, default, inventoryId));
+
+        // The last of its hits in the hitting mode, as the client deals it.
+        client.Send("entity-deal-damage", new DealDamageMessage
+        {
+            VictimId = placed.Id, Damage = placed.Health, BeforeHealth = placed.Health, NewHealth = 0,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = placed.Health }, Resisted = new DamageTypesArray() },
+        });
+        var dropped = client.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item", message => message.WorldItemModel.DataId == "material:wood_plank").WorldItemModel;
+        Assert.Equal((5, placed.Position), (dropped.StackCount, dropped.Position));
         Assert.DoesNotContain(inventoryId, ServerGameState.Inventories.Keys);
     }
 

@@ -256,7 +256,8 @@ public static class EntityServerManager
 
     /// <summary>
     /// The entity died and leaves its goods where it stood (or where told), each in stacks of the
-    /// most that stack; a player's kill counts for its quests, and a boss's ends its fights.
+    /// most that stack, and what its inventory holds (a chest's); a player's kill counts for its
+    /// quests, and a boss's ends its fights.
     /// </summary>
     public static void RemoveAndDropGoods(Guid entityId, DroppedGoods goods, EntityRemoveInfo removeInfo, int? owningPlayerId, Vector3? overrideDropLocation)
     {
@@ -273,6 +274,11 @@ public static class EntityServerManager
             {
                 WorldItemServerManager.SpawnNewItemAsWorldItem(itemId, Math.Min(left, maxStack), at, Vector3.Zero, model.WorldId, ownerPlayer: owningPlayerId);
             }
+        }
+
+        if (Guid.TryParse(model.Parameters?.GetValueOrDefault("inventory_id"), out var inventoryId) && ServerGameState.TryGetInventory(inventoryId, out var inventory))
+        {
+            LootServerManager.DropInventoryAndDelete(inventory, at, Vector3.Zero, model.WorldId, owningPlayerId);
         }
 
         RemoveEntity(entityId, removeInfo);
