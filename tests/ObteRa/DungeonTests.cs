@@ -122,7 +122,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void ADungeonIsClearedAtASaveOnceItsRoomsChestWasOpenedWhichThenHoldsItsEntrancesLoot()
+    public void AFetchQuestsDungeonIsClearedAtASaveOnceItsRoomsChestWasOpenedWhichThenHoldsTheQuestsItemAndItsEntrancesLoot()
     {
         using var server = new TestServer();
         using var ann = new TestClient(server);
@@ -130,6 +130,7 @@ public class DungeonTests
         TestServer.OnServer(() =>
         {
             location = EnterPlainsDungeon();
+            DungeonServerManager.SetupFetchQuestLoot(location, [new("quest:moonstring", 1)], "diana:0", false);
             GameSaveManager.SaveGameState(false);
         });
         Assert.Equal(DungeonState.Discovered, location.State);
@@ -138,6 +139,7 @@ public class DungeonTests
         var opened = ann.Get("inventory-get-and-register-for-simple-inventory", new GetSimpleInventoryMessage { InventoryId = Guid.Parse(chest.Parameters!["inventory_id"]) });
         // plains:major always gives copper bars.
         Assert.True(Assert.IsType<GetSimpleInventoryResponse>(opened).Model.GetItemCount("material:copper_bar") > 0);
+        Assert.Equal(1, ((GetSimpleInventoryResponse)opened).Model.GetItemCount("quest:moonstring"));
         TestServer.OnServer(() => GameSaveManager.SaveGameState(false));
         Assert.Equal(DungeonState.Cleared, location.State);
         ServerRunState.ActiveDungeons.Remove(location.Id);

@@ -3,6 +3,7 @@ using ObteRa;
 using Microsoft.Xna.Framework;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.Database;
+using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.World;
 using Shared;
 using ObteRa.Game;
@@ -80,7 +81,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void AFetchQuestsItemsGoIntoTheMajorChestOfADungeonNearbyWhichItsRoomPlacesWithThemAndItsLootUntilTheQuestIsFinished()
+    public void AFetchQuestsItemsGoIntoTheMajorChestOfADungeonNearbyWhichOpenedHoldsThemAndItsLootAndTheNextQuestsIntoThatChestFull()
     {
         var setup = new ServerDataSetup();
         setup.SetupDataFileLoading();
@@ -94,16 +95,20 @@ public class QuestTests
             QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.GetQuestOrMissing("diana:0"));
             Assert.Equal("diana:0", location.QuestId);
 
-            // Walked into, its room places its major chest with the quest's item, and its loot.
+            // Walked into, its room places its major chest, shut; opened, it holds the quest's item, and its loot.
             Assert.True(DungeonServerManager.TryActivateDungeon(location));
             var chest = ServerGameState.Worlds[location.Id].Entities.Values.Single(entity => entity.BaseId == EntityIds.LootChestMajor);
-            var inventory = ServerGameState.Inventories[Guid.Parse(chest.Parameters!["inventory_id"])];
+            var inventoryId = Guid.Parse(chest.Parameters!["inventory_id"]);
+            Assert.False(ServerGameState.Inventories.ContainsKey(inventoryId));
+            var inventory = ServerChestController.OpenLootChest(inventoryId)!;
             Assert.Equal(1, inventory.GetItemCount("quest:moonstring"));
             Assert.Contains(inventory.InventorySlots, item => item != null && item.BaseDataId != "quest:moonstring");
             Assert.Equal(inventory.Id, location.Rooms[location.Id].ChestInventories![1]);
 
-            // Its item taken and the quest finished, the dungeon is left to the next fetch quest, whose item goes into that chest.
+            // Its item taken, the chest filled and the quest finished, the dungeon is left to the next fetch quest, whose item goes into that full chest.
             Assert.True(SimpleInventoryServerManager.TryRemoveItems(new RemoveItemsFromInventoryMessage { InventoryId = inventory.Id, RemoveItemsArgs = [new("quest:moonstring", 1)] }));
+            while (inventory.HasAnEmptySlot())
+                SimpleInventoryServerManager.TryAddItemAmounts(inventory.Id, "weapon:flint:spear", 1, null!, false, null, ignoreInventoryFilter: true);
             QuestsServerManager.ForceFinishQuest("diana:0");
             Assert.Null(location.QuestId);
             QuestsServerManager.CreateActiveWorldQuest(QuestsDataBase.GetQuestOrMissing("mars:0"));

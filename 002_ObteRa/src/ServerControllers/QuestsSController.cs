@@ -79,7 +79,7 @@ public static class QuestsSController
 
     /// <summary>
     /// The quest leaves the active quests for the finished ones, and the dungeon it was for (a fetch
-    /// quest's) is free for another, everyone told.
+    /// quest's) is free for another, without the drops rolled ahead for it, everyone told.
     /// </summary>
     public static bool QuestSetFinished(QuestData questData, QuestInstanceModel quest, Dictionary<string, QuestInstanceModel> activeCollection, HashSet<string> finishedCollection)
     {
@@ -91,6 +91,7 @@ public static class QuestsSController
         foreach (var location in ServerGameState.DungeonLocations.Values.Where(location => location.QuestId == questData.Id))
         {
             DungeonServerController.ClearQuestTag(location);
+            DungeonServerController.ClearPreRolledDrops(location);
             DungeonServerService.Send_DungeonLocationToEveryone(new DungeonLocationMessage { Location = location });
         }
 

@@ -13,6 +13,7 @@ using ObteRa.World;
 using DorleZa.Shared.Helpers;
 using Shared;
 using Shared.Messages;
+using Shared.Models.DropTables;
 using Shared.Models.Items;
 
 namespace ObteRa.ServerManagers;
@@ -166,10 +167,11 @@ public static class DungeonServerManager
     }
 
     /// <summary>
-    /// Puts the items into the inventory of the first major chest (by the chests' numbering in the
-    /// room's map, supply crates aside) of the first room that has one: a new inventory with the
-    /// chest's loot when the chest has none yet or was looted away, else into the one it has when
-    /// overriding is allowed.
+    /// Puts the items into the first major chest (by the chests' numbering in the room's map,
+    /// supply crates aside) of the first room that has one: rolled ahead for it, by its number,
+    /// when the chest has no inventory yet or was looted away (its inventory, made as it is first
+    /// opened, takes them with its loot), else into the one it has when overriding is allowed, a
+    /// slot more for each item that a full chest cannot take.
     /// </summary>
     public static void SetupFetchQuestLoot(DungeonLocationModel location, List<ItemAmount> items, string questId, bool overrideChestInventory)
     {
@@ -194,22 +196,28 @@ public static class DungeonServerManager
                 if (!room.ChestInventories.TryGetValue(chestIdx, out var inventoryId) || inventoryId == Guid.Empty)
                     inventoryId = Guid.NewGuid();
 
-                if (!ServerGameState.Inventories.ContainsKey(inventoryId))
+                room.ChestInventories[chestIdx] = inventoryId;
+                if (!ServerGameState.Inventories.TryGetValue(inventoryId, out var inventory))
                 {
-                    ServerChestController.CreateLootInventory(ServerHiddenTreasureController.DropTableId(location.EntrancePosition.ToVector2(),
-                        ServerChestController.LootableChestType.Major), inventoryId, items.Count);
+                    location.PreRolledDrops ??= new Dictionary<int, DroppedGoods>();
+                    location.PreRolledDrops[chestIdx] = new DroppedGoods { ItemAmounts = items.Select(item => (item.ItemId, item.Amount, "")).ToArray() };
+                    return;
                 }
-                else if (!overrideChestInventory)
+
+                if (!overrideChestInventory)
                 {
                     ServerWarningHelper.Warning($"The major chest of dungeon {location.Id} already holds loot; the items of quest {questId} go nowhere.");
                     return;
                 }
 
-                room.ChestInventories[chestIdx] = inventoryId;
                 // A loot-only inventory's filter takes no item, so the items are put in past it.
                 foreach (var item in items)
                 {
-                    SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true);
+                    if (!SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true))
+                    {
+                        Array.Resize(ref inventory.InventorySlots, inventory.InventorySlots.Length + 1);
+                        SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true);
+                    }
                 }
 
                 return;

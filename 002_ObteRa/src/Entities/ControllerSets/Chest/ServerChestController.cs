@@ -42,20 +42,20 @@ public static class ServerChestController
         baseId == EntityIds.LootChestMajor ? LootableChestType.Major : baseId == EntityIds.LootChestPoi ? LootableChestType.Poi : LootableChestType.Minor;
 
     /// <summary>
-    /// A loot chest's inventory (under the id, when one is given): what its drop table gives, with
-    /// room for as many more items as asked.
+    /// A loot chest's inventory (under the id, when one is given): what its drop table gives, and
+    /// the drops rolled ahead for it.
     /// </summary>
-    public static SharedInventoryModel CreateLootInventory(string? dropTableId, Guid? id = null, int room = 0)
+    public static SharedInventoryModel CreateLootInventory(string? dropTableId, Guid? id = null, DroppedGoods preRolled = default)
     {
         DroppedGoods goods = ServerDropTablesDataBase.GetDropTableItemListOrNull(dropTableId) is { } table
             ? LootServerManager.GenerateDroppedGoods(table.DropTable, 0f)
             : new DroppedGoods { ItemAmounts = [] };
-        var items = goods.ItemAmounts ?? [];
+        var items = (goods.ItemAmounts ?? []).Concat(preRolled.ItemAmounts ?? []).ToArray();
         SharedInventoryModel inventory = SimpleInventorySController.CreateNewInventory(new CreateNewInventoryMessage
         {
             NewId = id,
             InventoryType = InventoryType.TreasureLootOnly,
-            InventorySize = Math.Max(1, items.Length + room),
+            InventorySize = Math.Max(1, items.Length),
         }, false);
         // A loot-only inventory's filter takes no item, so the loot is put in past it.
         foreach (var (itemId, quantity, auraId) in items)
@@ -69,13 +69,16 @@ public static class ServerChestController
     /// <summary>
     /// The inventory of the loot chest that names the id and has none yet, made as the chest is
     /// first opened (a dungeon room's chest): what the chest drop table of its kind where it stands
-    /// gives. Null when no chest names it.
+    /// gives, and the drops that its dungeon rolled ahead for its number (a fetch quest's items).
+    /// Null when no chest names it.
     /// </summary>
     public static SharedInventoryModel? OpenLootChest(Guid inventoryId)
     {
         string id = inventoryId.ToString();
+        DroppedGoods preRolled = ServerGameState.DungeonLocations.Values.SelectMany(location => location.Rooms.Values.SelectMany(room => room.ChestInventories ?? [])
+            .Where(chest => chest.Value == inventoryId).Select(chest => location.PreRolledDrops?.GetValueOrDefault(chest.Key) ?? default)).FirstOrDefault();
         return ServerGameState.Entities.Values.FirstOrDefault(entity => IsLootChest(entity.BaseId) && entity.Parameters?.GetValueOrDefault("inventory_id") == id) is { } chest
-            ? CreateLootInventory(ServerHiddenTreasureController.DropTableId(chest.Position, chest.WorldId, GetChestType(chest.BaseId)), inventoryId)
+            ? CreateLootInventory(ServerHiddenTreasureController.DropTableId(chest.Position, chest.WorldId, GetChestType(chest.BaseId)), inventoryId, preRolled)
             : null;
     }
 
