@@ -7,8 +7,11 @@ using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Furniture;
+using ObteRa.MessageModels.PlayerCharacters;
 using Shared.Combat;
 using Shared.Entity.Components;
+using Calratec.GameModels.Controllers;
+using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Microsoft.Xna.Framework;
@@ -196,5 +199,38 @@ public class CombatTests
         {
             (GameState.EntitySystem, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture) = (system, false, null, null);
         }
+    }
+
+    [Fact]
+    public void ABowsAndACrossbowsShotsFindTheFlintArrowsOnlyInTheAmmoSlot()
+    {
+        var arrows = new ItemInstanceModel("ammo:flint:arrow") { Id = Guid.NewGuid(), StackCount = 5 };
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann", arrows);
+
+        Assert.False(PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponTypeEnum.Bow));
+        EquipTheArrows(ann);
+
+        Assert.True(PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponTypeEnum.Bow, 3));
+        Assert.Equal(arrows.Id, PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponTypeEnum.Bow).Id);
+        Assert.Equal(arrows.Id, PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponTypeEnum.Crossbow).Id);
+        Assert.False(PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponTypeEnum.Javelin));
+    }
+
+    /// <summary>
+    /// The client takes the character's inventories from the server, as its login does, and equips
+    /// the arrows from the bag's first slot, as a right-click there does.
+    /// </summary>
+    private static void EquipTheArrows(PlayClient ann)
+    {
+        var inventories = ann.Character.CharacterInventoryModel;
+        GetCharacterInventoryResponse? got = null;
+        PlayerCharactersService.GetAndListenCharacterInventory(new GetCharacterInventoryMessage { PlayerCharacterId = ann.Character.EntityId }, response => got = response);
+        PlayClient.Pump(() => got != null);
+        SimpleInventoryController.SyncRegisterOrUpdateActiveInventory(got!.InventoryModel);
+        SimpleInventoryController.SyncRegisterOrUpdateActiveInventory(got.EquipmentInventoryModel);
+
+        Assert.True(EquipmentManager.TryEquip(inventories.InventoryId, 0, inventories.EquipmentInventoryId));
+        PlayClient.Pump(() => ServerGameState.Inventories[inventories.EquipmentInventoryId].InventorySlots[11] != null);
     }
 }

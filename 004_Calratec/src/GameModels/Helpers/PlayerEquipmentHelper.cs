@@ -139,6 +139,13 @@ public static class PlayerEquipmentHelper
     }
     
     /// <summary>
+    /// The weapon type of the ammunition that a weapon of this type shoots: a bow and a crossbow
+    /// shoot arrows (WeaponClass.Arrow, the data's ammunition); any other type is its own.
+    /// </summary>
+    public static WeaponTypeEnum AmmoTypeFor(WeaponTypeEnum weaponType) =>
+        weaponType is WeaponTypeEnum.Bow or WeaponTypeEnum.Crossbow ? WeaponTypeEnum.Arrow : weaponType;
+
+    /// <summary>
     /// Does the local player have any available ammo in any ammo slot for a specific weapon type
     /// </summary>
     public static bool LocalPlayerHasAmmoOfType(WeaponTypeEnum weaponType, int amountToExpend = 1) 
@@ -153,7 +160,7 @@ public static class PlayerEquipmentHelper
         {
             var item = sInventory.Model.InventorySlots[11 + i];
             if (item == null || item.Data.Equippable == null || 
-                item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != weaponType)
+                item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != AmmoTypeFor(weaponType))
                 continue;
 
             // Empty stacks are skipped so that a zero or negative count never adds to the
@@ -207,7 +214,7 @@ public static class PlayerEquipmentHelper
         for (int i = 0; i < 4; i++)
         {
             var item = sInventory.Model.InventorySlots[11 + i];
-            if (item == null || item.Data.Equippable == null || item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != weaponType)
+            if (item == null || item.Data.Equippable == null || item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != AmmoTypeFor(weaponType))
                 continue;
 
             // Returns the absolute inventory index (11 to 14), not the position within the ammo
@@ -231,7 +238,7 @@ public static class PlayerEquipmentHelper
         for (int i = 0; i < 4; i++)
         {
             var item = sInventory.Model.InventorySlots[11 + i];
-            if (item == null || item.Data.Equippable == null || item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != weaponType)
+            if (item == null || item.Data.Equippable == null || item.Data.Equippable.WeaponStats == null || item.Data.Equippable.WeaponStats.Class.Type != AmmoTypeFor(weaponType))
                 continue;
 
             return item;

@@ -8,6 +8,7 @@ using Calratec.Database;
 using Shared.Combat.Spells.Casting;
 using DorleZa.Shared.Helpers;
 using Calratec.GameModels.Controllers;
+using Calratec.GameModels.Helpers;
 
 namespace Calratec.GameModels.Managers;
 
@@ -59,7 +60,7 @@ public static class ItemInstanceManager
             }
 
             // Items without weapon stats never match and are skipped.
-            if (item.Data.Equippable?.WeaponStats?.Class.Type != weaponType)
+            if (item.Data.Equippable?.WeaponStats?.Class.Type != PlayerEquipmentHelper.AmmoTypeFor(weaponType))
                 continue;
 
             int expendAmount = Math.Min(amount, item.StackCount);
