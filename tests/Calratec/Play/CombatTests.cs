@@ -217,6 +217,23 @@ public class CombatTests
         Assert.False(PlayerEquipmentHelper.LocalPlayerHasAmmoOfType(WeaponTypeEnum.Javelin));
     }
 
+    [Fact]
+    public void AnArrowTheLocalPlayersShotSpendsIsSpentOnTheServer()
+    {
+        var arrows = new ItemInstanceModel("ammo:flint:arrow") { Id = Guid.NewGuid(), StackCount = 5 };
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann", arrows);
+        EquipTheArrows(ann);
+
+        // As a crossbow's shot (ShootingState) and a bow's volley (BowSecondaryState) spend them.
+        ItemInstanceManager.Expend(PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponTypeEnum.Crossbow), 1);
+        PlayClient.Pump(() => ServerGameState.ItemInstances[arrows.Id].StackCount == 4);
+        ItemInstanceManager.ExpendAmmo([PlayerEquipmentHelper.GetFirstLocalPlayerAmmoOfType(WeaponTypeEnum.Bow)], 4, WeaponTypeEnum.Bow);
+
+        PlayClient.Pump(() => !ServerGameState.ItemInstances.ContainsKey(arrows.Id));
+        Assert.DoesNotContain(ServerGameState.Inventories[ann.Character.CharacterInventoryModel.EquipmentInventoryId].InventorySlots, item => item != null && item.Id == arrows.Id);
+    }
+
     /// <summary>
     /// The client takes the character's inventories from the server, as its login does, and equips
     /// the arrows from the bag's first slot, as a right-click there does.
