@@ -6,6 +6,7 @@ using ObteRa.Models.Worlds;
 using ObteRa.Saving;
 using ObteRa.Server;
 using Shared.Entity;
+using Shared.Models.Items;
 
 namespace Tests.ObteRa;
 
@@ -23,6 +24,10 @@ public class GameSaveManagerTests
         ServerGameState.Worlds = new() { [worldId] = new WorldModel { Id = worldId, Name = "Outside", Type = WorldModel.WorldType.Outside, Entities = { [entityId] = entity } } };
         ServerGameState.Entities = new() { [entityId] = entity };
         ServerGameState.Difficulties = new float[,] { { 1, 2 }, { 3, 4 } };
+        // An item in a chest stands in the index of items as well.
+        var item = new ItemInstanceModel("placeable:campfire") { Id = Guid.NewGuid() };
+        ServerGameState.Inventories = new() { [Guid.Empty] = new SharedInventoryModel { Id = Guid.Empty, InventorySlots = [item], SlotsFilter = [], InventoryType = InventoryType.TreasureLootOnly, Money = null, Temporary = false, OwnerEntityId = null } };
+        ServerGameState.ItemInstances = new() { [item.Id] = item };
         var description = new GameDescription { Name = "Saved", GameId = Guid.NewGuid(), Size = GameDescription.WorldSize.Tiny };
 
         try
@@ -41,6 +46,8 @@ public class GameSaveManagerTests
             Assert.Equal("Outside", ServerGameState.Worlds[worldId].Name);
             Assert.Equal(new Vector3(1, 2, 3), ServerGameState.Entities[entityId].Position);
             Assert.Equal(4, ServerGameState.Difficulties[1, 1]);
+            Assert.Same(ServerGameState.Inventories[Guid.Empty].InventorySlots[0], ServerGameState.ItemInstances[item.Id]);
+            Assert.Equal(1, ServerGameState.ItemInstances[item.Id].StackCount);
             Assert.False(GameSaveManager.LoadGameFromFile(loaded, Path.Combine(folder, "missing")));
         }
         finally

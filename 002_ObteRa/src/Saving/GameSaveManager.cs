@@ -3,6 +3,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Server;
+using Shared.Models.Items;
 
 namespace ObteRa.Saving;
 
@@ -83,6 +84,13 @@ public static class GameSaveManager
             {
                 field.SetValue(null, value);
             }
+        }
+
+        // The state is written in one go, so an item in an inventory is written in its slot and its
+        // entry in ItemInstances, written after it, is read back empty: the entry is the slot's item.
+        foreach (ItemInstanceModel item in ServerGameState.Inventories.Values.SelectMany(inventory => inventory.InventorySlots).OfType<ItemInstanceModel>())
+        {
+            ServerGameState.ItemInstances[item.Id] = item;
         }
 
         ServerGlobals.CurrentGameDescription = description;
