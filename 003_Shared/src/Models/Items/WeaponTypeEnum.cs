@@ -26,7 +26,7 @@ public enum WeaponTypeEnum
     Tome = SpellTome,
     Arrows = Arrow,
     BowCone = Bow,
-    JavelinThrower = Javelin,
+    JavelinThrower = Quiver,
     Staff = SpellTome,
     // The server's name for a kill whose weapon is not told.
     Melee = Undefined,
