@@ -276,10 +276,7 @@ public static class EntityServerManager
             }
         }
 
-        if (Guid.TryParse(model.Parameters?.GetValueOrDefault("inventory_id"), out var inventoryId) && ServerGameState.TryGetInventory(inventoryId, out var inventory))
-        {
-            LootServerManager.DropInventoryAndDelete(inventory, at, Vector3.Zero, model.WorldId, owningPlayerId);
-        }
+        LootServerManager.DropEntityInventory(model, at, owningPlayerId);
 
         RemoveEntity(entityId, removeInfo);
         BossServerManager.OnBossEntityKilled(entityId);

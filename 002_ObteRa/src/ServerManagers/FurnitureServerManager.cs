@@ -77,11 +77,7 @@ public static class FurnitureServerManager
             if (ServerGameState.Entities.TryGetValue(entityId, out var entity) && FurnitureDataBase.TryGetFurnitureIdFromEntity(entity.BaseId, entity.FrameOverride, out var furnitureId))
             {
                 EntityServerManager.RemoveEntity(entityId, new EntityRemoveInfo { RemoveType = EntityRemoveType.Furniture });
-                if (Guid.TryParse(entity.Parameters?.GetValueOrDefault("inventory_id"), out var inventoryId) && ServerGameState.TryGetInventory(inventoryId, out var inventory))
-                {
-                    LootServerManager.DropInventoryAndDelete(inventory, entity.Position, Vector3.Zero, entity.WorldId, null);
-                }
-
+                LootServerManager.DropEntityInventory(entity, entity.Position, null);
                 pickedUp[furnitureId] = pickedUp.GetValueOrDefault(furnitureId) + 1;
             }
         }

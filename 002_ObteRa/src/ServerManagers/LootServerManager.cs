@@ -1,4 +1,5 @@
 using ObteRa.Database;
+using ObteRa.Entities;
 using Shared.Data;
 using Shared.Models.DropTables;
 using Shared.Models.Items;
@@ -36,6 +37,18 @@ public static class LootServerManager
                 WorldItemServerManager.SpawnNewItemAsWorldItem(itemId, Math.Min(left, maxStack), position, velocity, worldId,
                     string.IsNullOrEmpty(auraId) ? null : auraId, owningPlayerId);
             }
+        }
+    }
+
+    /// <summary>
+    /// Puts what the entity's inventory holds (a chest's) in the world as it is, and removes the
+    /// inventory; an entity with none drops nothing.
+    /// </summary>
+    public static void DropEntityInventory(ServerEntityModel entity, Vector3 position, int? owningPlayerId)
+    {
+        if (Guid.TryParse(entity.Parameters?.GetValueOrDefault("inventory_id"), out var inventoryId) && ServerGameState.TryGetInventory(inventoryId, out var inventory))
+        {
+            DropInventoryAndDelete(inventory, position, Vector3.Zero, entity.WorldId, owningPlayerId);
         }
     }
 
