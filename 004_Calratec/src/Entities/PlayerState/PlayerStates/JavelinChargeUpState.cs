@@ -37,6 +37,9 @@ public class JavelinChargeUpState : PlayerState
 
     public override void Update(GameTime gameTime)
     {
+        // Movement is slowed to 0.25 while the javelin is held ready, as in the bow's charge, plus
+        // the javelin's flag bonus.
+        PlayerStateHelper.UpdateMovement(Entity, Controller, 0.25f + LocalPlayerFlags.GetFlagValue2("javelin_range_and_speed", 0));
         Entity.Direction = Controller.ActionDirection;
         var button = Controller.WeaponAttackState.Button == AttackButton.MainHandLeftClick ? PlayerControllerKeyBinds.BindAttack : PlayerControllerKeyBinds.BindAltAttack;
         if (!button.Up())
