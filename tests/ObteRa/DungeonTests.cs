@@ -111,7 +111,7 @@ public class DungeonTests
     /// A dungeon of the plains, its entrance on a plains tile, walked into: its one room places its
     /// major chest, which holds its inventory's id.
     /// </summary>
-    private static DungeonLocationModel EnterPlainsDungeon()
+    internal static DungeonLocationModel EnterPlainsDungeon()
     {
         var location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["plains:tiny:dungeon:crypt"], new Random(1))!;
         location.EntrancePosition = new Point(512, 512);

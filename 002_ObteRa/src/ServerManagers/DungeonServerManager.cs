@@ -5,9 +5,12 @@ using ObteRa.Entities.ControllerSets.Chest;
 using ObteRa.Models.Dungeons;
 using ObteRa.Generators.Dungeon;
 using ObteRa.MessageModels.Dungeons;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerControllers;
+using ObteRa.Server;
 using ObteRa.ServerServices;
+using ObteRa.SyncStrategies;
 using DorleZa.Shared.Models;
 using ObteRa.World;
 using DorleZa.Shared.Helpers;
@@ -216,6 +219,8 @@ public static class DungeonServerManager
                     if (!SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true))
                     {
                         Array.Resize(ref inventory.InventorySlots, inventory.InventorySlots.Length + 1);
+                        // A client that holds the chest's inventory is sent it grown, before the change of its new slot.
+                        BaseServer.Instance.SendHostMessage("inventory-player-inventories-desynced", new PlayerInventoriesDesyncedMessage { Inventories = [inventory] }, SyncStrategy.SendToAll);
                         SimpleInventoryServerManager.TryAddItemAmounts(inventoryId, item.ItemId, item.Amount, null!, true, null, ignoreInventoryFilter: true);
                     }
                 }

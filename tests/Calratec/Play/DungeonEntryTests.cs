@@ -1,10 +1,19 @@
+using System.Runtime.CompilerServices;
+using Calratec;
+using Calratec.GameModels;
+using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Services;
+using Calratec.Multiplayer.Services;
 using Microsoft.Xna.Framework;
+using ObteRa.EventBus;
 using ObteRa;
 using ObteRa.Data.ServerDataSetups;
 using ObteRa.MessageModels.Dungeons;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.Players;
 using ObteRa.Models.Dungeons;
+using ObteRa.ServerManagers;
+using Shared;
 using ObteRa.World;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -108,5 +117,36 @@ public class DungeonEntryTests
 
         Assert.Equal(location.Id, login.FullGameState.ActiveDungeon!.Id);
         Assert.Equal(location.Id, ServerRunState.LoggedInPlayerCharacters[saved.EntityId].Character.WorldId);
+    }
+
+    [Fact]
+    public void AFullChestThatAFetchQuestGrowsReachesTheClientThatHoldsItGrownWithTheQuestsItem()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        DungeonLocationModel location = null!;
+        TestServer.OnServer(() => location = DungeonTests.EnterPlainsDungeon());
+        var chestId = Guid.Parse(ServerGameState.Worlds[location.Id].Entities.Values.Single(entity => entity.BaseId == EntityIds.LootChestMajor).Parameters!["inventory_id"]);
+        // Opened as its window opens it, full of its loot; the server's messages then reach the client's receivers, as in play.
+        SimpleInventoryService.GetAndListenOnSimpleInventory(new GetSimpleInventoryMessage { InventoryId = chestId }, response => SimpleInventoryController.SyncRegisterActiveInventory(response.Model));
+        PlayClient.Pump(() => GameState.ActiveInventories.ContainsKey(chestId));
+        Assert.False(ServerGameState.Inventories[chestId].HasAnEmptySlot());
+        var engine = (CandideEngine)RuntimeHelpers.GetUninitializedObject(typeof(CandideEngine));
+        typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(engine, new EventBusManager());
+        engine.NetworkEventBusManager.Subscribe(typeof(SimpleInventoryService).Assembly);
+        (Globals.Game, ConnectService.State.Step) = (engine, ConnectionStep.Playing);
+        try
+        {
+            TestServer.OnServer(() => DungeonServerManager.SetupFetchQuestLoot(location, [new("quest:moonstring", 1)], "diana:0", true));
+
+            PlayClient.Pump(() => GameState.ActiveInventories[chestId].Model.GetItemCount("quest:moonstring") == 1);
+            Assert.Equal(ServerGameState.Inventories[chestId].InventorySlots.Length, GameState.ActiveInventories[chestId].Model.InventorySlots.Length);
+        }
+        finally
+        {
+            (Globals.Game, ConnectService.State.Step) = (null, default);
+            GameState.ActiveInventories.Remove(chestId);
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+        }
     }
 }
