@@ -322,6 +322,8 @@ public class InventoryWindow : CustomGraphicsProximityExtendedWindow
 				return;
 			}
 
+			// A chest that grew while open (a fetch quest's item in a full chest) gets its new slots built.
+			if (_inventoryControl.Grid.ChildrenCount != args.Inventory.Model.InventorySlots.Length) _inventoryControl.InvalidateSlots();
 			// notify inventory control
 			_inventoryControl.UpdateSlots();
 			SetName(args.Inventory.Model.Name);
