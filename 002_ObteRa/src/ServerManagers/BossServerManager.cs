@@ -117,12 +117,13 @@ public static class BossServerManager
     }
 
     /// <summary>
-    /// A major loot chest in the boss's style, with what its drop table gives, where it stands.
+    /// A major loot chest in the boss's style, with what its drop table gives, where it stands; of the
+    /// bosses of its entity (the cyclops and its eye share one), the one that names a drop table.
     /// </summary>
     public static void SpawnBossLootChestForBossEntity(Guid bossEntityId)
     {
         if (!ServerGameState.Entities.TryGetValue(bossEntityId, out var boss)
-            || BossDataBase.DataMap.Values.FirstOrDefault(data => data.BossEntityBaseId == boss.BaseId) is not { } bossData)
+            || BossDataBase.DataMap.Values.FirstOrDefault(data => data.BossEntityBaseId == boss.BaseId && data.DropTableId != "") is not { } bossData)
         {
             return;
         }

@@ -257,7 +257,7 @@ public static class EntityServerManager
     /// <summary>
     /// The entity died and leaves its goods where it stood (or where told), each in stacks of the
     /// most that stack, and what its inventory holds (a chest's); a player's kill counts for its
-    /// quests, and a boss's ends its fights.
+    /// quests, and a boss leaves its loot chest and ends its fights.
     /// </summary>
     public static void RemoveAndDropGoods(Guid entityId, DroppedGoods goods, EntityRemoveInfo removeInfo, int? owningPlayerId, Vector3? overrideDropLocation)
     {
@@ -277,6 +277,7 @@ public static class EntityServerManager
         }
 
         LootServerManager.DropEntityInventory(model, at, owningPlayerId);
+        BossServerManager.SpawnBossLootChestForBossEntity(entityId);
 
         RemoveEntity(entityId, removeInfo);
         BossServerManager.OnBossEntityKilled(entityId);

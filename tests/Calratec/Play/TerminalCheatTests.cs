@@ -75,6 +75,30 @@ public class TerminalCheatTests
     }
 
     [Fact]
+    public void ABossWithNoControllerOfItsOwnKilledLeavesOneChestOfItsDropTableWhereItFell()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+
+        // The phoenix's table always gives its feather, Medusa's (her lair's) its mirror.
+        foreach (var (bossId, itemId) in new[] { ("boss:phoenix", ItemIds.PhoenixFeather), ("boss:medusa", "trinket:mirror") })
+        {
+            BossService.Send_SpawnBossCheat(bossId, ann.Character.Position);
+            var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update", message => message.FightModel.BossId == bossId).FightModel;
+            var boss = ServerGameState.Entities[fight.BossEntityId];
+            Hit(bob, fight, fight.MaxHealth);
+            bob.WaitForMessage<RemoveBossFightMessage>("remove-boss-fight", message => message.BossFightId == fight.BossFightId);
+            var chest = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.LootChestMajor
+                && ServerGameState.Inventories[Guid.Parse(model.Parameters!["inventory_id"])].InventorySlots.Any(item => item?.BaseDataId == itemId));
+            Assert.Equal(boss.Position, chest.Position);
+        }
+
+        Assert.Equal(2, bob.Received.Count(received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor));
+    }
+
+    [Fact]
     public void EachBossOfTheDataSpawnsWithItsEntityOnBothSidesAndItsFightEndsWhenItIsKilled()
     {
         EntityTemplateTests.LoadDoodads();
