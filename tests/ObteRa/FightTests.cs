@@ -9,6 +9,7 @@ using Shared.Combat;
 using Shared.Entity;
 using Shared.Models.DropTables;
 using Shared.Models.Player;
+using Tests.Calratec.Play;
 using Tests.Shared;
 
 namespace Tests.ObteRa;
@@ -50,5 +51,29 @@ public class FightTests
         var drop = bob.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel;
         Assert.Equal(("material:wheat", 2), (drop.DataId, drop.StackCount));
         Assert.DoesNotContain(ann.Received, received => received.Key == "entity-deal-damage");
+    }
+
+    [Fact]
+    public void ACreatureKilledByAPlayersHitDropsWhatItsDropTableGivesAndOneWithNoTableNothing()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new TestClient(server);
+        var character = ann.LogIn();
+        // The rat has no table; the lava construct's, enemy:lava_construct, always gives bronze bars.
+        foreach (var creature in new[] { EntityIds.Rat, EntityIds.LavaConstruct })
+        {
+            ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = creature, Position = character.Position + new Vector3(64, 0, 0), WorldId = character.WorldId });
+            var spawned = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == creature);
+            ann.Send("entity-deal-damage", new DealDamageMessage
+            {
+                VictimId = spawned.Id, Damage = 10, BeforeHealth = 10, NewHealth = 0,
+                HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() },
+            });
+            ann.WaitForMessage<RemoveEntityMessage>("remove-entity", message => message.EntityId == spawned.Id);
+        }
+
+        ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item");
+        Assert.All(ann.Received.Where(received => received.Key == "spawn-world-item"), received => Assert.Equal("material:bronze_bar", ((SpawnWorldItemMessage)received.Message!).WorldItemModel.DataId));
     }
 }

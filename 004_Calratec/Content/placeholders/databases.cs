@@ -27,6 +27,7 @@ using Shared.Entity.Aggro;
 using Shared.Entity.Components;
 using Shared.Entity.Loading;
 using Shared.Models.Construction;
+using Shared.Models.DropTables;
 using static ObteRa.World.Generation.BiomeGenerators.DesertBiomeEntityGenerator;
 using static ObteRa.World.Generation.BiomeGenerators.VolcanicBiomeEntityGenerator;
 
@@ -311,6 +312,15 @@ foreach (var (id, name, controller) in new[] { (EntityIds.WoodWallHorizontal, "w
     (EntityIds.WoodWallCorner, "wood_wall_corner", "wall"), (EntityIds.WoodGateHorizontal, "wood_gate_horizontal", "gate"), (EntityIds.WoodGateVertical, "wood_gate_vertical", "gate") })
 {
     doodads.AddDoodad(Doodad(id, name, "furniture", Controller(controller), Collision(8, 24), Health(10), Record("Interact")));
+}
+
+// A creature whose name meets an enemy drop table's id (DropTableIds' "enemy:" ones: snake,
+// skeleton_warrior, lava_construct, ...) drops what that table gives when killed: its DropTable
+// record rolls the table, as a drop table names another (an "(empty)" drop of the table's id).
+var enemyTables = typeof(DropTableIds).GetFields().Select(field => (string)field.GetValue(null)!).Where(id => id.StartsWith("enemy:")).ToHashSet();
+foreach (var doodad in doodads.Doodads.Values.Where(doodad => enemyTables.Contains("enemy:" + doodad.Name)))
+{
+    doodad.EntityComponents["DropTable"] = Record("DropTable", ("DropTable", new DropTableSystem { _itemDrops = [new ItemDrop(100, 1, 1, "(empty)", "enemy:" + doodad.Name, null, null)] }));
 }
 
 DoodadDatabaseWriter.WriteToFile(CandideReflection.Instance, doodads, Path.Combine(db, "doodads", "doodads.cdb"), true);
