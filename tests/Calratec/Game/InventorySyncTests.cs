@@ -1,11 +1,17 @@
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
+using Calratec.GameModels.Managers;
+using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Models;
+using ObteRa;
 using ObteRa.EventBus;
+using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Inventories;
 using Shared.Data;
 using Shared.Models.Items;
 using Shared.Models.Player;
+using Tests.Calratec.Play;
+using Tests.ObteRa;
 using Tests.Shared;
 
 namespace Tests.Calratec.Game;
@@ -54,6 +60,35 @@ public class InventorySyncTests
         {
             SimpleInventoryController.InventoriesChanged -= listener;
             GameState.ActiveInventories.Remove(model.Id);
+        }
+    }
+
+    [Fact]
+    public void AStackDroppedOnAStackOfItsItemMergesWholeWhereItFitsAndElseFillsItLeavingTheRestOnBothSides()
+    {
+        ItemInstanceModel Sticks(int count) => new("material:wood_stick") { Id = Guid.NewGuid(), StackCount = count };
+        int max = ItemDataBase.DataMap["material:wood_stick"].MaxStackSize;
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann", Sticks(1), Sticks(9), Sticks(max - 2));
+        Guid bagId = ann.Character.CharacterInventoryModel.InventoryId;
+        PlayerCharactersService.GetAndListenCharacterInventory(new GetCharacterInventoryMessage { PlayerCharacterId = ann.Character.EntityId },
+            response => SimpleInventoryController.SyncRegisterOrUpdateActiveInventory(response.InventoryModel));
+        PlayClient.Pump(() => GameState.ActiveInventories.ContainsKey(bagId));
+        try
+        {
+            // 1 on 9 goes whole; the 10 then on a stack with room for 2 fill it and 8 stay.
+            Assert.True(SimpleInventoryManager.ItemSwapAction(bagId, 0, bagId, 1));
+            Assert.True(SimpleInventoryManager.ItemSwapAction(bagId, 1, bagId, 2));
+            PlayClient.Pump(() => ServerGameState.Inventories[bagId].InventorySlots[2].StackCount == max);
+            foreach (var bag in new[] { ServerGameState.Inventories[bagId], GameState.ActiveInventories[bagId].Model })
+            {
+                Assert.Null(bag.InventorySlots[0]);
+                Assert.Equal([8, max], bag.InventorySlots[1..3].Select(item => item.StackCount));
+            }
+        }
+        finally
+        {
+            GameState.ActiveInventories.Remove(bagId);
         }
     }
 }

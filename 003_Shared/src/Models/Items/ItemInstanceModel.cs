@@ -94,8 +94,8 @@ public class ItemInstanceModel
     }
 
     /// <summary>
-    /// True when other can be stacked (at least partly) onto this item; remainingStackSize is the
-    /// room left on this stack.
+    /// True when other can be stacked (at least partly) onto this item; remainingStackSize is how
+    /// many of other's stack fit on this one.
     /// </summary>
     public bool CanStack(ItemInstanceModel other, out int remainingStackSize)
     {
@@ -105,7 +105,7 @@ public class ItemInstanceModel
             return false;
         }
 
-        remainingStackSize = GetStackableAmount(other.Data);
+        remainingStackSize = Math.Min(GetStackableAmount(other.Data), other.StackCount);
         return remainingStackSize > 0;
     }
 }
