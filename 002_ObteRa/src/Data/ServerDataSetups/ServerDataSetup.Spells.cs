@@ -92,12 +92,11 @@ public partial class ServerDataSetup
                 var (baseArgs, areaArgs) = SharedExplosionSpell.GetProjectileArgs(system, context.Context, args);
                 SharedProjectileFactory.CreateAreaOfEffectProjectile(system, context.Context.CastingEntity, Owned(baseArgs), areaArgs);
             }) },
-            new() { Id = "spelltype:place_tile", Spell = new ServerSimpleSpell(
-                context => context.Context.SpellTypeArgs is PlaceTileSpellArgs args && (args.Ground.HasValue || args.Structure.HasValue) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
-                _ => { }) },
-            // A crop's or a construction's cast only starts the player's placing on its client; its
-            // item is spent by the placing's request (get-place-crop, get-place-construction), so
-            // the server casts nothing, which would spend it first.
+            // A crop's, a construction's or a tile's cast only starts the player's placing on its
+            // client; its item is spent by the placing's request (get-place-crop,
+            // get-place-construction, worldtiles-fill-rectangle), so the server casts nothing, which
+            // would spend it first.
+            new() { Id = "spelltype:place_tile", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:place_crop", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:place_construction", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:heal", Spell = new ServerSimpleSpell(CanCastHeal, context =>

@@ -23,13 +23,14 @@ public static class WorldTileService
     /// A null ground or structure is sent as null in the message, which the receiver can read as
     /// leaving that layer unchanged.
     /// </summary>
-    public static void SendFillRectangle(Rectangle rectangle, WorldTile.GroundType? ground, WorldTile.StructureType? structure)
+    public static void SendFillRectangle(Rectangle rectangle, WorldTile.GroundType? ground, WorldTile.StructureType? structure, Guid? itemInstanceId = null)
     {
         NetworkManager.SendMessage("worldtiles-fill-rectangle", new WorldTilesFillRectangleMessage()
         {
             TileBounds = rectangle,
             Ground = ground,
-            Structure = structure
+            Structure = structure,
+            ItemInstanceId = itemInstanceId
         });
     }
 }
