@@ -161,9 +161,10 @@ public partial class ServerDataSetup
                     script.Action(new ServerScriptDataArgs { CurrentPlayer = caster, GuidArg1 = context.Context.Target });
                 }
             }) },
-            new() { Id = "spelltype:action_in_progress", Spell = new ServerSimpleSpell(
-                context => context.Context.SpellTypeArgs is ActionInProgressSpellArgs && context.Context.CastingEntity != null ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
-                _ => { }) },
+            // An action's cast only starts the player's wait on its client; its item is spent by the
+            // spell that its client casts at the wait's end, so the server casts nothing here, which
+            // would spend a second one.
+            new() { Id = "spelltype:action_in_progress", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:reset_boss", Spell = new ServerSimpleSpell(context => context.Context.SpellTypeArgs is ResetBossSpellArgs ? CanCastSpellResult.CanCast : CanCastSpellResult.No, context =>
             {
                 // The boss's places where it is gone or beaten become available again; everyone is told.

@@ -287,6 +287,17 @@ public static class SpellManager
     }
 
     /// <summary>
+    /// Casts a spell from its caster's position and direction, as a finished action casts its
+    /// spell; trueCasterId is the entity the spell is cast on. This cast keeps no cooldown, so
+    /// noCooldown has none to skip.
+    /// </summary>
+    public static void CastSpell(string spellId, object? overrideArgs, SpellCastingContextItemData? casterItem, EntityWrapper casterEntity, Action? callback, Guid worldId, Guid? trueCasterId, ProjectileHitFlags cooldownHitFlags, bool noCooldown)
+    {
+        CastSpell(spellId, casterEntity.Position, casterEntity.Direction, casterEntity, casterItem, overrideArgs, null, worldId, trueCasterId, cooldownHitFlags);
+        callback?.Invoke();
+    }
+
+    /// <summary>
     /// Handles messages from the server when another player casts a spell and syncs to local game.
     /// </summary>
     /// <param name="msg">Message containing information about the spell cast.</param>

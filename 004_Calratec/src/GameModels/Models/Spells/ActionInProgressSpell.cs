@@ -141,15 +141,16 @@ public class ActionInProgressSpell : AbstractSpell
 
 	private void OnFinished(ActionInProgressSpellArgs args, EntityWrapper entity, SpellCastingContextItemData? contextItemData)
 	{
+		// noCooldown is set because the cooldown was already paid when this action started.
 		SpellManager.CastSpell(
 			args.OnFinishedSpellCastId,
-			entity.Position,
-			entity.Direction,
-			castingEntity: entity,
-			itemData: contextItemData,
-			overrideSpellTypeArgs: args.OverrideSpellTypeArgs,
-			overrideAttackSpellArgs: null,
+			overrideArgs: args.OverrideSpellTypeArgs,
+			casterItem: contextItemData,
+			casterEntity: entity,
+			callback: null,
 			worldId: entity.System.WorldId,
-			canHit: ProjectileHitFlags.Player);
+			trueCasterId: entity.Id,
+			cooldownHitFlags: ProjectileHitFlags.Player,
+			noCooldown: true);
 	}
 }
