@@ -9,6 +9,7 @@ using ObteRa.ServerManagers;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
 using ObteRa.Models;
+using ObteRa.Models.Boss;
 using ObteRa.Models.Dungeons;
 using Shared;
 using Shared.Models;
@@ -53,12 +54,13 @@ public class WorldGenerationTests
         manager.FinishGenerating();
 
         Assert.All(ServerGameState.BiomeIds.Cast<string>(), biome => Assert.Equal(BiomeIds.Forest, biome));
-        // A small and a tiny place: each map places a dungeon entrance, the small one's leads into its dungeon.
+        // A small and a tiny place: each map places a dungeon entrance, the small one's (the boss place of its size, which fits any
+        // biome, placed first) leads into its dungeon.
         ServerEntityModel[] entrances = ServerGameState.Entities.Values.Where(entity => entity.BaseId == EntityIds.DungeonEntrance).ToArray();
         Assert.Equal(2, entrances.Length);
         DungeonLocationModel dungeon = Assert.Single(ServerGameState.DungeonLocations.Values);
-        Assert.Equal("forest:small:dungeon:aqueduct_room", dungeon.PoiDataId);
-        Assert.Equal("forest_tiny_visible_crypt-spiketraps", Assert.Single(dungeon.Rooms.Values).DataId);
+        Assert.Equal("boss:di_inferi", dungeon.PoiDataId);
+        Assert.Equal("di_inferi_arena", Assert.Single(dungeon.Rooms.Values).DataId);
         ServerEntityModel entrance = Assert.Single(entrances, entity => entity.Parameters?.GetValueOrDefault("locationId") == dungeon.Id.ToString());
         Assert.Equal(entrance.Position.ToVector2().ToPoint(), dungeon.EntrancePosition);
         Assert.Equal(DungeonState.Undiscovered, dungeon.State);
@@ -67,6 +69,29 @@ public class WorldGenerationTests
         Assert.Equal(2, generator.PoiTree.Count);
         Assert.All(generator.PoiTree, poi => Assert.Contains((poi.TileBounds, poi.Size), generator.PoiPotentialPositions));
         Assert.True(generator.PoiPotentialPositions.Count > 2);
+    }
+
+    [Fact]
+    public void ANewWorldHoldsEachBossPlaceOnceInAnAreaOfItsSizeWithItsLocationWhichTheOwlsQuestDiscovers()
+    {
+        var manager = new WorldGenerationManager();
+        manager.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(576, 576), false, true, false, 0, BiomeIds.Plains), null!);
+        manager.FinishGenerating();
+
+        // Each is shown where its dungeon's entrance stands, the owl's where its egg, which takes its place, stands.
+        var areas = WorldGeneratorContext.WorldGenerator!.PoiTree;
+        ServerEntityModel egg = Assert.Single(ServerGameState.Entities.Values, entity => entity.BaseId == EntityIds.OwlEgg);
+        foreach (PoiData poi in PoiDataBase.Data.Values.Where(poi => poi.BossId != null && poi.BiomeIds.Length == 0))
+        {
+            BossLocationModel location = Assert.Single(ServerGameState.BossLocations.Values, location => location.BossId == poi.BossId);
+            Assert.Contains(areas, area => area.Size == poi.Size && area.TileBounds.Contains(location.IconLocation / FarmGame.WORLD_TILE_SIZE));
+            Vector2 shownAt = ServerGameState.DungeonLocations.Values.SingleOrDefault(dungeon => dungeon.PoiDataId == poi.Id)?.EntrancePosition.ToVector2()
+                              ?? ServerGameState.Entities.Values.Single(entity => entity.Parameters?.GetValueOrDefault("locationId") == location.Id.ToString()).Position.ToScreenSpace();
+            Assert.Equal((shownAt, poi.Id == "boss:owl" ? BossLocationState.Discovered : BossLocationState.Undiscovered), (location.IconLocation, location.LocationState));
+        }
+
+        Assert.Equal(4, ServerGameState.BossLocations.Count);
+        Assert.Equal("boss:minervas_owl", ServerGameState.BossLocations[Guid.Parse(egg.Parameters!["locationId"])].BossId);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.Database;
 using ObteRa.MessageModels.Dungeons;
 using ObteRa.Models;
+using ObteRa.Models.Boss;
 using ObteRa.Models.Dungeons;
 using ObteRa.ServerControllers;
 using ObteRa.ServerServices;
@@ -34,7 +35,8 @@ public static class PoiServerManager
     /// random unless overrideFlippable says whether to. The difficulty is the area's; the map's
     /// entities keep their own settings, its loot chests filled from the poi's drop tables. A poi that leads into a dungeon places it (its entrance
     /// where the map's dungeon entrance stands, else in the middle of the area), and the players
-    /// are told.
+    /// are told. A boss's poi makes its place (undiscovered), which its map's owl egg takes, shown
+    /// where its dungeon's entrance, else its egg, else the middle of the area stands; everyone is told.
     /// </summary>
     public static void SpawnPoi(PoiData poiData, RectangleF area, float difficulty, Random random, bool? overrideFlippable = null)
     {
@@ -47,7 +49,18 @@ public static class PoiServerManager
         var map = PointOfInterestInserter.LoadTiledMap(poiData.Map);
         var topLeft = new Point((int)(area.Center.X - map.HorizontalTiles / 2f), (int)(area.Center.Y - map.VerticalTiles / 2f));
         DungeonLocationModel? location = DungeonServerManager.NewDungeonLocation(poiData, random);
-        Vector3? entrance = PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped, location?.Id, poiData.DropTables);
+        var boss = poiData.BossId == null ? null : new BossLocationModel { Id = Guid.NewGuid(), BossId = poiData.BossId, IconLocation = area.Center * FarmGame.WORLD_TILE_SIZE };
+        if (boss != null)
+        {
+            ServerGameState.BossLocations[boss.Id] = boss;
+        }
+
+        Vector3? entrance = PointOfInterestInserter.LoadInWorldAt(poiData.Map, topLeft, flipped, location?.Id, poiData.DropTables, boss?.Id);
+        if (boss != null)
+        {
+            BossServerController.UpdateBossLocationIconLocation(boss.Id, entrance?.ToScreenSpace() ?? boss.IconLocation);
+        }
+
         if (location != null)
         {
             location.EntrancePosition = (entrance?.ToVector2() ?? area.Center * FarmGame.WORLD_TILE_SIZE).ToPoint();
@@ -60,7 +73,9 @@ public static class PoiServerManager
     /// Puts a place of interest into each area that the world generator kept: one of the area's
     /// size (if it holds it) and of its biome and location type, drawn by its weight at the
     /// area's difficulty (rounded, as the spawn tables take it), and none whose tag one placed
-    /// before has.
+    /// before has. Each boss's poi (added directly, with no biome: it fits any) goes first, once, into
+    /// an area of its size drawn from those of its location type (the open ground that the areas
+    /// looked at keep, of none, is a clearing).
     /// </summary>
     public static void SpawnPois(WorldGenerator worldGenerator)
     {
@@ -68,10 +83,23 @@ public static class PoiServerManager
         table.Build(PoiDataBase.Data);
         Random random = WorldGeneratorContext.Random ?? new Random();
         var placedTags = new HashSet<string>();
-        foreach (var (_, area, size, biomeId, locationType, flippable) in worldGenerator.PoiTree)
+        var areas = worldGenerator.PoiTree.ToList();
+        foreach (PoiData boss in PoiDataBase.Data.Values.Where(poi => poi.BossId != null && poi.BiomeIds.Length == 0))
         {
-            Point center = area.Center.ToPoint();
-            int difficulty = (int)MathF.Round(ServerGameState.Difficulties[center.X, center.Y]);
+            var fitting = areas.Where(area => area.Size == boss.Size && (area.LocationType == PoiLocationType.None || area.LocationType.HasFlag(boss.PoiLocationType))).ToList();
+            if (fitting.Count == 0)
+            {
+                continue;
+            }
+
+            var chosen = fitting[random.Next(fitting.Count)];
+            areas.Remove(chosen);
+            SpawnPoi(boss, chosen.TileBounds, GetDifficulty(chosen.TileBounds), random, chosen.Flippable ? null : false);
+        }
+
+        foreach (var (_, area, size, biomeId, locationType, flippable) in areas)
+        {
+            int difficulty = GetDifficulty(area);
             if (GetAreaForSize(size) > Math.Min(area.Width, area.Height) || table.GetRandomPoi(biomeId, difficulty, size, random, locationType, placedTags) is not { } poi)
             {
                 continue;
@@ -83,6 +111,12 @@ public static class PoiServerManager
                 placedTags.Add(poi.Tag);
             }
         }
+    }
+
+    private static int GetDifficulty(RectangleF area)
+    {
+        Point center = area.Center.ToPoint();
+        return (int)MathF.Round(ServerGameState.Difficulties[center.X, center.Y]);
     }
 
     /// <summary>

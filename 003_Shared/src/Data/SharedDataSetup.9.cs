@@ -30,6 +30,7 @@ namespace Shared.Data
                     ("1",new OfferItemQuestObjective("material:owl_eye",1)),
                 ],
                 Requirements = [ ],
+                QuestTargetBoss = "boss:minervas_owl",
                 RewardPlayerCraftingRecipeIds = ["consumable:owl_effigy","food:scorpion_meat"],
                 RewardId = "reward:minerva:tier:1"
             });

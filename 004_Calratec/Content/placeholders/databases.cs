@@ -85,6 +85,8 @@ raiderStats.SetBaseStats(new() { ["Health"] = 10 });
 doodads.AddDoodad(Doodad(EntityIds.Snake, "snake", "creatures", Controller("snake", "serversnake", parameters: ("attack_range", "16")), Record("General", ("Friction", 1e-16), ("AccelerationScale", 2560f)), Collision(5, 16), Health(10), Record("Stats", ("Stats", raiderStats)),
     Record("Faction", ("FactionMask", FactionMask.WildlifePredator)), Record("Aggressive", ("AggroField", new CircularAggroField(5, 10, 5)))));
 doodads.AddDoodad(Doodad(EntityIds.OwlOfMinerva, "minervas_owl", "bosses", Controller("minervasowlboss", "serverminervasowlboss"), Collision(9, 48), Health(225)));
+// The owl's egg on its place's map (placeholders/map.py), which five hits of players break to hatch it.
+doodads.AddDoodad(Doodad(EntityIds.OwlEgg, "owl_egg", "bosses", Controller("owlbossegg", "serverowlbossegg"), Collision(8, 16), Health(10)));
 // The entities of the other bosses of the boss data (the cyclops's eye shares the cyclops's), as
 // the owl's: the client's and the server's controller that stand for each (the arenas of the
 // cyclops and Talos, whose fights' health is updated by hand; Di Inferi has none), its base health

@@ -32,7 +32,8 @@
 # exterior: the same, with its store (the doodad food_storage_store) in the middle, which opens its storage.
 # building_material_storage.cmx is the material storage's exterior: the same, with its pit (the doodad
 # material_storage_pit, whose 6 by 2 tiles run from its position) centred on its 3 by 3 tiles, which
-# takes what is thrown in into the building's resource storage.
+# takes what is thrown in into the building's resource storage. boss_minervas_owl_spawn.cmx is the owl's
+# place of interest: the same, with the owl's egg (EntityIds.OwlEgg) in the middle, which hatches its boss.
 #   Run: python3 map.py
 import struct
 import uuid
@@ -47,6 +48,7 @@ JOB_INTERACTION_AREA = "8bd65cc8-9d0f-4b55-8f78-8b9a251893da"
 TRADING_POST_INTERACTION = "6185b102-35bc-4826-8301-e1d50d9b21c6"
 FOOD_STORAGE_STORE = "9a331e84-de3b-426f-94b8-456140e8ea3a"
 MATERIAL_STORAGE_PIT = "3f6c2a1e-7b4d-4e8a-9c05-d2e1f0a8b7c3"
+OWL_EGG = "3c0e246e-a8f8-4991-85d3-69d8b34b097c"
 # Type codes (CandideFormat).
 INT32, OBJECT, STRING, GUID, ARRAY, VECTOR3 = 0x03, 0x10, 0x21, 0x25, 0x31, 0x43
 
@@ -115,6 +117,9 @@ for name, area, doors in [("town_core", TOWN_CORE_INTERACTION_AREA, []), ("build
 with open("building_material_storage.cmx", "wb") as f:
     f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
             + obj((ARRAY, "Doodads", array(OBJECT, [doodad(MATERIAL_STORAGE_PIT, 1.5 * TILE - 3 * TILE, 1.5 * TILE - 17)]))))
+with open("boss_minervas_owl_spawn.cmx", "wb") as f:
+    f.write(string("maps/placeholder") + struct.pack("<I", 0x00626563) + bytes([OBJECT])
+            + obj((ARRAY, "Doodads", array(OBJECT, [doodad(OWL_EGG, SIZE / 2, SIZE / 2)]))))
 ground = ",".join("0" * TILES * TILES)
 for name, interior in [("map.tmx", ""), ("interior.tmx", f' <tileset firstgid="65" name="interior_tile_type" tilewidth="{TILE}" tileheight="{TILE}" tilecount="64"><image source="../tilesets/placeholder.png" width="128" height="128"/></tileset>\n'
                        f' <layer name="interior-tile-type" width="{TILES}" height="{TILES}" visible="0"><data encoding="csv">{",".join(["66"] * TILES * TILES)}</data></layer>\n')]:

@@ -1,5 +1,6 @@
 using Calratec.Database.Doodad;
 using Calratec.GameModels.Services;
+using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using ObteRa;
@@ -163,6 +164,37 @@ public class TerminalCheatTests
         Assert.Contains(location.Id, ServerGameState.DungeonLocations.Keys);
         // Its blank map, 16 by 16 tiles from (24, 24), stamps no ground.
         Assert.Equal(GroundType.Sand, ServerGameState.WorldTiles[30, 30].Ground);
+    }
+
+    [Fact]
+    public void TheOwlsPlaceHoldsItsEggWhichFiveHitsOfAPlayerBreakToHatchThePlacesBoss()
+    {
+        EntityTemplateTests.LoadDoodads();
+        if (ServerWorldDataManager.WorldData.Count == 0)
+            new ServerDataSetup().SetupDataFileLoading();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+
+        WorldService.SpawnPoiCheat(new RectangleF(new Vector2(32, 32)).InflateReturn(24f, 24f), "boss:owl", 0);
+
+        var location = bob.WaitForMessage<BossLocationMessage>("boss-spawn-location").Location;
+        var egg = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.OwlEgg);
+        Assert.Equal((BossIds.MinervasOwl, BossLocationState.Undiscovered, egg.Position.ToScreenSpace()), (location.BossId, location.LocationState, location.IconLocation));
+        Assert.Equal(location.Id.ToString(), egg.Parameters!["locationId"]);
+        // Each hit of a player takes a fifth of its health (and a little more), as its client works it out.
+        float fifth = ServerGameState.Entities[egg.Id].EntityWrapper!.MaxHealth / 5;
+        for (float health = 5 * fifth; health > 0; health -= fifth)
+        {
+            bob.Send("entity-deal-damage", new DealDamageMessage
+            {
+                VictimId = egg.Id, OwnerId = ServerRunState.LoggedInPlayerCharacters.Keys.Single(id => id != ann.Character.EntityId), Damage = fifth + 0.0001f, BeforeHealth = health,
+                NewHealth = health - fifth - 0.0001f, HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fifth }, Resisted = new DamageTypesArray() },
+            });
+        }
+
+        var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
+        Assert.Equal((BossIds.MinervasOwl, location.Id), (fight.BossId, fight.BossFightLocationId));
     }
 
     [Fact]

@@ -22,10 +22,12 @@ public static class PointOfInterestInserter
     /// Puts the named map into the outside world with its top left corner at the tile position,
     /// mirrored left to right when flipped. With a dungeon location, the map's dungeon entrances lead
     /// into it; tells where the last of them stands. With a place of interest's chest drop tables, its
-    /// loot chests hold what the table of their kind gives. The players that have the place loaded
-    /// are told of the entities it places.
+    /// loot chests hold what the table of their kind gives. With a boss location, the map's owl egg
+    /// takes it, as an entrance takes its dungeon. The players that have the place loaded are told
+    /// of the entities it places.
     /// </summary>
-    public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null, DropTables? dropTables = null)
+    public static Vector3? LoadInWorldAt(string mapName, Point tilePosition, bool flipped = false, Guid? dungeonLocationId = null, DropTables? dropTables = null,
+        Guid? bossLocationId = null)
     {
         ServerWorldData worldData = ServerWorldDataManager.GetWorldDataOrNull(mapName)
                                     ?? throw new ArgumentException($"No map named {mapName}", nameof(mapName));
@@ -57,6 +59,11 @@ public static class PointOfInterestInserter
             {
                 args.AddParameters(new Dictionary<string, string> { ["locationId"] = dungeonLocationId.Value.ToString() });
                 entrance = args.Position;
+            }
+
+            if (bossLocationId != null && spawnData.BaseId == EntityIds.OwlEgg)
+            {
+                args.AddParameters(new Dictionary<string, string> { ["locationId"] = bossLocationId.Value.ToString() });
             }
 
             if (dropTables is { } tables && ServerChestController.IsLootChest(spawnData.BaseId))
