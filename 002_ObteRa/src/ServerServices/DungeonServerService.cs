@@ -15,14 +15,22 @@ using DorleZa.Shared.Models;
 namespace ObteRa.ServerServices;
 
 /// <summary>
-/// Tells everyone of a dungeon made active (with its entrance room's world) and of a dungeon
-/// location's new state; a player discovers a dungeon and goes into it and from room to room.
+/// Tells the player who goes in of a dungeon made active (with its entrance room's world) and
+/// everyone of a dungeon location's new state; a player discovers a dungeon and goes into it and
+/// from room to room.
 /// </summary>
 public static class DungeonServerService
 {
+    /// <summary>
+    /// Told only to the player whose request makes it active, who goes in (a player logging in hears
+    /// of its dungeon with the game state): each client's active dungeon is its own.
+    /// </summary>
     public static void Send_ActiveDungeon(ActiveDungeonMessage msg)
     {
-        BaseServer.Instance.SendHostMessage("update-active-dungeon", msg, SyncStrategy.SendToAll);
+        if (ServerGlobals.CurrentPlayer?.Peer is { } peer)
+        {
+            BaseServer.Instance.SendHostMessageToPeer("update-active-dungeon", msg, peer);
+        }
     }
 
     public static void Send_DungeonLocationToEveryone(DungeonLocationMessage msg)

@@ -86,6 +86,32 @@ public class DungeonEntryTests
         Assert.All(room.TransitionAreas.Values, way => Assert.Null(way.NextRoomId));
     }
 
+    /// <summary>
+    /// Bob stands in a dungeon as Ann goes into another: the active dungeon is told only to who goes
+    /// in, so Bob's client keeps his own.
+    /// </summary>
+    [Fact]
+    public void APlayerGoingIntoADungeonIsToldItAsActiveAndAPlayerInAnotherDungeonIsNot()
+    {
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
+        var bobs = SpawnDungeon("trailer_temple", bob);
+        bob.Send("try-enter-dungeon", new TryEnterDungeonMessage { LocationId = bobs.Id });
+        Assert.Equal(bobs.Id, bob.WaitForMessage<ActiveDungeonMessage>("update-active-dungeon").ActiveDungeon.Id);
+        bob.WaitForMessage<object>("enter-dungeon");
+        bob.Received.Clear();
+        var anns = SpawnDungeon("trailer_temple", bob);
+
+        DungeonService.Send_TryEnterDungeon(anns.Id);
+        PlayClient.Pump(() => character.WorldId == anns.Id);
+
+        // Bob hears of her dungeon's room (sent after it is made active), not of it as his active dungeon.
+        bob.WaitForMessage<DungeonLocationMessage>("update-dungeon-location", message => message.Location.Rooms[anns.Id].TransitionAreas.Count > 0);
+        Assert.DoesNotContain(bob.Received, received => received.Key == "update-active-dungeon");
+    }
+
     [Fact]
     public void ADungeonWhoseRoomASavedGameKeptIsEnteredAgainAndLoggedInto()
     {
