@@ -60,7 +60,7 @@ public class FightTests
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        // The rat has no table; the lava construct's, enemy:lava_construct, always gives bronze bars.
+        // The rat has no table; the lava construct's, enemy:lava_construct, always gives bronze bars (and at times its shield).
         foreach (var creature in new[] { EntityIds.Rat, EntityIds.LavaConstruct })
         {
             ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = creature, Position = character.Position + new Vector3(64, 0, 0), WorldId = character.WorldId });
@@ -71,9 +71,9 @@ public class FightTests
                 HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() },
             });
             ann.WaitForMessage<RemoveEntityMessage>("remove-entity", message => message.EntityId == spawned.Id);
+            if (creature == EntityIds.Rat) Assert.DoesNotContain(ann.Received, received => received.Key == "spawn-world-item");
         }
 
-        ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item");
-        Assert.All(ann.Received.Where(received => received.Key == "spawn-world-item"), received => Assert.Equal("material:bronze_bar", ((SpawnWorldItemMessage)received.Message!).WorldItemModel.DataId));
+        ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item", message => message.WorldItemModel.DataId == "material:bronze_bar");
     }
 }

@@ -2,7 +2,9 @@ using ObteRa.EventBus;
 using ObteRa.MessageModels;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
+using Shared.Combat.Spells.Parameters;
 using Shared.Models;
 
 namespace ObteRa.ServerManagers;
@@ -23,14 +25,17 @@ public static class WorldTileServerManager
     }
 
     /// <summary>
-    /// A player filled tiles, placed from the item it names (one spent a placing); every player is
-    /// told, the placer too, whose client fills them as it is told.
+    /// A player filled tiles; every player is told, the placer too, whose client fills them as it is
+    /// told. A tile placed from the bag spends one of its item there, as its client takes one.
     /// </summary>
     [EventBus("worldtiles-fill-rectangle")]
-    public static void OnReceive_FillRectangle(WorldTilesFillRectangleMessage message)
+    public static void OnReceive_FillRectangle(WorldTilesFillRectangleMessage message, EventBusArgs args)
     {
-        if (message.ItemInstanceId is { } itemId && ServerGameState.ItemInstances.TryGetValue(itemId, out var item))
-            ItemInstanceServerManager.UseExpendItem(item, 1);
+        if (PlayerServerService.GetPlayerInfoFromPeerId(args.Peer.Id) is var (player, _)
+            && ServerGameState.TryGetInventory(player.Character.CharacterInventoryModel.InventoryId, out var bag)
+            && bag.InventorySlots.FirstOrDefault(item => item?.Data.Usable?.SpellTypeArgs is PlaceTileSpellArgs tile
+                && tile.Ground == message.Ground && tile.Structure == message.Structure) is { } placed)
+            SimpleInventoryServerManager.TryExpendOneItem(placed, bag.Id);
         FillRectangle(message.TileBounds, message.Ground, message.Structure);
     }
 }

@@ -52,7 +52,7 @@ public class TilePlacingTests
             });
             foreach (int x in new[] { 30, 31 })
             {
-                WorldTileService.SendFillRectangle(new Rectangle(x, 30, 1, 1), WorldTile.GroundType.Farmland, null, farmland.Id);
+                WorldTileService.SendFillRectangle(new Rectangle(x, 30, 1, 1), WorldTile.GroundType.Farmland, null);
             }
 
             PlayClient.Pump(() => told.Count == 2);

@@ -23,14 +23,13 @@ public static class WorldTileService
     /// A null ground or structure is sent as null in the message, which the receiver can read as
     /// leaving that layer unchanged.
     /// </summary>
-    public static void SendFillRectangle(Rectangle rectangle, WorldTile.GroundType? ground, WorldTile.StructureType? structure, Guid? itemInstanceId = null)
+    public static void SendFillRectangle(Rectangle rectangle, WorldTile.GroundType? ground, WorldTile.StructureType? structure)
     {
         NetworkManager.SendMessage("worldtiles-fill-rectangle", new WorldTilesFillRectangleMessage()
         {
             TileBounds = rectangle,
             Ground = ground,
-            Structure = structure,
-            ItemInstanceId = itemInstanceId
+            Structure = structure
         });
     }
 }

@@ -284,7 +284,7 @@ public class PlacingState : PlayerState
         else if (Controller.PlacingParameters.IsPlacingTile)
         {
             WorldTileService.SendFillRectangle(new Rectangle(PlacingTilePosition.X, PlacingTilePosition.Y, 1, 1),
-                Controller.PlacingParameters.Ground, Controller.PlacingParameters.Structure, Controller.PlacingParameters.PlacingItem?.Id);
+                Controller.PlacingParameters.Ground, Controller.PlacingParameters.Structure);
             success = true;
         }
 
