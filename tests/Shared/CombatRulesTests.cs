@@ -1,4 +1,6 @@
 using Shared.Combat;
+using Shared.Helpers;
+using Shared.Models.Items;
 using Shared.Models.Stats;
 
 namespace Tests.Shared;
@@ -35,5 +37,30 @@ public class CombatRulesTests(SharedDataFixture _)
 
         Assert.Equal(1f, damage.GetTotalDamage());
         Assert.Equal(1f, damage[DamageTypes.Bludgeoning]);
+    }
+
+    [Fact]
+    public void ATreeSwungAtWithoutTheAxeTakesNothingAndWithItTheAxesPowerForTheSkill()
+    {
+        var stats = new EntityStats();
+        stats.SetBaseStats(new Dictionary<string, float> { [StatId.AxePower] = 10, ["AttackSpeed"] = 1 });
+        DamageResult Swing(ItemInstanceModel? held, ToolDamageResult.ToolDamageOutcome outcome)
+        {
+            // The source and attack type of a player's swing, a cone attack.
+            var hit = new DamageResult
+            {
+                TotalDamageTaken = 12,
+                DamageInfo = new DamageInfo(default, DamageSourceType.DamagingArea, null!, new HitInfo(), null!, null, null, AttackType.Melee),
+            };
+            // As the tree's controller asks (ClientToolDamageHelper.HandleTreeToolDamage).
+            Assert.Equal(outcome, ToolDamageHelper.HandleResourceDamage(EquipmentType.Axe, null, null, stats, [held!],
+                hit, true, true, 1f).Outcome);
+            return hit;
+        }
+
+        Assert.Equal(0, Swing(null, ToolDamageResult.ToolDamageOutcome.NotHoldingTool).TotalDamageTaken);
+        // The axe's power for the bare hand's swing time (0.6).
+        var axe = new ItemInstanceModel("axe:flint") { Id = Guid.NewGuid() };
+        Assert.Equal(6, Swing(axe, ToolDamageResult.ToolDamageOutcome.Success).TotalDamageTaken, 0.001f);
     }
 }

@@ -8,7 +8,8 @@ public enum DamageSourceType : byte
     Impact,
     DamagingArea,
     Aura,
-    Vitals,
+    // A heal's, which no hit carries.
+    HEAL,
     // The same values under the names that the client uses.
     Attack = Impact,
     EntityMeleeHit = Impact,
@@ -26,12 +27,13 @@ public enum DamageSourceType : byte
     Structure = DamagingArea,
     Environment = DamagingArea,
     SPELL = DamagingArea,
-    HEAL = Vitals,
     // The server's name for a projectile's hit, which projectiles cast as Impact.
     MobProjectile = Impact,
     // A swing (a cone attack casts DamagingArea) and a projectile's hit, which the client tells apart.
     Melee = DamagingArea,
     Ranged = Impact,
+    // A player's swing, to which a resource's tool rules apply.
+    Vitals = DamagingArea,
     // Values that only the client tells apart.
     UserActionBlocked = 5
 }
