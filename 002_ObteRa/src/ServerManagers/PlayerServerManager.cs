@@ -4,6 +4,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.Models.Player;
 using ObteRa.Models.Dungeons;
 using ObteRa.Server;
+using ObteRa.Server.Network;
 using ObteRa.ServerControllers;
 using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
@@ -132,11 +133,24 @@ public static class PlayerServerManager
             Direction = grave.Direction,
             Parameters = grave.Parameters,
         });
-        BaseServer.Instance.SendHostMessage("update-players-grave", new UpdatePlayersGraveMessage
-        {
-            GraveEntityId = grave.Id,
-            Position = grave.Position,
-            WorldId = grave.WorldId,
-        }, SyncStrategy.SendToAll);
+        BaseServer.Instance.SendHostMessage("update-players-grave", GraveMessage(grave), SyncStrategy.SendToAll);
     }
+
+    /// <summary>
+    /// A joining player's client clears its world map's markers: it is told where each kept grave lies.
+    /// </summary>
+    public static void SendKeptGraves(ConnectedPeer peer)
+    {
+        foreach (var grave in ServerGameState.PlayerGraves.Values)
+        {
+            BaseServer.Instance.SendHostMessageToPeer("update-players-grave", GraveMessage(grave), peer);
+        }
+    }
+
+    private static UpdatePlayersGraveMessage GraveMessage(ServerEntityModel grave) => new()
+    {
+        GraveEntityId = grave.Id,
+        Position = grave.Position,
+        WorldId = grave.WorldId,
+    };
 }

@@ -113,7 +113,8 @@ public static class PlayerServerService
     /// <summary>
     /// A client logs in with its character: the character joins the game with what it carries
     /// (in inventories of the game state), in its world, or at the spawn when the game has no such
-    /// world. The client gets its player id and the full game state, the other players the new one.
+    /// world. The client gets its player id, the full game state and the kept graves, the other players
+    /// the new one.
     /// </summary>
     [EventBus("user-login")]
     public static void OnReceive_UserLogin(LoginModelMessage message, EventBusArgs args)
@@ -189,6 +190,7 @@ public static class PlayerServerService
             PlayerId = character.PlayerId,
             FullGameState = fullGameState,
         });
+        PlayerServerManager.SendKeptGraves(args.Peer);
         BaseServer.Instance.SendHostMessage("player-joined", ToServerPlayerMessage(character), SyncStrategy.SkipPeer(args.Peer.Id));
     }
 

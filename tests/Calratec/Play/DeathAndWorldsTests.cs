@@ -72,6 +72,19 @@ public class DeathAndWorldsTests
     }
 
     [Fact]
+    public void APlayerWhoJoinsIsToldWhereTheKeptGravesLie()
+    {
+        using var server = new TestServer();
+        var grave = new ServerEntityModel { Id = Guid.NewGuid(), BaseId = EntityIds.PlayerGrave, WorldId = Guid.NewGuid(), Position = new Vector3(48, 80, 0) };
+        TestServer.OnServer(() => ServerGameState.PlayerGraves[grave.Id] = grave);
+
+        using var bob = PlayClient.JoinOther(server);
+
+        var told = bob.WaitForMessage<UpdatePlayersGraveMessage>("update-players-grave");
+        Assert.Equal((grave.Id, grave.Position, grave.WorldId), (told.GraveEntityId, told.Position, told.WorldId));
+    }
+
+    [Fact]
     public void APlayerGoingIntoAnInteriorStandsThereForTheOthersAndLoadsItsEntities()
     {
         using var server = new TestServer();
