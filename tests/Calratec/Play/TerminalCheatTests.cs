@@ -1,8 +1,12 @@
+using System.Runtime.CompilerServices;
 using Calratec.Database.Doodad;
+using Calratec.Entities.Controllers.Other;
 using Calratec.GameModels.Services;
+using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using ObteRa;
 using ObteRa.Data.DataModels;
 using ObteRa.Data.ServerDataSetups;
@@ -20,6 +24,7 @@ using ObteRa.World;
 using Shared;
 using Shared.Combat;
 using Shared.Data;
+using Shared.Models.Entities;
 using Tests.ObteRa;
 using Tests.Shared;
 using static Shared.Models.WorldTile;
@@ -76,15 +81,20 @@ public class TerminalCheatTests
     }
 
     [Fact]
-    public void ABossWithNoControllerOfItsOwnKilledLeavesOneChestOfItsDropTableWhereItFell()
+    public void ABossWithNoControllerOfItsOwnKilledLeavesOneChestOfItsDropTableWhereItFellInAStyleTheClientDraws()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer(cheats: true);
         using var ann = new PlayClient(server, "Ann");
         using var bob = PlayClient.JoinOther(server);
+        // The client's chest art by style, as its EntityInitialize takes it (the sheets made with a
+        // blank default texture, with no graphics device).
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        var chestArt = ChestController.ChestStyleMap;
+        Content.DefaultTexture = null;
 
-        // The phoenix's table always gives its feather, Medusa's (her lair's) its mirror.
-        foreach (var (bossId, itemId) in new[] { ("boss:phoenix", ItemIds.PhoenixFeather), ("boss:medusa", "trinket:mirror") })
+        // The phoenix's table always gives its feather, Medusa's (her lair's) its mirror, Pyzifax's his cape.
+        foreach (var (bossId, itemId) in new[] { ("boss:phoenix", ItemIds.PhoenixFeather), ("boss:medusa", "trinket:mirror"), ("boss:satyrboss", ItemIds.PyzifaxCape) })
         {
             BossService.Send_SpawnBossCheat(bossId, ann.Character.Position);
             var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update", message => message.FightModel.BossId == bossId).FightModel;
@@ -94,9 +104,10 @@ public class TerminalCheatTests
             var chest = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.LootChestMajor
                 && ServerGameState.Inventories[Guid.Parse(model.Parameters!["inventory_id"])].InventorySlots.Any(item => item?.BaseDataId == itemId));
             Assert.Equal(boss.Position, chest.Position);
+            Assert.True(chestArt.ContainsKey((int)new Parameters(chest.Parameters!).GetEnum("style", ChestStyle.Castle)), bossId);
         }
 
-        Assert.Equal(2, bob.Received.Count(received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor));
+        Assert.Equal(3, bob.Received.Count(received => received.Message is ServerEntityModel { BaseId: var id } && id == EntityIds.LootChestMajor));
     }
 
     [Fact]

@@ -24,8 +24,8 @@ public enum ChestStyle
     Siceno = Plains,
     Reekon = Volcano,
     People = Building,
+    Satyr = Pyzifax,
     // Values that only the client tells apart.
-    Satyr = 12,
     None = 13,
     // The same value under the name that the server uses.
     NoSpecialBehaviors = None
