@@ -41,6 +41,8 @@ public class GameSaveManagerTests
             Assert.NotNull(loaded);
             Assert.Equal("Saved", loaded.Name);
             Assert.False(loaded.LoadedFromBackup);
+            // Not played yet: the world list shows it as newly generated.
+            Assert.Null(loaded.LastPlayed);
             Assert.True(GameSaveManager.LoadGameFromFile(loaded, Path.Combine(folder, GameSaveManager.GameStateFileName)));
 
             Assert.Equal("Outside", ServerGameState.Worlds[worldId].Name);
@@ -49,6 +51,9 @@ public class GameSaveManagerTests
             Assert.Same(ServerGameState.Inventories[Guid.Empty].InventorySlots[0], ServerGameState.ItemInstances[item.Id]);
             Assert.Equal(1, ServerGameState.ItemInstances[item.Id].StackCount);
             Assert.False(GameSaveManager.LoadGameFromFile(loaded, Path.Combine(folder, "missing")));
+            // Saved as it is played, it has its last-played date.
+            GameSaveManager.SaveWithCallbacks(folder, null).Wait();
+            Assert.NotNull(GameSaveManager.LoadGameDescriptionFromDirectory(folder)!.LastPlayed);
         }
         finally
         {

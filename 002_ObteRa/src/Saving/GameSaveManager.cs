@@ -160,6 +160,7 @@ public static class GameSaveManager
         return Task.Run(() =>
         {
             stepCallback?.Invoke(0);
+            ServerGlobals.CurrentGameDescription.LastPlayed = DateTime.UtcNow;
             List<(string, byte[])> files = Serialize(SaveGameState(false), ServerGlobals.CurrentGameDescription);
             stepCallback?.Invoke(1);
             lock (SaveLock)
@@ -197,6 +198,7 @@ public static class GameSaveManager
         }
 
         _sinceLastSave = TimeSpan.Zero;
+        ServerGlobals.CurrentGameDescription.LastPlayed = DateTime.UtcNow;
         List<(string, byte[])> files = Serialize(SaveGameState(false), ServerGlobals.CurrentGameDescription);
         Task.Run(() =>
         {
@@ -227,7 +229,6 @@ public static class GameSaveManager
 
     private static List<(string, byte[])> Serialize(List<(string filePath, object dataObject)> data, GameDescription description)
     {
-        description.LastPlayed = DateTime.UtcNow;
         var files = new List<(string, byte[])>(data.Count + 1) { (DescriptionFileName, Serialize(description)) };
         foreach (var (filePath, dataObject) in data)
         {
