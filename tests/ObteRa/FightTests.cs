@@ -54,14 +54,14 @@ public class FightTests
     }
 
     [Fact]
-    public void ACreatureKilledByAPlayersHitDropsWhatItsDropTableGivesAndOneWithNoTableNothing()
+    public void ACreatureOrBushKilledByAPlayersHitDropsWhatItsDropTableGivesAndOneWithNoTableNothing()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        // The rat has no table; the lava construct's, enemy:lava_construct, always gives bronze bars (and at times its shield).
-        foreach (var creature in new[] { EntityIds.Rat, EntityIds.LavaConstruct })
+        // The rat has no table; the lava construct's, enemy:lava_construct, always gives bronze bars (and at times its shield); a bush's, a wood stick.
+        foreach (var creature in new[] { EntityIds.Rat, EntityIds.LavaConstruct, EntityIds.BushGuid })
         {
             ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = creature, Position = character.Position + new Vector3(64, 0, 0), WorldId = character.WorldId });
             var spawned = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == creature);
@@ -75,5 +75,6 @@ public class FightTests
         }
 
         ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item", message => message.WorldItemModel.DataId == "material:bronze_bar");
+        ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item", message => message.WorldItemModel.DataId == "material:wood_stick");
     }
 }

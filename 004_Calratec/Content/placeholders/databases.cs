@@ -50,10 +50,10 @@ doodads.AddDoodad(Doodad(EntityIds.PlayerBaseEntityGuid, "player", "entities",
     Record("Stats", ("Stats", playerStats)),
     Record("Faction", ("FactionMask", FactionMask.Player)), Record("Carrier")));
 // What a new world places (world generation's EntityIds): trees and stones are hit down for their
-// resource (Gatherable), bushes only stand in the way.
+// resource (Gatherable), bushes broken for a wood stick (their DropTable).
 doodads.AddDoodad(Doodad(EntityIds.TreeEntityGuid, "tree", "flora", Tree()));
 doodads.AddDoodad(Doodad(EntityIds.BushGuid, "bush", "flora", Bush()));
-doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(10, 24), Health(5)));
+doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(10, 24), Health(5), Sticks()));
 // Stones, lumber and creatures are 16 high: a spell's bolt (11 to 31 above the ground) and a
 // sword's cone (1 to 21) reach them.
 doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", [Collision(5, 16), Health(10), .. Carriable("resource:stone"), Gatherable("resource:stone")]));
@@ -418,10 +418,12 @@ static SpacData Spac(string name, string[] animations, params SpriteSheet[] shee
 // A collision circle of the radius, as high as given.
 static EntityComponent Collision(float radius, float height) => Record("Collision", ("Shape", new CollisionCircle(radius) { Height3D = height }));
 
-// A tree: hit down, it leaves one lumber. A bush: hit down, it leaves nothing.
+// A tree: hit down, it leaves one lumber. A bush: hit down, it leaves a wood stick.
 static EntityComponent[] Tree() => [Controller("tree"), Collision(6, 48), Health(10), Gatherable("resource:lumber")];
 
-static EntityComponent[] Bush() => [Collision(6, 16), Health(5)];
+static EntityComponent[] Bush() => [Collision(6, 16), Health(5), Sticks()];
+
+static EntityComponent Sticks() => Record("DropTable", ("DropTable", new DropTableSystem { _itemDrops = [new ItemDrop(100, 1, 1, "material:wood_stick", null, null, null)] }));
 
 // A rock of the radius, in the way, not hit down (an entity holds two components at least: its
 // general one, which every entity has, and its collision).
