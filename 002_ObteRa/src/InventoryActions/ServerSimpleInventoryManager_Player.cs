@@ -18,14 +18,18 @@ public static class ServerSimpleInventoryManager_Player
 {
     /// <summary>
     /// A player moved items (or money) in or between inventories, as it shows them already; the
-    /// change is applied and told (a quest event). When it cannot be, the player is sent its
-    /// inventories as they are.
+    /// change is applied and told (a quest event), and a grave so emptied goes. When it cannot be,
+    /// the player is sent its inventories as they are.
     /// </summary>
     public static void Player_InventoryApplyManyDelta(IReadOnlyCollection<DeltaAction> actions, ConnectedPeer peer)
     {
         var bridge = new ServerInventoryApplyBridge();
         bool applied = InventoryApplyEngine.TryApplyManyActions(bridge, actions);
         SimpleInventoryServerManager.OnInventoriesChanged(bridge.ChangedSlots, bridge.ChangedMoney);
+        foreach (var inventory in bridge.ChangedSlots.Keys.Select(ServerGameState.Inventories.GetValueOrDefault).OfType<SharedInventoryModel>())
+        {
+            PlayerServerManager.RemoveGraveIfEmptied(inventory);
+        }
         if (ServerGlobals.CurrentPlayerCharacter is not { } player)
         {
             return;

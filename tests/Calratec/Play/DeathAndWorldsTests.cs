@@ -6,6 +6,7 @@ using ObteRa;
 using Calratec.Multiplayer.Services;
 using ObteRa.Entities;
 using ObteRa.MessageModels.Interiors;
+using ObteRa.MessageModels.Inventories;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
@@ -14,6 +15,7 @@ using ObteRa.ServerManagers;
 using ObteRa.Models.Worlds;
 using ObteRa.SimulationModels;
 using Shared;
+using Shared.Inventory;
 using Shared.Inventory.Models;
 using Tests.ObteRa;
 using Tests.Shared;
@@ -50,8 +52,10 @@ public class DeathAndWorldsTests
         Assert.Equal((ann.Login.PlayerId, PlayerServerManager.SpawnPosition), (respawn.PlayerId, respawn.Position));
     }
 
-    [Fact]
-    public void AGraveEmptiedByLootAllIsGoneAndThePlayersAreTold()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AGraveEmptiedByLootAllOrASlotMoveIsGoneAndThePlayersAreTold(bool lootAll)
     {
         using var server = new TestServer();
         using var ann = new PlayClient(server, "Ann");
@@ -63,8 +67,16 @@ public class DeathAndWorldsTests
         Guid graveId = bob.WaitForMessage<UpdatePlayersGraveMessage>("update-players-grave").GraveEntityId;
         var grave = ServerGameState.Inventories[Guid.Parse(ServerGameState.PlayerGraves[graveId].Parameters!["inventory_id"])];
 
-        SimpleInventoryManager.LootAll(new SimpleInventory { Model = grave }, new SimpleInventory { Model = bag },
-            new SimpleInventory { Model = ServerGameState.Inventories[inventories.EquipmentInventoryId] }, LootAllStrategy.EquipmentFirst);
+        if (lootAll)
+        {
+            SimpleInventoryManager.LootAll(new SimpleInventory { Model = grave }, new SimpleInventory { Model = bag },
+                new SimpleInventory { Model = ServerGameState.Inventories[inventories.EquipmentInventoryId] }, LootAllStrategy.EquipmentFirst);
+        }
+        else
+        {
+            // As SimpleInventoryManager.ItemSwapAction sends a drag from the grave's slot to the bag's.
+            NetworkManager.SendMessage("inventory-apply-delta", new InventoryApplyDeltaMessage { Action = InventoryDeltaEngine.SwapSlots(grave, 0, bag, 0).Action });
+        }
 
         Assert.Equal(graveId, bob.WaitForMessage<RemovePlayersGraveMessage>("remove-players-grave").GraveEntityId);
         Assert.DoesNotContain(graveId, ServerGameState.Entities.Keys);
