@@ -105,7 +105,7 @@ public static class BossServerManager
     }
 
     /// <summary>
-    /// The fights of the boss are won; everyone is told.
+    /// The fights of the boss are won, and the places where they were fought beaten; everyone is told.
     /// </summary>
     public static void OnBossEntityKilled(Guid bossEntityId)
     {
@@ -113,6 +113,11 @@ public static class BossServerManager
         {
             ServerRunState.BossFights.Remove(fight.BossFightId);
             BaseServer.Instance.SendHostMessage("remove-boss-fight", new RemoveBossFightMessage { BossFightId = fight.BossFightId, Defeated = true }, SyncStrategy.SendToAll);
+            if (ServerGameState.BossLocations.GetValueOrDefault(fight.BossFightLocationId ?? Guid.Empty) is { } location)
+            {
+                (location.LocationState, location.HasBeenBeatenOnce) = (BossLocationState.Defeated, true);
+                BaseServer.Instance.SendHostMessage("boss-spawn-location", new BossLocationMessage { Location = location }, SyncStrategy.SendToAll);
+            }
         }
     }
 

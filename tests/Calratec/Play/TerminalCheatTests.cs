@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using Calratec.Database.Doodad;
 using Calratec.Entities.Controllers.Other;
+using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
@@ -17,6 +18,7 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Bosses;
 using ObteRa.MessageModels.Dungeons;
 using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Spell;
 using ObteRa.Models.Boss;
 using ObteRa.Server;
 using ObteRa.ServerServices;
@@ -24,6 +26,9 @@ using ObteRa.World;
 using Shared;
 using Shared.Combat;
 using Shared.Data;
+using Shared.Entity;
+using Shared.Helpers;
+using Shared.Models.Items;
 using Shared.Models.Entities;
 using Tests.ObteRa;
 using Tests.Shared;
@@ -178,13 +183,14 @@ public class TerminalCheatTests
     }
 
     [Fact]
-    public void TheOwlsPlaceHoldsItsEggWhichFiveHitsOfAPlayerBreakToHatchThePlacesBoss()
+    public void TheOwlsPlaceHoldsItsEggWhichFiveHitsOfAPlayerBreakToHatchThePlacesBossWhoseKillBeatsThePlaceTillAnEffigyPutsTheEggBack()
     {
         EntityTemplateTests.LoadDoodads();
         if (ServerWorldDataManager.WorldData.Count == 0)
             new ServerDataSetup().SetupDataFileLoading();
         using var server = new TestServer(cheats: true);
-        using var ann = new PlayClient(server, "Ann");
+        var effigy = new ItemInstanceModel("consumable:owl_effigy") { Id = Guid.NewGuid() };
+        using var ann = new PlayClient(server, "Ann", effigy);
         using var bob = PlayClient.JoinOther(server);
 
         WorldService.SpawnPoiCheat(new RectangleF(new Vector2(32, 32)).InflateReturn(24f, 24f), "boss:owl", 0);
@@ -206,6 +212,20 @@ public class TerminalCheatTests
 
         var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
         Assert.Equal((BossIds.MinervasOwl, location.Id), (fight.BossId, fight.BossFightLocationId));
+
+        // Its kill leaves the place beaten on the server and the client; the effigy then puts the egg back where it stood.
+        bob.Send("entity-deal-damage", new DealDamageMessage { VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth,
+            HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() } });
+        Assert.True(bob.WaitForMessage<BossLocationMessage>("boss-spawn-location", message => message.Location.LocationState == BossLocationState.Defeated).Location.HasBeenBeatenOnce);
+        Assert.Equal(BossLocationState.Defeated, ServerGameState.BossLocations[location.Id].LocationState);
+        SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
+        {
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:reset_boss")!, (EntityWrapper?)null)!,
+            CastingContext = new SpellCastingArgs { CastingEntityId = ann.Character.EntityId, ItemInstanceId = effigy.Id, WorldId = ann.Character.WorldId, OverrideSpellTypeArgs = effigy.Data.Usable!.SpellTypeArgs },
+        });
+        var newEgg = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.OwlEgg && model.Id != egg.Id);
+        bob.WaitForMessage<BossLocationMessage>("boss-spawn-location", message => message.Location.LocationState == BossLocationState.Available);
+        Assert.Equal((egg.Position, location.Id.ToString()), (newEgg.Position, newEgg.Parameters!["locationId"]));
     }
 
     [Fact]

@@ -11,6 +11,7 @@ using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
+using Shared;
 using Shared.Combat.Projectiles;
 using Shared.Combat.Projectiles.Models;
 using Shared.Combat.Projectiles.ProjectileFactory;
@@ -167,12 +168,19 @@ public partial class ServerDataSetup
             new() { Id = "spelltype:action_in_progress", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:reset_boss", Spell = new ServerSimpleSpell(context => context.Context.SpellTypeArgs is ResetBossSpellArgs ? CanCastSpellResult.CanCast : CanCastSpellResult.No, context =>
             {
-                // The boss's places where it is gone or beaten become available again; everyone is told.
+                // The boss's places where it is gone or beaten become available again, the owl's with its egg,
+                // broken as the owl hatched, where it stood (its location's icon); everyone is told.
                 var bossId = ((ResetBossSpellArgs)context.Context.SpellTypeArgs).BossId;
                 foreach (var location in ServerGameState.BossLocations.Values.Where(location => location.BossId == bossId
                              && location.LocationState is BossLocationState.Resetting or BossLocationState.Cleansing))
                 {
                     location.LocationState = BossLocationState.Available;
+                    if (bossId == BossIds.MinervasOwl)
+                    {
+                        EntityServerManager.SpawnEntity(new SpawnEntityArgs { Id = Guid.NewGuid(), BaseId = EntityIds.OwlEgg, WorldId = ServerRunState.OutsideWorld!.Id,
+                            Position = location.IconLocation.ToVector3Xy(), Parameters = new() { ["locationId"] = location.Id.ToString() } });
+                    }
+
                     BaseServer.Instance.SendHostMessage("boss-spawn-location", new BossLocationMessage { Location = location }, SyncStrategy.SendToAll);
                 }
             }) },
