@@ -220,7 +220,10 @@ public static class EntityServerManager
     /// A player dealt damage to an entity, as it worked it out: the entity's health is the health
     /// after the hit, the server's simulation of it takes the hit (its creature reacting to who
     /// dealt it), and unless the hit is not to be shared the other players are told. A gatherable
-    /// entity hit down (a tree, a stone) is gathered: it goes, and its resource lies where it stood.
+    /// entity hit down (a stone, a stump) is gathered: it goes, and its resource lies where it stood.
+    /// A standing tree (state -1, as spawned) hit down is felled instead: as its clients'
+    /// TreeController does, it keeps its health, falls to one side or the other (0 or 1, the way
+    /// the hit went) and is kept as its stump (2), its lumber lying where its trunk fell.
     /// </summary>
     public static void DamageEntity(DealDamageMessage message, EventBusArgs args, SyncStrategy syncStrategy)
     {
@@ -230,7 +233,13 @@ public static class EntityServerManager
         }
 
         model.Health = message.NewHealth;
-        if (model.EntityWrapper is { Removed: false } victim)
+        bool fells = model.Health <= 0 && model.BaseId == EntityIds.TreeEntityGuid && model.ControllerState is null or -1;
+        if (fells)
+        {
+            model.Health = model.MaxHealth;
+            model.EntityWrapper?.Health = model.MaxHealth;
+        }
+        else if (model.EntityWrapper is { Removed: false } victim)
         {
             EntityWrapper? source = message.OwnerId is { } ownerId && ServerGameState.Entities.TryGetValue(ownerId, out var owner) ? owner.EntityWrapper : null;
             SharedCombatHandler.DoDamage(new DamageInfo(message.DamageVfx, message.DamageSourceType, victim, message.HitInfo, source!,
@@ -247,7 +256,14 @@ public static class EntityServerManager
             Send("entity-deal-damage", message, model.Position, model.WorldId, syncStrategy);
         }
 
-        if (model.Health <= 0 && model.EntityWrapper?.Gatherable is { Damageable: true } gatherable)
+        if (fells && model.EntityWrapper?.Gatherable is { } lumber)
+        {
+            int side = message.HitVelocity?.X < 0 ? 0 : 1;
+            UpdateEntityState(model.Id, side);
+            model.ControllerState = 2;
+            InternalResourceStorageServerManager.DropResource(lumber.Ingredient.Name.Id!, lumber.Ingredient.Quantity, model.Position + new Vector3(side * 32 - 16, 0, 0), model.WorldId);
+        }
+        else if (model.Health <= 0 && model.EntityWrapper?.Gatherable is { Damageable: true } gatherable)
         {
             RemoveEntity(model.Id, new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed });
             InternalResourceStorageServerManager.DropResource(gatherable.Ingredient.Name.Id!, gatherable.Ingredient.Quantity, model.Position, model.WorldId);

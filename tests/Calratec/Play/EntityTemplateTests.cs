@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using Calratec;
 using Calratec.Database.Doodad;
 using Calratec.Entities;
+using Calratec.Entities.Controllers;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -187,7 +188,7 @@ public class EntityTemplateTests
     }
 
     [Fact]
-    public void ATreeSpawnedFromTheTerminalIsAnEntityOnBothSidesAndHitDownLeavesItsLumber()
+    public void ATreeSpawnedFromTheTerminalIsAnEntityOnBothSidesAndHitDownFallsToItsStumpBesideItsLumber()
     {
         LoadDoodads();
         // The terminal's spawn names the added entities.
@@ -206,12 +207,15 @@ public class EntityTemplateTests
 
         ann.Send("entity-deal-damage", new DealDamageMessage
         {
-            VictimId = tree.Id, Damage = 10, BeforeHealth = 10, NewHealth = 0,
+            VictimId = tree.Id, Damage = 10, BeforeHealth = 10, NewHealth = 0, HitVelocity = new Vector3(-1, 0, 0),
             HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 10 }, Resisted = new DamageTypesArray() },
         });
-        Assert.Equal(tree.Id, ann.WaitForMessage<RemoveEntityMessage>("remove-entity").EntityId);
+        // It falls the way the hit went (TreeController's Damaged) and is kept as its stump (Walking).
+        var fell = ann.WaitForMessage<UpdateEntityStateMessage>("update-entity-state");
+        Assert.Equal((tree.Id, EntityState.Damaged), (fell.EntityId, fell.State));
         var lumber = ann.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.Id != tree.Id);
-        Assert.Equal((EntityIds.LumberResourceEntityGuid, tree.Position), (lumber.BaseId, lumber.Position));
+        Assert.Equal((EntityIds.LumberResourceEntityGuid, tree.Position - new Vector3(16, 0, 0)), (lumber.BaseId, lumber.Position));
+        Assert.Equal((EntityState.Walking, 10f), (ServerGameState.Entities[tree.Id].ControllerState!.Value, ServerGameState.Entities[tree.Id].Health));
         Assert.Equal(1, ServerGameState.Entities[lumber.Id].EntityWrapper!.ConstructionMaterials.GetAmountForResource("resource:lumber"));
 
         // Each added entity is spawned on the server, with its server controller where it names one.

@@ -1,16 +1,17 @@
 namespace Calratec.Entities.Controllers;
 
 /// <summary>
-/// A tree's states: standing (Walking, its plain state), with something standing on its stump,
-/// falling to one side or the other, and broken.
+/// A tree's states, by the numbers that EntityManager.TryRemoveStubInTileBounds and the fruit
+/// tree's give them: standing (Broken, -1, as spawned), falling to one side or the other, its stump
+/// (Walking), and its stump with something standing on it (2 and 3, the stump's removal's).
 /// </summary>
 public static class EntityState
 {
-    public const int Walking = 0;
-    public const int Standing = 1;
-    public const int Damaged = 2;
-    public const int FullyDamaged = 3;
-    public const int Broken = 4;
+    public const int Broken = -1;
+    public const int Damaged = 0;
+    public const int FullyDamaged = 1;
+    public const int Walking = 2;
+    public const int Standing = 3;
 }
 
 /// <summary>
