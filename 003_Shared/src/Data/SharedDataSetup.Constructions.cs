@@ -105,13 +105,14 @@ namespace Shared.Data
         /// the building under it, whose details window took the confirmation's clicks). The removal
         /// of a wall tile and of a wall or gate entity, any material's (service:remove_wall,
         /// service:remove_all_walls), the clearing of a crop (service:remove_crop) and of a felled
-        /// tree's stump (service:remove_tree) are of the same form.
+        /// tree's stump (service:remove_tree), and the taking up of a road tile (service:remove_road)
+        /// are of the same form.
         /// </summary>
         private static void SetupServiceConstructions(List<ConstructionModel> constructions)
         {
             foreach (var (id, name, iconId) in new[] { ("service:demolish_building", "Demolish", "remove_building"), ("service:remove_construction_site", "Remove Construction Site", "remove_construction_site"),
                          ("service:remove_wall", "Remove Wall", "remove_wall"), ("service:remove_all_walls", "Remove All Walls", "remove_wall"), ("service:remove_crop", "Remove Crop", "remove_crop"),
-                         ("service:remove_tree", "Remove Tree", "remove_tree") })
+                         ("service:remove_tree", "Remove Tree", "remove_tree"), ("service:remove_road", "Remove Road", "remove_road") })
             {
                 constructions.Add(new ConstructionModel
                 {

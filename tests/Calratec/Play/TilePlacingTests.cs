@@ -4,6 +4,7 @@ using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Services;
 using Calratec.Multiplayer.Services;
+using Calratec.PlayerMode.Construction;
 using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.EventBus;
@@ -64,6 +65,32 @@ public class TilePlacingTests
         finally
         {
             (Globals.Game, ConnectService.State.Step) = (null, default);
+        }
+    }
+
+    [Fact]
+    public void ConstructionModesRoadRemovalTurnsARoadTileBackToGroundOnBothSidesAndRefusesAnyOtherTile()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        var world = (GameState.WorldTiles, GameState.BiomeIds, GameState.TileHeights);
+        (GameState.WorldTiles, GameState.BiomeIds, GameState.TileHeights) = (new WorldTile[64, 64], new string[64, 64], new sbyte[64, 64]);
+        try
+        {
+            Assert.Contains("service:remove_road", ann.Login.FullGameState.ConstructionRecipes);
+            Point road = ServerGameState.SpawnTile + new Point(2, 3);
+            TestServer.OnServer(() => ServerGameState.WorldTiles[road.X, road.Y].Ground = WorldTile.GroundType.DirtRoad);
+            GameState.WorldTiles[road.X, road.Y].Ground = WorldTile.GroundType.DirtRoad;
+            var removal = new PlacingConstruction("service:remove_road");
+            Assert.False(removal.Place(road + new Point(1, 0), null, null!));
+            Assert.True(removal.Place(road, null, null!));
+            Assert.Equal(road, bob.WaitForMessage<WorldTilesFillRectangleMessage>("worldtiles-fill-rectangle").TileBounds.Location);
+            Assert.Equal(WorldTile.GroundType.Grass, ServerGameState.WorldTiles[road.X, road.Y].Ground);
+        }
+        finally
+        {
+            (GameState.WorldTiles, GameState.BiomeIds, GameState.TileHeights) = world;
         }
     }
 }
