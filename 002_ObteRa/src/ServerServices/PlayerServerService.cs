@@ -23,6 +23,7 @@ using Shared;
 using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Items;
+using Shared.Inventory.DeltaModels;
 using Shared.Models.Player;
 
 namespace ObteRa.ServerServices;
@@ -157,7 +158,7 @@ public static class PlayerServerService
         }
 
         character.CharacterInventoryModel = inventories;
-        AddCharacterInventory(inventories.InventoryId, InventoryType.Default, SharedGlobals.DefaultInventorySize, login.Inventory, (ulong)Math.Max(0, login.Money), character.EntityId);
+        AddCharacterInventory(inventories.InventoryId, InventoryType.Default, SharedGlobals.DefaultInventorySize + InventoryHelper.GetBonusSlotsForCharacter(character), login.Inventory, (ulong)Math.Max(0, login.Money), character.EntityId);
         AddCharacterInventory(inventories.EquipmentInventoryId, InventoryType.Equipment, 0, login.Equipment, null, character.EntityId);
         AddCharacterInventory(inventories.SecondaryEquipmentInventoryId, InventoryType.SecondaryEquipment, 0, login.SecondaryEquipment, null, character.EntityId);
         AddCharacterInventory(inventories.TrashId, InventoryType.Trash, 1, [], null, character.EntityId);

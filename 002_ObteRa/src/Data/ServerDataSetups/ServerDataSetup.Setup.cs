@@ -4,7 +4,11 @@ using ObteRa.Data.SharedDataSetups;
 using ObteRa.Database;
 using ObteRa.Database.Dungeons;
 using ObteRa.DataSystem;
+using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Quests;
+using ObteRa.Models.Player;
+using ObteRa.Server;
+using ObteRa.ServerManagers;
 using ObteRa.Models.Auras;
 using ObteRa.Models.Quests.EventModels;
 using ObteRa.World;
@@ -13,7 +17,11 @@ using Shared.Data;
 using Shared.Models.Construction;
 using DorleZa.Shared;
 using Shared.Aura;
+using Shared;
 using Shared.Aura.Args;
+using Shared.Combat.Spells.Parameters;
+using Shared.Helpers;
+using Shared.Inventory.DeltaModels;
 using Shared.Entity;
 using Shared.Models.Auras;
 using Shared.Models.Quests;
@@ -59,6 +67,33 @@ public partial class ServerDataSetup
         SetupQuestHandlers();
         ServerEntityAuraTypesDataBase.AddEntityAuraTypes(SetupEntityAuraTypes());
         ServerSpellTypesDataBase.AddSpellTypes(SetupSpellTypes());
+        ServerScriptsDataBase.AddServerScripts(SetupServerScripts());
+    }
+
+    /// <summary>
+    /// The scripts that the items' scripted spells run for their caster: the Canteen of Youth
+    /// unlearns its favours, the Firescale Satchel raises its bag's flag by one and gives the bag the
+    /// slots that the flag gives, and the Traveler's Coin takes it to where a new player appears.
+    /// </summary>
+    public static List<ServerScriptData> SetupServerScripts()
+    {
+        static ServerPlayerCharacter Caster(ServerScriptDataArgs args) => ServerRunState.LoggedInPlayerCharacters[args.CurrentPlayer.EntityId!.Value];
+        return
+        [
+            new() { Id = ScriptedSpell_ScriptIds.ResetFavours, Action = args => FavourServerManager.UnlearnAllFavours(Caster(args)) },
+            new() { Id = ScriptedSpell_ScriptIds.BagSpaceIncreaseLvl1, Action = args =>
+            {
+                var character = Caster(args).Character;
+                const string flag = PlayerCharacterFlagNames.BagSpaceIncreaseLvl1;
+                character.Flags[flag] = character.Flags.GetValueOrDefault(flag) with { Value1 = character.GetFlagValue1(flag) + 1 };
+                var bag = ServerGameState.Inventories[character.CharacterInventoryModel.InventoryId];
+                Array.Resize(ref bag.InventorySlots, SharedGlobals.DefaultInventorySize + InventoryHelper.GetBonusSlotsForCharacter(character));
+                BaseServer.Instance.SendHostMessageToPeer("player-inventory-space-increased",
+                    new PlayerInventorySpaceIncreasedMessage { FlagName = flag, NewFlagValue = character.Flags[flag].Value1, NewInventory = bag }, args.CurrentPlayer.Peer);
+            } },
+            new() { Id = ScriptedSpell_ScriptIds.CoinTeleportHome, Action = args => WorldServerManager.MovePlayer(Caster(args), args.CurrentPlayer,
+                ServerRunState.OutsideWorld?.Id ?? Caster(args).Character.WorldId, PlayerServerManager.SpawnPosition) },
+        ];
     }
 
     /// <summary>

@@ -153,7 +153,7 @@ public partial class ServerDataSetup
             }) },
             new() { Id = "spelltype:hook", Spell = new ServerSimpleSpell(context => SharedHookSpell.CanCast(context.Context),
                 (system, context, args) => SharedHookSpell.Cast(system, context.Context, args, !IsPlayerCast(context.Context))) },
-            new() { Id = "spelltype:scripted", Spell = new ServerSimpleSpell(context => SharedScriptedSpell.CanCast(context.Context), context =>
+            new() { Id = "spelltype:scripted", Spell = new ServerSimpleSpell(CanCastScripted, context =>
             {
                 // A script runs for the player who cast it, on the target.
                 if (ServerScriptsDataBase.ServerScriptsDataMap.TryGetValue(((ScriptedSpellArgs)context.Context.SpellTypeArgs).Script, out var script)
@@ -196,6 +196,23 @@ public partial class ServerDataSetup
                     WeatherServerManager.SpawnWeather(args.WeatherId, position.ToVector2(), args.Radius, args.Radius, args.Duration, Vector2.Zero);
                 }) },
         ];
+    }
+
+    /// <summary>
+    /// As on the client (ScriptedSpell): the shared check, then a player's script its own check of
+    /// the player it is cast on (the satchel up to 6, the canteen only with favours).
+    /// </summary>
+    private static CanCastSpellResult CanCastScripted(ServerSpellCastingContext context)
+    {
+        var result = SharedScriptedSpell.CanCast(context.Context);
+        if (result != CanCastSpellResult.CanCast || !ServerRunState.LoggedInPlayerCharacters.TryGetValue(context.Context.Target!.Value, out var player))
+            return result;
+        return ((ScriptedSpellArgs)context.Context.SpellTypeArgs).Script switch
+        {
+            ScriptedSpell_ScriptIds.BagSpaceIncreaseLvl1 => SharedScriptedSpell.CanCast_BagSpaceIncreaseLvl1(player.Character),
+            ScriptedSpell_ScriptIds.ResetFavours => SharedScriptedSpell.CanCast_ResetFavours(player.Character),
+            _ => result,
+        };
     }
 
     /// <summary>
