@@ -194,8 +194,9 @@ foreach (var (id, name, client, server, faction, parameters) in new (Guid, strin
 // (DungeonEntranceController: its shape's bounds, the location id its spawn gives it).
 doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeons", [Controller("dungeonentrance", "serverdungeonentrance"), .. Ground(12)]));
 // What the desert's and the volcanic biome's generators place, by the ids they name: trees as the
-// tree, bushes as the bush; rocks, vents and ore veins stand in the way (veins and geodes are hit
-// down, for nothing: no ore resource has an entity to drop); craters, fissures, bones and corpses
+// tree, bushes as the bush; rocks and vents stand in the way; ore veins are mined (VeinController,
+// a player's swing with a pickaxe) for their ore, which lies there to carry as the lumber does, and
+// the geode (GeodeController, of stone) for a stone; craters, fissures, bones and corpses
 // lie on the ground; a pot breaks; the well fills a carried empty bucket (WellController, on
 // interaction); the vulture is a creature of the desert's old trees.
 (Guid id, string name, string path, EntityComponent[] components)[] biomes =
@@ -224,10 +225,13 @@ doodads.AddDoodad(Doodad(EntityIds.DungeonEntrance, "dungeon_entrance", "dungeon
     (RockMagmaSharp4Left, "magma_rock_4_left", "rocks", Rock(6)), (RockMagmaSharp5Left, "magma_rock_5_left", "rocks", Rock(6)),
     (VolcanicVent, "volcanic_vent", "rocks", Rock(22)), (VolcanicVentLarge, "volcanic_vent_large", "rocks", Rock(30)),
     (SulfurVent, "sulfur_vent", "rocks", Rock(22)), (SulfurVentLarge, "sulfur_vent_large", "rocks", Rock(22)),
-    (EntityIds.TinVeinGuid, "tin_vein", "resources", [Collision(8, 16), Health(10)]),
-    (EntityIds.CopperVeinGuid, "copper_vein", "resources", [Collision(8, 16), Health(10)]),
-    (EntityIds.IronVeinGuid, "iron_vein", "resources", [Collision(14, 16), Health(10)]),
-    (Geode, "geode", "resources", [Collision(14, 16), Health(10)]),
+    (EntityIds.TinVeinGuid, "tin_vein", "resources", [Controller("vein"), Collision(8, 16), Health(10), Gatherable("resource:tin")]),
+    (EntityIds.CopperVeinGuid, "copper_vein", "resources", [Controller("vein"), Collision(8, 16), Health(10), Gatherable("resource:copper")]),
+    (EntityIds.IronVeinGuid, "iron_vein", "resources", [Controller("vein"), Collision(14, 16), Health(10), Gatherable("resource:iron")]),
+    (Geode, "geode", "resources", [Controller("geode"), Collision(14, 16), Health(10), Gatherable("resource:stone")]),
+    (EntityIds.TinOreGuids[0], "tin_ore", "resources", [Collision(5, 16), .. Carriable("resource:tin")]),
+    (EntityIds.CopperOreGuids[0], "copper_ore", "resources", [Collision(5, 16), .. Carriable("resource:copper")]),
+    (EntityIds.IronOreGuids[0], "iron_ore", "resources", [Collision(5, 16), .. Carriable("resource:iron")]),
     (CraterImpact, "impact_crater", "ground", Ground(14)), (FissureLava, "lava_fissure", "ground", Ground(14)),
     (BonePile, "bone_pile", "ground", Ground(6)), (CorpseAshen, "ashen_corpse", "ground", Ground(6)),
     (EntityIds.PotAsh, "ash_pot", "furniture", [Collision(5, 10), Health(1)]),

@@ -1,9 +1,11 @@
 using Calratec;
 using Calratec.Database.Doodad;
+using Calratec.Entities;
 using Calratec.Entities.Bridge;
 using Calratec.Entities.Controllers.Other;
 using Calratec.GameModels;
 using DorleZa.Shared;
+using DorleZa.Shared.Forms;
 using DorleZa.Shared.Helpers;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Furniture;
@@ -28,8 +30,10 @@ using Shared;
 using Shared.Aura.State;
 using Shared.Data;
 using Shared.Entity;
+using Shared.Entity.Base;
 using Shared.Helpers;
 using Shared.Models.Items;
+using Shared.Models.Skill;
 using Tests.Calratec.Game;
 using Tests.ObteRa;
 using Tests.Shared;
@@ -202,6 +206,69 @@ public class CombatTests
     }
 
     [Fact]
+    public void AVeinTakesTheLocalPlayersSwingOnlyWithThePickaxeForTheMiningSkillAndBrokenLeavesItsOreToCarry()
+    {
+        EntityTemplateTests.LoadDoodads();
+        var pickaxe = new ItemInstanceModel("pickaxe:flint") { Id = Guid.NewGuid() };
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann", pickaxe);
+        using var bob = PlayClient.JoinOther(server);
+        bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.CopperVeinGuid, Position = ann.Character.Position + new Vector3(32, 0, 0), WorldId = ann.Character.WorldId });
+        var spawned = bob.WaitForMessage<ServerEntityModel>("spawn-entity");
+        var system = GameState.EntitySystem;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance };
+        // The local player as the join lists it, with the skills that a new character is made with.
+        GameState.PlayerCharacters[ann.Login.PlayerId] = GameState.LocalPlayer.Character;
+        var mining = GameState.LocalPlayer.Character.Character.Skills.CharacterSkills["skill:mining"] = new CharacterSkill("skill:mining");
+        try
+        {
+            // The client holds the vein with the controller that its doodad names, and the body.
+            var named = (ControllerFormValue)DoodadDatabaseManager.BaseDoodads[spawned.BaseId].EntityComponents["Controller"].Fields["Controller"].Value!;
+            ClientEntityControllerLoader.Initialize();
+            var vein = DoodadDatabaseManager.SpawnDoodad(spawned.BaseId, GameState.EntitySystem, ignoreControllers: true)!;
+            (vein.Id, vein.Position) = (spawned.Id, spawned.Position);
+            vein.MaskRef.SetFlag(Component.Controller);
+            vein.Controller = (AbstractController)Activator.CreateInstance(ClientEntityControllerLoader.ControllerMap[named.Name])!;
+            vein.Controller.AttachEntity(vein, new Parameters(named.Parameters));
+            vein.Controller.EntityInitialize();
+            var body = DoodadDatabaseManager.SpawnDoodad(EntityIds.PlayerBaseEntityGuid, GameState.EntitySystem, ignoreControllers: true)!;
+            body.Id = ann.Character.EntityId;
+            // Its stats made ready, as the client's making of a player's body does (PlayerManager).
+            body.Stats.OnLoad();
+            TakeTheInventories(ann);
+            // A swing of the bare hand's cone (a blunt effect: no effects' sprite sheets are loaded here).
+            void Swing() => SharedCombatHandler.DoDamage(new DamageInfo(new DamageVfx { Type = DamageVfxType.Bludgeoning }, DamageSourceType.Melee, vein,
+                new HitInfo { Damage = new DamageTypesArray { Impact = 5 }, Resisted = new DamageTypesArray() }, body, null, null, AttackType.Melee));
+
+            // Bare-handed (the pickaxe in the bag), the swing takes nothing, on either side.
+            Swing();
+            Assert.Equal((10, 10, 0), (vein.Health, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage").NewHealth, mining.CurrentExperience));
+
+            // With the pickaxe (its power, as an equipment change reckons the body's stats), the
+            // swing takes the pickaxe's damage for the mining skill.
+            EquipTheBagsFirstItem(ann, 10);
+            SharedEntityAuraManager.CalculateState(body);
+            Swing();
+            Assert.Equal(9.4f, vein.Health, 0.001f);
+            Assert.Equal(0.6f, mining.CurrentExperience, 0.001f);
+            Assert.Equal(9.4f, bob.WaitForMessage<DealDamageMessage>("entity-deal-damage", hit => hit.NewHealth < 10).NewHealth, 0.001f);
+
+            // Hit down by the other player's client, it leaves its ore where it stood, a copper to carry.
+            bob.Send("entity-deal-damage", new DealDamageMessage { VictimId = vein.Id, Damage = 9.4f, BeforeHealth = 9.4f, NewHealth = 0,
+                HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = 9.4f }, Resisted = new DamageTypesArray() } });
+            var ore = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.Id != spawned.Id);
+            Assert.Equal((EntityIds.CopperOreGuids[0], spawned.Position), (ore.BaseId, ore.Position));
+            Assert.Equal(1, ServerGameState.Entities[ore.Id].EntityWrapper!.ConstructionMaterials.GetAmountForResource("resource:copper"));
+            Assert.True(ServerGameState.Entities[ore.Id].EntityWrapper!.Carriable);
+        }
+        finally
+        {
+            GameState.EntitySystem = system;
+            GameState.PlayerCharacters.Clear();
+        }
+    }
+
+    [Fact]
     public void ABowsAndACrossbowsShotsFindTheFlintArrowsOnlyInTheAmmoSlot()
     {
         var arrows = new ItemInstanceModel("ammo:flint:arrow") { Id = Guid.NewGuid(), StackCount = 5 };
@@ -240,14 +307,23 @@ public class CombatTests
     /// </summary>
     private static void EquipTheArrows(PlayClient ann)
     {
-        var inventories = ann.Character.CharacterInventoryModel;
+        TakeTheInventories(ann);
+        EquipTheBagsFirstItem(ann, 11);
+    }
+
+    private static void TakeTheInventories(PlayClient ann)
+    {
         GetCharacterInventoryResponse? got = null;
         PlayerCharactersService.GetAndListenCharacterInventory(new GetCharacterInventoryMessage { PlayerCharacterId = ann.Character.EntityId }, response => got = response);
         PlayClient.Pump(() => got != null);
         SimpleInventoryController.SyncRegisterOrUpdateActiveInventory(got!.InventoryModel);
         SimpleInventoryController.SyncRegisterOrUpdateActiveInventory(got.EquipmentInventoryModel);
+    }
 
+    private static void EquipTheBagsFirstItem(PlayClient ann, int equipmentSlot)
+    {
+        var inventories = ann.Character.CharacterInventoryModel;
         Assert.True(EquipmentManager.TryEquip(inventories.InventoryId, 0, inventories.EquipmentInventoryId));
-        PlayClient.Pump(() => ServerGameState.Inventories[inventories.EquipmentInventoryId].InventorySlots[11] != null);
+        PlayClient.Pump(() => ServerGameState.Inventories[inventories.EquipmentInventoryId].InventorySlots[equipmentSlot] != null);
     }
 }
