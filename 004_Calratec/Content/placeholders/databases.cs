@@ -57,6 +57,8 @@ doodads.AddDoodad(Doodad(EntityIds.BigBushGuid, "big_bush", "flora", Collision(1
 // Stones, lumber and creatures are 16 high: a spell's bolt (11 to 31 above the ground) and a
 // sword's cone (1 to 21) reach them.
 doodads.AddDoodad(Doodad(EntityIds.StoneResourceEntityGuid, "stone", "resources", [Collision(5, 16), Health(10), .. Carriable("resource:stone"), Gatherable("resource:stone")]));
+// Flint, which lies near water: lifted, carried and thrown as the stone is (FlintController).
+doodads.AddDoodad(Doodad(EntityIds.FlintEntityGuid, "flint", "resources", [Controller("flint"), Collision(5, 16), .. Carriable("resource:flint")]));
 // The plainest one of each kind that a job needs: a resource pile to grab and carry (the lumber a
 // tree leaves), a creature of the spawn tables, a loot chest, a vehicle, the starting
 // construction, a town citizen and a wild one (the player opens the chest and talks to them: the

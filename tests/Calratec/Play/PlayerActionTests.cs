@@ -7,6 +7,7 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.PlayerCharacters.ComplexActions;
 using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.WorldItems;
 using ObteRa.ServerManagers;
 using Shared;
 using Shared.Combat;
@@ -127,5 +128,26 @@ public class PlayerActionTests
 
         var amounts = global::ObteRa.ServerGameState.InternalResourceStorages[storage.InstanceModel.ResourceStorageId!.Value].ResourceAmounts;
         Assert.Equal((1, 1), (amounts["resource:lumber"], amounts["resource:stone"]));
+    }
+
+    [Fact]
+    public void AFlintThrownAtAStoneBreaksThereIntoShards()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer(cheats: true);
+        using var ann = new PlayClient(server, "Ann");
+        using var bob = PlayClient.JoinOther(server);
+        Vector3 at = ann.Character.Position;
+        bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.StoneResourceEntityGuid, Position = at + new Vector3(40, 0, 0), WorldId = ann.Character.WorldId });
+        bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.FlintEntityGuid, Position = at, WorldId = ann.Character.WorldId });
+        ServerEntityModel flint = bob.WaitForMessage<ServerEntityModel>("spawn-entity", spawned => spawned.BaseId == EntityIds.FlintEntityGuid);
+        GetPlayerAttachResponse? lifted = null;
+        PlayerActionService.SendRequestLifting(flint.Id, EntityAttachPriority.Default, response => lifted = response, () => { });
+        PlayClient.Pump(() => lifted != null);
+
+        PlayerActionService.SendThrowing(new PlayerThrowMessage { ActionId = 17, TargetEntityId = flint.Id, ThrowStartPosition = at + new Vector3(28, 0, 4), Velocity = new Vector3(100, 0, 0) });
+        Assert.Equal(EntityRemoveType.EntityCollision, bob.WaitForMessage<RemoveEntityMessage>("remove-entity", removed => removed.EntityId == flint.Id).EntityRemoveInfo.RemoveType);
+        var shards = bob.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel;
+        Assert.Equal(("material:flint_shard", 2), (shards.DataId, shards.StackCount));
     }
 }

@@ -4,6 +4,8 @@ using ObteRa.Server;
 using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
 using ObteRa.ServerServices;
+using DorleZa.Shared.Helpers;
+using Shared;
 using Shared.Aura;
 using Shared.Aura.Args;
 using Shared.Combat;
@@ -140,8 +142,22 @@ public class ServerEntitySystemBridge : IEntitySystemBridge
     {
     }
 
+    /// <summary>
+    /// A flint thrown against a stone breaks there (the client's FlintController sounds the break
+    /// of a collision's removal) into two flint shards.
+    /// </summary>
     public void OnThrownHit(EntityWrapper entityWrapper, bool kill)
     {
+        // Where its flight was taking it as it hit.
+        Vector3 at = entityWrapper.Position + entityWrapper.Velocity * entityWrapper.Fdt;
+        if (entityWrapper.BaseGuid != EntityIds.FlintEntityGuid || !entityWrapper.System.GetEntitiesTouchingCircleArea(at.ToVector2(),
+                entityWrapper.Shape.GetBoundingBoxRectangle(Vector2.Zero).Width / 2 + 1, at.Z, at.Z + entityWrapper.CollisionHeight).Exists(other => other.BaseGuid == EntityIds.StoneResourceEntityGuid))
+        {
+            return;
+        }
+
+        WorldItemServerManager.SpawnNewItemAsWorldItem("material:flint_shard", 2, entityWrapper.Position, Vector3.Zero, entityWrapper.WorldId);
+        entityWrapper.System.RemoveEntity(entityWrapper.Eid, new EntityRemoveInfo { RemoveType = EntityRemoveType.EntityCollision });
     }
 
     /// <summary>

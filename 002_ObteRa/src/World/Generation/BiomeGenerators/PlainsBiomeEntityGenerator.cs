@@ -1,11 +1,12 @@
 using DorleZa.Shared.Helpers;
 using Shared;
+using Shared.Models;
 
 namespace ObteRa.World.Generation.BiomeGenerators;
 
 /// <summary>
 /// Plains: on the big spots trees, more where it is humid; on the middle ones big bushes; on the
-/// small ones now and then a stone or a bush.
+/// small ones now and then a stone or a bush, else flint near water.
 /// </summary>
 public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
 {
@@ -47,5 +48,29 @@ public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
         {
             EntityGenerationHelper.AddEntity(EntityIds.BushGuid, position);
         }
+        else if (NearWater(x, y))
+        {
+            EntityGenerationHelper.AddEntity(EntityIds.FlintEntityGuid, position);
+        }
+    }
+
+    /// <summary>
+    /// Whether a tile within three of this one is water.
+    /// </summary>
+    private static bool NearWater(uint x, uint y)
+    {
+        WorldTile[,] tiles = ServerGameState.WorldTiles;
+        for (int i = Math.Max(0, (int)x - 3); i <= Math.Min(tiles.GetLength(0) - 1, x + 3); i++)
+        {
+            for (int j = Math.Max(0, (int)y - 3); j <= Math.Min(tiles.GetLength(1) - 1, y + 3); j++)
+            {
+                if (tiles[i, j].Structure == WorldTile.StructureType.Water)
+                {
+                    return true;
+                }
+            }
+        }
+
+        return false;
     }
 }
