@@ -30,7 +30,7 @@ public class BuildingStorageController : AbstractController
     {
         if (_inventoryId != null)
         {
-            CandideUI.PlayerUi.ShowItemStorage(_inventoryId.Value, Entity);   
+            CandideUI.PlayerUi.ShowItemStorage(_inventoryId.Value, Entity, 40);   
         }
     }
 }
