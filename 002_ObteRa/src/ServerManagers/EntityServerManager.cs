@@ -260,7 +260,7 @@ public static class EntityServerManager
         {
             int side = message.HitVelocity?.X < 0 ? 0 : 1;
             UpdateEntityState(model.Id, side);
-            model.ControllerState = 2;
+            model.ControllerState = model.EntityWrapper.Controller.State = 2;
             InternalResourceStorageServerManager.DropResource(lumber.Ingredient.Name.Id!, lumber.Ingredient.Quantity, model.Position + new Vector3(side * 32 - 16, 0, 0), model.WorldId);
         }
         else if (model.Health <= 0 && model.EntityWrapper?.Gatherable is { Damageable: true } gatherable)

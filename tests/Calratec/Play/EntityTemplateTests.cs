@@ -21,6 +21,8 @@ using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.World.Generation;
 using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.WorldItems;
+using ObteRa.ServerServices;
 using ObteRa.World;
 using Shared;
 using Shared.Combat;
@@ -188,7 +190,7 @@ public class EntityTemplateTests
     }
 
     [Fact]
-    public void ATreeSpawnedFromTheTerminalIsAnEntityOnBothSidesAndHitDownFallsToItsStumpBesideItsLumber()
+    public void ATreeSpawnedFromTheTerminalIsAnEntityOnBothSidesAndHitDownFallsToItsStumpWhereItsLumberIsChoppedIntoPlanks()
     {
         LoadDoodads();
         // The terminal's spawn names the added entities.
@@ -217,6 +219,17 @@ public class EntityTemplateTests
         Assert.Equal((EntityIds.LumberResourceEntityGuid, tree.Position - new Vector3(16, 0, 0)), (lumber.BaseId, lumber.Position));
         Assert.Equal((EntityState.Walking, 10f), (ServerGameState.Entities[tree.Id].ControllerState!.Value, ServerGameState.Entities[tree.Id].Health));
         Assert.Equal(1, ServerGameState.Entities[lumber.Id].EntityWrapper!.ConstructionMaterials.GetAmountForResource("resource:lumber"));
+        // Put on the stump, the lumber is held there (Standing, named by "eos"); chopped on it
+        // (TreeController.ChopWood's request) it gives four planks.
+        TestServer.OnServer(() => ServerGameState.Entities[lumber.Id].EntityWrapper!.Position = tree.Position + new Vector3(0, 0, 4));
+        var held = ann.WaitForMessage<UpdateEntityParametersMessage>("update-entity-parameters");
+        Assert.Equal((EntityState.Standing, lumber.Id.ToString()), (held.State, held.Parameters["eos"]));
+        ann.Send("entity-die-and-spawn-world-items", new EntityDieAndSpawnWorldItemsMessage
+        {
+            EntityId = lumber.Id, WorldId = character.WorldId,
+            Args = [.. Enumerable.Repeat(new NewWorldItemInstanceModel { ItemId = "material:wood_plank", Amount = 1, Position = tree.Position, Velocity = default }, 4)],
+        });
+        Assert.All(Enumerable.Range(0, 4), _ => Assert.Equal("material:wood_plank", ann.WaitForMessage<SpawnWorldItemMessage>("spawn-world-item").WorldItemModel.DataId));
 
         // Each added entity is spawned on the server, with its server controller where it names one.
         foreach (var name in added)
