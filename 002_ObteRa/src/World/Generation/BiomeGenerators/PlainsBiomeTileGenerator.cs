@@ -4,8 +4,9 @@ namespace ObteRa.World.Generation.BiomeGenerators;
 
 /// <summary>
 /// Plains: grass, taller where the coarse ground noise is high and bare dirt where the coarsest is
-/// low; lakes where the coarsest structure noise is lowest, and cliffs along the lines where the
-/// middle structure noise crosses zero on high ground.
+/// low; lakes where the coarsest structure noise is lowest, and a small pool eight tiles beside the
+/// world's middle, where a new game spawns, so that flint lies near water at the start; and cliffs
+/// along the lines where the middle structure noise crosses zero on high ground.
 /// </summary>
 public sealed class PlainsBiomeTileGenerator : IBiomeTileGenerator
 {
@@ -29,7 +30,8 @@ public sealed class PlainsBiomeTileGenerator : IBiomeTileGenerator
         }
 
         var structure = WorldTile.StructureType.None;
-        if (worldGenerator.StructureValues4[i] < -0.6f)
+        if (worldGenerator.StructureValues4[i] < -0.6f
+            || Vector2.Distance(new Vector2(x, y), new Vector2(worldGenerator.Width / 2 + 8, worldGenerator.Height / 2)) < 3f)
         {
             structure = WorldTile.StructureType.Water;
         }
