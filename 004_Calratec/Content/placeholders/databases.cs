@@ -424,8 +424,8 @@ static SpacData Spac(string name, string[] animations, params SpriteSheet[] shee
 // A collision circle of the radius, as high as given.
 static EntityComponent Collision(float radius, float height) => Record("Collision", ("Shape", new CollisionCircle(radius) { Height3D = height }));
 
-// A tree: hit down, it falls to its stump beside one lumber (the server's ServerTreeController). A bush: hit down, it leaves a wood stick.
-static EntityComponent[] Tree() => [Controller("tree", "servertree"), Collision(6, 48), Health(10), Gatherable("resource:lumber")];
+// A tree, immovable (a weapon's knockback does not push it): hit down, it falls to its stump beside one lumber (the server's ServerTreeController). A bush: hit down, it leaves a wood stick.
+static EntityComponent[] Tree() => [Controller("tree", "servertree"), Record("General", ("Immovable", true)), Collision(6, 48), Health(10), Gatherable("resource:lumber")];
 
 static EntityComponent[] Bush() => [Collision(6, 16), Health(5), Sticks()];
 

@@ -206,6 +206,10 @@ public class EntityTemplateTests
         var tree = ann.WaitForMessage<ServerEntityModel>("spawn-entity");
         Assert.True(DoodadDatabaseManager.SpawnDoodad(tree.BaseId, new EntitySystem(), ignoreControllers: true)!.Gatherable!.Damageable);
         Assert.Equal(10, ServerGameState.Entities[tree.Id].EntityWrapper!.MaxHealth);
+        // A weapon's knockback leaves it where it stood.
+        TestServer.OnServer(() => SharedCombatHandler.ApplyKnockback(ServerGameState.Entities[tree.Id].EntityWrapper!, new Vector3(300, 0, 0), 0.25f));
+        Assert.All(Enumerable.Range(0, 30), _ => TestServer.OnServer(() => { }));
+        Assert.Equal(tree.Position, ServerGameState.Entities[tree.Id].EntityWrapper!.Position);
 
         ann.Send("entity-deal-damage", new DealDamageMessage
         {
