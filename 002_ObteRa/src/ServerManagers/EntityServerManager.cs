@@ -1,5 +1,6 @@
 using DorleZa.Shared.Helpers;
 using ObteRa.Entities;
+using ObteRa.Entities.Controllers;
 using ObteRa.MessageModels.Entities;
 using ObteRa.ServerControllers;
 using ObteRa.Server;
@@ -221,9 +222,10 @@ public static class EntityServerManager
     /// after the hit, the server's simulation of it takes the hit (its creature reacting to who
     /// dealt it), and unless the hit is not to be shared the other players are told. A gatherable
     /// entity hit down (a stone, a stump) is gathered: it goes, and its resource lies where it stood.
-    /// A standing tree (state -1, as spawned) hit down is felled instead: as its clients'
-    /// TreeController does, it keeps its health, falls to one side or the other (0 or 1, the way
-    /// the hit went) and is kept as its stump (2), its lumber lying where its trunk fell.
+    /// A standing tree (a ServerTreeController at state -1, as spawned: every doodad of the tree's
+    /// kind) hit down is felled instead: as its clients' TreeController does, it keeps its health,
+    /// falls to one side or the other (0 or 1, the way the hit went) and is kept as its stump (2),
+    /// its lumber lying where its trunk fell.
     /// </summary>
     public static void DamageEntity(DealDamageMessage message, EventBusArgs args, SyncStrategy syncStrategy)
     {
@@ -233,7 +235,7 @@ public static class EntityServerManager
         }
 
         model.Health = message.NewHealth;
-        bool fells = model.Health <= 0 && model.BaseId == EntityIds.TreeEntityGuid && model.ControllerState is null or -1;
+        bool fells = model.Health <= 0 && model.EntityWrapper?.Controller is ServerTreeController && model.ControllerState is null or -1;
         if (fells)
         {
             model.Health = model.MaxHealth;
