@@ -199,6 +199,13 @@ public class TerminalCheatTests
         var egg = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.OwlEgg);
         Assert.Equal((BossIds.MinervasOwl, BossLocationState.Undiscovered, egg.Position.ToScreenSpace()), (location.BossId, location.LocationState, location.IconLocation));
         Assert.Equal(location.Id.ToString(), egg.Parameters!["locationId"]);
+        // The effigy used while the place is not beaten is refused and kept, as its client refuses it.
+        void UseEffigy() => SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
+        {
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:reset_boss")!, (EntityWrapper?)null)!,
+            CastingContext = new SpellCastingArgs { CastingEntityId = ann.Character.EntityId, ItemInstanceId = effigy.Id, WorldId = ann.Character.WorldId, OverrideSpellTypeArgs = effigy.Data.Usable!.SpellTypeArgs },
+        });
+        UseEffigy();
         // Each hit of a player takes a fifth of its health (and a little more), as its client works it out.
         float fifth = ServerGameState.Entities[egg.Id].EntityWrapper!.MaxHealth / 5;
         for (float health = 5 * fifth; health > 0; health -= fifth)
@@ -212,17 +219,14 @@ public class TerminalCheatTests
 
         var fight = bob.WaitForMessage<BossFightMessage>("boss-fight-update").FightModel;
         Assert.Equal((BossIds.MinervasOwl, location.Id), (fight.BossId, fight.BossFightLocationId));
+        Assert.Equal(1, ServerGameState.ItemInstances[effigy.Id].StackCount);
 
         // Its kill leaves the place beaten on the server and the client; the effigy then puts the egg back where it stood.
         bob.Send("entity-deal-damage", new DealDamageMessage { VictimId = fight.BossEntityId, Damage = fight.MaxHealth, BeforeHealth = fight.MaxHealth,
             HitInfo = new HitInfo { Damage = new DamageTypesArray { Impact = fight.MaxHealth }, Resisted = new DamageTypesArray() } });
         Assert.True(bob.WaitForMessage<BossLocationMessage>("boss-spawn-location", message => message.Location.LocationState == BossLocationState.Defeated).Location.HasBeenBeatenOnce);
         Assert.Equal(BossLocationState.Defeated, ServerGameState.BossLocations[location.Id].LocationState);
-        SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
-        {
-            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:reset_boss")!, (EntityWrapper?)null)!,
-            CastingContext = new SpellCastingArgs { CastingEntityId = ann.Character.EntityId, ItemInstanceId = effigy.Id, WorldId = ann.Character.WorldId, OverrideSpellTypeArgs = effigy.Data.Usable!.SpellTypeArgs },
-        });
+        UseEffigy();
         var newEgg = bob.WaitForMessage<ServerEntityModel>("spawn-entity", model => model.BaseId == EntityIds.OwlEgg && model.Id != egg.Id);
         bob.WaitForMessage<BossLocationMessage>("boss-spawn-location", message => message.Location.LocationState == BossLocationState.Available);
         Assert.Equal((egg.Position, location.Id.ToString()), (newEgg.Position, newEgg.Parameters!["locationId"]));

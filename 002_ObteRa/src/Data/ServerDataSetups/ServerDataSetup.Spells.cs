@@ -166,7 +166,7 @@ public partial class ServerDataSetup
             // spell that its client casts at the wait's end, so the server casts nothing here, which
             // would spend a second one.
             new() { Id = "spelltype:action_in_progress", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
-            new() { Id = "spelltype:reset_boss", Spell = new ServerSimpleSpell(context => context.Context.SpellTypeArgs is ResetBossSpellArgs ? CanCastSpellResult.CanCast : CanCastSpellResult.No, context =>
+            new() { Id = "spelltype:reset_boss", Spell = new ServerSimpleSpell(CanCastResetBoss, context =>
             {
                 // The boss's places where it is gone or beaten become available again, the owl's with its egg,
                 // broken as the owl hatched, where it stood (its location's icon); everyone is told.
@@ -213,6 +213,20 @@ public partial class ServerDataSetup
             ScriptedSpell_ScriptIds.ResetFavours => SharedScriptedSpell.CanCast_ResetFavours(player.Character),
             _ => result,
         };
+    }
+
+    /// <summary>
+    /// As on the client (ResetBossSpell): the cyclops while no fight against it or its eye is live,
+    /// any other boss while its place is Resetting or Cleansing.
+    /// </summary>
+    private static CanCastSpellResult CanCastResetBoss(ServerSpellCastingContext context)
+    {
+        if (context.Context.SpellTypeArgs is not ResetBossSpellArgs args)
+            return CanCastSpellResult.No;
+        if (args.BossId == BossIds.Cyclops)
+            return ServerRunState.BossFights.Values.Any(fight => fight.BossId is BossIds.Cyclops or BossIds.CyclopsEye) ? CanCastSpellResult.No : CanCastSpellResult.CanCast;
+        return ServerGameState.BossLocations.Values.FirstOrDefault(location => location.BossId == args.BossId)?.LocationState
+            is BossLocationState.Resetting or BossLocationState.Cleansing ? CanCastSpellResult.CanCast : CanCastSpellResult.No;
     }
 
     /// <summary>
