@@ -53,12 +53,14 @@ namespace DorleZa.Shared.Graphics
         MirrorX = 1 << 20,
 
         // Sizes by other names, as the interface's sizeFlags parameters take them: the name's size
-        // where it gives one (18, 24, 32 or 96 pixels), else the default 18.
+        // where it gives one (18, 24, 32 or 96 pixels), HudC the 32 that NewFavoursUserControl lays
+        // its favour grid's lines out for, else the default 18.
         Defaults = Small,
         MediumIcon = Medium,
         Size24AndLower = Medium,
         Size32 = Large,
         L = Large,
+        HudC = Large,
         XSmall = Small,
         VerySmall = Small,
         Tiny = Small,
@@ -78,7 +80,6 @@ namespace DorleZa.Shared.Graphics
         NoIcon = Small,
         Black = Small,
         HudA = Small,
-        HudC = Small,
         Ui = Small,
         UI = Small,
         Item = Small,

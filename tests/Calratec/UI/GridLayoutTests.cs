@@ -1,10 +1,20 @@
+using System.Runtime.CompilerServices;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
+using Calratec.CandideUI.SkillsAndFavourUi;
+using Calratec.CandideUI.UserControls;
+using Calratec.GameModels;
+using Calratec.Multiplayer.Models;
+using DorleZa.Shared;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Shared.Models.Player;
+using Tests.Shared;
 
 namespace Tests.Calratec.UI;
 
+[Collection(SharedDataCollection.Name)]
 public class GridLayoutTests
 {
     /// <summary>Takes all the height it is offered, as a scroll viewer with taller content does.</summary>
@@ -39,5 +49,32 @@ public class GridLayoutTests
         var entries = row.ChildrenCopy.Take(2).ToList();
         row.Arrange(new Rectangle(0, 0, (int)row.Measure(new Vector2(413, 100)).X, 36));
         Assert.False(entries[0].Bounds.Intersects(entries[1].Bounds));
+    }
+
+    /// <summary>
+    /// The favours window's grid: each line's ends lie on the holders of the favours it links, where
+    /// a click takes them (HudC, the nodes' icon size, was the 18 px Small, and the nodes lay 50 px
+    /// apart where the lines' ends lay 61).
+    /// </summary>
+    [Fact]
+    public void TheFavourGridsLinesEndOnTheHoldersOfItsFavours()
+    {
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        try
+        {
+            GameState.LocalPlayer.Character = new ClientPlayerCharacter { Character = new PlayerCharacterModel() };
+            var favours = new NewFavoursUserControl(GameState.LocalPlayer.Character.Character);
+            var size = favours.Measure(new Vector2(4096));
+            favours.Arrange(new Rectangle(0, 0, (int)size.X, (int)size.Y));
+
+            var lines = (CandideLinesFavourPanel)favours.GetChild(0);
+            var holders = favours.Grid.ChildrenCopy.OfType<NewFavourHolder>().Select(f => f.GetFocusable().Bounds).ToList();
+            Assert.All(lines.Lines.SelectMany(l => new[] { l.Start, l.End }), end =>
+                Assert.Contains(holders, h => h.Contains(lines.ActualBounds.Location.ToVector2() + end)));
+        }
+        finally
+        {
+            Content.DefaultTexture = null;
+        }
     }
 }
