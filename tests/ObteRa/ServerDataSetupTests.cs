@@ -40,7 +40,7 @@ public class ServerDataSetupTests
     }
 
     [Fact]
-    public void EachItemThatTheShopsRecipesDropTablesAndQuestsNameHasItsItem()
+    public void EachItemThatTheShopsRecipesDropTablesQuestsAndClassesNameHasItsItem()
     {
         new ServerDataSetup().Setup();
         var drops = ServerDropTablesDataBase.ServerDropTableDataMap.Values
@@ -52,7 +52,8 @@ public class ServerDataSetupTests
             .Concat(drops.Select(drop => drop.ItemId!).Where(id => id != "(empty)"))
             .Concat(QuestsDataBase.DataMap.Values.SelectMany(quest => (quest.FetchQuest?.FetchItems.Select(item => item.ItemId) ?? []).Concat(quest.Objectives
                 .Select(objective => objective.objective switch { HandInItemObjective o => o.ItemId, OfferItemQuestObjective o => o.ItemId, PlayerCollectItemsObjective o => o.ItemId, _ => null })
-                .OfType<string>())));
+                .OfType<string>())))
+            .Concat(PlayerClassDataBase.DataMap.Values.SelectMany(playerClass => playerClass.StartingInventory.Select(item => item.ItemId).Concat(playerClass.StartingClothes)));
 
         Assert.Empty(named.Where(id => !ItemDataBase.DataMap.ContainsKey(id)).Distinct());
     }

@@ -37,7 +37,7 @@ public partial class SharedDataSetup {
         // held, each of the slot its id names, named by its id's words and sold for 10: an armour
         // set's head a helmet, its chest the armour and its legs worn as the civilian trousers; the
         // axes and pickaxes with their power, as the flint ones; the cloaks on the back; the third
-        // torch a light source; the trinkets.
+        // torch a light source; the trinkets, with the lobber's starting wrist wraps.
         foreach (var set in new[]
                  {
                      "augur", "basalt", "bearserker", "bonesplint", "bronze", "camillus", "chitin", "copper", "crystalline", "cultus", "druid",
@@ -77,7 +77,7 @@ public partial class SharedDataSetup {
                      "nitrodi_trace", "obsidian_necklace", "obsidian_shards", "orcus_idol", "petrified_finger", "petrified_wood", "phoenix_feather",
                      "phoenix_feather_cape", "physicians_robe", "pinecone", "plutonic_idol", "pomonas_gift", "potman_charm", "pumice",
                      "pyromancers_ring", "pyzifax", "robigus_idol", "silvanic_idol", "sinew_bowstring", "smoldering_ring", "spiritual_stone",
-                     "strange_machinery", "walking_stick", "warm_rock", "wicker_man",
+                     "strange_machinery", "walking_stick", "warm_rock", "wicker_man", "wrist_wraps",
                  })
         {
             items.Add(Equipment($"trinket:{trinket}", Words(trinket), EquipmentType.Trinket, price: 10));
