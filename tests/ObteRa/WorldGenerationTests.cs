@@ -22,7 +22,7 @@ namespace Tests.ObteRa;
 public class WorldGenerationTests
 {
     [Fact]
-    public void ANewWorldIsGeneratedTheSameFromItsSeedWithFlintByWaterNearItsSpawnKeepsNothingOfTheGameBeforeAndGivesItsGameStateToSave()
+    public void ANewWorldIsGeneratedTheSameFromItsSeedWithThreeFlintsByWaterNearItsSpawnKeepsNothingOfTheGameBeforeAndGivesItsGameStateToSave()
     {
         WorldTile[,] Generate(int seed)
         {
@@ -34,14 +34,14 @@ public class WorldGenerationTests
             return ServerGameState.WorldTiles;
         }
 
-        WorldTile[,] first = Generate(7);
+        WorldTile[,] first = Generate(58);
         Assert.Equal(64, first.GetLength(0));
         Assert.Single(ServerGameState.Worlds.Values, world => world.Type == WorldModel.WorldType.Outside);
         Assert.Equal(new Point(32, 32), ServerGameState.SpawnTile);
-        Assert.Contains(ServerGameState.Entities.Values, entity => entity.BaseId == EntityIds.FlintEntityGuid && Vector2.Distance(entity.Position.ToVector2() / 16, new Vector2(32)) < 20);
+        Assert.True(ServerGameState.Entities.Values.Count(entity => entity.BaseId == EntityIds.FlintEntityGuid && Vector2.Distance(entity.Position.ToVector2() / 16, new Vector2(32)) < 20) >= 3);
 
         ServerGameState.Buildings[Guid.NewGuid()] = new global::ObteRa.SimulationModels.BuildingSimulationModel();
-        WorldTile[,] again = Generate(7);
+        WorldTile[,] again = Generate(58);
         Assert.Equal(first.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)), again.Cast<WorldTile>().Select(tile => (tile.Ground, tile.Structure)));
         Assert.Empty(ServerGameState.Buildings);
     }

@@ -5,8 +5,8 @@ using Shared.Models;
 namespace ObteRa.World.Generation.BiomeGenerators;
 
 /// <summary>
-/// Plains: on the big spots trees, more where it is humid; on the middle ones big bushes; on the
-/// small ones now and then a stone or a bush, else flint near water.
+/// Plains: flint on the spots near water; elsewhere on the big spots trees, more where it is humid;
+/// on the middle ones big bushes; on the small ones now and then a stone or a bush.
 /// </summary>
 public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
 {
@@ -20,6 +20,12 @@ public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
     {
         var worldGenerator = WorldGeneratorContext.WorldGenerator;
         float roll = TileRandom.RandomFloat(x, y, 17f);
+        if (NearWater(x, y))
+        {
+            EntityGenerationHelper.AddEntity(EntityIds.FlintEntityGuid, position);
+            return;
+        }
+
         if (size >= 2f)
         {
             if (roll < 0.5f + worldGenerator.HumidityValues[i] * 0.4f)
@@ -47,10 +53,6 @@ public sealed class PlainsBiomeEntityGenerator : IBiomeEntityGenerator
         else if (roll < 0.2f)
         {
             EntityGenerationHelper.AddEntity(EntityIds.BushGuid, position);
-        }
-        else if (NearWater(x, y))
-        {
-            EntityGenerationHelper.AddEntity(EntityIds.FlintEntityGuid, position);
         }
     }
 
