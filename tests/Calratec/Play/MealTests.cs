@@ -8,10 +8,13 @@ using Calratec.GameModels.Models.Spells;
 using Calratec.LegacyUI;
 using DorleZa.Shared;
 using ObteRa;
+using ObteRa.Database;
 using Shared.ActionInProgress;
 using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
+using Shared.Data;
+using Shared.Models.Auras;
 using Shared.Models.Items;
 using Tests.Calratec.Game;
 using Tests.ObteRa;
@@ -62,6 +65,53 @@ public class MealTests
                 PlayClient.Pump(() => onServer!.Health == health);
                 Assert.Equal(item.StackCount - 1, ServerGameState.ItemInstances[item.Id].StackCount);
             }
+        }
+        finally
+        {
+            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture) = (system, world, false, null, null);
+        }
+    }
+
+    /// <summary>
+    /// A minor health potion used from the bag under its cooldown is refused by its client
+    /// (HealSpell's EntityBlocked): nothing heals and nothing reaches the server, so the potion is
+    /// kept; with the cooldown gone it heals by its 35 on both sides and one potion is spent.
+    /// </summary>
+    [Fact]
+    public void AHealthPotionUsedUnderItsCooldownIsRefusedByItsClientKeptAndHealsNothing()
+    {
+        EntityTemplateTests.LoadDoodads();
+        using var server = new TestServer();
+        var potion = new ItemInstanceModel("potion:health:minor:0") { Id = Guid.NewGuid(), StackCount = 2 };
+        using var ann = new PlayClient(server, "Ann", potion);
+        var system = GameState.EntitySystem;
+        var world = GameState.CurrentWorld.Id;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance, WorldId = GameState.CurrentWorld.Id = ann.Character.WorldId };
+        try
+        {
+            SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
+            KeyBindsTests.StartStandardMode();
+            Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
+            var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
+            body.Id = ann.Character.EntityId;
+            body.MaskRef.SetFlag(Component.Health);
+            (body.MaxHealth, body.Health) = (50, 10);
+            EntityManager.SyncRegister(body.Id, body);
+            EntityWrapper? onServer = null;
+            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 10);
+            // The cooldown on the client's body alone: a cast sent would pass the server's check.
+            var cooldown = AuraDataBase.GetAuraOrNull("aura:special:potion_cooldown")!;
+            var context = new ApplyAuraContext();
+            SharedEntityAuraManager.AddAura(body, cooldown, ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap[cooldown.AuraTypeId](cooldown, context, cooldown.GetStateArgs(context)), true);
+
+            Assert.True(ItemInstanceManager.TryUseItem(potion));
+            Assert.Equal(10, body.Health);
+
+            SharedEntityAuraManager.TryRemoveAura(body, cooldown.Id, cooldown.InstanceTypeId!);
+            Assert.True(ItemInstanceManager.TryUseItem(potion));
+            Assert.Equal(45, body.Health);
+            PlayClient.Pump(() => onServer!.Health == 45);
+            Assert.Equal(1, ServerGameState.ItemInstances[potion.Id].StackCount);
         }
         finally
         {

@@ -185,7 +185,7 @@ public partial class ServerDataSetup
                 }
             }) },
             // A war declaration starts its raid once the player confirms it (use-war-declaration), not
-            // by its cast, which the client sends as it asks: the cast spends nothing.
+            // by its cast, which its client refuses as it asks: a cast spends nothing.
             new() { Id = "spelltype:start_raid", Spell = new ServerSimpleSpell(_ => CanCastSpellResult.No, _ => { }) },
             new() { Id = "spelltype:weather", Spell = new ServerSimpleSpell(
                 context => context.Context.SpellTypeArgs is WeatherSpellArgs args && ServerWeatherDataBase.TryGetWeatherData(args.WeatherId, out _) ? CanCastSpellResult.CanCast : CanCastSpellResult.No,
