@@ -22,6 +22,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Quests;
+using ObteRa.MessageModels.WorldItems;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using RectangleF = DorleZa.Shared.Models.RectangleF;
@@ -133,8 +134,10 @@ public class QuestTests
         var character = client.LogIn(shards);
         Assert.Contains("sharpen_flint", character.ActivePersonalQuest.Keys);
 
-        // Dropped, and picked up again once its wait is over.
+        // Dropped, it rests ahead of the player, who walks onto it and picks it up once its wait is over.
         client.Send("inventory-drop-item", new DropItemMessage { InventoryId = character.CharacterInventoryModel.InventoryId, ItemInstanceId = shards.Id });
+        Vector3 resting = client.WaitForMessage<MoveWorldItemsMessage>("move-world-items").WorldItemModels.Single().targetPosition;
+        client.Send("player-update", new PlayerUpdateMessage { Position = resting, Health = 100 });
         UpdateQuestMessage collected = client.WaitForMessage<UpdatePersonalQuestsMessage>("quests-update-personal-quests").UpdateQuestsMessage.Updates.Single();
         Assert.Equal(("sharpen_flint", QuestState.Completed, 6), (collected.QuestId, collected.State, collected.ObjectivesState["1"]));
 

@@ -32,6 +32,9 @@ public class WorldItemTests
         Assert.Equal((wheat.Id, 3), (dropped.ItemInstanceId, dropped.StackCount));
         Assert.Null(client.WaitForMessage<InventoryListenerUpdate>("inventory-inventory-listener-update").Updates.Single().ItemInstance);
         var started = DateTime.Now;
+        // It comes to rest some 50 px ahead of its dropper, who walks onto it.
+        Vector3 resting = client.WaitForMessage<MoveWorldItemsMessage>("move-world-items").WorldItemModels.Single(moved => moved.worldItemId == dropped.Id).targetPosition;
+        client.Send("player-update", new PlayerUpdateMessage { Position = resting, Health = 100 });
 
         LootWorldItemMessage looted = client.WaitForMessage<LootWorldItemMessage>("loot-world-item");
         Assert.True(DateTime.Now - started > TimeSpan.FromSeconds(1.5));
