@@ -6,9 +6,11 @@ using Calratec.GameModels;
 using Calratec.GameModels.Managers;
 using Calratec.GameModels.Models.Spells;
 using Calratec.LegacyUI;
+using Calratec.Multiplayer.Services;
 using DorleZa.Shared;
 using ObteRa;
 using ObteRa.Database;
+using ObteRa.EventBus;
 using Shared.ActionInProgress;
 using Shared.Entity;
 using Shared.Entity.Base;
@@ -75,7 +77,8 @@ public class MealTests
     /// <summary>
     /// A minor health potion used from the bag under its cooldown is refused by its client
     /// (HealSpell's EntityBlocked): nothing heals and nothing reaches the server, so the potion is
-    /// kept; with the cooldown gone it heals by its 35 on both sides and one potion is spent.
+    /// kept; with the cooldown gone it heals by its 35 on both sides, one potion is spent and its
+    /// cooldown stands on both sides, so the next one right after is kept with no heal.
     /// </summary>
     [Fact]
     public void AHealthPotionUsedUnderItsCooldownIsRefusedByItsClientKeptAndHealsNothing()
@@ -92,6 +95,10 @@ public class MealTests
             SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
             KeyBindsTests.StartStandardMode();
             Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
+            // The server's messages reach the client's receivers, as in play.
+            typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
+            Globals.Game.NetworkEventBusManager.Subscribe(typeof(CandideEngine).Assembly);
+            ConnectService.State.Step = ConnectionStep.Playing;
             var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
             body.Id = ann.Character.EntityId;
             body.MaskRef.SetFlag(Component.Health);
@@ -101,6 +108,7 @@ public class MealTests
             TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 10);
             // The cooldown on the client's body alone: a cast sent would pass the server's check.
             var cooldown = AuraDataBase.GetAuraOrNull("aura:special:potion_cooldown")!;
+            EntityAuraTypesDataBase.EntityAuraTypeDataMap.TryAdd(cooldown.AuraTypeId, ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap[cooldown.AuraTypeId]);
             var context = new ApplyAuraContext();
             SharedEntityAuraManager.AddAura(body, cooldown, ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap[cooldown.AuraTypeId](cooldown, context, cooldown.GetStateArgs(context)), true);
 
@@ -112,10 +120,15 @@ public class MealTests
             Assert.Equal(45, body.Health);
             PlayClient.Pump(() => onServer!.Health == 45);
             Assert.Equal(1, ServerGameState.ItemInstances[potion.Id].StackCount);
+
+            PlayClient.Pump(() => SharedEntityAuraManager.EntityHasAura(cooldown.Id, body));
+            Assert.True(SharedEntityAuraManager.EntityHasAura(cooldown.Id, onServer!));
+            Assert.True(ItemInstanceManager.TryUseItem(potion));
+            Assert.Equal(45, body.Health);
         }
         finally
         {
-            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture) = (system, world, false, null, null);
+            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture, ConnectService.State.Step) = (system, world, false, null, null, default);
         }
     }
 

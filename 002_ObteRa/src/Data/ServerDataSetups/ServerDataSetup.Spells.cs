@@ -109,6 +109,11 @@ public partial class ServerDataSetup
                 if (healAmount > 0 && caster.System.GetEntityById(context.Context.Target) is { } target)
                 {
                     target.Heal(healAmount);
+                    // Its auras (a potion's cooldown, a meal's) on the healed, told to the players.
+                    foreach (var auraId in args.ApplyAuraIds ?? [])
+                    {
+                        AuraServerManager.TryApplyAuraToEntity(auraId, target.ToServerEntity(), caster.Id, null, SyncStrategy.SendToAll);
+                    }
                 }
             }) },
             new() { Id = "spelltype:mass_heal", Spell = new ServerSimpleSpell(
