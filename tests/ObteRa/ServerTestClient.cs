@@ -5,6 +5,7 @@ using LiteNetLib;
 using Microsoft.Xna.Framework;
 using ObteRa.Entities.Serialization;
 using ObteRa.World.Generation;
+using ObteRa.Saving;
 using ObteRa.Server;
 using ObteRa.MessageModels.Players;
 using Shared.Models.Items;
@@ -15,19 +16,27 @@ namespace Tests.ObteRa;
 
 /// <summary>
 /// Runs BaseServer.Instance on its own thread (LiteNetLib, or the library given, on a free port) while it is not
-/// disposed, on a newly generated small world, and connects clients to it as the game's client
-/// does.
+/// disposed, on a newly generated small world (or the world saved in the folder given, loaded as the
+/// game loads it), and connects clients to it as the game's client does.
 /// </summary>
 public sealed class TestServer : IDisposable
 {
     public readonly MultiplayerConfiguration Config = MultiplayerConfiguration.GetDefaultConfig();
     private readonly Thread _thread;
 
-    public TestServer(string? password = null, bool cheats = false, NetworkLib? lib = null)
+    public TestServer(string? password = null, bool cheats = false, NetworkLib? lib = null, string? savedWorld = null)
     {
-        var generation = new WorldGenerationManager();
-        generation.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, false, false, 1, ""), null!);
-        generation.FinishGenerating();
+        if (savedWorld != null)
+        {
+            Assert.True(GameSaveManager.LoadGameFromFile(GameSaveManager.LoadGameDescriptionFromDirectory(savedWorld)!, Path.Combine(savedWorld, GameSaveManager.GameStateFileName)));
+        }
+        else
+        {
+            var generation = new WorldGenerationManager();
+            generation.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64), false, false, false, 1, ""), null!);
+            generation.FinishGenerating();
+        }
+
         global::ObteRa.ServerGameState.Config.CheatsEnabled = cheats;
         Config.Port = (ushort)Random.Shared.Next(41000, 49000);
         Config.ConnectionKey = "key";

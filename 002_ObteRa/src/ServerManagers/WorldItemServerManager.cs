@@ -180,7 +180,8 @@ public static class WorldItemServerManager
     }
 
     /// <summary>
-    /// Once a game is loaded, the items lying in its worlds are found by place again.
+    /// Once a game is loaded, the items lying in its worlds are found by place again, and keep to
+    /// no player (the game time and the players' ids start anew).
     /// </summary>
     [EventBus("servergamestate-loaded", true, "server-bus")]
     private static void OnServerGameStateLoaded(GameDescription gameDescription)
@@ -188,6 +189,7 @@ public static class WorldItemServerManager
         ServerRunState.WorldToWorldItemTreeMap.Clear();
         foreach (ServerWorldItemModel item in ServerGameState.WorldItems.Values)
         {
+            item.OwnerPlayerId = item.AntiPriorityPlayerId = null;
             AddToTree(item);
         }
     }
