@@ -34,7 +34,7 @@ public partial class ClientDataSetup
         AddAuraType("auratype:damage_over_time", (info, context, overrideState) => new DamageOverTimeAura(info, context, overrideState));
         AddAuraType("auratype:flag_based_stats_change", (info, context, overrideState) => new FlagBasedStatsChangeAura(info, context, overrideState));
         AddAuraType("auratype:onhitcastspell", (info, context, overrideState) => new HitCastSpellAura(info, context));
-        AddAuraType("auratype:healing_over_time", (info, context, overrideState) => new HealingOverTimeAura(info, context));
+        AddAuraType("auratype:healing_over_time", (info, context, overrideState) => new HealingOverTimeAura(info, context, overrideState));
         // Keys are plain strings and nothing here checks for duplicates, so adding a key that
         // already exists yields two entries with the same key.
         AddAuraType("auratype:set:character:flag", (info, context, overrideState) => new SetCharacterFlagAura(info, context, overrideState));

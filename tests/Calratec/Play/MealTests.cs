@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using Calratec;
 using Calratec.Database;
+using Calratec.Entities.Auras;
 using Calratec.Entities.Bridge;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
@@ -28,15 +29,17 @@ namespace Tests.Calratec.Play;
 public class MealTests
 {
     /// <summary>
-    /// Eaten from the bag, a cooked small game (15) and a beer (20) run their action to its end,
-    /// whose finished spell heals the eater on the client and on the server, one item each.
+    /// Drunk and eaten from the bag, a beer (20) and a cooked meat cut (10) run their action to its
+    /// end, whose finished spell heals the eater on the client and on the server, one item each;
+    /// the meat's slow part (15 over 5 s) and its well-fed aura (1 each 10 s) then heal over their
+    /// ticks on both sides.
     /// </summary>
     [Fact]
-    public void AMealAndADrinkEatenInFullHealTheEaterByTheirInstantHealOnBothSides()
+    public void ADrinkAndAMealEatenInFullHealTheEaterAtOnceAndTheMealOverTimeOnBothSides()
     {
         EntityTemplateTests.LoadDoodads();
         using var server = new TestServer();
-        var meal = new ItemInstanceModel("food:meat_small") { Id = Guid.NewGuid(), StackCount = 3 };
+        var meal = new ItemInstanceModel("food:meat_medium") { Id = Guid.NewGuid(), StackCount = 3 };
         var beer = new ItemInstanceModel("food:beer") { Id = Guid.NewGuid(), StackCount = 2 };
         using var ann = new PlayClient(server, "Ann", meal, beer);
         var system = GameState.EntitySystem;
@@ -47,18 +50,22 @@ public class MealTests
             // The client's spell types of the eating and the heal, as its data setup registers them.
             SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:action_in_progress", new ActionInProgressSpell());
             SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
+            EntityAuraTypesDataBase.EntityAuraTypeDataMap["auratype:healing_over_time"] = (info, context, args) => new HealingOverTimeAura(info, context, args);
             KeyBindsTests.StartStandardMode();
             Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
+            typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
+            Globals.Game.NetworkEventBusManager.Subscribe(typeof(CandideEngine).Assembly);
+            ConnectService.State.Step = ConnectionStep.Playing;
             var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
             var eater = new Eater();
             (body.Id, body.Controller) = (ann.Character.EntityId, eater);
             body.MaskRef.SetFlag(Component.Health | Component.Controller);
-            (body.MaxHealth, body.Health) = (50, 10);
+            (body.MaxHealth, body.Health) = (50, 1);
             EntityManager.SyncRegister(body.Id, body);
             EntityWrapper? onServer = null;
-            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 10);
+            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 1);
 
-            foreach (var (item, health) in new[] { (meal, 25f), (beer, 45f) })
+            foreach (var (item, health) in new[] { (beer, 21f), (meal, 31f) })
             {
                 Assert.True(ItemInstanceManager.TryUseItem(item));
                 eater.Action!.DoProgress(eater.Action.RequiredProgress);
@@ -67,10 +74,16 @@ public class MealTests
                 PlayClient.Pump(() => onServer!.Health == health);
                 Assert.Equal(item.StackCount - 1, ServerGameState.ItemInstances[item.Id].StackCount);
             }
+
+            // Ten seconds of ticks on each side: the slow part's five of 3, the well-fed's one.
+            PlayClient.Pump(() => SharedEntityAuraManager.EntityHasAura("aura:well_fed:1", body) && SharedEntityAuraManager.EntityHasAura("aura:slow_heal", body));
+            TestServer.OnServer(() => { for (var i = 0; i < 10; i++) SharedEntityAuraManager.UpdateAuras(onServer!, 1, onServer!.Auras!); });
+            for (var i = 0; i < 10; i++) SharedEntityAuraManager.UpdateAuras(body, 1, body.Auras!);
+            Assert.Equal((47f, 47f), (body.Health, onServer!.Health));
         }
         finally
         {
-            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture) = (system, world, false, null, null);
+            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture, ConnectService.State.Step) = (system, world, false, null, null, default);
         }
     }
 

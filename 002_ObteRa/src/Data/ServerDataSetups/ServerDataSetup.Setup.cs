@@ -97,9 +97,9 @@ public partial class ServerDataSetup
     }
 
     /// <summary>
-    /// The server's aura types: those the client and the server build alike, and damage over time,
-    /// which the server deals. The auras that only a player's own client runs (its flags, its hits'
-    /// procs, its healing shown) have no server type.
+    /// The server's aura types: those the client and the server build alike, and damage and healing
+    /// over time, which the server deals. The auras that only a player's own client runs (its flags,
+    /// its hits' procs) have no server type.
     /// </summary>
     public static List<EntityAuraTypeData> SetupEntityAuraTypes()
     {
@@ -111,6 +111,7 @@ public partial class ServerDataSetup
 
         Shared.Data.Auras.SharedDataSetup.AddEntityAuraTypes(AddAuraType);
         AddAuraType(AuraTypeIdNames.DamageOverTime, (info, context, overrideState) => new ServerDamageOverTimeAura(info, context, overrideState));
+        AddAuraType(AuraTypeIdNames.HealingOverTime, (info, context, overrideState) => new ServerHealingOverTimeAura(info, context, overrideState));
         return auraTypes;
     }
 

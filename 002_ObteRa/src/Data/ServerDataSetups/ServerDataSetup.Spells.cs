@@ -12,6 +12,7 @@ using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using ObteRa.SyncStrategies;
 using Shared;
+using Shared.Aura.Args;
 using Shared.Combat.Projectiles;
 using Shared.Combat.Projectiles.Models;
 using Shared.Combat.Projectiles.ProjectileFactory;
@@ -22,6 +23,7 @@ using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Shared.Helpers;
+using Shared.Models.Auras;
 
 namespace ObteRa.Data.ServerDataSetups;
 
@@ -105,11 +107,23 @@ public partial class ServerDataSetup
                 var args = (HealSpellArgs)context.Context.SpellTypeArgs;
                 var caster = context.Context.CastingEntity!;
                 // Casters without a Stats component heal at the base amount.
-                var healAmount = args.InstantHeal * (caster.Mask.HasFlags(Component.Stats) ? caster.Stats.Get("HealingDoneModifier") : 1f);
-                if (healAmount > 0 && caster.System.GetEntityById(context.Context.Target) is { } target)
+                var modifier = caster.Mask.HasFlags(Component.Stats) ? caster.Stats.Get("HealingDoneModifier") : 1f;
+                if (caster.System.GetEntityById(context.Context.Target) is { } target)
                 {
-                    target.Heal(healAmount);
-                    // Its auras (a potion's cooldown, a meal's) on the healed, told to the players.
+                    if (args.InstantHeal * modifier > 0)
+                    {
+                        target.Heal(args.InstantHeal * modifier);
+                    }
+
+                    // Its slow part, SlowHeal over SlowHealTime in aura:slow_heal's ticks, and its
+                    // auras (a potion's cooldown, a meal's) on the healed, told to the players.
+                    if (args.SlowHeal * modifier > 0 && args.SlowHealTime > 0
+                        && AuraDataBase.GetAuraOrNull(AuraIds.SlowHeal)?.GetStateArgs(new ApplyAuraContext()) is HealingOverTimeAuraArgs slow)
+                    {
+                        (slow.HealingPerTick, slow.Duration) = (args.SlowHeal * modifier * slow.TimeBetweenTicks / args.SlowHealTime, args.SlowHealTime);
+                        AuraServerManager.TryApplyAuraToEntity(AuraIds.SlowHeal, target.ToServerEntity(), caster.Id, slow, SyncStrategy.SendToAll);
+                    }
+
                     foreach (var auraId in args.ApplyAuraIds ?? [])
                     {
                         AuraServerManager.TryApplyAuraToEntity(auraId, target.ToServerEntity(), caster.Id, null, SyncStrategy.SendToAll);

@@ -10,9 +10,9 @@ using Shared.Models.Auras;
 
 namespace Calratec.Entities.Auras;
 
-public class HealingOverTimeAura(EntityAuraInfo info, ApplyAuraContext context)
+public class HealingOverTimeAura(EntityAuraInfo info, ApplyAuraContext context, AbstractAuraArgs? overrideState = null)
     : EntityAuraBase(info, context,
-        new HealingOverTimeAuraState(info, AuraArgsHelper.GetArgs<HealingOverTimeAuraArgs>(info.GetStateArgs.Invoke(context))))
+        new HealingOverTimeAuraState(info, AuraArgsHelper.GetArgs<HealingOverTimeAuraArgs>(overrideState ?? info.GetStateArgs.Invoke(context))))
 {
     public HealingOverTimeAuraArgs Args => (HealingOverTimeAuraArgs)BaseState.CurrentArgs;
 
