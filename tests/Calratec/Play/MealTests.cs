@@ -42,49 +42,29 @@ public class MealTests
         var meal = new ItemInstanceModel("food:meat_medium") { Id = Guid.NewGuid(), StackCount = 3 };
         var beer = new ItemInstanceModel("food:beer") { Id = Guid.NewGuid(), StackCount = 2 };
         using var ann = new PlayClient(server, "Ann", meal, beer);
-        var system = GameState.EntitySystem;
-        var world = GameState.CurrentWorld.Id;
-        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance, WorldId = GameState.CurrentWorld.Id = ann.Character.WorldId };
-        try
+        var eater = new Eater();
+        OnTheBody(ann, 1, eater, (body, onServer) =>
         {
-            // The client's spell types of the eating and the heal, as its data setup registers them.
+            // The client's spell type of the eating and its aura type of healing over time, as its
+            // data setup registers them.
             SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:action_in_progress", new ActionInProgressSpell());
-            SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
             EntityAuraTypesDataBase.EntityAuraTypeDataMap["auratype:healing_over_time"] = (info, context, args) => new HealingOverTimeAura(info, context, args);
-            KeyBindsTests.StartStandardMode();
-            Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
-            typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
-            Globals.Game.NetworkEventBusManager.Subscribe(typeof(CandideEngine).Assembly);
-            ConnectService.State.Step = ConnectionStep.Playing;
-            var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
-            var eater = new Eater();
-            (body.Id, body.Controller) = (ann.Character.EntityId, eater);
-            body.MaskRef.SetFlag(Component.Health | Component.Controller);
-            (body.MaxHealth, body.Health) = (50, 1);
-            EntityManager.SyncRegister(body.Id, body);
-            EntityWrapper? onServer = null;
-            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 1);
-
             foreach (var (item, health) in new[] { (beer, 21f), (meal, 31f) })
             {
                 Assert.True(ItemInstanceManager.TryUseItem(item));
                 eater.Action!.DoProgress(eater.Action.RequiredProgress);
 
                 Assert.Equal(health, body.Health);
-                PlayClient.Pump(() => onServer!.Health == health);
+                PlayClient.Pump(() => onServer.Health == health);
                 Assert.Equal(item.StackCount - 1, ServerGameState.ItemInstances[item.Id].StackCount);
             }
 
             // Ten seconds of ticks on each side: the slow part's five of 3, the well-fed's one.
             PlayClient.Pump(() => SharedEntityAuraManager.EntityHasAura("aura:well_fed:1", body) && SharedEntityAuraManager.EntityHasAura("aura:slow_heal", body));
-            TestServer.OnServer(() => { for (var i = 0; i < 10; i++) SharedEntityAuraManager.UpdateAuras(onServer!, 1, onServer!.Auras!); });
+            TestServer.OnServer(() => { for (var i = 0; i < 10; i++) SharedEntityAuraManager.UpdateAuras(onServer, 1, onServer.Auras!); });
             for (var i = 0; i < 10; i++) SharedEntityAuraManager.UpdateAuras(body, 1, body.Auras!);
-            Assert.Equal((47f, 47f), (body.Health, onServer!.Health));
-        }
-        finally
-        {
-            (GameState.EntitySystem, GameState.CurrentWorld.Id, GameState.FurnitureMode, Globals.Game, Content.DefaultTexture, ConnectService.State.Step) = (system, world, false, null, null, default);
-        }
+            Assert.Equal((47f, 47f), (body.Health, onServer.Health));
+        });
     }
 
     /// <summary>
@@ -100,25 +80,8 @@ public class MealTests
         using var server = new TestServer();
         var potion = new ItemInstanceModel("potion:health:minor:0") { Id = Guid.NewGuid(), StackCount = 2 };
         using var ann = new PlayClient(server, "Ann", potion);
-        var system = GameState.EntitySystem;
-        var world = GameState.CurrentWorld.Id;
-        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance, WorldId = GameState.CurrentWorld.Id = ann.Character.WorldId };
-        try
+        OnTheBody(ann, 10, null, (body, onServer) =>
         {
-            SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
-            KeyBindsTests.StartStandardMode();
-            Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
-            // The server's messages reach the client's receivers, as in play.
-            typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
-            Globals.Game.NetworkEventBusManager.Subscribe(typeof(CandideEngine).Assembly);
-            ConnectService.State.Step = ConnectionStep.Playing;
-            var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
-            body.Id = ann.Character.EntityId;
-            body.MaskRef.SetFlag(Component.Health);
-            (body.MaxHealth, body.Health) = (50, 10);
-            EntityManager.SyncRegister(body.Id, body);
-            EntityWrapper? onServer = null;
-            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = 10);
             // The cooldown on the client's body alone: a cast sent would pass the server's check.
             var cooldown = AuraDataBase.GetAuraOrNull("aura:special:potion_cooldown")!;
             EntityAuraTypesDataBase.EntityAuraTypeDataMap.TryAdd(cooldown.AuraTypeId, ServerEntityAuraTypesDataBase.ServerEntityAuraTypeDataMap[cooldown.AuraTypeId]);
@@ -131,13 +94,42 @@ public class MealTests
             SharedEntityAuraManager.TryRemoveAura(body, cooldown.Id, cooldown.InstanceTypeId!);
             Assert.True(ItemInstanceManager.TryUseItem(potion));
             Assert.Equal(45, body.Health);
-            PlayClient.Pump(() => onServer!.Health == 45);
+            PlayClient.Pump(() => onServer.Health == 45);
             Assert.Equal(1, ServerGameState.ItemInstances[potion.Id].StackCount);
 
             PlayClient.Pump(() => SharedEntityAuraManager.EntityHasAura(cooldown.Id, body));
-            Assert.True(SharedEntityAuraManager.EntityHasAura(cooldown.Id, onServer!));
+            Assert.True(SharedEntityAuraManager.EntityHasAura(cooldown.Id, onServer));
             Assert.True(ItemInstanceManager.TryUseItem(potion));
             Assert.Equal(45, body.Health);
+        });
+    }
+
+    /// <summary>
+    /// Runs the steps on the player's body on the client and on the server, both at the health
+    /// given, in the client's own entity system, whose receivers get the server's messages as in
+    /// play; the client's state is put back after.
+    /// </summary>
+    private static void OnTheBody(PlayClient ann, float health, Eater? eater, Action<EntityWrapper, EntityWrapper> steps)
+    {
+        var system = GameState.EntitySystem;
+        var world = GameState.CurrentWorld.Id;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance, WorldId = GameState.CurrentWorld.Id = ann.Character.WorldId };
+        try
+        {
+            SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
+            KeyBindsTests.StartStandardMode();
+            Globals.Game.Healthbar = (OverheadHealthbar)RuntimeHelpers.GetUninitializedObject(typeof(OverheadHealthbar));
+            typeof(CandideEngine).GetField(nameof(CandideEngine.NetworkEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
+            Globals.Game.NetworkEventBusManager.Subscribe(typeof(CandideEngine).Assembly);
+            ConnectService.State.Step = ConnectionStep.Playing;
+            var body = Globals.Game.Player = GameState.EntitySystem.NewEntityWrapper()!;
+            (body.Id, body.Controller) = (ann.Character.EntityId, eater!);
+            body.MaskRef.SetFlag(eater is null ? Component.Health : Component.Health | Component.Controller);
+            (body.MaxHealth, body.Health) = (50, health);
+            EntityManager.SyncRegister(body.Id, body);
+            EntityWrapper? onServer = null;
+            TestServer.OnServer(() => (onServer = ServerGameState.Entities[body.Id].EntityWrapper!).Health = health);
+            steps(body, onServer!);
         }
         finally
         {
