@@ -111,7 +111,7 @@ public partial class ServerDataSetup
 
         Shared.Data.Auras.SharedDataSetup.AddEntityAuraTypes(AddAuraType);
         AddAuraType(AuraTypeIdNames.DamageOverTime, (info, context, overrideState) => new ServerDamageOverTimeAura(info, context, overrideState));
-        AddAuraType(AuraTypeIdNames.HealingOverTime, (info, context, overrideState) => new ServerHealingOverTimeAura(info, context, overrideState));
+        AddAuraType(AuraTypeIdNames.HealingOverTime, (info, context, overrideState) => new SharedHealingOverTimeAura(info, context, overrideState));
         return auraTypes;
     }
 
