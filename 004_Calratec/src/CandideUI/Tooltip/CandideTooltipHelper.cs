@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using Calratec.CalratecUI.Helpers;
+using Calratec.Combat;
+using Calratec.GameModels;
 using Calratec.CandideUI.Components;
 using Calratec.Database;
 using Calratec.GameModels.Models.Citizens;
@@ -15,6 +19,7 @@ using Shared.Data.Furniture;
 using Shared.Entity;
 using Shared.Models.Construction;
 using Shared.Models.Gods;
+using Shared.Models.Auras;
 using Shared.Models.Items;
 using Shared.Models.Quests;
 using Shared.Models.Skill;
@@ -89,10 +94,11 @@ public static class CandideTooltipHelper
 
     public static List<CandideUiElement> BuildFavourTooltipContent(FavourData favour)
     {
-        var list = new List<CandideUiElement> { Title(favour.Name.GetTranslation()) };
-        if (favour.Description.HasValue)
-            list.Add(Description(favour.Description.Value.GetTranslation()));
-        return list;
+        var sb = new StringBuilder();
+        favour.GetDescription(sb, new ApplyAuraContext { SpellBridge = ClientSpellManagerBridge.Instance, OwnerEntityId = GameState.LocalPlayer.EntityId });
+        var description = TextToUiElementsHelper.ParseString(sb.ToString().TrimEnd(), new UiArgs { TextColor = StyleHelper.TextDescriptionColor });
+        description.MaxWidth = DescriptionWidth;
+        return [Title(favour.Name.GetTranslation()), description];
     }
 
     public static List<CandideUiElement> BuildWorshipUnlockTooltipContent(WorshipUnlock unlock) =>
