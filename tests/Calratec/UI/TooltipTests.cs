@@ -1,6 +1,8 @@
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Tooltip;
+using Calratec.Database;
+using Calratec.GameModels.Models.Spells;
 using Calratec.Graphics.Fonts;
 using Shared.Data;
 using Shared.Text;
@@ -46,5 +48,20 @@ public class TooltipTests
             StringDefinitions.Strings.Remove(dagger.Description!.Value.Id!);
             StringDefinitions.Strings.Remove("Grid_Stats_Additive");
         }
+    }
+
+    /// <summary>
+    /// A cooked meat cut's tooltip says what eating it does: the eating hands on to its heal,
+    /// whose instant and slow heal lines follow the description.
+    /// </summary>
+    [Fact]
+    public void AMealsTooltipHoldsTheHealLinesOfTheSpellItsUseCasts()
+    {
+        FontManager.Initialize();
+        // The client's spell types of the eating and the heal, as its data setup registers them.
+        SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:action_in_progress", new ActionInProgressSpell());
+        SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
+        var text = string.Join("\n", CandideTooltipHelper.BuildItemTooltipContent(ItemDataBase.GetItemDataOrMissing("food:meat_medium")).SelectMany(Texts));
+        Assert.Contains("<Spell_Heal>\n<Aura_HealOverTime>", text);
     }
 }

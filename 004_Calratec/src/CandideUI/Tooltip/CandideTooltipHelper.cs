@@ -60,6 +60,14 @@ public static class CandideTooltipHelper
         {
             if (!string.IsNullOrEmpty(itemData.Description.Id))
                 list.Add(Description(itemData.Description.GetTranslation()));
+            if (SpellDataBase.GetSpellOrNull(itemData.Usable?.SpellId) is { } spell
+                && SpellTypesDataBase.SpellTypeDataMap.TryGetValue(spell.SpellTypeId, out var spellType))
+            {
+                var sb = new StringBuilder();
+                spellType.GetToolTipText(sb, itemData.Usable!.SpellTypeArgs ?? spell.SpellTypeArgs);
+                if (sb.Length > 0)
+                    list.Add(TextToUiElementsHelper.ParseString(sb.ToString().TrimEnd()));
+            }
         }
         if (extraContent != null)
             list.AddRange(extraContent);
