@@ -1,10 +1,22 @@
+using System.Runtime.CompilerServices;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
+using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Tooltip;
+using Calratec.CandideUI.Tutorial;
+using Calratec.CandideUI.UserControls;
 using Calratec.Database;
+using Calratec.GameModels;
+using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models.Spells;
 using Calratec.Graphics.Fonts;
+using Calratec.Multiplayer.Models;
+using Calratec.UserSettings;
+using DorleZa.Shared;
+using Microsoft.Xna.Framework.Graphics;
 using Shared.Data;
+using Shared.Models.Items;
+using Shared.Models.Player;
 using Shared.Text;
 using Tests.Shared;
 
@@ -63,5 +75,44 @@ public class TooltipTests
         SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
         var text = string.Join("\n", CandideTooltipHelper.BuildItemTooltipContent(ItemDataBase.GetItemDataOrMissing("food:meat_medium")).SelectMany(Texts));
         Assert.Contains("<Spell_Heal>\n<Aura_HealOverTime>", text);
+    }
+
+    /// <summary>
+    /// A new character's bag: a stack of potions shows the pick-up and quick-use hints, and the
+    /// split hint while that tutorial is still to do (the settings start it done); the same stack
+    /// in a chest shows none.
+    /// </summary>
+    [Fact]
+    public void AnItemInTheOwnBagShowsTheControlHintsOfTheTutorialsStillToDo()
+    {
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        FontManager.Initialize();
+        GameUserSettings.ControlsUserSettings.ApplySettings();
+        var tutorials = GameUserSettings.TutorialUserSettings;
+        tutorials.ExploredTutorialSteps.Remove(Tutorials.SplitStack);
+        try
+        {
+            var character = new PlayerCharacterModel { CharacterInventoryModel = { InventoryId = Guid.NewGuid() } };
+            GameState.LocalPlayer.Character = new ClientPlayerCharacter { Character = character };
+            string[] Hints(Guid inventoryId)
+            {
+                var potions = new ItemInstanceModel("potion:health:minor:0") { Id = Guid.NewGuid(), StackCount = 2 };
+                var control = new InventoryControl(true, true) { Inventory = new SimpleInventory { Model = new SharedInventoryModel
+                {
+                    Id = inventoryId, InventorySlots = [potions], SlotsFilter = [], InventoryType = InventoryType.Own,
+                    Money = 0, Temporary = false, OwnerEntityId = null,
+                } } };
+                var slot = (CandideInventorySlot)control.Grid.ChildrenEnumerable.Single();
+                return slot.GetTooltipContent!().SelectMany(Texts).Where(text => text.Contains("Tutorial_") || text.Contains("Ui_Split")).ToArray();
+            }
+
+            Assert.Equal(["<Tutorial_6_Content>", "<Tutorial_7_Content>", "<Ui_Split>"], Hints(character.CharacterInventoryModel.InventoryId));
+            Assert.Empty(Hints(Guid.NewGuid()));
+        }
+        finally
+        {
+            tutorials.ExploredTutorialSteps[Tutorials.SplitStack] = true;
+            Content.DefaultTexture = null;
+        }
     }
 }

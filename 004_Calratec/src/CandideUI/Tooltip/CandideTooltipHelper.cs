@@ -71,6 +71,7 @@ public static class CandideTooltipHelper
         }
         if (extraContent != null)
             list.AddRange(extraContent);
+        Calratec.CalratecUI.Tutorial.TutorialHandler.AddTutorialItemTooltip(list, itemData, itemInstance?.StackCount, tutorialContext);
         return list;
     }
 

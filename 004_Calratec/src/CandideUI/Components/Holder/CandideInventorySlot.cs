@@ -2,6 +2,7 @@ using System;
 using Calratec.CalratecUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.Tooltip;
+using Calratec.GameModels;
 using Calratec.GameModels.Models.Items;
 using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
@@ -92,7 +93,9 @@ public class CandideInventorySlot : CandideHolderBase
         var data = ItemDataBase.GetItemDataOrMissing(item.BaseDataId);
         _icon.Icon = data.Icon;
         _label.Text = data.MaxStackSize > 1 ? GetItemCountText((ulong)item.StackCount) : string.Empty;
-        GetTooltipContent = () => CandideTooltipHelper.BuildItemTooltipContent(data, item);
+        GetTooltipContent = () => CandideTooltipHelper.BuildItemTooltipContent(data, item, tutorialContext:
+            Inventory.Model.Id == GameState.LocalPlayer.Character?.Character.CharacterInventoryModel.InventoryId
+                ? ItemTutorialContext.PlayerInventory : ItemTutorialContext.None);
         HolderStyle = data.Tier switch
         {
             2 => HolderStyle.Green,
