@@ -115,4 +115,18 @@ public class TooltipTests
             Content.DefaultTexture = null;
         }
     }
+
+    /// <summary>
+    /// The tooltip of a worship unlock at the altar (WorshipUnlockHolder's) names its reward under
+    /// its name and cost: Ceres' blessing unlock's tells of the blessing and its aura's stats.
+    /// </summary>
+    [Fact]
+    public void AWorshipUnlocksTooltipNamesItsReward()
+    {
+        FontManager.Initialize();
+        var unlock = WorshipUnlocksDataBase.DataMap["ceres_unlock:blessing_of_ceres"];
+        var text = string.Join("\n", CandideTooltipHelper.BuildWorshipUnlockTooltipContent(unlock).SelectMany(Texts));
+        Assert.Contains("<Blessings_Unlock>", text);
+        Assert.Contains("<Grid_Stats_Multiplier>", text);
+    }
 }

@@ -9,6 +9,7 @@ using Calratec.Database;
 using Calratec.GameModels.Models.Citizens;
 using Calratec.GameModels.Models.Jobs;
 using Calratec.Graphics;
+using Calratec.Text;
 using ObteRa.Data.DataModels;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Citizen;
@@ -110,11 +111,19 @@ public static class CandideTooltipHelper
         return [Title(favour.Name.GetTranslation()), description];
     }
 
-    public static List<CandideUiElement> BuildWorshipUnlockTooltipContent(WorshipUnlock unlock) =>
-    [
-        Title(unlock.Name.GetTranslation()),
-        Line(unlock.WorshipPointCost.ToString(), unlock.Locked ? StyleHelper.TextDisabledColor : StyleHelper.TextYellowColor),
-    ];
+    public static List<CandideUiElement> BuildWorshipUnlockTooltipContent(WorshipUnlock unlock)
+    {
+        var list = new List<CandideUiElement>
+        {
+            Title(unlock.Name.GetTranslation()),
+            Line(unlock.WorshipPointCost.ToString(), unlock.Locked ? StyleHelper.TextDisabledColor : StyleHelper.TextYellowColor),
+        };
+        var sb = new StringBuilder();
+        unlock.GetDescriptionText(sb);
+        if (sb.Length > 0)
+            list.Add(TextToUiElementsHelper.ParseString(sb.ToString()));
+        return list;
+    }
 
     /// <summary>
     /// The title of a construction that cannot be built here is greyed.
