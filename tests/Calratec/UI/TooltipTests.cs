@@ -32,6 +32,8 @@ public class TooltipTests
         _ => [],
     };
 
+    private static string Text(IEnumerable<CandideUiElement> tooltip) => string.Join("\n", tooltip.SelectMany(Texts));
+
     /// <summary>
     /// A favour's tooltip holds its description with its flag values filled in, and a favour with
     /// only an aura its aura's stat line (it held the raw description, or nothing).
@@ -45,13 +47,13 @@ public class TooltipTests
         StringDefinitions.Strings["Grid_Stats_Additive"] = new StringDefinition("{0}");
         try
         {
-            var daggerText = string.Join("\n", CandideTooltipHelper.BuildFavourTooltipContent(dagger).SelectMany(Texts));
+            var daggerText = Text(CandideTooltipHelper.BuildFavourTooltipContent(dagger));
             Assert.Contains("Every 4 dagger attacks", daggerText);
             Assert.Contains("110", daggerText);
             Assert.DoesNotContain("{", daggerText);
 
             var critDamage = FavourDataBase.DataMap["venus_favour:crit_damage2"];
-            var critDamageText = string.Join("\n", CandideTooltipHelper.BuildFavourTooltipContent(critDamage).SelectMany(Texts));
+            var critDamageText = Text(CandideTooltipHelper.BuildFavourTooltipContent(critDamage));
             Assert.Contains("+ 10", critDamageText);
             Assert.DoesNotContain("$", critDamageText);
         }
@@ -73,7 +75,7 @@ public class TooltipTests
         // The client's spell types of the eating and the heal, as its data setup registers them.
         SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:action_in_progress", new ActionInProgressSpell());
         SpellTypesDataBase.SpellTypeDataMap.TryAdd("spelltype:heal", new HealSpell());
-        var text = string.Join("\n", CandideTooltipHelper.BuildItemTooltipContent(ItemDataBase.GetItemDataOrMissing("food:meat_medium")).SelectMany(Texts));
+        var text = Text(CandideTooltipHelper.BuildItemTooltipContent(ItemDataBase.GetItemDataOrMissing("food:meat_medium")));
         Assert.Contains("<Spell_Heal>\n<Aura_HealOverTime>", text);
     }
 
@@ -125,7 +127,7 @@ public class TooltipTests
     {
         FontManager.Initialize();
         var unlock = WorshipUnlocksDataBase.DataMap["ceres_unlock:blessing_of_ceres"];
-        var text = string.Join("\n", CandideTooltipHelper.BuildWorshipUnlockTooltipContent(unlock).SelectMany(Texts));
+        var text = Text(CandideTooltipHelper.BuildWorshipUnlockTooltipContent(unlock));
         Assert.Contains("<Blessings_Unlock>", text);
         Assert.Contains("<Grid_Stats_Multiplier>", text);
     }

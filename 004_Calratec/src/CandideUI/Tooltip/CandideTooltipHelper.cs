@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Calratec.CalratecUI.Helpers;
+using Calratec.CalratecUI.Tutorial;
 using Calratec.Combat;
 using Calratec.GameModels;
 using Calratec.CandideUI.Components;
@@ -47,6 +48,17 @@ public static class CandideTooltipHelper
     private static CandideTextLabel Description(string text) =>
         new() { Text = text, Wrap = true, MaxWidth = DescriptionWidth, TextColor = StyleHelper.TextDescriptionColor };
 
+    /// <summary>
+    /// A text that the game's text builders wrote, as a description: an aura's stat lines ($S ... $r)
+    /// stand as their grid, as TextToUiElementsHelper lays them out.
+    /// </summary>
+    private static CandideUiElement WrittenDescription(StringBuilder sb)
+    {
+        var element = TextToUiElementsHelper.ParseString(sb.ToString().TrimEnd(), new UiArgs { TextColor = StyleHelper.TextDescriptionColor });
+        element.MaxWidth = DescriptionWidth;
+        return element;
+    }
+
     public static List<CandideUiElement> BuildItemTooltipContent(ItemData itemData,
         ItemInstanceModel? itemInstance = null, bool showDescription = true,
         ItemTutorialContext tutorialContext = ItemTutorialContext.None, bool showPrice = true,
@@ -67,12 +79,12 @@ public static class CandideTooltipHelper
                 var sb = new StringBuilder();
                 spellType.GetToolTipText(sb, itemData.Usable!.SpellTypeArgs ?? spell.SpellTypeArgs);
                 if (sb.Length > 0)
-                    list.Add(TextToUiElementsHelper.ParseString(sb.ToString().TrimEnd()));
+                    list.Add(WrittenDescription(sb));
             }
         }
         if (extraContent != null)
             list.AddRange(extraContent);
-        Calratec.CalratecUI.Tutorial.TutorialHandler.AddTutorialItemTooltip(list, itemData, itemInstance?.StackCount, tutorialContext);
+        TutorialHandler.AddTutorialItemTooltip(list, itemData, itemInstance?.StackCount, tutorialContext);
         return list;
     }
 
@@ -106,9 +118,7 @@ public static class CandideTooltipHelper
     {
         var sb = new StringBuilder();
         favour.GetDescription(sb, new ApplyAuraContext { SpellBridge = ClientSpellManagerBridge.Instance, OwnerEntityId = GameState.LocalPlayer.EntityId });
-        var description = TextToUiElementsHelper.ParseString(sb.ToString().TrimEnd(), new UiArgs { TextColor = StyleHelper.TextDescriptionColor });
-        description.MaxWidth = DescriptionWidth;
-        return [Title(favour.Name.GetTranslation()), description];
+        return [Title(favour.Name.GetTranslation()), WrittenDescription(sb)];
     }
 
     public static List<CandideUiElement> BuildWorshipUnlockTooltipContent(WorshipUnlock unlock)
@@ -121,7 +131,7 @@ public static class CandideTooltipHelper
         var sb = new StringBuilder();
         unlock.GetDescriptionText(sb);
         if (sb.Length > 0)
-            list.Add(TextToUiElementsHelper.ParseString(sb.ToString()));
+            list.Add(WrittenDescription(sb));
         return list;
     }
 
