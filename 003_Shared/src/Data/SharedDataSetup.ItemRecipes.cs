@@ -20,7 +20,8 @@ public partial class SharedDataSetup
     /// makes of lumber) of a plank. Minerva's quests reward the cooked scorpion meat, the salamander
     /// jerky and the phoenix wing, each of its raw meat at the campfire, three war declarations,
     /// and the two effigies, made with no station of a feather of the owl and a shard of the
-    /// cyclops whose fights they start again.
+    /// cyclops whose fights they start again. Mercury's favour "shroom_bar" unlocks the shroom bar,
+    /// of a boletus mushroom at the campfire.
     /// </summary>
     public static List<ItemRecipe> SetupItemRecipes()
     {
@@ -48,6 +49,7 @@ public partial class SharedDataSetup
             Recipe("food:scorpion_meat", "campfire", new ItemAmount("material:meat_scorpion", 1)),
             Recipe("food:salamander_jerky", "campfire", new ItemAmount("material:meat_salamander", 1)),
             Recipe("food:phoenix_wing", "campfire", new ItemAmount("material:meat_phoenix", 1)),
+            Recipe("food:shroom_bar", "campfire", new ItemAmount("food:mushroom:boletus", 1)),
         };
         foreach (var id in new[] { "weapon:flint:sword", "weapon:flint:spear", "pickaxe:flint", "axe:flint" })
         {

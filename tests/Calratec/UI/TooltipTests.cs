@@ -36,7 +36,8 @@ public class TooltipTests
 
     /// <summary>
     /// A favour's tooltip holds its description with its flag values filled in, and a favour with
-    /// only an aura its aura's stat line (it held the raw description, or nothing).
+    /// only an aura its aura's stat line (it held the raw description, or nothing), and one that
+    /// unlocks a recipe names the item it makes.
     /// </summary>
     [Fact]
     public void AFavoursTooltipHoldsItsFilledDescriptionOrItsAurasText()
@@ -56,11 +57,16 @@ public class TooltipTests
             var critDamageText = Text(CandideTooltipHelper.BuildFavourTooltipContent(critDamage));
             Assert.Contains("+ 10", critDamageText);
             Assert.DoesNotContain("$", critDamageText);
+
+            StringDefinitions.Strings["Favours_UnlocksRecipe"] = new StringDefinition("{0}");
+            var shroomBar = Text(CandideTooltipHelper.BuildFavourTooltipContent(FavourDataBase.DataMap["mercury_favour:shroom_bar"]));
+            Assert.Contains(ItemDataBase.GetItemDataOrMissing("food:shroom_bar").Name.GetTranslation(), shroomBar);
         }
         finally
         {
             StringDefinitions.Strings.Remove(dagger.Description!.Value.Id!);
             StringDefinitions.Strings.Remove("Grid_Stats_Additive");
+            StringDefinitions.Strings.Remove("Favours_UnlocksRecipe");
         }
     }
 
