@@ -96,8 +96,9 @@ public static class WorldItemServerManager
 
     /// <summary>
     /// Each update: the items thrown out fall, bounce and slide to rest on flat ground as the
-    /// client's WorldItemSystem moves them, and the players are told where each comes to rest; then
-    /// the players' characters pick up the items they stand on (a quest event).
+    /// client's WorldItemSystem moves them (WorldItemModel.Fall), and the players are told where
+    /// each comes to rest; then the players' characters pick up the items they stand on (a quest
+    /// event).
     /// </summary>
     public static void Update()
     {
@@ -106,21 +107,7 @@ public static class WorldItemServerManager
         foreach (ServerWorldItemModel item in ServerGameState.WorldItems.Values.Where(item => !item.WorldItemModel.InRest))
         {
             WorldItemModel model = item.WorldItemModel;
-            float friction = model.Position.Z < 0.1f ? (float)Math.Pow(1E-14, dt) : 1f;
-            model.Velocity *= new Vector3(friction, friction, 1);
-            model.Position += model.Velocity * dt;
-            float zDifference = model.Position.Z;
-            if (zDifference > 0)
-            {
-                model.Velocity.Z -= 320f * dt;
-            }
-            else if (model.Velocity.Z < 0)
-            {
-                model.Velocity *= 0.5f;
-                model.Velocity.Z = model.Velocity.Z > -6 || new Vector2(model.Velocity.X, model.Velocity.Y).LengthSquared() < 24 ? 0 : -model.Velocity.Z;
-                model.Position.Z = 0;
-            }
-
+            float zDifference = model.Fall(0, dt);
             model.InRest = zDifference <= 0.05f && model.Velocity.LengthSquared() < 0.1f * 0.1f;
             if (item.TreeId >= 0 && ServerRunState.WorldToWorldItemTreeMap.TryGetValue(item.WorldId, out var itemTree))
             {

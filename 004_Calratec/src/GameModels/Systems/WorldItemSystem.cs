@@ -44,49 +44,7 @@ public static class WorldItemSystem
             
             worldItem.FloorHeight = floorHeight;
             
-            float zDifference = worldItem.Position.Z - floorHeight;
-
-            const float groundFrictionIncrease = 320f;
-            const float airFrictionFactor = 1f;
-            
-            // On the ground, 1E-14 raised to dt makes the factor independent of frame rate; about
-            // 0.58 per 16 ms frame, so sliding stops almost at once.
-            float walkingFrictionFactor = zDifference < 0.1f 
-                    ? (float)Math.Pow(1E-14, dt) 
-                    : (float)Math.Pow(airFrictionFactor, dt);
-            
-            worldItem.Velocity.X *= walkingFrictionFactor;
-            worldItem.Velocity.Y *= walkingFrictionFactor;
-
-            worldItem.Position += worldItem.Velocity * dt;
-
-            zDifference = worldItem.Position.Z - floorHeight;
-            
-            if (zDifference > 0)
-            {
-                // The constant is named friction but acts as gravity on Z: 320 units per second
-                // squared while above the floor.
-                worldItem.Velocity.Z -= groundFrictionIncrease * dt;
-            }
-            else if (worldItem.Velocity.Z < 0)
-            {
-                // A landing halves all velocity. The item bounces only if it still falls faster
-                // than 6 and moves sideways faster than about 4.9 (the square root of 24);
-                // otherwise it stops on the floor.
-                worldItem.Velocity *= 0.5f;
-
-                if (worldItem.Velocity.Z > -6 
-                    || worldItem.Velocity.ToVector2().LengthSquared() < 24)
-                {
-                    worldItem.Velocity.Z = 0;
-                }
-                else
-                {
-                    worldItem.Velocity.Z *= -1f;
-                }
-            
-                worldItem.Position.Z = floorHeight;
-            }
+            float zDifference = worldItem.Fall(floorHeight, dt);
 
             // Items that fall below -31 are removed, since they have left the walkable terrain.
             if (worldItem.Position.Z < -31f)
