@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Calratec;
 using Calratec.CandideUI;
 using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Holder;
@@ -13,6 +14,7 @@ using Calratec.Graphics.Fonts;
 using Calratec.Multiplayer.Models;
 using Calratec.UserSettings;
 using DorleZa.Shared;
+using ObteRa.EventBus;
 using Microsoft.Xna.Framework.Graphics;
 using Shared.Data;
 using Shared.Models.Items;
@@ -121,6 +123,44 @@ public class TooltipTests
         {
             tutorials.ExploredTutorialSteps[Tutorials.SplitStack] = true;
             Content.DefaultTexture = null;
+        }
+    }
+
+    /// <summary>
+    /// A pick-up from a slot of the own bag finishes the pick-up tutorial, so the bag's tooltips
+    /// show its hint no more.
+    /// </summary>
+    [Fact]
+    public void APickUpInTheOwnBagFinishesThePickUpTutorial()
+    {
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        FontManager.Initialize();
+        GameUserSettings.ControlsUserSettings.ApplySettings();
+        Globals.Game = (CandideEngine)RuntimeHelpers.GetUninitializedObject(typeof(CandideEngine));
+        typeof(CandideEngine).GetField(nameof(CandideEngine.ClientEventBusManager))!.SetValue(Globals.Game, new EventBusManager());
+        Globals.Game.ClientEventBusManager.Subscribe(typeof(CandideEngine).Assembly, "client-bus");
+        var tutorials = GameUserSettings.TutorialUserSettings;
+        try
+        {
+            var character = new PlayerCharacterModel { CharacterInventoryModel = { InventoryId = Guid.NewGuid() } };
+            GameState.LocalPlayer.Character = new ClientPlayerCharacter { Character = character };
+            var control = new InventoryControl(true, true) { Inventory = new SimpleInventory { Model = new SharedInventoryModel
+            {
+                Id = character.CharacterInventoryModel.InventoryId, InventorySlots = [new ItemInstanceModel("weapon:flint:sword") { Id = Guid.NewGuid() }],
+                SlotsFilter = [], InventoryType = InventoryType.Own, Money = 0, Temporary = false, OwnerEntityId = null,
+            } } };
+            var slot = (CandideInventorySlot)control.Grid.ChildrenEnumerable.Single();
+            Assert.Contains("<Tutorial_6_Content>", Text(slot.GetTooltipContent!()));
+
+            Assert.True(slot.TryPickupOrDrop());
+            Assert.True(tutorials.IsTutorialDone(Tutorials.PickupItem));
+            Assert.DoesNotContain("<Tutorial_6_Content>", Text(slot.GetTooltipContent!()));
+        }
+        finally
+        {
+            CandideExtendedInteractionsHandler.ResetDraggedContent();
+            tutorials.ExploredTutorialSteps.Remove(Tutorials.PickupItem);
+            (Globals.Game, Content.DefaultTexture) = (null, null);
         }
     }
 

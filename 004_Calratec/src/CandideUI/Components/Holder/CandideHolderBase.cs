@@ -108,6 +108,8 @@ public class CandideHolderBase : CandideUiContainerSingleItem, ITooltipContent
             if (content == null)
                 return false;
             CandideExtendedInteractionsHandler.SetDraggedContent(content);
+            if (content.ContentType == CandideHolderContentType.Item)
+                Globals.Game.ClientEventBusManager.SendEvent(ClientKeys.Ui_InventoryItemPickedUp, string.Empty, true);
             return true;
         }
 
