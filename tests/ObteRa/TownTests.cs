@@ -6,7 +6,9 @@ using ObteRa.MessageModels.Buildings;
 using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Citizens.WildCitizens;
 using ObteRa.MessageModels.Constructions;
+using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
+using ObteRa.MessageModels.Raids;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Job;
@@ -19,6 +21,7 @@ using Shared.Data;
 using Shared.Messages;
 using Shared.Models.Citizens;
 using Shared.Models.Items;
+using Shared.Models.Town;
 using Tests.Shared;
 
 namespace Tests.ObteRa;
@@ -209,6 +212,37 @@ public class TownTests
         Assert.Equal((citizen.Id, CitizenDeathType.Unknown), (killed.Id, killed.DeathType));
         Assert.Empty(ServerGameState.Citizens);
         Assert.Empty(ServerGameState.Towns.Values.Single().Model.CitizenIds);
+    }
+
+    [Fact]
+    public void ARaidsEndAndANewDayBringTheTownsReportsOfItsCitizensAndWhatChangedSinceTheLastOne()
+    {
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        CitizenModel citizen = null!;
+        TestServer.OnServer(() => citizen = Citizen(Town().Town));
+        Guid townId = ServerGameState.Towns.Keys.Single();
+        TownReportSummaryModel Report(TownsReportType type) =>
+            Assert.Single(client.WaitForMessage<TownsReportSummaryMessage>("towns-reports-summary", m => m.Type == type).TownsReports);
+
+        foreach (var (end, endMessage, summary) in new (string, object, OverallSummary)[]
+                 { ("cheat-beat-raid", new BeatRaidCheatMessage { TargetTownId = townId }, OverallSummary.Success), ("cheat-fail-raid", new FailRaidCheatMessage { TargetTownId = townId }, OverallSummary.Fail) })
+        {
+            client.Received.Clear();
+            client.Send("cheat-spawn-raid", new SpawnRaidCheatMessage { RaidDataId = "raid:satyr", TargetTownId = townId });
+            client.WaitForMessage<NewRaidMessage>("new-raid");
+            client.Send(end, endMessage);
+            var raid = Report(TownsReportType.RaidReport);
+            Assert.Equal((townId, "raid:satyr", summary, citizen.Id), (raid.TownId, raid.RaidId, raid.OverallSummary, Assert.Single(raid.CitizenSummaries).CitizenId));
+        }
+
+        // The day turns: its report tells of the injury the citizen got since the raid's.
+        client.Send("citizen-apply-citizen-aura", new ApplyCitizenAuraMessage { CitizenId = citizen.Id, AuraId = "citizen_aura:injury:broken_arm" });
+        client.Send("set-time", new TimeMessage { Time = DateTime.MinValue.AddHours(30) });
+        var day = Report(TownsReportType.DayReport);
+        var citizenSummary = Assert.Single(day.CitizenSummaries);
+        Assert.Equal((townId, 0, citizen.Id, "citizen_aura:injury:broken_arm"), (day.TownId, day.Day, citizenSummary.CitizenId, Assert.Single(citizenSummary.NewAuraIds)));
     }
 
     [Fact]

@@ -144,7 +144,8 @@ public static class RaidsServerManager
     }
 
     /// <summary>
-    /// The raid is over, beaten (a quest event) or failed; everyone is told.
+    /// The raid is over, beaten (a quest event) or failed; everyone is told, and gets its town's
+    /// raid report.
     /// </summary>
     public static void End(RaidInstanceModel raid, byte message)
     {
@@ -154,6 +155,7 @@ public static class RaidsServerManager
         }
 
         BaseServer.Instance.SendHostMessage("remove-raid", new RemoveRaidMessage { RaidId = raid.Id, Message = message }, SyncStrategy.SendToAll);
+        TownReportsServerManager.SendRaidReport(raid, message == RaidMessageIds.Beaten);
         if (message == RaidMessageIds.Beaten)
         {
             OnRaidVictoryEvent.Send(raid.RaidDataId);

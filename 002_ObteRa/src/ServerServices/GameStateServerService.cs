@@ -2,6 +2,7 @@ using ObteRa.EventBus;
 using ObteRa.Game;
 using ObteRa.MessageModels;
 using ObteRa.Server;
+using ObteRa.ServerManagers;
 using ObteRa.SyncStrategies;
 
 namespace ObteRa.ServerServices;
@@ -15,7 +16,7 @@ public static class GameStateServerService
     [EventBus("set-time")]
     public static void OnReceive_SetTime(TimeMessage message)
     {
-        ServerGameState.Time = message.Time;
+        TownReportsServerManager.SetTime(message.Time);
         BaseServer.Instance.SendHostMessage("set-time", message, SyncStrategy.SendToAll);
     }
 

@@ -41,6 +41,7 @@ public class CitizenModel
 
     public PersonalQuestStatus PersonalQuestStatus;
     public CitizenRequestState ActiveRequestState;
+    public CitizenReportState? LastReport;
 
     public bool IsDead => Status == CitizenStatus.Dead;
 
@@ -76,4 +77,14 @@ public class JobProgress
 {
     public int Level = 1;
     public float Experience;
+}
+
+/// <summary>
+/// A citizen as its town's last report found it: the next report tells what changed since.
+/// </summary>
+public class CitizenReportState
+{
+    public float Hunger, Loyalty;
+    public Dictionary<string, int> JobLevels = new();
+    public List<string> InjuryIds = new();
 }
