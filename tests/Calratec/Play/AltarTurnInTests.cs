@@ -29,6 +29,9 @@ public class AltarTurnInTests
         QuestsService.SendTryFinishQuest(new FinishQuestMessage { Type = moonstring.QuestType, QuestId = moonstring.Id });
 
         PlayClient.Pump(() => ServerGameState.FinishedWorldQuests.Contains(moonstring.Id));
-        Assert.Contains("reward:diana:well", ServerGameState.UnlockedRewards);
+        // Read on the server's thread, once the finish that unlocks the reward has run.
+        bool unlocked = false;
+        TestServer.OnServer(() => unlocked = ServerGameState.UnlockedRewards.Contains("reward:diana:well"));
+        Assert.True(unlocked);
     }
 }
