@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Helpers;
 using ObteRa.MessageModels.Jobs;
+using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Citizen;
 using ObteRa.Models.Job;
 using ObteRa.Models.WorkOrders;
@@ -138,5 +139,30 @@ public class JobTests
         // Its citizen begins the job at level 1: the first level's shops (a job with no level listed none).
         Assert.Contains("all:1", job.GetShopResponse!.ShopIds);
         Assert.All(job.GetShopResponse.ShopIds, shop => Assert.Equal(1, ShopDataBase.ShopDataMap[shop].MerchantLevel));
+    }
+
+    [Fact]
+    public void AJobsWindowIsToldTheCitizenThatAnotherPlayerAssignsToItsSlotAndThatItHasNoneOnceUnassigned()
+    {
+        using var server = new TestServer();
+        using var ann = new TestClient(server);
+        using var bob = new TestClient(server);
+        ann.LogIn();
+        bob.LogIn();
+        (Guid Workshop, Guid Slot, Guid Citizen) town = default;
+        TestServer.OnServer(() =>
+        {
+            var (founded, workshop, slots) = TownTests.Town();
+            town = (workshop, slots[0], TownTests.Citizen(founded).Id);
+        });
+        Guid jobId = ServerGameState.CitizenSlots[town.Slot].Model.AssociatedJobId!.Value;
+        ann.Get("job-get-and-listen-on-job", new GetJobMessage { JobId = jobId });
+
+        bob.Send("town-assign-citizen-to-slot", new AssignCitizenToSlotMessage { CitizenId = town.Citizen, SlotId = town.Slot, BuildingId = town.Workshop });
+        var changed = ann.WaitForMessage<JobChangedWithNewCitizenMessage>("job-changed-with-new-citizen");
+        Assert.Equal((town.Citizen, town.Citizen, jobId), (changed.NewCitizen.Id, changed.JobUpdateMessage.CitizenId, changed.JobRecipesUpdate.JobId));
+        // The client registers the new citizen: it has none to register once the slot is empty.
+        bob.Send("town-unassign-citizen-from-slot", new UnassignCitizenFromSlotMessage { CitizenId = town.Citizen, SlotId = town.Slot, BuildingId = town.Workshop });
+        Assert.Null(ann.WaitForMessage<UpdateJobMessage>("job-update-job").CitizenId);
     }
 }

@@ -7,6 +7,7 @@ using ObteRa.Models.Citizen;
 using ObteRa.Models.Town;
 using ObteRa.Server;
 using ObteRa.ServerControllers;
+using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
 using ObteRa.SyncStrategies;
 using ObteRa.Toolkit;
@@ -180,7 +181,8 @@ public static class TownsServerManager
 
     /// <summary>
     /// The citizen takes the slot (or none), out of the one it had: its home is the slot's
-    /// building, its job the slot's (and the job's citizen it); with none, it has neither.
+    /// building, its job the slot's (and the job's citizen it, told to the job's listeners); with
+    /// none, it has neither.
     /// </summary>
     public static void SetCitizenSlot(CitizenModel citizen, CitizenSlotSimulationModel? slot)
     {
@@ -190,14 +192,14 @@ public static class TownsServerManager
         }
 
         (citizen.CitizenSlotId, citizen.HomeBuildingId, citizen.CurrentJob) = (slot?.Model.Id, slot?.Model.BuildingId, slot?.Model.JobBaseId);
-        if (slot != null)
-        {
-            SetSlotCitizen(slot, citizen.Id);
-        }
-
         if (citizen.CurrentJob is { } job)
         {
             citizen.JobExperience.TryAdd(job, new JobProgress());
+        }
+
+        if (slot != null)
+        {
+            SetSlotCitizen(slot, citizen.Id);
         }
     }
 
@@ -207,6 +209,7 @@ public static class TownsServerManager
         if (slot.Model.AssociatedJobId is { } jobId && ServerGameState.Jobs.TryGetValue(jobId, out var job))
         {
             job.CitizenId = citizenId;
+            JobsServerService.Send_JobCitizenChanged(job);
         }
     }
 

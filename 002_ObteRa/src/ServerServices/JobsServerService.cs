@@ -1,5 +1,6 @@
 using ObteRa.EventBus;
 using ObteRa.InventoryActions;
+using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Citizens.Jobs;
 using ObteRa.MessageModels.Jobs;
 using ObteRa.Models.Job;
@@ -26,7 +27,29 @@ public static class JobsServerService
     /// </summary>
     public static void Send_UpdateJob(JobModel job)
     {
-        SendToListeners(job.Id, "job-update-job", new UpdateJobMessage { Id = job.Id, CitizenId = job.CitizenId, CurrentWorkOrderId = job.CurrentWorkOrderId, WorkQueue = job.WorkQueue });
+        SendToListeners(job.Id, "job-update-job", UpdateJobMessage(job));
+    }
+
+    private static UpdateJobMessage UpdateJobMessage(JobModel job) =>
+        new() { Id = job.Id, CitizenId = job.CitizenId, CurrentWorkOrderId = job.CurrentWorkOrderId, WorkQueue = job.WorkQueue };
+
+    /// <summary>
+    /// Tells the players that listen to the job its new citizen, with the job and its recipes for
+    /// that citizen; with none, the job and its recipes alone.
+    /// </summary>
+    public static void Send_JobCitizenChanged(JobModel job)
+    {
+        var citizen = job.CitizenId is { } citizenId ? ServerGameState.Citizens.GetValueOrDefault(citizenId) : null;
+        var recipes = new UpdateJobRecipesMessage(job.Id, citizen);
+        if (citizen == null)
+        {
+            Send_UpdateJob(job);
+            SendToListeners(job.Id, "job-update-job-recipes", recipes);
+            return;
+        }
+
+        SendToListeners(job.Id, "job-changed-with-new-citizen",
+            new JobChangedWithNewCitizenMessage { JobUpdateMessage = UpdateJobMessage(job), JobRecipesUpdate = recipes, NewCitizen = GetCitizenResponse.FromCitizenModel(citizen) });
     }
 
     public static void Send_CancelWorkOrder(CancelWorkOrderMessage message) => SendToListeners(message.JobId, "job-cancel-work-order", message);

@@ -483,6 +483,13 @@ public class JobUiContext
             return;
         }
 
+        // The job's new citizen, registered before the job's update, becomes the window's.
+        if (args.Job.Model.CitizenId is { } citizenId && citizenId != _state.CitizenId && GameState.ActiveCitizens.TryGetValue(citizenId, out var citizen))
+        {
+            _state.CitizenId = citizenId;
+            OnCitizensChanged(new GameStateActiveCitizensChangedArgs(citizenId, citizen));
+        }
+
         if (_state.OrdersState != null)
         {
             _state.OrdersState.SetWorkOrders(args.Job.WorkOrders, _workOrdersSetForDeletion);
