@@ -82,6 +82,20 @@ public class TownTests
     }
 
     [Fact]
+    public void ThePlayerDemolishesATownsCoreAsItsLastBuildingAndTheTownIsRemoved()
+    {
+        using var server = new TestServer(cheats: true);
+        using var client = new TestClient(server);
+        client.LogIn();
+        client.Send("create-construction-cheat", new CreateConstructionCheatMessage { ConstructionId = "town_core:0", WorldPosition = ServerGameState.SpawnTile.ToVector2() * 16, TownId = null });
+        TownModel town = client.WaitForMessage<TownCreatedMessage>("town-created").Town;
+
+        client.Send("buildings-remove-building", new RemoveBuildingMessage { BuildingId = town.TownCoreId });
+        Assert.Equal(town.Id, client.WaitForMessage<TownRemovedMessage>("town-removed").TownId);
+        Assert.Empty(ServerGameState.Towns);
+    }
+
+    [Fact]
     public void APlayerLooksAtATownSeesGenericCitizensJoinRenamesItAndAssignsSwitchesAndUnassignsItsCitizens()
     {
         using var server = new TestServer(cheats: true);

@@ -152,7 +152,7 @@ public static class BuildingsSController
     /// <summary>
     /// Takes the building out of the game with all that belongs to it: its worlds, inventories,
     /// resource storages, citizen slots and their jobs. Its citizens lose their home and leave its
-    /// town, its tiles are freed, and everyone is told.
+    /// town, its tiles are freed, and everyone is told; a town's core takes its town with it.
     /// </summary>
     public static void RemoveBuilding(Guid buildingId)
     {
@@ -212,5 +212,9 @@ public static class BuildingsSController
 
         WorldTileServerManager.FillRectangle(instance.TileBounds, Shared.Models.WorldTile.GroundType.BiomeBaseGround, Shared.Models.WorldTile.StructureType.None);
         BaseServer.Instance.SendHostMessage("buildings-remove-building", message, SyncStrategy.SendToAll);
+        if (town?.Model.TownCoreId == buildingId)
+        {
+            TownsServerManager.RemoveTown(town);
+        }
     }
 }

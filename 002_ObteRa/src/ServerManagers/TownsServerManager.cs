@@ -65,6 +65,25 @@ public static class TownsServerManager
     }
 
     /// <summary>
+    /// The town is gone (its core was removed): its buildings left belong to no town, no one hears
+    /// of it any more, and the players are told.
+    /// </summary>
+    public static void RemoveTown(TownSimulationModel town)
+    {
+        ServerGameState.Towns.Remove(town.Model.Id);
+        ServerRunState.TownPlayerListeners.Remove(town.Model.Id);
+        foreach (Guid buildingId in town.Model.BuildingIds)
+        {
+            if (ServerGameState.Buildings.TryGetValue(buildingId, out var building))
+            {
+                building.InstanceModel.TownId = null;
+            }
+        }
+
+        BaseServer.Instance.SendHostMessage("town-removed", new TownRemovedMessage { TownId = town.Model.Id }, SyncStrategy.SendToAll);
+    }
+
+    /// <summary>
     /// The town whose middle is nearest the position (in the world outside), or null when there is
     /// none.
     /// </summary>
