@@ -167,7 +167,7 @@ public static class TownsController
         }
 
         // Only leaves construction mode when it is building the town that was just removed.
-        if (Globals.Game.ModeManager == PlayerMode.Construction.ConstructionModeManager.Instance)
+        if (Globals.Game.ModeManager == PlayerMode.BigModeManager.Instance)
         {
             if (PlayerMode.Construction.ConstructionModeManager.Instance.Town?.Id == townId)
             {
