@@ -165,8 +165,9 @@ public class JobMiddleUserControl : CandidePanel
 			}
 		}
 
-		// With no states at all, or no citizen assigned, the empty control is added and content is
-		// not refreshed.
+		// With no states at all, or no citizen assigned, the empty control covers row 1 (once) and
+		// content is not refreshed; once there is a citizen it is taken out and content refreshed.
+		_mainGrid.RemoveChild(_emptyUserControl);
 		if (recipesState == null && furnitureState == null && shopState == null || !JobUiContext.State.CitizenId.HasValue)
 		{
 			_mainGrid.AddChild(_emptyUserControl, false);
