@@ -212,7 +212,7 @@ public class BaseServer
         GameTime = new GameTime(GameTime.TotalGameTime + elapsed, elapsed);
         ServerDebugSystem.Update();
         ServerGlobals.CurrentGameDescription.TimePlayed += elapsed.TotalSeconds;
-        TownReportsServerManager.SetTime(ServerGameState.Time + elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier);
+        TimeServerSystem.SetTime(ServerGameState.Time + elapsed * TimeServerSystem.TimeScale * ServerGameState.Config.DayNightCycleSpeedMultiplier);
         ServerEntitySystemManager.Update(GameTime);
         PlayerServerService.Update(GameTime.TotalGameTime);
         WorldItemServerManager.Update();

@@ -21,23 +21,18 @@ public static class TownReportsServerManager
     {
         if (ServerGameState.Towns.TryGetValue(raid.TargetTownId, out var town))
         {
-            var report = CreateReport(town, (ServerGameState.Time - DateTime.MinValue).Days);
+            var report = CreateReport(town, ServerGameState.Time);
             (report.RaidId, report.OverallSummary) = (raid.RaidDataId, beaten ? OverallSummary.Success : OverallSummary.Fail);
             Send(TownsReportType.RaidReport, [report]);
         }
     }
 
     /// <summary>
-    /// The game's clock is set; when that begins a new day, the day before is reported.
+    /// Each town's report of the day that the time given falls in.
     /// </summary>
-    public static void SetTime(DateTime time)
+    public static void SendDayReports(DateTime day)
     {
-        DateTime before = ServerGameState.Time;
-        ServerGameState.Time = time;
-        if (time.Date != before.Date)
-        {
-            Send(TownsReportType.DayReport, ServerGameState.Towns.Values.Select(town => CreateReport(town, (before - DateTime.MinValue).Days)).ToList());
-        }
+        Send(TownsReportType.DayReport, ServerGameState.Towns.Values.Select(town => CreateReport(town, day)).ToList());
     }
 
     private static void Send(TownsReportType type, List<TownReportSummaryModel> reports)
@@ -45,11 +40,14 @@ public static class TownReportsServerManager
         BaseServer.Instance.SendHostMessage("towns-reports-summary", new TownsReportSummaryMessage { Type = type, TownsReports = reports }, SyncStrategy.SendToAll);
     }
 
-    private static TownReportSummaryModel CreateReport(TownSimulationModel town, int day)
+    /// <summary>
+    /// The report's day is counted as the client's TimeSystem.Day counts it.
+    /// </summary>
+    private static TownReportSummaryModel CreateReport(TownSimulationModel town, DateTime time)
     {
         return new TownReportSummaryModel
         {
-            TownId = town.Model.Id, Day = day,
+            TownId = town.Model.Id, Day = (time - DateTime.MinValue).Days,
             CitizenSummaries = town.Model.CitizenIds.Where(ServerGameState.Citizens.ContainsKey).Select(id => CreateCitizenSummary(ServerGameState.Citizens[id])).ToList(),
         };
     }

@@ -2,7 +2,7 @@ using ObteRa.EventBus;
 using ObteRa.Game;
 using ObteRa.MessageModels;
 using ObteRa.Server;
-using ObteRa.ServerManagers;
+using ObteRa.ServerSystems;
 using ObteRa.SyncStrategies;
 
 namespace ObteRa.ServerServices;
@@ -16,7 +16,7 @@ public static class GameStateServerService
     [EventBus("set-time")]
     public static void OnReceive_SetTime(TimeMessage message)
     {
-        TownReportsServerManager.SetTime(message.Time);
+        TimeServerSystem.SetTime(message.Time);
         BaseServer.Instance.SendHostMessage("set-time", message, SyncStrategy.SendToAll);
     }
 
