@@ -56,8 +56,8 @@ namespace DorleZa.Shared.Algorithms
             {
                 // The padding is sized to hold the reach of points near an edge, e.g. maxDistance
                 // 10 with step 4 gives 3 cells.
-                PaddingX_ = (int)Math.Ceiling(maxDistance / stepSize);
-                PaddingY_ = (int)Math.Ceiling(maxDistance / stepSize);
+                PaddingX_ = (int)Math.Ceiling(maxDistance / (gridAreaSize.X / Math.Ceiling(gridAreaSize.X / stepSize)));
+                PaddingY_ = (int)Math.Ceiling(maxDistance / (gridAreaSize.Y / Math.Ceiling(gridAreaSize.Y / stepSize)));
             }
             PaddingX = PaddingX_;
             PaddingY = PaddingY_;
