@@ -167,7 +167,7 @@ namespace DorleZa.Shared.Collision
                     // Also, only push the other object if the two are closer than 80% of the radius.
                     if (Weight >= rectangle.Weight && awayLength < Radius * 0.8f)
                     {
-                        Vector2 sep = collisionVector + position - nextPosition;
+                        Vector2 sep = collisionVector + nextPosition - position;
                         var z = Vector2.Clamp(sep, new Vector2(-rectangle.Width, -rectangle.Height), Vector2.Zero);
                         var diff = sep - z;
                         // The push only happens once the circle overlaps the rectangle by more
