@@ -61,7 +61,7 @@ public struct FrameAnimation {
         int skippedFrames = (int)(TimeCounter / FrameDuration);
         TimeCounter -= skippedFrames * FrameDuration;
         CurrentIndex += skippedFrames;
-        CurrentIndex %= Frames.Length;
+        CurrentIndex = Loop ? CurrentIndex % Frames.Length : Math.Min(CurrentIndex, Frames.Length - 1);
     }
 
     /// <summary>
