@@ -5,6 +5,6 @@ namespace DorleZa.Shared.Helpers {
         /// <summary>
         /// Letters, Digits, underscore, hyphen, and spaces are allowed.
         /// </summary>
-        public static readonly Regex DefaultAllowed = new("[^a-z A-Z 0-9_-]$");
+        public static readonly Regex DefaultAllowed = new("[^a-z A-Z 0-9_-]");
     }
 }
