@@ -139,8 +139,12 @@ public static class ParseHelper
             return def;
         }
 
-        // Tokens shorter than the prefix throw ArgumentOutOfRangeException instead of returning
-        // def.
+        // Tokens shorter than the prefix return def.
+        if (args[0].Length < 3 || args[1].Length < 3)
+        {
+            return def;
+        }
+
         var strX = args[0][3..];
         var strY = args[1][2..^1];
 
@@ -162,6 +166,11 @@ public static class ParseHelper
 
         var args = text.Split(" ");
         if (args.Length != 3)
+        {
+            return def;
+        }
+
+        if (args[0].Length < 3 || args[1].Length < 2 || args[2].Length < 3)
         {
             return def;
         }
