@@ -57,7 +57,7 @@ public static class RandomHelper
 
     /// <summary>
     /// Uniform direction on the unit sphere: z is uniform in [-1,1] and 2*sqrt(t(1-t)) = sqrt(1-z²)
-    /// is the ring radius. For t=0.5, z=0 and d=0.5.
+    /// is the ring radius. For t=0.5, z=0 and d=1.
     /// </summary>
     public static Vector3 NextVector3(this Random random)
     {
@@ -65,8 +65,8 @@ public static class RandomHelper
         var t = random.NextDouble();
         var z = 1f - (2f * t);
 
-        // This d is half of sqrt(1-z²), so x and y come out at half the ring radius.
-        var d = Math.Sqrt(t * (1f - t));
+        // This d equals sqrt(1-z²), so x and y come out on the ring radius.
+        var d = 2f * Math.Sqrt(t * (1f - t));
         var x = Math.Cos(theta) * d;
         var y = Math.Sin(theta) * d;
 
