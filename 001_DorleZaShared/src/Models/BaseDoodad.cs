@@ -170,7 +170,7 @@ public sealed class BaseDoodad : IDisposable, INotifyPropertyChanged
         set
         {
             SpriteSheetInformation.W = value;
-            TextureTransform.W = value / Math.Max(1, Texture.Texture.Height);
+            TextureTransform.W = Texture == null ? 1 : value / Math.Max(1, Texture.Texture.Height);
             OnPropertyChanged();
         }
     }
