@@ -66,7 +66,7 @@ public class DoodadDatabase : INotifyPropertyChanged
             
         var map = GetOrCreateMap(doodad.Path);
 
-        if (Doodads.ContainsKey((doodad.Path, doodad.Name!)))
+        if (Doodads.ContainsKey((doodad.Path, doodad.Name!)) || map.Doodads.ContainsKey(doodad.Name!))
         {
             AddDigitToDoodadName(doodad, count);
             AddDoodad(doodad, count + 1);
