@@ -557,6 +557,10 @@ public class IndexedMesh {
         Faces = newFaces;
         //offset and remove vertex
         Verts.RemoveAt(id);
+        if (Uvs is not null && id < Uvs.Count) {
+            Uvs = new List<Vector2>(Uvs);
+            Uvs.RemoveAt(id);
+        }
         // The vertex buffer is refilled first because the index buffer rebuild assumes the new
         // vertex numbering.
         UpdateVertexBuffer();
@@ -667,6 +671,9 @@ public class IndexedMesh {
         foreach (var surface in Surfaces) {
             surface.UpdateVertices();
         }
+        HullIndexBuffer?.Dispose();
+        HullIndexBuffer = null;
+        batchableVertexPositions = null;
         // Buffers are rebuilt in a color layout, which drops any tangent-frame layout the mesh
         // had.
         GenerateBuffers(VertexBuffer.GraphicsDevice);
@@ -681,6 +688,7 @@ public class IndexedMesh {
         Dictionary<Vector3, int> dict = new Dictionary<Vector3,int>();
         int[] hash = new int[Verts.Count];
         List<Vector3> newVerts = new List<Vector3>();
+        List<Vector2> newUvs = Uvs is { Count: > 0 } ? new List<Vector2>() : null;
         int id = 0;
         for (int i = 0; i < Verts.Count;i++) {
             var vert = Verts[i];
@@ -690,6 +698,7 @@ public class IndexedMesh {
                 id++;
                 dict[vert] = vertId;
                 newVerts.Add(vert);
+                newUvs?.Add(Uvs[i]);
             }
             hash[i] = vertId;
         }
@@ -704,6 +713,7 @@ public class IndexedMesh {
             }
         }
         Verts = newVerts;
+        Uvs = newUvs ?? Uvs;
         // IndexBuffer and VertexBuffer must already exist, since their device is reused. The
         // vertex buffer must also be large enough for the merged count.
         UpdateIndexBuffer(IndexBuffer.GraphicsDevice);
