@@ -196,14 +196,17 @@ public static class MovedTypeResolver
         {
             return null;
         }
-        // Lookup is by short name only. The namespace part of typeName does not narrow the choice.
+        // Lookup is by short name. Otherwise the full typeName must match a candidate.
         if (value2.Count == 1 && takeIfSingleMatch)
         {
             return value2[0];
         }
         foreach (Type item in value2)
         {
-            return item;
+            if (item.FullName == typeName)
+            {
+                return item;
+            }
         }
         return null;
     }
