@@ -31,6 +31,7 @@ public class SerializationTests
         public Color Tint;
         public IndexedMesh? Mesh;
         public List<Way>? Ways;
+        public int[,,]? Cells;
     }
 
     private static Sample RoundTrip(Sample source, bool compactStrings)
@@ -120,5 +121,16 @@ public class SerializationTests
         var copy = RoundTrip(new Sample { Ways = [new Way(1, Vector3.One), new Way(1, Vector3.One)] }, true);
 
         Assert.Equal([new Way(1, Vector3.One), new Way(1, Vector3.One)], copy.Ways!);
+    }
+
+    [Fact]
+    public void AThreeDimensionalArrayReadsBack()
+    {
+        var cells = new int[2, 3, 2];
+        for (var i = 0; i < cells.Length; i++) cells[i / 6, i / 2 % 3, i % 2] = i;
+
+        var copy = RoundTrip(new Sample { Cells = cells }, true);
+
+        Assert.Equal(cells, copy.Cells);
     }
 }

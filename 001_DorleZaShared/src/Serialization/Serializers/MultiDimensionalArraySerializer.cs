@@ -137,7 +137,21 @@ namespace DorleZa.Shared.Serialization.Serializers
 
                 if (rank != 2)
                 {
-                    throw new NotImplementedException($"Only implemented loading 2D arrays. Got an array of {rank} dimensions.");
+                    var result = Array.CreateInstance(elementType, dimensions);
+                    var indices = new int[rank];
+
+                    for (int n = 0; n < length; n++)
+                    {
+                        var val = typeHandler.Read(reflection, deserializer, elementType);
+                        result.SetValue(elementType.IsEnum ? Enum.ToObject(elementType, val) : val, indices);
+
+                        for (int d = rank - 1; d >= 0 && ++indices[d] == dimensions[d]; d--)
+                        {
+                            indices[d] = 0;
+                        }
+                    }
+
+                    return result;
                 }
 
                 var array = Array.CreateInstance(elementType, dimensions);
