@@ -76,9 +76,31 @@ public class CollectionTypeHandler : ITypeHandler
     // the cloned array is passed as that sequence.
     var collectionType = typeof(IEnumerable<>).MakeGenericType(valueType);
     var constructorInfo = type.GetConstructor(new[] { collectionType });
+    if (constructorInfo == null) return CloneThroughAdd(type, newArray, source);
     var constructorActivator = ReflectionHelper.GetActivator(constructorInfo!);
 
     return constructorActivator.Invoke(newArray);
+  }
+
+  // Types without a sequence constructor are created empty and filled through Add.
+  private static object CloneThroughAdd(Type type, Array items, object source)
+  {
+    var instance = Activator.CreateInstance(type, true)!;
+    if (instance is IList list)
+    {
+      foreach (var item in items) list.Add(item);
+      return instance;
+    }
+
+    var addMethod = type.GetMethods().FirstOrDefault(m => m.Name == "Add" && m.GetParameters().Length == 1);
+    if (addMethod == null)
+    {
+      WarningHelper.Warning($"Unhandled collection type {type} when cloning. Returning original reference.");
+      return source;
+    }
+
+    foreach (var item in items) addMethod.Invoke(instance, new[] { item });
+    return instance;
   }
 
   public object? Deserialize(CandideReflection reflection, CandideDeserializer deserializer, object target)
