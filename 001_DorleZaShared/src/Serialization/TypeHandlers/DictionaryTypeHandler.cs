@@ -25,8 +25,8 @@ public class DictionaryTypeHandler : ITypeHandler
     var keyType = type.GenericTypeArguments[0];
     var valueType = type.GenericTypeArguments[1];
     
-    // Entries are cloned into a KeyValuePair array, which is then handed to a dictionary
-    // constructor taking that array type; the dictionary type must have such a constructor.
+    // Entries are cloned into a KeyValuePair array, which is then handed with the source's key
+    // comparer to a dictionary constructor taking those entries; the dictionary type must have such a constructor.
     var entryType = typeof(KeyValuePair<,>).MakeGenericType(keyType, valueType);
     var newArray = Array.CreateInstance(entryType, keysCollection.Count);
     
@@ -43,8 +43,9 @@ public class DictionaryTypeHandler : ITypeHandler
       i++;
     }
     
-    var dictionaryConstructor = ReflectionHelper.GetActivator(type.GetConstructor(new[] { newArray.GetType() })!);
-    return dictionaryConstructor(newArray);
+    var comparer = type.GetProperty("Comparer")!.GetValue(source);
+    var dictionaryConstructor = ReflectionHelper.GetActivator(type.GetConstructor(new[] { typeof(IEnumerable<>).MakeGenericType(entryType), typeof(IEqualityComparer<>).MakeGenericType(keyType) })!);
+    return dictionaryConstructor(newArray, comparer);
   }
 
   public object? Deserialize(CandideReflection reflection, CandideDeserializer deserializer, object target)
