@@ -1,5 +1,6 @@
 using DorleZa.Shared.Models.SpritesAnimationCollections;
 using DorleZa.Shared.Serialization;
+using DorleZa.Shared.SpacSystem;
 using DorleZa.Shared.Storage;
 using Microsoft.Xna.Framework;
 
@@ -54,5 +55,19 @@ public class SpacTests
         {
             File.Delete(path);
         }
+    }
+
+    [Fact]
+    public void ANonLoopingStateHoldsItsLastFrameAfterALongStep()
+    {
+        var frames = new[] { new SpacFrame { TickLength = 6 }, new SpacFrame { TickLength = 6 }, new SpacFrame { TickLength = 6 } };
+        var die = new SpacDirectionsAnimation { AnimationName = "die", SpritesAnimations = [new SpacAnimation { Frames = frames }] };
+        var state = new SpacAnimationState(die, 1, looping: false);
+
+        // One second spans ten frames of 0.1 s, far past the last of three.
+        state.Update(1f);
+
+        Assert.Equal(2, state.GetCurrentFrameIndex());
+        Assert.True(state.IsDone());
     }
 }

@@ -90,7 +90,13 @@ public class SpacAnimationState : ISpacAnimationState
 			_currentDirection = newValue;
 			
 			Restart();
+			var timeScale = TimeScale;
+			var baseSpeed = _baseSpeed;
+			TimeScale = 1f;
+			_baseSpeed = 1f;
 			Update(GetBaseDuration() * progress);
+			TimeScale = timeScale;
+			_baseSpeed = baseSpeed;
 			
 			CurrentFrame = Frames[CurrentIndex];
 		} 
@@ -148,6 +154,7 @@ public class SpacAnimationState : ISpacAnimationState
 	public void Restart()
 	{
 		_isDone = _isLooping && !_hasExitTime;
+		_exitTimeHasBeenEvaluated = false;
 		
 		TimeCounter = 0f;
 		TotalTimeCounter = 0f;
@@ -214,6 +221,12 @@ public class SpacAnimationState : ISpacAnimationState
 			// remainder.
 			while(TimeCounter >= tickLength)
 			{
+				if(!_isLooping && CurrentIndex == framesCount - 1)
+				{
+					_isDone = true;
+					break;
+				}
+
 				TimeCounter -= tickLength;
 
 				var nextIndex = CurrentIndex + 1;
