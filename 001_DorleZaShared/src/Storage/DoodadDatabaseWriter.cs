@@ -70,7 +70,7 @@ namespace DorleZa.Shared.Storage
                 if (doodad.Saved && (doodad.Name != doodad.SavedName || doodad.SavedPath != doodad.Path))
                 {
                     // Doodad has been renamed.
-                    string oldDoodadPath = $"{parentDir}/{doodad.Path}/{doodad.SavedName}.cdx";
+                    string oldDoodadPath = $"{parentDir}/{doodad.SavedPath}/{doodad.SavedName}.cdx";
                     if (File.Exists(oldDoodadPath))
                     {
                         WarningHelper.Warning("Deleting old Doodad file, since it has been renamed. Path: '" + oldDoodadPath + "'");
@@ -83,6 +83,8 @@ namespace DorleZa.Shared.Storage
 
                 string database_path = doodad.Path + "/" + doodad.Name;
 
+                WriteLine("{0} {1}", doodad.Guid, database_path);
+
                 try
                 {
                     // Only changed doodads are rewritten unless WriteAllDoodads is set; the index
@@ -93,8 +95,6 @@ namespace DorleZa.Shared.Storage
                         DoodadWriter.WriteToFile(reflection, doodad, doodadPath);
                         doodad.HasBeenChanged = false;
                     }
-
-                    WriteLine("{0} {1}", doodad.Guid, database_path);
                 }
                 catch (Exception)
                 {
