@@ -48,4 +48,23 @@ public class TiledMapTests
         Assert.IsType<CollisionCircle>(objects[1].GetCollisionShape());
         Assert.Equal(new Vector2(10, 0), Assert.IsType<TiledPolygon>(objects[2]).Points[1]);
     }
+
+    [Fact]
+    public void ALayerWithAPropertyTextKeepsItsTiles()
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml("""
+            <map width="2" height="1" tilewidth="16" tileheight="16">
+              <layer name="floor" width="2" height="1">
+                <properties><property name="note">two
+            lines</property></properties>
+                <data encoding="csv">3,4</data>
+              </layer>
+            </map>
+            """);
+
+        var floor = TiledMapParser.ParseXMLDataOnly(doc, null!).GetLayer("floor");
+
+        Assert.Equal(4, floor.GetTile(new Vector2(17, 3), 16, 16));
+    }
 }

@@ -76,9 +76,9 @@ public class TileLayer : TiledLayer
             case "csv":        // Comma-separated list of id's, found with Tiled's CSV layer format
                 {
                     var tile = 0;
-                    // This splits the whole node text. More entries than Width times Height
+                    // This splits the data element text. More entries than Width times Height
                     // overflow the array, and values that do not parse throw.
-                    var dataTiles = node.InnerText.Split(',');
+                    var dataTiles = data.InnerText.Split(',');
                     for (var i = 0; i < dataTiles.Length; ++i)
                     {
                         var gid = dataTiles[i];
@@ -89,7 +89,7 @@ public class TileLayer : TiledLayer
             case "base64":     // Single base64 encoded tile id array
                 {
                     // Compression other than gzip or zlib is treated as raw bytes.
-                    var real = System.Convert.FromBase64String(node.InnerText);
+                    var real = System.Convert.FromBase64String(data.InnerText);
 
                     // Compressed arrays are either gzip or zlib
                     if (dataCompression == "gzip")
