@@ -244,8 +244,13 @@ namespace DorleZa.Shared.Tiled
                 // frames, for example 250 ms elapsed with 100 ms frames advances two frames and
                 // keeps 50 ms.
                 _shownDuration += time.ElapsedGameTime.Milliseconds;
-                // A frame with zero duration is passed over; if every frame lasts 0 the loop stops
-                // only when the shown time is 0 or less.
+                // A frame with zero duration is passed over; if every frame lasts 0 the animation
+                // stays on its current frame.
+                if (_frames.All(f => f.Duration == 0))
+                {
+                    _shownDuration = 0;
+                    return;
+                }
                 while (_shownDuration > _frames[_frameId].Duration)
                 {
                     _shownDuration -= _frames[_frameId].Duration;
