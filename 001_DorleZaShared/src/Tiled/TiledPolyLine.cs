@@ -17,9 +17,9 @@ public class TiledPolyLine : TiledPolygon
 
     public TiledPolyLine(XmlNode node, TiledTemplate template) : base(node, template)
     {
-        // Like the polygon version, this only checks for a "polygon" element, so a polyline node
-        // falls back to the template shape.
-        if (node["polygon"] != null)
+        // Like the polygon version, this uses the node's own "polyline" element when present and
+        // otherwise falls back to the template shape.
+        if (node["polyline"] != null)
             GenerateList(node);
         else
             GenerateList(template.XmlNode);
