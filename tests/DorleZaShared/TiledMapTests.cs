@@ -67,4 +67,22 @@ public class TiledMapTests
 
         Assert.Equal(4, floor.GetTile(new Vector2(17, 3), 16, 16));
     }
+
+    [Fact]
+    public void FractionalPolygonPointsLoad()
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml("""
+            <map width="1" height="1" tilewidth="16" tileheight="16">
+              <objectgroup name="terrain">
+                <object id="1" name="ridge" x="0" y="0"><polygon points="0,0 10.5,0 10.5,4.25"/></object>
+              </objectgroup>
+            </map>
+            """);
+
+        var map = TiledMapParser.ParseXMLDataOnly(doc, null!);
+
+        var ridge = Assert.IsType<TiledPolygon>(Assert.IsType<ObjectGroup>(map.GetLayer("terrain")).Objects[0]);
+        Assert.Equal(new Vector2(10.5f, 4.25f), ridge.Points[2]);
+    }
 }

@@ -1,5 +1,6 @@
 using DorleZa.Shared.Collision;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using Xna = Microsoft.Xna.Framework;
 
@@ -45,15 +46,14 @@ public class TiledPolygon : TiledObject
         foreach (var p in nums)
         {
             var splitIndex = p.IndexOf(',');
-            // Coordinates are parsed as integers, so fractional points like "1.5,2" throw a
-            // FormatException.
-            var x = int.Parse(p[..splitIndex]);
-            var y = int.Parse(p[(splitIndex + 1)..]);
+            // Coordinates may be fractional, like "1.5,2"; the bounds are widened to whole units.
+            var x = float.Parse(p[..splitIndex], CultureInfo.InvariantCulture);
+            var y = float.Parse(p[(splitIndex + 1)..], CultureInfo.InvariantCulture);
 
-            minX = System.Math.Min(minX, x);
-            minY = System.Math.Min(minY, y);
-            maxX = System.Math.Max(maxX, x);
-            maxY = System.Math.Max(maxY, y);
+            minX = System.Math.Min(minX, (int)System.Math.Floor(x));
+            minY = System.Math.Min(minY, (int)System.Math.Floor(y));
+            maxX = System.Math.Max(maxX, (int)System.Math.Ceiling(x));
+            maxY = System.Math.Max(maxY, (int)System.Math.Ceiling(y));
 
             points.Add(new Xna.Vector2(x, y));
         }
