@@ -58,7 +58,7 @@ public class TiledTemplate : TiledObject
         TiledObject result = null;
         // The template's last child picks the variant. Any other element, or a template with no
         // children, returns null.
-        switch (XmlNode.LastChild.Name)
+        switch (XmlNode.LastChild?.Name)
         {
             case "ellipse":
                 result = new TiledEllipse(child, this);
