@@ -98,13 +98,17 @@ public class PoiFastLookupTable
             {
                 var weight = list.GetWeightSum(forbiddenTags);
                 // When both lists exist, one is chosen first, with odds set by the two lists'
-                // stored WeightSum values. For example, sums of 6 for all difficulties and 2 for
+                // weight sums without forbidden entries, or their stored WeightSum values when
+                // both of those are zero. For example, sums of 6 for all difficulties and 2 for
                 // this difficulty give a 75% chance of the -1 list.
                 if (_difficultyLists.TryGetValue(-1, out var allDifficultiesList))
                 {
                     var allDiffWeight = allDifficultiesList.GetWeightSum(forbiddenTags);
-                    var randomDiffRoll = RandomHelper.NextFloat(random, 0f, allDifficultiesList.WeightSum + list.WeightSum);
-                    if (randomDiffRoll < allDifficultiesList.WeightSum)
+                    var useAllowed = allDiffWeight + weight > 0;
+                    var allOdds = useAllowed ? allDiffWeight : allDifficultiesList.WeightSum;
+                    var specificOdds = useAllowed ? weight : list.WeightSum;
+                    var randomDiffRoll = RandomHelper.NextFloat(random, 0f, allOdds + specificOdds);
+                    if (randomDiffRoll < allOdds)
                     {
                         list = allDifficultiesList;
                         weight = allDiffWeight;
