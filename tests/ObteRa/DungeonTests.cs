@@ -11,6 +11,7 @@ using ObteRa.Saving;
 using ObteRa.World;
 using ObteRa.World.Generation;
 using ObteRa.Entities;
+using ObteRa.Entities.ControllerSets.DungeonEntrance;
 using ObteRa.Models.Dungeons;
 using ObteRa.Models.Player;
 using ObteRa.Models.Worlds;
@@ -20,6 +21,7 @@ using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using Shared;
 using Shared.Entity;
+using DorleZa.Shared.Helpers;
 using Shared.Models.Player;
 
 namespace Tests.ObteRa;
@@ -104,6 +106,30 @@ public class DungeonTests
             {
                 WorldSController.RemoveWorld(room, false);
             }
+        }
+    }
+
+    [Fact]
+    public void ADungeonGateOpensOnceNoEnemyIsLeftInItsWorldWithAPlayerStillInside()
+    {
+        var world = new WorldModel { Id = Guid.NewGuid() };
+        var player = new ServerEntityModel { Id = Guid.NewGuid(), EntityType = EntityType.Player };
+        world.Entities[player.Id] = player;
+        var gate = new ServerDungeonGateController();
+        gate.AttachEntity(new EntitySystem(1).NewEntityWrapper()!, new Parameters(new Dictionary<string, string>()));
+        gate.EntityInitialize();
+        WorldModel updating = ServerTempState.CurrentlyUpdatingWorldModel;
+        ServerTempState.CurrentlyUpdatingWorldModel = world;
+        try
+        {
+            // A second on, the gate looks over its world.
+            gate.Entity.Fdt = 1f;
+            gate.Update(new GameTime());
+            Assert.Equal(ServerDungeonGateController.States.Open, gate.State);
+        }
+        finally
+        {
+            ServerTempState.CurrentlyUpdatingWorldModel = updating;
         }
     }
 

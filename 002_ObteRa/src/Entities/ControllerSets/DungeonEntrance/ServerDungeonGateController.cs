@@ -9,7 +9,7 @@ using ObteRa.ServerManagers;
 namespace ObteRa.Entities.ControllerSets.DungeonEntrance;
 
 /// <summary>
-/// Once a second, opens the gate when the world being updated has no player, enemy or cart in it.
+/// Once a second, opens the gate when the world being updated has no enemy or cart in it.
 /// </summary>
 public class ServerDungeonGateController : AbstractController
 {
@@ -47,9 +47,9 @@ public class ServerDungeonGateController : AbstractController
             {
                 if (worldEntity.EntityType == EntityType.Player)
                 {
-                    // Any one player, enemy or cart ends the scan and leaves the state as it is
-                    // until the next check.
-                    return;
+                    // Players do not hold the gate closed; any one enemy or cart ends the scan
+                    // and leaves the state as it is until the next check.
+                    continue;
                 }
                 if (worldEntity.EntityType == EntityType.Enemy)
                 {
