@@ -223,6 +223,7 @@ public class ServerMagusVenusController : ServerBehaviorMachineController
             .Leaf(new Wait(0.1f))
             .Leaf(new CustomVoid((c, b, p) =>
             {
+                _isFalling = false;
                 var entity = Entity.GetServerPerceivableEntityByIdOrDefault(Entity.StunningEntityId);
                 // No stunning entity known, or it is gone: nothing to push towards.
                 if (entity == null)

@@ -229,6 +229,7 @@ public class ServerMagusDianaController :
 				.Leaf( new BM.CustomVoid(((context, blackboard, _) =>
 				{
 					var entityCtx = (context as EntityBTUpdateContext)!;
+					_isFalling = false;
 
 					var targetEntity = blackboard.GetValue<EntityWrapper>(TargetEntity);
 					var newTargetEntity = blackboard.GetValue<EntityWrapper>(TargetEntity);

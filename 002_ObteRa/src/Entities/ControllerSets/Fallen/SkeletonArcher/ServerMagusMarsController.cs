@@ -255,6 +255,7 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
 
                 .Leaf(new BehaviorMachine.CustomVoid((context, bb, val) =>
                 {
+                    _isFalling = false;
                     // Both stop packets are sent because the stun can interrupt either the
                     // channelled special attack or a normal cast.
                     EntityServerService.SendEntitiesControllerMessage(Entity, new GS.StopCasting());
@@ -270,8 +271,6 @@ namespace ObteRa.Entities.ControllerSets.Fallen.SkeletonArcher
                     // Wait until animation is done(fall to the ground)
                     if (!_isFalling && Entity.VelocityZ < 0)
                     {
-                        // This is not reset in this class once set, so later stuns may treat the
-                        // entity as already falling.
                         _isFalling = true;
                     }
                     // The stun finishes only after a downward movement has been seen and the
