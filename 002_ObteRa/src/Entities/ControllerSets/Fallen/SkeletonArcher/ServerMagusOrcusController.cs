@@ -660,15 +660,20 @@ public partial class ServerMagusOrcusController : ServerBehaviorMachineControlle
     #region Transition Conditions
     private bool IsOnTheGround()
     {
-        // Negative vertical velocity is taken as the start of the fall; the flag stays set from
-        // then on.
+        // Negative vertical velocity is taken as the start of the fall; the flag stays set until
+        // landing.
         if (!_isFalling && Entity.VelocityZ < 0f)
         {
             _isFalling = true;
         }
         // Reports grounded only after a downward phase has been seen, so a stun that starts on the
         // floor waits for the knockback arc to rise and fall before it counts as landing.
-        return _isFalling & Entity.HeightFromFloor <= 0;
+        bool landed = _isFalling & Entity.HeightFromFloor <= 0;
+        if (landed)
+        {
+            _isFalling = false;
+        }
+        return landed;
     }
     #endregion
 
