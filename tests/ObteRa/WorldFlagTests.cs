@@ -40,4 +40,18 @@ public class WorldFlagTests
             ServerGameState.WorldFlags.Remove(flag);
         }
     }
+
+    [Fact]
+    public void APathMemoryPuzzleWiderThanItIsHighLaysEveryPathOnItsBoard()
+    {
+        var puzzle = new ServerPathMemoryPuzzleController();
+        puzzle.AttachEntity(new EntitySystem(1).NewEntityWrapper()!, new Parameters(new Dictionary<string, string> { ["tile_width"] = "8", ["tile_height"] = "3" }));
+        puzzle.EntityInitialize();
+
+        // Each path starts on a random edge, so a few are drawn.
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.All(puzzle.GenerateSolution(10), cell => Assert.True(cell.X is >= 0 and < 8 && cell.Y is >= 0 and < 3, cell.ToString()));
+        }
+    }
 }

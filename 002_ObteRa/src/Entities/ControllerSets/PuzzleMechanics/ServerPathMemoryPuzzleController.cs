@@ -276,7 +276,7 @@ public class ServerPathMemoryPuzzleController : AbstractController
         int direction = random.Next(4);
         // Even directions enter from the left or right edge, so the start row is chosen from the
         // height; odd directions use the width.
-        int edgeEntryLocationCount = direction % 2 == 0 ? _width : _height;
+        int edgeEntryLocationCount = direction % 2 == 0 ? _height : _width;
         int offsetFromBorder = 0;
         // On edges longer than 2 the corner cells are left out: width 6 gives starts 1..4.
         if (edgeEntryLocationCount > 2)
