@@ -232,7 +232,11 @@ public class ServerSnakeController : ServerBehaviorMachineController
             Leaf(new BM.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _idleRange))
         );
         (aggroIdleState.AddTransition(chaseState)).Condition = InvertLeaf(
-            new BM.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _attackRange)
+            new BM.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _idleRange)
+        );
+        (aggroIdleState.AddTransition(chaseState)).Condition = Sequence(
+            new BM.BoolCondition(AttackOnCooldown, false),
+            BM.BTHelper.InvertLeaf(new BM.IsInRange<EntityWrapper, EntityWrapper>(TargetEntity, Entity, _attackRange))
         );
         (aggroIdleState.AddTransition(attackState)).Condition = Sequence(
             new BM.BoolCondition(AttackOnCooldown, false),
