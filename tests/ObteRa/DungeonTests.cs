@@ -133,6 +133,35 @@ public class DungeonTests
         }
     }
 
+    [Fact]
+    public void AChallengeDungeonRoomPlacesItsExitPortalOnceWithItsLocation()
+    {
+        var setup = new ServerDataSetup();
+        setup.SetupDataFileLoading();
+        setup.Setup();
+        ServerGameSetup.SetupNewGameState(WorldGenerationManager.CreateGameConfig(new Point(64, 64), true));
+        DungeonLocationModel location = DungeonServerManager.NewDungeonLocation(PoiDataBase.Data["forest:tiny:dungeon:temple"], new Random(1))!;
+        var marked = ServerWorldDataManager.GetWorldDataOrNull("maps/dungeons/challenge_rooms/dungeon_horizontal_1")!.EntitySpawnData;
+        var exit = new ServerEntitySpawnData { BaseId = EntityIds.DungeonExitPortalId, UniqueId = 901 };
+        marked.Add(exit);
+        try
+        {
+            Assert.True(ServerChallengeDungeonSetup.TryLoadInDungeonLayout(location, out _, out _));
+
+            var portal = Assert.Single(location.Rooms.Keys.SelectMany(room => ServerGameState.Worlds[room].Entities.Values), entity => entity.BaseId == EntityIds.DungeonExitPortalId);
+            Assert.Equal(location.Id.ToString(), portal.Parameters!["locationId"]);
+        }
+        finally
+        {
+            marked.Remove(exit);
+            ServerRunState.ActiveDungeons.Remove(location.Id);
+            foreach (Guid room in location.Rooms.Keys)
+            {
+                WorldSController.RemoveWorld(room, false);
+            }
+        }
+    }
+
     /// <summary>
     /// A dungeon of the plains, its entrance on a plains tile, walked into: its one room places its
     /// major chest, which holds its inventory's id.

@@ -80,8 +80,7 @@ public static class ServerChallengeDungeonSetup
     {
         // Assign values in case a new room needs to be generated
         _dungeonData = data;
-        // ResetRoom reuses these later, so they stay set to the last dungeon passed here, not
-        // necessarily the one being reset.
+        // ResetRoom sets these again for the dungeon being reset before rebuilding a room.
         _enemyConfig = enemyConfig;
         _destructablesConfig = destructablesConfig;
         _propsConfig = propsConfig;
@@ -359,10 +358,10 @@ public static class ServerChallengeDungeonSetup
                     FrameOverride = spawnData.FrameOverride
                 });
             }
-            // This is a separate if, not part of the chain above, so a spot marker can still reach
-            // the final else and be spawned as a plain scene object too. Supply crates are left
-            // out of the chest numbering.
-            if (EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId))
+            // This continues the chain above, so a spot marker never reaches the final else and is
+            // not spawned as a plain scene object. Supply crates are left out of the chest
+            // numbering.
+            else if (EntityIds.ChestIds.Contains(spawnData.BaseId) && !EntityIds.SupplyCrateIds.Contains(spawnData.BaseId))
             {
                 // Chests are numbered by their order in EntitySpawnData, starting at 1; the number
                 // maps to a saved inventory id, so reordering markers in the map swaps chest
@@ -663,6 +662,20 @@ public static class ServerChallengeDungeonSetup
             return;
         }
 
+        if (!ChallengeDungeonDataBase.TryGetData(location.DataId, out ChallengeDungeonData? data)
+            || !ChallengeDungeonConfigDataBase.TryGetConfigData(data.ChallengeDungeonConfig, out ChallengeDungeonConfig? config)
+            || !EnemiesBaseConfigDataBase.TryGetConfigData(config.EnemyBaseConfig, out EnemiesBaseConfig? enemyConfig)
+            || !DestructablesBaseConfigDataBase.TryGetConfigData(config.DestructablesBaseConfig, out DestructablesBaseConfig? destructablesConfig)
+            || !PropsBaseConfigDataBase.TryGetConfigData(config.PropsBaseConfig, out PropsBaseConfig? propsConfig))
+        {
+            return;
+        }
+        _dungeonData = data;
+        _enemyConfig = enemyConfig;
+        _destructablesConfig = destructablesConfig;
+        _propsConfig = propsConfig;
+        _location = location;
+
         Guid worldId = dungeonRoom.Id;
         if (ServerGameState.Worlds.ContainsKey(worldId))
         {
@@ -671,7 +684,7 @@ public static class ServerChallengeDungeonSetup
             WorldSController.RemoveWorld(worldId, false);
         }
 
-        // The rebuild uses the configs kept from the last SetupChallengeDungeon call and skips
+        // The rebuild uses the configs loaded above for this dungeon and skips
         // killed markers; a failure here is not reported.
         SetUpRoom(dungeonRoom, dungeonRoom.EnemyCount, location, false);
         PlayerServerManager.LoadInPlayerGravesInDungeon(location);
