@@ -109,6 +109,7 @@ public class GetCitizenResponse
             CitizenBaseId = model.CitizenBaseId,
             CitizenSlotId = model.CitizenSlotId,
             CurrentHunger = model.CurrentHunger,
+            TimeSinceLastMeal = model.TimeSinceLastMeal,
             CurrentWorldId = model.CurrentWorldId,
             EntityId = model.EntityId,
             HomeBuildingId = model.HomeBuildingId,
