@@ -124,7 +124,11 @@ public static class DecorationsServerManager
             decorationGuid);
 
         if (upgradedDecoration is null)
+        {
+            WorldTileServerManager.FillRectangle(tileBounds, null, StructureType.Empty);
+            DecorationsServerService.Send_RemoveDecoration(new RemoveDecorationMessage { DecorationId = decorationId });
             return false;
+        }
         
         var serverEntityModel =  EntitySController.SpawnEntity(new SpawnEntityArgs
         {
