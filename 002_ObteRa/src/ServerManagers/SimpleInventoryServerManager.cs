@@ -128,6 +128,7 @@ namespace ObteRa.ServerManagers
                 if (!SimpleInventorySController.TryAddItemAmount(inventory, itemRecipe.CraftedItemId, itemRecipe.CraftedAmount * craftAmount, null, allowPartialStack, slotId, targetInventoryIndices))
                 {
                     ServerWarningHelper.Warning("TryCraftItemRecipe: Failed adding items in target inventory");
+                    OnInventoryChanged(sourceInventory.Id, sourceInventoryIndices);
                     return false;
                 }
                 OnInventoryChanged(inventory.Id, targetInventoryIndices);
@@ -140,6 +141,7 @@ namespace ObteRa.ServerManagers
                 if (!SimpleInventorySController.TryAddItemAmount(inventory, itemRecipe.CraftedItemId, itemRecipe.CraftedAmount * craftAmount, null, allowPartialStack, slotId, sourceInventoryIndices))
                 {
                     ServerWarningHelper.Warning("TryCraftItemRecipe: Failed adding items in inventory");
+                    OnInventoryChanged(inventory.Id, sourceInventoryIndices);
                     return false;
                 }
                 OnInventoryChanged(inventory.Id, sourceInventoryIndices);
@@ -328,7 +330,7 @@ namespace ObteRa.ServerManagers
             }
 
             // The partial pass leaves any remaining arrows on itemInstance for the inventory steps
-            // below. Equipment slots changed by this pass are not sent in this method.
+            // below. Equipment slots changed by this pass are sent before the inventory steps.
             if (EquipmentServerManager.ArrowsWorldItem(itemInstance, equipmentInventoryId, true, equipmentChangedIndices))
             {
                 if (equipmentChangedIndices.Count > 0)
@@ -339,6 +341,7 @@ namespace ObteRa.ServerManagers
                     {
                         throw new ServerSimpleInventoryException("This should've been caught in the above statement");
                     }
+                    OnInventoryChanged(equipmentInventoryId, equipmentChangedIndices);
                 }
             }
 
@@ -372,7 +375,7 @@ namespace ObteRa.ServerManagers
 
         /// <summary>
         /// Adds every item, partial stacks allowed, and returns true only when at least one slot
-        /// changed. A failed item does not stop the items after it.
+        /// or the money changed. A failed item does not stop the items after it.
         /// </summary>
         public static bool TryAddItemsToInventory(IEnumerable<(string itemId, int amount, string auraId)> items,
             Guid inventoryId, bool ignoreInventoryFilter)
@@ -382,6 +385,7 @@ namespace ObteRa.ServerManagers
                 return false;
             }
 
+            var initialMoneyAmount = inventory.Money;
             HashSet<int> updatedIndices = new HashSet<int>();
             // This switch is static and global, so it is reset to false right after the loop. An
             // exception inside the loop would leave it set.
@@ -394,11 +398,12 @@ namespace ObteRa.ServerManagers
 
             InventoryHelper.BuildingChestOverrideFilter = false;
 
-            if (updatedIndices.Count == 0)
+            bool moneyChanged = initialMoneyAmount != inventory.Money;
+            if (updatedIndices.Count == 0 && !moneyChanged)
             {
                 return false;
             }
-            OnInventoryChanged(inventory.Id, updatedIndices);
+            OnInventoryChanged(inventory.Id, updatedIndices, moneyChanged ? inventory.Money : null);
             return true;
         }
         /// <summary>
@@ -958,25 +963,34 @@ namespace ObteRa.ServerManagers
         /// <summary>
         /// Spends from each item instance in its own inventory, groups changed slots by inventory
         /// and sends one batch. A failure stops the loop, but the instances already spent stay
-        /// spent and are never sent.
+        /// spent.
         /// </summary>
         public static bool TryExpendItemInstances(List<ExpendItemInstanceMessage> updates, bool removeEvenIfNotEnough)
         {
             var changedInvsindices = new Dictionary<Guid, HashSet<int>>();
+            // On a failure, the slots already spent by earlier messages are still sent.
+            bool Fail()
+            {
+                if (changedInvsindices.Count > 0)
+                {
+                    OnInventoriesChanged(changedInvsindices, []);
+                }
+                return false;
+            }
 
             foreach (var msg in updates)
             {
                 if (!ServerGameState.TryGetItemInstance(msg.ItemInstanceId, out var itemInstance))
                 {
-                    return false;
+                    return Fail();
                 }
                 if (!itemInstance.InventoryId.HasValue || !ServerGameState.TryGetInventory(itemInstance.InventoryId.Value, out var inventory))
                 {
-                    return false;
+                    return Fail();
                 }
                 if (!SimpleInventorySController.TryExpendItem(inventory, itemInstance, msg.Amount, removeEvenIfNotEnough, out var changedIndex))
                 {
-                    return false;
+                    return Fail();
                 }
                 if (changedInvsindices.TryGetValue(inventory.Id, out var changedIndices))
                 {
