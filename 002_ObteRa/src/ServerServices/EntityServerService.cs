@@ -64,7 +64,10 @@ namespace ObteRa.ServerServices
                 area.Include(msg.EntityInformations[i].Position.ToVector2());
             }
 
-            BaseServer.Instance.SendHostMessageToPlayersWithLoadedChunks("entities-info", msg, area, SyncStrategy.SendToAll, msg.EntityInformations[0].EntityId);
+            if (!ServerGameState.Entities.TryGetValue(msg.EntityInformations[0].EntityId, out var firstEntity))
+                return;
+
+            BaseServer.Instance.SendHostMessageToPlayersWithLoadedChunks("entities-info", msg, area, SyncStrategy.SendToAll, firstEntity.WorldId);
         }
 
         public static void SendEntitiesControllerMessage(EntityWrapper sourceEntity, object message)
