@@ -234,7 +234,7 @@ namespace ObteRa.World.Generation.BiomeGenerators
 
             var locationType = PoiLocationType.Clearing;
             string name;
-            if (wetness > 0)
+            if (wetness < 0)
             {
                 locationType = locationType | PoiLocationType.DryOnly;
                 name = "desert-dry";
