@@ -44,7 +44,7 @@ public class IgnoreCollisionsAura : AbstractAura<EntityWrapper>
 		    State.ReapplyCollisions = true;
 		    target.MaskRef.RemoveFlag(Component.Collision);
 	    }
-	    else
+	    else if (firstApply)
 	    {
 		    State.ReapplyCollisions = false;
 	    }
