@@ -57,7 +57,7 @@ public class LootAura : AbstractAura<EntityWrapper>
 		    State.ReapplyMask = true;
 		    target.MaskRef.RemoveFlag(Component.DropTable);
 	    }
-	    else
+	    else if (State.ReapplyMask != true)
 	    {
 		    State.ReapplyMask = false;
 	    }
