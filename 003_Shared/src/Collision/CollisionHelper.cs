@@ -270,9 +270,9 @@ namespace Shared.Collision
                 // divide by steps again, use the adjusted velocity.
                 velocity2D += tileAdjust * steps;
 
-                // Rebuilt from the corrected position plus i steps of the adjusted velocity,
+                // Rebuilt from the corrected position plus i + 1 steps of the adjusted velocity,
                 // rather than added step by step as in the movable object version.
-                lastPositionGlobalTransformed = (position + collisionShape.Offset) + (velocity2D / steps) * i;
+                lastPositionGlobalTransformed = (position + collisionShape.Offset) + (velocity2D / steps) * (i + 1);
 
                 // Stops early once the remaining motion is almost zero, for example when pushed
                 // head on into a wall.
