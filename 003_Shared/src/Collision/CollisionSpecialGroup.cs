@@ -240,7 +240,7 @@ public class CollisionSpecialGroup
         leaf.Mask = entity.CollisionGroupMask;
         var position3 = entity.Position;
         var position = position3.ToVector2() + entity.Shape.Offset;
-        if (position.X == leaf.Position.X && position.Y == leaf.Position.Y && position3.Z == leaf.Z) { return; }
+        if (position.X == leaf.Position.X && position.Y == leaf.Position.Y && position3.Z == leaf.Z && leaf.Immovable == entity.Immovable) { return; }
 
         if (position.IsWonky())
         {
