@@ -53,9 +53,9 @@ public class CollisionTerrainGroup
 	{
 		foreach (var leaf in group.StaticTree)
 		{
-			// leaf.Position already holds the shape offset, and Add adds it again, so a copied
-			// leaf ends up one offset further along.
-			Add(leaf.Shape, leaf.Position + offset, leaf.Z, leaf.Mask);
+			// leaf.Position already holds the shape offset, and Add adds it again, so it is taken
+			// off here first.
+			Add(leaf.Shape, leaf.Position - leaf.Shape.Offset + offset, leaf.Z, leaf.Mask);
 		}
 	}
 
