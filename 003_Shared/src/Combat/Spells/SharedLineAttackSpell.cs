@@ -111,9 +111,10 @@ public class SharedLineAttackSpell
         var length = args.EndLength - args.StartLength;
         length *= Math.Clamp(timeLived / args.GrowthTime, 0, 1);
 
-        // Requires the context to carry a direction. Unlike the projectile setup, there is no
-        // fallback to the caster's facing here.
-        var angle = spell.Context.Direction.Value.DirectionToAngle();
+        // As in the projectile setup, the angle falls back from the cast direction to the
+        // caster's facing, then to 0.
+        var angle = spell.Context.Direction?.DirectionToAngle() ??
+                    spell.Context.CastingEntity?.Direction.DirectionToAngle() ?? 0;
 
         return (length, angle);
     }
