@@ -681,7 +681,7 @@ public partial class SharedDataSetup
             AuraTypeId = "auratype:stats_change",
             AuraStatusTypeId = "status:other_aura_type",
             IsBuff = true,
-            InstanceTypeId = "favour:fire_damage"
+            InstanceTypeId = "favour:necro_damage"
         });
         auras.Add(new EntityAuraInfo
         {
