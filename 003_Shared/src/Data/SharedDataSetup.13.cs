@@ -238,7 +238,7 @@ namespace Shared.Data
                 {
                     Tile = WorldTile.StructureType.UnmodifiableRoad,
                     Height = 0,
-                    Flags = StructureTileFlags.BlockPlacement | StructureTileFlags.BlockMovement | StructureTileFlags.BlockReplacing
+                    Flags = StructureTileFlags.BlockPlacement | StructureTileFlags.BlockReplacing
                 },
                                new StructureTileData()
                 {
