@@ -174,9 +174,8 @@ namespace Shared.Data
 
             });
 
-            // Tectonic head, chest and legs produce armor:* ids but are given the weapon map
-            // tierWeaponsToTypeWeapons2. Their possible effects are the melee aura ids, not the
-            // armor ones.
+            // Tectonic head, chest and legs produce armor:* ids and are given the armor map
+            // tierArmorsToTypeArmors. Their possible effects are the armor aura ids.
             BlacksmithRecipes.Add(new WorkRecipeModel
             {
                 Id = "recipe:tectonic_head",
@@ -190,7 +189,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 31,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "armor:tectonic:head" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = tierArmorsToTypeArmors
             });
 
             BlacksmithRecipes.Add(new WorkRecipeModel
@@ -206,7 +205,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 31,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "armor:tectonic:chest" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = tierArmorsToTypeArmors
             });
 
             BlacksmithRecipes.Add(new WorkRecipeModel
@@ -223,7 +222,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 31,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "armor:tectonic:legs" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = tierArmorsToTypeArmors
             });
 
             // Needs a finished bronze hammer and a cyclops nail. No recipe shown produces
