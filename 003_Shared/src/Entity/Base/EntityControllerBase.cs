@@ -53,9 +53,8 @@ public abstract class EntityControllerBase : AbstractController
                 }
             }
 
-            // A null queue gives a false comparison, so with no queue this goes on to Peek and
-            // throws.
-            if (Tasks?.Count <= 0)
+            // A null or empty queue leaves nothing to start, so the loop stops here.
+            if (Tasks == null || Tasks.Count <= 0)
             {
                 break;
             }
