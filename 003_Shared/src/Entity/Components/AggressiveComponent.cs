@@ -203,7 +203,7 @@ public struct AggressiveComponent
 
             var aggroFieldAlly = entityNearby.System.AggressiveComponent[entityNearby.Eid].AggroField;
             // Target is non-null here because this is only called once a target has been found.
-            if (aggroFieldAlly?.CheckIfLostTarget(wrapper.Position2, Target!.Position2) == false)
+            if (aggroFieldAlly?.CheckIfLostTarget(entityNearby.Position2, Target!.Position2) == false)
                 return true;
         }
 
