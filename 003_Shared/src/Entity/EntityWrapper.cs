@@ -977,15 +977,15 @@ public sealed class EntityWrapper
         if (!Mask.HasFlags(Component.Controller)) return;
 
         // Resistance is read from the "status:stun" stat. A chance of 1 or more always resists. A
-        // chance of 0 or less never resists. In between, a chance of 0.3 lets the stun through
-        // only when the random roll is 0.3 or less, so about 70% of stuns are resisted.
+        // chance of 0 or less never resists. In between, a chance of 0.3 resists the stun only
+        // when the random roll is below 0.3, so about 30% of stuns are resisted.
         if (!ignoreResistance && Mask.HasFlags(Component.Stats))
         {
             var stats = Stats;
             if (stats.TryGet("status:stun", out var chance))
             {
                 if (chance >= 1) return;
-                if (chance > 0 && SharedGlobals.Random.NextSingle() > chance)
+                if (chance > 0 && SharedGlobals.Random.NextSingle() < chance)
                     return;
             }
         }
