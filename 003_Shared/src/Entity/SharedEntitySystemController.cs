@@ -57,7 +57,12 @@ public static class SharedEntitySystemController
 
         // CarriedId may be null or stale; a negative index means there is nothing to drop.
         var eid = carrier.System.GetEntityIndexById(carrier.CarriedId);
-        if (eid < 0) return null;
+        if (eid < 0)
+        {
+            if (carrier.CarriedId is not null)
+                CaldemexPlayerDebuggerHelper.Entity_Set_CarriedId(carrier.System, carrier.Eid, null);
+            return null;
+        }
 
         // Cleared only if the carried entity still points at this carrier, so another carrier's
         // hold is left alone.

@@ -29,6 +29,7 @@ using Shared.Combat;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
+using Shared.Interfaces.Entity;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -151,6 +152,27 @@ public class EntityTemplateTests
             lumber.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
             body.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Removed });
         }
+    }
+
+    [Fact]
+    public void ACarrierWhoseLoadIsRemovedHasFreeHandsAgain()
+    {
+        var system = new EntitySystem(3) { Bridge = EmptyEntitySystemBridge.Instance };
+        EntityWrapper NewEntity(Component flags)
+        {
+            EntityWrapper entity = system.NewEntityWrapper()!;
+            entity.Id = Guid.NewGuid();
+            entity.SetFlag(flags);
+            system.EntityIdMap[entity.Id] = entity;
+            return entity;
+        }
+
+        EntityWrapper carrier = NewEntity(Component.Carrier), log = NewEntity(Component.Movable), nextLog = NewEntity(Component.Movable);
+        Assert.True(SharedEntitySystemController.TryAttach(carrier, log));
+        log.Delete(new EntityRemoveInfo { RemoveType = EntityRemoveType.Killed });
+
+        Assert.Null(carrier.CarriedId);
+        Assert.True(SharedEntitySystemController.TryAttach(carrier, nextLog));
     }
 
     [Fact]
