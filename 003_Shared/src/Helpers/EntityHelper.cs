@@ -18,14 +18,14 @@ namespace Shared.Helpers
             // Measures distance on the 2D position only.
             var distance = (entity1.Position2-entity2.Position2).Length();
 
-            if (entity1.Mask.HasFlags(Component.Collision))
+            if (entity1.Mask.HasFlags(Component.Collision) && entity1.Shape != null)
             {
                 // Subtracts half of each collider's width, so overlapping entities give a negative
                 // distance.
                 distance -= entity1.Shape.BoundingBox.Width / 2f;
             }
 
-            if (entity2.Mask.HasFlags(Component.Collision))
+            if (entity2.Mask.HasFlags(Component.Collision) && entity2.Shape != null)
             {
                 distance -= entity2.Shape.BoundingBox.Width / 2f;
             }
