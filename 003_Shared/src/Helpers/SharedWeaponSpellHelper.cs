@@ -654,8 +654,13 @@ public static class SharedWeaponSpellHelper
     /// </summary>
     public static WeaponSpellsData CreateShieldDashAttackSpell(ShieldStats shield, float attackTypeBonusScale, float damageMultiplier, string skillId, float duration, (SpellEvent spellEvent, string spellId)[] spellChain = null)
     {
-        // This path never calls DoDamageAndExtraSpellsCalculations, so the chain and on-use spells
-        // read below are whatever the previous build left in the shared lists.
+        // This path never calls DoDamageAndExtraSpellsCalculations, so it resets the shared lists
+        // itself and queues the caller's chain spells aimed at Target.Target.
+        ReuseOnUseSpellsList.Clear();
+        ReuseSpellChain.Clear();
+        if (spellChain != null)
+            foreach ((SpellEvent spellEvent, string spellId) sc in spellChain)
+                ReuseSpellChain.Add((sc.spellEvent, sc.spellId, Target.Target));
         DamageTypesArray min = new (0, 0, 0, shield != null ? shield.BlockStrength : 0, 0, 0, 0, 0, 0);
         DamageTypesArray max = new (0, 0, 0, shield != null ? shield.BlockStrength * 1.1f : 0.1f, 0, 0, 0, 0, 0);
 
