@@ -350,6 +350,11 @@ public static class ComplexInventoryDeltaEngine
                 int sourceIndex = sourceIndices[j];
                 int targetIndex = targetIndices[j];
                 
+                if (masterSwaps.Contains(sourceIndex))
+                {
+                    continue;
+                }
+                
                 // A pair that is empty on both sides has nothing to swap, so it counts as done
                 // without calling Swap.
                 if ((sourceInventory.InventorySlots[sourceIndex] is null && targetInventory.InventorySlots[targetIndex] is null)
