@@ -175,6 +175,11 @@ public static class InventoryApplyEngine
 
         //We successfully created the new coin type and put it into the target. Now decrease the source item's stack.
         sourceItem.StackCount--; //Should be the same as if we removed this item from its stack. Don't want a clone + destroy to trigger another event (delete inventory if empty).
+        if (sourceItem.StackCount == 0)
+        {
+            bridge.DeleteItemInstance(sourceInventory, sourceSlotIndex);
+            sourceInventory.InventorySlots[sourceSlotIndex] = null;
+        }
 
         if (!SanityCheckItem(bridge, targetItem, targetInventory)) return false;
 
@@ -303,6 +308,8 @@ public static class InventoryApplyEngine
         (int coinType, int stackAmount) = MoneyHelper.GetCoinTypeAndStackSatisfyingMoney(moneyAmount);
         if (coinType == -1 || stackAmount == -1) return ERROR(bridge, $"{ERROR_PREFIX}: Failed getting coin type and coin amount");
 
+
+        if (targetInventory.InventorySlots[targetSlotIndex] != null) return ERROR(bridge, $"{ERROR_PREFIX}: Target item is not null");
 
         string coinItemId = MoneyHelper.GetCoinItemId(coinType);
         if (!bridge.TryCreateNewItemInstance(coinItemId, stackAmount, out ItemInstanceModel? coinItem)) return ERROR(bridge, $"{ERROR_PREFIX}: Bridge failed creating item {coinItemId},{stackAmount}");
