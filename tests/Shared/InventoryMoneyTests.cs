@@ -1,3 +1,5 @@
+using Shared.Data;
+using Shared.Inventory;
 using Shared.Inventory.DeltaModels;
 using Shared.Inventory.Models;
 using Shared.Models.Items;
@@ -52,5 +54,15 @@ public class InventoryMoneyTests(SharedDataFixture _)
         Assert.Equal((50UL, true), transaction.MoveMoney_ReturnRest(1, 50, FromTheEnd, 0));
         Assert.False(transaction.MoveMoney(1, 50, FromTheEnd, false, 0));
         Assert.Equal(0UL, transaction.Inventories[0].Money);
+    }
+
+    [Fact]
+    public void CoinsDroppedOnAStackWithLessRoomTurnOnlyWhatFitsIntoCoins()
+    {
+        int room = 20, max = ItemDataBase.DataMap["money"].MaxStackSize;
+
+        var result = InventoryDeltaEngine.MoveMoneyIntoItem(Inventory(100, [null]), 0, 50, Inventory(null, Coins("money", max - room)), 0, true);
+
+        Assert.Equal((ulong)room, result.Action.Money);
     }
 }

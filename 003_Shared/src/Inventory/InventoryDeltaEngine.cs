@@ -484,7 +484,7 @@ public static class InventoryDeltaEngine
 
             return new DeltaResult(DeltaAction.TurnMoneyIntoItemStackAmount(sourceInventory, targetInventory,
                 targetSlotIndex,
-                moneyAmount));
+                ((ulong)remainingAmount) * coinType.GetMultiplierForCoinType()));
         }
     }
 }
