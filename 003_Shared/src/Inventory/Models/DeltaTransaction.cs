@@ -51,7 +51,7 @@ public class DeltaTransaction
 
     /// <summary>
     /// Fails on an engine error. Otherwise it succeeds when everything moved, or when
-    /// allowPartialStack is set and a remainder is left.
+    /// allowPartialStack is set and at least one item moved.
     /// </summary>
     public bool Move(int sourceInventoryIndex, int amount, string itemDataId, SearchStrategy sourceSearchStrategy, bool allowPartialStack, int targetInventoryIndex) 
     {
@@ -60,7 +60,7 @@ public class DeltaTransaction
         if(!isValid)
             return false;
         
-        return restAmount == 0 ||allowPartialStack;
+        return restAmount == 0 || (allowPartialStack && restAmount < amount);
 
     }
 
