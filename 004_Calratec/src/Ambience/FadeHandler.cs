@@ -89,6 +89,7 @@ public class FadeHandler
     {
         switch (State)
         {
+            case FadeState.Manual:
             case FadeState.FadingIn:
                 // Reversing an in-progress fade keeps the current strength: 40% faded in with a 2
                 // second fade-out leaves a timer of 0.8.
@@ -101,7 +102,7 @@ public class FadeHandler
                 CurrentFadeTimer = fadeTime;
                 break;
             case FadeState.Inactive:
-                // Manual state is not matched here and keeps its old timer.
+                // Manual state is handled with FadingIn above and keeps its current strength.
                 CurrentFadeTimer = 0;
                 break;
         }
