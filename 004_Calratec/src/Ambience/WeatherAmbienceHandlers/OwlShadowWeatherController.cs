@@ -76,7 +76,7 @@ public class OwlShadowWeatherController : IWeatherAmbienceController
         float scaleDownY = alpha;
         // Shifts up by half the scaled height first so the squash happens around the sprite
         // centre.
-        Matrix spriteMatrix = Matrix.CreateTranslation(0, OwlShadowSprite.SpriteHeight * scaleDownY * sinX * -0.5f, 0) *
+        Matrix spriteMatrix = Matrix.CreateTranslation(0, -0.5f, 0) *
                               Matrix.CreateScale(OwlShadowSprite.SpriteWidth * scaleDownY,
                                   OwlShadowSprite.SpriteHeight * sinX * scaleDownY,
                                   OwlShadowSprite.SpriteHeight * scaleDownY) *
