@@ -59,7 +59,7 @@ public class ItemCalratecDraggableHolderContent : ICandideDraggableHolderContent
         IconData = IconDataBase.GetIconOrMissing(inventory.Model.InventorySlots[_inventoryIndex]?.Data.Icon);
 
         // The static event keeps a reference to this instance for as long as the subscription
-        // stays.
+        // stays; it is removed on the first inventory change after this content stops being dragged.
         SimpleInventoryController.InventoriesChanged += OnInventoriesChanged;
     }
 
@@ -69,6 +69,12 @@ public class ItemCalratecDraggableHolderContent : ICandideDraggableHolderContent
     /// </summary>
     private void OnInventoriesChanged(GameStateActiveInventoriesArgs args)
     {
+        if (CandideExtendedInteractionsHandler.DraggedContent != this)
+        {
+            SimpleInventoryController.InventoriesChanged -= OnInventoriesChanged;
+            return;
+        }
+
         if (args.InventoryId != InventoryId)
         {
             return;
