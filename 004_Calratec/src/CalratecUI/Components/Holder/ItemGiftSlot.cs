@@ -67,9 +67,9 @@ public class ItemGiftSlot : CandideHolderBase
 
         // These fields are set even on the clear path, so passing all nulls resets the slot
         // completely.
-        Amount = stackAmount;
-        ItemInstance = itemInstance;
-        CommittedInventoryId = inventoryId;
+        ItemInstance = inventoryId != null ? itemInstance : null;
+        CommittedInventoryId = itemInstance != null ? inventoryId : null;
+        Amount = ItemInstance != null ? stackAmount : null;
         UpdateHolderStyle();
     }
 
