@@ -63,7 +63,7 @@ public class ItemRecipeCalratecHolderContent : ICandideDraggableHolderContent
             case CandideHolderType.Undefined:
                 return false;
             default:
-                throw new ArgumentOutOfRangeException();
+                return false;
         }
     }
 
