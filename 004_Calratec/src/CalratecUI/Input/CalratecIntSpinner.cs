@@ -76,9 +76,8 @@ public class CalratecIntSpinner : CandideUiContainerSingleItemFocusable
         set
         {
             if (_max == value) return;
-            // This checks the old Max against Min, not the new value, so assigning a Max below Min
-            // is not refused here.
-            if (_max < _min) throw new CalratecUiException("Max is lesser than Min");
+            // Assigning a Max below Min is refused here.
+            if (value < _min) throw new CalratecUiException("Max is lesser than Min");
             _max = value;
             // Lowering Max pulls Value down with it, which raises ValueChanged.
             if (Value > _max) Value = _max;
@@ -93,7 +92,7 @@ public class CalratecIntSpinner : CandideUiContainerSingleItemFocusable
         set
         {
             if (_min == value) return;
-            if (_min > _max) throw new CalratecUiException("Min is greater than Max");
+            if (value > _max) throw new CalratecUiException("Min is greater than Max");
             _min = value;
             if (Value < _min) Value = _min;
         }
