@@ -155,6 +155,7 @@ namespace Calratec.CalratecUI
                                 {
                                     _draggedElement = element;
                                     _draggedElementStartOffset = new Vector2(_draggedElement.Left, _draggedElement.Top);
+                                    break;
                                 }
                             }
                         }
