@@ -1,4 +1,11 @@
+using System.Runtime.CompilerServices;
+using Calratec.CalratecUI.ObjectivesUi;
+using Calratec.CandideUI;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.GameModels.Services;
+using Calratec.Graphics.Fonts;
+using DorleZa.Shared;
+using Microsoft.Xna.Framework.Graphics;
 using ObteRa;
 using Shared.Data;
 using Shared.Models.Quests;
@@ -33,5 +40,37 @@ public class AltarTurnInTests
         bool unlocked = false;
         TestServer.OnServer(() => unlocked = ServerGameState.UnlockedRewards.Contains("reward:diana:well"));
         Assert.True(unlocked);
+    }
+
+    /// <summary>
+    /// The quest tracker (QuestDisplayTrackingController) gives its claim button, which sends the
+    /// finish request, to a personal quest once a newer instance of it has all objectives done; a
+    /// finished world quest tracked next shows its objectives, and no claim button is left over.
+    /// </summary>
+    [Fact]
+    public void TheTrackersClaimButtonFollowsAPersonalQuestsNewestInstanceAndIsGoneForAFinishedWorldQuest()
+    {
+        static QuestInstanceModel Done(QuestData quest) => new()
+            { QuestId = quest.Id, ObjectivesState = quest.Objectives.ToDictionary(o => o.targetEntityId, o => o.objective.TargetAmount) };
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        FontManager.Initialize();
+        try
+        {
+            var personal = QuestsDataBase.DataMap["sharpen_flint"];
+            var moonstring = QuestsDataBase.DataMap["diana:0"];
+            var tracker = new QuestDisplayTrackingController();
+            var claim = ((CandideUiContainerMultipleItems)tracker.ChildrenEnumerable.Single()).ChildrenEnumerable.OfType<CandideLabelButton>().Single();
+
+            tracker.SetQuest(personal, QuestInstanceModel.FromQuestData(personal));
+            Assert.False(claim.Visible);
+            tracker.SetQuest(personal, Done(personal));
+            Assert.True(claim.Visible);
+            tracker.SetQuest(moonstring, Done(moonstring));
+            Assert.False(claim.Visible);
+        }
+        finally
+        {
+            Content.DefaultTexture = null;
+        }
     }
 }

@@ -115,7 +115,7 @@ namespace Calratec.CalratecUI.ObjectivesUi
         public void SetQuest(QuestData questData, QuestInstanceModel quest)
         {
             // The layout is rebuilt only when a different quest id arrives. The same id only
-            // refreshes progress, although the new instance object is not stored.
+            // refreshes progress from the new instance object.
             if (this._questInstance is null || quest.QuestId != this._questInstance.QuestId)
             {
                 this._questInstance = quest;
@@ -138,11 +138,13 @@ namespace Calratec.CalratecUI.ObjectivesUi
                 this._rewardDisplay.SetQuest(questData);
             }
 
+            this._questInstance = quest;
+
             var finishedObjectives = 0;
             for (var index = 0; index < questData.Objectives.Count; index++)
             {
                 var (key,value) = questData.Objectives[index];
-                // Progress is read from the stored instance, which is the first one passed in for
+                // Progress is read from the stored instance, which is the latest one passed in for
                 // this quest id.
                 var amount = value.GetAmount(this._questInstance, key);
                 ((QuestObjectiveProgressBar)this._objectivesPanel.GetChild(index)).UpdateData(value, amount);
@@ -160,6 +162,10 @@ namespace Calratec.CalratecUI.ObjectivesUi
                     case QuestType.WorldNpc:
                     case QuestType.WorldDirectOrRemote:
                     case QuestType.CitizenQuest:
+                        this._objectivesPanel.Visible = true;
+                        this._turnInButton.Visible = false;
+                        if (this.Parent is not null)
+                            this.Parent.IsHud = true;
                         break;
                     case QuestType.Personal:
                         // A finished personal quest swaps its objectives for the claim button. The
