@@ -30,7 +30,7 @@ public class TestUiThingy : CandideWindow
         var xPer = width / 16;
         var yPer = height / 9;
 
-        for (int i = 0; i < xPer; i++)
+        for (int i = 0; i < 16; i++)
         {
             context.DrawLine(
                 new Vector2(i * xPer, 0),
@@ -43,7 +43,7 @@ public class TestUiThingy : CandideWindow
             );
         }
 
-        for (int i = 0; i < yPer; i++)
+        for (int i = 0; i < 9; i++)
         {
             context.DrawLine(
                 new Vector2(0, i * yPer),
@@ -56,9 +56,9 @@ public class TestUiThingy : CandideWindow
             );
         }
 
-        for (int x = 0; x < xPer; x++)
+        for (int x = 0; x < 16; x++)
         { 
-            for (int y = 0; y < yPer; y++)
+            for (int y = 0; y < 9; y++)
             {
                 // Labels sit 2 UI-scaled pixels inside each cell corner, so they clear the grid
                 // lines.
