@@ -253,6 +253,10 @@ namespace Calratec.CalratecUI.TradingPost.Contexts
                 return;
             }
             
+            // Trade route listening stopped by clearing the selection starts again here.
+            if (_getTradeRoutesHandle is null)
+                UpdateActiveTradeRoutes();
+
             State.SelectedTownDisplayData = new SelectedTownDisplayData(town, tradingPostId);
 
             foreach (var (id, tradeRoute) in GameState.ActiveTradeRoutes)
