@@ -180,9 +180,10 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 				case QuestType.Regular:
 					if (!GameState.ActiveWorldQuests.TryGetValue(selectedQuestId, out value))
 					{
-						// A regular quest no longer active ends the update early, leaving the list
-						// unchanged.
-						return;
+						// A regular quest no longer active clears the description and the list is
+						// rebuilt.
+						_descriptionView.SetNoQuestSelected();
+						flag2 = true;
 					}
 					break;
 				case QuestType.Story:
@@ -190,7 +191,10 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 				default:
 					throw new ArgumentOutOfRangeException();
 				}
-				_descriptionView.UpdateInstanceData(questOrMissing, value);
+				if (value != null || questOrMissing.QuestType != QuestType.Regular)
+				{
+					_descriptionView.UpdateInstanceData(questOrMissing, value);
+				}
 			}
 		}
 		if (!flag && !flag2)
