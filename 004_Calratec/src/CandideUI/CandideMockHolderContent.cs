@@ -238,6 +238,13 @@ namespace Calratec.CandideUI
         /// </summary>
         private void OnInventoriesChanged(GameStateActiveInventoriesArgs args)
         {
+            // A split no longer dragged (dropped or cancelled) stops listening.
+            if (CandideExtendedInteractionsHandler.DraggedContent != this)
+            {
+                SimpleInventoryController.InventoriesChanged -= OnInventoriesChanged;
+                return;
+            }
+
             // Changes to other inventories cannot affect this split.
             if (args.InventoryId != ItemContent.InventoryId) return;
             
@@ -271,6 +278,8 @@ namespace Calratec.CandideUI
             }
 
             if (!_isInvalid) return;
+
+            SimpleInventoryController.InventoriesChanged -= OnInventoriesChanged;
 
             // Only the split being dragged is reset; any other is just marked invalid.
             if (CandideExtendedInteractionsHandler.DraggedContent != this) return;
