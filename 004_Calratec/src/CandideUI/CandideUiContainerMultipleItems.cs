@@ -344,6 +344,9 @@ public abstract class CandideUiContainerMultipleItems : CandideUiElement, ICandi
                 return; // Nothing gets hidden if this element gets clicked
             // Moving the child to the end makes it draw last, on top of the others.
             Children.Move(index, front);
+            _childrenCopyDirty = true;
+            if (_focusedChild != null)
+                _lastFocusedChildIndex = Children.IndexOf(_focusedChild);
         }
     }
 
