@@ -265,6 +265,7 @@ public class CandideDraggableMap : CandideUiElement
 
     private void UpdateCursor()
     {
+        if (ExteriorWorldHandler.WorldMap == null) return;
         var transformation = GetTileToScreenTransform();
         if (CandideUiSystem.ControllerEnabled)
         {
