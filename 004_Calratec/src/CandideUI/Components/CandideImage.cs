@@ -53,10 +53,10 @@ namespace Calratec.CandideUI.Components
             if (Repeating)
             {
                 var frame = SpriteSheet.GetFrame(Frame);
-                // The tile counts are the bounds in unscaled pixels divided by the frame size. For
+                // The tile counts are the bounds in unscaled pixels divided by the frame size times Scale. For
                 // example, at scale 2 a 128-wide area with a 16-wide frame gives 64 / 16 = 4
                 // tiles.
-                context.DrawSpriteRepeating(SpriteSheet, frame, position, Scale, ((float)ActualBounds.Width / CandideUiSystem.Scale) / frame.Width, ((float)ActualBounds.Height / CandideUiSystem.Scale) / frame.Height);
+                context.DrawSpriteRepeating(SpriteSheet, frame, position, Scale, ((float)ActualBounds.Width / CandideUiSystem.Scale) / (frame.Width * Scale.X), ((float)ActualBounds.Height / CandideUiSystem.Scale) / (frame.Height * Scale.Y));
             }
             else
             {
