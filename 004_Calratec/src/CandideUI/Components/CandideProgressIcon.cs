@@ -43,7 +43,7 @@ namespace Calratec.CandideUI.Components
             {
                 case DrawStyle.DrawCentered:
                     // Neither draw applies the Scale property; both use a scale of 1.
-                    context.DrawIcon(iconAndTooltip, position, Vector2.One, 0, new Color(Color.White, 0.5f));
+                    context.DrawIcon(iconAndTooltip, position + (IconPixelSize - new Vector2(iconAndTooltip.SpriteSheet.SpriteWidth, iconAndTooltip.SpriteSheet.SpriteHeight)) / 2 * CandideUiSystem.Scale, Vector2.One, 0, new Color(Color.White, 0.5f));
                     context.DrawSprite(iconAndTooltip.SpriteSheet, subBounds, position + new Vector2(0, (subBounds.Y - spriteBounds.Y)) * CandideUiSystem.Scale + (IconPixelSize - new Vector2(iconAndTooltip.SpriteSheet.SpriteWidth, iconAndTooltip.SpriteSheet.SpriteHeight)) / 2 * CandideUiSystem.Scale);
                     break;
                 case DrawStyle.DrawTopLeft:
