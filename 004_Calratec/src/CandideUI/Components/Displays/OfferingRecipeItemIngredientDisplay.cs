@@ -67,6 +67,7 @@ public class OfferingRecipeItemIngredientDisplay : HolderIconLabel
                 return;
 
             _itemIngredient = value;
+            _invalidData = false;
             InvalidateData();
         }
     }
@@ -90,8 +91,8 @@ public class OfferingRecipeItemIngredientDisplay : HolderIconLabel
 
     public void InvalidateData()
     {
-        // Once it has been invalidated it only rebuilds when an inventory changed, until Update
-        // clears the flag.
+        // Once it has been invalidated it only rebuilds when an inventory or the ingredient changed,
+        // until Update clears the flag.
         if (_invalidData && !_inventoriesChanged)
             return;
         
