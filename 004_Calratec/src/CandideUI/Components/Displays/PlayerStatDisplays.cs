@@ -84,7 +84,7 @@ public class PlayerStatGridCombinedDisplay : CalratecHorizontalStackPanel, ITool
             }
         }
 
-        return new List<CandideUiElement>();
+        return firstContainer ?? new List<CandideUiElement>();
     }
 
     public Func<IEnumerable<CandideUiElement>>? GetTooltipContent { get; set; }
