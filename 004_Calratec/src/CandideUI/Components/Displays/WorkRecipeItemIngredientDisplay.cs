@@ -97,6 +97,7 @@ public class WorkRecipeItemIngredientDisplay : HolderIconLabel
                 return;
             }
             _itemIngredient = value;
+            _lastCommitted = -1;
             InvalidateData();
         }
     }
