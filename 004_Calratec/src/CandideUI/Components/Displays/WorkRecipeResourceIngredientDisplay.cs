@@ -25,6 +25,7 @@ public class WorkRecipeResourceIngredientDisplay : HolderIconLabel
 	private ResourceAmount _resourceAmount;
 	private bool _invalidData;
 	private bool _storagesChanged;
+	private bool _refreshPending;
 	private Guid? _resourceStorageId;
 	public bool ItemIngredientsMet;
 
@@ -72,7 +73,11 @@ public class WorkRecipeResourceIngredientDisplay : HolderIconLabel
 	{
 		// Runs at most once per frame unless the storage id changed; Update clears the flag after
 		// the frame.
-		if (_invalidData && !_storagesChanged) return;
+		if (_invalidData && !_storagesChanged)
+		{
+			_refreshPending = true;
+			return;
+		}
 		_invalidData = true;
 
 		var resource = ConstructionResourcesDataBase.GetConstructionResourceOrMissing(ResourceAmount.ResourceId);
@@ -163,6 +168,14 @@ public class WorkRecipeResourceIngredientDisplay : HolderIconLabel
 	{
 		base.Update(gameTime);
 		// Clears the once-per-frame guard so the next change can refresh again.
-		if (_invalidData) _invalidData = false;
+		if (_invalidData)
+		{
+			_invalidData = false;
+			if (_refreshPending)
+			{
+				_refreshPending = false;
+				InvalidateData();
+			}
+		}
 	}
 }
