@@ -70,9 +70,8 @@ public class CraftingCandideDraggableHolderContent(CandideHolderBase parent, Ite
             case CandideHolderType.StoreSlot:
                 return false;
             default:
-                // Holder types with no case here, such as HotBarSlot and CoinSlot, throw instead
-                // of returning false.
-                throw new ArgumentOutOfRangeException();
+                // Holder types with no case here, such as HotBarSlot and CoinSlot, return false.
+                return false;
         }
     }
 
