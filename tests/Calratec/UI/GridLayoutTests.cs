@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using Calratec.CandideUI;
+using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.SkillsAndFavourUi;
@@ -49,6 +50,24 @@ public class GridLayoutTests
         var entries = row.ChildrenCopy.Take(2).ToList();
         row.Arrange(new Rectangle(0, 0, (int)row.Measure(new Vector2(413, 100)).X, 36));
         Assert.False(entries[0].Bounds.Intersects(entries[1].Bounds));
+    }
+
+    /// <summary>
+    /// The job window's recipe list: of a recipe taken out and one added after, the one taken out
+    /// leaves the items and the one added takes a row of its own (it took the row of the last one).
+    /// </summary>
+    [Fact]
+    public void AnItemAddedToAListAfterARemovalTakesARowOfItsOwn()
+    {
+        var list = new CandideListView();
+        var items = Enumerable.Range(0, 3).Select(_ => new CandideToggleButton()).ToList();
+        items.ForEach(item => list.AddItem(item));
+        list.RemoveItem(items[1]);
+        var added = new CandideToggleButton();
+        list.AddItem(added);
+
+        Assert.Equal([items[0], items[2], added], list.Items);
+        Assert.Equal(3, list.Items.Select(item => item.GridRow).Distinct().Count());
     }
 
     /// <summary>

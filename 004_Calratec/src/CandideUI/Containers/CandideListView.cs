@@ -21,6 +21,8 @@ public class CandideListView : CandideVerticalScrollViewer
 
 	private CandideToggleButton _selectedItem;
 
+	private int _nextRow;
+
 	public CandideToggleButton SelectedItem
 	{
 		get
@@ -90,22 +92,26 @@ public class CandideListView : CandideVerticalScrollViewer
 	}
 
 	/// <summary>
-	/// Rows follow child count, so a non-item takes the next grid row without joining Items or the
+	/// Rows follow add order, so a non-item takes the next grid row without joining Items or the
 	/// selection.
 	/// </summary>
 	public void AddNonItem(CandideUiElement item)
 	{
-		item.GridRow = MainGrid.ChildrenCount;
+		item.GridRow = _nextRow++;
 		MainGrid.AddChild(item);
 	}
 
 	/// <summary>
-	/// Removes from the grid only; Items is not changed here.
+	/// Removes from the grid and from Items.
 	/// </summary>
 	public void RemoveItem(CandideUiElement item)
 	{
 		bool flag = SelectedItem == item;
 		MainGrid.RemoveChild(item);
+		if (item is CandideToggleButton button)
+		{
+			Items.Remove(button);
+		}
 		if (flag)
 		{
 			SelectedItem = null;
@@ -123,7 +129,7 @@ public class CandideListView : CandideVerticalScrollViewer
 
 	public void AddItem(CandideToggleButton item, bool isSelected = false)
 	{
-		item.GridRow = MainGrid.ChildrenCount;
+		item.GridRow = _nextRow++;
 		MainGrid.AddChild(item);
 		Items.Add(item);
 		// These handlers capture the item and are never unsubscribed by this class.
@@ -153,5 +159,6 @@ public class CandideListView : CandideVerticalScrollViewer
 		SelectedItem = null;
 		Items.Clear();
 		MainGrid.ClearChildren();
+		_nextRow = 0;
 	}
 }
