@@ -38,6 +38,10 @@ public class ControllerMouseSimulator
     {
         if (!CandideUiSystem.ControllerEnabled)
         {
+            foreach (CandideUiElement candideUiElement in _lastFrameHoveredElements)
+            {
+                candideUiElement.OnMouseLeave();
+            }
             Reset();
             return;
         }
