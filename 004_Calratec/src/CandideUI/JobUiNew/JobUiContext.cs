@@ -220,8 +220,8 @@ public class JobUiContext
             else
             {
                 // Recipes come from two sources: unlocked recipe ids and recipe groups. Both are
-                // added to one dictionary by id. Dictionary.Add throws if an id appears in both
-                // sources.
+                // added to one dictionary by id. An id that appears in both sources is stored
+                // once.
                 _state.RecipesState = new JobRecipesState()
                 {
                     Recipes = new Dictionary<string, WorkRecipeModel>(),
@@ -256,7 +256,7 @@ public class JobUiContext
                         {
                             continue;
                         }
-                        _state.RecipesState.Recipes.Add(xModel, recipe);
+                        _state.RecipesState.Recipes[xModel] = recipe;
                     }
                 }
             }
@@ -339,6 +339,7 @@ public class JobUiContext
             // The job is registered with the controller before the fetched event fires, so
             // listeners can already look it up in the game state.
             JobsController.SyncRegisterActiveJob(response);
+            JobsController.JobsChanged -= OnJobChangedHandle;
             JobsController.JobsChanged += OnJobChangedHandle;
                 
             StateUpdated_JobFetched?.Invoke(null, EventArgs.Empty);
@@ -413,7 +414,7 @@ public class JobUiContext
                 continue;
             }
             
-            _state.RecipesState.Recipes.Add(workRecipeModel.Id, workRecipeModel);
+            _state.RecipesState.Recipes[workRecipeModel.Id] = workRecipeModel;
         }
         if (_state.ShopState != null)
         {
