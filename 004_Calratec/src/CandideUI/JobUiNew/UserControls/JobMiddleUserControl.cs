@@ -196,7 +196,9 @@ public class JobMiddleUserControl : CandidePanel
 		if (_currentTab == tab) return;
 
 		_currentTab = tab;
-		// Index 1 is the content control; index 0 is the tab grid, added first in the constructor.
+		// The empty control, if shown, is taken out first and put back over the new content, so index
+		// 1 is the content control; index 0 is the tab grid, added first in the constructor.
+		var showEmpty = _mainGrid.RemoveChild(_emptyUserControl);
 		_mainGrid.RemoveChildAt(1);
 
 		// On a switch both content and inventory state are reloaded from the shared JobUiContext,
@@ -221,6 +223,8 @@ public class JobMiddleUserControl : CandidePanel
 			default:
 				throw new ArgumentOutOfRangeException();
 		}
+
+		if (showEmpty) _mainGrid.AddChild(_emptyUserControl, false);
 	}
 
 	public void SetInventoryState(JobInventoryStorageState? inventoryStorageState,
