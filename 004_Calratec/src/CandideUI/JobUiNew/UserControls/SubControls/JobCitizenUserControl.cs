@@ -139,10 +139,10 @@ public class JobCitizenUserControl : CandidePanel
     public void SetState(Guid? citizenId)
     {
         // Without an id, or with an id that resolves to no active citizen, the hint panel is
-        // shown. _citizenId is not reset here, so a later valid id does not swap the main panel
-        // back in.
+        // shown. _citizenId is reset here, so a later valid id swaps the main panel back in.
         if (!citizenId.HasValue || !GameState.TryGetActiveCitizen(citizenId.Value, out var citizen))
         {
+            _citizenId = null;
             ClearChildren();
             AddChild(_noCitizenPanel);
             return;
