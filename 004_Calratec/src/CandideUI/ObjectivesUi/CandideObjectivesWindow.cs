@@ -244,14 +244,14 @@ public class CandideObjectivesWindow : CalratecExtendedCustomGraphicsWindow
                         if (!GameState.LocalPlayer!.Character.Character.ActivePersonalQuest.TryGetValue(questId, out instanceModel))
                         {
                             // The selected quest has no active instance, so the description is
-                            // left as it was, and the lists below are not refreshed either.
-                            return;
+                            // left as it was; the lists below are still refreshed.
+                            break;
                         }
                         break;
                     case QuestType.World:
                         if (!GameState.ActiveWorldQuests.TryGetValue(questId, out instanceModel))
                         {
-                            return;
+                            break;
                         }
                         break;
                     // Mixed quests may be held as world or personal instances; world is tried
@@ -259,7 +259,7 @@ public class CandideObjectivesWindow : CalratecExtendedCustomGraphicsWindow
                     case QuestType.Mixed:
                         if (!GameState.ActiveWorldQuests.TryGetValue(questId, out instanceModel) && !GameState.LocalPlayer!.Character.Character.ActivePersonalQuest.TryGetValue(questId, out instanceModel))
                         {
-                            return;
+                            break;
                         }
                         break;
                     case QuestType.Citizen:
@@ -268,7 +268,10 @@ public class CandideObjectivesWindow : CalratecExtendedCustomGraphicsWindow
                         throw new ArgumentOutOfRangeException();
                 }
 
-                DescriptionView.UpdateInstanceData(quest, instanceModel);
+                if (instanceModel != null)
+                {
+                    DescriptionView.UpdateInstanceData(quest, instanceModel);
+                }
             }
         }
 
