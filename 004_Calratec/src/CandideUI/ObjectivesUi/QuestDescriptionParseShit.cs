@@ -89,9 +89,9 @@ public class QuestDescriptionParseShit : CandideVerticalStackPanel
 
             FlushStringToBeAdded();
 
-            // Moves i to just past the closing brace. For "{i:x}" at i=0, j=4 sets i to 5, and the
-            // loop's i++ then skips the character after the brace.
-            i += j + 1;
+            // Moves i to the closing brace, and the loop's i++ then moves past it. For "{i:x}" at
+            // i=0, j=4 sets i to 4.
+            i += j;
 
             var args = commandString.Split(':');
 
