@@ -39,7 +39,7 @@ public class SettingsMainPanel : CandideUiContainerSingleItem
         CandideGrid candideGrid = new CandideGrid()
         {
             RowsProportions = {Proportion.Auto, Proportion.Fill, Proportion.Auto, Proportion.Auto},
-            ColumnsProportions = {Proportion.Fill, Proportion.Fill, Proportion.Fill},
+            ColumnsProportions = {Proportion.Fill},
             VerticalAlignment = VerticalAlignment.Stretch,
             HorizontalAlignment = HorizontalAlignment.Stretch
         };
