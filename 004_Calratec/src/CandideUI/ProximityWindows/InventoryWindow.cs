@@ -248,6 +248,9 @@ public class InventoryWindow : CustomGraphicsProximityExtendedWindow
 		// name are not updated on this path.
 		if (GameState.ActiveInventories.TryGetValue(InventoryId.Value, out var inventory))
 		{
+			_getCharacterInventoryHandle?.Remove();
+			_getCharacterInventoryHandle = null;
+			FetchInventoryDone = true;
 			_inventoryControl.Inventory = inventory;
 			return;
 		}
