@@ -90,8 +90,8 @@ public class ProximityWindow : CandideWindow
 		{
 			// Hand-written containment with inclusive edges: a player standing exactly on the
 			// right or bottom border stays inside.
-			if (Globals.Game.Player.Position2.X < AttachedArea.Value.X || Globals.Game.Player.Position2.Y < AttachedArea.Value.Y || Globals.Game.Player.Position2.X > AttachedArea.Value.X + AttachedArea.Value.Width
-			 || Globals.Game.Player.Position2.Y > AttachedArea.Value.Y + AttachedArea.Value.Height)
+			if (Globals.Game.Player != null && (Globals.Game.Player.Position2.X < AttachedArea.Value.X || Globals.Game.Player.Position2.Y < AttachedArea.Value.Y || Globals.Game.Player.Position2.X > AttachedArea.Value.X + AttachedArea.Value.Width
+			 || Globals.Game.Player.Position2.Y > AttachedArea.Value.Y + AttachedArea.Value.Height))
 			{
 				this.Close();
 			}
