@@ -142,7 +142,7 @@ public class FavoursWindow : CandideWindow
         // the top edge.
         if (screenOffsetY.Y - offset2f < 0)
         {
-            _draggablePanel.DragOffset -= new Vector2(0, screenOffsetY.Y + offset2f) / CandideUiSystem.Scale;
+            _draggablePanel.DragOffset -= new Vector2(0, offset2f - screenOffsetY.Y) / CandideUiSystem.Scale;
         }
         else if (screenOffsetY.Y + offset2f > _draggablePanel.ActualBounds.Height)
         {
