@@ -141,7 +141,7 @@ public class FavoursWindow_Console : CandideWindow
         if (screenOffsetY.Y - offset2f < 0)
         {
             // The pixel distance is divided by Scale because DragOffset is in unscaled units.
-            _draggablePanel.DragOffset -= new Vector2(0, screenOffsetY.Y + offset2f) / CandideUiSystem.Scale;
+            _draggablePanel.DragOffset -= new Vector2(0, offset2f - screenOffsetY.Y) / CandideUiSystem.Scale;
         }
         else if (screenOffsetY.Y + offset2f > _draggablePanel.ActualBounds.Height)
         {
