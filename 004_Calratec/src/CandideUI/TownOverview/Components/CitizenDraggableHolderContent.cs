@@ -87,6 +87,10 @@ public class CitizenDraggableHolderContent : ICandideDraggableHolderContent
         switch (Parent.Type)
         {
             case CandideHolderType.CitizenSlot:
+                if (Parent is CitizenSlotHolder originSlot)
+                {
+                    TownsManager.UnassignCitizenFromSlot(CitizenId, originSlot.CitizenSlot.Id, originSlot.CitizenSlot.BuildingId);
+                }
                 return true;
         }
         
