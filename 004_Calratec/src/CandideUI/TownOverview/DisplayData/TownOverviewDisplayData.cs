@@ -26,6 +26,14 @@ public class TownOverviewDisplayData
         TownId = town.Model.Id;
         Citizens = [];
         TotalCitizens = town.Model.CitizenIds.Count;
+
+        foreach (Guid buildingId in town.Model.BuildingIds)
+        {
+            if (GameState.TryGetBuilding(buildingId, out Building? building))
+            {
+                TotalCitizenSlots += building.CitizenSlots.Count;
+            }
+        }
     }
 
     /// <summary>
