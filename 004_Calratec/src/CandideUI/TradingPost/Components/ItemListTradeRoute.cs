@@ -139,6 +139,7 @@ namespace Calratec.CandideUI.TradingPost.Components
             {
                 Min = 1, 
                 Max = 99, 
+                Value = amount.Amount,
                 VerticalAlignment = VerticalAlignment.Center,
                 AllowPlayerInput = true
             };
