@@ -206,8 +206,8 @@ namespace Calratec.CandideUI.Tutorial
 
 		public static void FinishCurrentTutorial()
 		{
-			// A question for an already-done tutorial is turned into a normal entry and stays
-			// current, so the next frame shows it again as a plain tutorial.
+			// A question for an already-done tutorial is turned into a normal entry and its window
+			// closed; the next frame drops it, as it is done.
 			if (_currentTutorial is { IsQuestion: true } &&
 				GameUserSettings.TutorialUserSettings.IsTutorialDone(_currentTutorial.Value.Tutorial))
 			{
@@ -273,10 +273,9 @@ namespace Calratec.CandideUI.Tutorial
 	{
 		private readonly TutorialDisplayData _tutorialData;
 		/// <summary>
-		/// Static, so it holds the update of the last window constructed, and every small window
-		/// invokes that one.
+		/// Holds the update of this window's tutorial.
 		/// </summary>
-		private static Action<float> _currentTutorialUpdate;
+		private Action<float> _currentTutorialUpdate;
 
 		private bool _hasAppliedOffset = false;
 
