@@ -172,8 +172,8 @@ public class UiRenderContext
         // 1, giving 1 + 9 + 3 = 13.
         int GetFrame(int k)
         {
-            int offX = k % framesAmount;
-            int offY = k / framesAmount;
+            int offX = k % 3;
+            int offY = k / 3;
             return offX + offY * framesAmount * 3 + framesAmount * frame;
         }
 
@@ -397,10 +397,10 @@ public class UiRenderContext
 
         float remainderWidth = actualWidth - (source.Width * actualScale.X * i);
 
-        // The +1 makes the last strip include a partial source pixel. For example, 10 px left at
-        // scale 4 is 2.5, which becomes 3 source pixels and 12 screen pixels.
+        // Rounding up makes the last strip include a partial source pixel. For example, 10 px left
+        // at scale 4 is 2.5, which becomes 3 source pixels and 12 screen pixels.
         Rectangle remainderSource =
-            new Rectangle(source.X, source.Y, (int)(remainderWidth / actualScale.X) + 1, source.Height);
+            new Rectangle(source.X, source.Y, (int)MathF.Ceiling(remainderWidth / actualScale.X), source.Height);
         DrawSpriteVerticalRepeating(spriteSheet, remainderSource,
             offset + new Vector2(source.Width * i * actualScale.X, 0f), scale, actualHeight);
     }
@@ -439,7 +439,7 @@ public class UiRenderContext
 
         float remainderHeight = actualWidth - (source.Width * actualScale.X * i);
         Rectangle remainderSource =
-            new Rectangle(source.X, source.Y, (int)(remainderHeight / actualScale.X) + 1, source.Height);
+            new Rectangle(source.X, source.Y, (int)MathF.Ceiling(remainderHeight / actualScale.X), source.Height);
         destination = new Rectangle(
             (int)(actualPosition.X + spriteSheet.Offset.X + source.Width * i * actualScale.X),
             (int)(actualPosition.Y + spriteSheet.Offset.Y),
@@ -454,7 +454,7 @@ public class UiRenderContext
 
     /// <summary>
     /// The Y-axis counterpart of DrawSpriteHorizontalRepeating. The same whole-then-remainder rule
-    /// and +1 pixel rounding apply.
+    /// and rounding up of a partial pixel apply.
     /// </summary>
     public void DrawSpriteVerticalRepeating(SpriteSheet spriteSheet, Rectangle source, Vector2 offset, Vector2 scale, float actualHeight)
     {
@@ -485,7 +485,7 @@ public class UiRenderContext
 
         float remainderHeight = actualHeight - (source.Height * actualScale.Y * i);
         Rectangle remainderSource =
-            new Rectangle(source.X, source.Y, source.Width, (int)(remainderHeight / actualScale.Y)+1);
+            new Rectangle(source.X, source.Y, source.Width, (int)MathF.Ceiling(remainderHeight / actualScale.Y));
         destination = new Rectangle(
             (int)(actualPosition.X + spriteSheet.Offset.X),
             (int)(actualPosition.Y + spriteSheet.Offset.Y + source.Height * i * actualScale.Y),
