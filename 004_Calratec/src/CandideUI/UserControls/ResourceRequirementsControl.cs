@@ -163,8 +163,8 @@ public class ResourceRequirementsControl : CandideUiContainerSingleItem
             _grid.AddChild(display);
             index++;
         }
-        // Availability is not recomputed here, so labels stay empty until AvailableResources is
-        // assigned again.
+        // Availability is recomputed here, so new displays show their amounts right away.
+        AvailableResourcesChanged();
         InvalidateMeasure();
     }
 
