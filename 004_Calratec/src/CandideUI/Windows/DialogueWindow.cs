@@ -120,6 +120,7 @@ namespace Calratec.CandideUI.Windows
 					_image.Visible = true;
 					// The image is inserted first so the portrait column sits left of the text;
 					// column proportions give it its own width and the text the rest.
+					panel.RemoveChild(_image);
 					panel.AddChild(_image, true);
 
 					panel.ColumnsProportions.Clear();
