@@ -217,6 +217,7 @@ namespace Calratec.CandideUI.Windows
 				_outputInventoryControl.Inventory = activeInventory;
 			}
 
+			_storageInventoryControl.Visible = StorageInventoryId.HasValue;
 			// Both already loaded, so no server requests are needed.
 			if (storageInventory != null && activeInventory != null) return;
 
