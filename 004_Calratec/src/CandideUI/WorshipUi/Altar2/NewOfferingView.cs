@@ -209,8 +209,9 @@ public class NewOfferingView : CandidePanel, IAltarContext
         if (GameState.ActiveInventories.TryGetValue(_offeringInventoryId.Value, out var activeInventory))
         {
             _offeringInventory.Inventory = activeInventory;
-            // In the cached path the worship preview is not refreshed here. It only updates on the
-            // next InventoriesChanged event for this inventory.
+            // In the cached path the worship preview is refreshed here, and again on each
+            // InventoriesChanged event for this inventory.
+            _worshipChangeDisplay.UpdateInventory(_offeringInventory.Inventory);
             SimpleInventoryController.InventoriesChanged += OnOfferingInventoryChanged;
             FetchInventoryDone = true;
         }
