@@ -228,6 +228,7 @@ public class AltarMainMenu : CandidePanel
         // Subscriptions last only while mounted and must mirror OnDismount exactly, since the
         // managers are static and would otherwise keep this menu alive.
         WorshipManager.GodProgressionChanged += WorshipManagerOnGodProgressionChanged;
+        OfferingsManager.CurrentOfferingsChanged += OfferingsManagerOnCurrentOfferingsChanged;
         SimpleInventoryController.InventoriesChanged += OnInventoriesChanged;
         BlessingsManager.AvailableBlessingsChanged += BlessingsManagerOnAvailableBlessingsChanged;
         OrdinanceManager.AvailableOrdinancesChanged += OrdinanceManagerOnAvailableOrdinancesChanged;
@@ -240,7 +241,8 @@ public class AltarMainMenu : CandidePanel
         // afterwards keeps later view switches from reloading again.
         AltarState.QuestsHasChanged = true;
         AltarState.QuestsArgs = args;
-        // This loop only ever sets the icon; it never clears it when no quest is ready anymore.
+        // The icon is cleared first, then set again if any quest is still ready to grade.
+        _optionQuests.ExtraIcon = null;
         foreach (var (_, questInstance) in GameState.ActiveWorldQuests)
             if (questInstance.State == QuestState.ReadyToGrade)
             {
@@ -264,6 +266,7 @@ public class AltarMainMenu : CandidePanel
         base.OnDismount();
 
         WorshipManager.GodProgressionChanged -= WorshipManagerOnGodProgressionChanged;
+        OfferingsManager.CurrentOfferingsChanged -= OfferingsManagerOnCurrentOfferingsChanged;
         SimpleInventoryController.InventoriesChanged -= OnInventoriesChanged;
         BlessingsManager.AvailableBlessingsChanged -= BlessingsManagerOnAvailableBlessingsChanged;
         OrdinanceManager.AvailableOrdinancesChanged -= OrdinanceManagerOnAvailableOrdinancesChanged;
