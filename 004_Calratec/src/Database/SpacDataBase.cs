@@ -30,8 +30,8 @@ namespace Calratec.Database
 
         public static Spac? GetSpacOrNull(string? id)
         {
-            // A null id throws from TryGetValue despite the nullable parameter.
-            if (!SpacMap.TryGetValue(id, out var spac)) return null;
+            // A null id returns null, matching the nullable parameter.
+            if (id is null || !SpacMap.TryGetValue(id, out var spac)) return null;
             return spac;
         }
 
