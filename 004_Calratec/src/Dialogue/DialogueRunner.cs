@@ -142,7 +142,7 @@ namespace Calratec.Dialogue
 
             OptionsNeedPresentation += (sender, options) =>
             {
-                // Cleared again only in SetSelectedOption, or left set when ForceEnterNode stops
+                // Cleared again in SetSelectedOption, or when ForceEnterNode stops
                 // the dialogue.
                 IsWaitingForOptions = true;
             };
@@ -726,6 +726,7 @@ namespace Calratec.Dialogue
             {
                 // Pending options are dropped by stopping the dialogue before the jump.
                 StopDialogue();
+                IsWaitingForOptions = false;
             }
 
             base.ForceEnterNode(nodeName);
