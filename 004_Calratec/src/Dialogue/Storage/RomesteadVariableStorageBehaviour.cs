@@ -1,5 +1,6 @@
 namespace Calratec.Dialogue.Storage;
 
+using System.Linq;
 using Calratec.Dialogue.Variables;
 
 /// <summary>
@@ -59,10 +60,17 @@ public class RomesteadVariableStorageBehaviour : VariableStorageBehaviour
 
     public override void SetAllVariables(Dictionary<string, float> floats, Dictionary<string, string> strings, Dictionary<string, bool> bools, bool clear = true)
     {
-        // Both stores receive the full, unfiltered dictionaries, so each variable is written to
-        // both regardless of prefix.
-        _inMemoryVariableStorage.SetAllVariables(floats, strings, bools, clear);
-        _playerWorldFlags.SetAllVariables(floats, strings, bools, clear);
+        // Each store receives only the variables that its prefix routes to it.
+        _inMemoryVariableStorage.SetAllVariables(
+            floats.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            strings.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            bools.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            clear);
+        _playerWorldFlags.SetAllVariables(
+            floats.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            strings.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            bools.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
+            clear);
     }
 
     public override (Dictionary<string, float>, Dictionary<string, string>, Dictionary<string, bool>) GetAllVariables()
