@@ -39,7 +39,11 @@ namespace Calratec.Entities.Animations
             _isDone = Animation.Loop && !model.HasExitTime;
         }
 
-        public void Restart() => Animation.Restart();
+        public void Restart()
+        {
+            Animation.Restart();
+            _exitTimeHasBeenEvaluated = false;
+        }
 
         public int GetCurrentFrame() => Animation.CurrentFrame;
         public int GetCurrentFrameIndex() => Animation.CurrentIndex;
@@ -71,7 +75,7 @@ namespace Calratec.Entities.Animations
                 }
 
                 // Clears the flag so the exit point can be evaluated again on a later loop.
-                if (exitTimeLessThanOne && _exitTimeHasBeenEvaluated && Animation.TimeCounter % timeLength >= timeLength)
+                if (exitTimeLessThanOne && _exitTimeHasBeenEvaluated && Animation.TimeCounter % timeLength < (timeLength * _exitTime))
                 {
                     _exitTimeHasBeenEvaluated = false;
                 }
