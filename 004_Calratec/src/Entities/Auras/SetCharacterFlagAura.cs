@@ -23,6 +23,8 @@ public class SetCharacterFlagAura : EntityAuraBase
     private SetCharacterFlagAuraArgs Args => (SetCharacterFlagAuraArgs)BaseState.CurrentArgs;
 
     private SetCharacterFlagAuraState State => (SetCharacterFlagAuraState)BaseState;
+
+    private bool _flagSetByAura;
     
     protected override void ApplyEffect(EntityWrapper target, bool firstApply)
     {
@@ -32,8 +34,8 @@ public class SetCharacterFlagAura : EntityAuraBase
             return;
         }
 
-        // An existing flag is never overwritten, so removal may later delete a flag this aura did
-        // not set.
+        // An existing flag is never overwritten, and removal only deletes a flag this aura
+        // set.
         if (clientPlayerCharacter.Character.Flags.ContainsKey(Args.Flag))
         {
             DorleZa.Shared.Helpers.WarningHelper.Warning($"SetCharacterFlagAura: Tried to set Character flag through aura but there already exists flag set for {Args.Flag}. Did you want to do an aura merge perhaps instead?");
@@ -46,6 +48,7 @@ public class SetCharacterFlagAura : EntityAuraBase
             Value1 = Args.FlagValue1,
             Value2 = Args.FlagValue2
         };
+        _flagSetByAura = true;
     }
     
     public override void RemoveEffect(EntityWrapper target)
@@ -54,6 +57,12 @@ public class SetCharacterFlagAura : EntityAuraBase
         {
             return;
         }
+
+        if (!_flagSetByAura)
+        {
+            return;
+        }
+        _flagSetByAura = false;
 
         // A flag already gone only logs a warning; nothing else is undone.
         if (!clientPlayerCharacter.Character.Flags.Remove(Args.Flag))
