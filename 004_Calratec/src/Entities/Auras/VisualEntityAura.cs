@@ -50,8 +50,8 @@ namespace Calratec.Entities.Auras
 
         private readonly AuraDisplayInfoSpacAnimationData? _vfxLoopingSpacAnimation;
         /// <summary>
-        /// Kept so Dispose can end the looping animation; it is overwritten on every call to
-        /// OnAuraApplyVisuals.
+        /// Kept so Dispose can end the looping animation; each call to OnAuraApplyVisuals ends the
+        /// previous one before replacing it.
         /// </summary>
         private VfxSpacAnimation? _vfxLoopingSpacInstance;
 
@@ -217,6 +217,7 @@ namespace Calratec.Entities.Auras
         {
             if (_vfxLoopingSpacAnimation != null)
             {
+                _vfxLoopingSpacInstance?.SetFinished();
                 _vfxLoopingSpacInstance = VfxPlayer.PlayLoopingSpacAnimation(
                     _vfxLoopingSpacAnimation.SpacId,
                     _vfxLoopingSpacAnimation.AnimationName,
@@ -230,6 +231,7 @@ namespace Calratec.Entities.Auras
             // is silently skipped.
             if (_vfxSpringData?.Type == VfxSpringType.TetheredToApplier && _ownerEntityId.HasValue && GameState.TryGetEntity(_ownerEntityId.Value, out EntityWrapper? owner))
             {
+                _spring?.SetFinished();
                 _spring = new VfxSpring(owner, target);
                 VfxPlayer.CreateSpring(_spring);
             }
@@ -246,6 +248,11 @@ namespace Calratec.Entities.Auras
                 }
                 else
                 {
+                    if (_lightSource != null)
+                    {
+                        _lightSource.Finished = true;
+                    }
+
                     _lightSource = VfxPlayer.PlayLightSource(_lightSourceArgs.Value, target, null);
                 }
             }
