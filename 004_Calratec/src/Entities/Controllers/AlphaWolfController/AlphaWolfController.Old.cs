@@ -187,8 +187,8 @@ public class OldAlphaWolfController : EntityControllerBase
             case States.Howling:
                 IsHowling = true;
                 break;
-            // Value 8 has no named state, and it is the only branch that sets IsAttacking to true.
-            case 8:
+            // StartAttacking is the only branch that sets IsAttacking to true.
+            case States.StartAttacking:
                 IsAttacking = true;
                 break;
             case States.Attack:
