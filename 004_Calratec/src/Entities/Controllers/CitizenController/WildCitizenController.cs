@@ -22,7 +22,7 @@ using Calratec.CandideUI;
 namespace Calratec.Entities.Controllers.CitizenController;
 
 /// <summary>
-/// Controller for a wandering citizen; a non-null "special" parameter also makes it ignore damage
+/// Controller for a wandering citizen; a non-empty "special" parameter also makes it ignore damage
 /// and may add a quest marker.
 /// </summary>
 [ControllerParameter(typeof(Guid), "wild_citizen_id")]
@@ -168,7 +168,7 @@ public class WildCitizenController : CitizenControllerBase, IResponseHandler<Wil
     {
         // Any special citizen is unhurtable: zero damage and not counted as a hit, and base
         // handling is skipped.
-        if (_specialInteraction != null)
+        if (!string.IsNullOrEmpty(_specialInteraction))
         {
             damageResult.TotalDamageTaken = 0;
             damageResult.CountAsHit = false;
