@@ -70,10 +70,10 @@ public class AshManController : AbstractController
     {
         ISpacAnimationState currentState = _animationStateMachine.CurrentState;
 
-        if (State == 0)
+        if (State == 1)
         {
-            // State 0 scales idle by movement too: 60 units per second times 1.2 gives 1.2. State
-            // 1 gets no scaling here.
+            // State 1 scales walk by movement: 60 units per second times 1.2 gives 1.2. Idle
+            // gets no scaling here.
             currentState.TimeScale = (Entity.DistanceWalked / Entity.Fdt / 60 * 1.2f);
         }
         else if (State == 2)
