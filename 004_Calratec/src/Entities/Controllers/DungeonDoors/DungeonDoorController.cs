@@ -72,6 +72,7 @@ public class DungeonDoorController : AbstractController
                 EntityManager.UpdateParameter(Entity.Id, "object-unlocked", _unlocked.ToString(), State);
             }
         }
+        if (!_unlocked) return;
         // OpenObjectActionInProgress behaviour
         otherEntity.Controller.DoActionInProgress(new OpenObjectActionInProgress(hitAreas, otherEntity, this,
             ActionInProgressAnimation.Spell, new StandardOpenObjectActionInProgressController(
