@@ -62,7 +62,7 @@ public class DungeonGateController : AbstractController
     public override void Update(GameTime gameTime)
     {
         base.Update(gameTime);
-        if (State == 0)
+        if (State == 0 || State == 2)
         {
             // Each frame rewinds the opposite animation, so the next switch starts that animation
             // from its first frame.
