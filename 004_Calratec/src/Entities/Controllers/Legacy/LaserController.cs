@@ -301,7 +301,7 @@ public class LaserController : AbstractController
         if (Rotating)
         {
             // Rotates the entity itself; rotation pauses while the laser is off or between pulses.
-            Entity.Direction -= dt * RotationSpeed;
+            Entity.Direction -= dt * RotationSpeed * 2f / MathF.PI;
         }
 
         var counter = 0;
