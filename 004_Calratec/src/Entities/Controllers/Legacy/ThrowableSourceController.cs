@@ -200,13 +200,14 @@ public class ThrowableSourceController : AbstractController
     }
 
     /// <summary>
-    /// The clone gets its own empty slot array so it never shares or removes the source's spawns;
-    /// other fields are copied as they stand.
+    /// The clone gets its own empty slot array and a zero alive count so it never shares or removes
+    /// the source's spawns; other fields are copied as they stand.
     /// </summary>
     public override AbstractController Clone(EntityWrapper entity)
     {
         var controller = (ThrowableSourceController)MemberwiseClone();
         controller._spawned = new EntityWrapper[_spawned.Length];
+        controller._aliveSpawns = 0;
 
         return controller;
     }
