@@ -2,14 +2,20 @@ using System.Runtime.CompilerServices;
 using Calratec;
 using Calratec.Database.Doodad;
 using Calratec.Entities;
+using Calratec.Entities.Bridge;
 using Calratec.Entities.Controllers;
+using Calratec.Entities.Controllers.Legacy;
 using Calratec.Entities.PlayerState;
 using Calratec.GameModels;
 using Calratec.GameModels.Managers;
+using Calratec.GameModels.Services;
 using Calratec.Multiplayer;
 using Calratec.Multiplayer.Models;
+using DorleZa.Shared;
+using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using ObteRa;
 using ObteRa.Entities;
@@ -266,6 +272,47 @@ public class EntityTemplateTests
         }
 
         Assert.IsType<ServerGoKartController>(ServerGameState.Entities.Values.Single(model => model.BaseId == DoodadDatabaseManager.Names["go_kart"]).EntityWrapper!.Controller);
+    }
+
+    [Fact]
+    public void ALumberNamedOnAStumpInPlaceOfAnotherIsHeldThereAndLetGoWhenLiftedOff()
+    {
+        LoadDoodads();
+        var system = GameState.EntitySystem;
+        GameState.EntitySystem = new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance };
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        EntityWrapper Spawn(Guid baseId)
+        {
+            var entity = DoodadDatabaseManager.SpawnDoodad(baseId, GameState.EntitySystem, ignoreControllers: true)!;
+            entity.Id = Guid.NewGuid();
+            EntityManager.SyncRegister(entity.Id, entity);
+            return entity;
+        }
+        var stump = Spawn(EntityIds.TreeEntityGuid);
+        var (first, second, carrier) = (Spawn(EntityIds.LumberResourceEntityGuid), Spawn(EntityIds.LumberResourceEntityGuid), Spawn(EntityIds.PlayerBaseEntityGuid));
+        try
+        {
+            stump.MaskRef.SetFlag(Component.Controller);
+            stump.Controller = new TreeController();
+            stump.Controller.AttachEntity(stump, new Parameters());
+            foreach (var lumber in new[] { first, second })
+                lumber.MaskRef.SetFlag(Component.EditModeAllowMove);
+            // The server names the first lumber on the stump, then the second in its place.
+            EntityService.OnReceive_UpdateEntityParameters(new UpdateEntityParametersMessage { EntityId = stump.Id, Parameters = new() { ["eos"] = first.Id.ToString() }, State = EntityState.Standing });
+            EntityService.OnReceive_UpdateEntityParameters(new UpdateEntityParametersMessage { EntityId = stump.Id, Parameters = new() { ["eos"] = second.Id.ToString() }, State = EntityState.Standing });
+            Assert.Equal((EntityState.Standing, false, true), (stump.Controller.State, first.Immovable, second.Immovable));
+
+            // Lifted off, the second lumber is let go and the stump is empty again.
+            Assert.True(SharedEntitySystemController.TryAttach(carrier, second));
+            stump.Controller.Update(new GameTime());
+            Assert.Equal((EntityState.Walking, false), (stump.Controller.State, second.Immovable));
+        }
+        finally
+        {
+            foreach (var entity in new[] { stump, first, second, carrier })
+                GameState.Entities.Remove(entity.Id);
+            (GameState.EntitySystem, Content.DefaultTexture) = (system, null);
+        }
     }
 
     [Fact]

@@ -224,6 +224,8 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
                             {
                                 return;
                             }
+
+                            State = EntityState.Standing;
                         }
                     }
                 }
