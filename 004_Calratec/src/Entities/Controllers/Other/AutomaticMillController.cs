@@ -232,9 +232,10 @@ public class AutomaticMillController : AbstractController
                 
                 // Apply tangential force in the direction of rotation (at spinner radius)
                 const float spinnerRadius = 20f;
-                // Scales with the accumulated rotation angle, so the push grows as the spinner
-                // turns further.
-                var tangentialSpeed = _localSpinnerRotation * spinnerRadius;
+                // Scales with the per-frame spin while carrying an item (see Update), so the push
+                // follows the spinner's angular speed.
+                var angularSpeed = _pushDir / 10f / 5f;
+                var tangentialSpeed = angularSpeed * spinnerRadius;
                 var directionDot = Vector2.Dot(otherEntity.Direction.DirectionToVector2(), spinnerNormal);
                 otherEntity.Velocity2 += spinnerNormal * tangentialSpeed * 40 * MathF.Abs(directionDot);
                 // follow the rope
