@@ -54,8 +54,8 @@ public class LavaSpitterController : ServerBehaviorMachineController
             new AnimationState("submerge"),
             new AnimationState("attack"),
         ], [
-            new AnimationTransition("*", "hidden", () => State == 1),
-            new AnimationTransition("*", "idle", () => State == 0),
+            new AnimationTransition("*", "hidden", () => State == 0),
+            new AnimationTransition("*", "idle", () => State == 1),
             new AnimationTransition("*", "emerge", () => State == 2),
             new AnimationTransition("*", "submerge", () => State == 3),
             new AnimationTransition("*", "attack", () => State == 4),
