@@ -93,7 +93,7 @@ public class PermanentStubController : AbstractController, IActionInProgressCont
                     Entity.MaskRef.RemoveFlag(Component.CLIPPABLE);
                 return;
             case 3:
-                Entity.Frame &= ~1;
+                Entity.Frame |= 1;
                     // The id taken from the parameters wins over any entity that was stored
                     // earlier.
                     EntityOnStubId = Parameters.GetGuidOrNull(EntityOnStubKey);
