@@ -303,6 +303,14 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 					if (entity.Controller is CyclopsBodyController body2)
 					{
 						Body = body2;
+						if (LeftArm != null)
+						{
+							Body.LeftArm = LeftArm;
+						}
+						if (RightArm != null)
+						{
+							Body.RightArm = RightArm;
+						}
 					}
 				}
 			}
@@ -334,8 +342,8 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 						// offsets, the same values used by the server controller, so both sides
 						// agree on where the arm stands.
 						LeftArm.Setup(this, Entity.Position + ServerCyclopsArenaController.BodyTargetOffset + ServerCyclopsArenaController.LeftArmOffset, _waitDurationBeforeSqueezeAttack, _squeezeAttackArmSpeed);
-						// Body may still be null here; the arm is then not linked to the body, and
-						// nothing later links it while the arm reference stays live.
+						// Body may still be null here; the arm is then linked to the body when the
+						// body is found in SetUpBody.
 						if (Body != null)
 						{
 							Body.LeftArm = arm2;
