@@ -142,7 +142,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
                 Entity.EmitSoundOneShot("event:/creature/cyclops/cyclops_lazerballs_enraged", 1, 1);
                 var random = Globals.ParticleRandom;
                 InHoleOffset = new Vector3(random.NextFloat(-2, 2), 0, random.NextFloat(-1, 1));
-                float spread = random.NextFloat(-2, 2);
+                float spread = random.NextFloat(-1, 1);
                 float y = random.NextSingle() * MathF.Sqrt(1 - spread * spread) * 160;
                 float x = spread * 160;
                 
