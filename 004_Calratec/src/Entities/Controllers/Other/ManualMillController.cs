@@ -360,7 +360,11 @@ namespace Calratec.Entities.Controllers.Other
                 EntityService.SendEntityControllerMessage(new EntitiesControllerMessage
                 {
                     EntityId = Entity.Id,
-                    Message = 0,
+                    Message = new ManualMillPlayerPushMessage
+                    {
+                        PushDirection = 0,
+                        EntityId = GameState.LocalPlayer.EntityId,
+                    },
                 });
             }
         }
