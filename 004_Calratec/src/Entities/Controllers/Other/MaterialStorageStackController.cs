@@ -237,6 +237,11 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
 
         if (!Globals.Game.PlayerController.TryEnterLiftingState(spawnedEntity))
         {
+            EntityController.ForgetEntity(spawnedEntity,
+                new EntityRemoveInfo
+                {
+                    RemoveType = EntityRemoveType.NotFound
+                });
             return;
         }
 
