@@ -25,9 +25,9 @@ public class RegularResourceController : AbstractController
 
     public override void EntityInitialize()
     {
-        // Defaults of -1 in the attributes are overridden here, to 0 and to the row count.
+        // Defaults of -1 in the attributes are overridden here, to 0 and to the last row.
         int minFrame = Parameters.GetInt("min_frame", 0);
-        int maxFrame = Parameters.GetInt("max_frame", Entity.SpriteSheet.RowCount);
+        int maxFrame = Parameters.GetInt("max_frame", Entity.SpriteSheet.RowCount - 1);
         if (maxFrame < minFrame)
         {
             ExceptionHelper.ThrowException("Max value can not be lower than min value");
