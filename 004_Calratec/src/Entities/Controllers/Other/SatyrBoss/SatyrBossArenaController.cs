@@ -92,7 +92,7 @@ public class SatyrBossArenaController : Shared.Entity.Base.AbstractController
         if (!_incremented) return;
         _startedEndTimer = false;
         _incremented = false;
-        _parameterValue = 0;
+        _parameterValue = -1;
     }
 
     private void CheckBossMusic()
