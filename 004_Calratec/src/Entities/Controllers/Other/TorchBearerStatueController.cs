@@ -46,6 +46,7 @@ public class TorchBearerStatueController : AbstractController
         if (State == 1)
         {
             _isLit = true;
+            _locationId = Parameters.GetGuid("locationId");
         }
 
         // A random start phase so statues do not animate in lockstep.
