@@ -424,7 +424,9 @@ public class UnifiedLightSourceController : FurnitureController
                 
                 return;
             }
-            else if (!HasSpriteAnimation)
+
+            Entity.MaskRef.SetFlag(Component.Visible);
+            if (!HasSpriteAnimation)
             {
                 // Animated lights already set their frame in Update; only static ones need the lit
                 // frame restored.
