@@ -249,7 +249,8 @@ public partial class RobotBossController : AbstractController
                     {
                         Shared.Entity.EntityWrapper newHeadEntity = GetTarget(message.Target);
 
-                        RobotBossHeadController newHead = newHeadEntity.Controller as RobotBossHeadController;
+                        RobotBossHeadController newHead = newHeadEntity?.Controller as RobotBossHeadController;
+                        if (newHead == null) break;
                         Head.SlamHandler.Entity = newHeadEntity;
                         newHead.SlamHandler = Head.SlamHandler;
                         Head = newHead;
