@@ -31,9 +31,9 @@ public class TalosBossChainController : AbstractController
             return;
         }
 
-        // Precedence makes this BasePos + (Parent?.BaseOffset ?? Zero), so without a parent the
+        // This is BasePos + (Parent?.BaseOffset ?? Zero), so without a parent the
         // chain stays at its base.
-        Entity.Position = BasePos+Parent?.BaseOffset ?? Vector3.Zero; 
+        Entity.Position = BasePos+(Parent?.BaseOffset ?? Vector3.Zero); 
     }
 
     public override void BeforeRender()
