@@ -231,6 +231,7 @@ namespace Calratec.Entities.Controllers.Talos
                 4 => 12,
                 1 => 4,
                 33 => 10,
+                65 => 5,
                 69 => 5,
                 128 => 10,
                 131 => 6,
