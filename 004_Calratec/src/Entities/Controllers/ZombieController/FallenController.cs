@@ -115,6 +115,7 @@ public class FallenController : AbstractController
         {
             Timer = 0;
             NextVoiceSound = Globals.Random.Next(10, 20);
+            _voiceAudioEvent.Play();
         }
     }
 
