@@ -102,6 +102,7 @@ public class FallenSwordController : AbstractController
         if (Timer >= NextVoiceSound)
         {
             Timer = 0;
+            _voiceAudioEvent.Play();
             NextVoiceSound = Globals.Random.Next(10, 20);
         }
     }
