@@ -30,9 +30,11 @@ public static class GrabActionHelper
         // The strip is two thirds of the grabber's bounding width across; the perpendicular spans
         // width/3 to each side. For a width of 24 the strip is 16 wide.
         float halfWidth = grabbingEntity.Shape.BoundingBox.Width / 3f;
-        // No normalization happens here, so a longer directionVector stretches both the strip
-        // length and the closest-point offset.
-        Vector2 directionVectorNormalized = directionVector;
+        // Normalized so the strip length and the closest-point offset do not depend on the
+        // length of directionVector.
+        Vector2 directionVectorNormalized = directionVector == Vector2.Zero
+            ? directionVector
+            : Vector2.Normalize(directionVector);
         Vector2 perpendicular = directionVector.ToNormalDirection() * halfWidth;
         
         // Corners run from the grabber's centre forward by collisionLength, first relative to the
