@@ -13,11 +13,11 @@ namespace Calratec.Entities.PlayerState.PlayerStates;
 internal class ActionInProgressState(PlayerController playerController, PlayerStateMachine stateMachine)
     : PlayerState(playerController) {
     /// <summary>
-    /// The crossbow transition expects NormalState as current, so it must run only after leaving
+    /// The crossbow transition expects ActionInProgressState as current, so it must run before leaving
     /// this state.
     /// </summary>
     private readonly PlayerTransition _transitionNormal = new PlayerTransition(stateMachine, "ActionInProgressState", "NormalState");
-    private readonly PlayerTransition _transitionShootCrossbow = new PlayerTransition(stateMachine, "NormalState", "ShootingState");
+    private readonly PlayerTransition _transitionShootCrossbow = new PlayerTransition(stateMachine, "ActionInProgressState", "ShootingState");
     private readonly PlayerTransition _transitionAttack = new PlayerTransition(stateMachine, "ActionInProgressState", "SwordAttackState");
     private Vector2 _prevMoveDelta = Vector2.Zero;
 
