@@ -176,7 +176,7 @@ public abstract class AttackState : PlayerState
                     null,
                     null,
                     GameState.CurrentWorld.Id,
-                    onUseSpell.Target == Target.Target ? Entity.Id : null);
+                    onUseSpell.Target == Target.Self ? Entity.Id : null);
             }
         }
 

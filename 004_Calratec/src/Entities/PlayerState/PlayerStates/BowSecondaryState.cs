@@ -177,7 +177,7 @@ public class BowSecondaryState : PlayerState
                     null,
                     null,
                     GameState.CurrentWorld.Id,
-                    onUseSpell.Target == Target.Target ? Entity.Id : null);
+                    onUseSpell.Target == Target.Self ? Entity.Id : null);
             }
         }
 
