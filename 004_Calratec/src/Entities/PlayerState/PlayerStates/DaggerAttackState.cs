@@ -158,6 +158,7 @@ public class DaggerAttackState : AttackState
                         OnEnter();
                         return;
                     }
+                    AttackIsBuffered = false;
                 }
             }
 
