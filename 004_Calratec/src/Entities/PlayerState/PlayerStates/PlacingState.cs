@@ -596,7 +596,7 @@ public struct PlacingStateParameters
         {
             // A null value or one without an inventory resets both ids to default, which makes the
             // getter return null.
-            if (value is null || !value.InventoryId.HasValue || value.Id == PlacingItemInstanceId)
+            if (value is null || !value.InventoryId.HasValue)
             {
                 PlacingItemInventoryId = default;
                 PlacingItemInstanceId = default;
