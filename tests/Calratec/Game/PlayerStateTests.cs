@@ -7,7 +7,11 @@ using Calratec.Multiplayer.Models;
 using DorleZa.Shared;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Shared.Combat;
 using Shared.Entity;
+using Shared.Helpers;
+using Shared.Models.Items;
+using Shared.Models.Skill;
 using Tests.ObteRa;
 using Tests.Shared;
 
@@ -38,6 +42,42 @@ public class PlayerStateTests
         finally
         {
             (InputManager.MouseActive, InputManager.NewMouseState, Globals.Game, Content.DefaultTexture) = (true, new MouseDataState(false), null, null);
+        }
+    }
+
+    /// <summary>
+    /// A shield raised toward a blow that brings its velocity but no hit position blocks it (the
+    /// block read the missing position for its thud and threw).
+    /// </summary>
+    [Fact]
+    public void AShieldBlocksABlowThatHasAVelocityButNoHitPosition()
+    {
+        var controller = KeyBindsTests.StartStandardMode();
+        try
+        {
+            controller.Entity = new EntitySystem(1).NewEntityWrapper()!;
+            (controller.StateMachine, controller.Entity.Energy) = (new PlayerStateMachine(), 100);
+            // A new character holds each skill, as the character creation adds them.
+            var character = TestClient.NewCharacter("Ann");
+            character.Skills.CharacterSkills[CharacterSkillsHelper.Shields] = new CharacterSkill(CharacterSkillsHelper.Shields);
+            GameState.LocalPlayer.Character = new ClientPlayerCharacter { Character = character, IsLocalPlayer = true };
+            var shield = new ShieldHandler(controller, () => { });
+            shield.TurnOn(new ShieldStats { BlockStrength = 1, BlockArcSize = 1, StrongBlockArcSize = 1 });
+            // Raised a second before, past the perfect block's window.
+            shield.Update(1f);
+
+            // The player faces east; the blow travels west, into the shield.
+            var blow = new DamageResult
+            {
+                TotalDamageTaken = 10,
+                DamageInfo = new DamageInfo(default, DamageSourceType.Attack, controller.Entity, default, null!, null, -Vector3.UnitX, default),
+            };
+            shield.OnDamaged(blow);
+            Assert.Equal(10, blow.BlockedDamage);
+        }
+        finally
+        {
+            (Globals.Game, Content.DefaultTexture) = (null, null);
         }
     }
 }

@@ -140,9 +140,12 @@ public class ShieldHandler
 
     public void BlockDamage(DamageResult damageResult, float blockLevel)
     {
-        VfxPlayer.PlaySpacAnimation(
-            VfxSpacAnimationDataBase.GetAnimation("hit:thud"),
-            damageResult.DamageInfo.HitPosition!.Value + new Vector3(0, 0, 11), 0);
+        if (damageResult.DamageInfo.HitPosition != null)
+        {
+            VfxPlayer.PlaySpacAnimation(
+                VfxSpacAnimationDataBase.GetAnimation("hit:thud"),
+                damageResult.DamageInfo.HitPosition.Value + new Vector3(0, 0, 11), 0);
+        }
 
         var totalDamage = damageResult.TotalDamageTaken;
         // Cost per damage runs from 10 at BlockStrength 0 to 1 at BlockStrength 1, then is
