@@ -113,10 +113,10 @@ public class SpellTomeHoldingState : PlayerState
             chargeTime *= (1 - LocalPlayerFlags.GetFlagValue1("tome_charge_faster", 0f));
             // If energy is short when the time is reached, charging keeps trying each frame until
             // energy suffices or the button is released.
-            if (Timer >= chargeTime && Entity.Energy >= Controller.WeaponAttackState.WeaponStats.SpecialEnergyCost)
+            var energyCost = Controller.WeaponAttackState.WeaponStats.SpecialEnergyCost;
+            if (AuraManager.EntityHasAura("aura:favour:tome_dash_energy", Entity)) energyCost *= LocalPlayerFlags.GetFlagValue1("tome_dash_energy", 1f);
+            if (Timer >= chargeTime && Entity.Energy >= energyCost)
             {
-                var energyCost = Controller.WeaponAttackState.WeaponStats.SpecialEnergyCost;
-                if (AuraManager.EntityHasAura("aura:favour:tome_dash_energy", Entity)) energyCost *= LocalPlayerFlags.GetFlagValue1("tome_dash_energy", 1f);
                 Entity.Energy -= energyCost;
                 _isFullAttack = true;
                 Controller.AttackIsFullyCharged = true;
