@@ -89,11 +89,13 @@ public class UnarmedAttackState : PlayerState
         {
             PlayerActionService.SendUnarmedAttack(UnarmedAttackVariant.Right, Controller.ActionDirection);
             Controller.OnUnarmedAttack(UnarmedAttackVariant.Right, Controller.ActionDirection);
+            AttackStanceState = 1;
         }
         else
         {
             PlayerActionService.SendUnarmedAttack(UnarmedAttackVariant.Left, Controller.ActionDirection);
             Controller.OnUnarmedAttack(UnarmedAttackVariant.Left, Controller.ActionDirection);
+            AttackStanceState = 0;
         }
 
         // Unarmed attack with no item and both flags false.
