@@ -332,8 +332,10 @@ public static class ConstructionHelper {
           }
         }
       }
-    }else if ( WorldHandler.Mode == WorldHandler.WorldMode.Interior ) {
+    }else if ( WorldHandler.Mode == WorldHandler.WorldMode.Interior && InteriorWorldHandler.World.InteriorTiles != null ) {
       var tiles = InteriorWorldHandler.World.InteriorTiles;
+      if ( pos.X + width >= tiles.GetLength( 0 ) ) { return; }
+      if ( pos.Y + height >= tiles.GetLength( 1 ) ) { return; }
 
       if( requirements.HasFlags( ConstructionSpaceInfo.PlacementRequirements.RequireHoleCover ) ) {
         useDefault = true;
