@@ -272,7 +272,7 @@ public static class ClientPathFindManager
 			if (j >= TemporaryPathStorage.Count)
 				break;
 
-			i = j - 1;
+			i = j - 2;
 		}
 	}
 
