@@ -325,7 +325,6 @@ public static class EntityManager
                 ConstructionSitesSystem.ConstructionBuiltVfx(entity.Position);
                 return true;
             }
-            return false;
         }
         return false;
     }
