@@ -22,10 +22,10 @@ public static class GlobalPlayerAurasManager
 
         foreach (ClientPlayerCharacter player in GameState.PlayerCharacters.Values)
         {
-            // The first player without a loaded entity ends the loop, so players after it are not
+            // A player without a loaded entity is skipped, so players after it are still
             // recalculated.
             if (!GameState.TryGetEntity(player.Character.EntityId, out EntityWrapper entity))
-                return;
+                continue;
 
             SharedEntityAuraManager.CalculateState(entity);
         }
