@@ -213,6 +213,10 @@ namespace DorleZa.Shared.Tiled
         class Animation
         {
             private readonly Frame[] _frames;
+            /// <summary>
+            /// Every frame lasts 0, so the animation stays on its current frame.
+            /// </summary>
+            private readonly bool _isStill;
             private int _frameId;
             private int _shownDuration;
 
@@ -231,6 +235,8 @@ namespace DorleZa.Shared.Tiled
                     int duration = int.Parse(node.Attributes["duration"].InnerText);
                     _frames[i++] = new Frame(id, duration);
                 }
+
+                _isStill = _frames.All(f => f.Duration == 0);
             }
 
             public int GetCurrentTile() => _frames[_frameId].TileId;
@@ -246,7 +252,7 @@ namespace DorleZa.Shared.Tiled
                 _shownDuration += time.ElapsedGameTime.Milliseconds;
                 // A frame with zero duration is passed over; if every frame lasts 0 the animation
                 // stays on its current frame.
-                if (_frames.All(f => f.Duration == 0))
+                if (_isStill)
                 {
                     _shownDuration = 0;
                     return;
