@@ -135,47 +135,20 @@ namespace DorleZa.Shared.Serialization.Serializers
                     elementType = type.GetGenericArguments().FirstOrDefault() ?? typeof(object);
                 }
 
-                if (rank != 2)
-                {
-                    var result = Array.CreateInstance(elementType, dimensions);
-                    var indices = new int[rank];
-
-                    for (int n = 0; n < length; n++)
-                    {
-                        var val = typeHandler.Read(reflection, deserializer, elementType);
-                        result.SetValue(elementType.IsEnum ? Enum.ToObject(elementType, val) : val, indices);
-
-                        for (int d = rank - 1; d >= 0 && ++indices[d] == dimensions[d]; d--)
-                        {
-                            indices[d] = 0;
-                        }
-                    }
-
-                    return result;
-                }
-
+                // Elements come in row-major order, the last index turning fastest, as Write
+                // enumerates them; an enum element is read as its underlying value.
                 var array = Array.CreateInstance(elementType, dimensions);
+                var indices = new int[rank];
+                bool isEnum = elementType.IsEnum;
 
-                if (elementType.IsEnum)
+                for (int n = 0; n < length; n++)
                 {
-                    for (int x = dimensions[0], y = dimensions[1], i = 0; i < x; i++)
+                    var val = typeHandler.Read(reflection, deserializer, elementType);
+                    array.SetValue(isEnum ? Enum.ToObject(elementType, val) : val, indices);
+
+                    for (int d = rank - 1; d >= 0 && ++indices[d] == dimensions[d]; d--)
                     {
-                        for (int j = 0; j < y; j++)
-                        {
-                            var val = typeHandler.Read(reflection, deserializer, elementType);
-                            array.SetValue(Enum.ToObject(elementType, val), i, j);
-                        }
-                    }
-                }
-                else
-                {
-                    for (int x = dimensions[0], y = dimensions[1], i = 0; i < x; i++)
-                    {
-                        for (int j = 0; j < y; j++)
-                        {
-                            var val = typeHandler.Read(reflection, deserializer, elementType);
-                            array.SetValue(val, i, j);
-                        }
+                        indices[d] = 0;
                     }
                 }
 
