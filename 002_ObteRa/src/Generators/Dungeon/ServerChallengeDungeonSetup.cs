@@ -603,27 +603,7 @@ public static class ServerChallengeDungeonSetup
         newDungeon = null;
 
         // Load in Dungeon Layout
-        if (!ChallengeDungeonDataBase.TryGetData(location.DataId, out ChallengeDungeonData? data))
-        {
-            return false;
-        }
-
-        if (!ChallengeDungeonConfigDataBase.TryGetConfigData(data.ChallengeDungeonConfig, out ChallengeDungeonConfig? config))
-        {
-            return false;
-        }
-
-        if (!EnemiesBaseConfigDataBase.TryGetConfigData(config.EnemyBaseConfig, out EnemiesBaseConfig? enemyConfig))
-        {
-            return false;
-        }
-
-        if (!DestructablesBaseConfigDataBase.TryGetConfigData(config.DestructablesBaseConfig, out DestructablesBaseConfig? destructablesConfig))
-        {
-            return false;
-        }
-
-        if (!PropsBaseConfigDataBase.TryGetConfigData(config.PropsBaseConfig, out PropsBaseConfig? propsConfig))
+        if (!TryGetConfigs(location, out ChallengeDungeonData? data, out EnemiesBaseConfig? enemyConfig, out DestructablesBaseConfig? destructablesConfig, out PropsBaseConfig? propsConfig))
         {
             return false;
         }
@@ -648,6 +628,22 @@ public static class ServerChallengeDungeonSetup
         return true;
     }
 
+    /// <summary>
+    /// The dungeon's data and the configs that its challenge config names, looked up from the
+    /// location's data id; false when any of them is missing.
+    /// </summary>
+    private static bool TryGetConfigs(DungeonLocationModel location, [NotNullWhen(true)] out ChallengeDungeonData? data, [NotNullWhen(true)] out EnemiesBaseConfig? enemyConfig, [NotNullWhen(true)] out DestructablesBaseConfig? destructablesConfig, [NotNullWhen(true)] out PropsBaseConfig? propsConfig)
+    {
+        enemyConfig = null;
+        destructablesConfig = null;
+        propsConfig = null;
+        return ChallengeDungeonDataBase.TryGetData(location.DataId, out data)
+            && ChallengeDungeonConfigDataBase.TryGetConfigData(data.ChallengeDungeonConfig, out ChallengeDungeonConfig? config)
+            && EnemiesBaseConfigDataBase.TryGetConfigData(config.EnemyBaseConfig, out enemyConfig)
+            && DestructablesBaseConfigDataBase.TryGetConfigData(config.DestructablesBaseConfig, out destructablesConfig)
+            && PropsBaseConfigDataBase.TryGetConfigData(config.PropsBaseConfig, out propsConfig);
+    }
+
     public static void ResetRoom(DungeonLocationModel location, DungeonLocationRoomModel dungeonRoom)
     {
         // Only rooms of an active dungeon are rebuilt; others are left as they are.
@@ -662,11 +658,7 @@ public static class ServerChallengeDungeonSetup
             return;
         }
 
-        if (!ChallengeDungeonDataBase.TryGetData(location.DataId, out ChallengeDungeonData? data)
-            || !ChallengeDungeonConfigDataBase.TryGetConfigData(data.ChallengeDungeonConfig, out ChallengeDungeonConfig? config)
-            || !EnemiesBaseConfigDataBase.TryGetConfigData(config.EnemyBaseConfig, out EnemiesBaseConfig? enemyConfig)
-            || !DestructablesBaseConfigDataBase.TryGetConfigData(config.DestructablesBaseConfig, out DestructablesBaseConfig? destructablesConfig)
-            || !PropsBaseConfigDataBase.TryGetConfigData(config.PropsBaseConfig, out PropsBaseConfig? propsConfig))
+        if (!TryGetConfigs(location, out ChallengeDungeonData? data, out EnemiesBaseConfig? enemyConfig, out DestructablesBaseConfig? destructablesConfig, out PropsBaseConfig? propsConfig))
         {
             return;
         }
