@@ -57,9 +57,5 @@ public class LootAura : AbstractAura<EntityWrapper>
 		    State.ReapplyMask = true;
 		    target.MaskRef.RemoveFlag(Component.DropTable);
 	    }
-	    else if (State.ReapplyMask != true)
-	    {
-		    State.ReapplyMask = false;
-	    }
     }
 }
