@@ -654,13 +654,9 @@ public static class SharedWeaponSpellHelper
     /// </summary>
     public static WeaponSpellsData CreateShieldDashAttackSpell(ShieldStats shield, float attackTypeBonusScale, float damageMultiplier, string skillId, float duration, (SpellEvent spellEvent, string spellId)[] spellChain = null)
     {
-        // This path never calls DoDamageAndExtraSpellsCalculations, so it resets the shared lists
-        // itself and queues the caller's chain spells aimed at Target.Target.
-        ReuseOnUseSpellsList.Clear();
-        ReuseSpellChain.Clear();
-        if (spellChain != null)
-            foreach ((SpellEvent spellEvent, string spellId) sc in spellChain)
-                ReuseSpellChain.Add((sc.spellEvent, sc.spellId, Target.Target));
+        // With no weapon or ammo, DoDamageAndExtraSpellsCalculations only resets the shared lists
+        // and queues the caller's chain spells, aimed at Target.Target; its damage is not used.
+        DoDamageAndExtraSpellsCalculations(null, null, spellChain?.Select(sc => (sc.spellEvent, sc.spellId, Target.Target)).ToArray());
         DamageTypesArray min = new (0, 0, 0, shield != null ? shield.BlockStrength : 0, 0, 0, 0, 0, 0);
         DamageTypesArray max = new (0, 0, 0, shield != null ? shield.BlockStrength * 1.1f : 0.1f, 0, 0, 0, 0, 0);
 
