@@ -129,7 +129,7 @@ public class GoKartController : AbstractController
         // A result of 16 or a negative result is possible if the angle is not in [0, 2π), so the
         // index is wrapped into the 16 frames.
         var index = (int)MathF.Floor(pastHalf);
-        _frame = ((index % _goKartFrames) + _goKartFrames) % _goKartFrames;
+        _frame = index.Mod(_goKartFrames);
 
         // The carried entity, the driver, is turned to face the same way as the kart.
         if (Entity.CarriedId is null) return;
