@@ -32,9 +32,7 @@ public static class GrabActionHelper
         float halfWidth = grabbingEntity.Shape.BoundingBox.Width / 3f;
         // Normalized so the strip length and the closest-point offset do not depend on the
         // length of directionVector.
-        Vector2 directionVectorNormalized = directionVector == Vector2.Zero
-            ? directionVector
-            : Vector2.Normalize(directionVector);
+        Vector2 directionVectorNormalized = directionVector.NormalizeReturnSafe();
         Vector2 perpendicular = directionVector.ToNormalDirection() * halfWidth;
         
         // Corners run from the grabber's centre forward by collisionLength, first relative to the
