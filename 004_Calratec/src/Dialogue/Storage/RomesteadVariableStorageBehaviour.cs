@@ -61,16 +61,10 @@ public class RomesteadVariableStorageBehaviour : VariableStorageBehaviour
     public override void SetAllVariables(Dictionary<string, float> floats, Dictionary<string, string> strings, Dictionary<string, bool> bools, bool clear = true)
     {
         // Each store receives only the variables that its prefix routes to it.
-        _inMemoryVariableStorage.SetAllVariables(
-            floats.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            strings.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            bools.Where(v => !v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            clear);
-        _playerWorldFlags.SetAllVariables(
-            floats.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            strings.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            bools.Where(v => v.Key.StartsWith("$g_")).ToDictionary(v => v.Key, v => v.Value),
-            clear);
+        static Dictionary<string, T> Routed<T>(Dictionary<string, T> variables, bool toWorldFlags) =>
+            variables.Where(v => v.Key.StartsWith("$g_") == toWorldFlags).ToDictionary(v => v.Key, v => v.Value);
+        _inMemoryVariableStorage.SetAllVariables(Routed(floats, false), Routed(strings, false), Routed(bools, false), clear);
+        _playerWorldFlags.SetAllVariables(Routed(floats, true), Routed(strings, true), Routed(bools, true), clear);
     }
 
     public override (Dictionary<string, float>, Dictionary<string, string>, Dictionary<string, bool>) GetAllVariables()
