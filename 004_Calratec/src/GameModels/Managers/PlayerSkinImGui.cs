@@ -55,9 +55,12 @@ public static class PlayerSkinImgui
         {
             if (CharacterDisplayDataBase.GetDisplayDataOrNull(LoadDisplayDataId) is { } displayData)
             {
-                // Cloning the array keeps edits from changing the loaded display data, though
-                // fragments holding reference fields still share them.
+                // Cloning the array and each palette keeps edits from changing the loaded display data.
                 WorkingData.Fragments = (CharacterDisplayFragment[])displayData.Fragments.Clone();
+                for (var i = 0; i < WorkingData.Fragments.Length; i++)
+                {
+                    WorkingData.Fragments[i].Palette = (ValueTuple<string, int>[])WorkingData.Fragments[i].Palette?.Clone();
+                }
                 WorkingData.Id = displayData.Id;
 
                 // Tag 6 is the same value Apply writes into SpacTagsToHide when Hide hair is set,
@@ -77,6 +80,10 @@ public static class PlayerSkinImgui
                 // keeping both sets in order.
                 Array.Resize(ref WorkingData.Fragments, oldLen + displayData.Fragments.Length);
                 Array.Copy(displayData.Fragments, 0, WorkingData.Fragments, oldLen, displayData.Fragments.Length);
+                for (var i = oldLen; i < WorkingData.Fragments.Length; i++)
+                {
+                    WorkingData.Fragments[i].Palette = (ValueTuple<string, int>[])WorkingData.Fragments[i].Palette?.Clone();
+                }
             }
         }
 
