@@ -325,7 +325,8 @@ public static class PlayerSkinManager
                     // Files whose body type is not in the list above get no slice at all.
                     if (spacTag != 0)
                     {
-                        var sliceKey = fileName[..^tier.Length].FirstCharToUpper();
+                        var baseName = fileName.Remove(match.Groups[2].Index, tier.Length);
+                        var sliceKey = baseName.FirstCharToUpper();
                         var spritePath = $"{folder}/{foldersName}/{fileName}";
 
                         var spriteSheet = Content.SpriteSheet(spritePath, 48, 48);
@@ -342,7 +343,7 @@ public static class PlayerSkinManager
                         else
                         {
                             if (tier != string.Empty)
-                                spritePath = spritePath[..^tier.Length];
+                                spritePath = $"{folder}/{foldersName}/{baseName}";
 
                             tempSlices.Add(sliceKey, new()
                             {
@@ -443,7 +444,7 @@ public static class PlayerSkinManager
                         //Check for more than 1 equipped weapon
                         if (weaponStats.Class.Type == WeaponTypeEnum.Bow)
                         {
-                            if (!shield || ranged)
+                            if (shield || ranged)
                                 continue;
 
                             ranged = true;
