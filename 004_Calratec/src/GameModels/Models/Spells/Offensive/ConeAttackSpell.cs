@@ -70,9 +70,8 @@ namespace Calratec.GameModels.Models.Spells.Offensive
             {
                 if (auras.Exists(aura => aura.BaseState.AuraStatusTypeId == "status:bleed"))
                 {
-                    // For example, a flag value of 0.25 makes the multiplier 1.25. The multiplier
-                    // compounds on the shared spell parameters with every hit on a bleeding
-                    // target.
+                    // For example, a flag value of 0.25 makes the multiplier 1.25. CastSpell.ProjectileHit
+                    // resets the multiplier to 1 before each hit, so the bonus applies to this hit only.
                     var multiplier = 1 + LocalPlayerFlags.GetFlagValue1("sword_bleed_bonus_damage");
                     castSpell.Parameters.DamageMultiplier *= multiplier;
                 }
