@@ -103,7 +103,7 @@ public class LineAttackSpell : AbstractSpell
 
         // Only emitter-backed beams have a line spawn area; this cast assumes the system is the
         // client projectile system.
-        var lineSpawnArea = ((ClientProjectileSystem)spell.System).Emitter[projectileId].Emitter.SpawnArea as LineSpawnArea;
+        var lineSpawnArea = ((ClientProjectileSystem)spell.System).Emitter[projectileId].Emitter?.SpawnArea as LineSpawnArea;
         if (null != lineSpawnArea)
         {
             var lineProperties = SharedLineAttackSpell.CalculateLineProperties(spell, args, projectileId);
