@@ -89,7 +89,7 @@ public static class JobsService
     {
         CitizenController.SyncRegisterOrUpdateActiveCitizen(msg.NewCitizen);
         JobsController.SyncUpdateJob(msg.JobUpdateMessage);
-        JobsController.SyncUpdateJobRecipes(msg.JobRecipesUpdate);
+        OnReceive_UpdateJobRecipes(msg.JobRecipesUpdate);
     }
 
     [EventBus("job-update-job-recipes")]
