@@ -200,6 +200,10 @@ namespace Calratec.GameModels.Systems
 			CurrentBiome = null;
 			_waterAudioEvent?.Unload();
 			_waterAudioEvent = null;
+			_lavaAudioEvent?.Unload();
+			_lavaAudioEvent = null;
+			_lavaFlowAudioEvent?.Unload();
+			_lavaFlowAudioEvent = null;
 		}
 
 		public static void SyncFullGameState()
@@ -210,6 +214,10 @@ namespace Calratec.GameModels.Systems
 			CurrentBiome = null;
 			_waterAudioEvent?.Unload();
 			_waterAudioEvent = null;
+			_lavaAudioEvent?.Unload();
+			_lavaAudioEvent = null;
+			_lavaFlowAudioEvent?.Unload();
+			_lavaFlowAudioEvent = null;
 		}
 
 		private static void FadeOutCurrentBiomeAmbience(bool instant)
