@@ -172,8 +172,9 @@ public static class ConstructionSitesSystem
             // given, not Invalid.
             closestConstructionSite = constructionSite;
             closestDistance = distance;
-            // With several areas, only the last one's result remains in CanBuild and in the
-            // valid-tile buffer. With no areas, the site stays Invalid.
+            // With several areas, checking stops at the first area that is not valid, and its
+            // result remains in CanBuild and in the valid-tile buffer. With no areas, the site
+            // stays Invalid.
             foreach (var area in constructionSite.ConstructionModel.ConstructionSpaceInfo.Areas)
             {
                 var valid = ConstructionHelper.IsValidConstructionPosition(
@@ -191,6 +192,8 @@ public static class ConstructionSitesSystem
                 }
 
                 constructionSite.CanBuild = valid;
+                if (valid != ConstructionHelper.ConstructionValidEnum.Valid)
+                    break;
             }
         }
 
