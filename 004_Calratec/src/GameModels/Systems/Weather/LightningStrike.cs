@@ -119,6 +119,11 @@ public class LightningStrike
                     _drawSprites = false;
                 }
 
+                if (_timer >= _lightningDuration)
+                {
+                    _state = LightningStrikeState.Done;
+                }
+
                 break;
 
             case LightningStrikeState.Done:
