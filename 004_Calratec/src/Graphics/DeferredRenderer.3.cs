@@ -136,10 +136,11 @@ public static partial class DeferredRenderer
         // Pivot correction: the difference between the offset rotated and unrotated, removed below
         // so the mesh turns about the entity position instead of about its own offset origin.
         rotatedOffsetPos -= entityMeshOffsetPos;
-        // Rotation first, then translation (row-vector order), so the mesh spins in place before
-        // being moved to pos.
+        // The mesh transform first, then rotation, then translation (row-vector order), so the
+        // transformed mesh spins in place before being moved to pos.
         Matrix.Multiply(ref _rotation, ref meshStandMatTranslated, out meshStandMat);
         meshStandMat.Translation -= rotatedOffsetPos;
+        Matrix.Multiply(ref worldMatrix, ref meshStandMat, out meshStandMat);
 
         effect.Parameters["World"].SetValue(meshStandMat);
         effect.Parameters["AlbedoTexture"]?.SetValue(entity.SpriteSheet.Texture);
