@@ -524,6 +524,8 @@ namespace Calratec.Graphics
 
                 SharedPointLight.SetupLightRender(_graphics, _lightShader);
                 SharedPointLight.SetupLightRender(_graphics, _lightBatchedShader);
+
+                DrawScreenLightPass(_lightShader);
             }
 
             // Gamma mixing is a power mean. Each light pass writes its colour raised to
