@@ -44,14 +44,12 @@ public static partial class DeferredRenderer
 				if (projectileSystem.Mask[i].HasFlags(ProjectileMask.Drawable))
 				{
 					Vector3 vector = projectileSystem.Position[i].Vector;
-					// Only on-screen projectiles go to ParticlesSortList; screen Y is world Y
-					// minus height Z. Every live sprite projectile still goes to
-					// ProjectilesSortList and is drawn.
+					// Only on-screen projectiles go to ProjectilesSortList and are drawn; screen Y
+					// is world Y minus height Z.
 					if (ScreenArea.Contains(new Vector2(vector.X, vector.Y - vector.Z)))
 					{
-						ParticlesSortList.Add(i);
+						ProjectilesSortList.Add(i);
 					}
-					ProjectilesSortList.Add(i);
 				}
 			}
 			projectileSystem.SortDrawableOrderList(ProjectilesSortList);
@@ -471,6 +469,7 @@ public static partial class DeferredRenderer
 				num10 += num11;
 				num9--;
 			}
+			effect.Parameters["FlashColor"]?.SetValue(Vector4.Zero);
 			return true;
 		}
 	}
