@@ -221,7 +221,7 @@ namespace Calratec.Graphics
                     Vector3 dir = diff / distance;
 
                     float falloff = strength * (1f - (distanceSqr / rSqr));
-                    falloff = Math.Max(falloff, strength);
+                    falloff = Math.Max(falloff, 0f);
 
                     // A particle with no vertical speed, such as one at rest on the floor, gets
                     // three times the push plus an upward kick, so it visibly lifts off.
