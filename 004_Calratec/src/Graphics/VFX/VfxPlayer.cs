@@ -66,7 +66,7 @@ public static class VfxPlayer
         {
             return;
         }
-        AddSpacAnimation(new VfxSpacAnimation(data.SpacId, data.AnimationName, position, data.SpacRenderingArgs, false, 1f));
+        AddSpacAnimation(new VfxSpacAnimation(data.SpacId, data.AnimationName, position, data.SpacRenderingArgs, false, data.TimeScale ?? 1f));
     }
 
     public static void PlaySpacAnimation(VfxSpacAnimationData data, Vector3 position)
