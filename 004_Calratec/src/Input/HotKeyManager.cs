@@ -64,14 +64,15 @@ namespace Calratec.Input
 			}
 			if (HotKeys[index] == null) return;
 			if (!GameState.TryGetLocalPlayerInventory(out SimpleInventory inventory)) return;
-			// The loop walks slots from last to first and calls TryUseItem on every stack whose id
-			// matches, so one press can reach several stacks.
+			// The loop walks slots from last to first and calls TryUseItem on the first stack whose
+			// id matches, so one press uses a single item.
 			for (var i = inventory.Model.InventorySlots.Length - 1; i >= 0; i--)
 			{
 				var instance = inventory.Model.InventorySlots[i];
 				if (instance != null && instance.Data.Id == HotKeys[index])
 				{
 					ItemInstanceManager.TryUseItem(instance);
+					break;
 				}
 			}
 		}
