@@ -335,15 +335,16 @@ namespace Calratec.Input
 
             // Each callback fires once on a key's press edge and is then removed. Entries with an
             // empty list stay in the dictionary and are reused by CallWhenPressed.
-            foreach (KeyWaitStruct keyWaitStruct in WaitingKeys.Values)
+            foreach (KeyWaitStruct keyWaitStruct in new List<KeyWaitStruct>(WaitingKeys.Values))
             {
                 if (keyWaitStruct.Callbacks.Count > 0 && Pressed(keyWaitStruct.Key))
                 {
-                    foreach (KeyEventDelegate eventDelegate in keyWaitStruct.Callbacks)
+                    var callbacks = new List<KeyEventDelegate>(keyWaitStruct.Callbacks);
+                    keyWaitStruct.Callbacks.Clear();
+                    foreach (KeyEventDelegate eventDelegate in callbacks)
                     {
                         eventDelegate();
                     }
-                    keyWaitStruct.Callbacks.Clear();
                 }
             }
         }
