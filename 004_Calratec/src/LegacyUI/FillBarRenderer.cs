@@ -458,6 +458,7 @@ public static class FillBarRenderer
         var endTexture = Bar2EndOptions[endStyleIndex];
 
         // The fill area and both caps are placed relative to this point.
+        position.X += fillOffset;
         var posPoint = position.ToPoint();
         var sizePoint = new Vector2(fillWidth, bgTexture.Height * scale).ToPoint();
         var sizePointUnscaled = new Vector2(fillWidth / scale, bgTexture.Height).ToPoint();
@@ -561,7 +562,7 @@ public static class FillBarRenderer
     /// </summary>
     private static readonly Texture2D[] Fills =
     [
-        FillBlue, FillGreen, FillGold, FillPurple, FillRed, FillYellow, FillYellow,
+        FillBlue, FillGreen, FillGold, FillPurple, FillRed, FillYellow, FillYellow, FillRed, FillBlue,
     ];
 
     private static readonly Texture2D Bar2Background =
