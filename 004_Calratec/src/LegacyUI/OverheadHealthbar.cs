@@ -211,8 +211,9 @@ namespace Calratec.LegacyUI
             // The history is allocated lazily, only on the first damage while history mode is on.
             // Once full, the ring overwrites its oldest slot.
             _damageHistory ??= new (float damage, float timer)[_damageHistoryMax];
-            // In history mode _recentDamageTimer is never set here. Update only decrements it, so
-            // whether the history is kept depends on how that timer was set elsewhere.
+            // In history mode _recentDamageTimer is kept open for as long as the newest entry
+            // lives, so Update keeps the history until every entry has expired.
+            _recentDamageTimer = _damageLogTime;
             _damageHistory[_damageHistoryIndex] = (damage, _damageLogTime);
             _damageHistoryIndex = (_damageHistoryIndex + 1) % _damageHistory.Length;
         }
