@@ -73,6 +73,7 @@ namespace Calratec.MainMenu.Ui.Steps
             _errored = false;
             _waitForServerToStart = false;
             _waitingToGoBackToMainMenu = false;
+            _backButton.Visible = true;
 
             // Turns on network polling from the main menu while this screen is open; it is turned
             // off again when the window closes.
