@@ -495,7 +495,14 @@ public class CreateCharacterWindow : AbstractStepsWindow
         // Blocks the UI thread until the save finishes. A failed save still shows its error modal,
         // but the window then goes back anyway. The error is shown through this window's Desktop,
         // which is left right after.
-        saveTask.GetAwaiter().GetResult();
+        try
+        {
+            saveTask.GetAwaiter().GetResult();
+        }
+        catch (Exception)
+        {
+            // The failure is reported through IsFaulted below.
+        }
 
         if (saveTask.IsFaulted)
         {
