@@ -157,6 +157,8 @@ namespace Calratec.MainMenu.Ui.Steps
                         return;
                     }
 
+                    // The host listens on the port chosen in the host window, which the client joins.
+                    config.Port = (ushort)joinState.Port;
                     LocalHostServerManager.StartServer(joinState.SelectedWorld, path2, config);
                     WaitForServerToStart(joinState, config);
                     break;

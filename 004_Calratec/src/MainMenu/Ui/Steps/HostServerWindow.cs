@@ -76,6 +76,7 @@ public class HostServerWindow : AbstractStepsWindow {
             }
         };
 
+        _createMenuPanel.AddChild(_serverPort);
         _createMenuPanel.AddChild(_usePassword);
         _createMenuPanel.AddChild(_password);
         _createMenuPanel.AddChild(_startButton);
