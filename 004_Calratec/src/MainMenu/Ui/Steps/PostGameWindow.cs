@@ -297,14 +297,19 @@ public class PostGameWindow : AbstractStepsWindow
             return;
         }
 
-        // Only a failed world save is reported. Character or map save failures fall through to the
-        // normal exit or "saved" path. The error is tracked once, guarded by the empty error text.
-        if (_worldSaveTask is { IsFaulted: true })
+        // A failed world, character or map save is reported instead of the normal exit or "saved"
+        // path. The error is tracked once, guarded by the empty error text.
+        var failedTask = _worldSaveTask is { IsFaulted: true } ? _worldSaveTask
+            : _characterSaveTask is { IsFaulted: true } ? _characterSaveTask
+            : _worldMapSaveTask is { IsFaulted: true } ? _worldMapSaveTask
+            : null;
+        if (failedTask != null)
         {
             if (_errorText.Text == string.Empty)
             {
+                var saveName = failedTask == _worldSaveTask ? "World" : failedTask == _characterSaveTask ? "Character" : "World map";
                 ShowError(StringDefinitions.GetString("PostGame_SavingError"));
-                AnalyticsManager.TrackError($"World save thread crashed.\n{_worldSaveTask.Exception}");
+                AnalyticsManager.TrackError($"{saveName} save thread crashed.\n{failedTask.Exception}");
             }
 
             _backButton.Visible = true;
