@@ -63,7 +63,10 @@ public static class LocalHostServerManager
                 // A false result means the save failed to load, and StartedServer is already
                 // cleared.
                 if (!LoadWorldAndStartServer(description, gameStateFilePath, config))
+                {
+                    ServerStarting = false;
                     return;
+                }
             }
             catch (Exception e)
             {
