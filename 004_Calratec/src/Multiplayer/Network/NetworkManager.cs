@@ -364,6 +364,10 @@ public static class NetworkManager
         // Id is set after construction because it is only known once the slot is chosen; Remove()
         // depends on it.
         responseHandler.Id = id;
+        if (ignorePreviousResponses)
+        {
+            ExclusiveGetResponseHandlerIds[key] = id;
+        }
 
         SerializationStream.Position = 0;
 
