@@ -277,9 +277,12 @@ namespace Calratec.Multiplayer
             player.Velocity = wrapper.Velocity;
             player.Acceleration = wrapper.Acceleration;
  
-            // This code does not check wrapper for null, so a full entity system would throw
-            // below.
+            // A full entity system yields no wrapper, and the spawn then fails.
             wrapper = CreatePlayerEntity(player, Globals.Game.PlayerController);
+            if (wrapper == null)
+            {
+                return false;
+            }
 
             if (GameState.LocalPlayer.Auras != null)
             {
