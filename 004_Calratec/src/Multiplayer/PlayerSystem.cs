@@ -78,7 +78,7 @@ namespace Calratec.Multiplayer
             {
                 if(GameState.PlayerCharacters.TryGetValue(GameState.LocalPlayerId, out var self))
                 {
-                    if (!self.Dead)
+                    if (!self.Dead && player != null)
                     {
                         WarningHelper.Warning("Player entity was removed but the player was not dead. Spawning a new entity");
                         // The position comes from the removed wrapper, and a negative Z is clamped
