@@ -32,12 +32,16 @@ public class BigModeEmptyManager : AbstractModeManager
 
         // Handlers are attached here and detached in OnLeaving, so each entry adds exactly one
         // subscription per event.
+        ConstructionContext.StateUpdated_Town -= OnUpdate_Town;
+        ConstructionContext.StateUpdated_AvailableResources -= OnUpdate_AvailableResources;
+        ConstructionContext.StateUpdated_LogisticsTent -= OnUpdate_LogisticsTent;
         ConstructionContext.StateUpdated_Town += OnUpdate_Town;
         ConstructionContext.StateUpdated_AvailableResources += OnUpdate_AvailableResources;
         ConstructionContext.StateUpdated_LogisticsTent += OnUpdate_LogisticsTent;
 
         // The window must exist before the three calls below, because each handler reads
         // _townWindow.Visible.
+        CandideDesktop.CloseAll();
         _townWindow = new ConstructionModeSelectionWindow();
         _townWindow.Show(CandideDesktop);
         CandideUiSystem.SetDesktop(CandideDesktop);
