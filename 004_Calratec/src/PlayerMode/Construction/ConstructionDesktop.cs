@@ -197,7 +197,7 @@ namespace Calratec.PlayerMode.Construction
 			if (!ConstructionContext.State.HighestLevelledCarpenterBuildingId.HasValue &&
 			    UpgradeBuildingWindow.Visible)
 			{
-				UpgradeBuildingWindow.Close();
+				UpgradeBuildingWindow.ExitButton.OnClickAction?.Invoke();
 			}
 
 			if (DetailsDisplayWindow.Visible)
