@@ -302,6 +302,7 @@ public class PlacingConstruction
                 {
                     ControllerUiInputSystem.DisableUiTemporarily = true;
                 });
+            return true;
         }
 
         // Fortifications at the point are removed directly without asking, and this path returns
