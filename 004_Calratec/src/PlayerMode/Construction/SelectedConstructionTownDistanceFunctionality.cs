@@ -30,6 +30,8 @@ namespace Calratec.PlayerMode.Construction
         {
             // Distances are measured in tiles, from the construction's middle.
             var location = middleWorldPos / 16;
+            var withinReach = false;
+            var tooFarResult = 0;
             // ReSharper disable once LoopCanBePartlyConvertedToQuery
             foreach (var town in GameState.Towns.Values)
             {
@@ -42,8 +44,8 @@ namespace Calratec.PlayerMode.Construction
                 var xLocation = Math.Abs(coreLocation.X - location.X) - tileBounds.Width * 0.5f;
                 var yLocation = Math.Abs(coreLocation.Y - location.Y) - tileBounds.Height * 0.5f;
                 var maxLocation = Math.Max(xLocation, yLocation);
-                // Every town must be within the band; the first town that fails decides the result
-                // and ends the check.
+                // No town may be too close; the first town that is too close decides the result
+                // and ends the check. Being too far only counts if no town or core is within reach.
                 if (maxLocation < _minimumDistance)
                 {
                     _result = 1;
@@ -52,8 +54,14 @@ namespace Calratec.PlayerMode.Construction
 
                 if (maxLocation > _maximumDistance)
                 {
-                    _result = 2;
-                    return false;
+                    if (tooFarResult == 0)
+                    {
+                        tooFarResult = 2;
+                    }
+                }
+                else
+                {
+                    withinReach = true;
                 }
             }
 
@@ -87,9 +95,21 @@ namespace Calratec.PlayerMode.Construction
 
                 if (maxLocation > _maximumDistance)
                 {
-                    _result = 4;
-                    return false;
+                    if (tooFarResult == 0)
+                    {
+                        tooFarResult = 4;
+                    }
                 }
+                else
+                {
+                    withinReach = true;
+                }
+            }
+
+            if (!withinReach && tooFarResult != 0)
+            {
+                _result = tooFarResult;
+                return false;
             }
 
             // _result keeps the last reason for the tooltip. It is only current after IsValid has
