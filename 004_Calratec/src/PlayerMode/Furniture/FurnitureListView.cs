@@ -75,12 +75,11 @@ public class FurnitureListView : CandideUiElement, ITooltipContent
     public event Action ControllerSelectionChanged;
 
     /// <summary>
-    /// If Placements is empty, FirstOrDefault gives a default tuple. The selection then holds a
-    /// value with a null id, which CanSelectOption rejects.
+    /// If Placements is empty, nothing is selected.
     /// </summary>
     public void TrySelectFirstElement()
     {
-        if (!SelectedFurnitureOption.HasValue)
+        if (!SelectedFurnitureOption.HasValue && Placements.Count > 0)
         {
             var placement = Placements.FirstOrDefault();
             SelectOption(placement.furnitureOption, placement.placement);
@@ -192,12 +191,12 @@ public class FurnitureListView : CandideUiElement, ITooltipContent
         
         foreach (var dt in FurnitureDataBase.DataMap.Values)
         {
-            if (dt.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.Exterior && exterior)
+            if (dt.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.Exterior && interior)
             {
                 continue;
             }
             
-            if (dt.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.Interior && interior)
+            if (dt.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.Interior && exterior)
             {
                 continue;
             }

@@ -1172,10 +1172,10 @@ public class FurnitureModeManager : AbstractModeManager
 
         bool isInInterior = WorldHandler.Mode == WorldHandler.WorldMode.Interior;
         bool isInExterior = WorldHandler.Mode == WorldHandler.WorldMode.Exterior;
-        // A piece marked exterior-only is rejected while in the exterior and interior-only while
-        // in the interior; the whole selection is dropped instead of only blocking the spot.
-        if ((furnitureData.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.ExteriorOnly && isInExterior)
-        || (furnitureData.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.InteriorOnly && isInInterior))
+        // A piece marked exterior-only is rejected while in the interior and interior-only while
+        // in the exterior; the whole selection is dropped instead of only blocking the spot.
+        if ((furnitureData.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.ExteriorOnly && isInInterior)
+        || (furnitureData.PlacementCriteria == FurnitureData.FurniturePlacementCriteria.InteriorOnly && isInExterior))
         {
             ClearSelection();
             return;
