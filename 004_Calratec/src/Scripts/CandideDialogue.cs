@@ -238,10 +238,14 @@ namespace Calratec.Scripts
             }
 
             // Adds the trailing word without any extra character. If the last word is empty, a
-            // sentence already holding words is not added.
+            // sentence already holding words is still added.
             if (!_word.IsEmpty())
             {
                 EndWord(false);
+                EndSentence();
+            }
+            else if (_sentence.Components.Count > 0)
+            {
                 EndSentence();
             }
 
@@ -395,7 +399,7 @@ namespace Calratec.Scripts
 
             if (numIndex == null) return null;
 
-            return int.Parse(_text.Substring(numIndex.Value, end - numIndex.Value));
+            return int.TryParse(_text.Substring(numIndex.Value, end - numIndex.Value), out int value) ? value : (int?)null;
         }
 
         /// <summary>
