@@ -547,17 +547,18 @@ namespace Calratec.Scripts
             WaitingScripts.RemoveAll(script => script.WaitTimer <= 0);
 
             //Conditional Waits
-            foreach (var wait in ConditionWaitingScripts)
+            var resumed = new List<ScriptConditionWait>();
+            foreach (var wait in ConditionWaitingScripts.ToList())
             {
                 if (wait.Condition.Done())
                 {
+                    resumed.Add(wait);
                     wait.Script.ResumeStoppable();
                 }
             }
 
-            // Checks Done again; a condition that became true after the loop is dropped without
-            // being resumed.
-            ConditionWaitingScripts.RemoveAll(script => script.Condition.Done());
+            // Removes only the waits whose scripts were resumed in the loop above.
+            ConditionWaitingScripts.RemoveAll(resumed.Contains);
         }
 
         /// <summary>
