@@ -107,6 +107,7 @@ public abstract class AudioEvent
         }
         else
         {
+            Stop();
             CreateAndPlayInstance();
             SetFmodParameter(fmodParameter);    
         }
