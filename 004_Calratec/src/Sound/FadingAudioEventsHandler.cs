@@ -56,6 +56,11 @@ namespace Calratec.Sound
             {
                 FadeOutCurrentTrack();
 
+                if (string.IsNullOrEmpty(trackName))
+                {
+                    return; //Silence: only fade out
+                }
+
                 foreach (FadingAudioEvent fadingAudioEvent in OutFadingAudioEvents)
                 {
                     // A track that is still fading out is taken back and faded up again, instead
