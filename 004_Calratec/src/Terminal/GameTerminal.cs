@@ -468,7 +468,7 @@ namespace Calratec.Terminal
             foreach (var l in lines)
             {
                 var line = WrapText(_options.FontBase, l, _game.GraphicsDevice.Viewport.Width);
-                _history.Push(new TerminalLine(line));
+                _history.Push(new TerminalLine(line, line.Split('\n').Length));
             }
         }
 
