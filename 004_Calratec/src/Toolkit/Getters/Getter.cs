@@ -251,6 +251,7 @@ public class WildCitizenInstanceModelGetter : Getter<WildCitizenInstanceModel>
 {
     private readonly Guid _targetWildCitizenId;
     private Guid? _wildCitizenId;
+    private bool _addedWildCitizen;
     
     private Multiplayer.Network.GetResponseHandler? _getResponseHandler;
     
@@ -261,7 +262,7 @@ public class WildCitizenInstanceModelGetter : Getter<WildCitizenInstanceModel>
 
     public override void Dispose()
     {
-        if (_wildCitizenId != null)
+        if (_wildCitizenId != null && _addedWildCitizen)
         {
             // The instance this getter added is removed from the local state when the getter is
             // disposed.
@@ -313,6 +314,7 @@ public class WildCitizenInstanceModelGetter : Getter<WildCitizenInstanceModel>
         if (GameState.NearbyWildCitizens.TryGetValue(_targetWildCitizenId, out var citizen))
         {
             _wildCitizenId = citizen.CitizenId;
+            _addedWildCitizen = false;
             ResponseHandler.OnUpdate(citizen);
             return;
         }
@@ -331,6 +333,7 @@ public class WildCitizenInstanceModelGetter : Getter<WildCitizenInstanceModel>
             }
 
             _wildCitizenId = response.WildCitizen.CitizenId;
+            _addedWildCitizen = true;
             ResponseHandler.OnUpdate(newWildCitizen);
         }, b =>
         {
