@@ -39,12 +39,14 @@ namespace Calratec.Toolkit
     {
         private readonly Func<bool> _getEnabled;
         private readonly Action<bool> _setEnabled;
+        private bool _syncedEnabled;
 
         public ImGuiWindowRefEnabled(string name, ImGuiWindowCreate windowCreate, Func<bool> getEnabled, Action<bool> setEnabled) : base(name, windowCreate)
         {
             _getEnabled = getEnabled;
             _setEnabled = setEnabled;
             Enabled = _getEnabled();
+            _syncedEnabled = Enabled;
         }
 
         public override void CreateWindow()
@@ -52,7 +54,7 @@ namespace Calratec.Toolkit
             // The external value wins unless the checkbox changed Enabled since the last sync. In
             // that case the checkbox value is pushed out first.
             var lastEnabled = _getEnabled();
-            if (Enabled != lastEnabled)
+            if (Enabled != _syncedEnabled)
             {
                 _setEnabled(Enabled);
                 lastEnabled = Enabled;
@@ -68,6 +70,7 @@ namespace Calratec.Toolkit
             {
                 _setEnabled(Enabled);
             }
+            _syncedEnabled = Enabled;
         }
     }
 }
