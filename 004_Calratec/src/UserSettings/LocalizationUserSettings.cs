@@ -49,9 +49,15 @@ public class LocalizationUserSettings : UserSettingsCategory<LocalizationUserSet
     {
         base.SetDefault();
 
-        // The full culture name is used, for example "en-US", so it must match a supported key
-        // exactly or "en" is used.
-        _languageCode = CultureInfo.CurrentCulture.Name;
+        // The full culture name is tried first, for example "de-DE" as "de_DE", then the first key
+        // of its language, for example "de_DE" for "de-AT"; if neither matches a supported key,
+        // "en" is used.
+        _languageCode = CultureInfo.CurrentCulture.Name.Replace('-', '_');
+
+        if (!Globals.SupportedLanguageCodes.ContainsKey(_languageCode))
+        {
+            _languageCode = Globals.SupportedLanguageCodes.Keys.FirstOrDefault(k => k.Split('_')[0] == CultureInfo.CurrentCulture.TwoLetterISOLanguageName) ?? "en";
+        }
 
         if (!Globals.SupportedLanguageCodes.ContainsKey(_languageCode))
         {
