@@ -413,10 +413,11 @@ public partial class AutoMesher
         if (endX >= xSize) endX = xSize;
         if (endY >= ySize) endY = ySize;
 
+        var firstNewIndex = verticesOut.Count;
         BuildMeshTbn(worldTiles, tileHeights, verticesOut, startX, startY, endX, endY);
 
         var verts = CollectionsMarshal.AsSpan(verticesOut);
-        for (var index = 0; index < verts.Length; index++)
+        for (var index = firstNewIndex; index < verts.Length; index++)
         {
             ref var v = ref verts[index];
             
