@@ -12,7 +12,7 @@ public static class DesertCliffMeshData
     {
         public static readonly int[] TilesheetFrameToMeshLookup = new int[] {
             0, 1, 2, 2, 4, 5, 6, 6, 6, 9, 
-            5, 6, 6, 6, 9, 15, 16, 27, 18, 19, 
+            5, 6, 6, 6, 9, 15, 16, 17, 18, 19, 
             -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, 
             6, 6, -1, 6, 6, 6, -1, -1, 
             -1, 6};
