@@ -131,7 +131,8 @@ public static class AutoTilerCliffs
                             yOff++;
                             // A face row is drawn only where the tile it overlaps still carries
                             // the same structure, which keeps it from spilling onto other terrain.
-                            if (tiles[x, y + (downHeight - cl - 1)].Structure == structureType)
+                            int faceRow = y + (downHeight - cl - 1);
+                            if (faceRow < ySize && tiles[x, faceRow].Structure == structureType)
                                 DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - yOff) * 16), fr);
 
                             fr -= sheet.ColumnCount;
