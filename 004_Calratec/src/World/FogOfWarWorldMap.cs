@@ -93,10 +93,10 @@ public class FogOfWarWorldMap
         int startXPart = startX / PartSize.X;
         // Subtracting 1 keeps an exclusive end that falls on a part border from pulling in the
         // next part: with endX 2048 the last part is 1, not 2.
-        int endXPart = (endX - 1) / PartSize.X;
+        int endXPart = System.Math.Min((endX - 1) / PartSize.X, PartCount.X - 1);
             
         int startYPart = startY / PartSize.Y;
-        int endYPart = (endY - 1) / PartSize.Y;
+        int endYPart = System.Math.Min((endY - 1) / PartSize.Y, PartCount.Y - 1);
         
         for (int partY = startYPart; partY <= endYPart; partY++)
         {
