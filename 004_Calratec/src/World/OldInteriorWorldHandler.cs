@@ -76,6 +76,11 @@ namespace Calratec.World
                 targetWorld = Load(node.TargetMapName);
             }
 
+            if (targetWorld == null)
+            {
+                return;
+            }
+
             try
             {
                 TransportNodeInstance targetNode = targetWorld.Nodes[node.TargetNodeName];
@@ -157,6 +162,10 @@ namespace Calratec.World
             }
 
             World targetWorld = Load(node.TargetMapName);
+            if (targetWorld == null)
+            {
+                return;
+            }
 
             TransportNodeInstance targetNode = targetWorld.Nodes[node.TargetNodeName];
 
