@@ -163,10 +163,12 @@ public sealed class World3D : IDisposable
                     continue;
                 }
 
-                // Unlike HeightAtPoint, these vertices get no size or rotation applied.
-                var p0 = entity.Vertices[face.V1] + entity.Position;
-                var p1 = entity.Vertices[face.V2] + entity.Position;
-                var p2 = entity.Vertices[face.V3] + entity.Position;
+                // As in HeightAtPoint, these vertices get size and rotation applied.
+                var cos = MathF.Cos(entity.Rotation);
+                var sin = MathF.Sin(entity.Rotation);
+                var p0 = TransformVertex(entity.Vertices[face.V1], entity.Size, entity.Position, cos, sin);
+                var p1 = TransformVertex(entity.Vertices[face.V2], entity.Size, entity.Position, cos, sin);
+                var p2 = TransformVertex(entity.Vertices[face.V3], entity.Size, entity.Position, cos, sin);
                 ReusableCreateHeightAtPointLookupList.Add(new HeightAtPointTriangle()
                 {
                     P0 = p0.ToVector2Xz(),
