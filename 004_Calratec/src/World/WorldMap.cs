@@ -170,9 +170,9 @@ public class WorldMap
         // End coordinates are exclusive, so (end - 1) picks the last part actually touched. With
         // end = 2048 and 1024-wide parts, toX is 1, not 2.
         var fromX = startX / PartSize.X;
-        var toX = (endX - 1) / PartSize.X;
+        var toX = Math.Min((endX - 1) / PartSize.X, PartCount.X - 1);
         var fromY = startY / PartSize.Y;
-        var toY = (endY - 1) / PartSize.Y;
+        var toY = Math.Min((endY - 1) / PartSize.Y, PartCount.Y - 1);
 
         for (var y = fromY; y <= toY; y++)
         {
@@ -316,8 +316,8 @@ public class WorldMap
             }
             
             var markerTileCenterPos = worldMapMarker.Position / 16f;
-            // The position offset is added before the transform, which already includes it.
-            var position2 = Vector2.Transform(position + markerTileCenterPos, transform);
+            // The transform already includes the position offset.
+            var position2 = Vector2.Transform(markerTileCenterPos, transform);
 
             var iconData = IconDataBase.GetIconOrNull(worldMapMarker.IconId);
             if (iconData == null)
