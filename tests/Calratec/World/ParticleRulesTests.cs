@@ -42,6 +42,28 @@ public class ParticleRulesTests
     }
 
     [Fact]
+    public void AnExplosionPushesAParticleNearItsEdgeLessThanOneNearItsCentre()
+    {
+        // Far from where other tests leave particles; both drift upward, so neither gets the resting kick.
+        var centre = new Vector3(-90000, -90000, 0);
+        int near = ParticleSystem.NewParticle();
+        ParticleSystem.Mask[near] = ParticleMasks.Velocity;
+        ParticleSystem.Position[near].Vector = centre + new Vector3(1, 0, 0);
+        ParticleSystem.Velocity[near].Vector = Vector3.UnitZ;
+        int far = ParticleSystem.NewParticle();
+        ParticleSystem.Mask[far] = ParticleMasks.Velocity;
+        ParticleSystem.Position[far].Vector = centre + new Vector3(9, 0, 0);
+        ParticleSystem.Velocity[far].Vector = Vector3.UnitZ;
+
+        ParticleSystem.ApplyExplosion(centre, 10, 100);
+
+        Assert.Equal(99f, ParticleSystem.Velocity[near].Vector.X, 3);
+        Assert.Equal(19f, ParticleSystem.Velocity[far].Vector.X, 3);
+        ParticleSystem.RemoveParticle(near);
+        ParticleSystem.RemoveParticle(far);
+    }
+
+    [Fact]
     public void FadesFollowTheirTypeOverALife()
     {
         // Ten seconds of life, two-second fades.
