@@ -29,6 +29,21 @@ public class World3DShapeTests
     }
 
     [Fact]
+    public void AScaledBlocksHeightLookupCoversWhatItsHeightAtPointCovers()
+    {
+        // Twice as wide and deep, the block's top reaches x 48 and z 24, past its rectangle.
+        var cube = new World3DCube();
+        cube.Init(MapObject("<property name=\"z\" value=\"8\"/><property name=\"height\" value=\"16\"/>"));
+        cube.Size = new Vector3(2, 1, 2);
+        var world = new World3D();
+        world.Objects.Add(cube);
+
+        var point = new Vector2(40, 20);
+        Assert.Equal(24f, world.HeightAtPoint(point));
+        Assert.Equal(24f, world.GenerateHeightAtPointLookUp().HeightAtPoint(point));
+    }
+
+    [Fact]
     public void ARampIsWalkedUpNorthwardAndNeverCollidedWith()
     {
         var wedge = new World3DWedge();
