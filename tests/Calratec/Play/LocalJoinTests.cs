@@ -57,4 +57,18 @@ public class LocalJoinTests
             client.StopClient();
         }
     }
+
+    // A world whose save cannot be read ends its start with nothing started, so the host can try
+    // again (the menu waits for the start to end before going back).
+    [Fact]
+    public void AWorldWhoseSaveFailsToLoadCanBeHostedAgain()
+    {
+        var missing = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        for (var i = 0; i < 2; i++)
+        {
+            LocalHostServerManager.StartServer(new GameDescription(), missing, new MultiplayerConfiguration());
+            PlayClient.Pump(() => !LocalHostServerManager.ServerStarting, () => { });
+            Assert.False(LocalHostServerManager.StartedServer);
+        }
+    }
 }
