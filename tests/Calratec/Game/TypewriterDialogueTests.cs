@@ -23,4 +23,13 @@ public class TypewriterDialogueTests
         dialogue.Update(ref dt);
         Assert.Equal(dialogue.TextWithoutCommands.Length, dialogue.GetVisibleCharacters());
     }
+
+    [Fact]
+    public void ASpeedCommandWithNoNumberIsSkippedAndALastSentenceEndingInASpaceIsKept()
+    {
+        var dialogue = new CandideDialogue(60, "Hello /s[x]there ");
+        dialogue.ConvertText();
+
+        Assert.Equal("Hello /s[x]there ", dialogue.TextWithoutCommands);
+    }
 }
