@@ -1,3 +1,4 @@
+using Calratec.CandideUI;
 using Calratec.GameModels;
 using Calratec.PlayerMode.Furniture;
 using Microsoft.Xna.Framework;
@@ -107,5 +108,16 @@ public class FurnitureTests
         {
             PlayerGameState.FurnitureAmounts = had;
         }
+    }
+
+    [Fact]
+    public void AControllerMoveInAnEmptyFurnitureListSelectsNothing()
+    {
+        var list = new FurnitureListView { FurnitureViewStyle = FurnitureListView.ViewStyle.Inventory };
+
+        list.OnControllerNavigation(ControllerNavigation.Right);
+        // Back on the mouse, the list checks its selection against the stock.
+        list.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60f)));
+        Assert.Null(list.SelectedFurnitureOption);
     }
 }
