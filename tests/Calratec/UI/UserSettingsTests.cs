@@ -2,6 +2,7 @@ using Calratec.CalratecUI;
 using Calratec.CandideUI;
 using Calratec.GameModels.Helpers;
 using Calratec.UserSettings;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -65,6 +66,25 @@ public class UserSettingsTests
             Assert.Equal(CandideWindowDefaultPositioning.ChatWindow, setting.DefaultPositioning);
             Assert.Equal(chat.SavedWindowPositionSetting, setting.SavedWindowPositionSetting);
         });
+    }
+
+    /// <summary>
+    /// The language a first start picks follows the system's: a German system ("de-DE") gets the
+    /// supported "de_DE" (English before: the culture's name never matched a key).
+    /// </summary>
+    [Fact]
+    public void AGermanSystemStartsInGermanWhenNoLanguageWasSaved()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal("de_DE", new LocalizationUserSettings().LanguageCode);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     /// <summary>
