@@ -16,4 +16,15 @@ public class WorldMapTests
 
         new WorldMap(world, Guid.Empty).UpdateTilesAroundPosition(new Vector2(320, 320), 20);
     }
+
+    /// <summary>
+    /// The fog over that world's map, painted whole at its first update, looked up part 0 too.
+    /// </summary>
+    [Fact]
+    public void TheFogOfAWorldSmallerThanOnePartIsPaintedAtItsFirstUpdate()
+    {
+        var world = new ChunkedWorld(new Point(64, 64), new Point(32, 32), new Point(42, 36), new Point(16, 16));
+
+        new FogOfWarWorldMap(world).Update(new Vector2(320, 320), 20);
+    }
 }
