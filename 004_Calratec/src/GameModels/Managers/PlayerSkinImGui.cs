@@ -57,10 +57,7 @@ public static class PlayerSkinImgui
             {
                 // Cloning the array and each palette keeps edits from changing the loaded display data.
                 WorkingData.Fragments = (CharacterDisplayFragment[])displayData.Fragments.Clone();
-                for (var i = 0; i < WorkingData.Fragments.Length; i++)
-                {
-                    WorkingData.Fragments[i].Palette = (ValueTuple<string, int>[])WorkingData.Fragments[i].Palette?.Clone();
-                }
+                ClonePalettesFrom(0);
                 WorkingData.Id = displayData.Id;
 
                 // Tag 6 is the same value Apply writes into SpacTagsToHide when Hide hair is set,
@@ -80,10 +77,7 @@ public static class PlayerSkinImgui
                 // keeping both sets in order.
                 Array.Resize(ref WorkingData.Fragments, oldLen + displayData.Fragments.Length);
                 Array.Copy(displayData.Fragments, 0, WorkingData.Fragments, oldLen, displayData.Fragments.Length);
-                for (var i = oldLen; i < WorkingData.Fragments.Length; i++)
-                {
-                    WorkingData.Fragments[i].Palette = (ValueTuple<string, int>[])WorkingData.Fragments[i].Palette?.Clone();
-                }
+                ClonePalettesFrom(oldLen);
             }
         }
 
@@ -250,6 +244,18 @@ public static class PlayerSkinImgui
             var mouseAngle = InputManager.GetMouseAngleFromEntity(playerController);
 
             playerController.Direction = mouseAngle.AngleToDirection();
+        }
+    }
+
+    /// <summary>
+    /// Gives the working fragments from start on palette arrays of their own, so that edits do not
+    /// change the loaded display data that they were copied from.
+    /// </summary>
+    private static void ClonePalettesFrom(int start)
+    {
+        for (var i = start; i < WorkingData.Fragments.Length; i++)
+        {
+            WorkingData.Fragments[i].Palette = (ValueTuple<string, int>[])WorkingData.Fragments[i].Palette?.Clone();
         }
     }
 
