@@ -56,7 +56,7 @@ public class LocalizationUserSettings : UserSettingsCategory<LocalizationUserSet
 
         if (!Globals.SupportedLanguageCodes.ContainsKey(_languageCode))
         {
-            _languageCode = Globals.SupportedLanguageCodes.Keys.FirstOrDefault(k => k.Split('_')[0] == CultureInfo.CurrentCulture.TwoLetterISOLanguageName) ?? "en";
+            _languageCode = Globals.SupportedLanguageCodes.Keys.FirstOrDefault(k => k.Split('_')[0] == CultureInfo.CurrentCulture.TwoLetterISOLanguageName) ?? _languageCode;
         }
 
         if (!Globals.SupportedLanguageCodes.ContainsKey(_languageCode))
