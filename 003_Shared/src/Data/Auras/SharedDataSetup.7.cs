@@ -1,6 +1,0 @@
-
-namespace Shared.Data.Auras;
-
-public partial class SharedDataSetup
-{
-}
