@@ -53,9 +53,9 @@ public partial class SharedDataSetup
         // Stackable items lose 4 before the split but never drop below 0.5, so a price of 10 sells
         // for (10-4)/4 = 1.5 and a price of 3 sells for 0.5/4 = 0.125.
         if (item.MaxStackSize > 1)
-            price = MathF.Max((float)item.Tradable.Price - 4f, 0.5f);
+            price = MathF.Max(item.Tradable.Price - 4f, 0.5f);
         else
-            price = (float)item.Tradable.Price;
+            price = item.Tradable.Price;
 
         // Single items are split as listed, so a price of 10 sells for 2.5.
         price /= 4f;

@@ -108,7 +108,7 @@ public partial class SharedDataSetup
         {
             // wellFedTier is 1-based: tier 1 picks wellFedAuraIds[0], tier 3 picks
             // wellFedAuraIds[2]. A tier above the array length throws IndexOutOfRangeException.
-            var wellFedAuraId = ctx.wellFedAuraIds[(int)wellFedTier - 1];
+            var wellFedAuraId = ctx.wellFedAuraIds[wellFedTier - 1];
             if (bonusAura != null)
                 spellTypeArgs.ApplyAuraIds = [wellFedAuraId, bonusAura];
             else
