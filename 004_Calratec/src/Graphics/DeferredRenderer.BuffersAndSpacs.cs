@@ -327,7 +327,7 @@ public static partial class DeferredRenderer
             if (entitySpac.Args.TintColor.W <= 0) { WarningHelper.Warning("Entity Spac is set to be invisible"); continue; }
             
             // Maps the byte highlight to 0..1, e.g. 128 gives about 0.5.
-            var highlight = entity.Highlight / (float)byte.MaxValue;
+            var highlight = entity.Highlight / byte.MaxValue;
             
             var position = entity.Position;
             
@@ -361,7 +361,7 @@ public static partial class DeferredRenderer
         
             if (args.TintColor.W <= 0) { WarningHelper.Warning("Entity Spac is set to be invisible"); continue; }
             
-            var highlight = e.Highlight / (float)byte.MaxValue;
+            var highlight = e.Highlight / byte.MaxValue;
             
             var position = e.Position;
             
