@@ -580,11 +580,11 @@ public static partial class DeferredRenderer
             // The sprite is rotated about its centre. It is moved by minus half its size, rotated
             // around Z, then moved back. For a 32 by 16 sprite, the pivot is (16, 8).
             var translation = new Vector3(entity.SpriteSheet.SpriteWidth * 0.5f, entity.SpriteSheet.SpriteHeight * 0.5f, 0);
-            Matrix.CreateTranslation(ref translation, out Matrix offahr);
-            Matrix offahr2 = offahr;
-            offahr2.Translation = -offahr.Translation;
-            Matrix.CreateRotationZ(-VectorExtension.DirectionToAngle(entity.Direction), out Matrix offahr3);
-            worldMatrix = offahr2 * offahr3 * offahr;
+            Matrix.CreateTranslation(ref translation, out Matrix translate);
+            Matrix invTranslate = translate;
+            invTranslate.Translation = -translate.Translation;
+            Matrix.CreateRotationZ(-VectorExtension.DirectionToAngle(entity.Direction), out Matrix rot);
+            worldMatrix = invTranslate * rot * translate;
             batchData.NormalMatrix = worldMatrix;
         }
         else

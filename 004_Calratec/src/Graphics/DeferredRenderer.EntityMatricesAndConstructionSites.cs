@@ -333,10 +333,10 @@ public static partial class DeferredRenderer
         // The cloud layer is one 8192-unit quad, laid flat by a rotation of π/2 about X and placed
         // just below Height.
         _graphics.SetVertexBuffer(_entityPlaneVBuffer);
-        var _offset = new Vector3(0, Height - 1, 0);
+        var offset = new Vector3(0, Height - 1, 0);
         Matrix.CreateScale(8192f, 8192f, 1, out _scale);
         Matrix.CreateRotationX(MathF.PI / 2, out _rotation);
-        Matrix.CreateTranslation(ref _offset, out _position);
+        Matrix.CreateTranslation(ref offset, out _position);
         Matrix.Multiply(ref _scale, ref _rotation, out _normalWorld);
         Matrix.Multiply(ref _normalWorld, ref _position, out _world);
 

@@ -153,21 +153,21 @@ public static partial class DeferredRenderer
         {
             if (!pair.Value.DropShadow)
                 continue;
-            var value = pair.Value.WorldItem;
-            if (!bounds.Contains(value.Position.ToVector2()))
+            var worldItem = pair.Value.WorldItem;
+            if (!bounds.Contains(worldItem.Position.ToVector2()))
                 continue;
-            var floorHeight = value.FloorHeight;
-            var modPos = value.Position.ToXzy();
+            var floorHeight = worldItem.FloorHeight;
+            var modPos = worldItem.Position.ToXzy();
             modPos.Y = floorHeight;
 
             // Items use the distance from their Z position to the floor as height. Each 64 units
             // above the first 16 adds 1 to the divisor, capped at 3. The base diameter is a fixed
             // 8 units.
-            var shrink = 1f + Math.Clamp((value.Position.Z - floorHeight - 16) / 64, 0, 2);
+            var shrink = 1f + Math.Clamp((worldItem.Position.Z - floorHeight - 16) / 64, 0, 2);
             var rad = 0.5f * (8f / shrink);
             var cameraScale = Globals.CameraScale;
-            var xx = value.Position.X - Globals.Game.Camera.CurrentX - rad;
-            var yy = Globals.Game.Camera.CurrentY - (value.Position.Y - floorHeight) + rad * 2;
+            var xx = worldItem.Position.X - Globals.Game.Camera.CurrentX - rad;
+            var yy = Globals.Game.Camera.CurrentY - (worldItem.Position.Y - floorHeight) + rad * 2;
             var x = xx * cameraScale * 2 / _graphics.Viewport.Width;
             var width = (rad * cameraScale * 2) * 2 / _graphics.Viewport.Width;
             var y = yy * cameraScale * 2 / _graphics.Viewport.Height;
