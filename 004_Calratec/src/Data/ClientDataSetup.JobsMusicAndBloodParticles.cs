@@ -16,34 +16,34 @@ public partial class ClientDataSetup
     /// </summary>
     private static List<JobDisplayData> SetupJobDisplayData()
     {
-        List<JobDisplayData> list = new List<JobDisplayData>();
+        List<JobDisplayData> jobDisplays = new List<JobDisplayData>();
         // The array length is written out in the declaration, so adding or removing a filter means
         // changing the length as well, or the initializer will not compile.
-        list.Add(new JobDisplayData
+        jobDisplays.Add(new JobDisplayData
         {
             JobId = "job:blacksmith",
             Filters = new WorkRecipeFilter[5] { WorkRecipeFilterHelper.AllPassFilter, ItemWorkRecipeFilterHelper.WeaponItemFilter, ItemWorkRecipeFilterHelper.ArmorItemFilter, ItemWorkRecipeFilterHelper.ToolItemFilter, ItemWorkRecipeFilterHelper.NonEquipableFilter }
         });
-        list.Add(new JobDisplayData
+        jobDisplays.Add(new JobDisplayData
         {
             JobId = "job:lumberjack",
             Filters = new WorkRecipeFilter[3] { WorkRecipeFilterHelper.AllPassFilter, EntityWorkRecipeFilterHelper.ResourceProductionFilter, ItemWorkRecipeFilterHelper.NonEquipableFilter }
         });
-        list.Add(new JobDisplayData
+        jobDisplays.Add(new JobDisplayData
         {
             JobId = "job:leatherworker",
             Filters = new WorkRecipeFilter[4] { WorkRecipeFilterHelper.AllPassFilter, ItemWorkRecipeFilterHelper.WeaponItemFilter, ItemWorkRecipeFilterHelper.ArmorItemFilter, ItemWorkRecipeFilterHelper.NonEquipableFilter }
         });
-        return list;
+        return jobDisplays;
     }
 
     static List<MusicGroupData> SetupMusicGroupData()
     {
-        List<MusicGroupData> list = new List<MusicGroupData>();
+        List<MusicGroupData> musicGroups = new List<MusicGroupData>();
 
         // A group with more than one event name, like this one, offers several tracks under one
         // Id; the groups after it hold only one event each.
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:day",
             EventNames = new string[]
@@ -53,28 +53,28 @@ public partial class ClientDataSetup
             "event:/music/day/peaceful_exploration",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:hopeful",
             EventNames = new string[] {
             "event:/music/dawn/dawn",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:night",
             EventNames = new string[] {
             "event:/music/night/village_night",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:night_rain",
             EventNames = new string[] {
             "event:/music/night_rain/night_rain",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:boss:default",
             EventNames = new string[] {
@@ -83,7 +83,7 @@ public partial class ClientDataSetup
         });
         // BossMusicPriority is set only here, so this group is the one entry that differs from the
         // default boss group in priority; the other groups leave it at its default.
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:boss:pyzifax",
             EventNames = new string[] {
@@ -91,28 +91,28 @@ public partial class ClientDataSetup
             },
             BossMusicPriority = 1,
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:dungeon",
             EventNames = new string[] {
             "event:/music/dungeon/Dungeon",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:desert",
             EventNames = new string[] {
             "event:/music/desert_biome/desert_biome",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:volcanic",
             EventNames = new string[] {
             "event:/music/volcano/Volcano Biome",
             }
         });
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:ghost_biome",
             EventNames = new string[]
@@ -123,7 +123,7 @@ public partial class ClientDataSetup
         // The swamp group reuses the three day events in the same order, so changing the day list
         // does not change the swamp music; both lists must be edited together to keep them
         // matched.
-        list.Add(new MusicGroupData()
+        musicGroups.Add(new MusicGroupData()
         {
             Id = "music_group:swamp",
             EventNames = new string[] 
@@ -134,7 +134,7 @@ public partial class ClientDataSetup
             }
         });
 
-        return list;
+        return musicGroups;
     }
 
     /// <summary>
