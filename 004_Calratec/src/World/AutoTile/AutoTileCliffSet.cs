@@ -199,8 +199,8 @@ public readonly struct MultiTilePattern
             // Picks a row pair per 2x2 block from the fixed table, then alternates inside the
             // block by checkerboard parity.
             int randomRows = RandomTilePattern.RandomXy6[((x / 2) + (y / 2)) % RandomTilePattern.RandomXy6.Length] * 2;
-            var num = randomRows + ((x + y) % 2);
-            return Frames[num % Frames.Length];
+            var frameIndex = randomRows + ((x + y) % 2);
+            return Frames[frameIndex % Frames.Length];
         }
 
         // InOrder and any unlisted mode step through frames along x.
