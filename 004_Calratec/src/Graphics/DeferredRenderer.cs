@@ -69,7 +69,7 @@ public static partial class DeferredRenderer
 				{
 					effect.Parameters["TextureTransform"].SetValue(reference.Sprite.GetVectorFrame(reference.Frame));
 				}
-				effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / (float)reference.Sprite.Texture.Width, 1f / (float)reference.Sprite.Texture.Height));
+				effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / reference.Sprite.Texture.Width, 1f / reference.Sprite.Texture.Height));
 				// Sprites whose normal map is the shared basic one skip normal mapping, and the
 				// NormalMatrix parameter is only looked up when a real normal map is bound.
 				bool flag = reference.Sprite.NormalMap.Name != "media/rendering/basic_normal_map";
@@ -209,7 +209,7 @@ public static partial class DeferredRenderer
 				}
 				texture2D = imageLayer.Image.Texture;
 			}
-			Vector3 vector = new Vector3((float)Globals.GraphicsDevice.Viewport.Width / 2f, 0f, (float)Globals.GraphicsDevice.Viewport.Height / 2f);
+			Vector3 vector = new Vector3(Globals.GraphicsDevice.Viewport.Width / 2f, 0f, Globals.GraphicsDevice.Viewport.Height / 2f);
 			// The screen centre is shifted by how far the camera lags the player, weighted by
 			// PlayerFocus, so the scaling pivot follows the player.
 			vector -= new Vector3(Globals.Game.Camera.CurrentX - Globals.Game.Player.Position.X, 0f, Globals.Game.Camera.CurrentY - Globals.Game.Player.Position.Y) * Globals.Game.Camera.XScale * value.PlayerFocus;
@@ -308,7 +308,7 @@ public static partial class DeferredRenderer
 			effect.Parameters["MetallicMap"]?.SetValue(spriteSheet.MetalMap);
 			effect.Parameters["AlbedoTexture"]?.SetValue(spriteSheet.Texture);
 			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet.GetVectorFrame(iconOrDefault.Frame));
-			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / (float)spriteSheet.Texture.Width, 1f / (float)spriteSheet.Texture.Height));
+			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / spriteSheet.Texture.Width, 1f / spriteSheet.Texture.Height));
 			Vector3 vector = worldItem.Position.ToXzy();
 			Vector3 translation = new Vector3(0f, 0f, 6f);
 			int num = worldItem.Id.GetHashCode();
@@ -322,7 +322,7 @@ public static partial class DeferredRenderer
 			}
 			// This maps the 32-bit hash to an offset in [-1, 1) in depth, which keeps items on the
 			// same spot from z-fighting.
-			float num2 = 2f * ((float)TileRandom.Hash((uint)(num ^ 1)) / 4.2949673E+09f - 0.5f);
+			float num2 = 2f * (TileRandom.Hash((uint)(num ^ 1)) / 4.2949673E+09f - 0.5f);
 			translation.Z += num2;
 			vector += translation;
 			Matrix.CreateScale(spriteSheet.SpriteWidth, spriteSheet.SpriteHeight, 1f, out _world);
@@ -374,7 +374,7 @@ public static partial class DeferredRenderer
 			effect.Parameters["MetallicMap"]?.SetValue(spriteSheet2.MetalMap);
 			effect.Parameters["AlbedoTexture"]?.SetValue(spriteSheet2.Texture);
 			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet2.GetVectorFrame(iconOrDefault2.Frame));
-			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / (float)spriteSheet2.Texture.Width, 1f / (float)spriteSheet2.Texture.Height));
+			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / spriteSheet2.Texture.Width, 1f / spriteSheet2.Texture.Height));
 			// LootingTimer over 0.3 s gives progress. BackIn eases it, and 1 - progress shrinks
 			// the item and its offset toward its base position. Past 0.3 s the scale goes
 			// negative, which mirrors the quad.
@@ -386,7 +386,7 @@ public static partial class DeferredRenderer
 			int num5 = worldItem2.Id.GetHashCode();
 			translation2.Y += 1f + (float)Math.Sin(Globals.GameTime.TotalGameTime.TotalSeconds * 5.0 + num5 % 3141.592653589793);
 			translation2.Y = MathF.Round(translation2.Y * Globals.CameraScale) / Globals.CameraScale;
-			float num6 = 2f * ((float)TileRandom.Hash((uint)(num5 ^ 1)) / 4.2949673E+09f - 0.5f);
+			float num6 = 2f * (TileRandom.Hash((uint)(num5 ^ 1)) / 4.2949673E+09f - 0.5f);
 			translation2.Z += num6;
 			translation2 *= num4;
 			vector2 += translation2;
@@ -433,7 +433,7 @@ public static partial class DeferredRenderer
 			{
 				return false;
 			}
-			int num7 = (int)World.World.DownEdge2D(item.Position.X, item.Position.Y);
+			int num7 = World.World.DownEdge2D(item.Position.X, item.Position.Y);
 			if (num7 > 1 || num7 < 0)
 			{
 				return false;
@@ -454,15 +454,15 @@ public static partial class DeferredRenderer
 			{
 				float num12 = num10 + num11;
 				int num13;
-				for (num13 = (int)((float)num9 + num12); num13 >= 0; num13--)
+				for (num13 = (int)(num9 + num12); num13 >= 0; num13--)
 				{
 					Matrix.CreateTranslation(offset.X, 0f, offset.Z + 3f, out _world);
 					effect.Parameters["World"].SetValue(_world);
 					pass.Apply();
 					_graphics.DrawPrimitives(PrimitiveType.TriangleList, 0, 2);
-					float num14 = GetAlphaWithHeight((float)num9 + num11) * 0.5f * val;
+					float num14 = GetAlphaWithHeight(num9 + num11) * 0.5f * val;
 					effect.Parameters["FlashColor"]?.SetValue(new Vector4(1f, 1f, 1f, num14));
-					Matrix.CreateScale((float)sheet.SpriteWidth * scale, (float)sheet.SpriteWidth * scale, 1f, out _world);
+					Matrix.CreateScale(sheet.SpriteWidth * scale, sheet.SpriteWidth * scale, 1f, out _world);
 					_world.Translation = offset + new Vector3(0f, num12 - 1f, 3f);
 					effect.Parameters["World"].SetValue(_world);
 				}
@@ -540,8 +540,8 @@ public static partial class DeferredRenderer
 			translation += currentStage.Offset3D;
 			// Next(3, ...) yields 0 to 2, so subtracting 1 jitters each crop by -1, 0 or +1 per
 			// axis. The jitter is seeded by the tile, so it stays the same every frame.
-			translation.X += (float)TileRandomHelper.Instance.Next(3, value.TilePosition.X, value.TilePosition.Y) - 1f;
-			translation.Z += (float)TileRandomHelper.Instance.Next(3, value.TilePosition.X ^ 3, value.TilePosition.Y ^ 3) - 1f;
+			translation.X += TileRandomHelper.Instance.Next(3, value.TilePosition.X, value.TilePosition.Y) - 1f;
+			translation.Z += TileRandomHelper.Instance.Next(3, value.TilePosition.X ^ 3, value.TilePosition.Y ^ 3) - 1f;
 			translation.Y += 0.1f;
 			translation.Z += 0.1f;
 			Matrix.CreateScale(sprite.SpriteWidth, 1f, sprite.SpriteHeight, out _world);
@@ -586,8 +586,8 @@ public static partial class DeferredRenderer
 			translation2.Z += 8f;
 			translation2 += value2.DisplayData.Offset3D;
 			translation2 += currentStage2.Offset3D;
-			translation2.X += (float)TileRandomHelper.Instance.Next(3, value2.TilePosition.X, value2.TilePosition.Y) - 1f;
-			translation2.Z += (float)TileRandomHelper.Instance.Next(3, value2.TilePosition.X ^ 3, value2.TilePosition.Y ^ 3) - 1f;
+			translation2.X += TileRandomHelper.Instance.Next(3, value2.TilePosition.X, value2.TilePosition.Y) - 1f;
+			translation2.Z += TileRandomHelper.Instance.Next(3, value2.TilePosition.X ^ 3, value2.TilePosition.Y ^ 3) - 1f;
 			Matrix.CreateScale(sprite2.SpriteWidth, sprite2.SpriteHeight, 1f, out _world);
 			if (!value2.DisplayData.DisableRandomSpriteFlip && TileRandomHelper.Instance.Next(2, value2.TilePosition.X ^ 7, value2.TilePosition.Y ^ 7) == 1)
 			{
@@ -603,12 +603,12 @@ public static partial class DeferredRenderer
 			if (num < num2)
 			{
 				float num4 = position.X - translation2.X;
-				Matrix.CreateRotationZ(num3 * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * (float)Math.Sign(num4) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 0f, 6f)), out var result);
+				Matrix.CreateRotationZ(num3 * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * Math.Sign(num4) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 0f, 6f)), out var result);
 				Matrix.Multiply(ref _world, ref result, out _world);
 				float num5 = position.Y - translation2.Z;
 				// The forward/back tilt is half the strength, and it fades out as the sideways
 				// offset nears 6, so side lean dominates.
-				Matrix.CreateRotationX(num3 * 0.5f * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * (0f - (float)Math.Sign(num5)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num5), 0f, 6f)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 6f, 0f)), out result);
+				Matrix.CreateRotationX(num3 * 0.5f * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * (0f - Math.Sign(num5)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num5), 0f, 6f)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 6f, 0f)), out result);
 				Matrix.Multiply(ref _world, ref result, out _world);
 			}
 			_world.Translation = translation2;
