@@ -264,7 +264,7 @@ public partial class CandideEngine : GameScene
 		_worldRender?.Dispose();
 		// The world is drawn unscaled into a target shrunk by the camera scale, plus 3 pixels of
 		// margin. For example, a 1920x1080 viewport at scale 2 gives 963x543.
-		_worldRender = new RenderTarget2D(GraphicsDevice, (int)((float)GraphicsDevice.Viewport.Width / Globals.CameraScale) + 3, (int)((float)GraphicsDevice.Viewport.Height / Globals.CameraScale) + 3);
+		_worldRender = new RenderTarget2D(GraphicsDevice, (int)(GraphicsDevice.Viewport.Width / Globals.CameraScale) + 3, (int)(GraphicsDevice.Viewport.Height / Globals.CameraScale) + 3);
 		UiRenderTarget?.Dispose();
 		UiRenderTarget = new RenderTarget2D(GraphicsDevice, UiRenderHelper.GetUiRenderTargetWidth, UiRenderHelper.GetUiRenderTargetHeight);
 		// The UI desktop is kept the same size as the UI render target. Update repeats this every
@@ -901,7 +901,7 @@ public partial class CandideEngine : GameScene
 			Vector3 playerMidPoint = new Vector3(GraphicsDevice.Viewport.Width / 2f, GraphicsDevice.Viewport.Height / 2f, 0f);
 			// PlayerFocus moves the scaling pivot from the screen centre toward the player. At 0
 			// it stays centred, and at 1 it sits on the player.
-			playerMidPoint -= new Vector3(Camera.CurrentX - Player.Position2.X, Camera.CurrentY - Player.Position2.Y, 0f) * (float)Camera.XScale * parallax.PlayerFocus;
+			playerMidPoint -= new Vector3(Camera.CurrentX - Player.Position2.X, Camera.CurrentY - Player.Position2.Y, 0f) * Camera.XScale * parallax.PlayerFocus;
 			for (int i = parallax.StartIndex; i <= parallax.EndIndex; i++)
 			{
 				Matrix scaledMatrix = cameraMatrix;
@@ -1088,7 +1088,7 @@ public partial class CandideEngine : GameScene
 		}, delegate(int part)
 		{
 			// Completion offers item ids for the first argument and aura ids for the later ones.
-			return (part != 1) ? ((IReadOnlyCollection<string>)ItemAuraDataBase.AuraDataMap.Keys) : ((IReadOnlyCollection<string>)ItemDataBase.DataMap.Keys);
+			return (part != 1) ? (ItemAuraDataBase.AuraDataMap.Keys) : (ItemDataBase.DataMap.Keys);
 		});
 		
 		Terminal.AddCommand("spawn", Terminal_EntitySpawn, () => DoodadDatabaseManager.Names.Keys);
@@ -1333,7 +1333,7 @@ public partial class CandideEngine : GameScene
 		Terminal.AddCommand("timescale", delegate(string[] parameters)
 		{
 			int num = 1;
-			float num2 = ((parameters.Length == 1) ? ((float)num) : ParseHelper.ParseFloat(parameters[1], num));
+			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
 			GameState.Config.DayNightCycleSpeedMultiplier = num2;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			// Shows real seconds per in-game day: 24 h / (TimeServerSystem.TimeScale *
@@ -1345,7 +1345,7 @@ public partial class CandideEngine : GameScene
 		Terminal.AddCommand("cheat_crop_growth_scale", delegate(string[] parameters)
 		{
 			int num = 1;
-			float num2 = ((parameters.Length == 1) ? ((float)num) : ParseHelper.ParseFloat(parameters[1], num));
+			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
 			GameState.Config.CropGrowthSpeedMultiplier = num2;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			return "Set crop growth time scale to " + num2;
@@ -1354,7 +1354,7 @@ public partial class CandideEngine : GameScene
         Terminal.AddCommand("cheat_job_speed_scale", delegate(string[] parameters)
 		{
 			int num = 1;
-			float num2 = ((parameters.Length == 1) ? ((float)num) : ParseHelper.ParseFloat(parameters[1], num));
+			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
 			GameState.Config.JobTickSpeedMultiplier = num2;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			return "Set job tick speed scale to " + num2;
@@ -1363,7 +1363,7 @@ public partial class CandideEngine : GameScene
         Terminal.AddCommand("cheat_job_progress_scale", delegate(string[] parameters)
 		{
 			int num = 1;
-			float num2 = ((parameters.Length == 1) ? ((float)num) : ParseHelper.ParseFloat(parameters[1], num));
+			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
 			GameState.Config.JobProgressMultiplier = num2;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			return "Set job progress scale to " + num2;
@@ -1372,7 +1372,7 @@ public partial class CandideEngine : GameScene
         Terminal.AddCommand("cheat_spawnrate_scale", delegate(string[] parameters)
 		{
 			int num = 1;
-			float num2 = ((parameters.Length == 1) ? ((float)num) : ParseHelper.ParseFloat(parameters[1], num));
+			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
 			GameState.Config.EntitySpawnRateMultiplier = num2;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			return "Set dynamic entity spawn rate scale to " + num2;
@@ -1776,7 +1776,7 @@ public partial class CandideEngine : GameScene
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
 			// Centres the map horizontally on the player and places it a full map height above.
 			// For example, a 20x10 map gives an offset of (-160, -160).
-			Vector3 vector2 = new Vector3((float)(-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 vector2 = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
 			Vector3 spawnPoint = Globals.Game.Player.Position + vector2;
 			DungeonService.Send_SpawnDungeonCheat(text2, spawnPoint);
 			return "Spawning dungeon " + text2;
@@ -1794,7 +1794,7 @@ public partial class CandideEngine : GameScene
 				return "Could not find dungeon with id '" + text2 + "'";
 			}
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
-			Vector3 vector2 = new Vector3((float)(-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 vector2 = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
 			Vector3 spawnPoint = Globals.Game.Player.Position + vector2;
 			DungeonService.Send_SpawnDungeonCheat(text2, spawnPoint);
 			return "Spawning dungeon room " + text2;
