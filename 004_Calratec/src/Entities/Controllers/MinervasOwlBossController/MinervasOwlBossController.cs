@@ -91,13 +91,13 @@ public class MinervasOwlBossController : EntityControllerBase
 
 	private void SetupSpacs()
 	{
-		DorleZa.Shared.Models.SpritesAnimationCollections.Spac spacOrNull = SpacDataBase.GetSpacOrNull("minerva/minerva_head_animations");
-		if (spacOrNull == null)
+		DorleZa.Shared.Models.SpritesAnimationCollections.Spac headSpac = SpacDataBase.GetSpacOrNull("minerva/minerva_head_animations");
+		if (headSpac == null)
 		{
 			// Initialization cannot continue without the head animation collection.
 			throw new EntityInitializeException();
 		}
-		_headAnimationStateMachine = new EntitySpacAnimationStateMachine(spacOrNull, new DorleZa.Shared.SpacSystem.State[5]
+		_headAnimationStateMachine = new EntitySpacAnimationStateMachine(headSpac, new DorleZa.Shared.SpacSystem.State[5]
 		{
 			new DorleZa.Shared.SpacSystem.State("idle", looping: true, null),
 			new DorleZa.Shared.SpacSystem.State("peck_charge", looping: false, null),
@@ -117,12 +117,12 @@ public class MinervasOwlBossController : EntityControllerBase
 		_headAnimationStateMachine.Args.Offset = HeadOffset;
 		_headAnimationStateMachine.Args.DrawOffScreen = true;
 		_headAnimationStateMachine.Args.DepthOffset = 0.15f;
-		DorleZa.Shared.Models.SpritesAnimationCollections.Spac spacOrNull2 = SpacDataBase.GetSpacOrNull("minerva/Minerva_animations");
-		if (spacOrNull2 == null)
+		DorleZa.Shared.Models.SpritesAnimationCollections.Spac owlSpac = SpacDataBase.GetSpacOrNull("minerva/Minerva_animations");
+		if (owlSpac == null)
 		{
 			throw new EntityInitializeException();
 		}
-		_owlAnimationStateMachine = new EntitySpacAnimationStateMachine(spacOrNull2, new DorleZa.Shared.SpacSystem.State[10]
+		_owlAnimationStateMachine = new EntitySpacAnimationStateMachine(owlSpac, new DorleZa.Shared.SpacSystem.State[10]
 		{
 			new DorleZa.Shared.SpacSystem.State("idle", looping: true, null),
 			new DorleZa.Shared.SpacSystem.State("blur", looping: true, null),
@@ -190,11 +190,11 @@ public class MinervasOwlBossController : EntityControllerBase
 		}
 		case 17:
 		{
-			float num = Vector3.Distance(Globals.Game.Player.Position, Entity.Position);
+			float distance = Vector3.Distance(Globals.Game.Player.Position, Entity.Position);
 			// The shake fades with distance from the local player, from 0.5 when close to none at
 			// 128 units or more. At 64 units it adds 0.25. A full shake is added on top when the
 			// owl is on screen.
-			Globals.Game.Camera.AddTrauma(0.5f * Math.Clamp(1f - num / 128f, 0f, 1f));
+			Globals.Game.Camera.AddTrauma(0.5f * Math.Clamp(1f - distance / 128f, 0f, 1f));
 			if (Globals.Game.Camera.HitBox.Contains(Entity.Position.ToScreenSpace()))
 			{
 				Globals.Game.Camera.AddTrauma(1.0);
@@ -207,33 +207,33 @@ public class MinervasOwlBossController : EntityControllerBase
 		}
 		case 8:
 		{
-			float num2 = Entity.Direction.DirectionToAngle();
+			float angle = Entity.Direction.DirectionToAngle();
 			SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/minerva/minerva_wingflap");
-			VfxPlayer.PlaySpacAnimation("minerva/minerva_vfx", "gust", Entity.Position - (num2 - 1f).AngleToVector3() * 32f, new SpacRenderingArgs
+			VfxPlayer.PlaySpacAnimation("minerva/minerva_vfx", "gust", Entity.Position - (angle - 1f).AngleToVector3() * 32f, new SpacRenderingArgs
 			{
 				Scale = 1f,
 				Is3D = false,
 				Horizontal3DPlane = true,
 				TintColor = Vector4.One,
 				AllowAngleOverride = true,
-				Angle = num2 - 1f
+				Angle = angle - 1f
 			});
 			if (FeatherParticleEmitter != null)
 			{
 				FeatherParticleEmitter.AmountSpawned = 5;
-				FeatherParticleEmitter.VelocitySpan.Direction = num2.AngleToDirection().DirectionToVector3();
+				FeatherParticleEmitter.VelocitySpan.Direction = angle.AngleToDirection().DirectionToVector3();
 				FeatherParticleEmitter.VelocitySpan.MaxVelocity = 180f;
 				FeatherParticleEmitter.VelocitySpan.MinVelocity = 120f;
 				FeatherParticleEmitter.Position = Entity.Position + new Vector3(0f, 32f, -32f);
 				for (int i = 0; i < FeatherParticleEmitter.AmountSpawned; i++)
 				{
 					// A negative index means no particle slot was free, so spawning stops.
-					int num3 = FeatherParticleEmitter.SpawnParticle();
-					if (num3 < 0)
+					int particleIndex = FeatherParticleEmitter.SpawnParticle();
+					if (particleIndex < 0)
 					{
 						break;
 					}
-					FeatherParticleEmitter.SetParticleProperties(num3);
+					FeatherParticleEmitter.SetParticleProperties(particleIndex);
 				}
 			}
 			break;
@@ -295,10 +295,10 @@ public class MinervasOwlBossController : EntityControllerBase
 					// because the normal per-frame update further down is skipped in the death
 					// state.
 					_owlAnimationStateMachine.Update(Entity, 0.1f);
-					float num = RandomHelper.NextFloat(Globals.ParticleRandom, -54f, 54f);
-					float z = RandomHelper.NextFloat(Globals.ParticleRandom, 40f, 40f);
-					float z2 = RandomHelper.NextFloat(Globals.ParticleRandom, 24f, 56f);
-					ExplodeAt(Entity.Position + new Vector3(num, z, z2), new Vector3(8f, 8f, 8f), 4f, 16f, 64f);
+					float x = RandomHelper.NextFloat(Globals.ParticleRandom, -54f, 54f);
+					float y = RandomHelper.NextFloat(Globals.ParticleRandom, 40f, 40f);
+					float z = RandomHelper.NextFloat(Globals.ParticleRandom, 24f, 56f);
+					ExplodeAt(Entity.Position + new Vector3(x, y, z), new Vector3(8f, 8f, 8f), 4f, 16f, 64f);
 				}
 			}
 			else if (_deathTimer < 4.5f)
@@ -324,10 +324,10 @@ public class MinervasOwlBossController : EntityControllerBase
 			{
 				for (int i = 0; i < 8; i++)
 				{
-					float num2 = RandomHelper.NextFloat(Globals.ParticleRandom, -54f, 54f);
-					float z3 = RandomHelper.NextFloat(Globals.ParticleRandom, 40f, 40f);
-					float z4 = RandomHelper.NextFloat(Globals.ParticleRandom, 24f, 56f);
-					ExplodeAt(Entity.Position + new Vector3(num2, z3, z4), new Vector3(8f, 8f, 8f), 4f, 16f, 64f, longLife: true);
+					float x = RandomHelper.NextFloat(Globals.ParticleRandom, -54f, 54f);
+					float y = RandomHelper.NextFloat(Globals.ParticleRandom, 40f, 40f);
+					float z = RandomHelper.NextFloat(Globals.ParticleRandom, 24f, 56f);
+					ExplodeAt(Entity.Position + new Vector3(x, y, z), new Vector3(8f, 8f, 8f), 4f, 16f, 64f, longLife: true);
 				}
 				_explosionTimer = 0f;
 				ComponentExtension.RemoveFlag(ref Entity.MaskRef, Component.Drawable);
@@ -417,8 +417,8 @@ public class MinervasOwlBossController : EntityControllerBase
 		FeatherParticleEmitter.Position = Entity.Position + new Vector3(0f, 32f, 0f);
 		for (int i = 0; i < FeatherParticleEmitter.AmountSpawned; i++)
 		{
-			int num = FeatherParticleEmitter.SpawnParticle();
-			if (num < 0)
+			int particleIndex = FeatherParticleEmitter.SpawnParticle();
+			if (particleIndex < 0)
 			{
 				break;
 			}
@@ -426,7 +426,7 @@ public class MinervasOwlBossController : EntityControllerBase
 			// scatters them all around the owl rather than in one stream.
 			float dir = RandomHelper.NextFloat(SharedGlobals.Random, 0f, 8f);
 			FeatherParticleEmitter.VelocitySpan.Direction = dir.DirectionToVector3();
-			FeatherParticleEmitter.SetParticleProperties(num);
+			FeatherParticleEmitter.SetParticleProperties(particleIndex);
 		}
 		SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/minerva/minerva_hurt");
 		_emitterTimer = 0.0;
@@ -453,28 +453,28 @@ public class MinervasOwlBossController : EntityControllerBase
 		DustParticleEmitter.Position = Entity.Position + position;
 		for (int i = 0; i < DustParticleEmitter.AmountSpawned; i++)
 		{
-			int num = DustParticleEmitter.SpawnParticle();
-			if (num < 0)
+			int particleIndex = DustParticleEmitter.SpawnParticle();
+			if (particleIndex < 0)
 			{
 				break;
 			}
-			DustParticleEmitter.SetParticleProperties(num);
+			DustParticleEmitter.SetParticleProperties(particleIndex);
 		}
 	}
 
 	private void DoPeckEffect()
 	{
-		int num = ParticleSystem.NewParticle();
-		ParticleSystem.Mask[num] = ParticleMasks.Drawable;
-		ParticleSystem.General[num].MaxLifeLength = 600f;
-		ParticleSystem.Position[num] = new Position
+		int particleIndex = ParticleSystem.NewParticle();
+		ParticleSystem.Mask[particleIndex] = ParticleMasks.Drawable;
+		ParticleSystem.General[particleIndex].MaxLifeLength = 600f;
+		ParticleSystem.Position[particleIndex] = new Position
 		{
 			Vector = _peckPosition
 		};
 		// The crack decal is placed at the peck's X and Y but flat on the owl's floor height.
-		ParticleSystem.Position[num].Vector.Z = Entity.FloorHeight;
-		ParticleSystem.Position[num].Angle = 0f;
-		ParticleSystem.Drawable[num] = new Drawable
+		ParticleSystem.Position[particleIndex].Vector.Z = Entity.FloorHeight;
+		ParticleSystem.Position[particleIndex].Angle = 0f;
+		ParticleSystem.Drawable[particleIndex] = new Drawable
 		{
 			Vertical = false,
 			SortOffset = -16f,
@@ -525,41 +525,41 @@ public class MinervasOwlBossController : EntityControllerBase
 		VisualExplosionHelper.DoExplosion(position, radius, strength);
 		// This walks a grid over the box centred on position, one feather per cell. With size 8
 		// and step 4 that is -4, 0, 4 on each axis, so 27 feathers.
-		for (float num = (0f - size.X) / 2f; num <= size.X / 2f; num += step)
+		for (float x = (0f - size.X) / 2f; x <= size.X / 2f; x += step)
 		{
-			for (float num2 = (0f - size.Y) / 2f; num2 <= size.Y / 2f; num2 += step)
+			for (float y = (0f - size.Y) / 2f; y <= size.Y / 2f; y += step)
 			{
-				for (float num3 = (0f - size.Z) / 2f; num3 <= size.Z / 2f; num3 += step)
+				for (float z = (0f - size.Z) / 2f; z <= size.Z / 2f; z += step)
 				{
 					FeatherParticleEmitter.AmountSpawned = 1;
 					FeatherParticleEmitter.VelocitySpan.MaxVelocity = 100f;
 					FeatherParticleEmitter.VelocitySpan.MinVelocity = 60f;
-					Vector3 vector = new Vector3(num, num2, num3) + RandomHelper.NextVector3(Globals.ParticleRandom) * 2f;
+					Vector3 offset = new Vector3(x, y, z) + RandomHelper.NextVector3(Globals.ParticleRandom) * 2f;
 					for (int i = 0; i < FeatherParticleEmitter.AmountSpawned; i++)
 					{
-						int num4 = FeatherParticleEmitter.SpawnParticle();
-						if (num4 < 0)
+						int particleIndex = FeatherParticleEmitter.SpawnParticle();
+						if (particleIndex < 0)
 						{
 							break;
 						}
-						FeatherParticleEmitter.SetParticleProperties(num4);
-						ParticleSystem.Position[num4].Vector = position + vector + new Vector3(0f, 0f, 8f);
+						FeatherParticleEmitter.SetParticleProperties(particleIndex);
+						ParticleSystem.Position[particleIndex].Vector = position + offset + new Vector3(0f, 0f, 8f);
 						// Outward speed is squashed per axis, with Z kept to a tenth, so feathers
 						// spread mostly flat.
-						Vector3 vector2 = vector.NormalizeReturnSafe() * 160f;
-						vector2.X *= 0.6f;
-						vector2.Y *= 0.71f;
-						vector2.Z *= 0.1f;
-						ParticleSystem.Velocity[num4].Vector = vector2;
-						ParticleSystem.Acceleration[num4].Acceleration = Vector3.Zero;
+						Vector3 velocity = offset.NormalizeReturnSafe() * 160f;
+						velocity.X *= 0.6f;
+						velocity.Y *= 0.71f;
+						velocity.Z *= 0.1f;
+						ParticleSystem.Velocity[particleIndex].Vector = velocity;
+						ParticleSystem.Acceleration[particleIndex].Acceleration = Vector3.Zero;
 						// Lifetime is scaled down to 25 to 40 percent, plus a term that depends on
 						// upward speed.
-						ParticleSystem.General[num4].MaxLifeLength *= RandomHelper.NextFloat(Globals.ParticleRandom, 0.25f, 0.4f) + CandideMathHelper.From1To0Between(vector2.Z, -7f, 10f);
-						if (longLife && vector2.Z >= 10f)
+						ParticleSystem.General[particleIndex].MaxLifeLength *= RandomHelper.NextFloat(Globals.ParticleRandom, 0.25f, 0.4f) + CandideMathHelper.From1To0Between(velocity.Z, -7f, 10f);
+						if (longLife && velocity.Z >= 10f)
 						{
 							// In the final burst, feathers thrown strongly upward get an extra 120
 							// of life.
-							ParticleSystem.General[num4].MaxLifeLength += 120f;
+							ParticleSystem.General[particleIndex].MaxLifeLength += 120f;
 						}
 					}
 				}
