@@ -43,88 +43,88 @@ public static partial class DeferredRenderer
 			{
 				if (projectileSystem.Mask[i].HasFlags(ProjectileMask.Drawable))
 				{
-					Vector3 vector = projectileSystem.Position[i].Vector;
+					Vector3 position = projectileSystem.Position[i].Vector;
 					// Only on-screen projectiles go to ProjectilesSortList and are drawn; screen Y
 					// is world Y minus height Z.
-					if (ScreenArea.Contains(new Vector2(vector.X, vector.Y - vector.Z)))
+					if (ScreenArea.Contains(new Vector2(position.X, position.Y - position.Z)))
 					{
 						ProjectilesSortList.Add(i);
 					}
 				}
 			}
 			projectileSystem.SortDrawableOrderList(ProjectilesSortList);
-			foreach (int projectilesSortList in ProjectilesSortList)
+			foreach (int projectileIndex in ProjectilesSortList)
 			{
-				ref Shared.Combat.Projectiles.Drawable reference = ref projectileSystem.Drawable[projectilesSortList];
-				Vector4 color = reference.Color;
+				ref Shared.Combat.Projectiles.Drawable drawable = ref projectileSystem.Drawable[projectileIndex];
+				Vector4 color = drawable.Color;
 				effect.Parameters["TintColor"]?.SetValue(color);
-				Texture2D texture = reference.Sprite.Texture;
+				Texture2D texture = drawable.Sprite.Texture;
 				effect.Parameters["AlbedoTexture"].SetValue(texture);
-				effect.Parameters["MetallicMap"]?.SetValue(reference.Sprite.MetalMap);
-				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.Animated))
+				effect.Parameters["MetallicMap"]?.SetValue(drawable.Sprite.MetalMap);
+				if (projectileSystem.Mask[projectileIndex].HasFlags(ProjectileMask.Animated))
 				{
-					effect.Parameters["TextureTransform"].SetValue(reference.Sprite.GetVectorFrame(projectileSystem.Animation[projectilesSortList].FrameAnimation.GetFrame()));
+					effect.Parameters["TextureTransform"].SetValue(drawable.Sprite.GetVectorFrame(projectileSystem.Animation[projectileIndex].FrameAnimation.GetFrame()));
 				}
 				else
 				{
-					effect.Parameters["TextureTransform"].SetValue(reference.Sprite.GetVectorFrame(reference.Frame));
+					effect.Parameters["TextureTransform"].SetValue(drawable.Sprite.GetVectorFrame(drawable.Frame));
 				}
-				effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / reference.Sprite.Texture.Width, 1f / reference.Sprite.Texture.Height));
+				effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / drawable.Sprite.Texture.Width, 1f / drawable.Sprite.Texture.Height));
 				// Sprites whose normal map is the shared basic one skip normal mapping, and the
 				// NormalMatrix parameter is only looked up when a real normal map is bound.
-				bool flag = reference.Sprite.NormalMap.Name != "media/rendering/basic_normal_map";
-				effect.Parameters["UseNormalMap"]?.SetValue(flag);
-				if (flag)
+				bool useNormalMap = drawable.Sprite.NormalMap.Name != "media/rendering/basic_normal_map";
+				effect.Parameters["UseNormalMap"]?.SetValue(useNormalMap);
+				if (useNormalMap)
 				{
-					effect.Parameters["NormalMap"]?.SetValue(reference.Sprite.NormalMap);
+					effect.Parameters["NormalMap"]?.SetValue(drawable.Sprite.NormalMap);
 				}
-				EffectParameter effectParameter = (flag ? effect.Parameters["NormalMatrix"] : null);
+				EffectParameter normalMatrixParameter = (useNormalMap ? effect.Parameters["NormalMatrix"] : null);
 				Matrix world;
-				if (projectileSystem.Mask[projectilesSortList].HasFlags(ProjectileMask.MeshTransform))
+				if (projectileSystem.Mask[projectileIndex].HasFlags(ProjectileMask.MeshTransform))
 				{
-					world = projectileSystem.MeshTransform[projectilesSortList].Matrix;
+					world = projectileSystem.MeshTransform[projectileIndex].Matrix;
 					// An all-zero mesh transform would collapse the quad to a point, so it is
 					// treated as identity.
 					if (world == default(Matrix))
 					{
 						world = Matrix.Identity;
-						effectParameter?.SetValue(Matrix.Identity);
+						normalMatrixParameter?.SetValue(Matrix.Identity);
 					}
-					else if (effectParameter != null)
+					else if (normalMatrixParameter != null)
 					{
 						// Normals need the inverse transpose of the world matrix so non-uniform
 						// scale in the mesh transform does not skew lighting.
 						Matrix.Invert(ref world, out _normalWorld);
 						Matrix.Transpose(ref _normalWorld, out _normalWorld);
-						effectParameter.SetValue(_normalWorld);
+						normalMatrixParameter.SetValue(_normalWorld);
 					}
 				}
 				else
 				{
-					if (reference.DoNotRotateSprite)
+					if (drawable.DoNotRotateSprite)
 					{
 						// This writes into the shared position data, so the sprite's stored angle
 						// stays zero from now on, not just for this draw.
-						projectileSystem.Position[projectilesSortList].Angle = 0f;
+						projectileSystem.Position[projectileIndex].Angle = 0f;
 					}
-					Matrix.CreateRotationY(0f - projectileSystem.Position[projectilesSortList].Angle, out var result);
-					if (reference.Vertical)
+					Matrix.CreateRotationY(0f - projectileSystem.Position[projectileIndex].Angle, out var rotation);
+					if (drawable.Vertical)
 					{
-						HorizontalToVertical(ref result);
+						HorizontalToVertical(ref rotation);
 					}
 					// Scale comes first and rotation second, so the sprite is sized in its own
 					// axes before it turns. The normal matrix gets only the rotation because scale
 					// does not change normal direction here.
-					world = Matrix.CreateScale(reference.Sprite.SpriteWidth, reference.Sprite.SpriteHeight, reference.Sprite.SpriteHeight);
-					Matrix.Multiply(ref world, ref result, out world);
-					effectParameter?.SetValue(result);
+					world = Matrix.CreateScale(drawable.Sprite.SpriteWidth, drawable.Sprite.SpriteHeight, drawable.Sprite.SpriteHeight);
+					Matrix.Multiply(ref world, ref rotation, out world);
+					normalMatrixParameter?.SetValue(rotation);
 				}
 				Matrix dest = world;
 				// Game positions are (x, y, height). ToXzy maps them onto the renderer's axes,
 				// where the quad lies in the X/Z plane and Y is up.
-				Vector3 vector2 = projectileSystem.Position[projectilesSortList].Vector.ToXzy();
-				vector2 += reference.Offset;
-				dest.Translation += vector2;
+				Vector3 position = projectileSystem.Position[projectileIndex].Vector.ToXzy();
+				position += drawable.Offset;
+				dest.Translation += position;
 				effect.Parameters["World"].SetValue(dest);
 				foreach (EffectPass pass in effect.CurrentTechnique.Passes)
 				{
@@ -158,10 +158,10 @@ public static partial class DeferredRenderer
 			effect.Parameters["TextureTransform"].SetValue(new Vector4((0f - lineLight.Time) * 2f, 0f, 1f, 1f));
 			// The quad is anchored at its left edge by its vertex buffer, so scaling X by Length
 			// makes it reach from Position along Direction.
-			Matrix matrix = Matrix.CreateScale(lineLight.Length, 1f, 2f);
-			Matrix matrix2 = matrix * MatrixHelper.CreateLookAt(lineLight.Direction, new Vector3(0f, 0.707f, 0.707f));
-			matrix2.Translation += lineLight.Position;
-			effect.Parameters["World"].SetValue(matrix2);
+			Matrix scale = Matrix.CreateScale(lineLight.Length, 1f, 2f);
+			Matrix world = scale * MatrixHelper.CreateLookAt(lineLight.Direction, new Vector3(0f, 0.707f, 0.707f));
+			world.Translation += lineLight.Position;
+			effect.Parameters["World"].SetValue(world);
 			effect.Parameters["NormalMatrix"]?.SetValue(Matrix.Identity);
 			foreach (EffectPass pass in effect.CurrentTechnique.Passes)
 			{
@@ -188,18 +188,18 @@ public static partial class DeferredRenderer
 		_graphics.SetVertexBuffer(_horizontalTopLeftPlaneVBuffer);
 		foreach (TiledLayer overlayer in OldInteriorWorldHandler.MainWorld.Map.Overlayers)
 		{
-			if (!OldInteriorWorldHandler.MainWorld.SharedWorld.ParallaxLayers.TryGetValue(overlayer.Name, out var value) || value.RenderingMode == ParallaxScrolling.ParallaxMode.Background)
+			if (!OldInteriorWorldHandler.MainWorld.SharedWorld.ParallaxLayers.TryGetValue(overlayer.Name, out var parallax) || parallax.RenderingMode == ParallaxScrolling.ParallaxMode.Background)
 			{
 				continue;
 			}
-			if (value.RenderingMode == ParallaxScrolling.ParallaxMode.Free && !disableParallax)
+			if (parallax.RenderingMode == ParallaxScrolling.ParallaxMode.Free && !disableParallax)
 			{
 				continue;
 			}
-			Texture2D texture2D;
+			Texture2D texture;
 			if (overlayer is TileLayer tileLayer)
 			{
-				texture2D = tileLayer.Texture[TileEffectEnum.Texture];
+				texture = tileLayer.Texture[TileEffectEnum.Texture];
 			}
 			else
 			{
@@ -207,16 +207,16 @@ public static partial class DeferredRenderer
 				{
 					continue;
 				}
-				texture2D = imageLayer.Image.Texture;
+				texture = imageLayer.Image.Texture;
 			}
-			Vector3 vector = new Vector3(Globals.GraphicsDevice.Viewport.Width / 2f, 0f, Globals.GraphicsDevice.Viewport.Height / 2f);
+			Vector3 pivot = new Vector3(Globals.GraphicsDevice.Viewport.Width / 2f, 0f, Globals.GraphicsDevice.Viewport.Height / 2f);
 			// The screen centre is shifted by how far the camera lags the player, weighted by
 			// PlayerFocus, so the scaling pivot follows the player.
-			vector -= new Vector3(Globals.Game.Camera.CurrentX - Globals.Game.Player.Position.X, 0f, Globals.Game.Camera.CurrentY - Globals.Game.Player.Position.Y) * Globals.Game.Camera.XScale * value.PlayerFocus;
-			Vector3 scale = new Vector3(texture2D.Width, 1f, texture2D.Height);
-			effect.Parameters["AlbedoTexture"].SetValue(texture2D);
+			pivot -= new Vector3(Globals.Game.Camera.CurrentX - Globals.Game.Player.Position.X, 0f, Globals.Game.Camera.CurrentY - Globals.Game.Player.Position.Y) * Globals.Game.Camera.XScale * parallax.PlayerFocus;
+			Vector3 scale = new Vector3(texture.Width, 1f, texture.Height);
+			effect.Parameters["AlbedoTexture"].SetValue(texture);
 			effect.Parameters["TextureTransform"].SetValue(new Vector4(0f, 0f, 1f, 1f));
-			if (value.RenderingMode == ParallaxScrolling.ParallaxMode.Foreground)
+			if (parallax.RenderingMode == ParallaxScrolling.ParallaxMode.Foreground)
 			{
 				// Foreground layers are pushed 1024 units down Y in the shader's world offset,
 				// then the plain offset is restored after the layer. Any early exit between the
@@ -226,29 +226,29 @@ public static partial class DeferredRenderer
 			Matrix cameraMatrix = Globals.Game.Camera.GetMatrix();
 			// Each index from StartIndex to EndIndex is one copy of the layer, with scale and
 			// scroll raised to that index. For example, Scale 0.9 at index 2 gives 0.81.
-			for (int num = value.StartIndex; num <= value.EndIndex; num++)
+			for (int index = parallax.StartIndex; index <= parallax.EndIndex; index++)
 			{
 				Matrix matrix = Matrix.CreateScale(scale);
 				if (!disableParallax)
 				{
 					matrix.Translation = cameraMatrix.Translation.ToXzy();
-					matrix.Translation -= vector;
+					matrix.Translation -= pivot;
 					// The camera translation is moved to the pivot, scaled, moved back and then
 					// multiplied by the per-axis scroll power, so deeper copies shrink toward the
 					// pivot and move less.
-					float num2 = MathF.Pow(value.Scale, num);
-					matrix *= Matrix.CreateScale(num2, 1f, num2);
-					matrix.Translation += vector;
-					matrix.Translation *= new Vector3((float)Math.Pow(value.ScrollX, num), 0f, (float)Math.Pow(value.ScrollY, num));
-					Vector3 vector2 = matrix.Translation;
-					vector2 = vector2.ToXzy();
-					vector2.Z = 0f;
+					float copyScale = MathF.Pow(parallax.Scale, index);
+					matrix *= Matrix.CreateScale(copyScale, 1f, copyScale);
+					matrix.Translation += pivot;
+					matrix.Translation *= new Vector3((float)Math.Pow(parallax.ScrollX, index), 0f, (float)Math.Pow(parallax.ScrollY, index));
+					Vector3 screenPoint = matrix.Translation;
+					screenPoint = screenPoint.ToXzy();
+					screenPoint.Z = 0f;
 					// The result is treated as a screen point and unprojected with identity view
 					// and world. Its height Y is folded into Z to match the game's slanted height.
-					Vector3 source = _graphics.Viewport.Unproject(vector2, _cameraProjection, Matrix.Identity, Matrix.Identity);
-					matrix.Translation = new Vector3(source.X, 0f, source.Z - source.Y);
+					Vector3 unprojected = _graphics.Viewport.Unproject(screenPoint, _cameraProjection, Matrix.Identity, Matrix.Identity);
+					matrix.Translation = new Vector3(unprojected.X, 0f, unprojected.Z - unprojected.Y);
 				}
-				matrix.Translation += new Vector3(overlayer.Offset.X + value.OffsetX, value.Height, overlayer.Offset.Y + value.OffsetY + value.Height);
+				matrix.Translation += new Vector3(overlayer.Offset.X + parallax.OffsetX, parallax.Height, overlayer.Offset.Y + parallax.OffsetY + parallax.Height);
 				effect.Parameters["World"].SetValue(matrix);
 				effect.Parameters["NormalMatrix"]?.SetValue(Matrix.Identity);
 				foreach (EffectPass pass in effect.CurrentTechnique.Passes)
@@ -257,7 +257,7 @@ public static partial class DeferredRenderer
 					_graphics.DrawPrimitives(PrimitiveType.TriangleList, 0, 2);
 				}
 			}
-			if (value.RenderingMode == ParallaxScrolling.ParallaxMode.Foreground)
+			if (parallax.RenderingMode == ParallaxScrolling.ParallaxMode.Foreground)
 			{
 				effect.Parameters["WorldPositionOffset"]?.SetValue(GetWorldPositionOffset());
 			}
@@ -287,15 +287,15 @@ public static partial class DeferredRenderer
 		EffectPass pass = effect.CurrentTechnique.Passes[0];
 		RectangleF screenArea = ScreenArea;
 		_graphics.SetVertexBuffer(_entityPlaneVBuffer);
-		foreach (ClientWorldItemModel value in GameState.WorldItems.Values)
+		foreach (ClientWorldItemModel groundItem in GameState.WorldItems.Values)
 		{
-			WorldItemModel worldItem = value.WorldItem;
+			WorldItemModel worldItem = groundItem.WorldItem;
 			if (!screenArea.Contains(worldItem.Position.ToScreenSpace()))
 			{
 				continue;
 			}
-			Icon iconOrDefault = value.Icon.GetIconOrDefault();
-			SpriteSheet spriteSheet = iconOrDefault.SpriteSheet;
+			Icon icon = groundItem.Icon.GetIconOrDefault();
+			SpriteSheet spriteSheet = icon.SpriteSheet;
 			if (spriteSheet.NormalMap.Name != "media/rendering/basic_normal_map")
 			{
 				effect.Parameters["UseNormalMap"]?.SetValue(true);
@@ -307,30 +307,30 @@ public static partial class DeferredRenderer
 			}
 			effect.Parameters["MetallicMap"]?.SetValue(spriteSheet.MetalMap);
 			effect.Parameters["AlbedoTexture"]?.SetValue(spriteSheet.Texture);
-			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet.GetVectorFrame(iconOrDefault.Frame));
+			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet.GetVectorFrame(icon.Frame));
 			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / spriteSheet.Texture.Width, 1f / spriteSheet.Texture.Height));
-			Vector3 vector = worldItem.Position.ToXzy();
+			Vector3 position = worldItem.Position.ToXzy();
 			Vector3 translation = new Vector3(0f, 0f, 6f);
-			int num = worldItem.Id.GetHashCode();
-			if (value.DropShadow)
+			int idHash = worldItem.Id.GetHashCode();
+			if (groundItem.DropShadow)
 			{
 				// The bob is 1 + sin(5t + phase), which ranges from 0 to 2 units. The phase comes
 				// from the id hash, so items do not bob in step. The result is rounded to whole
 				// screen pixels at the current camera scale.
-				translation.Y += 1f + (float)Math.Sin(Globals.GameTime.TotalGameTime.TotalSeconds * 5.0 + num % 3141.592653589793);
+				translation.Y += 1f + (float)Math.Sin(Globals.GameTime.TotalGameTime.TotalSeconds * 5.0 + idHash % 3141.592653589793);
 				translation.Y = MathF.Round(translation.Y * Globals.CameraScale) / Globals.CameraScale;
 			}
 			// This maps the 32-bit hash to an offset in [-1, 1) in depth, which keeps items on the
 			// same spot from z-fighting.
-			float num2 = 2f * (TileRandom.Hash((uint)(num ^ 1)) / 4.2949673E+09f - 0.5f);
-			translation.Z += num2;
-			vector += translation;
+			float depthOffset = 2f * (TileRandom.Hash((uint)(idHash ^ 1)) / 4.2949673E+09f - 0.5f);
+			translation.Z += depthOffset;
+			position += translation;
 			Matrix.CreateScale(spriteSheet.SpriteWidth, spriteSheet.SpriteHeight, 1f, out _world);
-			_world.Translation = vector;
+			_world.Translation = position;
 			if (worldItem.Type == WorldItemModel.WorldItemType.Sugar25)
 			{
-				DrawAt(vector + new Vector3(0f, -0.1f, -0.1f));
-				if (DownEdge(ref vector, worldItem, spriteSheet))
+				DrawAt(position + new Vector3(0f, -0.1f, -0.1f));
+				if (DownEdge(ref position, worldItem, spriteSheet))
 				{
 					continue;
 				}
@@ -339,81 +339,81 @@ public static partial class DeferredRenderer
 			// three.
 			if (worldItem.StackCount == 1)
 			{
-				DrawAt(vector);
+				DrawAt(position);
 				continue;
 			}
 			if (worldItem.StackCount == 2)
 			{
-				DrawAt(vector + new Vector3(1f, 0f, 0f));
-				DrawAt(vector + new Vector3(-2f, 1f, -1f));
+				DrawAt(position + new Vector3(1f, 0f, 0f));
+				DrawAt(position + new Vector3(-2f, 1f, -1f));
 				continue;
 			}
-			DrawAt(vector);
-			DrawAt(vector + new Vector3(-2f, 1f, -1f));
-			DrawAt(vector + new Vector3(1f, 1f, -2f));
+			DrawAt(position);
+			DrawAt(position + new Vector3(-2f, 1f, -1f));
+			DrawAt(position + new Vector3(1f, 1f, -2f));
 		}
 		effect.Parameters["Highlight"]?.SetValue(0f);
-		foreach (LootedWorldItemModel value2 in GameState.LootedWorldItems.Values)
+		foreach (LootedWorldItemModel lootedItem in GameState.LootedWorldItems.Values)
 		{
-			WorldItemModel worldItem2 = value2.WorldItem;
-			if (!screenArea.Contains(worldItem2.Position.ToScreenSpace()))
+			WorldItemModel worldItem = lootedItem.WorldItem;
+			if (!screenArea.Contains(worldItem.Position.ToScreenSpace()))
 			{
 				continue;
 			}
-			Icon iconOrDefault2 = value2.Icon.GetIconOrDefault();
-			SpriteSheet spriteSheet2 = iconOrDefault2.SpriteSheet;
-			if (spriteSheet2.NormalMap.Name != "media/rendering/basic_normal_map")
+			Icon icon = lootedItem.Icon.GetIconOrDefault();
+			SpriteSheet spriteSheet = icon.SpriteSheet;
+			if (spriteSheet.NormalMap.Name != "media/rendering/basic_normal_map")
 			{
 				effect.Parameters["UseNormalMap"]?.SetValue(true);
-				effect.Parameters["NormalMap"]?.SetValue(spriteSheet2.NormalMap);
+				effect.Parameters["NormalMap"]?.SetValue(spriteSheet.NormalMap);
 			}
 			else
 			{
 				effect.Parameters["UseNormalMap"]?.SetValue(false);
 			}
-			effect.Parameters["MetallicMap"]?.SetValue(spriteSheet2.MetalMap);
-			effect.Parameters["AlbedoTexture"]?.SetValue(spriteSheet2.Texture);
-			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet2.GetVectorFrame(iconOrDefault2.Frame));
-			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / spriteSheet2.Texture.Width, 1f / spriteSheet2.Texture.Height));
+			effect.Parameters["MetallicMap"]?.SetValue(spriteSheet.MetalMap);
+			effect.Parameters["AlbedoTexture"]?.SetValue(spriteSheet.Texture);
+			effect.Parameters["TextureTransform"]?.SetValue(spriteSheet.GetVectorFrame(icon.Frame));
+			effect.Parameters["InvTextureSize"]?.SetValue(new Vector2(1f / spriteSheet.Texture.Width, 1f / spriteSheet.Texture.Height));
 			// LootingTimer over 0.3 s gives progress. BackIn eases it, and 1 - progress shrinks
 			// the item and its offset toward its base position. Past 0.3 s the scale goes
 			// negative, which mirrors the quad.
-			float num3 = value2.LootingTimer / 0.3f;
-			num3 = InterpolationHelper.BackIn(num3);
-			float num4 = 1f - num3;
-			Vector3 vector2 = worldItem2.Position.ToXzy();
-			Vector3 translation2 = new Vector3(0f, 0f, 6f);
-			int num5 = worldItem2.Id.GetHashCode();
-			translation2.Y += 1f + (float)Math.Sin(Globals.GameTime.TotalGameTime.TotalSeconds * 5.0 + num5 % 3141.592653589793);
-			translation2.Y = MathF.Round(translation2.Y * Globals.CameraScale) / Globals.CameraScale;
-			float num6 = 2f * (TileRandom.Hash((uint)(num5 ^ 1)) / 4.2949673E+09f - 0.5f);
-			translation2.Z += num6;
-			translation2 *= num4;
-			vector2 += translation2;
-			Matrix.CreateScale(spriteSheet2.SpriteWidth * num4, spriteSheet2.SpriteHeight * num4, 1f, out _world);
-			_world.Translation = vector2;
-			if (worldItem2.Type == WorldItemModel.WorldItemType.Sugar25)
+			float progress = lootedItem.LootingTimer / 0.3f;
+			progress = InterpolationHelper.BackIn(progress);
+			float scale = 1f - progress;
+			Vector3 position = worldItem.Position.ToXzy();
+			Vector3 translation = new Vector3(0f, 0f, 6f);
+			int idHash = worldItem.Id.GetHashCode();
+			translation.Y += 1f + (float)Math.Sin(Globals.GameTime.TotalGameTime.TotalSeconds * 5.0 + idHash % 3141.592653589793);
+			translation.Y = MathF.Round(translation.Y * Globals.CameraScale) / Globals.CameraScale;
+			float depthOffset = 2f * (TileRandom.Hash((uint)(idHash ^ 1)) / 4.2949673E+09f - 0.5f);
+			translation.Z += depthOffset;
+			translation *= scale;
+			position += translation;
+			Matrix.CreateScale(spriteSheet.SpriteWidth * scale, spriteSheet.SpriteHeight * scale, 1f, out _world);
+			_world.Translation = position;
+			if (worldItem.Type == WorldItemModel.WorldItemType.Sugar25)
 			{
-				DrawAt(vector2 + new Vector3(0f, -0.1f, -0.1f));
-				if (DownEdge(ref vector2, worldItem2, spriteSheet2, num4))
+				DrawAt(position + new Vector3(0f, -0.1f, -0.1f));
+				if (DownEdge(ref position, worldItem, spriteSheet, scale))
 				{
 					continue;
 				}
 			}
-			if (worldItem2.StackCount == 1)
+			if (worldItem.StackCount == 1)
 			{
-				DrawAt(vector2);
+				DrawAt(position);
 				continue;
 			}
-			if (worldItem2.StackCount == 2)
+			if (worldItem.StackCount == 2)
 			{
-				DrawAt(vector2 + new Vector3(1f, 0f, 0f));
-				DrawAt(vector2 + new Vector3(-2f, 1f, -1f));
+				DrawAt(position + new Vector3(1f, 0f, 0f));
+				DrawAt(position + new Vector3(-2f, 1f, -1f));
 				continue;
 			}
-			DrawAt(vector2);
-			DrawAt(vector2 + new Vector3(-2f, 1f, -1f));
-			DrawAt(vector2 + new Vector3(1f, 1f, -2f));
+			DrawAt(position);
+			DrawAt(position + new Vector3(-2f, 1f, -1f));
+			DrawAt(position + new Vector3(1f, 1f, -2f));
 		}
 		// Moves the shared _world to the given position and draws one quad with the first pass
 		// only.
@@ -433,41 +433,41 @@ public static partial class DeferredRenderer
 			{
 				return false;
 			}
-			int num7 = World.World.DownEdge2D(item.Position.X, item.Position.Y);
-			if (num7 > 1 || num7 < 0)
+			int edgeKind = World.World.DownEdge2D(item.Position.X, item.Position.Y);
+			if (edgeKind > 1 || edgeKind < 0)
 			{
 				return false;
 			}
-			float num8 = World.World.DistToTileEdge2D(item.Position.X, item.Position.Y);
-			if (num8 > 9f)
+			float distanceToEdge = World.World.DistToTileEdge2D(item.Position.X, item.Position.Y);
+			if (distanceToEdge > 9f)
 			{
 				return false;
 			}
 			// Items closer to the edge start lower in the fade. For example, a distance of 4 gives
 			// 15, and 15/20 of the ramp before smoothing.
-			int num9 = (int)(num8 + 11f);
-			float val = CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num9, 0f, 20f));
-			float num10 = 0f;
+			int height = (int)(distanceToEdge + 11f);
+			float fade = CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(height, 0f, 20f));
+			float rowStart = 0f;
 			// Three rows of steps shrink by one screen pixel each, so the spacing stays
 			// pixel-aligned at any camera scale.
-			for (float num11 = 3f; num11 > 0f; num11 -= 1f / Globals.CameraScale)
+			for (float step = 3f; step > 0f; step -= 1f / Globals.CameraScale)
 			{
-				float num12 = num10 + num11;
-				int num13;
-				for (num13 = (int)(num9 + num12); num13 >= 0; num13--)
+				float rowOffset = rowStart + step;
+				int remaining;
+				for (remaining = (int)(height + rowOffset); remaining >= 0; remaining--)
 				{
 					Matrix.CreateTranslation(offset.X, 0f, offset.Z + 3f, out _world);
 					effect.Parameters["World"].SetValue(_world);
 					pass.Apply();
 					_graphics.DrawPrimitives(PrimitiveType.TriangleList, 0, 2);
-					float num14 = GetAlphaWithHeight(num9 + num11) * 0.5f * val;
-					effect.Parameters["FlashColor"]?.SetValue(new Vector4(1f, 1f, 1f, num14));
+					float alpha = GetAlphaWithHeight(height + step) * 0.5f * fade;
+					effect.Parameters["FlashColor"]?.SetValue(new Vector4(1f, 1f, 1f, alpha));
 					Matrix.CreateScale(sheet.SpriteWidth * scale, sheet.SpriteWidth * scale, 1f, out _world);
-					_world.Translation = offset + new Vector3(0f, num12 - 1f, 3f);
+					_world.Translation = offset + new Vector3(0f, rowOffset - 1f, 3f);
 					effect.Parameters["World"].SetValue(_world);
 				}
-				num10 += num11;
-				num9--;
+				rowStart += step;
+				height--;
 			}
 			effect.Parameters["FlashColor"]?.SetValue(Vector4.Zero);
 			return true;
@@ -493,12 +493,12 @@ public static partial class DeferredRenderer
 		{
 			return;
 		}
-		RectangleF rectangleF = Globals.Game.Camera.HitBox;
+		RectangleF tileArea = Globals.Game.Camera.HitBox;
 		// The camera hit box is in pixels and crop positions are in 16-pixel tiles. It is grown by
 		// a tile on three sides and four tiles on the last, so tall crops just off screen still
 		// draw.
-		rectangleF *= 0.0625f;
-		rectangleF.Inflate(1f, 1f, 1f, 4f);
+		tileArea *= 0.0625f;
+		tileArea.Inflate(1f, 1f, 1f, 4f);
 		RasterizerState rasterizerState = _graphics.RasterizerState;
 		// Culling is turned off because a random flip negates M11 and reverses the winding. The
 		// previous state is restored at the end.
@@ -511,13 +511,13 @@ public static partial class DeferredRenderer
 			TintColor = Vector4.One,
 			NormalMatrix = Matrix.Identity
 		};
-		foreach (ClientCropModel value in crops.Values)
+		foreach (ClientCropModel crop in crops.Values)
 		{
-			if (!rectangleF.Contains(value.TilePosition.ToVector2()))
+			if (!tileArea.Contains(crop.TilePosition.ToVector2()))
 			{
 				continue;
 			}
-			CropDisplayStage currentStage = value.CurrentStage;
+			CropDisplayStage currentStage = crop.CurrentStage;
 			if (!currentStage.Horizontal)
 			{
 				continue;
@@ -534,18 +534,18 @@ public static partial class DeferredRenderer
 			}
 			batchData.MetalTex = sprite.MetalMap;
 			batchData.AlbedoTex = sprite.Texture;
-			batchData.Transform = sprite.GetVectorFrame(value.Animation.CurrentFrame);
-			Vector3 translation = value.WorldPosition.ToVector3Xz();
-			translation.Y = value.Height3D;
+			batchData.Transform = sprite.GetVectorFrame(crop.Animation.CurrentFrame);
+			Vector3 translation = crop.WorldPosition.ToVector3Xz();
+			translation.Y = crop.Height3D;
 			translation += currentStage.Offset3D;
 			// Next(3, ...) yields 0 to 2, so subtracting 1 jitters each crop by -1, 0 or +1 per
 			// axis. The jitter is seeded by the tile, so it stays the same every frame.
-			translation.X += TileRandomHelper.Instance.Next(3, value.TilePosition.X, value.TilePosition.Y) - 1f;
-			translation.Z += TileRandomHelper.Instance.Next(3, value.TilePosition.X ^ 3, value.TilePosition.Y ^ 3) - 1f;
+			translation.X += TileRandomHelper.Instance.Next(3, crop.TilePosition.X, crop.TilePosition.Y) - 1f;
+			translation.Z += TileRandomHelper.Instance.Next(3, crop.TilePosition.X ^ 3, crop.TilePosition.Y ^ 3) - 1f;
 			translation.Y += 0.1f;
 			translation.Z += 0.1f;
 			Matrix.CreateScale(sprite.SpriteWidth, 1f, sprite.SpriteHeight, out _world);
-			if (!value.DisplayData.DisableRandomSpriteFlip && TileRandomHelper.Instance.Next(2, value.TilePosition.X ^ 7, value.TilePosition.Y ^ 7) == 1)
+			if (!crop.DisplayData.DisableRandomSpriteFlip && TileRandomHelper.Instance.Next(2, crop.TilePosition.X ^ 7, crop.TilePosition.Y ^ 7) == 1)
 			{
 				_world.M11 *= -1f;
 			}
@@ -556,62 +556,62 @@ public static partial class DeferredRenderer
 		}
 		_graphics.SetVertexBuffer(_entityPlaneVBuffer);
 		particleBatchRenderer.SetActiveReferenceQuadIndex(RenderBatchedParticles._entityPlaneVBufferIndex);
-		foreach (ClientCropModel value2 in crops.Values)
+		foreach (ClientCropModel crop in crops.Values)
 		{
-			if (!rectangleF.Contains(value2.TilePosition.ToVector2()))
+			if (!tileArea.Contains(crop.TilePosition.ToVector2()))
 			{
 				continue;
 			}
-			CropDisplayStage currentStage2 = value2.CurrentStage;
-			if (currentStage2.Horizontal)
+			CropDisplayStage currentStage = crop.CurrentStage;
+			if (currentStage.Horizontal)
 			{
 				continue;
 			}
-			SpriteSheet sprite2 = currentStage2.Sprite;
-			if (sprite2.NormalMap.Name != "media/rendering/basic_normal_map")
+			SpriteSheet sprite = currentStage.Sprite;
+			if (sprite.NormalMap.Name != "media/rendering/basic_normal_map")
 			{
 				batchData.UseNormalMap = true;
-				batchData.NormalTex = sprite2.NormalMap;
+				batchData.NormalTex = sprite.NormalMap;
 			}
 			else
 			{
 				batchData.UseNormalMap = false;
 			}
-			batchData.MetalTex = sprite2.MetalMap;
-			batchData.AlbedoTex = sprite2.Texture;
-			batchData.Transform = sprite2.GetVectorFrame(value2.Animation.CurrentFrame);
-			Vector3 translation2 = value2.WorldPosition.ToVector3Xz();
-			translation2.Y = value2.Height3D;
+			batchData.MetalTex = sprite.MetalMap;
+			batchData.AlbedoTex = sprite.Texture;
+			batchData.Transform = sprite.GetVectorFrame(crop.Animation.CurrentFrame);
+			Vector3 translation = crop.WorldPosition.ToVector3Xz();
+			translation.Y = crop.Height3D;
 			// Upright crops sit 8 units further forward in depth than flat stages.
-			translation2.Z += 8f;
-			translation2 += value2.DisplayData.Offset3D;
-			translation2 += currentStage2.Offset3D;
-			translation2.X += TileRandomHelper.Instance.Next(3, value2.TilePosition.X, value2.TilePosition.Y) - 1f;
-			translation2.Z += TileRandomHelper.Instance.Next(3, value2.TilePosition.X ^ 3, value2.TilePosition.Y ^ 3) - 1f;
-			Matrix.CreateScale(sprite2.SpriteWidth, sprite2.SpriteHeight, 1f, out _world);
-			if (!value2.DisplayData.DisableRandomSpriteFlip && TileRandomHelper.Instance.Next(2, value2.TilePosition.X ^ 7, value2.TilePosition.Y ^ 7) == 1)
+			translation.Z += 8f;
+			translation += crop.DisplayData.Offset3D;
+			translation += currentStage.Offset3D;
+			translation.X += TileRandomHelper.Instance.Next(3, crop.TilePosition.X, crop.TilePosition.Y) - 1f;
+			translation.Z += TileRandomHelper.Instance.Next(3, crop.TilePosition.X ^ 3, crop.TilePosition.Y ^ 3) - 1f;
+			Matrix.CreateScale(sprite.SpriteWidth, sprite.SpriteHeight, 1f, out _world);
+			if (!crop.DisplayData.DisableRandomSpriteFlip && TileRandomHelper.Instance.Next(2, crop.TilePosition.X ^ 7, crop.TilePosition.Y ^ 7) == 1)
 			{
 				_world.M11 *= -1f;
 			}
-			Vector3 position = Globals.Game.Player.Position;
-			// The distance is measured in game axes because translation2 is in render axes. The
+			Vector3 playerPosition = Globals.Game.Player.Position;
+			// The distance is measured in game axes because translation is in render axes. The
 			// lean is up to pi/16 within 18 units and fades in over the 6 units of sideways
 			// offset.
-			float num = Vector3.Distance(position, translation2.ToXzy());
-			float num2 = 18f;
-			float num3 = MathF.PI / 16f;
-			if (num < num2)
+			float distance = Vector3.Distance(playerPosition, translation.ToXzy());
+			float leanRange = 18f;
+			float maxLean = MathF.PI / 16f;
+			if (distance < leanRange)
 			{
-				float num4 = position.X - translation2.X;
-				Matrix.CreateRotationZ(num3 * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * Math.Sign(num4) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 0f, 6f)), out var result);
-				Matrix.Multiply(ref _world, ref result, out _world);
-				float num5 = position.Y - translation2.Z;
+				float offsetX = playerPosition.X - translation.X;
+				Matrix.CreateRotationZ(maxLean * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(distance, leanRange, 0f)) * Math.Sign(offsetX) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(offsetX), 0f, 6f)), out var rotation);
+				Matrix.Multiply(ref _world, ref rotation, out _world);
+				float offsetY = playerPosition.Y - translation.Z;
 				// The forward/back tilt is half the strength, and it fades out as the sideways
 				// offset nears 6, so side lean dominates.
-				Matrix.CreateRotationX(num3 * 0.5f * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(num, num2, 0f)) * (0f - Math.Sign(num5)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num5), 0f, 6f)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(num4), 6f, 0f)), out result);
-				Matrix.Multiply(ref _world, ref result, out _world);
+				Matrix.CreateRotationX(maxLean * 0.5f * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(distance, leanRange, 0f)) * (0f - Math.Sign(offsetY)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(offsetY), 0f, 6f)) * CandideMathHelper.Smooth(CandideMathHelper.From0To1Between(Math.Abs(offsetX), 6f, 0f)), out rotation);
+				Matrix.Multiply(ref _world, ref rotation, out _world);
 			}
-			_world.Translation = translation2;
+			_world.Translation = translation;
 			batchData.World = _world;
 			particleBatchRenderer.PushQuad(_graphics, effect, batchData, 0, 2, true);
 		}
