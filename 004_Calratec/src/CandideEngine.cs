@@ -786,9 +786,9 @@ public partial class CandideEngine : GameScene
 			{
 				// The offset puts the camera centre in the middle of the viewport.
 				Vector2 startPoint = (Camera.CurrentPositionCenter * Globals.CameraScale / Globals.InterfaceOutputScale) - new Vector2(GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height) * 0.5f;
-				Vector2 pos2 = part.TileBounds.Location.ToVector2() * renderScale - startPoint;
+				Vector2 partPosition = part.TileBounds.Location.ToVector2() * renderScale - startPoint;
 
-				CameraUiBatch.Draw(part.RenderTarget, pos2, null, new Color(1f, 1f, 1f, 1f), 0f, Vector2.Zero, new Vector2(renderScale), SpriteEffects.None, 0f);
+				CameraUiBatch.Draw(part.RenderTarget, partPosition, null, new Color(1f, 1f, 1f, 1f), 0f, Vector2.Zero, new Vector2(renderScale), SpriteEffects.None, 0f);
 			}
 
 			CameraUiBatch.End();
@@ -886,7 +886,7 @@ public partial class CandideEngine : GameScene
 
 	private void Draw2DOverlayers(Matrix cameraMatrix)
 	{
-		void DrawOverlayer(ParallaxScrolling parallax, TiledLayer item)
+		void DrawOverlayer(ParallaxScrolling parallax, TiledLayer overlayer)
 		{
 			switch (parallax.RenderingMode)
 			{
@@ -913,7 +913,7 @@ public partial class CandideEngine : GameScene
 				scaledMatrix.Translation += playerMidPoint;
 				scaledMatrix.Translation *= new Vector3(MathF.Pow(parallax.ScrollX, i), MathF.Pow(parallax.ScrollY, i), 0f);
 				_cameraBatch.Begin(blendState: Globals.NonPreMultipliedAddAlpha, samplerState: SamplerState.PointWrap, transformMatrix: scaledMatrix);
-				item.Draw(_cameraBatch, new Vector2(parallax.OffsetX, parallax.OffsetY), OldInteriorWorldHandler.MainWorld.Map.TileSets);
+				overlayer.Draw(_cameraBatch, new Vector2(parallax.OffsetX, parallax.OffsetY), OldInteriorWorldHandler.MainWorld.Map.TileSets);
 				_cameraBatch.End();
 			}
 		}
@@ -925,22 +925,22 @@ public partial class CandideEngine : GameScene
 		if (WorldHandler.Mode == WorldHandler.WorldMode.Old)
         {
             World.World mainWorld = OldInteriorWorldHandler.MainWorld;
-            foreach (TiledLayer item in mainWorld.Map.Overlayers)
+            foreach (TiledLayer overlayer in mainWorld.Map.Overlayers)
             {
-                if (mainWorld.SharedWorld.ParallaxLayers.TryGetValue(item.Name, out var value))
+                if (mainWorld.SharedWorld.ParallaxLayers.TryGetValue(overlayer.Name, out var parallax))
                 {
-                    DrawOverlayer(value, item);
+                    DrawOverlayer(parallax, overlayer);
                 }
             }
         }
         else if(WorldHandler.Mode == WorldHandler.WorldMode.Interior)
         {
 			World.World mainWorld = InteriorWorldHandler.World;
-			foreach (TiledLayer item in mainWorld.Map.Overlayers)
+			foreach (TiledLayer overlayer in mainWorld.Map.Overlayers)
 			{
-				if (mainWorld.SharedWorld.ParallaxLayers.TryGetValue(item.Name, out var value))
+				if (mainWorld.SharedWorld.ParallaxLayers.TryGetValue(overlayer.Name, out var parallax))
 				{
-					DrawOverlayer(value, item);
+					DrawOverlayer(parallax, overlayer);
 				}
 			}
 		}
@@ -1018,9 +1018,9 @@ public partial class CandideEngine : GameScene
 	private void ImGuiLayout(GameTime gameTime)
 	{
 		Globals.ImGuiRenderer.BeforeLayout(gameTime, IsActive);
-		foreach (KeyValuePair<string, ImGuiConnection> item in _imGuiConnections)
+		foreach (KeyValuePair<string, ImGuiConnection> connection in _imGuiConnections)
 		{
-			item.Value.Delegate();
+			connection.Value.Delegate();
 		}
 		if (Globals.ImGuiEnabled)
 		{
@@ -1069,22 +1069,22 @@ public partial class CandideEngine : GameScene
 				return "Cheats are not enabled.";
 			}
 			
-			string text2 = parameters[1];
+			string itemId = parameters[1];
 			// A third argument that parses to 1, or fails to parse and falls back to 1, is used as
 			// the item seed instead of a count.
-			int num = ((parameters.Length <= 2) ? 1 : ParseHelper.ParseInt(parameters[2], 1));
+			int count = ((parameters.Length <= 2) ? 1 : ParseHelper.ParseInt(parameters[2], 1));
 			string seed = null;
-			if (parameters.Length > 2 && num == 1)
+			if (parameters.Length > 2 && count == 1)
 			{
 				seed = parameters[2];
 			}
-			ItemData itemData = ItemDataBase.GetItemDataOrNull(text2);
+			ItemData itemData = ItemDataBase.GetItemDataOrNull(itemId);
 			if (itemData == null)
 			{
 				return "Item id not found.";
 			}
-			SimpleInventoryManager.AddItemCheat(text2, num, seed);
-			return "Added " + num + " " + itemData.Name.GetTranslation();
+			SimpleInventoryManager.AddItemCheat(itemId, count, seed);
+			return "Added " + count + " " + itemData.Name.GetTranslation();
 		}, delegate(int part)
 		{
 			// Completion offers item ids for the first argument and aura ids for the later ones.
@@ -1099,26 +1099,26 @@ public partial class CandideEngine : GameScene
         
         Terminal.AddCommand("dynamic-spawn", delegate(string[] parameters)
 		{
-			string text2 = parameters[1];
+			string doodadName = parameters[1];
 			// A trailing "instant-aggro" is a flag; the tokens before it are joined back into a
 			// doodad name that may contain spaces.
-			bool flag = parameters.Length > 2 && parameters[parameters.Length - 1] == "instant-aggro";
-			for (int j = 2; j < parameters.Length - (flag ? 1 : 0); j++)
+			bool instantAggro = parameters.Length > 2 && parameters[parameters.Length - 1] == "instant-aggro";
+			for (int j = 2; j < parameters.Length - (instantAggro ? 1 : 0); j++)
 			{
-				text2 = text2 + " " + parameters[j];
+				doodadName = doodadName + " " + parameters[j];
 			}
 			Guid guid;
 			// The argument may be a Guid or a doodad name.
-			if (!Guid.TryParse(text2, out guid) && !DoodadDatabaseManager.Names.TryGetValue(text2, out guid))
+			if (!Guid.TryParse(doodadName, out guid) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out guid))
 			{
 				return "Could not find a matching doodad or entity.";
 			}
 			NetworkManager.SendMessage("request-dynamic-spawn-entity", new RequestDynamicSpawnEntityMessage
 			{
 				EntityBaseId = guid,
-				InstantAggro = flag
+				InstantAggro = instantAggro
 			}, 2);
-			return "Sent request to spawn entity with id '" + text2 + "' to server. Instant Aggro: " + flag;
+			return "Sent request to spawn entity with id '" + doodadName + "' to server. Instant Aggro: " + instantAggro;
 		}, () => DoodadDatabaseManager.Names.Keys);
 
 		Terminal.AddCommand("spawn_all_creatures", Terminal_SpawnAllCreatures);
@@ -1198,30 +1198,30 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("tae", delegate(string[] parameters)
 		{
-			int num2 = int.Parse(parameters[1]);
-			TimeAnalyzer.Enable(num2);
-			return "Enabled time analyzer " + num2 + ".";
+			int timer = int.Parse(parameters[1]);
+			TimeAnalyzer.Enable(timer);
+			return "Enabled time analyzer " + timer + ".";
 		});
 		
 		Terminal.AddCommand("tad", delegate(string[] parameters)
 		{
-			int num = int.Parse(parameters[1]);
-			TimeAnalyzer.Disable(num);
-			return "Disabled time analyzer " + num + ".";
+			int timer = int.Parse(parameters[1]);
+			TimeAnalyzer.Disable(timer);
+			return "Disabled time analyzer " + timer + ".";
 		});
 		
 		Terminal.AddCommand("taa", delegate(string[] parameters)
 		{
-			int num = int.Parse(parameters[1]);
-			TimeAnalyzer.Analyze(num);
-			return "Analyzing time analyzer " + num + ".";
+			int timer = int.Parse(parameters[1]);
+			TimeAnalyzer.Analyze(timer);
+			return "Analyzing time analyzer " + timer + ".";
 		});
 		
 		Terminal.AddCommand("tac", delegate(string[] parameters)
 		{
-			int num = int.Parse(parameters[1]);
-			TimeAnalyzer.Clear(num);
-			return "Clearing logs for time analyzer " + num + ".";
+			int timer = int.Parse(parameters[1]);
+			TimeAnalyzer.Clear(timer);
+			return "Clearing logs for time analyzer " + timer + ".";
 		});
 		
 		Terminal.AddCommand("mode", Terminal_Modes);
@@ -1259,27 +1259,27 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("renderscale", delegate(string[] parameters)
 		{
-			int num2 = ParseHelper.ParseInt(parameters[1], 1);
+			int renderScale = ParseHelper.ParseInt(parameters[1], 1);
 			// Values below 1 are clamped to 1.
-			num2 = Math.Max(1, num2);
-			Globals.RenderScale = num2;
+			renderScale = Math.Max(1, renderScale);
+			Globals.RenderScale = renderScale;
 			DeferredRenderer.Setup(GraphicsDevice);
-			return "Set renderscale to " + num2 + ".";
+			return "Set renderscale to " + renderScale + ".";
 		});
 		
 		Terminal.AddCommand("uiscale", delegate(string[] parameters)
 		{
-			int num2 = ParseHelper.ParseInt(parameters[1], 1);
-			num2 = Math.Max(1, num2);
-			Globals.InterfaceScale = num2;
-			return "Set ui scale to " + num2 + ".";
+			int interfaceScale = ParseHelper.ParseInt(parameters[1], 1);
+			interfaceScale = Math.Max(1, interfaceScale);
+			Globals.InterfaceScale = interfaceScale;
+			return "Set ui scale to " + interfaceScale + ".";
 		});
 		
 		Terminal.AddCommand("fontscale", delegate(string[] parameters)
 		{
-			float num = ParseHelper.ParseFloat(parameters[1], 1f);
-			num = MathF.Max(1f, num);
-			return "Set font scale to " + num + ".";
+			float fontScale = ParseHelper.ParseFloat(parameters[1], 1f);
+			fontScale = MathF.Max(1f, fontScale);
+			return "Set font scale to " + fontScale + ".";
 		});
 		
 		Terminal.AddCommand("hitboxes", delegate
@@ -1293,12 +1293,12 @@ public partial class CandideEngine : GameScene
 			DeferredRenderer.Mode = ((DeferredRenderer.Mode == 1) ? 0 : 1);
 			DeferredRenderer.DebugMode = DeferredRenderer.Mode == 1;
 			// The camera starts 64 units above the player.
-			Vector3 vector3 = Globals.Game.Player.Position.ToXzy() + new Vector3(0f, 64f, 0f);
+			Vector3 cameraStart = Globals.Game.Player.Position.ToXzy() + new Vector3(0f, 64f, 0f);
 			// The free camera is reset when it has never been placed, when "reset" is passed, or
 			// when it is 1024 or more units from the player.
-			if (DeferredRenderer.FpsCameraPos == default(Vector3) || (parameters.Length > 1 && parameters[1] == "reset") || Vector3.Distance(DeferredRenderer.FpsCameraPos, vector3) >= 1024f)
+			if (DeferredRenderer.FpsCameraPos == default(Vector3) || (parameters.Length > 1 && parameters[1] == "reset") || Vector3.Distance(DeferredRenderer.FpsCameraPos, cameraStart) >= 1024f)
 			{
-				DeferredRenderer.FpsCameraPos = vector3;
+				DeferredRenderer.FpsCameraPos = cameraStart;
 			}
 			return "First person and graphics debug mode " + (DeferredRenderer.DebugMode ? "on" : "off");
 		});
@@ -1307,9 +1307,9 @@ public partial class CandideEngine : GameScene
 
 		Terminal.AddCommand("chat", delegate(string[] parameters)
 		{
-			string text2 = string.Join(" ", parameters[1..]);
-			ChatLogManager.SendPlayerChatMessage(text2, ChatMessageType.Normal);
-			return "Sent message '" + text2 + "'";
+			string message = string.Join(" ", parameters[1..]);
+			ChatLogManager.SendPlayerChatMessage(message, ChatMessageType.Normal);
+			return "Sent message '" + message + "'";
 		});
 		
 		Terminal.AddCommand("name", delegate(string[] parameters)
@@ -1318,64 +1318,64 @@ public partial class CandideEngine : GameScene
 			{
 				return "That is not a name";
 			}
-			string text2 = string.Join(" ", parameters[1..]);
-			PlayerService.SendSetDisplayName(text2);
-			return "Set name to '" + text2 + "'";
+			string displayName = string.Join(" ", parameters[1..]);
+			PlayerService.SendSetDisplayName(displayName);
+			return "Set name to '" + displayName + "'";
 		});
 		
 		Terminal.AddCommand("gametimescale", delegate(string[] parameters)
 		{
-			float num = ((parameters.Length == 1) ? 1f : ParseHelper.ParseFloat(parameters[1], 1f));
-			Globals.Game.TimeScale = num;
-			return "Set global time scale to " + num;
+			float timeScale = ((parameters.Length == 1) ? 1f : ParseHelper.ParseFloat(parameters[1], 1f));
+			Globals.Game.TimeScale = timeScale;
+			return "Set global time scale to " + timeScale;
 		});
 		
 		Terminal.AddCommand("timescale", delegate(string[] parameters)
 		{
-			int num = 1;
-			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
-			GameState.Config.DayNightCycleSpeedMultiplier = num2;
+			int defaultMultiplier = 1;
+			float multiplier = ((parameters.Length == 1) ? (defaultMultiplier) : ParseHelper.ParseFloat(parameters[1], defaultMultiplier));
+			GameState.Config.DayNightCycleSpeedMultiplier = multiplier;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
 			// Shows real seconds per in-game day: 24 h / (TimeServerSystem.TimeScale *
 			// multiplier). A multiplier of 0 never advances.
-			string obj = ((num2 == 0f) ? "forever" : (TimeSpan.FromHours(24.0) / (TimeServerSystem.TimeScale * num2)).TotalSeconds.ToString("F2"));
-			return "Set day night cycle time scale to " + num2 + " (1 in game day per " + obj + " seconds)";
+			string secondsPerDay = ((multiplier == 0f) ? "forever" : (TimeSpan.FromHours(24.0) / (TimeServerSystem.TimeScale * multiplier)).TotalSeconds.ToString("F2"));
+			return "Set day night cycle time scale to " + multiplier + " (1 in game day per " + secondsPerDay + " seconds)";
 		});
 		
 		Terminal.AddCommand("cheat_crop_growth_scale", delegate(string[] parameters)
 		{
-			int num = 1;
-			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
-			GameState.Config.CropGrowthSpeedMultiplier = num2;
+			int defaultMultiplier = 1;
+			float multiplier = ((parameters.Length == 1) ? (defaultMultiplier) : ParseHelper.ParseFloat(parameters[1], defaultMultiplier));
+			GameState.Config.CropGrowthSpeedMultiplier = multiplier;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
-			return "Set crop growth time scale to " + num2;
+			return "Set crop growth time scale to " + multiplier;
 		});
         
         Terminal.AddCommand("cheat_job_speed_scale", delegate(string[] parameters)
 		{
-			int num = 1;
-			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
-			GameState.Config.JobTickSpeedMultiplier = num2;
+			int defaultMultiplier = 1;
+			float multiplier = ((parameters.Length == 1) ? (defaultMultiplier) : ParseHelper.ParseFloat(parameters[1], defaultMultiplier));
+			GameState.Config.JobTickSpeedMultiplier = multiplier;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
-			return "Set job tick speed scale to " + num2;
+			return "Set job tick speed scale to " + multiplier;
 		});
         
         Terminal.AddCommand("cheat_job_progress_scale", delegate(string[] parameters)
 		{
-			int num = 1;
-			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
-			GameState.Config.JobProgressMultiplier = num2;
+			int defaultMultiplier = 1;
+			float multiplier = ((parameters.Length == 1) ? (defaultMultiplier) : ParseHelper.ParseFloat(parameters[1], defaultMultiplier));
+			GameState.Config.JobProgressMultiplier = multiplier;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
-			return "Set job progress scale to " + num2;
+			return "Set job progress scale to " + multiplier;
 		});
         
         Terminal.AddCommand("cheat_spawnrate_scale", delegate(string[] parameters)
 		{
-			int num = 1;
-			float num2 = ((parameters.Length == 1) ? (num) : ParseHelper.ParseFloat(parameters[1], num));
-			GameState.Config.EntitySpawnRateMultiplier = num2;
+			int defaultMultiplier = 1;
+			float multiplier = ((parameters.Length == 1) ? (defaultMultiplier) : ParseHelper.ParseFloat(parameters[1], defaultMultiplier));
+			GameState.Config.EntitySpawnRateMultiplier = multiplier;
 			GameStateService.Send_UpdateGameConfig(GameState.Config);
-			return "Set dynamic entity spawn rate scale to " + num2;
+			return "Set dynamic entity spawn rate scale to " + multiplier;
 		});
         
         Terminal.AddCommand("cheat_disable_construction_materials", delegate
@@ -1404,14 +1404,14 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("nextday", delegate
 		{
-			DateTime time2 = GameState.Time;
+			DateTime time = GameState.Time;
 			// Jumps to 06:00 of the next in-game day.
-			DateTime dateTime = new DateTime(time2.Year, time2.Month, time2.Day, 6, 0, 0) + TimeSpan.FromDays(1.0);
+			DateTime dateTime = new DateTime(time.Year, time.Month, time.Day, 6, 0, 0) + TimeSpan.FromDays(1.0);
 			TimeService.SendTime(new TimeMessage
 			{
 				Time = dateTime
 			});
-			return "Asked server to skip " + (dateTime - time2).TotalHours + " hours forward to day " + (dateTime - default(DateTime)).TotalDays;
+			return "Asked server to skip " + (dateTime - time).TotalHours + " hours forward to day " + (dateTime - default(DateTime)).TotalDays;
 		});
         
         Terminal.AddCommand("hour", delegate(string[] parameters)
@@ -1454,9 +1454,9 @@ public partial class CandideEngine : GameScene
 			{
 				return "Can not set health while player is dead";
 			}
-			float num = ((parameters.Length == 1) ? Globals.Game.Player.MaxHealth : ParseHelper.ParseFloat(parameters[1], Globals.Game.Player.MaxHealth));
-			Globals.Game.Player.Health = num;
-			return "Set player health to " + num;
+			float health = ((parameters.Length == 1) ? Globals.Game.Player.MaxHealth : ParseHelper.ParseFloat(parameters[1], Globals.Game.Player.MaxHealth));
+			Globals.Game.Player.Health = health;
+			return "Set player health to " + health;
 		});
         
         Terminal.AddCommand("networkstats", delegate
@@ -1472,17 +1472,17 @@ public partial class CandideEngine : GameScene
         
         Terminal.AddCommand("zoom", delegate(string[] parameters)
 		{
-			float num3 = ((parameters.Length != 1) ? ParseHelper.ParseFloat(parameters[1], 1f) : 1f);
+			float zoom = ((parameters.Length != 1) ? ParseHelper.ParseFloat(parameters[1], 1f) : 1f);
 			// A zoom of 0 would divide by zero in DoScreensizeStuff, so it falls back to 1.
-			if (num3 == 0f)
+			if (zoom == 0f)
 			{
-				num3 = 1f;
+				zoom = 1f;
 			}
-			Globals.CameraScale = num3;
-			Globals.ZoomScale = num3;
+			Globals.CameraScale = zoom;
+			Globals.ZoomScale = zoom;
 			DoScreensizeStuff();
 			PlayerManager.UpdatePlayerViewArea(true);
-			return "Set camera scale to " + num3;
+			return "Set camera scale to " + zoom;
 		});
         
         Terminal.AddCommand("freecam", delegate
@@ -1525,9 +1525,9 @@ public partial class CandideEngine : GameScene
 		{
 			return string.Join(", ", DoodadDatabaseManager.EntitySystems.Where(((KeyValuePair<Guid, EntitySystem> system) => system.Value.Mask[0].HasFlags(Component.Collision) && system.Value.CollisionComponent[0].Shape.BoundingBox.Offset != Vector2.Zero)).Select(delegate(KeyValuePair<Guid, EntitySystem> system)
 			{
-				string text5 = system.Value.General[0].Name;
-				Vector2 vector2 = system.Value.CollisionComponent[0].Shape.BoundingBox.Offset;
-				return text5 + vector2.ToString();
+				string name = system.Value.General[0].Name;
+				Vector2 offset = system.Value.CollisionComponent[0].Shape.BoundingBox.Offset;
+				return name + offset.ToString();
 			}));
 		});
 		
@@ -1544,24 +1544,24 @@ public partial class CandideEngine : GameScene
         Terminal.AddCommand("framestepper_stepframes", delegate(string[] parameters)
 		{
 			Globals.FrameStepper.Enable();
-			int num = 1;
+			int frames = 1;
 			if (parameters.Length > 1)
 			{
-				num = ParseHelper.ParseInt(parameters[1], 1);
+				frames = ParseHelper.ParseInt(parameters[1], 1);
 			}
-			Globals.FrameStepper.FramesToRun = num;
-			return "Stepping " + num + " frames forward";
+			Globals.FrameStepper.FramesToRun = frames;
+			return "Stepping " + frames + " frames forward";
 		});
         
         Terminal.AddCommand("framestepper_stepcount", delegate(string[] parameters)
 		{
-			int num = 1;
+			int skipCount = 1;
 			if (parameters.Length > 1)
 			{
-				num = ParseHelper.ParseInt(parameters[1], 1);
+				skipCount = ParseHelper.ParseInt(parameters[1], 1);
 			}
-			Globals.FrameStepper.CustomSkipCount = num;
-			return "Custom frame step (F10) count set to " + num;
+			Globals.FrameStepper.CustomSkipCount = skipCount;
+			return "Custom frame step (F10) count set to " + skipCount;
 		});
         
         Terminal.AddCommand("toggle_spawn_system", delegate
@@ -1577,33 +1577,33 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("weather", delegate(string[] parameters)
 		{
-			string obj = "normal";
+			string weatherId = "normal";
 			if (parameters.Length > 1)
 			{
-				obj = parameters[1];
+				weatherId = parameters[1];
 			}
-			if (!ClientWeatherDatabase.Data.ContainsKey(obj))
+			if (!ClientWeatherDatabase.Data.ContainsKey(weatherId))
 			{
-				return "Could not find weather " + obj;
+				return "Could not find weather " + weatherId;
 			}
 			WeatherService.SendCheatWeather(new CheatWeatherMessage
 			{
 				Position = Globals.Game.Player.Position.ToVector2(),
-				WeatherId = obj,
+				WeatherId = weatherId,
 				ClearOtherWeather = true
 			});
-			return "Requested server to set weather to " + obj;
+			return "Requested server to set weather to " + weatherId;
 		}, () => ClientWeatherDatabase.Data.Keys);
         
         Terminal.AddCommand("marcopolo", delegate
 		{
 			if (LocalHostServerManager.StartedServer)
 			{
-				int length = GameState.WorldTiles.GetLength(0);
-				int length2 = GameState.WorldTiles.GetLength(1);
-				for (int i = 0; i < length; i++)
+				int worldWidth = GameState.WorldTiles.GetLength(0);
+				int worldHeight = GameState.WorldTiles.GetLength(1);
+				for (int i = 0; i < worldWidth; i++)
 				{
-					for (int j = 0; j < length2; j++)
+					for (int j = 0; j < worldHeight; j++)
 					{
 						// Copies the local server's tiles and heights into the client state, then
 						// redraws the whole map.
@@ -1613,9 +1613,9 @@ public partial class CandideEngine : GameScene
 				}
 				ExteriorWorldHandler.WorldMap?.UpdateWholeRectangle(0, 0, GameState.WorldTiles.GetLength(0), GameState.WorldTiles.GetLength(1));
 				{
-					foreach (DungeonLocationModel value in GameState.DungeonLocations.Values)
+					foreach (DungeonLocationModel dungeonLocation in GameState.DungeonLocations.Values)
 					{
-						value.State = DungeonState.Discovered;
+						dungeonLocation.State = DungeonState.Discovered;
 					}
 					foreach (BossLocationModel bossLocation in GameState.BossLocations.Values)
 					{
@@ -1704,11 +1704,11 @@ public partial class CandideEngine : GameScene
 				return "Trying to enter exterior " + exteriorWorld.WorldData.SharedWorld.Name + " (" + exteriorWorld.WorldId + ")";
 			}
 			Guid buildingId = ParseHelper.ParseGuid(parameters[1]);
-			if (!GameState.Buildings.TryGetValue(buildingId, out var value))
+			if (!GameState.Buildings.TryGetValue(buildingId, out var building))
 			{
 				return "Could not find building id '" + buildingId + "'";
 			}
-			WorldManager.EnterBuilding(value);
+			WorldManager.EnterBuilding(building);
 			return $"Entering building {buildingId}";
 		}, () => ObteRa.ServerGameState.Buildings.Keys.Select((Guid key) => key.ToString()).ToList());
 		
@@ -1729,13 +1729,13 @@ public partial class CandideEngine : GameScene
 				WorldManager.ExitBuilding(buildingID);
 				return $"Trying to exit building {buildingID}";
 			}
-			Guid obj = ParseHelper.ParseGuid(parameters[1]);
-			if (!GameState.Buildings.ContainsKey(obj))
+			Guid buildingId = ParseHelper.ParseGuid(parameters[1]);
+			if (!GameState.Buildings.ContainsKey(buildingId))
 			{
-				return "Could not find building id '" + obj + "'";
+				return "Could not find building id '" + buildingId + "'";
 			}
-			WorldManager.ExitBuilding(obj);
-			return $"Exiting building {obj}";
+			WorldManager.ExitBuilding(buildingId);
+			return $"Exiting building {buildingId}";
 		});
 		
 		Terminal.AddCommand("boss", delegate(string[] parameters)
@@ -1744,14 +1744,14 @@ public partial class CandideEngine : GameScene
 			{
 				return "No boss id";
 			}
-			string text2 = parameters[1];
-			if (BossDataBase.GetBossOrNull(text2) == null)
+			string bossId = parameters[1];
+			if (BossDataBase.GetBossOrNull(bossId) == null)
 			{
-				return "Could not find boss with id '" + text2 + "'";
+				return "Could not find boss with id '" + bossId + "'";
 			}
 			_ = Globals.Game.Player.Position2 / 16f;
-			BossService.Send_SpawnBossCheat(text2, Globals.Game.Player.Position);
-			return "Spawning boss " + text2;
+			BossService.Send_SpawnBossCheat(bossId, Globals.Game.Player.Position);
+			return "Spawning boss " + bossId;
 		}, () => BossDataBase.DataMap.Keys);
 		
 		Terminal.AddCommand("challenge_dungeon", delegate(string[] parameters)
@@ -1760,10 +1760,10 @@ public partial class CandideEngine : GameScene
 			{
 				return "No dungeon id";
 			}
-			string text2 = parameters[1];
-			if (!ChallengeDungeonDataBase.TryGetData(text2, out var challengeDungeonData))
+			string dungeonId = parameters[1];
+			if (!ChallengeDungeonDataBase.TryGetData(dungeonId, out var challengeDungeonData))
 			{
-				return "Could not find dungeon with id '" + text2 + "'";
+				return "Could not find dungeon with id '" + dungeonId + "'";
 			}
 			if (!ChallengeDungeonConfigDataBase.TryGetConfigData(challengeDungeonData.ChallengeDungeonConfig, out var config))
 			{
@@ -1776,10 +1776,10 @@ public partial class CandideEngine : GameScene
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
 			// Centres the map horizontally on the player and places it a full map height above.
 			// For example, a 20x10 map gives an offset of (-160, -160).
-			Vector3 vector2 = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
-			Vector3 spawnPoint = Globals.Game.Player.Position + vector2;
-			DungeonService.Send_SpawnDungeonCheat(text2, spawnPoint);
-			return "Spawning dungeon " + text2;
+			Vector3 offset = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 spawnPoint = Globals.Game.Player.Position + offset;
+			DungeonService.Send_SpawnDungeonCheat(dungeonId, spawnPoint);
+			return "Spawning dungeon " + dungeonId;
 		}, () => ChallengeDungeonDataBase.DataMap.Keys);
 		
 		Terminal.AddCommand("dungeon", delegate(string[] parameters)
@@ -1788,16 +1788,16 @@ public partial class CandideEngine : GameScene
 			{
 				return "No dungeon id";
 			}
-			string text2 = parameters[1];
-			if (!DungeonRoomDataBase.TryGetDungeonRoomData(text2, out var dungeonRoomData))
+			string dungeonRoomId = parameters[1];
+			if (!DungeonRoomDataBase.TryGetDungeonRoomData(dungeonRoomId, out var dungeonRoomData))
 			{
-				return "Could not find dungeon with id '" + text2 + "'";
+				return "Could not find dungeon with id '" + dungeonRoomId + "'";
 			}
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
-			Vector3 vector2 = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
-			Vector3 spawnPoint = Globals.Game.Player.Position + vector2;
-			DungeonService.Send_SpawnDungeonCheat(text2, spawnPoint);
-			return "Spawning dungeon room " + text2;
+			Vector3 offset = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 spawnPoint = Globals.Game.Player.Position + offset;
+			DungeonService.Send_SpawnDungeonCheat(dungeonRoomId, spawnPoint);
+			return "Spawning dungeon room " + dungeonRoomId;
 		}, () => (from d in DungeonRoomDataBase.DataMap
 			where d.Value.Orientation == DungeonRoomDataModel.RoomOrientation.Dummy
 			select d.Key).ToArray());
@@ -1808,20 +1808,20 @@ public partial class CandideEngine : GameScene
 			{
 				return "No aura id";
 			}
-			string text2 = parameters[1];
-			if (!AuraDataBase.AuraDataMap.ContainsKey(text2))
+			string auraId = parameters[1];
+			if (!AuraDataBase.AuraDataMap.ContainsKey(auraId))
 			{
-				return "Could not find aura with id '" + text2 + "'";
+				return "Could not find aura with id '" + auraId + "'";
 			}
-			AuraManager.TryApplyAuraToEntity(text2, Globals.Game.Player, null, null);
-			return "Applying aura " + text2;
+			AuraManager.TryApplyAuraToEntity(auraId, Globals.Game.Player, null, null);
+			return "Applying aura " + auraId;
 		}, () => AuraDataBase.AuraDataMap.Keys.ToArray());
 		
 		Terminal.AddCommand("lagsmoothmode", delegate(string[] parameters)
 		{
-			int num3 = ((parameters.Length == 1) ? 3 : ParseHelper.ParseInt(parameters[1], 3));
-			Globals.LagSmoothMode = num3;
-			return "Set lag smooth mode to " + num3;
+			int lagSmoothMode = ((parameters.Length == 1) ? 3 : ParseHelper.ParseInt(parameters[1], 3));
+			Globals.LagSmoothMode = lagSmoothMode;
+			return "Set lag smooth mode to " + lagSmoothMode;
 		});
 		
 		Terminal.AddCommand("save_game", delegate
@@ -1841,8 +1841,8 @@ public partial class CandideEngine : GameScene
         Terminal.AddCommand("save_character", delegate
 		{
 			PlayerCharacterModel character = GameState.LocalPlayer.Character.Character;
-			PlayerCharacterSaveModel character2 = ConnectService.State.Character;
-			CharacterSaveManager.SaveCharacter(character, character2.SaveFileName, character2.LoadedFromBackup, character2.TimePlayedAtLoad);
+			PlayerCharacterSaveModel characterSave = ConnectService.State.Character;
+			CharacterSaveManager.SaveCharacter(character, characterSave.SaveFileName, characterSave.LoadedFromBackup, characterSave.TimePlayedAtLoad);
 			return "Saved character.";
 		});
         
@@ -1866,9 +1866,9 @@ public partial class CandideEngine : GameScene
 				return "Use .health instead";
 			}
 			// Any argument is rejected above, so the mode sent is always 0.
-			int num = ((parameters.Length == 1) ? 0 : ParseHelper.ParseInt(parameters[1], 0));
-			PlayerService.SendPlayerDieCheat((byte)num);
-			return "Asked server to die (mode " + num + ").";
+			int mode = ((parameters.Length == 1) ? 0 : ParseHelper.ParseInt(parameters[1], 0));
+			PlayerService.SendPlayerDieCheat((byte)mode);
+			return "Asked server to die (mode " + mode + ").";
 		});
 		
 		Terminal.AddCommand("cinematic", delegate
@@ -1881,9 +1881,9 @@ public partial class CandideEngine : GameScene
 		{
 			if (!LocalHostServerManager.StartedServer)
 			{
-				string clipboard = ConnectService.State.Address;
-				Clipboard.SetText(clipboard);
-				return clipboard + " (copied to clipboard)";
+				string address = ConnectService.State.Address;
+				Clipboard.SetText(address);
+				return address + " (copied to clipboard)";
 			}
 			if (!ConnectService.State.Config.NetworkLib.UsingSteam)
 			{
@@ -1893,9 +1893,9 @@ public partial class CandideEngine : GameScene
 			{
 				return "Waiting for steam relay connection";
 			}
-			string text2 = BaseServer.Instance.RiptideSteamServer.ServerListenerSteamId.ToString();
-			Clipboard.SetText(text2);
-			return text2 + " (copied to clipboard)";
+			string steamId = BaseServer.Instance.RiptideSteamServer.ServerListenerSteamId.ToString();
+			Clipboard.SetText(steamId);
+			return steamId + " (copied to clipboard)";
 		});
 		
 		Terminal.AddCommand("citizen_add_generic", delegate(string[] parameters)
@@ -1949,20 +1949,20 @@ public partial class CandideEngine : GameScene
 			{
 				return "No raid id";
 			}
-			string text2 = parameters[1];
-			if (RaidDataBase.GetRaidOrNull(text2) == null)
+			string raidId = parameters[1];
+			if (RaidDataBase.GetRaidOrNull(raidId) == null)
 			{
-				return "Could not find raid data with id '" + text2 + "'";
+				return "Could not find raid data with id '" + raidId + "'";
 			}
 
 			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
 
-			foreach (ClientTownModel value in GameState.Towns.Values)
+			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (value.Model.TileBounds.Contains(playerPosition))
+				if (town.Model.TileBounds.Contains(playerPosition))
 				{
-					RaidsService.Send_CheatSpawnRaid(value.Model.Id, text2);
-					return "Sent request to spawn a raid with data id '" + text2 + "' targeting '" + value.Model.GetLocalizedName() + "'";
+					RaidsService.Send_CheatSpawnRaid(town.Model.Id, raidId);
+					return "Sent request to spawn a raid with data id '" + raidId + "' targeting '" + town.Model.GetLocalizedName() + "'";
 				}
 			}
 			return "You need to be in a town";
@@ -1970,13 +1970,13 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_arrive", delegate
 		{
-			Vector2 value = Globals.Game.Player.Position2 / 16f;
-			foreach (ClientTownModel value2 in GameState.Towns.Values)
+			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (value2.Model.TileBounds.Contains(value))
+				if (town.Model.TileBounds.Contains(playerPosition))
 				{
-					RaidsService.Send_CheatArriveRaid(value2.Model.Id);
-					return "Sent request to make a raid targeting '" + value2.Model.GetLocalizedName() + "' arrive";
+					RaidsService.Send_CheatArriveRaid(town.Model.Id);
+					return "Sent request to make a raid targeting '" + town.Model.GetLocalizedName() + "' arrive";
 				}
 			}
 			return "You need to be in a town";
@@ -1984,13 +1984,13 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_beat", delegate
 		{
-			Vector2 value = Globals.Game.Player.Position2 / 16f;
-			foreach (ClientTownModel value2 in GameState.Towns.Values)
+			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (value2.Model.TileBounds.Contains(value))
+				if (town.Model.TileBounds.Contains(playerPosition))
 				{
-					RaidsService.Send_CheatBeatRaid(value2.Model.Id);
-					return "Sent request to beat a raid targeting '" + value2.Model.GetLocalizedName() + "'";
+					RaidsService.Send_CheatBeatRaid(town.Model.Id);
+					return "Sent request to beat a raid targeting '" + town.Model.GetLocalizedName() + "'";
 				}
 			}
 			return "You need to be in a town";
@@ -1998,13 +1998,13 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("raid_fail", delegate
 		{
-			Vector2 value = Globals.Game.Player.Position2 / 16f;
-			foreach (ClientTownModel value2 in GameState.Towns.Values)
+			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (value2.Model.TileBounds.Contains(value))
+				if (town.Model.TileBounds.Contains(playerPosition))
 				{
-					RaidsService.Send_CheatFailRaid(value2.Model.Id);
-					return "Sent request to fail a raid targeting '" + value2.Model.GetLocalizedName() + "'";
+					RaidsService.Send_CheatFailRaid(town.Model.Id);
+					return "Sent request to fail a raid targeting '" + town.Model.GetLocalizedName() + "'";
 				}
 			}
 			return "You need to be in a town";
@@ -2015,19 +2015,19 @@ public partial class CandideEngine : GameScene
 			Vector2 position = Globals.Game.Player.Position2;
 			int x = ExteriorWorldHandler.World.WorldSize.X;
 			Point tileSize = ExteriorWorldHandler.World.TileSize;
-			foreach (ConstructionModel value in ConstructionDataBase.DataMap.Values)
+			foreach (ConstructionModel construction in ConstructionDataBase.DataMap.Values)
 			{
-				if (value.Type == ConstructionType.Building && value.UpgradeForId == null && value.SpawnedId != null)
+				if (construction.Type == ConstructionType.Building && construction.UpgradeForId == null && construction.SpawnedId != null)
 				{
-					Rectangle tileBounds = value.ConstructionSpaceInfo.GetMainArea.TileBounds;
-					ConstructionsService.SendCreateConstructionCheat(value.Id, position - new Vector2(0f, tileBounds.Height * tileSize.Y));
-					string text2 = value.SpawnedId;
+					Rectangle tileBounds = construction.ConstructionSpaceInfo.GetMainArea.TileBounds;
+					ConstructionsService.SendCreateConstructionCheat(construction.Id, position - new Vector2(0f, tileBounds.Height * tileSize.Y));
+					string spawnedId = construction.SpawnedId;
 					// Each upgrade in the chain is placed above the previous one, its height plus
 					// a 4-tile gap higher.
-					for (int i = 0; ConstructionDataBase.GetUpgradesForBuilding(text2).FirstOrDefault() is { } value2; i++)
+					for (int i = 0; ConstructionDataBase.GetUpgradesForBuilding(spawnedId).FirstOrDefault() is { } upgrade; i++)
 					{
-						text2 = value2.SpawnedId;
-						ConstructionsService.SendCreateConstructionCheat(value2.Id, position - new Vector2(0f, (tileBounds.Height * (i + 2) + 4 * (i + 1)) * tileSize.Y));
+						spawnedId = upgrade.SpawnedId;
+						ConstructionsService.SendCreateConstructionCheat(upgrade.Id, position - new Vector2(0f, (tileBounds.Height * (i + 2) + 4 * (i + 1)) * tileSize.Y));
 					}
 					// The next building starts two tiles to the right of this one.
 					position.X += (tileBounds.Width + 2) * tileSize.X;
@@ -2043,22 +2043,22 @@ public partial class CandideEngine : GameScene
 		        return "Can only spawn pois into the world while local hosting";
 	        }
 	        Point pos = (Globals.Game.Player.Position2 / 16f).ToPoint();
-	        int worldTilesWidth1 = ExteriorWorldHandler.World.WorldSize.X;
+	        int worldTilesWidth = ExteriorWorldHandler.World.WorldSize.X;
 	        string prefix = ((parameters.Length == 2) ? parameters[1] : string.Empty);
 	        DebugTool.RunOnServer(delegate
 	        {
-		        foreach (PoiData value in PoiDataBase.Data.Values)
+		        foreach (PoiData poiData in PoiDataBase.Data.Values)
 		        {
-			        if (value.Id.StartsWith(prefix))
+			        if (poiData.Id.StartsWith(prefix))
 			        {
-				        if (!value.Flippable)
+				        if (!poiData.Flippable)
 				        {
-					        SpawnPoiAt(value, ref pos, worldTilesWidth1);
+					        SpawnPoiAt(poiData, ref pos, worldTilesWidth);
 				        }
 				        else
 				        {
-					        SpawnPoiAt(value, ref pos, worldTilesWidth1, overrideFlippable: false);
-					        SpawnPoiAt(value, ref pos, worldTilesWidth1, overrideFlippable: true);
+					        SpawnPoiAt(poiData, ref pos, worldTilesWidth, overrideFlippable: false);
+					        SpawnPoiAt(poiData, ref pos, worldTilesWidth, overrideFlippable: true);
 				        }
 			        }
 		        }
@@ -2073,20 +2073,20 @@ public partial class CandideEngine : GameScene
 	        {
 		        return "Make the furniture yourself!";
 	        }
-	        int i = ((parameters.Length == 1) ? 1 : ParseHelper.ParseInt(parameters[1], 1));
+	        int amount = ((parameters.Length == 1) ? 1 : ParseHelper.ParseInt(parameters[1], 1));
 	        foreach (string key in FurnitureDataBase.DataMap.Keys)
 	        {
-		        FurnitureGameStateController.ModifyFurnitureAmount(key, i);
+		        FurnitureGameStateController.ModifyFurnitureAmount(key, amount);
 	        }
 	        return "You got it, boss!";
         });
     }
 
-    private static void SpawnPoiAt(PoiData poiData, ref Point point, int worldTilesWidth1, bool? overrideFlippable = null)
+    private static void SpawnPoiAt(PoiData poiData, ref Point point, int worldTilesWidth, bool? overrideFlippable = null)
     {
 	    int areaForSize = PoiServerManager.GetAreaForSize(poiData.Size);
 	    // On reaching the world's right edge, placement wraps to X 16 and moves 40 tiles down.
-	    if (point.X + areaForSize >= worldTilesWidth1)
+	    if (point.X + areaForSize >= worldTilesWidth)
 	    {
 		    point.X = 16;
 		    point.Y += 40;
@@ -2112,7 +2112,7 @@ public partial class CandideEngine : GameScene
 			doodadName += " " + parameters[i];
 		}
 
-        if (!Guid.TryParse(doodadName, out var test) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out test))
+        if (!Guid.TryParse(doodadName, out var doodadId) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out doodadId))
 		{
 			return "Could not find a matching doodad or entity.";
 		}
@@ -2123,25 +2123,25 @@ public partial class CandideEngine : GameScene
 		// initialised like a loaded entity.
 		if (!NetworkManager.ClientActive)
 		{
-			EntityWrapper value = DoodadDatabaseManager.SpawnDoodad(test, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
-            if (value is null)
+			EntityWrapper entity = DoodadDatabaseManager.SpawnDoodad(doodadId, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
+            if (entity is null)
             {
                 return "Entity limit reached!";
             }
-			value.Direction = direction;
-			value.Position = Player.Position;
-			value.Name += "_spawned";
-			value.Controller?.EntityInitialize();
-			value.Controller?.WorldInitialize();
-			value.Controller?.WorldLoad();
-			return $"Spawned {value}";
+			entity.Direction = direction;
+			entity.Position = Player.Position;
+			entity.Name += "_spawned";
+			entity.Controller?.EntityInitialize();
+			entity.Controller?.WorldInitialize();
+			entity.Controller?.WorldLoad();
+			return $"Spawned {entity}";
 		}
 		NetworkManager.SendMessage("request-spawn-entity", new RequestSpawnEntityMessage
 		{
 			Position = Player.Position,
 			Direction = direction,
 			Velocity = Player.Velocity,
-			EntityBaseId = test,
+			EntityBaseId = doodadId,
 			WorldId = GameState.CurrentWorld.Id,
 			Parameters = null
 		}, 2);
@@ -2157,7 +2157,7 @@ public partial class CandideEngine : GameScene
 			doodadName += " " + parameters[i];
 		}
 
-        if (!Guid.TryParse(doodadName, out var test) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out test))
+        if (!Guid.TryParse(doodadName, out var doodadId) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out doodadId))
 		{
 			return "Could not find a matching doodad or entity.";
 		}
@@ -2168,18 +2168,18 @@ public partial class CandideEngine : GameScene
 
         if (!NetworkManager.ClientActive)
 		{
-			EntityWrapper value = DoodadDatabaseManager.SpawnDoodad(test, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
-			if (value is null)
+			EntityWrapper entity = DoodadDatabaseManager.SpawnDoodad(doodadId, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
+			if (entity is null)
             {
                 return "Entity limit reached!";
             }
-			value.Direction = direction;
-			value.Position = Player.Position;
-			value.Name += "_spawned";
-			value.Controller?.EntityInitialize();
-			value.Controller?.WorldInitialize();
-			value.Controller?.WorldLoad();
-			return $"Spawned {value}";
+			entity.Direction = direction;
+			entity.Position = Player.Position;
+			entity.Name += "_spawned";
+			entity.Controller?.EntityInitialize();
+			entity.Controller?.WorldInitialize();
+			entity.Controller?.WorldLoad();
+			return $"Spawned {entity}";
 		}
 		// Sends 40 requests placed 16 pixels apart, starting 16 pixels to the right of the player.
 		for (int j = 0; j < 40; j++)
@@ -2189,7 +2189,7 @@ public partial class CandideEngine : GameScene
 				Position = Player.Position + new Vector3(j * 16 + 16, 0f, 0f),
 				Direction = direction,
 				Velocity = Player.Velocity,
-				EntityBaseId = test,
+				EntityBaseId = doodadId,
 				WorldId = GameState.CurrentWorld.Id,
 				Parameters = null
 			}, 2);
@@ -2206,7 +2206,7 @@ public partial class CandideEngine : GameScene
             doodadName += " " + parameters[i];
         }
 
-        if (!Guid.TryParse(doodadName, out var test) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out test))
+        if (!Guid.TryParse(doodadName, out var doodadId) && !DoodadDatabaseManager.Names.TryGetValue(doodadName, out doodadId))
         {
             return "Could not find a matching doodad or entity.";
         }
@@ -2217,18 +2217,18 @@ public partial class CandideEngine : GameScene
 
         if (!NetworkManager.ClientActive)
         {
-            EntityWrapper value = DoodadDatabaseManager.SpawnDoodad(test, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
-            if (value is null)
+            EntityWrapper entity = DoodadDatabaseManager.SpawnDoodad(doodadId, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
+            if (entity is null)
             {
                 return "Entity limit reached!";
             }
-            value.Direction = direction;
-            value.Position = Player.Position;
-            value.Name += "_spawned";
-            value.Controller?.EntityInitialize();
-            value.Controller?.WorldInitialize();
-            value.Controller?.WorldLoad();
-            return $"Spawned {value}";
+            entity.Direction = direction;
+            entity.Position = Player.Position;
+            entity.Name += "_spawned";
+            entity.Controller?.EntityInitialize();
+            entity.Controller?.WorldInitialize();
+            entity.Controller?.WorldLoad();
+            return $"Spawned {entity}";
         }
 
         // Sends 25 rows of 40, which is 1000 spawn requests in one call.
@@ -2241,7 +2241,7 @@ public partial class CandideEngine : GameScene
                     Position = Player.Position + new Vector3(j * 16 + 16, -i * 6, i*4),
                     Direction = direction,
                     Velocity = Player.Velocity,
-                    EntityBaseId = test,
+                    EntityBaseId = doodadId,
                     WorldId = GameState.CurrentWorld.Id,
                     Parameters = null
                 }, 2);
@@ -2264,25 +2264,25 @@ public partial class CandideEngine : GameScene
 		const float pixelDistance = 128f;
 
 		Vector2 start = Player.Position2;
-		foreach (var test in creatures)
+		foreach (var creatureId in creatures)
 		{
 			Vector3 creaturePosition = (start + new Vector2(currentX * pixelDistance, currentY * pixelDistance)).ToVector3Xy();
 			// Without a network client only the first creature is spawned locally, because the
 			// method returns there.
 			if (!NetworkManager.ClientActive)
 			{
-				EntityWrapper value = DoodadDatabaseManager.SpawnDoodad(test, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
-				if (value is null)
+				EntityWrapper entity = DoodadDatabaseManager.SpawnDoodad(creatureId, OldInteriorWorldHandler.MainWorld.EntitySystem, checkId: false);
+				if (entity is null)
                 {
                     return "Entity limit reached!";
                 }
-				value.Direction = 0;
-				value.Position = creaturePosition;
-				value.Name += "_spawned";
-				value.Controller?.EntityInitialize();
-				value.Controller?.WorldInitialize();
-				value.Controller?.WorldLoad();
-				return $"Spawned {value}";
+				entity.Direction = 0;
+				entity.Position = creaturePosition;
+				entity.Name += "_spawned";
+				entity.Controller?.EntityInitialize();
+				entity.Controller?.WorldInitialize();
+				entity.Controller?.WorldLoad();
+				return $"Spawned {entity}";
 			}
 			
 			NetworkManager.SendMessage("request-spawn-entity", new RequestSpawnEntityMessage
@@ -2290,7 +2290,7 @@ public partial class CandideEngine : GameScene
 				Position = creaturePosition,
 				Direction = 0,
 				Velocity = Player.Velocity,
-				EntityBaseId = test,
+				EntityBaseId = creatureId,
 				WorldId = GameState.CurrentWorld.Id,
 				Parameters = null
 			}, 2);
@@ -2365,18 +2365,18 @@ public partial class CandideEngine : GameScene
 
     private object Terminal_Teleport(string[] parameters)
 	{
-		int num = int.Parse(parameters[1]);
-		int num2 = int.Parse(parameters[2]);
+		int tileX = int.Parse(parameters[1]);
+		int tileY = int.Parse(parameters[2]);
         // Arguments are tile coordinates and are converted to pixels by multiplying by 16.
-        Player.Position2 = new Vector2(num, num2) * 16f;
+        Player.Position2 = new Vector2(tileX, tileY) * 16f;
         Camera.JumpToTarget();
         return "Teleported player to " + Player.Position2 + ".";
     }
 
     private object Terminal_Modes(string[] parameters)
 	{
-		int num = int.Parse(parameters[1]);
-		switch (num)
+		int mode = int.Parse(parameters[1]);
+		switch (mode)
 		{
 			case 1:
 				Camera.Following = false;
@@ -2387,8 +2387,8 @@ public partial class CandideEngine : GameScene
 		}
 		// The mode number goes to the renderer as-is; only 0 and 1 change whether the camera
 		// follows.
-		DeferredRenderer.Mode = num;
-		return "Set mode " + num + ".";
+		DeferredRenderer.Mode = mode;
+		return "Set mode " + mode + ".";
     }
 
     private object Terminal_Beat(string[] _)
