@@ -21,6 +21,7 @@ using Shared.Entity;
 using Shared.Entity.Base;
 using Shared.Entity.Components;
 using TaskStatus = Shared.Entity.Base.TaskStatus;
+using States = ObteRa.Entities.ControllerSets.MinervasOwl.ServerMinervasOwlBossController.States;
 
 namespace Calratec.Entities.Controllers.MinervasOwlBossController;
 
@@ -106,11 +107,11 @@ public class MinervasOwlBossController : EntityControllerBase
 			new DorleZa.Shared.SpacSystem.State("lightning", looping: false, null)
 		}, new DorleZa.Shared.SpacSystem.Transition[5]
 		{
-			new DorleZa.Shared.SpacSystem.Transition("*", "idle", () => State == 0),
-			new DorleZa.Shared.SpacSystem.Transition("*", "peck_charge", () => State == 1),
-			new DorleZa.Shared.SpacSystem.Transition("*", "peck", () => State == 2),
-			new DorleZa.Shared.SpacSystem.Transition("*", "lightning_charge", () => State == 10 || State == 13),
-			new DorleZa.Shared.SpacSystem.Transition("*", "lightning", () => State == 14)
+			new DorleZa.Shared.SpacSystem.Transition("*", "idle", () => State == States.Normal),
+			new DorleZa.Shared.SpacSystem.Transition("*", "peck_charge", () => State == States.PeckCharge),
+			new DorleZa.Shared.SpacSystem.Transition("*", "peck", () => State == States.Peck),
+			new DorleZa.Shared.SpacSystem.Transition("*", "lightning_charge", () => State == States.Launch || State == States.ThunderCharge),
+			new DorleZa.Shared.SpacSystem.Transition("*", "lightning", () => State == States.ThunderTelegraph)
 		});
 		_headAnimationStateMachine.SetState("idle", set_directional_facing: false);
 		_headAnimationStateMachine.Args = SpacRenderingArgs.Default;
@@ -136,21 +137,21 @@ public class MinervasOwlBossController : EntityControllerBase
 			new DorleZa.Shared.SpacSystem.State("death", looping: true, null)
 		}, new DorleZa.Shared.SpacSystem.Transition[15]
 		{
-			new DorleZa.Shared.SpacSystem.Transition("*", "idle", () => State == 0),
-			new DorleZa.Shared.SpacSystem.Transition("*", "blur", () => State == 11),
-			new DorleZa.Shared.SpacSystem.Transition("blur", "idle", () => State == 12 || State == 17),
-			new DorleZa.Shared.SpacSystem.Transition("idle", "fly_charge", () => State == 4),
-			new DorleZa.Shared.SpacSystem.Transition("*", "fly", () => State == 5),
-			new DorleZa.Shared.SpacSystem.Transition("fly", "fly_end", () => State == 19),
-			new DorleZa.Shared.SpacSystem.Transition("fly_end", "walk", () => State == 16),
-			new DorleZa.Shared.SpacSystem.Transition("fly", "idle", () => State == 6),
-			new DorleZa.Shared.SpacSystem.Transition("*", "charge_lightning", () => State == 13),
-			new DorleZa.Shared.SpacSystem.Transition("charge_lightning", "flap_charge", () => State == 14),
-			new DorleZa.Shared.SpacSystem.Transition("idle", "flap_charge", () => State == 7 || State == 10),
-			new DorleZa.Shared.SpacSystem.Transition("flap_charge", "flap", () => State == 8),
-			new DorleZa.Shared.SpacSystem.Transition("flap", "idle", () => State == 0),
-			new DorleZa.Shared.SpacSystem.Transition("idle", "walk", () => State == 16),
-			new DorleZa.Shared.SpacSystem.Transition("walk", "idle", () => State == 0)
+			new DorleZa.Shared.SpacSystem.Transition("*", "idle", () => State == States.Normal),
+			new DorleZa.Shared.SpacSystem.Transition("*", "blur", () => State == States.InAir),
+			new DorleZa.Shared.SpacSystem.Transition("blur", "idle", () => State == States.SlamCooldown || State == States.Intro),
+			new DorleZa.Shared.SpacSystem.Transition("idle", "fly_charge", () => State == States.RushCharge),
+			new DorleZa.Shared.SpacSystem.Transition("*", "fly", () => State == States.Rush),
+			new DorleZa.Shared.SpacSystem.Transition("fly", "fly_end", () => State == States.ShortFlyEnd),
+			new DorleZa.Shared.SpacSystem.Transition("fly_end", "walk", () => State == States.Walking),
+			new DorleZa.Shared.SpacSystem.Transition("fly", "idle", () => State == States.RushCooldown),
+			new DorleZa.Shared.SpacSystem.Transition("*", "charge_lightning", () => State == States.ThunderCharge),
+			new DorleZa.Shared.SpacSystem.Transition("charge_lightning", "flap_charge", () => State == States.ThunderTelegraph),
+			new DorleZa.Shared.SpacSystem.Transition("idle", "flap_charge", () => State == States.WingFlapCharge || State == States.Launch),
+			new DorleZa.Shared.SpacSystem.Transition("flap_charge", "flap", () => State == States.WingFlap),
+			new DorleZa.Shared.SpacSystem.Transition("flap", "idle", () => State == States.Normal),
+			new DorleZa.Shared.SpacSystem.Transition("idle", "walk", () => State == States.Walking),
+			new DorleZa.Shared.SpacSystem.Transition("walk", "idle", () => State == States.Normal)
 		});
 		_owlAnimationStateMachine.SetState("idle", set_directional_facing: false);
 		_owlAnimationStateMachine.Args = SpacRenderingArgs.Default;
@@ -175,7 +176,7 @@ public class MinervasOwlBossController : EntityControllerBase
 		base.State = state;
 		switch (state)
 		{
-		case 20:
+		case States.DeathAnimation:
 		{
 			ComponentExtension.RemoveFlag(ref Entity.MaskRef, Component.Collidable);
 			// Both timers start at 1, so the first death blast fires on the first update because 1
@@ -188,7 +189,7 @@ public class MinervasOwlBossController : EntityControllerBase
 			SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/minerva/minerva_death");
 			break;
 		}
-		case 17:
+		case States.Intro:
 		{
 			float distance = Vector3.Distance(Globals.Game.Player.Position, Entity.Position);
 			// The shake fades with distance from the local player, from 0.5 when close to none at
@@ -201,11 +202,11 @@ public class MinervasOwlBossController : EntityControllerBase
 			}
 			break;
 		}
-		case 11:
+		case States.InAir:
 		{
 			break;
 		}
-		case 8:
+		case States.WingFlap:
 		{
 			float angle = Entity.Direction.DirectionToAngle();
 			SoundExtensions.EmitSoundOneShot(Entity, "event:/creature/minerva/minerva_wingflap");
@@ -238,28 +239,28 @@ public class MinervasOwlBossController : EntityControllerBase
 			}
 			break;
 		}
-		case 1:
+		case States.PeckCharge:
 		{
 			_headAnimationStateMachine.SetState("peck_charge", set_directional_facing: false);
 			break;
 		}
-		case 2:
+		case States.Peck:
 		{
 			_headAnimationStateMachine.SetState("peck", set_directional_facing: false);
 			break;
 		}
-		case 9:
-		case 10:
-		case 13:
-		case 14:
-		case 15:
-		case 16:
-		case 18:
-		case 19:
+		case States.WingFlapCooldown:
+		case States.Launch:
+		case States.ThunderCharge:
+		case States.ThunderTelegraph:
+		case States.ThunderStrike:
+		case States.Walking:
+		case States.InAirShort:
+		case States.ShortFlyEnd:
 		{
 			break;
 		}
-		case 12:
+		case States.SlamCooldown:
 		{
 			_ = Entity.Direction.DirectionToAngle();
 			VfxPlayer.PlaySpacAnimation("minerva/minerva_vfx", "slam", Entity.Position, new SpacRenderingArgs
@@ -279,7 +280,7 @@ public class MinervasOwlBossController : EntityControllerBase
 	{
 		base.Update(gameTime);
 		WeatherController.MoveWeather(Entity.Id, Entity.Position2);
-		if (base.State == 20)
+		if (base.State == States.DeathAnimation)
 		{
 			_deathTimer += Entity.Fdt;
 			_explosionTimer += Entity.Fdt;
@@ -341,11 +342,11 @@ public class MinervasOwlBossController : EntityControllerBase
 		_owlAnimationStateMachine.Update(Entity, Entity.Fdt);
 		int state = base.State;
 		// States 5 and 7 pull nearby particles toward the owl's floor point.
-		if (state == 5 || state == 7)
+		if (state == States.Rush || state == States.WingFlapCharge)
 		{
 			ParticleSystem.Suck(new Vector3(Entity.Position.X, Entity.Position.Y, Entity.FloorHeight));
 		}
-		if (state == 4 || state == 5)
+		if (state == States.RushCharge || state == States.Rush)
 		{
 			// While in states 4 or 5, a wing-flap sound repeats every 0.7s.
 			_wingFlapTimer -= Entity.Fdt;
@@ -357,7 +358,7 @@ public class MinervasOwlBossController : EntityControllerBase
 		}
 		_clawTimer += Entity.Fdt;
 		// Heavy footsteps play at most every 0.5s, and only while moving in the walk state, 16.
-		if (Entity.Velocity.Length() > 0f && base.State == 16 && _clawTimer >= 0.5f)
+		if (Entity.Velocity.Length() > 0f && base.State == States.Walking && _clawTimer >= 0.5f)
 		{
 			_clawTimer = 0f;
 			DoFootStepParticles(new Vector3(0f, 32f, 0f));
@@ -369,7 +370,7 @@ public class MinervasOwlBossController : EntityControllerBase
 		_headAnimationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
 		// During the head charge and peck states (13, 1, 2), the flip and offsets stay as they
 		// were, so the head does not turn mid-attack. The head is also forced to direction 4.
-		if (State != 13 && State != 1 && State != 2)
+		if (State != States.ThunderCharge && State != States.PeckCharge && State != States.Peck)
 		{
 			// Directions at or below 1 or at or above 3 face the flipped side. Mirroring the
 			// offsets on X keeps the head attached to the body.
@@ -489,7 +490,7 @@ public class MinervasOwlBossController : EntityControllerBase
 	{
 		// In the death sequence the head disappears at 4.5s, when its blast fires, and the body at
 		// 5.3s, before the final burst.
-		if (base.State == 20)
+		if (base.State == States.DeathAnimation)
 		{
 			if (_deathTimer < 4.5f)
 			{
@@ -500,7 +501,7 @@ public class MinervasOwlBossController : EntityControllerBase
 				_owlAnimationStateMachine.Draw(Entity);
 			}
 		}
-		else if (base.State == 11 || base.State == 18)
+		else if (base.State == States.InAir || base.State == States.InAirShort)
 		{
 			_owlAnimationStateMachine.Draw(Entity);
 		}
