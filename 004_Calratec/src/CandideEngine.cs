@@ -781,7 +781,7 @@ public partial class CandideEngine : GameScene
 
 			// Screen pixels per map tile. For example, 16 * camera scale 2 / interface scale 1 =
 			// 32.
-			float renderScale = 16f * Globals.CameraScale / Globals.InterfaceOutputScale;
+			float renderScale = SharedGlobals.TileSize * Globals.CameraScale / Globals.InterfaceOutputScale;
 			foreach (WorldMapPart part in fogOfWarWorld.Parts)
 			{
 				// The offset puts the camera centre in the middle of the viewport.
@@ -892,8 +892,8 @@ public partial class CandideEngine : GameScene
 			{
 				// Only rendering modes 1 and 2 are drawn as overlayers; every other mode is
 				// skipped.
-				case 1:
-				case 2:
+				case ParallaxScrolling.ParallaxMode.Free:
+				case ParallaxScrolling.ParallaxMode.Foreground:
 					break;
 				default:
 					return;
@@ -1649,7 +1649,7 @@ public partial class CandideEngine : GameScene
 	        DebugTool.RunOnServer(delegate
 	        {
 		        // Pixel positions are divided by 16 to get tile positions.
-		        Vector2 tilePosition = Globals.Game.Player.Position2 / 16f;
+		        Vector2 tilePosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 		        PointOfInterestInserter.LoadInWorldAt(mapName, tilePosition.ToPoint());
 		        DebugTool.RunOnClient(ExteriorWorldHandler.Reload);
 	        });
@@ -1671,7 +1671,7 @@ public partial class CandideEngine : GameScene
 			{
 				return "Could not find poi data for id '" + poiDataId + "'";
 			}
-			Vector2 tilePos = Globals.Game.Player.Position2 / 16f;
+			Vector2 tilePos = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			if (!LocalHostServerManager.StartedServer)
 			{
 				WorldService.SpawnPoiCheat(new RectangleF(tilePos).InflateReturn(20f, 20f), poiDataId, 0);
@@ -1776,7 +1776,7 @@ public partial class CandideEngine : GameScene
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
 			// Centres the map horizontally on the player and places it a full map height above.
 			// For example, a 20x10 map gives an offset of (-160, -160).
-			Vector3 offset = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 offset = new Vector3((float)(-exteriorWorldData.Size.X) * SharedGlobals.TileSize * 0.5f, -exteriorWorldData.Size.Y * SharedGlobals.TileSize, 0f);
 			Vector3 spawnPoint = Globals.Game.Player.Position + offset;
 			DungeonService.Send_SpawnDungeonCheat(dungeonId, spawnPoint);
 			return "Spawning dungeon " + dungeonId;
@@ -1794,7 +1794,7 @@ public partial class CandideEngine : GameScene
 				return "Could not find dungeon with id '" + dungeonRoomId + "'";
 			}
 			ExteriorWorldData exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(dungeonRoomData.ExteriorWorldMapId ?? "maps/poi/forest/td_forest_cliff_cave");
-			Vector3 offset = new Vector3((-exteriorWorldData.Size.X) * 16f * 0.5f, -exteriorWorldData.Size.Y * 16, 0f);
+			Vector3 offset = new Vector3((float)(-exteriorWorldData.Size.X) * SharedGlobals.TileSize * 0.5f, -exteriorWorldData.Size.Y * SharedGlobals.TileSize, 0f);
 			Vector3 spawnPoint = Globals.Game.Player.Position + offset;
 			DungeonService.Send_SpawnDungeonCheat(dungeonRoomId, spawnPoint);
 			return "Spawning dungeon room " + dungeonRoomId;
@@ -1955,7 +1955,7 @@ public partial class CandideEngine : GameScene
 				return "Could not find raid data with id '" + raidId + "'";
 			}
 
-			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
@@ -1970,7 +1970,7 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_arrive", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
 				if (town.Model.TileBounds.Contains(playerPosition))
@@ -1984,7 +1984,7 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_beat", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
 				if (town.Model.TileBounds.Contains(playerPosition))
@@ -1998,7 +1998,7 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("raid_fail", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / 16f;
+			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
 				if (town.Model.TileBounds.Contains(playerPosition))
@@ -2042,7 +2042,7 @@ public partial class CandideEngine : GameScene
 	        {
 		        return "Can only spawn pois into the world while local hosting";
 	        }
-	        Point pos = (Globals.Game.Player.Position2 / 16f).ToPoint();
+	        Point pos = (Globals.Game.Player.Position2 / SharedGlobals.TileSize).ToPoint();
 	        int worldTilesWidth = ExteriorWorldHandler.World.WorldSize.X;
 	        string prefix = ((parameters.Length == 2) ? parameters[1] : string.Empty);
 	        DebugTool.RunOnServer(delegate
@@ -2322,7 +2322,7 @@ public partial class CandideEngine : GameScene
         }
 
         // The construction is placed its own height in tiles above the player.
-        ConstructionsManager.SpawnConstructionCheat(constructionName, Globals.Game.Player.Position.ToVector2() - new Vector2(0f, construction.ConstructionSpaceInfo.GetMainArea.TileBounds.Height * 16));
+        ConstructionsManager.SpawnConstructionCheat(constructionName, Globals.Game.Player.Position.ToVector2() - new Vector2(0f, construction.ConstructionSpaceInfo.GetMainArea.TileBounds.Height * SharedGlobals.TileSize));
         return "Sent request to spawn construction " + constructionName;
     }
 
@@ -2368,7 +2368,7 @@ public partial class CandideEngine : GameScene
 		int tileX = int.Parse(parameters[1]);
 		int tileY = int.Parse(parameters[2]);
         // Arguments are tile coordinates and are converted to pixels by multiplying by 16.
-        Player.Position2 = new Vector2(tileX, tileY) * 16f;
+        Player.Position2 = new Vector2(tileX, tileY) * SharedGlobals.TileSize;
         Camera.JumpToTarget();
         return "Teleported player to " + Player.Position2 + ".";
     }
