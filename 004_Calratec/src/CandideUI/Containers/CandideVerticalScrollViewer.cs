@@ -51,14 +51,14 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		{
 			int scrollYPosition = ScrollYPosition;
 			int scrollYMaximum = ScrollYMaximum;
-			float num = 0f;
+			float thumbYPosition = 0f;
 			if (scrollYMaximum > 0)
 			{
 				// Maps scroll offset to thumb offset proportionally, e.g. offset 100 of max 400
 				// with thumb travel 200 gives thumb at 50.
-				num = (float)(scrollYPosition * _thumbMaximumY) / (float)scrollYMaximum;
+				thumbYPosition = (float)(scrollYPosition * _thumbMaximumY) / (float)scrollYMaximum;
 			}
-			return num;
+			return thumbYPosition;
 		}
 	}
 
@@ -113,12 +113,12 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 				return 0;
 			}
 			// Overflow height, never negative, so content shorter than the viewer gives zero.
-			int num = Child.Bounds.Height - ActualBounds.Height;
-			if (num < 0)
+			int overflow = Child.Bounds.Height - ActualBounds.Height;
+			if (overflow < 0)
 			{
-				num = 0;
+				overflow = 0;
 			}
-			return num;
+			return overflow;
 		}
 	}
 
@@ -194,34 +194,34 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			return;
 		}
 		Rectangle actualBounds = ActualBounds;
-		Vector2 vector = actualBounds.Size.ToVector2();
-		Vector2 vector2 = Child.Measure(vector);
+		Vector2 availableSize = actualBounds.Size.ToVector2();
+		Vector2 fullWidthSize = Child.Measure(availableSize);
 		// First measure at full width decides whether scrolling is needed at all.
-		_verticalScrollingOn = vector2.Y > (float)actualBounds.Height;
+		_verticalScrollingOn = fullWidthSize.Y > (float)actualBounds.Height;
 		if (_verticalScrollingOn)
 		{
 			float verticalScrollbarWidth = VerticalScrollbarWidth;
 			if (_verticalScrollingOn && ShowVerticalScrollBar)
 			{
-				vector.X -= verticalScrollbarWidth;
-				if (vector.X < 0f)
+				availableSize.X -= verticalScrollbarWidth;
+				if (availableSize.X < 0f)
 				{
-					vector.X = 0f;
+					availableSize.X = 0f;
 				}
 			}
 			// Remeasured at the narrower width since wrapped content can get taller.
-			Vector2 vector3 = Child.Measure(vector);
+			Vector2 narrowedSize = Child.Measure(availableSize);
 			int height = actualBounds.Height;
 			_verticalScrollbarFrame = new Rectangle(actualBounds.Left + actualBounds.Width - (int)verticalScrollbarWidth, actualBounds.Top, (int)verticalScrollbarWidth, height);
-			float num = vector3.Y;
+			float contentHeight = narrowedSize.Y;
 			// Guards the thumb-height division below.
-			if (num == 0f)
+			if (contentHeight == 0f)
 			{
-				num = 1f;
+				contentHeight = 1f;
 			}
 			// Thumb height is viewer height squared over content height, e.g. 300 high showing 900
 			// gives 100, but never below the scaled minimum sprite height.
-			_verticalScrollbarThumb = new Rectangle(actualBounds.Left + actualBounds.Width - (int)verticalScrollbarWidth, actualBounds.Top, ScrollbarWidth * CandideUiSystem.Scale, (int)Math.Max((float)(ScrollbarHeight * CandideUiSystem.Scale), (float)height * (float)height / num));
+			_verticalScrollbarThumb = new Rectangle(actualBounds.Left + actualBounds.Width - (int)verticalScrollbarWidth, actualBounds.Top, ScrollbarWidth * CandideUiSystem.Scale, (int)Math.Max((float)(ScrollbarHeight * CandideUiSystem.Scale), (float)height * (float)height / contentHeight));
 			_thumbMaximumY = height - _verticalScrollbarThumb.Height;
 			if (_thumbMaximumY == 0)
 			{
@@ -231,15 +231,15 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			{
 				// The child is arranged at its full content height so it can extend past the
 				// clipped viewer.
-				actualBounds.Height = (int)vector3.Y;
+				actualBounds.Height = (int)narrowedSize.Y;
 			}
 			else if (_verticalScrollingOn)
 			{
-				actualBounds.Height = (int)vector2.Y;
+				actualBounds.Height = (int)fullWidthSize.Y;
 			}
 			else
 			{
-				actualBounds.Height = (int)vector.Y;
+				actualBounds.Height = (int)availableSize.Y;
 			}
 		}
 		Child.Arrange(actualBounds);
@@ -259,10 +259,10 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		Vector2 used = Child.Measure(availableSize);
 		// Reports extra width for the bar so parents leave room for it, and no more height than
 		// there is: the rest scrolls.
-		bool flag = ShowVerticalScrollBar && used.Y > availableSize.Y;
-		if (flag)
+		bool scrolls = ShowVerticalScrollBar && used.Y > availableSize.Y;
+		if (scrolls)
 		{
-			if (flag)
+			if (scrolls)
 			{
 				used.X += VerticalScrollbarWidth;
 				used.Y = availableSize.Y;
@@ -299,8 +299,8 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		{
 			// Wheel speed scales with frame time, so a notch scrolls about the same distance at
 			// any frame rate.
-			float delta2 = ScrollStep * (float)Globals.GameTime.ElapsedGameTime.TotalSeconds * CandideUiSystem.Scale;
-			MoveThumb(delta2 * (0f - delta));
+			float distance = ScrollStep * (float)Globals.GameTime.ElapsedGameTime.TotalSeconds * CandideUiSystem.Scale;
+			MoveThumb(distance * (0f - delta));
 		}
 	}
 
@@ -309,16 +309,16 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		float realScrollYPosition = RealScrollYPosition;
 		int scrollYMaximum = ScrollYMaximum;
 		// Result is clamped to 0..ScrollYMaximum.
-		float num = delta + realScrollYPosition;
-		if (num < 0f)
+		float newPosition = delta + realScrollYPosition;
+		if (newPosition < 0f)
 		{
-			num = 0f;
+			newPosition = 0f;
 		}
-		if (num > (float)scrollYMaximum)
+		if (newPosition > (float)scrollYMaximum)
 		{
-			num = scrollYMaximum;
+			newPosition = scrollYMaximum;
 		}
-		RealScrollYPosition = num;
+		RealScrollYPosition = newPosition;
 	}
 
 	public override bool OnControllerNavigation(ControllerNavigation navigation)
@@ -376,23 +376,23 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		{
 			return focusable;
 		}
-		Vector2 vector = CalculateScreenPosition();
-		Vector2 vector2 = focusable.CalculateScreenPosition();
-		float num = vector2.Y - vector.Y;
+		Vector2 viewerPosition = CalculateScreenPosition();
+		Vector2 focusablePosition = focusable.CalculateScreenPosition();
+		float relativeY = focusablePosition.Y - viewerPosition.Y;
 		// Scrolls so the focused element ends up one scaled 9-pixel margin above the bottom edge.
-		if (num - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale > 0f)
+		if (relativeY - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale > 0f)
 		{
-			MoveThumb(num - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale);
+			MoveThumb(relativeY - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale);
 			// Snaps to the end when less than one margin remains, so the last row is fully shown.
 			if ((float)ScrollYMaximum - (float)ScrollYPosition < 9f * CandideUiSystem.Scale)
 			{
 				ScrollYPosition = ScrollYMaximum;
 			}
 		}
-		else if (num < 0f)
+		else if (relativeY < 0f)
 		{
 			// Element above the top scrolls up, by its height beyond the gap.
-			MoveThumb(num - (float)focusable.Bounds.Height);
+			MoveThumb(relativeY - (float)focusable.Bounds.Height);
 			if ((float)ScrollYPosition < 9f * CandideUiSystem.Scale)
 			{
 				ScrollYPosition = 0;
@@ -408,19 +408,19 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		{
 			// relativeBounds is unscaled; it is scaled to match ActualBounds before the same
 			// bottom/top checks as GetFocusable.
-			RectangleF rectangleF = relativeBounds * CandideUiSystem.Scale;
-			float num = rectangleF.Top - (float)ScrollYPosition;
-			if (num - (float)actualBounds.Height + rectangleF.Height + 9f * CandideUiSystem.Scale > 0f)
+			RectangleF scaledBounds = relativeBounds * CandideUiSystem.Scale;
+			float relativeY = scaledBounds.Top - (float)ScrollYPosition;
+			if (relativeY - (float)actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale > 0f)
 			{
-				MoveThumb(num - (float)actualBounds.Height + rectangleF.Height + 9f * CandideUiSystem.Scale);
+				MoveThumb(relativeY - (float)actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale);
 				if ((float)ScrollYMaximum - (float)ScrollYPosition < 9f * CandideUiSystem.Scale)
 				{
 					ScrollYPosition = ScrollYMaximum;
 				}
 			}
-			else if (num < 0f)
+			else if (relativeY < 0f)
 			{
-				MoveThumb(num - rectangleF.Height);
+				MoveThumb(relativeY - scaledBounds.Height);
 				if ((float)ScrollYPosition < 9f * CandideUiSystem.Scale)
 				{
 					ScrollYPosition = 0;
