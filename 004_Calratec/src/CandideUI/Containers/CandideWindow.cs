@@ -81,7 +81,7 @@ public class CandideWindow : CandideUiContainerSingleItem
 	public bool GetUserSettingsParameter(string parameter, out string value)
 	{
 		// Fails when no id is set or nothing was saved for this window or parameter.
-		if (MouseSettingsId != null && GameUserSettings.MouseUiAutoSettings.WindowSettings.TryGetValue(MouseSettingsId, out var value2) && value2.SavedParameters.TryGetValue(parameter, out value))
+		if (MouseSettingsId != null && GameUserSettings.MouseUiAutoSettings.WindowSettings.TryGetValue(MouseSettingsId, out var windowSettings) && windowSettings.SavedParameters.TryGetValue(parameter, out value))
 		{
 			return true;
 		}
@@ -145,30 +145,30 @@ public class CandideWindow : CandideUiContainerSingleItem
 
 	public static void DrawLeatherBackground(UiRenderContext context, Rectangle borderBounds)
 	{
-		Vector2 vector = Vector2.One;
+		Vector2 scale = Vector2.One;
 		// Draw order is centre tiles, inner leather ring, leather border, then the outer 9-box
 		// frame on top; each layer is inset 16 scaled pixels more than the one over it.
-		context.DrawSpriteAllRepeating(WindowBg, new Rectangle(16, 16, 48, 48), new Vector2(borderBounds.X + 32 * CandideUiSystem.Scale, borderBounds.Y + 32 * CandideUiSystem.Scale), vector, borderBounds.Width - 16 * CandideUiSystem.Scale * 4, borderBounds.Height - 16 * CandideUiSystem.Scale * 4);
-		DrawBox(WindowBg, borderBounds.Width - 16 * CandideUiSystem.Scale * 2, borderBounds.Height - 16 * CandideUiSystem.Scale * 2, borderBounds.X + 16 * CandideUiSystem.Scale, borderBounds.Y + 16 * CandideUiSystem.Scale, 3, 16, context, vector);
-		DrawBox(WindowBorder, borderBounds.Width, borderBounds.Height, borderBounds.X, borderBounds.Y, 5, 16, context, vector);
-		context.DrawSprite9Box(borderBounds.Width, borderBounds.Height, WindowOuterBorder, new Vector2(borderBounds.X, borderBounds.Y), vector);
+		context.DrawSpriteAllRepeating(WindowBg, new Rectangle(16, 16, 48, 48), new Vector2(borderBounds.X + 32 * CandideUiSystem.Scale, borderBounds.Y + 32 * CandideUiSystem.Scale), scale, borderBounds.Width - 16 * CandideUiSystem.Scale * 4, borderBounds.Height - 16 * CandideUiSystem.Scale * 4);
+		DrawBox(WindowBg, borderBounds.Width - 16 * CandideUiSystem.Scale * 2, borderBounds.Height - 16 * CandideUiSystem.Scale * 2, borderBounds.X + 16 * CandideUiSystem.Scale, borderBounds.Y + 16 * CandideUiSystem.Scale, 3, 16, context, scale);
+		DrawBox(WindowBorder, borderBounds.Width, borderBounds.Height, borderBounds.X, borderBounds.Y, 5, 16, context, scale);
+		context.DrawSprite9Box(borderBounds.Width, borderBounds.Height, WindowOuterBorder, new Vector2(borderBounds.X, borderBounds.Y), scale);
 	}
 
 	public static void DrawBox(SpriteSheet sheet, int width, int height, int x, int y, int middleTileAmount, int tileSize, UiRenderContext context, Vector2 scale)
 	{
 		// Width left for the repeating edges between the two corner tiles, e.g. 200 wide at scale
 		// 2 with 16-pixel tiles gives 136.
-		int num = width - tileSize * CandideUiSystem.Scale * 2;
-		int num2 = height - tileSize * CandideUiSystem.Scale * 2;
+		int edgeWidth = width - tileSize * CandideUiSystem.Scale * 2;
+		int edgeHeight = height - tileSize * CandideUiSystem.Scale * 2;
 		context.DrawSprite(sheet, new Rectangle(0, 0, tileSize, tileSize), new Vector2(x, y), scale);
 		// Source rows hold a corner, middleTileAmount edge tiles, then the opposite corner.
-		context.DrawSpriteHorizontalRepeating(sheet, new Rectangle(tileSize, 0, tileSize * middleTileAmount, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale, y), scale, num);
-		context.DrawSprite(sheet, new Rectangle(tileSize * (middleTileAmount + 1), 0, tileSize, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale + num, y), scale);
-		context.DrawSpriteVerticalRepeating(sheet, new Rectangle(0, tileSize, tileSize, tileSize * middleTileAmount), new Vector2(x, y + tileSize * CandideUiSystem.Scale), scale, num2);
-		context.DrawSpriteVerticalRepeating(sheet, new Rectangle(tileSize * (middleTileAmount + 1), tileSize, tileSize, tileSize * middleTileAmount), new Vector2(x + num + tileSize * CandideUiSystem.Scale, y + tileSize * CandideUiSystem.Scale), scale, num2);
+		context.DrawSpriteHorizontalRepeating(sheet, new Rectangle(tileSize, 0, tileSize * middleTileAmount, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale, y), scale, edgeWidth);
+		context.DrawSprite(sheet, new Rectangle(tileSize * (middleTileAmount + 1), 0, tileSize, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale + edgeWidth, y), scale);
+		context.DrawSpriteVerticalRepeating(sheet, new Rectangle(0, tileSize, tileSize, tileSize * middleTileAmount), new Vector2(x, y + tileSize * CandideUiSystem.Scale), scale, edgeHeight);
+		context.DrawSpriteVerticalRepeating(sheet, new Rectangle(tileSize * (middleTileAmount + 1), tileSize, tileSize, tileSize * middleTileAmount), new Vector2(x + edgeWidth + tileSize * CandideUiSystem.Scale, y + tileSize * CandideUiSystem.Scale), scale, edgeHeight);
 		context.DrawSprite(sheet, new Rectangle(0, tileSize * (middleTileAmount + 1), tileSize, tileSize), new Vector2(x, y + height - tileSize * CandideUiSystem.Scale), scale);
-		context.DrawSpriteHorizontalRepeating(sheet, new Rectangle(tileSize, tileSize * (middleTileAmount + 1), tileSize * middleTileAmount, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale, y + height - tileSize * CandideUiSystem.Scale), scale, num);
-		context.DrawSprite(sheet, new Rectangle(tileSize * (middleTileAmount + 1), tileSize * (middleTileAmount + 1), tileSize, tileSize), new Vector2(x + num + tileSize * CandideUiSystem.Scale, y + height - tileSize * CandideUiSystem.Scale), scale);
+		context.DrawSpriteHorizontalRepeating(sheet, new Rectangle(tileSize, tileSize * (middleTileAmount + 1), tileSize * middleTileAmount, tileSize), new Vector2(x + tileSize * CandideUiSystem.Scale, y + height - tileSize * CandideUiSystem.Scale), scale, edgeWidth);
+		context.DrawSprite(sheet, new Rectangle(tileSize * (middleTileAmount + 1), tileSize * (middleTileAmount + 1), tileSize, tileSize), new Vector2(x + edgeWidth + tileSize * CandideUiSystem.Scale, y + height - tileSize * CandideUiSystem.Scale), scale);
 	}
 
 	protected virtual void OnWindowShown()
@@ -230,30 +230,30 @@ public class CandideWindow : CandideUiContainerSingleItem
 	{
 		if (Desktop != null && IsDraggable)
 		{
-			float num = Left;
-			float num2 = Top;
+			float left = Left;
+			float top = Top;
 			// Clamped against the parent if nested, otherwise the whole desktop.
-			Rectangle rectangle = Parent?.Bounds ?? Desktop.Bounds;
-			if (num < 0f)
+			Rectangle area = Parent?.Bounds ?? Desktop.Bounds;
+			if (left < 0f)
 			{
-				num = 0f;
+				left = 0f;
 			}
-			if ((float)LayoutBounds.Width + num > (float)rectangle.Width)
+			if ((float)LayoutBounds.Width + left > (float)area.Width)
 			{
 				// Right and bottom clamps apply after left and top, so a window larger than its
 				// area ends up pinned with a negative offset.
-				num = rectangle.Width - Bounds.Width;
+				left = area.Width - Bounds.Width;
 			}
-			if (num2 < 0f)
+			if (top < 0f)
 			{
-				num2 = 0f;
+				top = 0f;
 			}
-			if ((float)LayoutBounds.Height + num2 > (float)rectangle.Height)
+			if ((float)LayoutBounds.Height + top > (float)area.Height)
 			{
-				num2 = rectangle.Height - Bounds.Height;
+				top = area.Height - Bounds.Height;
 			}
-			Left = (int)Math.Round(num);
-			Top = (int)Math.Round(num2);
+			Left = (int)Math.Round(left);
+			Top = (int)Math.Round(top);
 		}
 		base.Update(gameTime);
 		// Cleared after one update, so only a single frame is skipped.
