@@ -28,18 +28,18 @@ public abstract class CandideStackPanel : CandideGrid
 		{
 			return;
 		}
-		int num = 0;
+		int index = 0;
 		foreach (CandideUiElement child in Children)
 		{
 			if (this.Orientation == Orientation.Horizontal)
 			{
-				child.GridColumn = num;
+				child.GridColumn = index;
 			}
 			else
 			{
-				child.GridRow = num;
+				child.GridRow = index;
 			}
-			num++;
+			index++;
 		}
 		_dirty = false;
 	}
