@@ -49,7 +49,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			VerticalAlignment = VerticalAlignment.Stretch
 		};
-		CandideGrid calratecGrid = new CandideGrid
+		CandideGrid grid = new CandideGrid
 		{
 			ColumnsProportions = 
 			{
@@ -66,39 +66,39 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 		// definition only logs a warning and keeps the old description.
 		_questListView.SelectedChanged += delegate(object _, CandideUiElement element)
 		{
-			string text = element?.Tag;
-			if (text == null)
+			string questId = element?.Tag;
+			if (questId == null)
 			{
 				WarningHelper.Warning("Couldn't find quest ID in the element's tag");
 			}
-			else if (!GameState.ActiveWorldQuests.TryGetValue(text, out var value2))
+			else if (!GameState.ActiveWorldQuests.TryGetValue(questId, out var questInstance))
 			{
-				WarningHelper.Warning("Couldn't find quest instance from quest ID " + text);
+				WarningHelper.Warning("Couldn't find quest instance from quest ID " + questId);
 			}
 			else
 			{
-				QuestData questOrNull = QuestsDataBase.GetQuestOrNull(text);
+				QuestData questOrNull = QuestsDataBase.GetQuestOrNull(questId);
 				if ((object)questOrNull == null)
 				{
-					WarningHelper.Warning("Couldn't find quest from quest ID " + text);
+					WarningHelper.Warning("Couldn't find quest from quest ID " + questId);
 				}
 				else
 				{
-					_descriptionView.UpdateInstanceData(questOrNull, value2);
+					_descriptionView.UpdateInstanceData(questOrNull, questInstance);
 					SoundPlayer.PlayEventOneShot("event:/interface/navigate");
 				}
 			}
 		};
-		calratecGrid.AddChild(_questListView);
-		calratecGrid.AddChild(new CandideVerticalSeparator
+		grid.AddChild(_questListView);
+		grid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 1,
 			Padding = new CandideThickness(6f, 0f),
 			VerticalAlignment = VerticalAlignment.Stretch
 		});
-		calratecGrid.AddChild(_descriptionView);
+		grid.AddChild(_descriptionView);
 		AddChild(element);
-		AddChild(calratecGrid);
+		AddChild(grid);
 	}
 
 	protected override void OnMount()
@@ -132,33 +132,33 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 	/// </summary>
 	private void UpdateQuests(List<string> finishedQuests, List<string> failedQuests, List<string> addedQuests, bool firstUpdate = false)
 	{
-		bool flag = firstUpdate || finishedQuests.Count != 0 || failedQuests.Count != 0 || addedQuests.Count != 0;
-		bool flag2 = false;
-		// flag2 means the selected quest was just finished or failed, so its description is
+		bool listChanged = firstUpdate || finishedQuests.Count != 0 || failedQuests.Count != 0 || addedQuests.Count != 0;
+		bool selectionCleared = false;
+		// selectionCleared means the selected quest was just finished or failed, so its description is
 		// cleared rather than refreshed.
-		if (flag && _descriptionView.SelectedQuestId != null)
+		if (listChanged && _descriptionView.SelectedQuestId != null)
 		{
 			foreach (string finishedQuest in finishedQuests)
 			{
 				if (!(finishedQuest != _descriptionView.SelectedQuestId))
 				{
-					flag2 = true;
+					selectionCleared = true;
 					break;
 				}
 			}
-			if (!flag2)
+			if (!selectionCleared)
 			{
 				foreach (string failedQuest in failedQuests)
 				{
 					if (!(failedQuest != _descriptionView.SelectedQuestId))
 					{
-						flag2 = true;
+						selectionCleared = true;
 						break;
 					}
 				}
 			}
 		}
-		if (flag2)
+		if (selectionCleared)
 		{
 			_descriptionView.SetNoQuestSelected();
 		}
@@ -168,22 +168,22 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 			if (!string.IsNullOrEmpty(selectedQuestId))
 			{
 				QuestData questOrMissing = QuestsDataBase.GetQuestOrMissing(selectedQuestId);
-				QuestInstanceModel value;
+				QuestInstanceModel questInstance;
 				// Milestone and ritual quests have no world instance, so they are described with a
 				// null instance.
 				switch (questOrMissing.QuestType)
 				{
 				case QuestType.Milestone:
 				case QuestType.Ritual:
-					value = null;
+					questInstance = null;
 					break;
 				case QuestType.Regular:
-					if (!GameState.ActiveWorldQuests.TryGetValue(selectedQuestId, out value))
+					if (!GameState.ActiveWorldQuests.TryGetValue(selectedQuestId, out questInstance))
 					{
 						// A regular quest no longer active clears the description and the list is
 						// rebuilt.
 						_descriptionView.SetNoQuestSelected();
-						flag2 = true;
+						selectionCleared = true;
 					}
 					break;
 				case QuestType.Story:
@@ -191,17 +191,17 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 				default:
 					throw new ArgumentOutOfRangeException();
 				}
-				if (value != null || questOrMissing.QuestType != QuestType.Regular)
+				if (questInstance != null || questOrMissing.QuestType != QuestType.Regular)
 				{
-					_descriptionView.UpdateInstanceData(questOrMissing, value);
+					_descriptionView.UpdateInstanceData(questOrMissing, questInstance);
 				}
 			}
 		}
-		if (!flag && !flag2)
+		if (!listChanged && !selectionCleared)
 		{
 			return;
 		}
-		string selectedQuestId2 = _descriptionView.SelectedQuestId;
+		string questIdToSelect = _descriptionView.SelectedQuestId;
 		int scrollbarWidth = CandideVerticalScrollViewer.ScrollbarWidth;
 		_questListView.ClearAllItems();
 		Dictionary<string, QuestInstanceModel>.ValueCollection values = GameState.ActiveWorldQuests.Values;
@@ -223,52 +223,52 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 			StringId = name,
 			Margin = new CandideThickness(0f, 0f, scrollbarWidth, 4f)
 		});
-		int num = 0;
-		foreach (QuestInstanceModel item in values)
+		int minervaQuestCount = 0;
+		foreach (QuestInstanceModel instance in values)
 		{
-			QuestData questOrMissing2 = QuestsDataBase.GetQuestOrMissing(item.QuestId);
-			if (!(questOrMissing2.AssociatedGodId != "minerva"))
+			QuestData quest = QuestsDataBase.GetQuestOrMissing(instance.QuestId);
+			if (!(quest.AssociatedGodId != "minerva"))
 			{
-				num++;
-				if (questOrMissing2.Id == selectedQuestId2)
+				minervaQuestCount++;
+				if (quest.Id == questIdToSelect)
 				{
-					// Resetting flag2 has no effect after this point; flag2 is not read again.
-					flag2 = false;
+					// Resetting selectionCleared has no effect after this point; it is not read again.
+					selectionCleared = false;
 				}
-				_questListView.AddItem(new QuestDisplayControl(questOrMissing2, item)
+				_questListView.AddItem(new QuestDisplayControl(quest, instance)
 				{
 					Margin = new CandideThickness(0f, 0f, scrollbarWidth, 0f)
-				}, questOrMissing2.Id == selectedQuestId2);
+				}, quest.Id == questIdToSelect);
 			}
 		}
 		// With no Minerva quests the Minerva header added above is removed as well.
-		if (num == 0)
+		if (minervaQuestCount == 0)
 		{
 			_questListView.ClearAllItems();
 		}
-		CandideTextLabel calratecTextLabel = new CandideTextLabel
+		CandideTextLabel otherGodsHeader = new CandideTextLabel
 		{
 			StringId = "Gods_Other",
 			Margin = new CandideThickness(0f, 16f, scrollbarWidth, 4f)
 		};
-		_questListView.AddNonItem(calratecTextLabel);
-		int num2 = 0;
-		foreach (QuestInstanceModel item2 in values)
+		_questListView.AddNonItem(otherGodsHeader);
+		int otherQuestCount = 0;
+		foreach (QuestInstanceModel instance in values)
 		{
-			QuestData questOrMissing3 = QuestsDataBase.GetQuestOrMissing(item2.QuestId);
-			if (!(questOrMissing3.AssociatedGodId == "minerva"))
+			QuestData quest = QuestsDataBase.GetQuestOrMissing(instance.QuestId);
+			if (!(quest.AssociatedGodId == "minerva"))
 			{
-				num2++;
-				_questListView.AddItem(new QuestDisplayControl(questOrMissing3, item2)
+				otherQuestCount++;
+				_questListView.AddItem(new QuestDisplayControl(quest, instance)
 				{
 					Margin = new CandideThickness(0f, 0f, scrollbarWidth, 0f)
-				}, questOrMissing3.Id == selectedQuestId2);
+				}, quest.Id == questIdToSelect);
 			}
 		}
 		// The "other gods" header is dropped when every quest belongs to Minerva.
-		if (num2 == 0)
+		if (otherQuestCount == 0)
 		{
-			_questListView.RemoveNonItem(calratecTextLabel);
+			_questListView.RemoveNonItem(otherGodsHeader);
 		}
 	}
 }
