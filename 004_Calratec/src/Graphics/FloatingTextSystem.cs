@@ -134,7 +134,7 @@ public static class FloatingTextSystem
 		var italicFont = FontManager.OculiItalicTabularOutline.FontProvider.GetRenderFont(fontScale);
 		
 		// Oldest first, so newer texts are drawn on top.
-		SortedTextsReuseList.Sort((text1, text2) => text2.Timer.CompareTo(text1.Timer));
+		SortedTextsReuseList.Sort((a, b) => b.Timer.CompareTo(a.Timer));
 		
 		foreach (var text in SortedTextsReuseList)
 		{
