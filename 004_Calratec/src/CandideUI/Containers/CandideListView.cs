@@ -74,16 +74,16 @@ public class CandideListView : CandideVerticalScrollViewer
         // Only removals and resets can drop the selected item, so adds skip the search.
         if (SelectedItem != null && (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Reset))
 		{
-			bool flag = true;
+			bool selectedItemGone = true;
 			foreach (CandideToggleButton item in Items)
 			{
 				if (item == SelectedItem)
 				{
-					flag = false;
+					selectedItemGone = false;
 					break;
 				}
 			}
-			if (flag)
+			if (selectedItemGone)
 			{
 				SelectedItem = null;
 			}
@@ -106,13 +106,13 @@ public class CandideListView : CandideVerticalScrollViewer
 	/// </summary>
 	public void RemoveItem(CandideUiElement item)
 	{
-		bool flag = SelectedItem == item;
+		bool wasSelected = SelectedItem == item;
 		MainGrid.RemoveChild(item);
 		if (item is CandideToggleButton button)
 		{
 			Items.Remove(button);
 		}
-		if (flag)
+		if (wasSelected)
 		{
 			SelectedItem = null;
 		}
