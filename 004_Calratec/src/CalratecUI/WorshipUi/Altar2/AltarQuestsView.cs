@@ -43,7 +43,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 
 	public AltarQuestsView()
 	{
-		CandidePanel element = new CandidePanel
+		CandidePanel panel = new CandidePanel
 		{
 			GridRow = 0,
 			HorizontalAlignment = HorizontalAlignment.Stretch,
@@ -97,7 +97,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 			VerticalAlignment = VerticalAlignment.Stretch
 		});
 		grid.AddChild(_descriptionView);
-		AddChild(element);
+		AddChild(panel);
 		AddChild(grid);
 	}
 

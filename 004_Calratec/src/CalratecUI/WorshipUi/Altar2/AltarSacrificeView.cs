@@ -67,11 +67,11 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 		{
 			// The citizen must still exist in the current town data, so an id that vanished since
 			// selection does nothing.
-			if ((Desktop != null) && !(citizenId == Guid.Empty) && _displayData.Citizens.TryGetValue(citizenId, out var value))
+			if ((Desktop != null) && !(citizenId == Guid.Empty) && _displayData.Citizens.TryGetValue(citizenId, out var citizen))
 			{
 				CandideModalWindow.ShowConfirmationModal(Desktop, StringDefinitions.GetFormatString("Gods_Sacrifice_Confirm", citizenName), delegate
 				{
-					if (OfferingsManager.TryDoSacrifice(value, _displayData.TownId))
+					if (OfferingsManager.TryDoSacrifice(citizen, _displayData.TownId))
 					{
 						SoundPlayer.PlayEventOneShot("event:/interface/offering/ui_offering_offer");
 					}
@@ -81,13 +81,13 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 				});
 			}
 		};
-		CandidePanel calratecPanel = new CandidePanel
+		CandidePanel panel = new CandidePanel
 		{
 			GridRow = 0,
 			HorizontalAlignment = HorizontalAlignment.Stretch,
 			VerticalAlignment = VerticalAlignment.Stretch
 		};
-		CandideGrid calratecGrid = new CandideGrid
+		CandideGrid grid = new CandideGrid
 		{
 			ColumnsProportions = 
 			{
@@ -104,37 +104,37 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 		};
 		_citizenListView.SelectedChanged += delegate(object _, CandideUiElement element)
 		{
-			string text = element?.Tag;
-			Guid result;
+			string tag = element?.Tag;
+			Guid citizenId;
 			// A tag that is missing, not a GUID, or no longer a citizen only logs a warning.
-			if (text == null || !Guid.TryParse(text, out result) || !_displayData.Citizens.TryGetValue(result, out var value))
+			if (tag == null || !Guid.TryParse(tag, out citizenId) || !_displayData.Citizens.TryGetValue(citizenId, out var citizen))
 			{
 				WarningHelper.Warning("Couldn't find citizen ID in the element's tag");
 			}
 			else
 			{
-				_selectedCitizen = result;
-				_descriptionView.UpdateCitizenData(value);
-				_worshipChangeDisplay.UpdateCitizen(value);
+				_selectedCitizen = citizenId;
+				_descriptionView.UpdateCitizenData(citizen);
+				_worshipChangeDisplay.UpdateCitizen(citizen);
 				SoundPlayer.PlayEventOneShot("event:/interface/navigate");
 			}
 		};
-		calratecGrid.AddChild(_citizenListView);
-		calratecGrid.AddChild(new CandideVerticalSeparator
+		grid.AddChild(_citizenListView);
+		grid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 1,
 			Padding = new CandideThickness(0f, 0f, 6f, 0f)
 		});
-		calratecGrid.AddChild(_descriptionView);
-		calratecGrid.AddChild(new CandideVerticalSeparator
+		grid.AddChild(_descriptionView);
+		grid.AddChild(new CandideVerticalSeparator
 		{
 			GridColumn = 3,
 			Padding = new CandideThickness(6f, 0f, 6f, 0f),
 			VerticalAlignment = VerticalAlignment.Stretch
 		});
-		calratecGrid.AddChild(_worshipChangeDisplay);
-		AddChild(calratecPanel);
-		AddChild(calratecGrid);
+		grid.AddChild(_worshipChangeDisplay);
+		AddChild(panel);
+		AddChild(grid);
 	}
 
 	/// <summary>
@@ -186,13 +186,13 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 		_getTownHandle = null;
 	}
 
-	private void OnResponse_GetTown(GetAndListenToTownResponse obj)
+	private void OnResponse_GetTown(GetAndListenToTownResponse response)
 	{
 		// The handle is cleared because the request has completed and must not be removed again on
 		// dismount.
 		_getTownHandle = null;
-		TownsController.UpdateOverviewTown(obj.Town);
-		if (!GameState.TryGetTown(obj.Town.TownId, out var _))
+		TownsController.UpdateOverviewTown(response.Town);
+		if (!GameState.TryGetTown(response.Town.TownId, out var _))
 		{
 			// UpdateOverviewTown is expected to put the town into GameState; its absence is
 			// treated as a development error.
@@ -216,22 +216,22 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 		}
 		_displayData = displayData;
 		_citizenListView.ClearAllItems();
-		CandideRecipeListItem calratecRecipeListItem = null;
+		CandideRecipeListItem itemToSelect = null;
 		foreach (var (key, citizenTownOverviewData) in _displayData.Citizens)
 		{
-			CandideRecipeListItem calratecRecipeListItem2 = new CandideRecipeListItem("ui:citizen", IconFlag.Left)
+			CandideRecipeListItem listItem = new CandideRecipeListItem("ui:citizen", IconFlag.Left)
 			{
 				Text = citizenTownOverviewData.Name.GetTranslation(),
 				Tag = key.ToString(),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				Margin = new CandideThickness(0f, 0f, 9f, 0f)
 			};
-			_citizenListView.AddItem(calratecRecipeListItem2);
+			_citizenListView.AddItem(listItem);
 			// The earlier selection is restored after the rebuild if that citizen is still in the
 			// town.
 			if (key == _selectedCitizen)
 			{
-				calratecRecipeListItem = calratecRecipeListItem2;
+				itemToSelect = listItem;
 			}
 		}
 		if (_displayData.TotalCitizens == 0)
@@ -246,9 +246,9 @@ public class AltarSacrificeView : CandidePanel, IAltarContext
 				TextAlign = TextHorizontalAlignment.Center
 			});
 		}
-		if (calratecRecipeListItem != null)
+		if (itemToSelect != null)
 		{
-			_citizenListView.SelectedItem = calratecRecipeListItem;
+			_citizenListView.SelectedItem = itemToSelect;
 		}
 	}
 }

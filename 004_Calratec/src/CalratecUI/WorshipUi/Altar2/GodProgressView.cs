@@ -75,7 +75,7 @@ public class GodProgressView : CandideToggleButton
 			Icon = godData.IconId,
 			Scale = new Vector2(0.5f)
 		};
-		CandideGrid calratecGrid = new CandideGrid
+		CandideGrid grid = new CandideGrid
 		{
 			RowsProportions = 
 			{
@@ -99,14 +99,14 @@ public class GodProgressView : CandideToggleButton
 			TextAlign = TextHorizontalAlignment.Center,
 			VerticalAlignment = VerticalAlignment.Center
 		};
-		calratecGrid.AddChild(_textLabel);
-		calratecGrid.AddChild(_progressBar);
+		grid.AddChild(_textLabel);
+		grid.AddChild(_progressBar);
 		calratecHorizontalStackPanel.AddChild(_icon);
 		// The level and progress column is built for every god but shown only for gods with
 		// unlocks.
 		if (!_noUnlocks)
 		{
-			calratecHorizontalStackPanel.AddChild(calratecGrid);
+			calratecHorizontalStackPanel.AddChild(grid);
 		}
 		SetChild(calratecHorizontalStackPanel);
 	}
