@@ -101,13 +101,13 @@ public class TownOverviewWindow : ProximityWindow
 
     private void OnError(byte obj) => _getTownHandle = null;
 
-    private void OnResponse_GetTown(GetAndListenToTownResponse obj)
+    private void OnResponse_GetTown(GetAndListenToTownResponse response)
     {
         _getTownHandle = null;
-        TownsController.UpdateOverviewTown(obj.Town);
+        TownsController.UpdateOverviewTown(response.Town);
         // UpdateOverviewTown must have put the town into GameState; if it is missing, a
         // development exception is thrown.
-        if (!GameState.TryGetTown(obj.Town.TownId, out var townModel))
+        if (!GameState.TryGetTown(response.Town.TownId, out var townModel))
             throw new IxbelioDevelopmentException("Unexpected missing town in GameState");
 
         _control.OnTownsChanged(DisplayData);

@@ -23,27 +23,27 @@ public static class InteriorService
             new InteriorDataGetRequest { WorldId = worldId },
             (response) => OnInteriorGetDataResponse(response),
             4f, // Extra long time out, compared to other requests, since this is extremely crucial and the only request that uses it, so a longer timeout is acceptable.
-            (obj) => OnError(obj),
+            (errorCode) => OnError(errorCode),
             silence: true
         );
     }
     
-        private static void OnError(byte obj)
+        private static void OnError(byte errorCode)
         {
 	        // Code 0 triggers the one retry and code 2 disconnects at once. Any other code does
 	        // nothing and leaves IsLoading set.
-	        if (obj == 0)
+	        if (errorCode == 0)
 	        {
 		        NetworkManager.Get<InteriorDataGetResponse>(
 			        "get-interior-data",
 			        new InteriorDataGetRequest { WorldId = GameState.CurrentWorld.Id },
 			        (response) => OnInteriorGetDataResponse(response),
 			        6f, // Longer
-			        (obj) => OnError2(obj),
+			        (errorCode) => OnRetryError(errorCode),
 			        silence: true
 		        );
 	        }
-	        else if (obj == 2)
+	        else if (errorCode == 2)
 	        {
 				ConnectService.ErrorDisconnect(DisconnectReason.ConnectionError, StringDefinitions.GetFormatString("ConnectionError_InvalidState", "0x0"));
 	        }
@@ -53,7 +53,7 @@ public static class InteriorService
         /// <summary>
         /// Any failure of the retry disconnects, whatever its code.
         /// </summary>
-        private static void OnError2(byte obj)
+        private static void OnRetryError(byte errorCode)
         {
 	        ConnectService.ErrorDisconnect(DisconnectReason.ConnectionError, StringDefinitions.GetString("ConnectionError_TimeOut"));
         }
