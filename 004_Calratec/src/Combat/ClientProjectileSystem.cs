@@ -137,9 +137,9 @@ public class ClientProjectileSystem : ProjectileSystem
 						{
 							// Extra shapes only add their offset's tile; their own size is ignored
 							// here.
-							foreach ((Vector3 vector3, CollisionShape _) in extras)
+							foreach ((Vector3 offset, CollisionShape _) in extras)
 							{
-								tile = ((position + vector3).ToVector2() / 16).ToPoint();
+								tile = ((position + offset).ToVector2() / 16).ToPoint();
 								TryHarvestTile(tile);
 							}
 						}

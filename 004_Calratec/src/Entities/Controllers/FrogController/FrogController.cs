@@ -116,14 +116,14 @@ public class FrogController : AbstractController
         // Otherwise one spurt lands exactly at its position.
         if (Entity.Health <= 1.0F)
         {
-            var vector2 = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
-            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + vector2, ParticleHelper.GroundBloodParticle.Spurt);
+            var offset = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
+            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + offset, ParticleHelper.GroundBloodParticle.Spurt);
 
-            vector2 = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
-            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + vector2, ParticleHelper.GroundBloodParticle.Spurt);
+            offset = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
+            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + offset, ParticleHelper.GroundBloodParticle.Spurt);
 
-            vector2 = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
-            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + vector2, ParticleHelper.GroundBloodParticle.Spurt);
+            offset = RandomHelper.NextVector2(SharedGlobals.Random).ToVector3Xy() * 1.5F;
+            ParticleHelper.New_SpawnGroundBloodSplatter(Entity.Position + offset, ParticleHelper.GroundBloodParticle.Spurt);
         }
         else
         {

@@ -399,7 +399,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
             }
             else if (_bodyAnimationStateMachine.CurrentState.StateName == "hidden_shake")
             {
-                var vector3 = new Vector3(0, 0f, -128) + new Vector3(0, -24, -24);
+                var hiddenOffset = new Vector3(0, 0f, -128) + new Vector3(0, -24, -24);
                 var progress = ShakeTimer / 4f;
                 float offset = 0;
                 if (progress > 0 && progress < 0.12f)
@@ -421,7 +421,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
                 {
                     offset = 2f + (progress * 8);
                 }
-                _bodyAnimationStateMachine.Args.Offset = vector3 + (Globals.ParticleRandom.NextPointInCircleBiased() * offset).ToVector3Xz();
+                _bodyAnimationStateMachine.Args.Offset = hiddenOffset + (Globals.ParticleRandom.NextPointInCircleBiased() * offset).ToVector3Xz();
             }
             else if (_bodyAnimationStateMachine.CurrentState.StateName == "emerge")
             {
