@@ -355,8 +355,8 @@ namespace Calratec.Entities.Controllers.Legacy
                         else
                         {
                             var pos = new Vector2(x, y);
-                            var abc1 = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
-                            if (GameState.TileHeights[abc1.X, abc1.Y] < 0) // we have a house
+                            var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
+                            if (GameState.TileHeights[tile.X, tile.Y] < 0) // we have a house
                             {
                                 var z = WorldHandler.HeightAtPoint(new Vector2(FieldArea.X + x, FieldArea.Y + y), 0);
                                 if (z != 0)
@@ -448,32 +448,32 @@ namespace Calratec.Entities.Controllers.Legacy
                 // so grassEasing = 1 - e/62 stays close to 1 and the heights fall mostly in about
                 // 0.5..1.
                 float range = fill.Width / 8f;
-                int i2 = -1;
+                int cellIndex = -1;
                 for (int y = 0; y < FieldArea.Height; y++)
                 {
                     for (int x = 0; x < FieldArea.Width; x++)
                     {
-                        i2++;
-                        var abc1 = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
+                        cellIndex++;
+                        var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
                         // A negative tile height marks a house tile. Cells whose pixel centre has
                         // a non-zero height there stay bare.
-                        if (GameState.TileHeights[abc1.X, abc1.Y] < 0) // we have a house
+                        if (GameState.TileHeights[tile.X, tile.Y] < 0) // we have a house
                         {
-                            float abc2 = WorldHandler.HeightAtPoint(new Vector2(FieldArea.X + x + 0.5f, FieldArea.Y + y + 0.5f), 0);
-                            if (abc2 != 0)
+                            float centreHeight = WorldHandler.HeightAtPoint(new Vector2(FieldArea.X + x + 0.5f, FieldArea.Y + y + 0.5f), 0);
+                            if (centreHeight != 0)
                             {
-                                HeightMap[i2] = 0;
+                                HeightMap[cellIndex] = 0;
                                 continue;
                             }
                         }
-                        float easing = heightMap[i2];
+                        float easing = heightMap[cellIndex];
                         if (easing == 0)
                         {
-                            HeightMap[i2] = 0;
+                            HeightMap[cellIndex] = 0;
                         }
                         else if (easing > range)
                         {
-                            HeightMap[i2] = 0;
+                            HeightMap[cellIndex] = 0;
                         }
                         else
                         {
@@ -482,7 +482,7 @@ namespace Calratec.Entities.Controllers.Legacy
                             random.NextSingle();
                             // The lower bound is never below 0.375 and the upper bound never below
                             // 0.875, so every grown cell has visible height.
-                            HeightMap[i2] = random.NextFloat(Math.Max(0.375f, grassEasing - 0.5f), Math.Max(0.875f, grassEasing));
+                            HeightMap[cellIndex] = random.NextFloat(Math.Max(0.375f, grassEasing - 0.5f), Math.Max(0.875f, grassEasing));
                         }
                     }
                 }
