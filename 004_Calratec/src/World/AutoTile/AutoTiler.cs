@@ -235,16 +235,16 @@ namespace Calratec.World.AutoTile
             System.Random random = new System.Random();
             foreach (var blueNoisePoint in BlueNoisePoints2)
             {
-                Vector2 item = blueNoisePoint.position;
-                Vector2 vector = item / cellSize;
-                Point point = vector.ToPoint();
-                vector -= point.ToVector2();
-                List<(Vector2 offset, float value)> list = BlueNoisePointsGrid[point.X, point.Y];
-                if (list == null)
+                Vector2 position = blueNoisePoint.position;
+                Vector2 offset = position / cellSize;
+                Point cell = offset.ToPoint();
+                offset -= cell.ToVector2();
+                List<(Vector2 offset, float value)> cellPoints = BlueNoisePointsGrid[cell.X, cell.Y];
+                if (cellPoints == null)
                 {
-                    list = (BlueNoisePointsGrid[point.X, point.Y] = new List<(Vector2 offset, float value)>());
+                    cellPoints = (BlueNoisePointsGrid[cell.X, cell.Y] = new List<(Vector2 offset, float value)>());
                 }
-                list.Add((vector, random.NextSingle()));
+                cellPoints.Add((offset, random.NextSingle()));
             }
         }
 
@@ -822,24 +822,24 @@ namespace Calratec.World.AutoTile
             }
             if (!(rule.HeightOrder <= minHeight))
             {
-                bool flag;
+                bool spillsOver;
                 if (rule.Edge8Set == null)
                 {
                     AutoTile16TileSet tile16Set = rule.Tile16Set;
                     if (tile16Set == null)
                     {
-                        flag = false;
+                        spillsOver = false;
                     }
                     else
                     {
-                        flag = tile16Set.Type == AutoTile16TileSet.AutoTile16TileType.CornersAndSides;
+                        spillsOver = tile16Set.Type == AutoTile16TileSet.AutoTile16TileType.CornersAndSides;
                     }
                 }
                 else
                 {
-                    flag = true;
+                    spillsOver = true;
                 }
-                if (flag)
+                if (spillsOver)
                 {
                     int surroundingFlag = MappingRulesSurroundingFlags[dx + dy * 3 + 4];
                     int index = 0;
