@@ -1455,10 +1455,10 @@ public static partial class ExteriorWorldHandler
                 if (i % 2 == 0)
                     ImGui.SameLine();
 
-                var flag = (WorldTile.GroundType) (i - 1);
+                var groundType = (WorldTile.GroundType) (i - 1);
 
-                if (Enum.IsDefined(flag))
-                    ImGui.RadioButton(flag.ToString(), ref tempLeftMouseButtonGround, i);
+                if (Enum.IsDefined(groundType))
+                    ImGui.RadioButton(groundType.ToString(), ref tempLeftMouseButtonGround, i);
             }
 
             ImGui.SliderInt("LMB Ground", ref tempLeftMouseButtonGround,
@@ -1485,10 +1485,10 @@ public static partial class ExteriorWorldHandler
                 if (i % 2 == 0)
                     ImGui.SameLine();
 
-                var flag = (WorldTile.StructureType) (i - 1);
+                var structureType = (WorldTile.StructureType) (i - 1);
 
-                if (Enum.IsDefined(flag))
-                    ImGui.RadioButton(flag + " ", ref tempLeftMouseButtonStructure, i);
+                if (Enum.IsDefined(structureType))
+                    ImGui.RadioButton(structureType + " ", ref tempLeftMouseButtonStructure, i);
             }
 
             ImGui.SliderInt("LMB Structure", ref tempLeftMouseButtonStructure,
@@ -1516,10 +1516,10 @@ public static partial class ExteriorWorldHandler
                 if (i % 2 == 0)
                     ImGui.SameLine();
 
-                var flag = (WorldTile.GroundType) (i - 1);
+                var groundType = (WorldTile.GroundType) (i - 1);
 
-                if (Enum.IsDefined(flag))
-                    ImGui.RadioButton(flag + "  ", ref tempRightMouseButtonGround, i);
+                if (Enum.IsDefined(groundType))
+                    ImGui.RadioButton(groundType + "  ", ref tempRightMouseButtonGround, i);
             }
 
             ImGui.SliderInt("RMB Ground", ref tempRightMouseButtonGround,
@@ -1547,10 +1547,10 @@ public static partial class ExteriorWorldHandler
                 if (i % 2 == 0)
                     ImGui.SameLine();
 
-                var flag = (WorldTile.StructureType) (i - 1);
+                var structureType = (WorldTile.StructureType) (i - 1);
 
-                if (Enum.IsDefined(flag))
-                    ImGui.RadioButton(flag + "   ", ref tempRightMouseButtonStructure, i);
+                if (Enum.IsDefined(structureType))
+                    ImGui.RadioButton(structureType + "   ", ref tempRightMouseButtonStructure, i);
             }
 
             ImGui.SliderInt("RMB Structure", ref tempRightMouseButtonStructure,
