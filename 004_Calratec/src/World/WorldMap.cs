@@ -240,16 +240,16 @@ public class WorldMap
                 }
 
                 var data = levelTiles[x, y];
-                var color1 = TileDataBase.Grounds[(int)data.Ground].Color;
-                var color2 = TileDataBase.Structures[(int)data.Structure].Color;
+                var groundColor = TileDataBase.Grounds[(int)data.Ground].Color;
+                var tileColor = TileDataBase.Structures[(int)data.Structure].Color;
                 // A structure colour with zero alpha means the tile has no visible structure, so
                 // the ground colour shows instead.
-                if (color2.A == 0)
+                if (tileColor.A == 0)
                 {
-                    color2 = color1;
+                    tileColor = groundColor;
                 }
 
-                colors[(x - startX) + ((y - startY) * width)] = color2;
+                colors[(x - startX) + ((y - startY) * width)] = tileColor;
             }
         }
 
