@@ -364,19 +364,19 @@ namespace Calratec.World
             _queuedWorld = world;
         }
 
-        public static void CheckEntityVsTerrainCollision(Shared.Entity.EntityWrapper wrapper, ref Vector2 position, ref Vector3 velocity, Vector2 vector2, float z, CollisionMasks mask, CollisionShape shape)
+        public static void CheckEntityVsTerrainCollision(Shared.Entity.EntityWrapper wrapper, ref Vector2 position, ref Vector3 velocity, Vector2 nextPosition, float z, CollisionMasks mask, CollisionShape shape)
         {
             foreach (WorldData world in ActiveWorlds)
             {
-                world.World.TerrainCollisions.CheckEntityVsTerrainCollision(wrapper, ref position, ref velocity, vector2, z, mask, shape, (world.Position - CurrentWorld.Position).ToVector2());
+                world.World.TerrainCollisions.CheckEntityVsTerrainCollision(wrapper, ref position, ref velocity, nextPosition, z, mask, shape, (world.Position - CurrentWorld.Position).ToVector2());
             }
         }
 
-        public static void CheckMovableObjectVsTerrainCollision(float dt, ref Vector2 position, ref Vector3 velocity, Vector2 vector2, float z, CollisionMasks mask, CollisionShape shape)
+        public static void CheckMovableObjectVsTerrainCollision(float dt, ref Vector2 position, ref Vector3 velocity, Vector2 nextPosition, float z, CollisionMasks mask, CollisionShape shape)
         {
             foreach (WorldData world in ActiveWorlds)
             {
-                world.World.TerrainCollisions.CheckMovableObjectVsTerrainCollision(dt, ref position, ref velocity, vector2, z, mask, shape, (world.Position - CurrentWorld.Position).ToVector2());
+                world.World.TerrainCollisions.CheckMovableObjectVsTerrainCollision(dt, ref position, ref velocity, nextPosition, z, mask, shape, (world.Position - CurrentWorld.Position).ToVector2());
             }
         }
 
