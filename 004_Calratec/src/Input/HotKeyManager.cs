@@ -127,12 +127,12 @@ namespace Calratec.Input
 				if (key == null) continue;
 				var iconInfo = IconDataBase.GetIconOrMissing(ItemDataBase.GetIconForItem(key));
 				var icon = iconInfo.GetIcon();
-				var position1 = (position + Offsets[i]) * Globals.CameraScale;
+				var slotPosition = (position + Offsets[i]) * Globals.CameraScale;
 				var count = inventory.Model.GetItemCount(key);
 				// A bound item with a count of zero is drawn at half alpha, and no number is shown
 				// for it.
-				icon.SpriteSheet.DrawCentered(batch, position1, icon.Frame, count == 0 ? new Color(Color.White, 0.5f) : Color.White, Globals.CameraScale);
-				if (count != 0) FontManager.OculiOutline.RenderFont.DrawText(batch, count.ToString(), position1 + new Vector2(5, 1) * Globals.CameraScale, Color.White, 0, Vector2.Zero, new Vector2(1));
+				icon.SpriteSheet.DrawCentered(batch, slotPosition, icon.Frame, count == 0 ? new Color(Color.White, 0.5f) : Color.White, Globals.CameraScale);
+				if (count != 0) FontManager.OculiOutline.RenderFont.DrawText(batch, count.ToString(), slotPosition + new Vector2(5, 1) * Globals.CameraScale, Color.White, 0, Vector2.Zero, new Vector2(1));
 			}
 		}
 	}

@@ -281,16 +281,16 @@ public class RtsPlayerInputController : IInputController
       Instance.MouseWasDeactivated = false;
     }
 
-    var delta1 = GetMovementDelta() * SpeedMultiplier;
+    var panDelta = GetMovementDelta() * SpeedMultiplier;
 
     // Also returns on a zero or NaN multiplier, because a NaN fails every comparison.
     if (Globals.GameProperties.OverrideCamera || !(SpeedMultiplier > 0))
       return;
     // Dash doubles the pan speed: 6 instead of 3 units per frame at full input.
     if (Keybinds.Dash.Down())
-      cam.Move(delta1.X * 6, delta1.Y * 6);
+      cam.Move(panDelta.X * 6, panDelta.Y * 6);
     else
-      cam.Move(delta1.X * 3, delta1.Y * 3);
+      cam.Move(panDelta.X * 3, panDelta.Y * 3);
 
     var center = cam.PositionCenter;
     var playerPosition = Globals.Game.Player.Position2;

@@ -62,9 +62,9 @@ public static class WorldToolTipsManager
             Color? toolTipColor = null;
             if (entity.HasFlags(Component.Job))
             {
-                var result2 = entity.Controller.GetToolTip(TooltipBuilder);
-                toolTip = result2.Item1;
-                toolTipColor = result2.Item2;
+                var controllerToolTip = entity.Controller.GetToolTip(TooltipBuilder);
+                toolTip = controllerToolTip.Item1;
+                toolTipColor = controllerToolTip.Item2;
                 // An empty string from the controller means this entity shows no tooltip, so the
                 // loop moves on; null falls through to the built text.
                 if (toolTip == string.Empty) continue;

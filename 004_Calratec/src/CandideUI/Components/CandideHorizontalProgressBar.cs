@@ -125,7 +125,7 @@ namespace Calratec.CandideUI.Components
 
                 if (fillWidth > 0)
                 {
-                    var position2 = position + padding;
+                    var fillPosition = position + padding;
                     var startWidth = FillSheetHorizontalStart.SpriteWidth * CandideUiSystem.Scale;
                     
                     // When the fill is narrower than the start cap, only the leftmost columns of
@@ -136,18 +136,18 @@ namespace Calratec.CandideUI.Components
                         var actualStartWidth = (int)MathF.Ceiling(fillWidth / CandideUiSystem.Scale);
                         // The last argument stretches the caps vertically to fill the padded
                         // height.
-                        context.DrawSpriteRepeating(GetStartSpriteSheet(Style), new Rectangle(0, 0, actualStartWidth, FillSheetHorizontalStart.SpriteHeight), position2, Vector2.One, 1, fillHeight / (FillSheetHorizontalStart.SpriteHeight * CandideUiSystem.Scale));
+                        context.DrawSpriteRepeating(GetStartSpriteSheet(Style), new Rectangle(0, 0, actualStartWidth, FillSheetHorizontalStart.SpriteHeight), fillPosition, Vector2.One, 1, fillHeight / (FillSheetHorizontalStart.SpriteHeight * CandideUiSystem.Scale));
                         // The start and end sheets of every style are measured through the Normal
                         // sheets, so all styles are assumed to share the same cap sizes.
-                        context.DrawSpriteRepeating(GetEndSpriteSheet(Style), FillSheetHorizontalEnd.GetFrame(0), position2 + new Vector2(fillWidth + actualStartWidth, 0), Vector2.One, 1, fillHeight / (FillSheetHorizontalEnd.SpriteHeight * CandideUiSystem.Scale));
+                        context.DrawSpriteRepeating(GetEndSpriteSheet(Style), FillSheetHorizontalEnd.GetFrame(0), fillPosition + new Vector2(fillWidth + actualStartWidth, 0), Vector2.One, 1, fillHeight / (FillSheetHorizontalEnd.SpriteHeight * CandideUiSystem.Scale));
                     }
                     else
                     {
                         // The middle section starts after the start cap and ends where the end cap
                         // begins, so the end cap sits just past fillWidth.
-                        context.DrawSpriteHorizontalBox(fillWidth - startWidth, fillHeight, GetFillSpriteSheet(Style), position2 + new Vector2(startWidth, 0));
-                        context.DrawSpriteRepeating(GetStartSpriteSheet(Style), FillSheetHorizontalStart.GetFrame(0), position2, Vector2.One, 1, fillHeight / (FillSheetHorizontalStart.SpriteHeight * CandideUiSystem.Scale));
-                        context.DrawSpriteRepeating(GetEndSpriteSheet(Style), FillSheetHorizontalEnd.GetFrame(0), position2 + new Vector2(fillWidth, 0), Vector2.One, 1, fillHeight / (FillSheetHorizontalEnd.SpriteHeight * CandideUiSystem.Scale));
+                        context.DrawSpriteHorizontalBox(fillWidth - startWidth, fillHeight, GetFillSpriteSheet(Style), fillPosition + new Vector2(startWidth, 0));
+                        context.DrawSpriteRepeating(GetStartSpriteSheet(Style), FillSheetHorizontalStart.GetFrame(0), fillPosition, Vector2.One, 1, fillHeight / (FillSheetHorizontalStart.SpriteHeight * CandideUiSystem.Scale));
+                        context.DrawSpriteRepeating(GetEndSpriteSheet(Style), FillSheetHorizontalEnd.GetFrame(0), fillPosition + new Vector2(fillWidth, 0), Vector2.One, 1, fillHeight / (FillSheetHorizontalEnd.SpriteHeight * CandideUiSystem.Scale));
                     }
                 }
                 

@@ -133,18 +133,18 @@ public class SingleProjectileAttackSpell : AbstractSpell
         }
 
 
-        ref var position1 = ref spell.System.Position[projectileid];
+        ref var projectilePosition = ref spell.System.Position[projectileid];
         ref var velocity = ref spell.System.Velocity[projectileid];
         // The heading turns toward the target by at most HomingTurnRate * dt per frame, and the
         // velocity is rebuilt at full ProjectileVelocity along the new heading, so speed stays
         // constant while turning.
-        var targetDirection = (target.Position2 - position1.Vector.ToVector2()).ToFloatDirection();
+        var targetDirection = (target.Position2 - projectilePosition.Vector.ToVector2()).ToFloatDirection();
 
-        float theta = position1.Angle.AngleToDirection();
+        float theta = projectilePosition.Angle.AngleToDirection();
 
         float turnedTheta =
             targetDirection.TurnDirection(theta, args.HomingTurnRate * dt);
-        position1.Angle = turnedTheta.DirectionToAngle();
+        projectilePosition.Angle = turnedTheta.DirectionToAngle();
         velocity.Vector = turnedTheta.DirectionToVector3() * args.ProjectileVelocity;
         
         // Mesh-transformed projectiles have their mesh rotated to match the new angle unless the
@@ -163,7 +163,7 @@ public class SingleProjectileAttackSpell : AbstractSpell
 
             if (!projectileData.DoNotRotateMeshTransform)
             {
-                var meshTransformWithRotation = Matrix.CreateRotationY(-position1.Angle);
+                var meshTransformWithRotation = Matrix.CreateRotationY(-projectilePosition.Angle);
                 Matrix.Multiply(ref meshtransform, ref meshTransformWithRotation, out meshtransform);
             }
 
