@@ -300,7 +300,7 @@ namespace Calratec.CandideUI.ConstructionsUi
                 // lerping 0..3 and later multiplied by 100. Example: max appeal 20 with a step
                 // value of 40 gives 1.5, so 150 pixels wide. Fewer than three steps, or a
                 // non-positive third step, leave the width null so the holder sizes itself.
-                float? barWidth = length > 2 && GameState.Config.BuildAppealHappinessStepCurve[2] > 0 ? MathHelper.Lerp(0, 3, maxAppeal / (float) GameState.Config.BuildAppealHappinessStepCurve[2]) : null;
+                float? barWidth = length > 2 && GameState.Config.BuildAppealHappinessStepCurve[2] > 0 ? MathHelper.Lerp(0, 3, maxAppeal / GameState.Config.BuildAppealHappinessStepCurve[2]) : null;
 
                 var appealBar = new CandideHolderBase
                 {

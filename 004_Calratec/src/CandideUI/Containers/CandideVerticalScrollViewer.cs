@@ -56,7 +56,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			{
 				// Maps scroll offset to thumb offset proportionally, e.g. offset 100 of max 400
 				// with thumb travel 200 gives thumb at 50.
-				thumbYPosition = (float)(scrollYPosition * _thumbMaximumY) / (float)scrollYMaximum;
+				thumbYPosition = (float)(scrollYPosition * _thumbMaximumY) / scrollYMaximum;
 			}
 			return thumbYPosition;
 		}
@@ -157,7 +157,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			Vector2 mouseWindowPosition = MouseUiInputSystem.MouseWindowPosition;
 			// Converts mouse movement along the thumb track into content offset, the inverse of
 			// ThumbYPosition; _thumbMaximumY is kept at least 1 to avoid division by zero.
-			float delta = (mouseWindowPosition.Y - _startBoundsPos.Value) * (float)ScrollYMaximum / (float)_thumbMaximumY;
+			float delta = (mouseWindowPosition.Y - _startBoundsPos.Value) * ScrollYMaximum / _thumbMaximumY;
 			// Reset each move so the next delta is incremental.
 			_startBoundsPos = mouseWindowPosition.Y;
 			MoveThumb(delta);
@@ -197,7 +197,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		Vector2 availableSize = actualBounds.Size.ToVector2();
 		Vector2 fullWidthSize = Child.Measure(availableSize);
 		// First measure at full width decides whether scrolling is needed at all.
-		_verticalScrollingOn = fullWidthSize.Y > (float)actualBounds.Height;
+		_verticalScrollingOn = fullWidthSize.Y > actualBounds.Height;
 		if (_verticalScrollingOn)
 		{
 			float verticalScrollbarWidth = VerticalScrollbarWidth;
@@ -221,7 +221,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			}
 			// Thumb height is viewer height squared over content height, e.g. 300 high showing 900
 			// gives 100, but never below the scaled minimum sprite height.
-			_verticalScrollbarThumb = new Rectangle(actualBounds.Left + actualBounds.Width - (int)verticalScrollbarWidth, actualBounds.Top, ScrollbarWidth * CandideUiSystem.Scale, (int)Math.Max((float)(ScrollbarHeight * CandideUiSystem.Scale), (float)height * (float)height / contentHeight));
+			_verticalScrollbarThumb = new Rectangle(actualBounds.Left + actualBounds.Width - (int)verticalScrollbarWidth, actualBounds.Top, ScrollbarWidth * CandideUiSystem.Scale, (int)Math.Max(ScrollbarHeight * CandideUiSystem.Scale, (float)height * height / contentHeight));
 			_thumbMaximumY = height - _verticalScrollbarThumb.Height;
 			if (_thumbMaximumY == 0)
 			{
@@ -314,7 +314,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		{
 			newPosition = 0f;
 		}
-		if (newPosition > (float)scrollYMaximum)
+		if (newPosition > scrollYMaximum)
 		{
 			newPosition = scrollYMaximum;
 		}
@@ -380,11 +380,11 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		Vector2 focusablePosition = focusable.CalculateScreenPosition();
 		float relativeY = focusablePosition.Y - viewerPosition.Y;
 		// Scrolls so the focused element ends up one scaled 9-pixel margin above the bottom edge.
-		if (relativeY - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale > 0f)
+		if (relativeY - actualBounds.Height + focusable.Bounds.Height + 9f * CandideUiSystem.Scale > 0f)
 		{
-			MoveThumb(relativeY - (float)actualBounds.Height + (float)focusable.Bounds.Height + 9f * CandideUiSystem.Scale);
+			MoveThumb(relativeY - actualBounds.Height + focusable.Bounds.Height + 9f * CandideUiSystem.Scale);
 			// Snaps to the end when less than one margin remains, so the last row is fully shown.
-			if ((float)ScrollYMaximum - (float)ScrollYPosition < 9f * CandideUiSystem.Scale)
+			if ((float)ScrollYMaximum - ScrollYPosition < 9f * CandideUiSystem.Scale)
 			{
 				ScrollYPosition = ScrollYMaximum;
 			}
@@ -392,8 +392,8 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		else if (relativeY < 0f)
 		{
 			// Element above the top scrolls up, by its height beyond the gap.
-			MoveThumb(relativeY - (float)focusable.Bounds.Height);
-			if ((float)ScrollYPosition < 9f * CandideUiSystem.Scale)
+			MoveThumb(relativeY - focusable.Bounds.Height);
+			if (ScrollYPosition < 9f * CandideUiSystem.Scale)
 			{
 				ScrollYPosition = 0;
 			}
@@ -409,11 +409,11 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			// relativeBounds is unscaled; it is scaled to match ActualBounds before the same
 			// bottom/top checks as GetFocusable.
 			RectangleF scaledBounds = relativeBounds * CandideUiSystem.Scale;
-			float relativeY = scaledBounds.Top - (float)ScrollYPosition;
-			if (relativeY - (float)actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale > 0f)
+			float relativeY = scaledBounds.Top - ScrollYPosition;
+			if (relativeY - actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale > 0f)
 			{
-				MoveThumb(relativeY - (float)actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale);
-				if ((float)ScrollYMaximum - (float)ScrollYPosition < 9f * CandideUiSystem.Scale)
+				MoveThumb(relativeY - actualBounds.Height + scaledBounds.Height + 9f * CandideUiSystem.Scale);
+				if ((float)ScrollYMaximum - ScrollYPosition < 9f * CandideUiSystem.Scale)
 				{
 					ScrollYPosition = ScrollYMaximum;
 				}
@@ -421,7 +421,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 			else if (relativeY < 0f)
 			{
 				MoveThumb(relativeY - scaledBounds.Height);
-				if ((float)ScrollYPosition < 9f * CandideUiSystem.Scale)
+				if (ScrollYPosition < 9f * CandideUiSystem.Scale)
 				{
 					ScrollYPosition = 0;
 				}

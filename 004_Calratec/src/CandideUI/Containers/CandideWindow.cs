@@ -238,7 +238,7 @@ public class CandideWindow : CandideUiContainerSingleItem
 			{
 				left = 0f;
 			}
-			if ((float)LayoutBounds.Width + left > (float)area.Width)
+			if (LayoutBounds.Width + left > area.Width)
 			{
 				// Right and bottom clamps apply after left and top, so a window larger than its
 				// area ends up pinned with a negative offset.
@@ -248,7 +248,7 @@ public class CandideWindow : CandideUiContainerSingleItem
 			{
 				top = 0f;
 			}
-			if ((float)LayoutBounds.Height + top > (float)area.Height)
+			if (LayoutBounds.Height + top > area.Height)
 			{
 				top = area.Height - Bounds.Height;
 			}

@@ -13,7 +13,7 @@ public static class ImmediateCandideWindow
         // content size, scaled by the combined UI, caller and transform scale.
         var windowWidth = contentWidth + 12 * fullScale.X;
         var windowHeight = contentHeight + 12 * fullScale.Y;
-        context.DrawSprite9Box(windowWidth, windowHeight, CandideWindow.WindowSpriteSheet, contentPosition - new Vector2(6) * (float)CandideUiSystem.Scale,
+        context.DrawSprite9Box(windowWidth, windowHeight, CandideWindow.WindowSpriteSheet, contentPosition - new Vector2(6) * CandideUiSystem.Scale,
         Vector2.One);
     }
     /// <summary>

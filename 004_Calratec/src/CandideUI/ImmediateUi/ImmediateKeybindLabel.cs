@@ -23,7 +23,7 @@ public static class ImmediateKeybindLabel
                 .GetSpriteDisplayData(GameUserSettings.ControlsUserSettings.KeybindMap[action]);
 
             var offset = new Vector2(0);
-            var iconSize = ((Vector2)iconData.Frames.Item1.Size.ToVector2()) * iconScale;
+            var iconSize = iconData.Frames.Item1.Size.ToVector2() * iconScale;
             var textSize = ImmediateCandideTextLabel.Measure(font, text);
             var maxHeight = MathF.Max(iconSize.Y, textSize.Y);
             if (iconSize.Y < maxHeight)

@@ -147,7 +147,7 @@ public class CandideObjectivesWindow : CalratecExtendedCustomGraphicsWindow
 
     private void QuestListOnSelectedChanged(object sender, CandideUiElement? e)
     {
-        string? questId = e?.Tag as string;
+        string? questId = e?.Tag;
 
         if (questId == null)
         {

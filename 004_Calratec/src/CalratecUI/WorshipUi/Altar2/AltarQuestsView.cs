@@ -78,7 +78,7 @@ public class AltarQuestsView : CandidePanel, IAltarContext
 			else
 			{
 				QuestData questOrNull = QuestsDataBase.GetQuestOrNull(questId);
-				if ((object)questOrNull == null)
+				if (questOrNull == null)
 				{
 					WarningHelper.Warning("Couldn't find quest from quest ID " + questId);
 				}

@@ -124,7 +124,7 @@ public class AuraHolder : CandideHolderBase
         var thisBounds = InteractionBounds;
         // The time text scales down to fit the slot width, with a maximum of 0.8. Text 50 px wide
         // in a 30 px slot scales to 0.6. It is drawn centred just below the slot.
-        var defaultWidthRatio = (float)thisBounds.Width / measureString.X;
+        var defaultWidthRatio = thisBounds.Width / measureString.X;
         var drawScale = new Vector2(float.Min(0.8f, defaultWidthRatio));
         var position = new Vector2((thisBounds.Width - measureString.X * drawScale.X) / 2f, thisBounds.Height);
 

@@ -112,7 +112,7 @@ public class JobOrdersState
         {
             foreach (var itemAmount in workOrder.Model.CommittedIngredients.ItemIngredients)
             {
-                ((Shared.Models.Construction.ConstructionMaterialsAggregate)aggregate).AddMaterialAmount(itemAmount.ItemId, itemAmount.Amount);
+                aggregate.AddMaterialAmount(itemAmount.ItemId, itemAmount.Amount);
             }
         }
 

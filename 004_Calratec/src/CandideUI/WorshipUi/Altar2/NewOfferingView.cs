@@ -56,7 +56,7 @@ public class NewOfferingView : CandidePanel, IAltarContext
                     CandideExtendedInteractionsHandler.InventoryItemSpecialHandler.SpecialAction(args.Slot),
                 Money_OnMouseSpecialClickFunc = args =>
                     CandideExtendedInteractionsHandler.MoneySpecialInteractionsHandler.SpecialAction(args.Slot),
-                Top = (int)(177 * CandideUiSystem.Scale)
+                Top = 177 * CandideUiSystem.Scale
             };
 
         _offeringInventory =
@@ -85,8 +85,8 @@ public class NewOfferingView : CandidePanel, IAltarContext
         var offeringPanel =
             new CandidePanel()
             {
-                Top = (int)(177 * CandideUiSystem.Scale),
-                Left = (int)(266 * CandideUiSystem.Scale),
+                Top = 177 * CandideUiSystem.Scale,
+                Left = 266 * CandideUiSystem.Scale,
                 Width = 128,
                 Height = 138,
             };
@@ -96,8 +96,8 @@ public class NewOfferingView : CandidePanel, IAltarContext
         _worshipChangeDisplay =
             new OfferingsWorshipChangeDisplay()
             {
-                Left = (int)(468 * CandideUiSystem.Scale),
-                Top = (int)(185 * CandideUiSystem.Scale),
+                Left = 468 * CandideUiSystem.Scale,
+                Top = 185 * CandideUiSystem.Scale,
                 Width = 140,
                 Height = 326,
             };
