@@ -40,7 +40,7 @@ internal class AnimatedController : Shared.Entity.Base.AbstractController
     public override void EntityInitialize()
     {
         _animationType = Parameters.GetInt("animationtype", 0);
-        _animationSpeed = (float)Parameters.GetFloat("animationspeed", .05f);
+        _animationSpeed = Parameters.GetFloat("animationspeed", .05f);
         _isLitFire = Parameters.GetBool("is_lit_fire", false);
 
         // The flame emitter is created for every prop, but it only updates when is_lit_fire is

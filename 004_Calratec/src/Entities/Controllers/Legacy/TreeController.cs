@@ -448,7 +448,7 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
     {
         // Only movable, carriable entities that are not being carried can be placed, and not ones
         // already standing on another entity.
-        if (!((Component)entity.Mask).HasFlag(Component.EditModeAllowMove))
+        if (!entity.Mask.HasFlag(Component.EditModeAllowMove))
         {
             return false;
         }

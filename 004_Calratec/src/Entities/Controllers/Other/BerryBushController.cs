@@ -22,7 +22,7 @@ public class BerryBushController : AbstractController
 
     public override void EntityInitialize()
     {
-        BerryType = (BerryBush.BerryType)Parameters.GetEnum("berry", BerryBush.BerryType.Empty);
+        BerryType = Parameters.GetEnum("berry", BerryBush.BerryType.Empty);
         // The enum value is used directly as the sprite row index.
         BerryRow = (int)BerryType;
         Entity.Frame = GetBerryFrame();

@@ -13,7 +13,7 @@ public class CinematicCorpseController : AbstractController
     public override void EntityInitialize()
     {
         // Without a sprite sheet the default frame is kept.
-        if ((object)Entity.SpriteSheet == null)
+        if (Entity.SpriteSheet == null)
         {
             return;
         }

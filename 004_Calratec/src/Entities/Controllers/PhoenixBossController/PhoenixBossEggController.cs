@@ -110,7 +110,7 @@ namespace Calratec.Entities.Controllers.PhoenixBossController
 					}
 				}
 
-				if ((object)bossEgg == null)
+				if (bossEgg == null)
 				{
 					return;
 				}
