@@ -388,7 +388,7 @@ namespace Calratec
             // In windowed mode the configured resolution is used because the viewport may not
             // match it yet.
             int screenHeight = GameUserSettings.DisplayUserSettings.DisplayMode == CandideDisplayMode.Window
-                ? (int)GameUserSettings.DisplayUserSettings.GameResolution.Y
+                ? GameUserSettings.DisplayUserSettings.GameResolution.Y
                 : GraphicsDevice.Viewport.Height;
             int idealScale = screenHeight / 360;
             return idealScale;

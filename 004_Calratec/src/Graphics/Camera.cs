@@ -144,7 +144,7 @@ public class Camera
 
     public Matrix GetMatrix()
     {
-        Matrix translation = Matrix.CreateTranslation((float)CurrentPx, (float)CurrentPy, 0);
+        Matrix translation = Matrix.CreateTranslation(CurrentPx, CurrentPy, 0);
 
         translation.M11 = XScale;
         translation.M22 = YScale;

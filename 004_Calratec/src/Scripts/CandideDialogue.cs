@@ -399,7 +399,7 @@ namespace Calratec.Scripts
 
             if (numIndex == null) return null;
 
-            return int.TryParse(_text.Substring(numIndex.Value, end - numIndex.Value), out int value) ? value : (int?)null;
+            return int.TryParse(_text.Substring(numIndex.Value, end - numIndex.Value), out int value) ? value : null;
         }
 
         /// <summary>

@@ -528,7 +528,7 @@ public static class PlayerSkinImgui
         DisplayDatas.Clear();
         DisplayDatas.Add(WorkingData);
 
-        PlayerSkinManager.ApplySkin((PlayerAnimationController)Globals.Game.PlayerController, GameState.LocalPlayer.Character.Character.Appearance, DisplayDatas);
+        PlayerSkinManager.ApplySkin(Globals.Game.PlayerController, GameState.LocalPlayer.Character.Character.Appearance, DisplayDatas);
     }
 
     /// <summary>

@@ -71,7 +71,7 @@ public static class BossSystem
                             // 50/200 = 0.75. It is clamped so earlier damage cannot push it below
                             // zero.
                             var leftArmProgress = MathHelper.Clamp(1f - (leftArmEntity.MaxHealth - leftArmEntity.Health) / (leftArm.SqueezeAttackArmHealth), 0f, 1f);
-                            FillBarRenderer.DrawFillBar(batch, leftArmPosition, healthBarWidth, leftArmProgress, FillBarRenderer.FillColor.Red, FillBarRenderer.HorizontalAlignment.Center, (float)Globals.InterfaceScale, 0f);
+                            FillBarRenderer.DrawFillBar(batch, leftArmPosition, healthBarWidth, leftArmProgress, FillBarRenderer.FillColor.Red, FillBarRenderer.HorizontalAlignment.Center, Globals.InterfaceScale, 0f);
                         }
 
                         var rightArm = cyclopsController.RightArm;
@@ -84,7 +84,7 @@ public static class BossSystem
 
                             var healthBarWidth = 100f;
                             var rightArmProgress = MathHelper.Clamp(1f - (rightArmEntity.MaxHealth - rightArmEntity.Health) / (rightArm.SqueezeAttackArmHealth), 0f, 1f);
-                            FillBarRenderer.DrawFillBar(batch, rightArmPosition, healthBarWidth, rightArmProgress, FillBarRenderer.FillColor.Red, FillBarRenderer.HorizontalAlignment.Center, (float)Globals.InterfaceScale, 0f);
+                            FillBarRenderer.DrawFillBar(batch, rightArmPosition, healthBarWidth, rightArmProgress, FillBarRenderer.FillColor.Red, FillBarRenderer.HorizontalAlignment.Center, Globals.InterfaceScale, 0f);
                         }
                     }
                 }
@@ -134,8 +134,8 @@ public static class BossSystem
 
         // Row y = (40 + index * yOffset) * scale; at scale 1 row 2 sits at 100.
         // DrawBigHealthBarText uses the same formula so that labels line up with bars.
-        var pos = position + new Vector2(0, 40 + index * yOffset) * (float)Globals.InterfaceScale;
-        FillBarRenderer.DrawFillBar2(batch, pos, healthBarWidth, FillBarRenderer.HorizontalAlignment.Center, (float)Globals.InterfaceScale, styleColor, endStyle, progress, fillColor, 0f, fillColor, 0f, fillColor);
+        var pos = position + new Vector2(0, 40 + index * yOffset) * Globals.InterfaceScale;
+        FillBarRenderer.DrawFillBar2(batch, pos, healthBarWidth, FillBarRenderer.HorizontalAlignment.Center, Globals.InterfaceScale, styleColor, endStyle, progress, fillColor, 0f, fillColor, 0f, fillColor);
         index++;
         // A true result only breaks the current loop, and the raid loop then draws one more row
         // before its own check fires, so five bars can appear.
@@ -210,7 +210,7 @@ public static class BossSystem
 
     private static bool DrawBigHealthBarText(SpriteBatch batch, Vector2 position, float yOffset, string name, ref int index)
     {
-        var pos = position + new Vector2(0, 40 + index * yOffset) * (float)Globals.InterfaceScale;
+        var pos = position + new Vector2(0, 40 + index * yOffset) * Globals.InterfaceScale;
 
         var font = FontManager.OculiDisplayOutline.RenderFont;
         var textWidth = font.MeasureString(name).X / 2;

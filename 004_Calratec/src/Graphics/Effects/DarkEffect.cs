@@ -46,8 +46,8 @@ public class DarkEffect : AbstractEffect
 
     public override Effect GetEffect(CandideEngine game, GameTime gameTime)
     {
-        float width = (float)game.GraphicsDevice.Viewport.Width;
-        float height = (float)game.GraphicsDevice.Viewport.Height;
+        float width = game.GraphicsDevice.Viewport.Width;
+        float height = game.GraphicsDevice.Viewport.Height;
 
         float xscale = game.Camera.XScale;
         float yscale = game.Camera.YScale;

@@ -298,7 +298,7 @@ public class VehicleModeManager : AbstractModeManager
 				var start = entityRenderPos + (dir * 26);
 				
 				// Draw line
-				PrimitiveRenderer.DrawLine(batch, start, catapultController.GetAimWorldPos(), new Color(Color.White, .5f), (float)CandideUiSystem.Scale);
+				PrimitiveRenderer.DrawLine(batch, start, catapultController.GetAimWorldPos(), new Color(Color.White, .5f), CandideUiSystem.Scale);
 				break;
 			}
 			case VehicleMode.SteerForward:
