@@ -1060,7 +1060,7 @@ public class WorldMap
             // The minimap is a square a quarter of the viewport height, placed at the top-right
             // with an 8-unit UI-scaled margin.
             outerSize.X = outerSize.Y;
-            var outerPos = new Vector2(8, 8) * (float)CandideUiSystem.Scale;
+            var outerPos = new Vector2(8, 8) * CandideUiSystem.Scale;
             var outerTL = new Vector2(visibleSize.X, 0) - new Vector2(outerSize.X, 0) + new Vector2(-outerPos.X, outerPos.Y);
 
             // The scissor rectangle clips map parts and markers to the minimap square. This relies

@@ -334,7 +334,7 @@ namespace Calratec.World.AutoTile
                     }
                     float angle = Random.NextFloat(j, i) * ((float)Math.PI * 2f);
                     float distance = Random.NextFloat(j, i) * 2f + 1.45f;
-                    Vector2 target = new Vector2((float)j + 0.5f, (float)i + 0.5f) + VectorExtension.AngleToVector(angle) * distance;
+                    Vector2 target = new Vector2(j + 0.5f, i + 0.5f) + VectorExtension.AngleToVector(angle) * distance;
                     Point point = target.ToPoint();
                     if (point.X < 0)
                     {
@@ -525,8 +525,8 @@ namespace Calratec.World.AutoTile
                     {
                         if (!(density - pointValue < 0.25f))
                         {
-                            int pixelX = (int)(offset.X * (float)tileSize);
-                            int pixelY = (int)(offset.Y * (float)tileSize);
+                            int pixelX = (int)(offset.X * tileSize);
+                            int pixelY = (int)(offset.Y * tileSize);
                             // XOR with the point's pixel position gives each point its own seed,
                             // so several points in one tile vary from one another.
                             int seedX = j ^ pixelX;
@@ -551,8 +551,8 @@ namespace Calratec.World.AutoTile
                     {
                         if (!(density - pointValue < flowerThreshold))
                         {
-                            int pixelX = (int)(offset.X * (float)tileSize);
-                            int pixelY = (int)(offset.Y * (float)tileSize);
+                            int pixelX = (int)(offset.X * tileSize);
+                            int pixelY = (int)(offset.Y * tileSize);
                             int seedX = j ^ pixelX;
                             int seedY = i ^ pixelY;
                             if (!(variation <= (TileRandom.RandomFloat(seedX, seedY) * 2f - 1f) * 0.5f))
@@ -563,8 +563,8 @@ namespace Calratec.World.AutoTile
                     }
                     foreach (var (offset, _) in list)
                     {
-                        int pixelX = (int)(offset.X * (float)tileSize);
-                        int pixelY = (int)(offset.Y * (float)tileSize);
+                        int pixelX = (int)(offset.X * tileSize);
+                        int pixelY = (int)(offset.Y * tileSize);
                         int seedX = j ^ pixelX;
                         int seedY = i ^ pixelY;
                         if (Random.NextFloat(seedX, seedY) < 0.008f)
