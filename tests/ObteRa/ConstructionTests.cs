@@ -49,7 +49,7 @@ public class ConstructionTests
         var spell = SpellDataBase.GetSpellOrNull(workbench.Data.Usable!.SpellId)!;
         client.Send("spells-cast-spell", new PlayerCastSpellMessage
         {
-            CastSpellArgs = SpellManager.CreateSpellArgs(spell, (EntityWrapper?)null)!,
+            CastSpellArgs = SpellManager.CreateSpellArgs(spell, null)!,
             CastingContext = new SpellCastingArgs { Position = ann.Position, Direction = 0, CastingEntityId = ann.EntityId, ItemInstanceId = workbench.Id, OverrideSpellTypeArgs = workbench.Data.Usable.SpellTypeArgs, WorldId = ann.WorldId },
         });
 

@@ -38,7 +38,7 @@ public class ScriptedItemTests
         ann.Position = new Vector3(5, 5, 0);
         void Use(ItemInstanceModel item, string spellId) => client.Send("spells-cast-spell", new PlayerCastSpellMessage
         {
-            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull(spellId)!, (EntityWrapper?)null)!,
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull(spellId)!, null)!,
             CastingContext = new SpellCastingArgs { CastingEntityId = ann.EntityId, ItemInstanceId = item.Id, OverrideSpellTypeArgs = item.Data.Usable!.SpellTypeArgs, WorldId = ann.WorldId },
             Target = ann.EntityId,
         });

@@ -69,7 +69,7 @@ public class CombatTests
 
         SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
         {
-            CastSpellArgs = SpellManager.CreateSpellArgs(spell, (EntityWrapper?)null)!,
+            CastSpellArgs = SpellManager.CreateSpellArgs(spell, null)!,
             CastingContext = new SpellCastingArgs
             {
                 Position = ann.Character.Position, Direction = 0, CastingEntityId = ann.Character.EntityId, ItemInstanceId = arrows.Id, WorldId = ann.Character.WorldId,
@@ -123,7 +123,7 @@ public class CombatTests
         // Used from the bag, the client casts its spell (its confirmation asked), then confirms.
         SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
         {
-            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:start_raid")!, (EntityWrapper?)null)!,
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:start_raid")!, null)!,
             CastingContext = new SpellCastingArgs
             {
                 Position = ann.Character.Position, CastingEntityId = ann.Character.EntityId, ItemInstanceId = declaration.Id, WorldId = ann.Character.WorldId,

@@ -202,7 +202,7 @@ public class TerminalCheatTests
         // The effigy used while the place is not beaten is refused and kept, as its client refuses it.
         void UseEffigy() => SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
         {
-            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:reset_boss")!, (EntityWrapper?)null)!,
+            CastSpellArgs = SpellManager.CreateSpellArgs(SpellDataBase.GetSpellOrNull("spell:reset_boss")!, null)!,
             CastingContext = new SpellCastingArgs { CastingEntityId = ann.Character.EntityId, ItemInstanceId = effigy.Id, WorldId = ann.Character.WorldId, OverrideSpellTypeArgs = effigy.Data.Usable!.SpellTypeArgs },
         });
         UseEffigy();

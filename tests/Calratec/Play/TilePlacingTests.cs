@@ -44,7 +44,7 @@ public class TilePlacingTests
             var spell = SpellDataBase.GetSpellOrNull(farmland.Data.Usable!.SpellId)!;
             SpellService.SendCastPlayerSpell(new PlayerCastSpellMessage
             {
-                CastSpellArgs = SpellManager.CreateSpellArgs(spell, (EntityWrapper?)null)!,
+                CastSpellArgs = SpellManager.CreateSpellArgs(spell, null)!,
                 CastingContext = new SpellCastingArgs
                 {
                     Position = ann.Character.Position, Direction = 0, CastingEntityId = ann.Character.EntityId, ItemInstanceId = farmland.Id,
