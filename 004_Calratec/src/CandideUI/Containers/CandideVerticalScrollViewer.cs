@@ -288,8 +288,7 @@ public class CandideVerticalScrollViewer : CandideUiContainerSingleItem
 		}
 		Vector2 pos = ToLocal(globalPos);
 		Rectangle verticalScrollbarThumb = _verticalScrollbarThumb;
-		float thumbYPosition = ThumbYPosition;
-		verticalScrollbarThumb.Y += (int)thumbYPosition;
+		verticalScrollbarThumb.Y += (int)ThumbYPosition;
 		return verticalScrollbarThumb.Contains(pos);
 	}
 
