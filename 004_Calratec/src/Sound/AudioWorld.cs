@@ -40,9 +40,8 @@ namespace Calratec.Sound
             
             foreach (var o in objectGroup.Objects)
             {
-                var obj = o;
                 AudioSource audioSource;
-                var type = obj.GetType();
+                var type = o.GetType();
                 // Property defaults: autoplay true, volume and pitch 1, globalsound false, and
                 // event "test_sound1".
                 var autoPlay = o.Properties.GetBool("autoplay", true);
@@ -54,15 +53,15 @@ namespace Calratec.Sound
                 // sources at the object position.
                 if (type == typeof(TiledPolygon))
                 {
-                    audioSource = new AudioPolygon(audioEvent, obj.GetPositionVector(), autoPlay, obj.GetPoints());
+                    audioSource = new AudioPolygon(audioEvent, o.GetPositionVector(), autoPlay, o.GetPoints());
                 }
                 else if (type == typeof(TiledEllipse))
                 {
-                    audioSource = new AudioSource(audioEvent, obj.GetPositionVector(), autoPlay);
+                    audioSource = new AudioSource(audioEvent, o.GetPositionVector(), autoPlay);
                 }
                 else
                 {
-                    audioSource = new AudioSource(audioEvent, obj.GetPositionVector(), autoPlay);
+                    audioSource = new AudioSource(audioEvent, o.GetPositionVector(), autoPlay);
                 }
 
                 AudioSources.Add(audioSource);
