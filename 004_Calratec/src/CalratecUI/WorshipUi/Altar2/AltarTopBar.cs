@@ -88,14 +88,13 @@ public class AltarTopBar : CandidePanel
 				// object holds when opened.
 				if (godProgression.Level >= 20)
 				{
-					CandideUiElement[] elements = new CandideUiElement[1]
+					return new List<CandideUiElement>(new CandideUiElement[1]
 					{
 						new CandideTextLabel
 						{
 							Text = StringDefinitions.GetString("Constructions_MaxPerTownReached")
 						}
-					};
-					return new List<CandideUiElement>(elements);
+					});
 				}
 				return new List<CandideUiElement>(new CandideUiElement[1]
 				{
