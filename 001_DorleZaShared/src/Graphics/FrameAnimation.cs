@@ -26,7 +26,7 @@ public struct FrameAnimation {
     /// <summary>
     /// Steps once per frame and tops out at (n-1)/n, never 1.
     /// </summary>
-    public float ChoppyProgress => (float)CurrentIndex / (float)Frames.Length;
+    public float ChoppyProgress => (float)CurrentIndex / Frames.Length;
 
     public int CurrentFrame => Frames[CurrentIndex];
 

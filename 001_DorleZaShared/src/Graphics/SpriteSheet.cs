@@ -131,8 +131,8 @@ namespace DorleZa.Shared.Graphics
             // These are the UV size of one frame as a fraction of the texture. For example, a
             // 16-pixel frame on a 64-pixel texture gives 0.25, and frame 5 with 4 columns starts
             // at (0.25, 0.25).
-            var x = (float)SpriteWidth / (float)Texture.Width;
-            var y = (float)SpriteHeight / (float)Texture.Height;
+            var x = (float)SpriteWidth / Texture.Width;
+            var y = (float)SpriteHeight / Texture.Height;
 
             return new Vector4((frame % ColumnCount) * x, (frame / ColumnCount) * y, x, y);
         }
@@ -141,8 +141,8 @@ namespace DorleZa.Shared.Graphics
         {
             frame = GetRotatedFrame(frame, direction);
 
-            var x = (float)SpriteWidth / (float)Texture.Width;
-            var y = (float)SpriteHeight / (float)Texture.Height;
+            var x = (float)SpriteWidth / Texture.Width;
+            var y = (float)SpriteHeight / Texture.Height;
 
             return new Vector4((frame % ColumnCount) * x, (frame / ColumnCount) * y, x, y);
         }

@@ -803,7 +803,7 @@ public class IndexedMesh {
         List<IndexedFace> faces = new();
         mesh.Faces = faces;
         for (int i = 0; i < indexes.Length; i+=3) {
-            var face = new IndexedFace((int)indexes[i], (int)indexes[i + 1], (int)indexes[i + 2], mesh);
+            var face = new IndexedFace(indexes[i], indexes[i + 1], indexes[i + 2], mesh);
             faces.Add(face);
         }
         return mesh;
@@ -834,7 +834,7 @@ public class IndexedMesh {
         List<IndexedFace> faces = new();
         mesh.Faces = faces;
         for (int i = 0; i < indexes.Length; i += 3) {
-            var face = new IndexedFace((int)indexes[i], (int)indexes[i + 1], (int)indexes[i + 2], mesh);
+            var face = new IndexedFace(indexes[i], indexes[i + 1], indexes[i + 2], mesh);
             faces.Add(face);
         }
         return mesh;
