@@ -46,7 +46,7 @@ public static class DungeonRoomDataBase
 
                 foreach (var transportNode in worldData.Data.TransportNodes)
                 {
-                    orientationInt |= 1 << (((int)transportNode.Data.Direction + 2) % 4);
+                    orientationInt |= 1 << ((transportNode.Data.Direction + 2) % 4);
                 }
 
                 room.Orientation = (DungeonRoomDataModel.RoomOrientation)orientationInt;

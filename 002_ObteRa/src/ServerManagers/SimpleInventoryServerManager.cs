@@ -647,7 +647,7 @@ namespace ObteRa.ServerManagers
                     changedIndices.Add(i);
                 }
                 // Money is reported as 0 only for inventories that have a money field.
-                OnInventoryChanged(inventory.Id, changedIndices, inventory.Money.HasValue ? 0UL : (ulong?)null);
+                OnInventoryChanged(inventory.Id, changedIndices, inventory.Money.HasValue ? 0UL : null);
             }
             else
             {

@@ -199,7 +199,7 @@ public static class ServerChallengeDungeonSetup
             {
                 // The direction enum value is the key, so two transport nodes facing the same way
                 // leave only the later one's box.
-                int side = (int)node.Data.Direction;
+                int side = node.Data.Direction;
                 if (roomModel.TransitionAreas.TryGetValue(side, out DungeonTransitionArea? area))
                 {
                     // An existing link keeps its NextRoomId and only takes the map's box; a side

@@ -130,7 +130,7 @@ namespace ObteRa.World.Generation.BiomeGenerators
                         EntityGenerationHelper.AddEntity(SmallDesertRock, position);
                         return;
                     }
-                    else if (r < resourceValues.Y * (float)75 * (uint.MaxValue / 100f))
+                    else if (r < resourceValues.Y * 75 * (uint.MaxValue / 100f))
                     {
                         EntityGenerationHelper.AddEntity(TinVeinGuid, position);
                         return;
@@ -245,7 +245,7 @@ namespace ObteRa.World.Generation.BiomeGenerators
                         return;
                     }
                     
-                    else if (r < resourceValues.X * (float)130 * (uint.MaxValue / 100f))
+                    else if (r < resourceValues.X * 130 * (uint.MaxValue / 100f))
                     {
                         EntityGenerationHelper.AddEntity(CopperVeinGuid, position);
 
