@@ -44,9 +44,9 @@ namespace Shared.Data.Spells
                 {
                     SkipEntityStats = true,
                     BaseMinDamage = new DamageTypesArray
-                        {{(byte) DamageType.Force, 10},},
+                        {{DamageType.Force, 10},},
                     BaseMaxDamage = new DamageTypesArray
-                        {{(byte) DamageType.Force, 20},},
+                        {{DamageType.Force, 20},},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Range,
                     CanCrit = false,
@@ -90,9 +90,9 @@ namespace Shared.Data.Spells
                 {
                     SkipEntityStats = true,
                     BaseMinDamage = new DamageTypesArray
-                        {{(byte) DamageType.Force, 10},},
+                        {{DamageType.Force, 10},},
                     BaseMaxDamage = new DamageTypesArray
-                        {{(byte) DamageType.Force, 20},},
+                        {{DamageType.Force, 20},},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Range,
                     CanCrit = false,
@@ -128,9 +128,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 15},},
+                        {{DamageType.Siege, 15},},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 20},},
+                        {{DamageType.Siege, 20},},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Throwing,
                     CanCrit = true,
@@ -164,9 +164,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Cold, 1}},
+                        {{DamageType.Cold, 1}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Cold, 2}},
+                        {{DamageType.Cold, 2}},
                     AttackType = AttackType.Magic,
                     CanCrit = false,
                     MaxTargets = 99, // nolimit
@@ -199,9 +199,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Fire, 20}, {(byte) DamageType.Siege, 40}},
+                        {{DamageType.Fire, 20}, {DamageType.Siege, 40}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Fire, 26}, {(byte) DamageType.Siege, 46}},
+                        {{DamageType.Fire, 26}, {DamageType.Siege, 46}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Siege,
                     CanCrit = false,
@@ -252,9 +252,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Cold, 1}},
+                        {{DamageType.Cold, 1}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Cold, 2}},
+                        {{DamageType.Cold, 2}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Magic,
                     CanCrit = true,
@@ -286,9 +286,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 1},},
+                        {{DamageType.Siege, 1},},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 1},},
+                        {{DamageType.Siege, 1},},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Siege,
                     CanCrit = true,
@@ -321,9 +321,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 1},},
+                        {{DamageType.Siege, 1},},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 1},},
+                        {{DamageType.Siege, 1},},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Throwing,
                     CanCrit = true,
@@ -353,9 +353,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 3}},
+                        {{DamageType.Poison, 3}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 4}},
+                        {{DamageType.Poison, 4}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Melee,
                     CanCrit = false,
@@ -387,9 +387,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 1}},
+                        {{DamageType.Poison, 1}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 2}},
+                        {{DamageType.Poison, 2}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Melee,
                     CanCrit = false,
@@ -424,9 +424,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 3}},
+                        {{DamageType.Poison, 3}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Poison, 4}},
+                        {{DamageType.Poison, 4}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Melee,
                     CanCrit = false,
@@ -467,9 +467,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Fire, 15}, {(byte) DamageType.Siege, 15}, {(byte) DamageType.Cold, 9}},
+                        {{DamageType.Fire, 15}, {DamageType.Siege, 15}, {DamageType.Cold, 9}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Fire, 20}, {(byte) DamageType.Siege, 25}, {(byte) DamageType.Cold, 12}},
+                        {{DamageType.Fire, 20}, {DamageType.Siege, 25}, {DamageType.Cold, 12}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Magic,
                     CanCrit = false,
@@ -504,9 +504,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 5}, {(byte) DamageType.Cold, 5}},
+                        {{DamageType.Siege, 5}, {DamageType.Cold, 5}},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 10}, {(byte) DamageType.Cold, 10}},
+                        {{DamageType.Siege, 10}, {DamageType.Cold, 10}},
                     DamageMultiplier = 1,
                     AttackType = AttackType.Magic,
                     CanCrit = false,
@@ -544,8 +544,8 @@ namespace Shared.Data.Spells
                     AttackType = AttackType.Magic,
                     CanKnockback = false,
                     DamageMultiplier = 1,
-                    BaseMaxDamage = new DamageTypesArray() { { (byte)DamageType.Cold, 5 } },
-                    BaseMinDamage = new DamageTypesArray() { { (byte)DamageType.Cold, 3 } },
+                    BaseMaxDamage = new DamageTypesArray() { { DamageType.Cold, 5 } },
+                    BaseMinDamage = new DamageTypesArray() { { DamageType.Cold, 3 } },
                     SkipEntityStats = true,
                     DamageVfx = DamageVfxType.AcidIce,
                     MaxTargets = 99
@@ -574,8 +574,8 @@ namespace Shared.Data.Spells
                 SpellDuration = 0.15f,
                 AttackSpellArgs = new AttackSpellArgs()
                 {
-                    BaseMinDamage = new DamageTypesArray() { { (byte)DamageType.Electric, 50 }, },
-                    BaseMaxDamage = new DamageTypesArray() { { (byte)DamageType.Electric, 75 }, },
+                    BaseMinDamage = new DamageTypesArray() { { DamageType.Electric, 50 }, },
+                    BaseMaxDamage = new DamageTypesArray() { { DamageType.Electric, 75 }, },
                     DamageMultiplier = 1,
                     AttackType = AttackType.Magic,
                     CanCrit = false,
@@ -674,9 +674,9 @@ namespace Shared.Data.Spells
                 AttackSpellArgs = new AttackSpellArgs()
                 {
                     BaseMinDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 1},},
+                        {{DamageType.Siege, 1},},
                     BaseMaxDamage = new DamageTypesArray()
-                        {{(byte) DamageType.Siege, 2},},
+                        {{DamageType.Siege, 2},},
                     AttackType = AttackType.Throwing,
                     CanCrit = true,
                     MaxTargets = 99, // nolimit
@@ -723,11 +723,11 @@ namespace Shared.Data.Spells
                     DamageMultiplier = 1,
                     BaseMinDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 6},
+                        {DamageType.Siege, 6},
                     },
                     BaseMaxDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 10},
+                        {DamageType.Siege, 10},
                     },
                     AttackType = AttackType.Melee,
                     CanCrit = false,
@@ -762,11 +762,11 @@ namespace Shared.Data.Spells
                     DamageMultiplier = 1,
                     BaseMinDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 6},
+                        {DamageType.Siege, 6},
                     },
                     BaseMaxDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 10},
+                        {DamageType.Siege, 10},
                     },
                     AttackType = AttackType.Melee,
                     CanCrit = false,
@@ -805,11 +805,11 @@ namespace Shared.Data.Spells
                 {
                     BaseMinDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 7}
+                        {DamageType.Siege, 7}
                     },
                     BaseMaxDamage = new DamageTypesArray()
                     {
-                        {(byte) DamageType.Siege, 9}
+                        {DamageType.Siege, 9}
                     },
                     DamageMultiplier = 1,
                     AttackType = AttackType.Melee,
