@@ -23,7 +23,7 @@ public static class ItemInstanceExtensions
         }
 
         // The ?? 1 never takes effect because a null Tradable already returned 0.
-        return (UInt64)(item.Data.Tradable?.Price ?? 1) * (UInt64)item.StackCount;
+        return (item.Data.Tradable?.Price ?? 1) * (UInt64)item.StackCount;
     }
 
     public static UInt64 GetMoneyValue(this ItemInstanceModel item, int stack)
@@ -44,7 +44,7 @@ public static class ItemInstanceExtensions
             return 0;
         }
 
-        return (UInt64)(item.Data.Tradable?.Price ?? 1) * (UInt64)stack;
+        return (item.Data.Tradable?.Price ?? 1) * (UInt64)stack;
     }
 
     public static bool IsMoney(this ItemData itemData)

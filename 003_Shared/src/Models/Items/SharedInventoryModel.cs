@@ -539,7 +539,7 @@ public class SharedInventoryModel
                 continue;
             }
 
-            money += (ulong)(item.Data.Tradable?.Price ?? 0) * (ulong)item.StackCount;
+            money += (item.Data.Tradable?.Price ?? 0) * (ulong)item.StackCount;
         }
 
         return money;
