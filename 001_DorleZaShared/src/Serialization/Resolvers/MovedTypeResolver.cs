@@ -44,22 +44,22 @@ public static class MovedTypeResolver
         {
             return;
         }
-        Dictionary<string, List<Type>> dictionary = new Dictionary<string, List<Type>>();
-        foreach (Type item in assembly.GetTypes())
+        Dictionary<string, List<Type>> typesByShortName = new Dictionary<string, List<Type>>();
+        foreach (Type type in assembly.GetTypes())
         {
-            string name = item.Name;
+            string name = type.Name;
             // Short names can repeat across namespaces, so the types are gathered into a list
             // rather than overwritten.
-            if (dictionary.TryGetValue(name, out var value))
+            if (typesByShortName.TryGetValue(name, out var sameNameTypes))
             {
-                value.Add(item);
+                sameNameTypes.Add(type);
             }
             else
             {
-                dictionary.Add(item.Name, new List<Type> { item });
+                typesByShortName.Add(type.Name, new List<Type> { type });
             }
         }
-        AssemblyTypeNameToTypesDictionary[fullName] = dictionary;
+        AssemblyTypeNameToTypesDictionary[fullName] = typesByShortName;
     }
 
     public static void AlsoLookIn(string assemblyFullName, string otherPlace)
@@ -67,11 +67,11 @@ public static class MovedTypeResolver
         // Null names are ignored, and adding the same pair twice leaves a single entry.
         if (assemblyFullName != null && otherPlace != null)
         {
-            if (OtherAssembliesToCheck.TryGetValue(assemblyFullName, out var value))
+            if (OtherAssembliesToCheck.TryGetValue(assemblyFullName, out var otherPlaces))
             {
-                if (!value.Contains(otherPlace))
+                if (!otherPlaces.Contains(otherPlace))
                 {
-                    value.Add(otherPlace);
+                    otherPlaces.Add(otherPlace);
                 }
             }
             else
@@ -111,14 +111,14 @@ public static class MovedTypeResolver
         else
         {
             Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-            foreach (Assembly assembly2 in assemblies)
+            foreach (Assembly assembly in assemblies)
             {
-                AssemblyName name = assembly2.GetName();
+                AssemblyName name = assembly.GetName();
                 // Matches on the full name or on the simple name alone, so a version difference
                 // still matches.
                 if (assemblyName.Equals(name) || assemblyName.Name == name.Name)
                 {
-                    return assembly2;
+                    return assembly;
                 }
             }
         }
@@ -132,12 +132,12 @@ public static class MovedTypeResolver
     public static Type FindType(Assembly assembly, string typeName, bool caseSensitive)
     {
         string shortName = typeName;
-        int num = typeName.LastIndexOf('.');
+        int lastDotIndex = typeName.LastIndexOf('.');
         // Takes the text after the last dot, for example "A.B.Foo" gives "Foo". A leading or
         // trailing dot keeps the whole name.
-        if (num > 0 && num < typeName.Length - 1)
+        if (lastDotIndex > 0 && lastDotIndex < typeName.Length - 1)
         {
-            shortName = typeName[(num + 1)..];
+            shortName = typeName[(lastDotIndex + 1)..];
         }
         // With no assembly, every indexed assembly is searched and the first hit is returned.
         // Manual redirects are not consulted on this path.
@@ -153,31 +153,31 @@ public static class MovedTypeResolver
             }
             return null;
         }
-        if (ManualTypeRedirects.TryGetValue(typeName, out var value))
+        if (ManualTypeRedirects.TryGetValue(typeName, out var redirectedType))
         {
-            return value;
+            return redirectedType;
         }
         string fullName = assembly.FullName;
         if (fullName == null)
         {
             return null;
         }
-        Type type2 = LookForType(typeName, fullName, shortName, takeIfSingleMatch: true);
-        if (type2 != null)
+        Type foundType = LookForType(typeName, fullName, shortName, takeIfSingleMatch: true);
+        if (foundType != null)
         {
-            return type2;
+            return foundType;
         }
-        if (!OtherAssembliesToCheck.TryGetValue(fullName, out var value2))
+        if (!OtherAssembliesToCheck.TryGetValue(fullName, out var otherAssemblyNames))
         {
             return null;
         }
-        foreach (string item in value2)
+        foreach (string otherAssemblyName in otherAssemblyNames)
         {
             // When only one fallback assembly is listed, a single match there is taken directly.
-            type2 = LookForType(typeName, item, shortName, value2.Count == 1);
-            if (type2 != null)
+            foundType = LookForType(typeName, otherAssemblyName, shortName, otherAssemblyNames.Count == 1);
+            if (foundType != null)
             {
-                return type2;
+                return foundType;
             }
         }
         return null;
@@ -188,24 +188,24 @@ public static class MovedTypeResolver
     /// </summary>
     private static Type LookForType(string typeName, string assemblyFullName, string shortName, bool takeIfSingleMatch)
     {
-        if (!AssemblyTypeNameToTypesDictionary.TryGetValue(assemblyFullName, out var value))
+        if (!AssemblyTypeNameToTypesDictionary.TryGetValue(assemblyFullName, out var typesByShortName))
         {
             return null;
         }
-        if (!value.TryGetValue(shortName, out var value2))
+        if (!typesByShortName.TryGetValue(shortName, out var candidates))
         {
             return null;
         }
         // Lookup is by short name. Otherwise the full typeName must match a candidate.
-        if (value2.Count == 1 && takeIfSingleMatch)
+        if (candidates.Count == 1 && takeIfSingleMatch)
         {
-            return value2[0];
+            return candidates[0];
         }
-        foreach (Type item in value2)
+        foreach (Type candidate in candidates)
         {
-            if (item.FullName == typeName)
+            if (candidate.FullName == typeName)
             {
-                return item;
+                return candidate;
             }
         }
         return null;
