@@ -28,8 +28,8 @@ public class CdbParticleEmittersReader : ContentTypeReader<List<ParticleEmitterS
         GraphicsDevice graphicsDevice = input.GetGraphicsDevice();
         ContentManager contentManager = input.ContentManager;
         List<ParticleEmitterStorageModel> result = new List<ParticleEmitterStorageModel>();
-        int num = input.ReadInt32();
-        for (int i = 0; i < num; i++)
+        int entryCount = input.ReadInt32();
+        for (int i = 0; i < entryCount; i++)
         {
             string key = input.ReadString();
             string name = input.ReadString();

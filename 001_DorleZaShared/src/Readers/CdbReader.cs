@@ -37,15 +37,15 @@ public class CdbReader : ContentTypeReader
         }
         // The particle and spac checks run before this cache lookup, so those assets are never
         // cached here.
-        if (Databases.TryGetValue(input.AssetName, out var value))
+        if (Databases.TryGetValue(input.AssetName, out var database))
         {
-            return value;
+            return database;
         }
         GraphicsDevice graphicsDevice = input.GetGraphicsDevice();
         ContentManager contentManager = input.ContentManager;
-        value = new DoodadDatabase();
-        int num = input.ReadInt32();
-        for (int i = 0; i < num; i++)
+        database = new DoodadDatabase();
+        int entryCount = input.ReadInt32();
+        for (int i = 0; i < entryCount; i++)
         {
             string key = input.ReadString();
             string name = input.ReadString();
@@ -60,11 +60,11 @@ public class CdbReader : ContentTypeReader
                 baseDoodad.Mesh.Dispose();
                 baseDoodad.Mesh = new IndexedStandPlane(graphicsDevice, 16f, 16f, 1f, 1f);
             }
-            value.AddDoodad(baseDoodad, 2);
+            database.AddDoodad(baseDoodad, 2);
         }
         // Add throws on a duplicate key. That cannot happen here, because the cache was checked
         // above.
-        Databases.Add(input.AssetName, value);
-        return value;
+        Databases.Add(input.AssetName, database);
+        return database;
     }
 }

@@ -28,8 +28,8 @@ public class CdbSpacReader : ContentTypeReader<List<SpacData>>
         GraphicsDevice graphicsDevice = input.GetGraphicsDevice();
         ContentManager contentManager = input.ContentManager;
         List<SpacData> result = new List<SpacData>();
-        int num = input.ReadInt32();
-        for (int i = 0; i < num; i++)
+        int entryCount = input.ReadInt32();
+        for (int i = 0; i < entryCount; i++)
         {
             string key = input.ReadString();
             string name = input.ReadString();
