@@ -20,7 +20,7 @@ public class Vector2JsonConverter : JsonConverter<Vector2>
             if (!reader.Read())
                 return Vector2.Zero;
 
-            Vector2 vector2 = Vector2.Zero;
+            Vector2 result = Vector2.Zero;
 
             // Exactly two properties are consumed, in either order; an object with other or extra
             // keys leaves the reader out of step and ends in the catch.
@@ -39,16 +39,16 @@ public class Vector2JsonConverter : JsonConverter<Vector2>
                 switch (key)
                 {
                     case "x":
-                        vector2.X = value;
+                        result.X = value;
                         break;
                     case "y":
-                        vector2.Y = value;
+                        result.Y = value;
                         break;
                     default: break;
                 }
             }
 
-            return vector2;
+            return result;
         }
         catch (Exception ex)
         {

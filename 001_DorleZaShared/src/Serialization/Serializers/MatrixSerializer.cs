@@ -18,8 +18,8 @@ public class MatrixSerializer : ITypeSerializer
 
     public void Write(CandideReflection reflection, CandideSerializer serializer, ExtendedBinaryWriter writer, object value)
     {
-        Matrix value2 = (Matrix)value;
-        writer.Write(value2);
+        Matrix matrix = (Matrix)value;
+        writer.Write(matrix);
     }
 
     public object Read(CandideReflection reflection, CandideDeserializer deserializer, Type type)

@@ -17,11 +17,11 @@ public class SpriteSheetSerializer : ITypeSerializer
 
     public void Write(CandideReflection reflection, CandideSerializer serializer, ExtendedBinaryWriter writer, object value)
     {
-        SpriteSheet val = (SpriteSheet)value;
-        writer.Write(val.Texture.Name);
-        writer.Write7BitEncodedInt(val.SpriteWidth);
-        writer.Write7BitEncodedInt(val.SpriteHeight);
-        writer.Write(val.Offset);
+        SpriteSheet spriteSheet = (SpriteSheet)value;
+        writer.Write(spriteSheet.Texture.Name);
+        writer.Write7BitEncodedInt(spriteSheet.SpriteWidth);
+        writer.Write7BitEncodedInt(spriteSheet.SpriteHeight);
+        writer.Write(spriteSheet.Offset);
     }
 
     public object Read(CandideReflection reflection, CandideDeserializer deserializer, Type type)
