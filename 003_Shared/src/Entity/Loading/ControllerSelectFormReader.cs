@@ -58,11 +58,11 @@ public class ControllerSelectFormReader : IEntityForm
         if (value is not ControllerFormValue controllerForm) return false;
         if (otherValue is not ControllerFormValue otherControllerForm) return false;
         if (controllerForm.Name != otherControllerForm.Name) return false;
-        foreach (var (key, value1) in controllerForm.Parameters.Dictionary)
+        foreach (var (key, parameterValue) in controllerForm.Parameters.Dictionary)
         {
-            if (otherControllerForm.Parameters.Dictionary.TryGetValue(key, out var otherValue1))
+            if (otherControllerForm.Parameters.Dictionary.TryGetValue(key, out var otherParameterValue))
             {
-                if (value1 != otherValue1)
+                if (parameterValue != otherParameterValue)
                     return false;
             }
         }
