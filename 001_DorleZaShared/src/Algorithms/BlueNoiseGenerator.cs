@@ -350,10 +350,10 @@ namespace DorleZa.Shared.Algorithms
         /// </summary>
         public static bool IsAnyPointInRangeWrap(GridTree<float> tree, Vector2 point, float distanceSquare)
         {
-            int index = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
-            int index2 = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
+            int cellX = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
+            int cellY = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
 
-            var points = tree.Grid[index + index2 * tree.GridSizeX];
+            var points = tree.Grid[cellX + cellY * tree.GridSizeX];
 
             foreach (var (pointPos, _curDistance) in points)
             {
@@ -383,11 +383,11 @@ namespace DorleZa.Shared.Algorithms
         /// </summary>
         public static bool IsAnyPointInRangeWrap2(GridTree<float> tree, Vector2 point, float distance)
         {
-            int index = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
-            int index2 = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
+            int cellX = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
+            int cellY = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
 
 
-            var points = tree.Grid[index + index2 * tree.GridSizeX];
+            var points = tree.Grid[cellX + cellY * tree.GridSizeX];
             foreach (var (pointPos, _curDistance) in points)
             {
                 var pos = pointPos;
@@ -417,10 +417,10 @@ namespace DorleZa.Shared.Algorithms
         {
 
 
-            int index = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
-            int index2 = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
+            int cellX = (int)((point.X + tree.PositionOffset.X) * tree.GridScaleX);
+            int cellY = (int)((point.Y + tree.PositionOffset.Y) * tree.GridScaleY);
 
-            var points = tree.Grid[index + index2 * tree.GridSizeX];
+            var points = tree.Grid[cellX + cellY * tree.GridSizeX];
             foreach (var (pointPos, _curDistance) in points)
             {
                 var pos = pointPos;

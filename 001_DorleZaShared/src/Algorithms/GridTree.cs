@@ -279,10 +279,10 @@ namespace DorleZa.Shared.Algorithms
 
         public bool IsAnyPointInRangeWrap(Vector2 point, float distanceSquare)
         {
-            int index = (int)((point.X + PositionOffset.X) * GridScaleX);
-            int index2 = (int)((point.Y + PositionOffset.Y) * GridScaleY);
+            int cellX = (int)((point.X + PositionOffset.X) * GridScaleX);
+            int cellY = (int)((point.Y + PositionOffset.Y) * GridScaleY);
 
-            var points = Grid[index + index2 * GridSizeX];
+            var points = Grid[cellX + cellY * GridSizeX];
 
             foreach ((var _pointPos, var data) in points)
             {
@@ -309,10 +309,10 @@ namespace DorleZa.Shared.Algorithms
         /// </summary>
         public float DistanceSqToClosestPointWrap(Vector2 point)
         {
-            int index = (int)((point.X + PositionOffset.X) * GridScaleX);
-            int index2 = (int)((point.Y + PositionOffset.Y) * GridScaleY);
+            int cellX = (int)((point.X + PositionOffset.X) * GridScaleX);
+            int cellY = (int)((point.Y + PositionOffset.Y) * GridScaleY);
 
-            var points = Grid[index + index2 * GridSizeX];
+            var points = Grid[cellX + cellY * GridSizeX];
 
             float best = float.MaxValue;
             foreach ((var _pointPos, var data) in points)
