@@ -230,15 +230,15 @@ public class CastSpell
             // each entity only once store -1.
             if (System.Mask[projectileIndex].HasFlags(ProjectileMask.Collision))
             {
-                var dictionary = System.Collision[projectileIndex].Whitelist;
+                var whitelist = System.Collision[projectileIndex].Whitelist;
 
                 if (!mask.HasFlags(SpellComponents.Aoe))
                 {
-                    dictionary[victim.Id] = System.General[projectileIndex].TimeLived;
+                    whitelist[victim.Id] = System.General[projectileIndex].TimeLived;
                 }
                 else if (SpellData.Aoe.OnlyHitEntitiesOnce)
                 {
-                    dictionary[victim.Id] = -1;
+                    whitelist[victim.Id] = -1;
                 }
             }
 
