@@ -67,7 +67,7 @@ public class SharedExplosionSpell
             MinimumTimeBetweenDamage = context.Spell.ProjectileBaseArgs.MinimumTimeBetweenHits
         };
 
-        var projectileArgs2 = new ProjectileFactory.AreaOfEffectProjectileArgs
+        var aoeArgs = new ProjectileFactory.AreaOfEffectProjectileArgs
         {
             CollisionCircleRadius = spellArgs.Radius,
             CollisionHeight = spellArgs.Radius * 2,
@@ -76,6 +76,6 @@ public class SharedExplosionSpell
             ExplosiveKnockback = true
         };
 
-        return (baseArgs, projectileArgs2);
+        return (baseArgs, aoeArgs);
     }
 }

@@ -68,7 +68,7 @@ public class SharedLineAttackSpell
             MinimumTimeBetweenDamage = context.Spell.ProjectileBaseArgs.MinimumTimeBetweenHits
         };
 
-        var args2 = new ProjectileFactory.LineProjectileArgs
+        var lineArgs = new ProjectileFactory.LineProjectileArgs
         {
             CollisionHeight = 20.0f,
             Range = range,
@@ -76,7 +76,7 @@ public class SharedLineAttackSpell
             Offset = spellArgs.Offset,
         };
 
-        return (args, args2);
+        return (args, lineArgs);
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ public class SharedLineGrappleHookSpell
             MinimumTimeBetweenDamage = context.Spell.ProjectileBaseArgs.MinimumTimeBetweenHits
         };
 
-        var projectileArgs2 = new ProjectileFactory.SingleProjectileArgs
+        var singleProjectileArgs = new ProjectileFactory.SingleProjectileArgs
         {
             CollisionCircleRadius = spellArgs.ProjectileCollisionCircleRadius ?? 4f,
             CollisionHeight = spellArgs.ProjectileCollisionHeight ?? 20f,
@@ -68,6 +68,6 @@ public class SharedLineGrappleHookSpell
             UseParticleTrail = spellArgs.UseParticleTrail
         };
 
-        return (baseArgs, projectileArgs2);
+        return (baseArgs, singleProjectileArgs);
     }
 }

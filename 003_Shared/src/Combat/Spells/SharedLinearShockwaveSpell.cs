@@ -59,12 +59,12 @@ public class SharedLinearShockwaveSpell
             MinimumTimeBetweenDamage = context.Spell.ProjectileBaseArgs.MinimumTimeBetweenHits
         };
 
-        var args2 = new ProjectileFactory.SingleProjectileArgs
+        var singleProjectileArgs = new ProjectileFactory.SingleProjectileArgs
         {
             CollisionCircleRadius = 8f,
             CollisionHeight = 20.0f
         };
 
-        return (args, args2);
+        return (args, singleProjectileArgs);
     }
 }

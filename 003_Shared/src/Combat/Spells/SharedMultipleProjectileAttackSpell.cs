@@ -112,7 +112,7 @@ public class SharedMultipleProjectileAttackSpell
             MinimumTimeBetweenDamage = context.Spell.ProjectileBaseArgs.MinimumTimeBetweenHits
         };
 
-        var projectileArgs2 = new ProjectileFactory.SingleProjectileArgs
+        var singleProjectileArgs = new ProjectileFactory.SingleProjectileArgs
         {
             CollisionCircleRadius = args.ProjectileCollisionCircleRadius ?? 4f,
             CollisionHeight = args.ProjectileCollisionHeight ?? 20f,
@@ -120,6 +120,6 @@ public class SharedMultipleProjectileAttackSpell
             UseParticleTrail = args.UseParticleTrail
         };
 
-        outList.Add((baseArgs, projectileArgs2));
+        outList.Add((baseArgs, singleProjectileArgs));
     }
 }
