@@ -238,18 +238,18 @@ public class CollisionSpecialGroup
         // The mask is refreshed before the unchanged-position early return, so mask changes still
         // take effect when the entity has not moved.
         leaf.Mask = entity.CollisionGroupMask;
-        var position3 = entity.Position;
-        var position = position3.ToVector2() + entity.Shape.Offset;
-        if (position.X == leaf.Position.X && position.Y == leaf.Position.Y && position3.Z == leaf.Z && leaf.Immovable == entity.Immovable) { return; }
+        var entityPosition = entity.Position;
+        var position = entityPosition.ToVector2() + entity.Shape.Offset;
+        if (position.X == leaf.Position.X && position.Y == leaf.Position.Y && entityPosition.Z == leaf.Z && leaf.Immovable == entity.Immovable) { return; }
 
         if (position.IsWonky())
         {
-            ExceptionHelper.ThrowInvalidOperationException($"Entity {leaf.Entity.Name} (Id: {leaf.Entity.Id}) position has gone wonky, is {position}, previously {leaf.Position}. Z {position3.Z} | {leaf.Z}\r\n"
+            ExceptionHelper.ThrowInvalidOperationException($"Entity {leaf.Entity.Name} (Id: {leaf.Entity.Id}) position has gone wonky, is {position}, previously {leaf.Position}. Z {entityPosition.Z} | {leaf.Z}\r\n"
                 + $"Velocity {leaf.Entity.Velocity}, Acceleration {leaf.Entity.Acceleration}, Friction {leaf.Entity.Friction}, State {leaf.Entity.Controller?.State}, ");
         }
 
         leaf.Position = position;
-        leaf.Z = position3.Z;
+        leaf.Z = entityPosition.Z;
         leaf.Shape = entity.Shape;
 
         // A LeafId is valid only in the tree that issued it, so switching trees means removing the

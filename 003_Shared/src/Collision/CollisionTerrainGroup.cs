@@ -75,11 +75,11 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = shape.GetBoundingBoxRectangle(position2 - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
 		// Reset only swaps the tree query into the shared box, so the helper must finish using it
 		// before the next query.
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		CollisionHelper.GetAllCollisions(position, shape, mask, stepHeight, resultList, offset, _queryRectBox);
 	}
 	/// <summary>
@@ -93,9 +93,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = shape.GetBoundingBoxRectangle(position2 - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		CollisionHelper.GetAllCollisions(position, currentPosToPreviousPos, shape, mask, stepHeight, resultList, offset, _queryRectBox);
 	}
 
@@ -110,9 +110,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = shape.GetBoundingBoxRectangle(position2 - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		return CollisionHelper.CheckProjectileVsTerrainCollision(position2, position.Z, shape, mask, offset, _queryRectBox);
 	}
 
@@ -125,9 +125,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = collisionShape.GetBoundingBoxRectangle(nextPosition - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		CollisionHelper.CheckParticlesVsTerrainCollision(ref position, ref velocity, nextPosition, z, mask, collisionShape, offset, _queryRectBox);
 	}
 
@@ -153,9 +153,9 @@ public class CollisionTerrainGroup
 		RectangleF r = collisionShape.GetBoundingBoxRectangle(nextPosition - offset);
 		// The box covers both start and end, so walls crossed on a short move are still found.
 		r.Union(collisionShape.GetBoundingBoxRectangle(position - offset));
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		CollisionHelper.CheckEntityVsTerrainCollisionNormal(wrapper, ref position, ref velocity, nextPosition, z, mask, collisionShape, offset, _queryRectBox);
 	}
 
@@ -178,9 +178,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = collisionShape.GetBoundingBoxRectangle(nextPosition - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 		CollisionHelper.CheckMovableObjectVsTerrainCollisionNormal(ref position, ref velocity, nextPosition, z, mask, collisionShape, offset, _queryRectBox);
 	}
 
@@ -192,9 +192,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = shape.GetBoundingBoxRectangle(position2 - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
-		_queryRectBox.Reset(leafEnum1);
+		_queryRectBox.Reset(leafEnum);
 
 		return CollisionHelper.CheckForTerrainCollision(position2, z, shape, mask, offset, _queryRectBox);
 	}
@@ -206,9 +206,9 @@ public class CollisionTerrainGroup
 		//setup enumerator that takes all the leafs
 		//from the static tree that are relevant to this collision shape
 		RectangleF r = shape.GetBoundingBoxRectangle(position2 - offset);
-		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum1 = StaticTree.QueryFast(r);
+		AabbTree<CollisionSpecialGroupLeaf>.QueryRect leafEnum = StaticTree.QueryFast(r);
 		
-		queryRectBox.Reset(leafEnum1);
+		queryRectBox.Reset(leafEnum);
 
 		return CollisionHelper.CheckForTerrainCollision(position2, z, shape, mask, offset, queryRectBox);
 	}
