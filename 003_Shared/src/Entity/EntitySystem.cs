@@ -1653,7 +1653,7 @@ public class EntitySystem
         {
             // Gravity is 320 units/s² times GravityScale, applied whenever the entity is not
             // exactly at floor height, including when it is below the floor.
-            general.Velocity.Z -= 320 * general.GravityScale * general.Fdt;
+            general.Velocity.Z -= SharedGlobals.Gravity * general.GravityScale * general.Fdt;
             
             // Special case for non-flying entities: cancel acceleration on fall:
             if (!general.IsAllowedInPits)
