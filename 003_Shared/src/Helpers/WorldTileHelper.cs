@@ -13,7 +13,7 @@ public class WorldTileHelper
     {
         // The cast to int truncates toward zero before dividing, so -8 gives tile 0, not -1; the
         // mapping is correct only for non-negative positions.
-        return ((int)x / 16, (int)y / 16);
+        return ((int)x / SharedGlobals.TileSize, (int)y / SharedGlobals.TileSize);
     }
 
     /// <summary>
@@ -22,7 +22,7 @@ public class WorldTileHelper
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     public static Point WorldToTilePosition(Vector2 position)
     {
-        return new Point((int)position.X / 16, (int)position.Y / 16);
+        return new Point((int)position.X / SharedGlobals.TileSize, (int)position.Y / SharedGlobals.TileSize);
     }
 
     /// <summary>

@@ -21,13 +21,13 @@ public class CircularAggroField : IAggroField
     /// </summary>
     public CircularAggroField(float aggroTiles, float loseTiles, float chainTiles)
     {
-        Radius = aggroTiles * 16;
+        Radius = aggroTiles * SharedGlobals.TileSize;
         RadiusSquare = Radius * Radius;
 
-        var losingTilesDistance = loseTiles * 16;
+        var losingTilesDistance = loseTiles * SharedGlobals.TileSize;
         LossRadiusSquare = losingTilesDistance * losingTilesDistance;
 
-        var chainingTilesDistance = chainTiles * 16;
+        var chainingTilesDistance = chainTiles * SharedGlobals.TileSize;
         ChainRadiusSquare = chainingTilesDistance * chainingTilesDistance;
     }
 

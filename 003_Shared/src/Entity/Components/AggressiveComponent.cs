@@ -193,7 +193,7 @@ public struct AggressiveComponent
 
         // The radius is converted from tiles at 16 units each; 10 tiles gives 160.
         var entitiesNearby = wrapper.System.GetEntitiesInCircleArea(wrapper.Position2,
-            searchRadiusInTiles * 16);
+            searchRadiusInTiles * SharedGlobals.TileSize);
         foreach (var entityNearby in entitiesNearby)
         {
             if (Equals(entityNearby, wrapper)) continue;
