@@ -27,8 +27,8 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
         /// The pit area is 6 tiles wide and 2 tiles plus 2 pixels tall, with 16 pixels per tile,
         /// giving 96 by 34.
         /// </summary>
-        private const int XSize = 6 * 16;
-        private const int YSize = 2 * 16 + 2;
+        private const int XSize = 6 * SharedGlobals.TileSize;
+        private const int YSize = 2 * SharedGlobals.TileSize + 2;
 
         /// <summary>
         /// Shared static buffers avoid an allocation on each check. They are only safe while pits
@@ -59,7 +59,7 @@ namespace ObteRa.Entities.ControllerSets.MaterialStorage
                 return;
             }
             
-            var buildingWorldPosition = currentBuilding.InstanceModel.TileBounds.Location.ToVector3Xy() * 16 + Entity.Position;
+            var buildingWorldPosition = currentBuilding.InstanceModel.TileBounds.Location.ToVector3Xy() * SharedGlobals.TileSize + Entity.Position;
             _storageType = Parameters.GetEnum<IOStorageType>("type");
             _worldBounds = new Microsoft.Xna.Framework.Rectangle((int)buildingWorldPosition.X, (int)buildingWorldPosition.Y, XSize, YSize);
         }
