@@ -321,7 +321,7 @@ namespace Calratec.World.AutoTile
                         continue;
                     }
                     WorldTile tile = tiles[j, i];
-                    if (tile.Structure != 0)
+                    if (tile.Structure != WorldTile.StructureType.None)
                     {
                         continue;
                     }
@@ -488,7 +488,7 @@ namespace Calratec.World.AutoTile
                     }
                     float flowerThreshold = 0.25f;
                     int sheetRow = 0;
-                    if (worldTile.Ground != 0)
+                    if (worldTile.Ground != WorldTile.GroundType.Grass)
                     {
                         if (worldTile.Ground != WorldTile.GroundType.Wood)
                         {
@@ -964,7 +964,7 @@ namespace Calratec.World.AutoTile
         private static void Draw(SpriteBatch batch, AutoTile16TileSet fullSet, int x, int y, int drawX, int drawY, int mask, TileEffectEnum tileEffect)
         {
             MultiTilePattern multiTilePattern = fullSet.MaskLookup[mask];
-            if ((int)multiTilePattern.PatternMode != 0)
+            if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 int frame = multiTilePattern.GetFrame(x, y);
                 fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * 16, drawY * 16), frame, tileEffect);
@@ -975,7 +975,7 @@ namespace Calratec.World.AutoTile
         private static void Draw(Batcher batch, AutoTile16TileSet fullSet, int x, int y, int drawX, int drawY, int mask)
         {
             MultiTilePattern multiTilePattern = fullSet.MaskLookup[mask];
-            if ((int)multiTilePattern.PatternMode != 0)
+            if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 int frame = multiTilePattern.GetFrame(x, y);
                 fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * 16, drawY * 16), frame);
@@ -1017,7 +1017,7 @@ namespace Calratec.World.AutoTile
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void Draw(int x, int y, int xOffset, int yOffset, Batcher batch, SpriteSheet sprite, MultiTilePattern multiTilePattern)
         {
-            if ((int)multiTilePattern.PatternMode != 0)
+            if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), multiTilePattern.GetFrame(x, y));
             }
@@ -1034,7 +1034,7 @@ namespace Calratec.World.AutoTile
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static void DrawSingleLayer(int x, int y, int xOffset, int yOffset, Batcher batch, SpriteSheet sprite, MultiTilePattern multiTilePattern)
         {
-            if ((int)multiTilePattern.PatternMode != 0)
+            if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 sprite.DrawSingleLayer(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), multiTilePattern.GetFrame(x, y));
             }
