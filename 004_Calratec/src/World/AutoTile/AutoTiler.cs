@@ -476,7 +476,7 @@ namespace Calratec.World.AutoTile
         {
             int gridWidth = BlueNoisePointsGrid.GetLength(0);
             int gridHeight = BlueNoisePointsGrid.GetLength(1);
-            int tileSize = 16;
+            int tileSize = SharedGlobals.TileSize;
             for (int i = startY; i < endY; i++)
             {
                 for (int j = startX; j < endX; j++)
@@ -706,11 +706,11 @@ namespace Calratec.World.AutoTile
                 int detailOffsetY = (int)Math.Round(detailSet.MaxOffset.Y * Random.NextFloat(x, y));
                 if (!detailSet.RandomFlipping || Random.Next(x, y) % 2 == 0)
                 {
-                    detailSet.Sprite.DrawNoOffset(batch, new Point(drawX * 16 + detailOffsetX, drawY * 16 + detailOffsetY), frame);
+                    detailSet.Sprite.DrawNoOffset(batch, new Point(drawX * SharedGlobals.TileSize + detailOffsetX, drawY * SharedGlobals.TileSize + detailOffsetY), frame);
                 }
                 else
                 {
-                    detailSet.Sprite.DrawNoOffsetHFlip(batch, new Point(drawX * 16 + detailOffsetX, drawY * 16 + detailOffsetY), frame);
+                    detailSet.Sprite.DrawNoOffsetHFlip(batch, new Point(drawX * SharedGlobals.TileSize + detailOffsetX, drawY * SharedGlobals.TileSize + detailOffsetY), frame);
                 }
             }
         }
@@ -967,7 +967,7 @@ namespace Calratec.World.AutoTile
             if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 int frame = multiTilePattern.GetFrame(x, y);
-                fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * 16, drawY * 16), frame, tileEffect);
+                fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * SharedGlobals.TileSize, drawY * SharedGlobals.TileSize), frame, tileEffect);
             }
         }
 
@@ -978,7 +978,7 @@ namespace Calratec.World.AutoTile
             if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
                 int frame = multiTilePattern.GetFrame(x, y);
-                fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * 16, drawY * 16), frame);
+                fullSet.Sprite.DrawNoOffset(batch, new Point(drawX * SharedGlobals.TileSize, drawY * SharedGlobals.TileSize), frame);
             }
         }
 
@@ -1001,7 +1001,7 @@ namespace Calratec.World.AutoTile
             // tile always gets the same frame.
             if (list.Count != 0)
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
             }
         }
 
@@ -1010,7 +1010,7 @@ namespace Calratec.World.AutoTile
         {
             if (list.Count != 0)
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)]);
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)]);
             }
         }
 
@@ -1019,7 +1019,7 @@ namespace Calratec.World.AutoTile
         {
             if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), multiTilePattern.GetFrame(x, y));
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), multiTilePattern.GetFrame(x, y));
             }
         }
 
@@ -1027,7 +1027,7 @@ namespace Calratec.World.AutoTile
         {
             if (list.Count != 0)
             {
-                sprite.DrawSingleLayer(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)]);
+                sprite.DrawSingleLayer(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)]);
             }
         }
 
@@ -1036,7 +1036,7 @@ namespace Calratec.World.AutoTile
         {
             if (multiTilePattern.PatternMode != MultiTilePattern.Mode.None)
             {
-                sprite.DrawSingleLayer(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), multiTilePattern.GetFrame(x, y));
+                sprite.DrawSingleLayer(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), multiTilePattern.GetFrame(x, y));
             }
         }
 
@@ -1047,11 +1047,11 @@ namespace Calratec.World.AutoTile
             {
                 if (flip)
                 {
-                    sprite.DrawNoOffsetHFlip(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
+                    sprite.DrawNoOffsetHFlip(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
                 }
                 else
                 {
-                    sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
+                    sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)], tileEffect);
                 }
             }
         }
@@ -1063,11 +1063,11 @@ namespace Calratec.World.AutoTile
             {
                 if (flip)
                 {
-                    sprite.DrawNoOffsetHFlip(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)]);
+                    sprite.DrawNoOffsetHFlip(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)]);
                 }
                 else
                 {
-                    sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), list[Random.Next(list.Count, x, y)]);
+                    sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), list[Random.Next(list.Count, x, y)]);
                 }
             }
         }
@@ -1077,11 +1077,11 @@ namespace Calratec.World.AutoTile
         {
             if (flip)
             {
-                sprite.DrawNoOffsetHFlip(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame, tileEffect);
+                sprite.DrawNoOffsetHFlip(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame, tileEffect);
             }
             else
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame, tileEffect);
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame, tileEffect);
             }
         }
 
@@ -1090,11 +1090,11 @@ namespace Calratec.World.AutoTile
         {
             if (flip)
             {
-                sprite.DrawNoOffsetHFlip(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame);
+                sprite.DrawNoOffsetHFlip(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame);
             }
             else
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame);
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame);
             }
         }
 
@@ -1103,11 +1103,11 @@ namespace Calratec.World.AutoTile
         {
             if (flip)
             {
-                sprite.DrawNoOffsetHFlip(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame, color);
+                sprite.DrawNoOffsetHFlip(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame, color);
             }
             else
             {
-                sprite.DrawNoOffset(batch, new Point(x * 16 + xOffset, y * 16 + yOffset), frame, color);
+                sprite.DrawNoOffset(batch, new Point(x * SharedGlobals.TileSize + xOffset, y * SharedGlobals.TileSize + yOffset), frame, color);
             }
         }
     }
