@@ -197,7 +197,7 @@ public static class CinemaTool
                 // Tile = point / 16, truncated toward zero. For example, (40, 70) gives tile (2,
                 // 4), and -8 gives 0. Fills one 1×1 tile with Ruin1.
                 WorldTileService.SendFillRectangle(
-                    new((placePosition / 16f).ToPoint(), new(1, 1)),
+                    new((placePosition / SharedGlobals.TileSize).ToPoint(), new(1, 1)),
                     null,
                     StructureType.Ruin1
                 );

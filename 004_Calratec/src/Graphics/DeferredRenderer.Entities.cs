@@ -366,7 +366,7 @@ public static partial class DeferredRenderer
             // Tile coordinates are multiplied by 16 to match the bounds stored in the exterior
             // world tree. The tree query is broad, so each result is checked again against exact
             // tile bounds below.
-            var bounds = area.ToRectangleF() * 16;
+            var bounds = area.ToRectangleF() * SharedGlobals.TileSize;
 
             foreach (var exteriorWorld in ExteriorWorldHandler.ExteriorWorldsTree.QueryFast(bounds))
             {
@@ -544,7 +544,7 @@ public static partial class DeferredRenderer
 
                             // The placement tile is multiplied by 16, the same scale as the tile
                             // bounds above, to give the preview's origin.
-                            var normalOffset = ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile.ToVector3Xz() * 16;
+                            var normalOffset = ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile.ToVector3Xz() * SharedGlobals.TileSize;
 
                             foreach (var doodad in data.SharedWorld.Doodads)
                             {

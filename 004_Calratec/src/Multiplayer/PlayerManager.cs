@@ -347,8 +347,8 @@ namespace Calratec.Multiplayer
         public static Point CalculateViewArea()
         {
             return new Point(
-                (int)(Globals.GraphicsDevice.Viewport.Width / Globals.CameraScale / 16f),
-                (int)(Globals.GraphicsDevice.Viewport.Height / Globals.CameraScale / 16f)
+                (int)(Globals.GraphicsDevice.Viewport.Width / Globals.CameraScale / SharedGlobals.TileSize),
+                (int)(Globals.GraphicsDevice.Viewport.Height / Globals.CameraScale / SharedGlobals.TileSize)
             );
         }
 

@@ -278,7 +278,7 @@ public static class EntityManager
 
     public static bool TryRemoveStubInTileBounds(Rectangle tileBounds)
     {
-        var entities = WorldHandler.GetEntitiesTouchingRectangleArea(tileBounds.ToRectangleF() * 16f, -32f, 32f);
+        var entities = WorldHandler.GetEntitiesTouchingRectangleArea(tileBounds.ToRectangleF() * SharedGlobals.TileSize, -32f, 32f);
         foreach (var entity in entities)
         {
             // Multi entities
@@ -310,7 +310,7 @@ public static class EntityManager
     
     public static bool TryRemoveFortificationInTileBounds(Point point)
     {
-        var entities = WorldHandler.GetEntitiesTouchingRectangleArea(new Rectangle(point, new Point(1, 1)).ToRectangleF() * 16f, -32f, 32f);
+        var entities = WorldHandler.GetEntitiesTouchingRectangleArea(new Rectangle(point, new Point(1, 1)).ToRectangleF() * SharedGlobals.TileSize, -32f, 32f);
         foreach (var entity in entities)
         {
             // Fortifications
@@ -331,7 +331,7 @@ public static class EntityManager
 
     public static bool TryRemoveWallAtPoint(Point point)
     {
-        var entities = GameState.EntitySystem.CollisionGroup.GetEntitiesOverlappingPoint(point.ToVector2() * 16f + SharedGlobals.TileSize2 * .5f);
+        var entities = GameState.EntitySystem.CollisionGroup.GetEntitiesOverlappingPoint(point.ToVector2() * SharedGlobals.TileSize + SharedGlobals.TileSize2 * .5f);
         foreach (var entity in entities)
         {
             // Multi entities

@@ -308,7 +308,7 @@ namespace Calratec.PlayerMode.Construction
 			}
 			// Divides world position by 16 to get tile units for TileBounds. For example, (48, 80)
 			// becomes tile (3, 5).
-			Vector2 cursorPixelPosition = CursorWorldPos / 16f;
+			Vector2 cursorPixelPosition = CursorWorldPos / SharedGlobals.TileSize;
 
 			if (Town != null)
 			{

@@ -355,7 +355,7 @@ namespace Calratec.Entities.Controllers.Legacy
                         else
                         {
                             var pos = new Vector2(x, y);
-                            var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
+                            var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / SharedGlobals.TileSize).ToPoint();
                             if (GameState.TileHeights[tile.X, tile.Y] < 0) // we have a house
                             {
                                 var z = WorldHandler.HeightAtPoint(new Vector2(FieldArea.X + x, FieldArea.Y + y), 0);
@@ -454,7 +454,7 @@ namespace Calratec.Entities.Controllers.Legacy
                     for (int x = 0; x < FieldArea.Width; x++)
                     {
                         cellIndex++;
-                        var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / 16).ToPoint();
+                        var tile = (new Vector2(FieldArea.X + x, FieldArea.Y + y) / SharedGlobals.TileSize).ToPoint();
                         // A negative tile height marks a house tile. Cells whose pixel centre has
                         // a non-zero height there stay bare.
                         if (GameState.TileHeights[tile.X, tile.Y] < 0) // we have a house

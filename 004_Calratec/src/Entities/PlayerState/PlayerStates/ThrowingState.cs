@@ -209,7 +209,7 @@ class ThrowingState : PlayerState
         if (WorldHandler.Mode == WorldHandler.WorldMode.Exterior && carriedEntity.ConstructionMaterials is { } constructionMaterials)
         {
             // Scale by 1/16 to turn the pixel bounding box into tile units for TileBounds.
-            var aimArea = AimLine.GetBoundingBoxRectangle(position.ToVector2()) * 0.0625f;
+            var aimArea = AimLine.GetBoundingBoxRectangle(position.ToVector2()) * SharedGlobals.InverseTileSize;
             foreach (var constructionSite in GameState.ConstructionSites.Values)
             {
                 if (!aimArea.Intersects(constructionSite.TileBounds.ToRectangleF())) continue;
