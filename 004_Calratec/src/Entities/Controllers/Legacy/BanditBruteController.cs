@@ -237,7 +237,7 @@ namespace Calratec.Entities.Controllers.Legacy
             if (Entity.TargetOfAggro != null)
             {
                 throwingVelocity = ThrowHelper.CalculateThrow(Entity.TargetOfAggro.Position, Entity.TargetOfAggro.Velocity,
-                    _thrownEntity.Position, 16, 160, 1, 320).Item1;
+                    _thrownEntity.Position, 16, 160, 1, SharedGlobals.Gravity).Item1;
             }
 
             // The whole vector is scaled by Z / 200 before Z is pinned to 200, so the horizontal
