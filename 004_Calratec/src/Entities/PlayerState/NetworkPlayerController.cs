@@ -334,9 +334,9 @@ public class NetworkPlayerController : PlayerAnimationController
     /// <summary>
     /// Unlike the other overloads, an unknown type falls through silently here with no warning.
     /// </summary>
-    public void ReceivePlayerActionIntFloatVector3(int arg1ActionType, int arg1, float arg2, Vector3 arg3)
+    public void ReceivePlayerActionIntFloatVector3(int actionType, int arg1, float arg2, Vector3 arg3)
     {
-        switch (arg1ActionType)
+        switch (actionType)
         {
             case (int)PlayerCharacterActionType.Dodge:
                 OnDodge(arg1, arg2, arg3);
