@@ -22,8 +22,8 @@ namespace Calratec.Entities.Controllers.Other;
 [ControllerParameter("use_light", false)]
 public class CinematicBuildingFireController : AbstractController
 {
-    private ParticleEmitter _emitter = null!;
-    private ParticleEmitter _emitter2 = null!;
+    private ParticleEmitter _flameEmitter = null!;
+    private ParticleEmitter _smokeEmitter = null!;
     private Vector3 _size = Vector3.Zero;
     private int _amount = 1;
     private float _fireTimer;
@@ -33,8 +33,8 @@ public class CinematicBuildingFireController : AbstractController
     {
         // Random start offset so fires spawned together do not flicker in sync.
         _fireTimer = RandomHelper.NextFloat(Globals.ParticleRandom, 0f, 10000f);
-        _emitter = ParticleEmitterDataBase.GetNewParticleEmitter("flame_small_cube");
-        _emitter2 = ParticleEmitterDataBase.GetNewParticleEmitter("furnace_chimney_smoke");
+        _flameEmitter = ParticleEmitterDataBase.GetNewParticleEmitter("flame_small_cube");
+        _smokeEmitter = ParticleEmitterDataBase.GetNewParticleEmitter("furnace_chimney_smoke");
         _size.X = Parameters.GetFloat("width");
         _size.Y = Parameters.GetFloat("depth");
         _size.Z = Parameters.GetFloat("height");
@@ -61,20 +61,20 @@ public class CinematicBuildingFireController : AbstractController
         {
             // Inside a building update the emitter position is shifted by the building offset;
             // smoke sits a further 16 units higher.
-            _emitter.Position = TempState.CurrentlyUpdatingBuilding == null
+            _flameEmitter.Position = TempState.CurrentlyUpdatingBuilding == null
                 ? Entity.Position
                 : TempState.CurrentlyUpdatingBuildingOffset + Entity.Position;
             // Flames spawn three times the configured amount; smoke uses the amount as is.
-            _emitter.AmountSpawned = _amount * 3;
-            ((CubeSpawnArea)_emitter.SpawnArea).SetSize(_size);
-            _emitter.Update(Entity.Fdt);
+            _flameEmitter.AmountSpawned = _amount * 3;
+            ((CubeSpawnArea)_flameEmitter.SpawnArea).SetSize(_size);
+            _flameEmitter.Update(Entity.Fdt);
 
-            _emitter2.Position = TempState.CurrentlyUpdatingBuilding == null
+            _smokeEmitter.Position = TempState.CurrentlyUpdatingBuilding == null
                 ? Entity.Position
                 : TempState.CurrentlyUpdatingBuildingOffset + Entity.Position + new Vector3(0f, 0f, 16f);
-            _emitter2.AmountSpawned = _amount;
-            ((CubeSpawnArea)_emitter2.SpawnArea).SetSize(_size);
-            _emitter2.Update(Entity.Fdt);
+            _smokeEmitter.AmountSpawned = _amount;
+            ((CubeSpawnArea)_smokeEmitter.SpawnArea).SetSize(_size);
+            _smokeEmitter.Update(Entity.Fdt);
 
             if (_useLight)
             {
