@@ -31,11 +31,11 @@ public class TranslationCenteredTextLayout : CandideTextLabel
         {
             // The width ratio used to squeeze when drawing. It is 0.5 when 200 px of text must fit
             // into 100 px. The full size is still returned.
-            _f = availableSize.X / size.X;
+            _squishFactor = availableSize.X / size.X;
         }
         else
         {
-            _f = 1f;
+            _squishFactor = 1f;
         }
 
         return size;
@@ -118,25 +118,25 @@ public class TranslationCenteredTextLayout : CandideTextLabel
             context.DrawRectangle(highlightPos, measure.X, measure.Y, HighlightColor.Value);
         }
 
-        if (_f < 1f)
+        if (_squishFactor < 1f)
         {
             // Down to the threshold, 0.75 by default, only the width is scaled.
-            if (_f >= HorizontalSquishThreshold)
+            if (_squishFactor >= HorizontalSquishThreshold)
             {
                 pos += squishOffset;
-                context.DrawRichText(layout, pos, color, ShadowColor, new Vector2(_f, 1), 0, true, 0, TextAlign,
+                context.DrawRichText(layout, pos, color, ShadowColor, new Vector2(_squishFactor, 1), 0, true, 0, TextAlign,
                     MaxChars);
             }
             else
             {
                 // Below the threshold the height shrinks too, and y moves down to stay centred. At
-                // _f 0.6 the text is drawn at 0.6 by 0.8.
+                // _squishFactor 0.6 the text is drawn at 0.6 by 0.8.
                 var squishChange = 1f / HorizontalSquishThreshold;
-                pos.Y += _richText.Font.LineHeight / 2f * (1f - _f * squishChange);
+                pos.Y += _richText.Font.LineHeight / 2f * (1f - _squishFactor * squishChange);
 
                 pos += squishOffset;
 
-                context.DrawRichText(layout, pos, color, ShadowColor, new Vector2(_f, _f * squishChange), 0, true, 0,
+                context.DrawRichText(layout, pos, color, ShadowColor, new Vector2(_squishFactor, _squishFactor * squishChange), 0, true, 0,
                     TextAlign, MaxChars);
             }
         }
@@ -149,7 +149,7 @@ public class TranslationCenteredTextLayout : CandideTextLabel
     /// <summary>
     /// Set on each measure; 1 means no squeeze.
     /// </summary>
-    private float _f = 1f;
+    private float _squishFactor = 1f;
 
     public float HorizontalSquishThreshold = .75f;
 }
