@@ -449,9 +449,9 @@ namespace Calratec.Entities.Controllers.Legacy
       var spreadFactor = 0.8f;
       // A hollow circle keeps sparks off the exact beam axis, so each one spreads outward.
       Vector2 perpOffset = (Globals.ParticleRandom.NextPointInHollowCircle(0.3f) * spreadFactor);
-      Vector3 result = direction + (perp * perpOffset.X) + (perp2 * perpOffset.Y);
-      result.Normalize();
-      Vector3 velocity = result * Globals.ParticleRandom.NextFloat(10, 25);
+      Vector3 sparkDirection = direction + (perp * perpOffset.X) + (perp2 * perpOffset.Y);
+      sparkDirection.Normalize();
+      Vector3 velocity = sparkDirection * Globals.ParticleRandom.NextFloat(10, 25);
       // The start offset follows the same sideways component as the velocity, so a spark appears
       // on the side it flies toward.
       Vector3 offsetDirection = (perp * perpOffset.X) + (perp2 * perpOffset.Y);
@@ -493,12 +493,12 @@ namespace Calratec.Entities.Controllers.Legacy
       Matrix scale = Matrix.CreateScale(spriteSheet.SpriteWidth, spriteSheet.SpriteHeight, spriteSheet.SpriteHeight);
       // Orients the flat spark sprite along its flight direction in XZY space, tilted 45 degrees
       // toward the camera plane.
-      Matrix bookShift = MatrixHelper.CreateLookAt(result.ToXzy(), new Vector3(0, 0.707f, 0.707f));
-      Matrix result2;
-      Matrix.Multiply(ref scale, ref bookShift, out result2);
+      Matrix bookShift = MatrixHelper.CreateLookAt(sparkDirection.ToXzy(), new Vector3(0, 0.707f, 0.707f));
+      Matrix meshTransform;
+      Matrix.Multiply(ref scale, ref bookShift, out meshTransform);
       ParticleSystem.MeshTransform[particleIndex] = new MeshTransformComponent
       {
-        Matrix = result2
+        Matrix = meshTransform
       };
     }
   }
