@@ -198,9 +198,9 @@ public class PlacingState : PlayerState
         {
             if (firstPress)
             {
-                var vector = PlacingTilePosition.ToVector2() * 16f;
-                vector += new Vector2(8f, 0f);
-                FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_OutOfRange"), vector,
+                var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                textPosition += new Vector2(8f, 0f);
+                FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_OutOfRange"), textPosition,
                     StyleHelper.RedWarningText);
             }
 
@@ -262,17 +262,17 @@ public class PlacingState : PlayerState
             {
                 if (result == CropServerController.CanPlantCropResult.InvalidGround)
                 {
-                    var vector = PlacingTilePosition.ToVector2() * 16f;
-                    vector += new Vector2(8f, 0f);
+                    var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                    textPosition += new Vector2(8f, 0f);
                     FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidGround"),
-                        vector, StyleHelper.RedWarningText);
+                        textPosition, StyleHelper.RedWarningText);
                 }
                 else if (result == CropServerController.CanPlantCropResult.InvalidBiome)
                 {
-                    var vector = PlacingTilePosition.ToVector2() * 16f;
-                    vector += new Vector2(8f, 0f);
+                    var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                    textPosition += new Vector2(8f, 0f);
                     FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidBiome"),
-                        vector, StyleHelper.RedWarningText);
+                        textPosition, StyleHelper.RedWarningText);
                 }
 
                 // A crop rejected by the location check still counts as handled. It skips the
@@ -310,10 +310,10 @@ public class PlacingState : PlayerState
         {
             if (firstPress)
             {
-                var vector = PlacingTilePosition.ToVector2() * 16f;
-                vector += new Vector2(8f, 0f);
+                var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                textPosition += new Vector2(8f, 0f);
                 FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidPosition"),
-                    vector, StyleHelper.RedWarningText);
+                    textPosition, StyleHelper.RedWarningText);
             }
         }
 
