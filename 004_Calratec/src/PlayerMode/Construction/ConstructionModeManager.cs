@@ -308,13 +308,13 @@ namespace Calratec.PlayerMode.Construction
 			}
 			// Divides world position by 16 to get tile units for TileBounds. For example, (48, 80)
 			// becomes tile (3, 5).
-			Vector2 cursorPixelPosition = CursorWorldPos / SharedGlobals.TileSize;
+			Vector2 cursorTilePosition = CursorWorldPos / SharedGlobals.TileSize;
 
 			if (Town != null)
 			{
 				foreach (Building building in GameState.Buildings.Values)
 				{
-					if (building.Model.TileBounds.Contains(cursorPixelPosition.X, cursorPixelPosition.Y))
+					if (building.Model.TileBounds.Contains(cursorTilePosition.X, cursorTilePosition.Y))
 					{
 						_target.Item1 = building.Model.Id;
 						_target.Item2 = ConstructionType.Building;
@@ -324,7 +324,7 @@ namespace Calratec.PlayerMode.Construction
 			}
 			foreach (Decoration decoration in GameState.Decorations.Values)
 			{
-				if (decoration.Model.TileBounds.Contains(cursorPixelPosition.X, cursorPixelPosition.Y))
+				if (decoration.Model.TileBounds.Contains(cursorTilePosition.X, cursorTilePosition.Y))
 				{
 					_target.Item1 = decoration.Model.Id;
 					_target.Item2 = ConstructionType.Decoration;
