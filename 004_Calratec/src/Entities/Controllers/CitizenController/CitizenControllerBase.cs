@@ -333,20 +333,20 @@ public abstract class CitizenControllerBase : AbstractController
                 var currentFrame = AnimationStateMachine.CurrentState.GetCurrentFrameIndex();
                 // Frames 1, 2, 5 and 6 of the run cycle drop the carried object one unit to follow
                 // the body bob.
-                int state2 = currentFrame is 1 or 2 or 5 or 6 ? -1 : 0;
+                int bobOffset = currentFrame is 1 or 2 or 5 or 6 ? -1 : 0;
                 // Direction8 is 0 to 7; any other value leaves the previous carrying offset
                 // untouched.
                 int direction8 = Entity.Direction.DirectionTo8IntDirection();
                 Entity.CarryingOffset = direction8 switch
                 {
-                    0 => DefaultCarryingOffset + new Vector3(1, 0, 1 + state2) + carryingOffset,
-                    1 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    2 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    3 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + state2) + carryingOffset,
-                    4 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + state2) + carryingOffset,
-                    5 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + state2) + carryingOffset,
-                    6 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    7 => DefaultCarryingOffset + new Vector3(1, 0, 1 + state2) + carryingOffset,
+                    0 => DefaultCarryingOffset + new Vector3(1, 0, 1 + bobOffset) + carryingOffset,
+                    1 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    2 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    3 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + bobOffset) + carryingOffset,
+                    4 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + bobOffset) + carryingOffset,
+                    5 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + bobOffset) + carryingOffset,
+                    6 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    7 => DefaultCarryingOffset + new Vector3(1, 0, 1 + bobOffset) + carryingOffset,
                     _ => Entity.CarryingOffset
                 };
                 break;
@@ -354,18 +354,18 @@ public abstract class CitizenControllerBase : AbstractController
                 currentFrame = AnimationStateMachine.CurrentState.GetCurrentFrameIndex();
                 // Walking bobs lower overall, two units down on frames 2, 3, 6 and 7 and one unit
                 // otherwise.
-                state2 = currentFrame is 2 or 3 or 6 or 7 ? -2 : -1;
+                bobOffset = currentFrame is 2 or 3 or 6 or 7 ? -2 : -1;
                 direction8 = Entity.Direction.DirectionTo8IntDirection();
                 Entity.CarryingOffset = direction8 switch
                 {
-                    0 => DefaultCarryingOffset + new Vector3(1, 0, 1 + state2) + carryingOffset,
-                    1 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    2 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    3 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    4 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + state2) + carryingOffset,
-                    5 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + state2) + carryingOffset,
-                    6 => DefaultCarryingOffset + new Vector3(0, 0, 1 + state2) + carryingOffset,
-                    7 => DefaultCarryingOffset + new Vector3(1, 0, 1 + state2) + carryingOffset,
+                    0 => DefaultCarryingOffset + new Vector3(1, 0, 1 + bobOffset) + carryingOffset,
+                    1 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    2 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    3 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    4 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + bobOffset) + carryingOffset,
+                    5 => DefaultCarryingOffset + new Vector3(-1, 0, 1 + bobOffset) + carryingOffset,
+                    6 => DefaultCarryingOffset + new Vector3(0, 0, 1 + bobOffset) + carryingOffset,
+                    7 => DefaultCarryingOffset + new Vector3(1, 0, 1 + bobOffset) + carryingOffset,
                     _ => Entity.CarryingOffset
                 };
                 break;
