@@ -788,26 +788,26 @@ public class PhoenixBossController : AbstractController
                     var end = new Vector3(i, l, j) + RandomHelper.NextVector3(Globals.ParticleRandom) * 2;
                     for (int k = 0; k < FeatherParticleEmitter.AmountSpawned; k++)
                     {
-                        int entity = FeatherParticleEmitter.SpawnParticle();
+                        int particleIndex = FeatherParticleEmitter.SpawnParticle();
 
-                        if (entity < 0)
+                        if (particleIndex < 0)
                             break;
 
-                        FeatherParticleEmitter.SetParticleProperties(entity);
-                        ParticleSystem.Position[entity].Vector = position + end + new Vector3(0, 0, 8);
-                        var velocity2 = end.NormalizeReturnSafe() * 160;
-                        velocity2.X = velocity2.X*0.6f;
-                        velocity2.Y = velocity2.Y * 0.71f;
-                        velocity2.Z = velocity2.Z * 0.1f;
-                        ParticleSystem.Velocity[entity].Vector = velocity2;
-                        ParticleSystem.Acceleration[entity].Acceleration = Vector3.Zero;
+                        FeatherParticleEmitter.SetParticleProperties(particleIndex);
+                        ParticleSystem.Position[particleIndex].Vector = position + end + new Vector3(0, 0, 8);
+                        var velocity = end.NormalizeReturnSafe() * 160;
+                        velocity.X = velocity.X*0.6f;
+                        velocity.Y = velocity.Y * 0.71f;
+                        velocity.Z = velocity.Z * 0.1f;
+                        ParticleSystem.Velocity[particleIndex].Vector = velocity;
+                        ParticleSystem.Acceleration[particleIndex].Acceleration = Vector3.Zero;
 
 						// Lifetime is scaled by 0.25 to 0.4 plus a term from upward speed between
 						// -7 and 10. With longLife, fast upward feathers get 120 more frames.
-						ParticleSystem.General[entity].MaxLifeLength *= (RandomHelper.NextFloat(Globals.ParticleRandom, 0.25f, 0.4f) + velocity2.Z.From1To0Between(-7, 10));
-						if (longLife && velocity2.Z >= 10)
+						ParticleSystem.General[particleIndex].MaxLifeLength *= (RandomHelper.NextFloat(Globals.ParticleRandom, 0.25f, 0.4f) + velocity.Z.From1To0Between(-7, 10));
+						if (longLife && velocity.Z >= 10)
                         {
-							ParticleSystem.General[entity].MaxLifeLength += 120;
+							ParticleSystem.General[particleIndex].MaxLifeLength += 120;
 						}
                     }
                 }
