@@ -189,9 +189,9 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
                 {
                     if (eos != null)
                     {
-                        if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entity1))
+                        if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityOnStub))
                         {
-                            TryPutEntityOnStub(entity1);
+                            TryPutEntityOnStub(entityOnStub);
                         }
                     }
 
@@ -213,9 +213,9 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
                             // through Walking first, then the state stays Walking unless the named
                             // entity can be placed.
                             OnServerSetState(EntityState.Walking);
-                            if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entity1))
+                            if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityOnStub))
                             {
-                                if (!TryPutEntityOnStub(entity1))
+                                if (!TryPutEntityOnStub(entityOnStub))
                                 {
                                     return;
                                 }

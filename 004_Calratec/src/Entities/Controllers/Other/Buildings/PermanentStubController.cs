@@ -113,9 +113,9 @@ public class PermanentStubController : AbstractController, IActionInProgressCont
                 else if (EntityOnStubId.HasValue && EntityOnStub.Id != EntityOnStubId.Value)
                 {
                     OnServerSetState(-1);
-                    if (GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityOnStubv2))
+                    if (GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityOnStub))
                     {
-                        if (!TryPutEntityOnStub(entityOnStubv2))
+                        if (!TryPutEntityOnStub(entityOnStub))
                         {
                             return;
                         }
