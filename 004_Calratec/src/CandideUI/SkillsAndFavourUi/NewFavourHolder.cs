@@ -31,7 +31,7 @@ public class NewFavourHolder : CandidePanel
         // read Favour.
         _holder.Clicked += (_, _) => favourHolderOnClicked(this);
 
-        var icon1 = new CandideIcon(IconFlag.HudC)
+        var favourIcon = new CandideIcon(IconFlag.HudC)
         {
             Icon = Favour.Icon,
             HorizontalAlignment = HorizontalAlignment.Center,
@@ -39,7 +39,7 @@ public class NewFavourHolder : CandidePanel
             Scale = new Vector2(0.75f),
         };
 
-        _icon2 = new CandideIcon(IconFlag.HudA)
+        _checkIcon = new CandideIcon(IconFlag.HudA)
         {
             Icon = "ui:yes",
             IsHud = true,
@@ -49,9 +49,9 @@ public class NewFavourHolder : CandidePanel
         };
 
 
-        _holder.SetChild(icon1);
+        _holder.SetChild(favourIcon);
         AddChild(_holder);
-        AddChild(_icon2);
+        AddChild(_checkIcon);
         // Set the state once at build time; after that it changes only when a caller runs
         // UpdateState again.
         UpdateState();
@@ -65,11 +65,11 @@ public class NewFavourHolder : CandidePanel
     {
         if (GameState.LocalPlayer.Character.Character.Skills.Favours.ContainsKey(Favour.Id))
         {
-            _icon2.Visible = true;
+            _checkIcon.Visible = true;
         }
         else
         {
-            _icon2.Visible = false;
+            _checkIcon.Visible = false;
         }
 
         // Unavailable favours are disabled and drawn at half opacity; owned and available are
@@ -95,6 +95,6 @@ public class NewFavourHolder : CandidePanel
     }
 
     public readonly FavourData Favour;
-    private readonly CandideIcon _icon2;
+    private readonly CandideIcon _checkIcon;
     private readonly CandideHolderBase _holder;
 }
