@@ -361,17 +361,17 @@ public class AltarMainMenu : CandidePanel
                 DefaultColumnProportion = Proportion.Fill,
                 HorizontalAlignment = HorizontalAlignment.Stretch
             };
-            foreach (var buildingId2 in town.Model.BuildingIds)
+            foreach (var townBuildingId in town.Model.BuildingIds)
             {
                 // Buildings that cannot be resolved or are not altars are skipped; altars below
                 // upgrade level 1 get no button.
-                if (!GameState.TryGetBuilding(buildingId2, out var building)) continue;
+                if (!GameState.TryGetBuilding(townBuildingId, out var building)) continue;
                 if (building.Model.BuildingTypeId != "altar") continue;
                 var construction = ConstructionDataBase.GetConstructionOrMissing(building.Model.ConstructionId);
                 if (construction.UpgradeLevel >= 1)
                 {
                     hasMaj = true;
-                    if (buildingId2 == buildingId)
+                    if (townBuildingId == buildingId)
                     {
                         townVerticalPanel.AddChild(new CandideGridIconLabelButton("altar", IconFlag.None, size)
                         {
@@ -422,7 +422,7 @@ public class AltarMainMenu : CandidePanel
                                 // Only asks the server to teleport; the client position is not
                                 // changed here.
                                 PlayerService.SendTeleport(
-                                    new TeleportMessage { TargetBuildingId = buildingId2 });
+                                    new TeleportMessage { TargetBuildingId = townBuildingId });
                                 _modal.Close();
                             }
                         });

@@ -137,13 +137,13 @@ public class AltarTopBar : CandidePanel
 
 	public void WorshipManagerOnGodProgressionChanged(GodProgressionChangedArgs args)
 	{
-		foreach (var (key2, godProgression) in args.GodProgression)
+		foreach (var (godId, godProgression) in args.GodProgression)
 		{
 			// Unlike the constructor, this does not cap progress at level 20, and it throws for a
 			// god id with no button.
-			GodProgressViews[key2].Progress = godProgression.CurrentExperience / godProgression.ExperienceRequiredToLevelUp(godProgression.Level);
-			GodProgressViews[key2].Level = godProgression.Level;
-			GodProgressViews[key2].IsGodUnlocked = ((godProgression.GodId == "minerva") ? GameState.UnlockedRewards.Contains("reward:minerva:tier:1") : (godProgression.Level > 0));
+			GodProgressViews[godId].Progress = godProgression.CurrentExperience / godProgression.ExperienceRequiredToLevelUp(godProgression.Level);
+			GodProgressViews[godId].Level = godProgression.Level;
+			GodProgressViews[godId].IsGodUnlocked = ((godProgression.GodId == "minerva") ? GameState.UnlockedRewards.Contains("reward:minerva:tier:1") : (godProgression.Level > 0));
 		}
 	}
 

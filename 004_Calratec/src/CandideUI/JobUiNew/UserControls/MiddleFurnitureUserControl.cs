@@ -64,9 +64,9 @@ public class MiddleFurnitureUserControl : CandidePanel
 
         // Selecting a piece forwards the whole list view to the details panel, together with
         // whether it may be selected.
-        FurnitureUserControl.SelectedChanged += (furnitureControl2, selectedOption, canSelect) =>
+        FurnitureUserControl.SelectedChanged += (furnitureControl, selectedOption, canSelect) =>
         {
-            RecipeDetails.SelectedFurnitureChanged(furnitureControl2.FurnitureListView, canSelect);
+            RecipeDetails.SelectedFurnitureChanged(furnitureControl.FurnitureListView, canSelect);
         };
         
         // With a controller, confirming a piece unlocks the details panel and moves focus to its

@@ -238,7 +238,7 @@ public class JobCitizenUserControl : CandidePanel
                     ];
                 }
 
-                if (displayData.NextMaximumJobLevel is { } nextMaximumJobLevel1)
+                if (displayData.NextMaximumJobLevel is { } nextMaximumJobLevel)
                 {
                     return
                     [
@@ -251,7 +251,7 @@ public class JobCitizenUserControl : CandidePanel
                         },
                         new CandideTextLabel
                         {
-                            Text = StringDefinitions.GetFormatString("Citizens_JobLevelBar_Description_Upgrade", nextMaximumJobLevel1.ToString()),
+                            Text = StringDefinitions.GetFormatString("Citizens_JobLevelBar_Description_Upgrade", nextMaximumJobLevel.ToString()),
                             Wrap = true
                         },
                         new CandideTextLabel
