@@ -1749,7 +1749,6 @@ public partial class CandideEngine : GameScene
 			{
 				return "Could not find boss with id '" + bossId + "'";
 			}
-			_ = Globals.Game.Player.Position2 / 16f;
 			BossService.Send_SpawnBossCheat(bossId, Globals.Game.Player.Position);
 			return "Spawning boss " + bossId;
 		}, () => BossDataBase.DataMap.Keys);
@@ -2013,7 +2012,6 @@ public partial class CandideEngine : GameScene
 		Terminal.AddCommand("buildings_construct_all", delegate
 		{
 			Vector2 position = Globals.Game.Player.Position2;
-			int x = ExteriorWorldHandler.World.WorldSize.X;
 			Point tileSize = ExteriorWorldHandler.World.TileSize;
 			foreach (ConstructionModel construction in ConstructionDataBase.DataMap.Values)
 			{
