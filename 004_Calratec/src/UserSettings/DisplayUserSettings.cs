@@ -245,8 +245,6 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
             Globals.ZoomScale = Globals.CameraScale;
         }
 
-        _ = Globals.CameraScale;
-
         int scale;
 
         if (_uiScale != null)
@@ -296,7 +294,6 @@ public class DisplayUserSettings : UserSettingsCategory<DisplayUserSettings>
             Globals.MouseScale = Globals.InterfaceScale;
         }
 
-        _ = Globals.CameraScale;
         // The view counts as zoomed out whenever the camera is below the recommended scale for
         // this resolution.
         Globals.ZoomedOut = Globals.CameraScale < displayData.CameraScaleRecommended;

@@ -92,8 +92,6 @@ namespace Calratec.Scenes.LoadingScreen
 
 		public override void Initialize()
 		{
-			// Touches Globals.CreatorMode before the copy step reads it.
-			_ = Globals.CreatorMode;
 			CopyOldSaveFolder();
 		}
 

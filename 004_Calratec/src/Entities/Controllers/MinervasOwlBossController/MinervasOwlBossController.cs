@@ -262,7 +262,6 @@ public class MinervasOwlBossController : EntityControllerBase
 		}
 		case States.SlamCooldown:
 		{
-			_ = Entity.Direction.DirectionToAngle();
 			VfxPlayer.PlaySpacAnimation("minerva/minerva_vfx", "slam", Entity.Position, new SpacRenderingArgs
 			{
 				Scale = 1f,

@@ -59,8 +59,6 @@ public class PhoenixController : AbstractController
 
     public override void Update(GameTime gameTime)
     {
-        _ = _animationStateMachine.CurrentState;
-
         _animationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
         _animationStateMachine.Update(Entity, Entity.Fdt);
         _emitter.Position = Entity.Position;

@@ -56,7 +56,6 @@ public class VultureController : AbstractController
 
     public override void Update(GameTime gameTime)
     {
-        _ = _animationStateMachine.CurrentState;
         _animationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
         _animationStateMachine.Update(Entity, Entity.Fdt);
     }
