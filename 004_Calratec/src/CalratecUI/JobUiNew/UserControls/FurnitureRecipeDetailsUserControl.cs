@@ -446,13 +446,12 @@ public class FurnitureRecipeDetailsUserControl : CandidePanel
             foreach (var itemIngredient in recipe.ItemIngredients)
             {
                 index++;
-                ItemAmount ingredient = itemIngredient;
                 var widget = new WorkRecipeItemIngredientDisplay(job, IconFlag.MaterialIcon2,
                     TextHorizontalAlignment.Left)
                 {
                     GridRow = index / 2,
                     GridColumn = index % 2,
-                    ItemIngredient = ingredient,
+                    ItemIngredient = itemIngredient,
                     StorageInventoryId = outputInventory?.Model.Id,
                     CharacterInventoryId = inventory?.Model.Id,
                     Padding = new CandideThickness(2, 2, 2, 1),
@@ -471,12 +470,11 @@ public class FurnitureRecipeDetailsUserControl : CandidePanel
             foreach (var resourceAmount in recipe.ResourceAmounts)
             {
                 index++;
-                ResourceAmount amount = resourceAmount;
                 var widget = new WorkRecipeResourceIngredientDisplay(job, inputs, IconFlag.MaterialIcon2, TextHorizontalAlignment.Left)
                 {
                     GridRow = index / 2,
                     GridColumn = index % 2,
-                    ResourceAmount = amount,
+                    ResourceAmount = resourceAmount,
                     ResourceStorageId = resourceStorage?.Model.Id,
                     Padding = new CandideThickness(2, 2, 2, 1),
                     Margin = new CandideThickness(2, 0),

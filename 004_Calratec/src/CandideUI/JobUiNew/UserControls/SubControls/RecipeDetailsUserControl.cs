@@ -176,8 +176,7 @@ public class RecipeDetailsUserControl : CandidePanel
         foreach (var itemAmount in recipe.ItemIngredients)
         {
             currentIndex++;
-            var currentIngredient = itemAmount;
-            var itemItemAmount = new WorkRecipeItemIngredientDisplay(job) { GridRow = currentIndex / 2, GridColumn = currentIndex % 2, ItemIngredient = currentIngredient, StorageInventoryId = inventoryStorage?.Model.Id, CharacterInventoryId = playerInventory?.Model.Id };
+            var itemItemAmount = new WorkRecipeItemIngredientDisplay(job) { GridRow = currentIndex / 2, GridColumn = currentIndex % 2, ItemIngredient = itemAmount, StorageInventoryId = inventoryStorage?.Model.Id, CharacterInventoryId = playerInventory?.Model.Id };
             itemItemAmount.Padding = new CandideThickness(2, 2, 2, 1);
             itemItemAmount.Margin = new CandideThickness(2, 0);
 
@@ -192,8 +191,7 @@ public class RecipeDetailsUserControl : CandidePanel
             foreach (var resourceAmount in recipe.ResourceAmounts)
             {
                 currentIndex++;
-                var currentResource = resourceAmount;
-                var itemResourceAmount = new WorkRecipeResourceIngredientDisplay(job, resourceInputBuildingIds) { GridRow = currentIndex / 2, GridColumn = currentIndex % 2, ResourceAmount = currentResource, ResourceStorageId = resourceStorage?.Model.Id };
+                var itemResourceAmount = new WorkRecipeResourceIngredientDisplay(job, resourceInputBuildingIds) { GridRow = currentIndex / 2, GridColumn = currentIndex % 2, ResourceAmount = resourceAmount, ResourceStorageId = resourceStorage?.Model.Id };
                 itemResourceAmount.Padding = new CandideThickness(2, 2, 2, 1);
                 itemResourceAmount.Margin = new CandideThickness(2, 0);
             RequirementsGrid.AddChild(itemResourceAmount);
