@@ -555,8 +555,7 @@ namespace Calratec.Dialogue
             {
                 // Function is here, run immediately
                 var function = YarnDialogue.Library.GetFunction(funcName);
-                var parameters = args;
-                function.DynamicInvoke((object[])parameters);
+                function.DynamicInvoke((object[])args);
             }
             else
             {

@@ -469,8 +469,7 @@ namespace Calratec.Sound
             AudioEvents.Add(audioEvent);
 
             if (ownerEntity != null) {
-                var entity = ownerEntity;
-                ConnectAudioEventToEntity(audioEvent, entity);
+                ConnectAudioEventToEntity(audioEvent, ownerEntity);
             }
         }
 

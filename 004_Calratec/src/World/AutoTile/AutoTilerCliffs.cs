@@ -285,8 +285,7 @@ public static class AutoTilerCliffs
 
         var sheet2 = cliffRule.Sprite;
         var frame2 = cliffRule.DiagonalRuleLookup[mask].GetFrame(x, y);
-        var index2 = cliffFrameYOffset;
-        DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - index2) * 16), frame2);
+        DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - cliffFrameYOffset) * 16), frame2);
         if (pitLike)
         {
             //  Draw the top bit of ground

@@ -36,11 +36,9 @@ public class MultipleProjectileAttackSpell : AbstractSpell
         short i = 0;
         foreach (var (baseArgs, singleArgs) in _reUseList)
         {
-            var projectileArgs = baseArgs;
-            var projectileParams = singleArgs;
             i++;
 
-            ClientProjectileFactory.CreateSingleProjectile(projectileSystem, context.CastingEntity, projectileArgs, projectileParams, i);
+            ClientProjectileFactory.CreateSingleProjectile(projectileSystem, context.CastingEntity, baseArgs, singleArgs, i);
         }
     }
 
