@@ -125,9 +125,7 @@ namespace DorleZa.Shared.Algorithms
             // Add parent values to child nodes
             foreach (var (rect, value) in node.Values)
             {
-                var v = value;
-                var r = rect;
-                Insert(v, r, node);
+                Insert(value, rect, node);
             }
 
             // Cleared only after the loop, which is still enumerating this list.

@@ -38,8 +38,7 @@ public class CdbParticleEmittersReader : ContentTypeReader<List<ParticleEmitterS
             // reads of later entries.
             byte[] buffer = input.ReadBytes(count);
             MemoryStream stream = new MemoryStream(buffer);
-            CandideReflection instance = CandideReflection.Instance;
-            ParticleEmitterStorageModel particleEmitterStorageModel = ParticleEmitterReader.ReaderParticleEmitterFromFile(stream, graphicsDevice, contentManager, instance);
+            ParticleEmitterStorageModel particleEmitterStorageModel = ParticleEmitterReader.ReaderParticleEmitterFromFile(stream, graphicsDevice, contentManager, CandideReflection.Instance);
             if (particleEmitterStorageModel == null)
             {
                 continue;

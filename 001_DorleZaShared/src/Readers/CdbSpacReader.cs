@@ -37,8 +37,7 @@ public class CdbSpacReader : ContentTypeReader<List<SpacData>>
             // Reading the whole block before parsing keeps the stream aligned for the next entry.
             byte[] buffer = input.ReadBytes(count);
             MemoryStream stream = new MemoryStream(buffer);
-            CandideReflection instance = CandideReflection.Instance;
-            SpacData spacData = SpacReader.ReadSpacFromFile(stream, graphicsDevice, contentManager, instance);
+            SpacData spacData = SpacReader.ReadSpacFromFile(stream, graphicsDevice, contentManager, CandideReflection.Instance);
             if (spacData == null)
             {
                 continue;

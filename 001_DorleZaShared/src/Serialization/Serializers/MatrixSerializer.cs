@@ -18,8 +18,7 @@ public class MatrixSerializer : ITypeSerializer
 
     public void Write(CandideReflection reflection, CandideSerializer serializer, ExtendedBinaryWriter writer, object value)
     {
-        Matrix matrix = (Matrix)value;
-        writer.Write(matrix);
+        writer.Write((Matrix)value);
     }
 
     public object Read(CandideReflection reflection, CandideDeserializer deserializer, Type type)
