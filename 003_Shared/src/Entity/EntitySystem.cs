@@ -1658,10 +1658,8 @@ public class EntitySystem
             // Special case for non-flying entities: cancel acceleration on fall:
             if (!general.IsAllowedInPits)
             {
-                var general2 = general;
-
                 // Do an additional check to not make the player stop mid-air on maps that use negative map height within limits
-                if (general2.FloorHeight <= -32f && general2.Position.Z < -0.6f && general2.Velocity.Z < -1f)
+                if (general.FloorHeight <= -32f && general.Position.Z < -0.6f && general.Velocity.Z < -1f)
                     general.Acceleration = default;
             }
         }

@@ -104,16 +104,13 @@ public static class FurnitureDataBase
     /// </summary>
     public static (int rotation, int style, int frameOrder) GetFurnitureSettingsForEntity(FurnitureData furnitureData, Guid baseId, int currentFrame)
     {
-        var frame = currentFrame;
-        var b = baseId;
-        
         for (int r = 0; r < furnitureData.Rotations.Length; r++)
         {
             var rotation = furnitureData.Rotations[r];
             for (int s = 0; s < rotation.Length; s++)
             {
                 var style = rotation[s];
-                if (style.Item1 != b)
+                if (style.Item1 != baseId)
                     continue;
 
                 for (int f = 0; f < style.Item3.Length; f++)
@@ -121,7 +118,7 @@ public static class FurnitureDataBase
                     var frameOrder = style.Item3[f];
                     foreach (var innerFrame in frameOrder)
                     {
-                        if (innerFrame == frame)
+                        if (innerFrame == currentFrame)
                         {
                             return (r, s, f);
                         }

@@ -12,8 +12,7 @@ public struct StatModifier
     /// </summary>
     public static StatModifier operator *(StatModifier a, float b)
     {
-        var a1 = a;
-        a1.ModificationData = new StatModificationData()
+        a.ModificationData = new StatModificationData()
         {
             Additive = a.ModificationData.Additive * b,
             AdditiveMultiplier = a.ModificationData.AdditiveMultiplier * b,
@@ -21,6 +20,6 @@ public struct StatModifier
             BonusMultiplier = a.ModificationData.BonusMultiplier * b,
             Multiplier = a.ModificationData.Multiplier * b,
         };
-        return a1;
+        return a;
     }
 }
