@@ -858,7 +858,6 @@ public class IndexedMesh {
         // The cached CPU-side array that matches the buffer's layout must be current. Which index
         // array is read depends on the element size of IndexBuffer.
         var declaration = VertexBuffer.VertexDeclaration;
-        var indexElementSize = IndexBuffer.IndexElementSize;
         if (IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits) {
             var batchableVerts = new VertexPositionNormalTexture[indexBuffer16.Length];
             for (int i = 0; i < indexBuffer16.Length;i++)
