@@ -188,9 +188,6 @@ public class StandardModeManager : AbstractModeManager
             return;
         
         Globals.Game.PlayerController.DrawInWorldUI(batch);
-        
-        var f = Globals.InterfaceScale;
-        var constructionSiteInRange = ConstructionSitesSystem.ClosestConstructionSite;
     }
 
     public override void DrawUI(UiRenderContext renderContext)

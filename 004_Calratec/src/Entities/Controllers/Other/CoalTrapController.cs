@@ -72,7 +72,6 @@ public class CoalTrapController : AbstractController
 
     public override void Update(GameTime gameTime)
     {
-        var state = _animationStateMachine.CurrentState;
         _animationStateMachine.Update(Entity, Entity.Fdt);
 
         var s = EffectHelper.FlickerHelper(_fireTimer);

@@ -735,8 +735,6 @@ public abstract class VariableTextureControllerBase : AbstractController
             }
 
 
-            System.Random random = Globals.ParticleRandom;
-
             for (int i = 0; i < indexCount; i++) {
                 ReadOnlySpan<char> index = indicesString[indexBuffer[i]];
 

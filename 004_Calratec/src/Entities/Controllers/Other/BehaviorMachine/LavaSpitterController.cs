@@ -78,7 +78,6 @@ public class LavaSpitterController : ServerBehaviorMachineController
 
     public override void Update(GameTime gameTime)
     {
-        var state = _animationStateMachine.CurrentState;
         _animationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
         _animationStateMachine.Update(Entity, Entity.Fdt);
         base.Update(gameTime);
