@@ -212,7 +212,7 @@ public sealed class TestClient : IDisposable
         var messageType = (MessageType)(type & 127);
         ushort id = messageType is MessageType.GetResponse or MessageType.GetResponseError ? reader.ReadUInt16() : (ushort)0;
         // The entities' motion ("ei", type 7) is written compactly, not serialized: kept as its moving entities.
-        string? key = messageType is MessageType.Message or (MessageType)7 ? reader.ReadString() : null;
+        string? key = messageType is MessageType.Message or MessageType.Raw ? reader.ReadString() : null;
         if (messageType == MessageType.GetResponseError)
         {
             return (messageType, id, key, reader.ReadByte());
@@ -221,7 +221,7 @@ public sealed class TestClient : IDisposable
         var payload = new MemoryStream();
         (compressed ? new GZipStream(stream, CompressionMode.Decompress) : (Stream)stream).CopyTo(payload);
         payload.Position = 0;
-        if (messageType == (MessageType)7)
+        if (messageType == MessageType.Raw)
         {
             return (MessageType.Message, id, key, EntityInfoSerializer.Read(payload).Entities);
         }
