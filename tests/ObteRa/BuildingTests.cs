@@ -95,7 +95,7 @@ public class BuildingTests
         Guid buildingId = storage.InstanceModel.Id, storageId = storage.InstanceModel.ResourceStorageId!.Value;
         var bucket = new ServerEntityModel
         {
-            Id = Guid.NewGuid(), BaseId = EntityIds.BucketEntityGuid, WorldId = ServerRunState.OutsideWorld!.Id, Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0),
+            Id = Guid.NewGuid(), BaseId = EntityIds.BucketEntityGuid, WorldId = ServerRunState.OutsideWorld!.Id, Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize, 0),
             Parameters = new() { [BucketEntityHelperShared.TypeParameterName] = "Resource", [BucketEntityHelperShared.ResourceIdParameterKey] = "resource:water", [BucketEntityHelperShared.AmountParameterKey] = "1" },
         };
         ServerGameState.Entities[bucket.Id] = bucket;

@@ -57,7 +57,7 @@ public class ConstructionTests
         ServerEntityModel placed = client.WaitForMessage<ConstructionSpawnEntityMessage>("construction-spawn-entity").Model;
         Assert.Equal((request.EntityId, EntityIds.WorkbenchGuid), (placed.Id, placed.BaseId));
         Assert.Equal(ann.EntityId.ToString(), placed.Parameters!["owner_character_id"]);
-        Assert.Equal(new Vector3((request.TilePosition.X + 1) * 16, (request.TilePosition.Y + 0.5f) * 16, 0), placed.Position);
+        Assert.Equal(new Vector3((request.TilePosition.X + 1) * SharedGlobals.TileSize, (request.TilePosition.Y + 0.5f) * SharedGlobals.TileSize, 0), placed.Position);
         // The player uses it: it is an interactable entity.
         Assert.True(ServerGameState.Entities[placed.Id].EntityWrapper!.Mask.HasFlags(Component.Interactable));
         request.EntityId = Guid.NewGuid();
@@ -143,7 +143,7 @@ public class ConstructionTests
         {
             EntityWrapper entity = ServerEntitySystemManager.GetOrCreateSystems(outside.Id).System.NewEntityWrapper()!;
             entity.ConstructionMaterials = new ConstructionMaterialsAggregate { MaterialAmounts = new() { [resourceId] = 1 } };
-            var model = new ServerEntityModel { Id = Guid.NewGuid(), WorldId = outside.Id, Position = new Vector3(tileX * 16 + 8, 40, 0), EntityWrapper = entity };
+            var model = new ServerEntityModel { Id = Guid.NewGuid(), WorldId = outside.Id, Position = new Vector3(tileX * SharedGlobals.TileSize + 8, 40, 0), EntityWrapper = entity };
             ServerGameState.Entities[model.Id] = outside.Entities[model.Id] = model;
             return model;
         }

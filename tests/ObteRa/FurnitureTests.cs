@@ -10,6 +10,7 @@ using ObteRa.MessageModels.WorldItems;
 using ObteRa.Models.Job;
 using ObteRa.ServerControllers;
 using ObteRa.SimulationModels;
+using Shared;
 using Shared.Combat;
 using Tests.Calratec.Play;
 using Tests.Shared;
@@ -27,7 +28,7 @@ public class FurnitureTests
         client.LogIn();
         var place = new GetPlaceFurnitureMessage
         {
-            FurnitureId = "bed", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 2, EntityId = Guid.NewGuid(),
+            FurnitureId = "bed", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize, 0), Rotation = 0, Alternate = 0, Style = 2, EntityId = Guid.NewGuid(),
         };
 
         Assert.False(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
@@ -54,7 +55,7 @@ public class FurnitureTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         var ann = client.LogIn();
-        var place = new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() };
+        var place = new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() };
 
         Assert.True(Assert.IsType<GetPlaceFurnitureResponse>(client.Get("get-place-furniture", place)).Success);
         var placed = client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
@@ -76,7 +77,7 @@ public class FurnitureTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         client.LogIn();
-        client.Get("get-place-furniture", new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * 16, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() });
+        client.Get("get-place-furniture", new GetPlaceFurnitureMessage { FurnitureId = "placeable_chest", Position = new Vector3(ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize, 0), Rotation = 0, Alternate = 0, Style = 0, EntityId = Guid.NewGuid() });
         var placed = client.WaitForMessage<FurniturePlacedMessage>("furniture-placed").Model;
         var inventoryId = Guid.Parse(placed.Parameters!["inventory_id"]);
         TestServer.OnServer(() => ServerGameState.Inventories[inventoryId].InventorySlots[3] = ItemInstanceSController.CreateNewItemInstance("material:wood_plank", 5, default, inventoryId));

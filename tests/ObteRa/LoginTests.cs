@@ -6,6 +6,7 @@ using ObteRa.MessageModels.PlayerCharacters;
 using ObteRa.MessageModels.Players;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerServices;
+using Shared;
 using Shared.Models.Items;
 using Shared.Models.Player;
 
@@ -40,7 +41,7 @@ public class LoginTests
     {
         using var server = new TestServer("secret");
         WorldModel outside = ServerRunState.OutsideWorld!;
-        Vector3 spawn = new((ServerGameState.SpawnTile.ToVector2() + new Vector2(0.5f)) * 16, 0);
+        Vector3 spawn = new((ServerGameState.SpawnTile.ToVector2() + new Vector2(0.5f)) * SharedGlobals.TileSize, 0);
         using var first = new TestClient(server);
         using var second = new TestClient(server);
 

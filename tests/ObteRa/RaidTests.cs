@@ -79,9 +79,9 @@ public class RaidTests
             var town = TownTests.Town().Town;
             var instance = RaidsServerManager.TryStartRaid("raid:satyr", town.Model.Id, false)!;
             // Where the player at the town's core sees them: out of reach of its aggro.
-            instance.StartPosition = town.Model.TileBounds.Center.ToVector2() * 16 + new Vector2(320, 0);
+            instance.StartPosition = town.Model.TileBounds.Center.ToVector2() * SharedGlobals.TileSize + new Vector2(320, 0);
             RaidsServerManager.Arrive(instance);
-            raid = (instance.Id, town.Model.TileBounds.Center.ToVector2() * 16);
+            raid = (instance.Id, town.Model.TileBounds.Center.ToVector2() * SharedGlobals.TileSize);
         });
 
         // Each raider makes the raid's progress; the brutes and barbarians, with their server

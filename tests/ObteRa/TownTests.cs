@@ -64,7 +64,7 @@ public class TownTests
         using var server = new TestServer(cheats: true);
         using var client = new TestClient(server);
         client.LogIn();
-        Vector2 spawn = ServerGameState.SpawnTile.ToVector2() * 16;
+        Vector2 spawn = ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize;
 
         client.Send("create-construction-cheat", new CreateConstructionCheatMessage { ConstructionId = "town_core:0", WorldPosition = spawn, TownId = null });
         var core = client.WaitForMessage<BuildingSpawnedMessage>("buildings-new-building-spawned").BuildingInstance;
@@ -87,7 +87,7 @@ public class TownTests
         using var server = new TestServer(cheats: true);
         using var client = new TestClient(server);
         client.LogIn();
-        client.Send("create-construction-cheat", new CreateConstructionCheatMessage { ConstructionId = "town_core:0", WorldPosition = ServerGameState.SpawnTile.ToVector2() * 16, TownId = null });
+        client.Send("create-construction-cheat", new CreateConstructionCheatMessage { ConstructionId = "town_core:0", WorldPosition = ServerGameState.SpawnTile.ToVector2() * SharedGlobals.TileSize, TownId = null });
         TownModel town = client.WaitForMessage<TownCreatedMessage>("town-created").Town;
 
         client.Send("buildings-remove-building", new RemoveBuildingMessage { BuildingId = town.TownCoreId });
@@ -163,7 +163,7 @@ public class TownTests
         Assert.Equal(citizenId.ToString(), entity.Parameters!["citizen_id"]);
         Assert.Equal(ServerGameState.Citizens[citizenId].Name.Id, entity.Parameters["citizen_name"]);
         Assert.Equal((entity.Id, ServerRunState.OutsideWorld!.Id), (ServerGameState.Citizens[citizenId].EntityId, entity.WorldId));
-        Assert.Equal(new Vector3(core.Center.X + 0.5f, core.Bottom + 1.5f, 0) * 16, entity.Position);
+        Assert.Equal(new Vector3(core.Center.X + 0.5f, core.Bottom + 1.5f, 0) * SharedGlobals.TileSize, entity.Position);
         // Talked to, its controller asks for the citizen of that id.
         var talked = Assert.IsType<GetAndListenToCitizensResponse>(client.Get("citizens-get-and-listen-to-citizens", new GetAndListenToCitizensRequest { Citizens = [Guid.Parse(entity.Parameters["citizen_id"])] }));
         Assert.Equal(citizenId, Assert.Single(talked.CitizenResponses).Id);

@@ -38,7 +38,7 @@ public class WorldGenerationTests
         Assert.Equal(64, first.GetLength(0));
         Assert.Single(ServerGameState.Worlds.Values, world => world.Type == WorldModel.WorldType.Outside);
         Assert.Equal(new Point(32, 32), ServerGameState.SpawnTile);
-        Assert.True(ServerGameState.Entities.Values.Count(entity => entity.BaseId == EntityIds.FlintEntityGuid && Vector2.Distance(entity.Position.ToVector2() / 16, new Vector2(32)) < 20) >= 3);
+        Assert.True(ServerGameState.Entities.Values.Count(entity => entity.BaseId == EntityIds.FlintEntityGuid && Vector2.Distance(entity.Position.ToVector2() / SharedGlobals.TileSize, new Vector2(32)) < 20) >= 3);
 
         ServerGameState.Buildings[Guid.NewGuid()] = new global::ObteRa.SimulationModels.BuildingSimulationModel();
         WorldTile[,] again = Generate(58);

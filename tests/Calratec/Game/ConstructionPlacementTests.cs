@@ -33,7 +33,7 @@ public class ConstructionPlacementTests
                 "town_core", false, true, GameState.WorldTiles, new sbyte[64, 32]);
             foreach (var (id, tileX) in new[] { (EntityIds.WorkbenchGuid, 20), (EntityIds.TreeEntityGuid, 30) })
             {
-                DoodadDatabaseManager.SpawnDoodad(id, GameState.EntitySystem, ignoreControllers: true)!.Position = new Vector3(tileX * 16 + 8, 11 * 16 + 8, 0);
+                DoodadDatabaseManager.SpawnDoodad(id, GameState.EntitySystem, ignoreControllers: true)!.Position = new Vector3(tileX * SharedGlobals.TileSize + 8, 11 * SharedGlobals.TileSize + 8, 0);
             }
 
             GameState.EntitySystem.Initialize();

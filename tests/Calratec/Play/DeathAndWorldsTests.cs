@@ -134,7 +134,7 @@ public class DeathAndWorldsTests
             PlayerService.SendTeleport(new TeleportMessage { TargetBuildingId = altar.InstanceModel.Id });
 
             var character = ServerRunState.LoggedInPlayerCharacters[ann.Character.EntityId].Character;
-            PlayClient.Pump(() => character.Position == new Vector3(12 * 16, 21 * 16, 0));
+            PlayClient.Pump(() => character.Position == new Vector3(12 * SharedGlobals.TileSize, 21 * SharedGlobals.TileSize, 0));
         }
         finally
         {

@@ -188,7 +188,7 @@ public class EntityTemplateTests
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        Vector3 home = character.Position, far = new Vector3(800, 800, 0) * 16;
+        Vector3 home = character.Position, far = new Vector3(800, 800, 0) * SharedGlobals.TileSize;
         TestServer.OnServer(() => ServerRunState.ServerChunkedWorld = new ServerChunkedWorld(new Point(1024, 1024), new Point(32, 32), new Point(42, 36), new Point(16, 16)) { WorldId = character.WorldId });
         ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.TreeEntityGuid, Position = far, WorldId = character.WorldId });
         ServerEntityModel? tree = null;
@@ -322,7 +322,7 @@ public class EntityTemplateTests
         using var server = new TestServer(cheats: true);
         using var ann = new TestClient(server);
         var character = ann.LogIn();
-        TestServer.OnServer(() => ServerGameState.BiomeIds[(int)character.Position.X / 16, (int)character.Position.Y / 16] = BiomeIds.Plains);
+        TestServer.OnServer(() => ServerGameState.BiomeIds[(int)character.Position.X / SharedGlobals.TileSize, (int)character.Position.Y / SharedGlobals.TileSize] = BiomeIds.Plains);
 
         ann.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = EntityIds.LootChestMinor, Position = character.Position, WorldId = character.WorldId });
 

@@ -113,7 +113,7 @@ public class PlayerActionTests
         // An item lies elsewhere in the world: the pit takes those in its tiles into the storage's inventory.
         TestServer.OnServer(() => WorldItemServerManager.SpawnNewItemAsWorldItem("material:wood_plank", 1, ann.Character.Position - new Vector3(200, 0, 0), Vector3.Zero, ann.Character.WorldId));
         // Its map's pit lies across the middle of the storage's tiles.
-        var pit = new Vector3((storage.InstanceModel.TileBounds.Center.ToVector2() + new Vector2(0.5f)) * 16, 0);
+        var pit = new Vector3((storage.InstanceModel.TileBounds.Center.ToVector2() + new Vector2(0.5f)) * SharedGlobals.TileSize, 0);
         foreach (Guid resource in new[] { EntityIds.LumberResourceEntityGuid, EntityIds.StoneResourceEntityGuid })
         {
             bob.Send("request-spawn-entity", new RequestSpawnEntityMessage { EntityBaseId = resource, Position = ann.Character.Position, WorldId = ann.Character.WorldId });
