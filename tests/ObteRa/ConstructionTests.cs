@@ -103,7 +103,7 @@ public class ConstructionTests
         var login = Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
         {
             Name = "Ann",
-            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Ann"), Inventory = new ItemInstanceModel[36] },
+            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Ann"), Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize] },
         }));
         Assert.Contains("material_storage:0", login.FullGameState.ConstructionRecipes);
         // Construction mode lists the watermill, the wall and the gate once: their facings and

@@ -64,7 +64,7 @@ public class GodsTests
         var state = Assert.IsType<LoginResponseMessage>(second.Get("user-login", new LoginModelMessage
         {
             Name = "Bob",
-            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Bob"), Inventory = new ItemInstanceModel[36] },
+            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter("Bob"), Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize] },
         })).FullGameState;
         Assert.Equal((0, 1), (state.WorshipPoints, state.GodProgression["ceres"].TotalWorshipPoints));
         Assert.Contains("ceres_unlock:harvest", state.AcquiredWorshipUnlocks);

@@ -1,3 +1,4 @@
+using Shared;
 using Shared.Inventory;
 using Shared.Models.Items;
 using Shared.Models.Player;
@@ -17,7 +18,7 @@ public class InventorySortTests
         using var server = new TestServer();
         using var client = new TestClient(server);
         var character = TestClient.NewCharacter("Ann");
-        var inventory = new ItemInstanceModel[36];
+        var inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize];
         inventory[7] = new ItemInstanceModel("material:coal") { Id = Guid.NewGuid(), StackCount = 2 };
         inventory[30] = new ItemInstanceModel("material:bone") { Id = Guid.NewGuid(), StackCount = 1 };
         client.Get("user-login", new LoginModelMessage { Name = "Ann", CharacterInfo = new PlayerLoginModel { Character = character, Inventory = inventory } });

@@ -31,7 +31,7 @@ public class LoginTests
                     InventoryId = Guid.NewGuid(), EquipmentInventoryId = Guid.NewGuid(), SecondaryEquipmentInventoryId = Guid.NewGuid(),
                 },
             },
-            Inventory = new ItemInstanceModel[36],
+            Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize],
             Money = 12,
         },
     };

@@ -127,7 +127,7 @@ public class ServerSpellsAndAurasTests
         Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
         {
             Name = "Ann",
-            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[36], Equipment = equipment },
+            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize], Equipment = equipment },
         }));
 
         float axePower = -1;

@@ -8,6 +8,7 @@ using ObteRa.World.Generation;
 using ObteRa.Saving;
 using ObteRa.Server;
 using ObteRa.MessageModels.Players;
+using Shared;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using MessageType = ObteRa.Server.RiptideServer.MessageType;
@@ -120,7 +121,7 @@ public sealed class TestClient : IDisposable
     public PlayerCharacterModel LogIn(params ItemInstanceModel[] carried)
     {
         var character = NewCharacter("Ann");
-        var inventory = new ItemInstanceModel[36];
+        var inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize];
         carried.CopyTo(inventory, 0);
         if (Get("user-login", new LoginModelMessage
             {

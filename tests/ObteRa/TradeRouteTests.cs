@@ -9,6 +9,7 @@ using ObteRa.ServerControllers;
 using ObteRa.ServerManagers;
 using ObteRa.ServerServices;
 using ObteRa.SimulationModels;
+using Shared;
 using Shared.Messages;
 using Shared.Models.Buildings;
 using Shared.Models.Items;
@@ -55,7 +56,7 @@ public class TradeRouteTests
         Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
         {
             Name = "Ann",
-            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[36] },
+            CharacterInfo = new PlayerLoginModel { Character = character, Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize] },
         }));
         // On the server's thread, which runs the routes' stages between its updates.
         (TradeRouteResult Result, bool Kept, CitizenStatus Carrier, TradeRouteResult Again) created = default;

@@ -6,6 +6,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.MessageModels.WorldItems;
 using ObteRa.Saving;
 using ObteRa.ServerServices;
+using Shared;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.Shared;
@@ -22,7 +23,7 @@ public class WorldItemTests
         using var client = new TestClient(server);
         var wheat = new ItemInstanceModel("material:wheat") { Id = Guid.NewGuid(), StackCount = 3 };
         var character = TestClient.NewCharacter("Ann");
-        var inventory = new ItemInstanceModel[36];
+        var inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize];
         inventory[0] = wheat;
         Assert.IsType<LoginResponseMessage>(client.Get("user-login", new LoginModelMessage
         {
@@ -54,7 +55,7 @@ public class WorldItemTests
         using (var ann = new TestClient(server))
         {
             // The bag is full (two sticks and swords), so the torch is dropped.
-            var character = ann.LogIn(Enumerable.Range(0, 36).Select(slot => new ItemInstanceModel(slot == 0 ? "material:wood_stick" : "weapon:flint:sword") { Id = Guid.NewGuid(), StackCount = slot == 0 ? 2 : 1 }).ToArray());
+            var character = ann.LogIn(Enumerable.Range(0, SharedGlobals.DefaultInventorySize).Select(slot => new ItemInstanceModel(slot == 0 ? "material:wood_stick" : "weapon:flint:sword") { Id = Guid.NewGuid(), StackCount = slot == 0 ? 2 : 1 }).ToArray());
             // The game has run a while when the torch, its crafter's own for a while, falls.
             Thread.Sleep(1000);
             ann.Send("player-craft-item", new CraftItemMessage { CraftingRecipeId = "torch:0", PlayerCharacterId = character.EntityId, CraftAmount = 1, DropOnGroundDirection = 0 });

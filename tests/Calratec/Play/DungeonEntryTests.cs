@@ -139,7 +139,7 @@ public class DungeonEntryTests
         var saved = TestClient.NewCharacter("Carl");
         saved.WorldId = location.Id;
         var login = Assert.IsType<LoginResponseMessage>(carl.Get("user-login",
-            new LoginModelMessage { Name = "Carl", CharacterInfo = new PlayerLoginModel { Character = saved, Inventory = new ItemInstanceModel[36] } }));
+            new LoginModelMessage { Name = "Carl", CharacterInfo = new PlayerLoginModel { Character = saved, Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize] } }));
 
         Assert.Equal(location.Id, login.FullGameState.ActiveDungeon!.Id);
         Assert.Equal(location.Id, ServerRunState.LoggedInPlayerCharacters[saved.EntityId].Character.WorldId);

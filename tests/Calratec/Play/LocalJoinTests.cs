@@ -5,6 +5,7 @@ using ObteRa.MessageModels.Players;
 using ObteRa.Server;
 using ObteRa.Server.RiptideSteam;
 using Steamworks;
+using Shared;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.ObteRa;
@@ -41,7 +42,7 @@ public class LocalJoinTests
                 CharacterInfo = new PlayerLoginModel
                 {
                     Character = TestClient.NewCharacter("Ann"),
-                    Inventory = new ItemInstanceModel[36],
+                    Inventory = new ItemInstanceModel[SharedGlobals.DefaultInventorySize],
                 },
             }, response => login = response, 5);
             PlayClient.Pump(() => login != null);

@@ -4,6 +4,7 @@ using Calratec.Multiplayer.Network;
 using Calratec.Multiplayer.Services;
 using ObteRa.MessageModels.Players;
 using ObteRa.Server;
+using Shared;
 using Shared.Models.Items;
 using Shared.Models.Player;
 using Tests.ObteRa;
@@ -30,7 +31,7 @@ public sealed class PlayClient : IDisposable
         NetworkManager.Get<LoginResponseMessage>("user-login", new LoginModelMessage
         {
             Name = name,
-            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter(name), Inventory = [.. carried, .. new ItemInstanceModel[36 - carried.Length]] },
+            CharacterInfo = new PlayerLoginModel { Character = TestClient.NewCharacter(name), Inventory = [.. carried, .. new ItemInstanceModel[SharedGlobals.DefaultInventorySize - carried.Length]] },
         }, response => login = response, 5);
         Pump(() => login != null);
         Login = login!;
