@@ -289,9 +289,9 @@ doodads.AddDoodad(Doodad(Guid.Parse("3f6c2a1e-7b4d-4e8a-9c05-d2e1f0a8b7c3"), "ma
 doodads.AddDoodad(Doodad(EntityIds.CampFire, "campfire", "furniture", Controller("campfire"), Collision(8, 12), Record("Interact"),
     Record("Furniture", ("CraftingStationFlags", new[] { "campfire" }))));
 doodads.AddDoodad(Doodad(Guid.Parse("751dacfc-8425-413d-a0b4-8326fb9a7f8d"), "barricade", "furniture", Controller("barricade"), Collision(8, 16), Health(10)));
-// What the first commit's other entity constructions place (player_tent:0, cauldron:0,
+// What the other entity constructions place (player_tent:0, cauldron:0,
 // construction:wartable, lightbench:0, camerabench:0 and the three dummies), with the controllers
-// that it holds for them: the tent is sat in, the cauldron and the war table open the crafting of
+// that the code holds for them: the tent is sat in, the cauldron and the war table open the crafting of
 // their station's recipes (the war table's, the war declarations), the light bench the light mode,
 // the camera bench the cinematic camera; the dummies are hit (health a stand-in that many hits don't spend),
 // the aggro dummy drawing the creatures as a player does (its faction), the invisible one not drawn.
