@@ -19,15 +19,15 @@ namespace Calratec.Entities.Controllers.Other;
 /// </summary>
 public class SulphurVentController : AbstractController
 {
-    private static readonly DorleZa.Shared.Graphics.SpriteSheet Dust2SpriteSheet = DorleZa.Shared.Content.SpriteSheet("media/particles/vfx/dusteffect");
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust2Animation = new DorleZa.Shared.Graphics.FrameAnimation([0, 1, 2, 3, 4]);
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust2Animation2 = new DorleZa.Shared.Graphics.FrameAnimation([8, 9, 10, 11, 12]);
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust2Animation3 = new DorleZa.Shared.Graphics.FrameAnimation([16, 17, 18, 19, 20]);
+    private static readonly DorleZa.Shared.Graphics.SpriteSheet DustEffectSpriteSheet = DorleZa.Shared.Content.SpriteSheet("media/particles/vfx/dusteffect");
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustEffectAnimation = new DorleZa.Shared.Graphics.FrameAnimation([0, 1, 2, 3, 4]);
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustEffectAnimation2 = new DorleZa.Shared.Graphics.FrameAnimation([8, 9, 10, 11, 12]);
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustEffectAnimation3 = new DorleZa.Shared.Graphics.FrameAnimation([16, 17, 18, 19, 20]);
 
-    private static readonly DorleZa.Shared.Graphics.SpriteSheet Dust3SpriteSheet = DorleZa.Shared.Content.SpriteSheet("media/particles/vfx/dustgeneric");
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust3Animation = new DorleZa.Shared.Graphics.FrameAnimation([0, 1, 2, 3, 4, 5, 6]);
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust3Animation2 = new DorleZa.Shared.Graphics.FrameAnimation([7, 8, 9, 10, 11, 12, 13]);
-    private static readonly DorleZa.Shared.Graphics.FrameAnimation Dust3Animation3 = new DorleZa.Shared.Graphics.FrameAnimation([14, 15, 16, 17, 18, 19, 20]);
+    private static readonly DorleZa.Shared.Graphics.SpriteSheet DustGenericSpriteSheet = DorleZa.Shared.Content.SpriteSheet("media/particles/vfx/dustgeneric");
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustGenericAnimation = new DorleZa.Shared.Graphics.FrameAnimation([0, 1, 2, 3, 4, 5, 6]);
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustGenericAnimation2 = new DorleZa.Shared.Graphics.FrameAnimation([7, 8, 9, 10, 11, 12, 13]);
+    private static readonly DorleZa.Shared.Graphics.FrameAnimation DustGenericAnimation3 = new DorleZa.Shared.Graphics.FrameAnimation([14, 15, 16, 17, 18, 19, 20]);
     
     private EntitySpacAnimationStateMachine _animationStateMachine = null!;
     private bool _bigVent = false;
@@ -97,9 +97,9 @@ public class SulphurVentController : AbstractController
                 DorleZa.Shared.Helpers.EffectHelper.SpawnParticles(Entity.Fdt, 120, () =>
                 {
                     if(DorleZa.Shared.Helpers.RandomHelper.NextBool(Globals.ParticleRandom))
-                        CreateLowerDustParticles(true);
+                        CreateLowerDustEffectParticles(true);
                     else
-                        CreateLowerDustParticles2(true);
+                        CreateLowerDustGenericParticles(true);
                 });
             }
             else
@@ -107,9 +107,9 @@ public class SulphurVentController : AbstractController
                 DorleZa.Shared.Helpers.EffectHelper.SpawnParticles(Entity.Fdt, 40, () =>
                 {
                     if(DorleZa.Shared.Helpers.RandomHelper.NextBool(Globals.ParticleRandom))
-                        CreateLowerDustParticles(false);
+                        CreateLowerDustEffectParticles(false);
                     else
-                        CreateLowerDustParticles2(false);
+                        CreateLowerDustGenericParticles(false);
                 });
             }
         }
@@ -119,7 +119,7 @@ public class SulphurVentController : AbstractController
     /// One dust puff from the dusteffect sheet, thrown outward in a random direction and slowed by
     /// air friction equal to its launch speed.
     /// </summary>
-    private void CreateLowerDustParticles(bool big)
+    private void CreateLowerDustEffectParticles(bool big)
     {
         var particleIndex = Calratec.Graphics.ParticleSystem.NewParticle();
         Calratec.Graphics.ParticleSystem.Mask[particleIndex] =
@@ -133,7 +133,7 @@ public class SulphurVentController : AbstractController
         };
         Calratec.Graphics.ParticleSystem.Drawable[particleIndex] = new Calratec.Graphics.Drawable()
         {
-            Sprite = Dust2SpriteSheet,
+            Sprite = DustEffectSpriteSheet,
             Frame = 0,
             Offset = new Vector3(0f, 1f, 0f),
             Vertical = false,
@@ -144,7 +144,7 @@ public class SulphurVentController : AbstractController
         var ind = Globals.ParticleRandom.Next(3);
         Calratec.Graphics.ParticleSystem.Animation[particleIndex] = new Calratec.Graphics.ParticleAnimation()
         {
-            FrameAnimation = ind == 0 ? Dust2Animation : ind == 1 ? Dust2Animation2 : Dust2Animation3, TimeScale = 1f
+            FrameAnimation = ind == 0 ? DustEffectAnimation : ind == 1 ? DustEffectAnimation2 : DustEffectAnimation3, TimeScale = 1f
         };
         Calratec.Graphics.ParticleSystem.Position[particleIndex] = new Calratec.Graphics.Position()
         {
@@ -168,10 +168,10 @@ public class SulphurVentController : AbstractController
     }
     
     /// <summary>
-    /// Same as CreateLowerDustParticles but using the dustgeneric sheet and its three rows of seven
+    /// Same as CreateLowerDustEffectParticles but using the dustgeneric sheet and its three rows of seven
     /// frames.
     /// </summary>
-    private void CreateLowerDustParticles2(bool big)
+    private void CreateLowerDustGenericParticles(bool big)
     {
         var particleIndex = Calratec.Graphics.ParticleSystem.NewParticle();
         Calratec.Graphics.ParticleSystem.Mask[particleIndex] =
@@ -185,7 +185,7 @@ public class SulphurVentController : AbstractController
         };
         Calratec.Graphics.ParticleSystem.Drawable[particleIndex] = new Calratec.Graphics.Drawable()
         {
-            Sprite = Dust3SpriteSheet,
+            Sprite = DustGenericSpriteSheet,
             Frame = 0,
             Offset = new Vector3(0f, 1f, 0f),
             Vertical = false,
@@ -195,7 +195,7 @@ public class SulphurVentController : AbstractController
         var ind = Globals.ParticleRandom.Next(3);
         Calratec.Graphics.ParticleSystem.Animation[particleIndex] = new Calratec.Graphics.ParticleAnimation()
         {
-            FrameAnimation = ind == 0 ? Dust3Animation : ind == 1 ? Dust3Animation2 : Dust3Animation3, TimeScale = 1f
+            FrameAnimation = ind == 0 ? DustGenericAnimation : ind == 1 ? DustGenericAnimation2 : DustGenericAnimation3, TimeScale = 1f
         };
         Calratec.Graphics.ParticleSystem.Position[particleIndex] = new Calratec.Graphics.Position()
         {
