@@ -522,7 +522,7 @@ public class Cart2Controller : FurnitureController
         entityWrapper.System.CollisionGroup.UpdatePositionAndVelocity(entityWrapper);
     }
 
-    private void UpdateHeldEntityPosition2(ref Guid? slot, float i, bool disablePickup)
+    private void UpdateHeldEntityCollision(ref Guid? slot, float i, bool disablePickup)
     {
         if (slot == null)
         {
@@ -586,11 +586,11 @@ public class Cart2Controller : FurnitureController
         var disablePickups = FollowingId != null && FollowingId.Equals(Globals.Game.Player.Id);
         
         //No collision
-        UpdateHeldEntityPosition2(ref Carried1, 0, disablePickups);
-        UpdateHeldEntityPosition2(ref Carried2, 1, disablePickups);
-        UpdateHeldEntityPosition2(ref Carried3, 2, disablePickups);
-        UpdateHeldEntityPosition2(ref Carried4, 3, disablePickups);
-        UpdateHeldEntityPosition2(ref Carried5, 3, disablePickups);
+        UpdateHeldEntityCollision(ref Carried1, 0, disablePickups);
+        UpdateHeldEntityCollision(ref Carried2, 1, disablePickups);
+        UpdateHeldEntityCollision(ref Carried3, 2, disablePickups);
+        UpdateHeldEntityCollision(ref Carried4, 3, disablePickups);
+        UpdateHeldEntityCollision(ref Carried5, 3, disablePickups);
     }
 
     public override void ReceiveEntityVfxMessage(byte vfx)
