@@ -181,7 +181,7 @@ namespace Calratec.World.AutoTile
             15, 15, 13, 15, 15, 15
         };
 
-        private static List<(Vector2 position, float value)> BlueNoisePoints2 = new List<(Vector2, float)>();
+        private static List<(Vector2 position, float value)> BlueNoisePoints = new List<(Vector2, float)>();
 
         private static List<(Vector2 offset, float value)>[,] BlueNoisePointsGrid;
 
@@ -197,7 +197,7 @@ namespace Calratec.World.AutoTile
 
         private float[] _flowerNoiseArray = Array.Empty<float>();
 
-        private float[] _flowerNoiseArray2 = Array.Empty<float>();
+        private float[] _flowerVariationNoiseArray = Array.Empty<float>();
 
         public SpriteSheet FlowerSheet2 = DorleZa.Shared.Content.AutoMetalAndNormal("media/sprites/flora/tiny_flowers", 16, 16, default(Vector2), true);
 
@@ -225,15 +225,15 @@ namespace Calratec.World.AutoTile
         /// </summary>
         public static void GenerateBlueNoisePoints()
         {
-            BlueNoisePoints2.Clear();
+            BlueNoisePoints.Clear();
             int seed = 1811144480;
-            BlueNoiseGenerator.Generate4(512f, 512f, new float[3] { 2f, 2f, 2f }, BlueNoisePoints2, seed, true);
+            BlueNoiseGenerator.Generate4(512f, 512f, new float[3] { 2f, 2f, 2f }, BlueNoisePoints, seed, true);
             int spacing = 2;
             int cellSize = 16 / spacing;
             int gridSize = 512 / cellSize;
             BlueNoisePointsGrid = new List<(Vector2 offset, float value)>[gridSize, gridSize];
             System.Random random = new System.Random();
-            foreach (var blueNoisePoint in BlueNoisePoints2)
+            foreach (var blueNoisePoint in BlueNoisePoints)
             {
                 Vector2 position = blueNoisePoint.position;
                 Vector2 offset = position / cellSize;
@@ -447,14 +447,14 @@ namespace Calratec.World.AutoTile
             if (_flowerNoiseArray.Length < areaSize)
             {
                 _flowerNoiseArray = new float[areaSize];
-                _flowerNoiseArray2 = new float[areaSize];
+                _flowerVariationNoiseArray = new float[areaSize];
             }
             NoiseHelper noiseHelper = new NoiseHelper();
             // The noise is sampled in world tile coordinates, so neighbouring chunks line up at
             // their seams.
             Point noiseOffset = new Point(16, 16);
             noiseHelper.GenUniformGrid2D(_flowerNoiseArray, startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.03125f, 141);
-            noiseHelper.GenUniformGrid2D(_flowerNoiseArray2, startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.125f, 141199);
+            noiseHelper.GenUniformGrid2D(_flowerVariationNoiseArray, startX + noiseOffset.X, startY + noiseOffset.Y, areaWidth, areaHeight, 0.125f, 141199);
             if (UseOldFlowers)
             {
                 DrawFlowersOld(worldTiles, startX, startY, endX, endY, offsetX, offsetY, batch, areaWidth);
@@ -500,7 +500,7 @@ namespace Calratec.World.AutoTile
                     int noiseX = j - startX;
                     int noiseY = i - startY;
                     float density = _flowerNoiseArray[noiseX + noiseY * noiseArrayWidth];
-                    float variation = _flowerNoiseArray2[noiseX + noiseY * noiseArrayWidth];
+                    float variation = _flowerVariationNoiseArray[noiseX + noiseY * noiseArrayWidth];
                     density = Math.Abs(density);
                     // Jitters the density by ±0.05 so edges of the noise patch are not smooth
                     // contours.
