@@ -485,7 +485,7 @@ public static class TestAndDebug
         }
 
         // These points come from BlueNoisePoints; the F8 handler in WorldGenTesting clears this
-        // list and fills BlueNoisePoints2 instead.
+        // list and fills ScaledBlueNoisePoints instead.
         if (BlueNoisePoints.Count > 0)
         {
             Vector2 offset = new Vector2(384, 0);
@@ -527,7 +527,7 @@ public static class TestAndDebug
 
         // draw points
         {
-            if (BlueNoisePoints2.Count > 0)
+            if (ScaledBlueNoisePoints.Count > 0)
             {
                 Vector2 offset = new Vector2(384, 0);
                 const int width = 1024;
@@ -537,7 +537,7 @@ public static class TestAndDebug
 
                     // Point colour shows its scale: above 1 is red, above 0.5 up to 1 is green,
                     // and anything else is white.
-                    foreach ((Vector2 point, float scale) in BlueNoisePoints2)
+                    foreach ((Vector2 point, float scale) in ScaledBlueNoisePoints)
                     {
                         Vector2 currPoint = point;
                         currPoint += offset;
@@ -924,7 +924,7 @@ public static class TestAndDebug
         else if (InputManager.Pressed(Keys.F8))
         {
             BlueNoisePoints.Clear();
-            BlueNoisePoints2.Clear();
+            ScaledBlueNoisePoints.Clear();
             // Points are generated only while Left Shift is not held; holding it just clears both
             // lists.
             if (InputManager.Up(Keys.LeftShift))
@@ -938,7 +938,7 @@ public static class TestAndDebug
                 BlueNoiseGenerator.Generate4(width, height, new float[]
                 {
                     0.5f, 0.5f, 0.5f, 0.5f, 0.5f, 1.0f, 1.0f, 1.5f
-                }, BlueNoisePoints2, 1811144480, false);
+                }, ScaledBlueNoisePoints, 1811144480, false);
                 
                 stopwatch.Stop();
             }
@@ -1016,10 +1016,10 @@ public static class TestAndDebug
     }
 
     /// <summary>
-    /// BlueNoisePoints2 pairs each point with the scale it was generated at.
+    /// ScaledBlueNoisePoints pairs each point with the scale it was generated at.
     /// </summary>
     private static List<Vector2> BlueNoisePoints = new List<Vector2>();
-    private static List<(Vector2, float)> BlueNoisePoints2 = new List<(Vector2, float)>();
+    private static List<(Vector2, float)> ScaledBlueNoisePoints = new List<(Vector2, float)>();
 
     /// <summary>
     /// DebugDrawToggle gates the UI overlay, and DebugDrawWorldToggle gates the ground overlay.
