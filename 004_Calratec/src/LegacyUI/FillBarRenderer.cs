@@ -266,18 +266,18 @@ public static class FillBarRenderer
     /// of zero or less draws nothing.
     /// </summary>
     private static void DrawBar(SpriteBatch batch, Vector2 position, float scale, float leftOffset, float fillWidth,
-        float progress1, FillColor fillColor1, Color color = default)
+        float progress, FillColor fillColor, Color color = default)
     {
-        if (progress1 <= 0) return;
+        if (progress <= 0) return;
         // Color's default is transparent black, so passing it, or leaving it out, means white. A
         // real transparent-black tint cannot be requested.
         if (color == default) color = Color.White;
 
-        progress1 = CandideMathHelper.ClampSafe(progress1, 0, 1);
+        progress = CandideMathHelper.ClampSafe(progress, 0, 1);
         // The fill texture is stretched to fillWidth times progress. At fillWidth 88 and progress
         // 0.25, the fill is 22 pixels wide.
-        batch.Draw(Fills[(int)fillColor1], position + new Vector2(leftOffset, 2 * scale), null, color,
-            0f, new Vector2(0, 0), new Vector2(fillWidth * progress1, scale), SpriteEffects.None, 0);
+        batch.Draw(Fills[(int)fillColor], position + new Vector2(leftOffset, 2 * scale), null, color,
+            0f, new Vector2(0, 0), new Vector2(fillWidth * progress, scale), SpriteEffects.None, 0);
     }
 
     /// <summary>
@@ -493,27 +493,27 @@ public static class FillBarRenderer
     /// </summary>
     private static void DrawBar2(
         SpriteBatch batch, int scale, float fillWidth, Point sizePoint, Point sizePointUnscaled,
-        Point posPoint, float progress1,
-        FillColor fillColor1, Color color = default
+        Point posPoint, float progress,
+        FillColor fillColor, Color color = default
     )
     {
         // A progress of zero or less draws nothing. Passing the default color means white.
-        if (progress1 <= 0) return;
+        if (progress <= 0) return;
         if (color == default) color = Color.White;
-        progress1 = CandideMathHelper.ClampSafe(progress1, 0, 1);
+        progress = CandideMathHelper.ClampSafe(progress, 0, 1);
 
         // 2 unscaled texels are always shown once progress is above zero, and the rest scales with
         // progress. At fillWidth 88 and scale 2: progress 0.5 gives ceil((88 - 4) * 0.5 / 2) = 21,
         // plus 2 is 23 texels, which is 46 pixels; progress 1 gives 42 + 2 = 44 texels, which is
         // the full 88 pixels.
         const int fillWidthMultiplier = 2;
-        var newFillWidthUnscaled = new Vector2(MathF.Ceiling((fillWidth - fillWidthMultiplier * scale) * progress1 / scale),
+        var newFillWidthUnscaled = new Vector2(MathF.Ceiling((fillWidth - fillWidthMultiplier * scale) * progress / scale),
             sizePointUnscaled.Y).ToPoint();
         newFillWidthUnscaled.X += fillWidthMultiplier;
         // Both the destination and the source use the same texel count, so the fill texture is
         // cropped rather than stretched.
         var newFillWidth = new Point(newFillWidthUnscaled.X * scale, newFillWidthUnscaled.Y * scale);
-        batch.Draw(Bar2Fills[(int)fillColor1],
+        batch.Draw(Bar2Fills[(int)fillColor],
             new Rectangle(posPoint, newFillWidth),
             new Rectangle(Point.Zero, newFillWidthUnscaled), color);
     }
