@@ -53,11 +53,11 @@ public static class FurnitureManager
             return;
         }
 
-        var style2 = rotationData.Styles[style];
+        var styleFrames = rotationData.Styles[style];
             
         // The frame is chosen deterministically from the entity id, so every client picks the same
         // variant of the style.
-        entity.Frame = style2[EntityHelper.GetEntityIdBasedRandom(entityId, style2.Length)];
+        entity.Frame = styleFrames[EntityHelper.GetEntityIdBasedRandom(entityId, styleFrames.Length)];
 
         FurnitureGameStateController.ModifyFurnitureAmount(furnitureId, -1);
             
