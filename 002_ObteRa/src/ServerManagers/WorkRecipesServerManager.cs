@@ -39,7 +39,7 @@ public static class WorkRecipesServerManager
             return;
         
         // Sends to all connected cities to take changes into account
-        foreach ((Guid jobId2, var job) in ServerGameState.Jobs)
+        foreach ((Guid jobInstanceId, var job) in ServerGameState.Jobs)
         {
             // jobId is a base job type; every job instance of that type that has a citizen gets
             // its own message.
@@ -47,7 +47,7 @@ public static class WorkRecipesServerManager
                 job.CitizenId != null && 
                 ServerGameState.TryGetCitizen(job.CitizenId.Value, out var result))
             {
-                JobsServerService.Send_JobRecipesChanged(new UpdateJobRecipesMessage(jobId2, result));
+                JobsServerService.Send_JobRecipesChanged(new UpdateJobRecipesMessage(jobInstanceId, result));
             }
         }
     }
