@@ -1102,11 +1102,11 @@ public static partial class ExteriorWorldHandler
         exteriorWorld.Remove(info);
 
         // insert the new world, but with the same treeleaf
-        var exteriorWorld2 = new ExteriorWorld(data, building.Model.TileBounds, world.Id);
+        var newExteriorWorld = new ExteriorWorld(data, building.Model.TileBounds, world.Id);
         // The new world reuses the old tree leaf, since its bounds are unchanged.
-        exteriorWorld2.TreeLeaf = exteriorWorld.TreeLeaf;
-        ExteriorWorldsTree.SetItem(exteriorWorld2.TreeLeaf, exteriorWorld2);
-        ExteriorWorlds[world.Id] = exteriorWorld2;
+        newExteriorWorld.TreeLeaf = exteriorWorld.TreeLeaf;
+        ExteriorWorldsTree.SetItem(newExteriorWorld.TreeLeaf, newExteriorWorld);
+        ExteriorWorlds[world.Id] = newExteriorWorld;
 
         // Resets the world offset to zero now that we are done processing.
         TempState.CurrentlyUpdatingBuilding = null;
