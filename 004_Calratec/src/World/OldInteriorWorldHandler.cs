@@ -318,11 +318,11 @@ namespace Calratec.World
                     {
                         Globals.Game.Camera.Following = true;
 
-                        foreach (WorldData world2 in ActiveWorlds)
+                        foreach (WorldData activeWorld in ActiveWorlds)
                         {
-                            if (world2.ToBeRemoved)
+                            if (activeWorld.ToBeRemoved)
                             {
-                                world2.Dispose();
+                                activeWorld.Dispose();
                             }
                         }
                         ActiveWorlds.RemoveAll(item => item.ToBeRemoved);
@@ -341,11 +341,11 @@ namespace Calratec.World
                     Globals.Game.Camera.Following = true;
                     Globals.Game.Camera.Transitioning = false;
 
-                    foreach (WorldData world2 in ActiveWorlds)
+                    foreach (WorldData activeWorld in ActiveWorlds)
                     {
-                        if (world2.World != MainWorld)
+                        if (activeWorld.World != MainWorld)
                         {
-                            world2.Dispose();
+                            activeWorld.Dispose();
                         }
                     }
                     ActiveWorlds.RemoveAll(item => item.World != MainWorld);
