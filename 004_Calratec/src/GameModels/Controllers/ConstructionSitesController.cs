@@ -41,10 +41,10 @@ namespace Calratec.GameModels.Controllers
             // An unknown id does nothing, so no effect plays for it.
             if (!GameState.TryGetConstructionSite(id, out var constructionSite))
                 return;
-            if(GameState.ConstructionSites.Remove(id, out var constructionSite2))
+            if(GameState.ConstructionSites.Remove(id, out var removedConstructionSite))
             {
-                ConstructionSitesSystem.ConstructionPlacedVfx(constructionSite2);
-                constructionSite2.Dispose();
+                ConstructionSitesSystem.ConstructionPlacedVfx(removedConstructionSite);
+                removedConstructionSite.Dispose();
             }
         }
 
