@@ -116,8 +116,8 @@ public static class TimeSystem
             }
         }
 
-        var dir2 = VectorExtension.AngleToVector((float)GameState.Time.TimeOfDay.TotalHours / pointCount * MathHelper.Pi * 2 - MathHelper.PiOver2);
-        VisualDebug.Line(screenSpacePlayer + dir2 * 16, screenSpacePlayer + dir2 * (120 - 16), Color.White);
+        var currentTimeDir = VectorExtension.AngleToVector((float)GameState.Time.TimeOfDay.TotalHours / pointCount * MathHelper.Pi * 2 - MathHelper.PiOver2);
+        VisualDebug.Line(screenSpacePlayer + currentTimeDir * 16, screenSpacePlayer + currentTimeDir * (120 - 16), Color.White);
 
         VisualDebugText.Draw(screenSpacePlayer, $"Hour: {Hour:F}, Day: {Day}, Night: {IsNight}", Color.White, PixelSpriteFont.Arial, Vector2.One);
     }
