@@ -45,8 +45,8 @@ public class InteriorWindowController : AbstractController
         var light = new Vector3(235, 205, 141) / 255f * 3f;
         lightSource.Color = Vector3.Lerp(light, night, curve);
         var notnight = new Vector3(40, 40, 35) / 255f*0.7f;
-        var light2 = new Vector3(1f,1f,1f);
-        Entity.Color = new Color(Vector3.Lerp(light2, notnight, curve));
+        var whiteTint = new Vector3(1f,1f,1f);
+        Entity.Color = new Color(Vector3.Lerp(whiteTint, notnight, curve));
         // Attenuation and radius are fixed, and shadows are off because the light is ambient.
         lightSource.Attenuation = new Vector3(1, 32*50, 32*200);
         lightSource.Radius = 6*9f;
