@@ -282,13 +282,13 @@ public sealed class World
         graphics.Clear(Color.Transparent);
         graphics.SetRenderTarget(null);
 
-        var oldAutoTileWallMaskRenderTarget = new RenderTarget2D(graphics, map.PixelWidth, map.PixelHeight);
-        var oldAutoTileWallMaskRenderTarget2 = new RenderTarget2D(graphics, map.PixelWidth, map.PixelHeight);
-        tiler.RenderAll(worldTiles, tileHeights, 0, 0, map.HorizontalTiles, map.VerticalTiles, 0, 0, autoTileRenderTarget, oldAutoTileWallMaskRenderTarget, oldAutoTileWallMaskRenderTarget2);
+        var autoTileNormalRenderTarget = new RenderTarget2D(graphics, map.PixelWidth, map.PixelHeight);
+        var autoTileMetalRenderTarget = new RenderTarget2D(graphics, map.PixelWidth, map.PixelHeight);
+        tiler.RenderAll(worldTiles, tileHeights, 0, 0, map.HorizontalTiles, map.VerticalTiles, 0, 0, autoTileRenderTarget, autoTileNormalRenderTarget, autoTileMetalRenderTarget);
 
         // Removes any stale autotiles layer before adding the new image layer.
         map.Layers.RemoveAll(layer => layer.Name == "autotiles");
-        map.Layers.Add(new ImageLayer("autotiles", autoTileRenderTarget, oldAutoTileWallMaskRenderTarget, oldAutoTileWallMaskRenderTarget2)
+        map.Layers.Add(new ImageLayer("autotiles", autoTileRenderTarget, autoTileNormalRenderTarget, autoTileMetalRenderTarget)
         {
             Visible = true,
             Opacity = 1
