@@ -34,7 +34,7 @@ namespace Shared.Data
             // left out entirely. A lookup for one of the missing tiers finds no key at all, which
             // is different from the null stored for Normal above. Code reading this map needs
             // TryGetValue or ContainsKey rather than the indexer.
-            Dictionary<ItemAuraTier, List<string>> tierWeaponsToTypeWeapons2 = new()
+            Dictionary<ItemAuraTier, List<string>> upperTierWeaponsToTypeWeapons = new()
             {
                 { ItemAuraTier.Superior, new() { "item_aura:melee:sharpened", "item_aura:melee:swift", "item_aura:melee:precise", "item_aura:melee:reaching", "item_aura:melee:forceful" } },
                 { ItemAuraTier.Exquisite, new() { "item_aura:melee:pristine", "item_aura:melee:masterwork" } },
@@ -149,7 +149,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 23,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "weapon:feathered:sword" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = upperTierWeaponsToTypeWeapons
             });
 
             // The Id names guardians_talon but the output is "weapon:guardian:sword". Its
@@ -170,7 +170,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 23,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "weapon:guardian:sword" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = upperTierWeaponsToTypeWeapons
 
             });
 
@@ -241,7 +241,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 29,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "weapon:tectonic:hammer" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = upperTierWeaponsToTypeWeapons
             });
 
             // The mechanicus sword and hammer differ only in the base weapon consumed. Each uses
@@ -261,7 +261,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 40,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "weapon:mechanicus:sword" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = upperTierWeaponsToTypeWeapons
             });
 
 
@@ -279,7 +279,7 @@ namespace Shared.Data
                 RequiredProgress = 40,
                 Experience = 40,
                 Output = new WorkOutputModel { Type = WorkOrderType.Item, Amount = 1, CraftedId = "weapon:mechanicus:hammer" },
-                PossibleItemAuras = tierWeaponsToTypeWeapons2
+                PossibleItemAuras = upperTierWeaponsToTypeWeapons
             });
 
             // Shields set no PossibleItemAuras, so the property keeps its default and shields roll
