@@ -32,14 +32,14 @@ namespace DorleZa.Shared.Algorithms
             GridScaleX = GridSizeX / gridSize.X;
             GridScaleY = GridSizeY / gridSize.Y;
 
-            var step = gridSize.X / GridSizeX;
-            var step2 = gridSize.Y / GridSizeY;
+            var stepX = gridSize.X / GridSizeX;
+            var stepY = gridSize.Y / GridSizeY;
 
             for (int y = 0; y < GridSizeY; y++)
             {
                 for (int x = 0; x < GridSizeX; x++)
                 {
-                    RectangleF area = new RectangleF(step * x, step2 * y, step, step2);
+                    RectangleF area = new RectangleF(stepX * x, stepY * y, stepX, stepY);
                     // Inflating by maxDistance lets a lookup find neighbours up to maxDistance
                     // away from any spot in the cell. A nearer point just beyond that reach is
                     // never seen.
