@@ -129,11 +129,11 @@ namespace Calratec.GameModels.Systems
 				}
 			}
 
-			// Volume falls from 1 at distance 0 to 0 at maxDistance1 along a QuadOut curve. Beyond
+			// Volume falls from 1 at distance 0 to 0 at maxDistance along a QuadOut curve. Beyond
 			// that range the event is stopped instead of playing silently.
-			void UpdateAudioEvent(AudioEvent audioEvent, float distance, int maxDistance1)
+			void UpdateAudioEvent(AudioEvent audioEvent, float distance, int maxDistance)
 			{
-				if (distance > maxDistance1)
+				if (distance > maxDistance)
 				{
 					audioEvent.Stop(true);
 					return;
@@ -142,7 +142,7 @@ namespace Calratec.GameModels.Systems
 				if (!audioEvent.Playing)
 					audioEvent.Play();
 				
-				float strength = CandideMathHelper.From1To0Between(distance, 0, maxDistance1).QuadOut() * 1f;
+				float strength = CandideMathHelper.From1To0Between(distance, 0, maxDistance).QuadOut() * 1f;
 				audioEvent.SetVolume(strength);
 				audioEvent.Update(dt);
 			}
