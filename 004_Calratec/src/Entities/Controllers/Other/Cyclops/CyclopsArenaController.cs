@@ -655,7 +655,7 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 		        Strength = 20f,
 		        UseLightSource = true
 	        };
-	        var visualExplosionData2 = new VisualExplosionData()
+	        var silentUnlitVisualExplosionData = new VisualExplosionData()
 	        {
 		        DrawExplosionSprites = true,
 		        MakeSound = false,
@@ -670,17 +670,17 @@ namespace Calratec.Entities.Controllers.Other.Cyclops
 		        UseLightSource = false
 	        };
 	        
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(-58, -7, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(-29, -3, 0), visualExplosionData2);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(-58, -7, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(-29, -3, 0), silentUnlitVisualExplosionData);
 	        // Only the centre explosion uses the data with sound and a light source, so the nine
 	        // blasts make one sound and one light.
 	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8), visualExplosionData);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(29, -3, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(58, -7, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(-41, -7, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(-2 * 8, -3, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(11, -1, 0), visualExplosionData2);
-	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(5 * 8, -6, 0), visualExplosionData2);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(29, -3, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 26, 2 * 8) + new Vector3(58, -7, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(-41, -7, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(-2 * 8, -3, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(11, -1, 0), silentUnlitVisualExplosionData);
+	        VisualExplosionHelper.DoExplosion(pos + new Vector3(0, 49, 2 * 8) + new Vector3(5 * 8, -6, 0), silentUnlitVisualExplosionData);
         }
 
         public void ExplodeAt(Vector3 position, Vector3 size, float step, float radius, float strength, bool heavy = true)
