@@ -4,6 +4,7 @@ using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using System.Linq;
 
+using Shared;
 using Shared.Models;
 using static Shared.Models.WorldTile;
 
@@ -76,7 +77,7 @@ public static class AutoTilerCliffs
                 int[] frames = wallSet.TopFrames;
                 if (cliffHeight > 0)
                 {
-                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - yOff) * 16), frames[random.Next(frames.Length, x, y)]);
+                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOff) * SharedGlobals.TileSize), frames[random.Next(frames.Length, x, y)]);
                     // Flag 2 is the tile below at the same height; when it is set, the face is
                     // hidden by that tile and only the top is drawn.
                     if ((mask & 2) != 2)
@@ -104,7 +105,7 @@ public static class AutoTilerCliffs
                             // top to the base row.
                             yOff--;
 
-                            DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - yOff) * 16), fr);
+                            DrawNoOffset(sheet, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOff) * SharedGlobals.TileSize), fr);
                             fr += sheet.ColumnCount;
                         }
                     }
@@ -133,7 +134,7 @@ public static class AutoTilerCliffs
                             // the same structure, which keeps it from spilling onto other terrain.
                             int faceRow = y + (downHeight - cl - 1);
                             if (faceRow < ySize && tiles[x, faceRow].Structure == structureType)
-                                DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - yOff) * 16), fr);
+                                DrawNoOffset(sheet, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOff) * SharedGlobals.TileSize), fr);
 
                             fr -= sheet.ColumnCount;
                         }
@@ -273,7 +274,7 @@ public static class AutoTilerCliffs
 
                     var sheet = cliffRule.PitBottomSheet;
 
-                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - index) * 16), frame);
+                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - index) * SharedGlobals.TileSize), frame);
                 }
                 return;
             }
@@ -285,7 +286,7 @@ public static class AutoTilerCliffs
 
         var sheet2 = cliffRule.Sprite;
         var frame2 = cliffRule.DiagonalRuleLookup[mask].GetFrame(x, y);
-        DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - cliffFrameYOffset) * 16), frame2);
+        DrawNoOffset(sheet2, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - cliffFrameYOffset) * SharedGlobals.TileSize), frame2);
         if (pitLike)
         {
             //  Draw the top bit of ground
@@ -310,7 +311,7 @@ public static class AutoTilerCliffs
 
                     var sheet = cliffRule.PitBottomSheet;
 
-                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * 16, (y - index) * 16), frame);
+                    DrawNoOffset(sheet, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - index) * SharedGlobals.TileSize), frame);
                 }
             }
         }
@@ -320,7 +321,7 @@ public static class AutoTilerCliffs
             // Each face row sits one tile lower and uses the frame one sheet row further down, so
             // frame2 + ColumnCount*i is face row i.
             cliffFrameYOffset--;
-            DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - cliffFrameYOffset) * 16), frame2 + sheet2.ColumnCount);
+            DrawNoOffset(sheet2, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - cliffFrameYOffset) * SharedGlobals.TileSize), frame2 + sheet2.ColumnCount);
 
             if (!pitLike)
             {
@@ -328,7 +329,7 @@ public static class AutoTilerCliffs
                 for (int i = 2; i <= cliffHeight; ++i)
                 {
                     cliffFrameYOffset--;
-                    DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - cliffFrameYOffset) * 16), frame2 + sheet2.ColumnCount * i);
+                    DrawNoOffset(sheet2, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - cliffFrameYOffset) * SharedGlobals.TileSize), frame2 + sheet2.ColumnCount * i);
                 }
             }
             else
@@ -343,7 +344,7 @@ public static class AutoTilerCliffs
                     if (yy >= ySize || tiles[x, yy].Structure != tileStructure)
                         break; // End early, offsets might don't line up
 
-                    DrawNoOffset(sheet2, batch, new Point((x - xOffset) * 16, (y - cliffFrameYOffset) * 16), frame2 + sheet2.ColumnCount * i);
+                    DrawNoOffset(sheet2, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - cliffFrameYOffset) * SharedGlobals.TileSize), frame2 + sheet2.ColumnCount * i);
                 }
             }
         }
