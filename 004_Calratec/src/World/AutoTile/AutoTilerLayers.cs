@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
+using Shared;
 using Shared.Models;
 using static Shared.Models.WorldTile;
 using static Calratec.World.AutoTile.AutoTiler;
@@ -151,7 +152,7 @@ public static partial class AutoTilerLayers
 
                 var pattern = rule.Tile16Set.MaskLookup[~mask & 15];
                 if (pattern.PatternMode == MultiTilePattern.Mode.None) continue;
-                rule.Tile16Set.Sprite.DrawNoOffset(batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), pattern.GetFrame(x, y), tileEffect);
+                rule.Tile16Set.Sprite.DrawNoOffset(batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), pattern.GetFrame(x, y), tileEffect);
             }
         }
 
