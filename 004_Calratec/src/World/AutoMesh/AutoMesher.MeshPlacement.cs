@@ -3,6 +3,7 @@ using DorleZa.Shared.GraphicsModels;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using System;
 using System.Collections.Generic;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
@@ -47,7 +48,7 @@ namespace Calratec.World.AutoMesh
         {
             // Tiles are 16 units apart on the XZ plane, so tile (2, 3) starts at (32, 0, 48)
             // before extraOffset is added.
-            Vector3 v = position.ToVector3Xz() * 16f + extraOffset;
+            Vector3 v = position.ToVector3Xz() * SharedGlobals.TileSize + extraOffset;
             for (int i = 0; i < meshVertices.Length; i += 3)
             {
                 Vector3 v1 = meshVertices[i];

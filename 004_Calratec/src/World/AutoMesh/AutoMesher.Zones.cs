@@ -1,5 +1,6 @@
 using DorleZa.Shared.GraphicsModels;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Models;
 
 namespace Calratec.World.AutoMesh;
@@ -33,9 +34,9 @@ public partial class AutoMesher
     private static readonly Vector3[][] WaterInnerCornerVertices =
     [
         CornerPost(0, 0),
-        CornerPost(16, 0),
-        CornerPost(0, 16),
-        CornerPost(16, 16),
+        CornerPost(SharedGlobals.TileSize, 0),
+        CornerPost(0, SharedGlobals.TileSize),
+        CornerPost(SharedGlobals.TileSize, SharedGlobals.TileSize),
     ];
 
     private static Vector3[][] CreateWaterBanks()
@@ -44,10 +45,10 @@ public partial class AutoMesher
         for (var mask = 0; mask < 16; mask++)
         {
             var vertices = new List<Vector3>();
-            if ((mask & 1) == 0) AddWall(vertices, new Vector3(16, 0, 16), new Vector3(16, 0, 0));
-            if ((mask & 2) == 0) AddWall(vertices, new Vector3(0, 0, 16), new Vector3(16, 0, 16));
-            if ((mask & 4) == 0) AddWall(vertices, new Vector3(0, 0, 0), new Vector3(0, 0, 16));
-            if ((mask & 8) == 0) AddWall(vertices, new Vector3(16, 0, 0), new Vector3(0, 0, 0));
+            if ((mask & 1) == 0) AddWall(vertices, new Vector3(SharedGlobals.TileSize, 0, SharedGlobals.TileSize), new Vector3(SharedGlobals.TileSize, 0, 0));
+            if ((mask & 2) == 0) AddWall(vertices, new Vector3(0, 0, SharedGlobals.TileSize), new Vector3(SharedGlobals.TileSize, 0, SharedGlobals.TileSize));
+            if ((mask & 4) == 0) AddWall(vertices, new Vector3(0, 0, 0), new Vector3(0, 0, SharedGlobals.TileSize));
+            if ((mask & 8) == 0) AddWall(vertices, new Vector3(SharedGlobals.TileSize, 0, 0), new Vector3(0, 0, 0));
             banks[mask] = vertices.ToArray();
         }
 
@@ -97,7 +98,7 @@ public partial class AutoMesher
             }
         }
 
-        CreateZoneMesh(chunk, color, zoneType, height, PointReuseSet, Shared.SharedGlobals.TileSize);
+        CreateZoneMesh(chunk, color, zoneType, height, PointReuseSet, SharedGlobals.TileSize);
     }
 
     /// <summary>
@@ -115,6 +116,6 @@ public partial class AutoMesher
             }
         }
 
-        CreateZoneMesh(chunk, color, zoneType, height, PointReuseSet, Shared.SharedGlobals.TileSize);
+        CreateZoneMesh(chunk, color, zoneType, height, PointReuseSet, SharedGlobals.TileSize);
     }
 }

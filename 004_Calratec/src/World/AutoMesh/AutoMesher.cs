@@ -7,6 +7,7 @@ using ObteRa.World.Generation;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Runtime.InteropServices;
+using Shared;
 using Shared.Data;
 using Shared.Models;
 
@@ -351,8 +352,8 @@ public partial class AutoMesher
         {
             ref var v = ref verts[index];
             
-            v.Position.X *= 16;
-            v.Position.Z *= 16;
+            v.Position.X *= SharedGlobals.TileSize;
+            v.Position.Z *= SharedGlobals.TileSize;
         }
         
         // Collision is built from tile data, not from the scaled vertices, so its placement does
@@ -421,8 +422,8 @@ public partial class AutoMesher
         {
             ref var v = ref verts[index];
             
-            v.Position.X *= 16;
-            v.Position.Z *= 16;
+            v.Position.X *= SharedGlobals.TileSize;
+            v.Position.Z *= SharedGlobals.TileSize;
         }
         
         BuildCliffRuleMeshes(ruleSet, verticesOut, worldTiles, startX, startY, endX, endY, xSize, ySize);
