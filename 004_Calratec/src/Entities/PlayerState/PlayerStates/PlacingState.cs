@@ -21,6 +21,7 @@ using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Data.DataModels;
 using ObteRa.ServerControllers;
 using ObteRa.Toolkit;
+using Shared;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Models.Construction;
@@ -81,7 +82,7 @@ public class PlacingState : PlayerState
         // checks for a value above zero.
         LastPlaceAttemptTime -= (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-        var tileSize = 16;
+        var tileSize = SharedGlobals.TileSize;
         var mousePosition = PlayerPlacingControllerManager.Instance.PlacingPosition;
 
         // Constructions are centred on the cursor, while crops and tiles use the tile the cursor
@@ -198,7 +199,7 @@ public class PlacingState : PlayerState
         {
             if (firstPress)
             {
-                var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                var textPosition = PlacingTilePosition.ToVector2() * SharedGlobals.TileSize;
                 textPosition += new Vector2(8f, 0f);
                 FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_OutOfRange"), textPosition,
                     StyleHelper.RedWarningText);
@@ -246,7 +247,7 @@ public class PlacingState : PlayerState
             {
                 // Checks a one-tile area shrunk by one pixel on each side, so entities that only
                 // touch the tile's edge do not block the crop.
-                var rect = new RectangleF(PlacingTilePosition, 1, 1) * 16;
+                var rect = new RectangleF(PlacingTilePosition, 1, 1) * SharedGlobals.TileSize;
                 rect.Inflate(-1, -1, -1f, -1f);
 
                 var entities = WorldHandler.GetEntitiesTouchingRectangleArea(rect);
@@ -262,14 +263,14 @@ public class PlacingState : PlayerState
             {
                 if (result == CropServerController.CanPlantCropResult.InvalidGround)
                 {
-                    var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                    var textPosition = PlacingTilePosition.ToVector2() * SharedGlobals.TileSize;
                     textPosition += new Vector2(8f, 0f);
                     FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidGround"),
                         textPosition, StyleHelper.RedWarningText);
                 }
                 else if (result == CropServerController.CanPlantCropResult.InvalidBiome)
                 {
-                    var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                    var textPosition = PlacingTilePosition.ToVector2() * SharedGlobals.TileSize;
                     textPosition += new Vector2(8f, 0f);
                     FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidBiome"),
                         textPosition, StyleHelper.RedWarningText);
@@ -310,7 +311,7 @@ public class PlacingState : PlayerState
         {
             if (firstPress)
             {
-                var textPosition = PlacingTilePosition.ToVector2() * 16f;
+                var textPosition = PlacingTilePosition.ToVector2() * SharedGlobals.TileSize;
                 textPosition += new Vector2(8f, 0f);
                 FloatingTextSystem.AddNewFloatText(StringDefinitions.GetString("Player_Placement_InvalidPosition"),
                     textPosition, StyleHelper.RedWarningText);
@@ -386,7 +387,7 @@ public class PlacingState : PlayerState
                         0.4f));
 
             var tileBounds = Controller.PlacingParameters.Construction.ConstructionSpaceInfo.GetMainArea.TileBounds;
-            var tileSize = 16;
+            var tileSize = SharedGlobals.TileSize;
 
             // Model constructions skip the tile highlight here because BeforeRender draws their
             // tinted preview instead.
@@ -437,7 +438,7 @@ public class PlacingState : PlayerState
             var result = CropManager.CheckIsValidPlantLocation(Controller.PlacingParameters.CropData,
                 PlacingTilePosition);
 
-            var rect = new RectangleF(PlacingTilePosition, 1, 1) * 16;
+            var rect = new RectangleF(PlacingTilePosition, 1, 1) * SharedGlobals.TileSize;
             rect.Inflate(-1, -1, -1f, -1f);
 
             var entities = WorldHandler.GetEntitiesTouchingRectangleArea(rect);
