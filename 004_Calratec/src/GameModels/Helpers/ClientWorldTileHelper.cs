@@ -5,6 +5,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Entity;
 using System;
 using System.Runtime.InteropServices;
@@ -25,7 +26,7 @@ public static class ClientWorldTileHelper
     public static Point? GetWorldTilePos(Shared.Models.WorldTile[,] tiles, Vector2 worldPos)
     {
         // Calculate tile position from world pos
-        var tileWorldPos = worldPos / 16f;
+        var tileWorldPos = worldPos / SharedGlobals.TileSize;
 
         // Negative positions are rejected before the cast, because the int cast truncates toward
         // zero and would map -0.5 onto tile 0.
@@ -46,7 +47,7 @@ public static class ClientWorldTileHelper
     public static Point? GetWorldTilePos(string[,] tiles, Vector2 worldPos)
     {
         // Calculate tile position from world pos
-        var tileWorldPos = worldPos / 16f;
+        var tileWorldPos = worldPos / SharedGlobals.TileSize;
 
         if (tileWorldPos.X < 0 || tileWorldPos.Y < 0)
         {
@@ -83,7 +84,7 @@ public static class ClientWorldTileHelper
 
     public static Point? GetCameraCenterWorldTile(Shared.Models.WorldTile[,] tiles)
     {
-        var pos = Globals.Game.Camera.CurrentPositionCenter / 16f;
+        var pos = Globals.Game.Camera.CurrentPositionCenter / SharedGlobals.TileSize;
 
         if (pos.X < 0 || pos.Y < 0)
         {
@@ -237,7 +238,7 @@ public static class ClientWorldTileHelper
         if (localPlayerTile == null)
             return;
 
-        int tileSize = 16;
+        int tileSize = SharedGlobals.TileSize;
 
         int startPosOffsetPerTileX = (int)(Globals.Game.Camera.CurrentX / tileSize);
         int startPosOffsetPerTileY = (int)(Globals.Game.Camera.CurrentY / tileSize);
@@ -287,7 +288,7 @@ public static class ClientWorldTileHelper
         if (localPlayerTile == null)
             return;
 
-        int tileSize = 16;
+        int tileSize = SharedGlobals.TileSize;
 
         int startPosOffsetPerTileX = (int)(Globals.Game.Camera.CurrentX / tileSize);
         int startPosOffsetPerTileY = (int)(Globals.Game.Camera.CurrentY / tileSize);

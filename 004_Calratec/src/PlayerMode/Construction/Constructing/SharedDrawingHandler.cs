@@ -6,6 +6,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Models;
 using Shared.Models.Construction;
 
@@ -31,7 +32,7 @@ public static class SharedDrawingHandler
             return;
         }
 
-        var tileSize = 16;
+        var tileSize = SharedGlobals.TileSize;
         var endPos = new Vector2(placingTopLeftTile.X, placingTopLeftTile.Y) * tileSize;
         var valid = new Color(Color.White, 0.55f);
         foreach (var space in placingConstruction.SpaceInfo.Areas)
