@@ -14,6 +14,7 @@ using GameModels.Systems;
 using Graphics;
 using Microsoft.Xna.Framework;
 using Multiplayer;
+using Shared;
 using Shared.Combat;
 using Shared.Data;
 using Shared.Entity;
@@ -137,7 +138,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
             {
                 // Tile bounds are in tiles, and 16 converts them to world units before the stack's
                 // local position is added.
-                ConstructionSitesSystem.ConstructionBuiltVfx((building.Model.TileBounds.Location.ToVector2() * 16).ToVector3Xy() + Entity.Position, 8f);
+                ConstructionSitesSystem.ConstructionBuiltVfx((building.Model.TileBounds.Location.ToVector2() * SharedGlobals.TileSize).ToVector3Xy() + Entity.Position, 8f);
             }
         }
         // Negative amounts are clamped to zero.
@@ -224,7 +225,7 @@ public class MaterialStorageStackController : AbstractController, IResponseHandl
         {
             return;
         }
-        Vector3 position = building.Model.TileBounds.Location.ToVector3Xy() * 16 + Entity.Position;
+        Vector3 position = building.Model.TileBounds.Location.ToVector3Xy() * SharedGlobals.TileSize + Entity.Position;
 
         // The carried entity is spawned on the client right away, before the server confirms the
         // request.
