@@ -1,6 +1,7 @@
 using FMOD;
 using Microsoft.Xna.Framework;
 using DorleZa.Shared.Helpers;
+using Shared;
 
 namespace Calratec.Toolkit;
 
@@ -14,8 +15,8 @@ public static class FmodVectorExtension
     {
         return new VECTOR
         {
-            x = position.X * 0.0625f,
-            y = (position.Y - position.Z) * 0.0625f,
+            x = position.X * SharedGlobals.InverseTileSize,
+            y = (position.Y - position.Z) * SharedGlobals.InverseTileSize,
             z = 0f
         };
     }
