@@ -14,6 +14,7 @@ using DorleZa.Shared.Models;
 using DorleZa.Shared.Tiled;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Combat.Projectiles;
 using Shared.Models.Items;
 
@@ -497,7 +498,7 @@ public static partial class DeferredRenderer
 		// The camera hit box is in pixels and crop positions are in 16-pixel tiles. It is grown by
 		// a tile on three sides and four tiles on the last, so tall crops just off screen still
 		// draw.
-		tileArea *= 0.0625f;
+		tileArea *= SharedGlobals.InverseTileSize;
 		tileArea.Inflate(1f, 1f, 1f, 4f);
 		RasterizerState rasterizerState = _graphics.RasterizerState;
 		// Culling is turned off because a random flip negates M11 and reverses the winding. The
