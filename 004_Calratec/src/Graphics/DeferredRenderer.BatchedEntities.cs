@@ -10,6 +10,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
@@ -190,7 +191,7 @@ public static partial class DeferredRenderer
 
                 // Tile units are converted to world units at 16 per tile. For example, tiles (2,
                 // 3, 10, 5) become (32, 48, 160, 80).
-                RectangleF worldArea = tileArea.ToRectangleF() * 16;
+                RectangleF worldArea = tileArea.ToRectangleF() * SharedGlobals.TileSize;
                 
                 // The tree query is coarse. The exact tile-bounds check below removes worlds that
                 // do not really overlap.
@@ -334,7 +335,7 @@ public static partial class DeferredRenderer
                                     var exteriorWorldData = ExteriorWorldData.LoadExteriorWorldData(building.ExteriorMap);
                                     // The placement tile is converted to world units at 16 per
                                     // tile. For example, tile (4, 7) becomes (64, 0, 112).
-                                    var worldPosition = (ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile.ToVector3Xz() * 16);
+                                    var worldPosition = (ConstructionModeManager.Instance.ConstructingHandler.PlacingTopLeftTile.ToVector3Xz() * SharedGlobals.TileSize);
 
                                     foreach (WorldDoodad doodad in exteriorWorldData.SharedWorld.Doodads)
                                     {

@@ -8,6 +8,7 @@ using DorleZa.Shared.Graphics;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using System;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
@@ -222,7 +223,7 @@ public static partial class DeferredRenderer
                 // (16, 48), so pegs sit at middle X ± 6 and middle depth + {-22, 0, 22}.
                 if (c.TileWidth == 1)
                 {
-                    var realSize = 16 * new Vector2(c.TileWidth, c.TileHeight);
+                    var realSize = SharedGlobals.TileSize * new Vector2(c.TileWidth, c.TileHeight);
                     var halfSize = realSize / 2;
                     var areaMiddle = tileArea + halfSize;
 
@@ -247,7 +248,7 @@ public static partial class DeferredRenderer
                 }
                 else if (c.TileHeight == 1)
                 {
-                    var realSize = 16 * new Vector2(c.TileWidth, c.TileHeight);
+                    var realSize = SharedGlobals.TileSize * new Vector2(c.TileWidth, c.TileHeight);
                     var halfSize = realSize / 2;
                     var areaMiddle = tileArea + halfSize;
 
@@ -275,7 +276,7 @@ public static partial class DeferredRenderer
                 }
                 else if (c.TileWidth == 2 || c.TileHeight == 2)
                 {
-                    var halfSize = 16 * new Vector2(c.TileWidth, c.TileHeight) / 2;
+                    var halfSize = SharedGlobals.TileSize * new Vector2(c.TileWidth, c.TileHeight) / 2;
                     var areaMiddle = tileArea + halfSize;
 
                     for (int zx = 0; zx < 3; zx++)
@@ -301,7 +302,7 @@ public static partial class DeferredRenderer
                 {
                     // Larger sites place 8 pegs at the corners and edge midpoints of the (width-1,
                     // height-1) tile span. The fixed offset (8, -4, 12) is added on top.
-                    var around = 16 * new Vector2(c.TileWidth - 1, c.TileHeight - 1);
+                    var around = SharedGlobals.TileSize * new Vector2(c.TileWidth - 1, c.TileHeight - 1);
                     for (int zx = 0; zx < 3; zx++)
                     {
                         for (int zy = 0; zy < 3; zy++)
