@@ -12,6 +12,7 @@ using DorleZa.Shared.Tiled;
 using Calratec.World;
 using DorleZa.Shared.Graphics;
 using Calratec.Sound;
+using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
 
@@ -962,7 +963,7 @@ namespace Calratec.Graphics
                 }
                 
                 // Full gravity is 320 units per second squared, scaled per particle.
-                float gravityAmount = Gravity[i].GravityScale * 320 * General[i].Fdt;
+                float gravityAmount = Gravity[i].GravityScale * SharedGlobals.Gravity * General[i].Fdt;
 
                 Velocity[i].Vector.Z -= gravityAmount;
             }
