@@ -1,3 +1,5 @@
+using Shared;
+
 namespace ObteRa.Entities.ControllerSets.RobotBoss
 {
     public static class RobotBossFightConstants
@@ -8,10 +10,10 @@ namespace ObteRa.Entities.ControllerSets.RobotBoss
         /// <summary>
         /// Arena bounds are tile counts times 16, so 44 * 16 gives a left edge of 704.
         /// </summary>
-        public static int ArenaLeft = 44 * 16;
-        public static int ArenaRight = 67 * 16;
-        public static int ArenaTop = 33 * 16;
-        public static int ArenaBottom = 44 * 16;
+        public static int ArenaLeft = 44 * SharedGlobals.TileSize;
+        public static int ArenaRight = 67 * SharedGlobals.TileSize;
+        public static int ArenaTop = 33 * SharedGlobals.TileSize;
+        public static int ArenaBottom = 44 * SharedGlobals.TileSize;
         public static int ArenaZ = 32;
 
         /// <summary>
