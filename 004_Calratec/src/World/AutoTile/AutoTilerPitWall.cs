@@ -3,6 +3,7 @@ using DorleZa.Shared;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Models;
 using System;
@@ -47,14 +48,14 @@ public static class AutoTilerPitWall
             if (x != 0 && y != 0 && tileHeights[x - 1, y - 1] != height)
             {
                 // upper left
-                DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), 3);
+                DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), 3);
                 // draw
                 for (int i = 1; i < 3; ++i)
                 {
                     if ((y + i) < ySize)
                     {
                         if (tileHeights[x, y + i] == height)
-                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset + i) * 16), 3 + (i * sprite.ColumnCount));
+                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset + i) * SharedGlobals.TileSize), 3 + (i * sprite.ColumnCount));
                     }
                 }
             }
@@ -65,14 +66,14 @@ public static class AutoTilerPitWall
             if (x != xSize - 1 && y != 0 && tileHeights[x + 1, y - 1] != height)
             {
                 // upper right
-                DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), 4);
+                DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), 4);
                 // draw
                 for (int i = 1; i < 3; ++i)
                 {
                     if ((y + i) < ySize)
                     {
                         if (tileHeights[x, y + i] == height)
-                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset + i) * 16), 4 + (i * sprite.ColumnCount));
+                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset + i) * SharedGlobals.TileSize), 4 + (i * sprite.ColumnCount));
                     }
                 }
             }
@@ -83,7 +84,7 @@ public static class AutoTilerPitWall
             if (x != 0 && y != ySize - 1 && tileHeights[x - 1, y + 1] != height)
             {
                 // lower left
-                DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), 8);
+                DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), 8);
             }
         }
         if ((mask & 0b0011) == 0b0011)
@@ -91,7 +92,7 @@ public static class AutoTilerPitWall
             if (x != xSize - 1 && y != ySize - 1 && tileHeights[x + 1, y + 1] != height)
             {
                 // lower right
-                DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), 9);
+                DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), 9);
             }
         }
     }
@@ -149,16 +150,16 @@ public static class AutoTilerPitWall
                             if (tileHeights[x, y + yy] != height)
                                 break;
 
-                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset + yy) * 16), frame + (yy * sprite.ColumnCount));
+                            DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset + yy) * SharedGlobals.TileSize), frame + (yy * sprite.ColumnCount));
                         }
 
-                        DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), frame);
+                        DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), frame);
                         DrawPitWallCorners(x, y, xSize, ySize, mask, batch, height, sprite, tileHeights, xOffset, yOffset);
                     }
                     else
                     {
                         DrawPitWallCorners(x, y, xSize, ySize, mask, batch, height, sprite, tileHeights, xOffset, yOffset);
-                        DrawNoOffset(sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), frame);
+                        DrawNoOffset(sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), frame);
                     }
 
                     // Draw the ring around it
@@ -220,7 +221,7 @@ public static class AutoTilerPitWall
                         }
                     }
 
-                    sprite.DrawNoOffset(batch, new Point((x - xOffset) * 16, (y - yOffset) * 16), 28 + type);
+                    sprite.DrawNoOffset(batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize), 28 + type);
                 }
             }
         }

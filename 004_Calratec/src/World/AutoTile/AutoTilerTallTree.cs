@@ -1,5 +1,6 @@
 using Calratec.Graphics.Batcher;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Models;
 
 namespace Calratec.World.AutoTile;
@@ -51,8 +52,8 @@ public static class AutoTilerTallTree
                 var pattern = tile16Set.MaskLookup[mask];
                 if (pattern.PatternMode == MultiTilePattern.Mode.None) continue;
 
-                var lift = tileHeights[x, y] * 16;
-                AutoTiler.DrawNoOffset(tile16Set.Sprite, batch, new Point((x - xOffset) * 16, (y - yOffset) * 16 - lift), pattern.GetFrame(x, y));
+                var lift = tileHeights[x, y] * SharedGlobals.TileSize;
+                AutoTiler.DrawNoOffset(tile16Set.Sprite, batch, new Point((x - xOffset) * SharedGlobals.TileSize, (y - yOffset) * SharedGlobals.TileSize - lift), pattern.GetFrame(x, y));
             }
         }
     }
