@@ -1,4 +1,5 @@
 using Calratec.Database.Doodad;
+using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Calratec.Entities.Bridge;
@@ -29,7 +30,7 @@ public class ExteriorWorld
 		TileBounds = tileBounds;
 		WorldId = worldId;
 		// Tile bounds become pixel bounds at 16 pixels per tile.
-		Bounds = new RectangleF(tileBounds.X, tileBounds.Y, tileBounds.Width, tileBounds.Height) * 16;
+		Bounds = new RectangleF(tileBounds.X, tileBounds.Y, tileBounds.Width, tileBounds.Height) * SharedGlobals.TileSize;
 
 		ComplexEntities = new EntitySystem(WorldData.ComplexEntitiesCount)
 		{

@@ -30,6 +30,7 @@ using Calratec.World.AutoTile;
 using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models;
@@ -119,7 +120,7 @@ public static partial class ExteriorWorldHandler
         World.CheckChunks(cameraPosition, playerPosition, workbenchPosition);
 
         VisibleTileBounds = GetViewportTileBounds(cameraPosition);
-        VisiblePixelBounds = VisibleTileBounds.ToRectangleF() * 16f;
+        VisiblePixelBounds = VisibleTileBounds.ToRectangleF() * SharedGlobals.TileSize;
 
         UpdateExteriors(gt);
 
@@ -192,7 +193,7 @@ public static partial class ExteriorWorldHandler
                 {
                     // Moving onto another tile forces an immediate update and restarts the timer,
                     // so the map follows the camera without waiting up to a second.
-                    if (_lastWorldMapUpdatePosition != (cameraPosition / 16f).ToPoint())
+                    if (_lastWorldMapUpdatePosition != (cameraPosition / SharedGlobals.TileSize).ToPoint())
                     {
                         // Restarting the timer here avoids a second update soon after a
                         // movement-driven one.
@@ -216,7 +217,7 @@ public static partial class ExteriorWorldHandler
     {
         // Stores the tile-sized cell, using 16 pixels per tile, so Update can tell when the camera
         // has crossed into another tile.
-        _lastWorldMapUpdatePosition = (playerPosition / 16f).ToPoint();
+        _lastWorldMapUpdatePosition = (playerPosition / SharedGlobals.TileSize).ToPoint();
 
         int radius = 20;
 
@@ -1678,7 +1679,7 @@ public static partial class ExteriorWorldHandler
             var tile = GameState.WorldTiles[point.X, point.Y];
             var biomeId = GameState.BiomeIds[point.X, point.Y];
 
-            VisualDebug.Rectangle(point.ToVector2() * 16, (point.ToVector2() + Vector2.One) * 16, new Color(1, 1, 1, 0.33f), 1f, 0f);
+            VisualDebug.Rectangle(point.ToVector2() * SharedGlobals.TileSize, (point.ToVector2() + Vector2.One) * SharedGlobals.TileSize, new Color(1, 1, 1, 0.33f), 1f, 0f);
             VisualDebugText.Draw(InputManager.MousePosition + new Vector2(0, -12), tile.Ground.ToString(), Color.White,
                 PixelSpriteFont.ArialPixel,
                 Vector2.One / Globals.InterfaceScale, 0f);
@@ -1775,7 +1776,7 @@ public static partial class ExteriorWorldHandler
                     // Odd areas are shifted by half a tile so the box is centred on the tile.
                     if (area % 2 == 1)
                         visualBounds.Position += new Vector2(0.5f, 0.5f);
-                    visualBounds *= 16;
+                    visualBounds *= SharedGlobals.TileSize;
 
                     Color color = Color.Red;
                     if (poiSpaceModel.Size == PoiSize.Tiny)

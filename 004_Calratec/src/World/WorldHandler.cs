@@ -10,6 +10,7 @@ using ObteRa.Models.Worlds;
 using ImGuiNET;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Entity;
 using System;
 using System.Collections.Generic;
@@ -334,7 +335,7 @@ public static class WorldHandler
             // A building's exterior is moved into outdoor space using the building's tile origin at
             // 16 units per tile. For example, a building at tile (3,5) adds (48,80).
             if (world1.BuildingId.HasValue && GameState.Buildings.TryGetValue(world1.BuildingId.Value, out var building))
-                position1 += building.Model.TileBounds.Location.ToVector2() * 16f;
+                position1 += building.Model.TileBounds.Location.ToVector2() * SharedGlobals.TileSize;
             else
                 return null;
         }
@@ -343,7 +344,7 @@ public static class WorldHandler
         if (world2.Type == WorldModel.WorldType.Building)
         {
             if (world2.BuildingId.HasValue && GameState.Buildings.TryGetValue(world2.BuildingId.Value, out var building))
-                position2 += building.Model.TileBounds.Location.ToVector2() * 16f;
+                position2 += building.Model.TileBounds.Location.ToVector2() * SharedGlobals.TileSize;
             else
                 return null;
         }
