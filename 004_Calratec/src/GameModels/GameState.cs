@@ -26,6 +26,7 @@ using ObteRa.Models.Logistics;
 using ObteRa.Models.Worlds;
 using ObteRa.Toolkit;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models;
@@ -581,8 +582,8 @@ public static class GameState
         {
             var buildingCenterPos = TileBoundsHelper.GetCenteredPositionFromTileBounds(building.Model.TileBounds);
 
-            int width = building.Model.TileBounds.Width * 16;
-            int height = building.Model.TileBounds.Height * 16;
+            int width = building.Model.TileBounds.Width * SharedGlobals.TileSize;
+            int height = building.Model.TileBounds.Height * SharedGlobals.TileSize;
 
             if (CandideMathHelper.RectangleIntersectsCircle(buildingCenterPos, width, height, circlePos, radius))
             {

@@ -11,6 +11,7 @@ using Microsoft.Xna.Framework;
 using static Shared.Models.WorldTile;
 using System;
 using System.Collections.Generic;
+using Shared;
 using Shared.Models;
 
 namespace Calratec.GameModels.Controllers;
@@ -33,7 +34,7 @@ public static class CropController
         {
             // The tile is converted to world space at 16 pixels per tile, plus 8 to reach the
             // centre: tile (2,3) becomes (40,56).
-            SoundPlayer.Play3DEventOneShot("event:/environment/plant_seed", tilePosition.ToVector3Xy() * 16f + new Vector3(8f), 1f, 1f);
+            SoundPlayer.Play3DEventOneShot("event:/environment/plant_seed", tilePosition.ToVector3Xy() * SharedGlobals.TileSize + new Vector3(8f), 1f, 1f);
         }
     }
 

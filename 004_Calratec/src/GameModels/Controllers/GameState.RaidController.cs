@@ -8,6 +8,7 @@ using ObteRa.MessageModels.Raids;
 using ObteRa.Models;
 using ObteRa.ServerServices;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Models.Raids;
 using Shared.Text;
 
@@ -84,7 +85,7 @@ public static class RaidController
         if (messageId == 1)
         {
             //from the direction of
-            var centerTilePos = town.Model.TileBounds.Center.ToVector2() * 16f;
+            var centerTilePos = town.Model.TileBounds.Center.ToVector2() * SharedGlobals.TileSize;
             var newOrigin = raid.StartPosition;
             var directionVector = centerTilePos - newOrigin;
 

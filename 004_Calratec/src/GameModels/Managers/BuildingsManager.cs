@@ -23,6 +23,7 @@ using Calratec.GameModels.Models.Items;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models.Jobs;
+using Shared;
 using Shared.Text;
 using Shared.Data;
 using Shared.Models.Construction;
@@ -422,7 +423,7 @@ public static class BuildingsManager {
             BuildingId = buildingId
         });
         //Play sound
-        SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", building.Model.TileBounds.Center.ToVector3Xy() * 16);
+        SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", building.Model.TileBounds.Center.ToVector3Xy() * SharedGlobals.TileSize);
         return true;
     }
     /// <summary>

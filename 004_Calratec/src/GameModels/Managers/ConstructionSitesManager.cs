@@ -8,6 +8,7 @@ using Calratec.GameModels.Systems;
 using Calratec.Multiplayer;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
+using Shared;
 using Shared.ActionInProgress;
 using Shared.Data;
 using Shared.Entity;
@@ -115,7 +116,7 @@ public static class ConstructionSitesManager
 
                 // Tile centre times 16 converts tile coordinates to world units for the sound
                 // position.
-                SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", kvp.Value.TileBounds.Center.ToVector3Xy() * 16f);
+                SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", kvp.Value.TileBounds.Center.ToVector3Xy() * SharedGlobals.TileSize);
 
                 return true;
             }

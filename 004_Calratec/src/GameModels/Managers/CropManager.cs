@@ -7,6 +7,7 @@ using Calratec.Sound;
 using DorleZa.Shared.Helpers;
 using ObteRa.Data.DataModels;
 using ObteRa.ServerControllers;
+using Shared;
 using Shared.Models.Items;
 using Microsoft.Xna.Framework;
 
@@ -61,7 +62,7 @@ public static class CropManager
 
 	public static void OnPlayerHarvestedCrop(Point tilePosition)
 	{
-		Vector3 soundCenter = tilePosition.ToVector3Xy() * 16;
+		Vector3 soundCenter = tilePosition.ToVector3Xy() * SharedGlobals.TileSize;
 		// Sound is raised one tile above the ground plane.
 		soundCenter.Z = 16;
 		SoundPlayer.Play3DEventOneShot("event:/environment/harvest", soundCenter);

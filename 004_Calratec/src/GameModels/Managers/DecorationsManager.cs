@@ -4,6 +4,7 @@ using Calratec.GameModels.Models.Constructions;
 using Calratec.GameModels.Services;
 using Calratec.Sound;
 using DorleZa.Shared.Helpers;
+using Shared;
 using Shared.Data;
 using ImGuiNET;
 using System;
@@ -84,7 +85,7 @@ public static class DecorationsManager
 			DecorationId = decorationId
 		});
 
-		SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", decoration.Model.TileBounds.Center.ToVector3Xy() * 16f);
+		SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", decoration.Model.TileBounds.Center.ToVector3Xy() * SharedGlobals.TileSize);
 
 		return true;
 	}

@@ -8,6 +8,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Crops;
 using Microsoft.Xna.Framework;
+using Shared;
 
 namespace Calratec.GameModels.Services
 {
@@ -78,7 +79,7 @@ namespace Calratec.GameModels.Services
 			{
 				// The tile position becomes pixels by multiplying by 16. The VFX uses a size of 8.
 				ConstructionSitesSystem.ConstructionBuiltVfx(
-					message.TilePosition.ToVector3Xy() * 16, 8);
+					message.TilePosition.ToVector3Xy() * SharedGlobals.TileSize, 8);
 			}
 			
 			CropController.RemoveCrop(

@@ -19,6 +19,7 @@ using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Entities.Carrier;
 using ObteRa.MessageModels.Entities.Movable;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Entity;
 using Shared.Entity.Components;
 using Calratec.GameModels.Managers;
@@ -375,7 +376,7 @@ public static class EntityService
 		if (currWorld.BuildingId != null && GameState.Buildings.TryGetValue(currWorld.BuildingId.Value, out Building building))
 		{
 			TempState.CurrentlyUpdatingBuilding = building;
-			TempState.CurrentlyUpdatingBuildingOffset = building.Model.TileBounds.Location.ToVector3Xy() * 16;
+			TempState.CurrentlyUpdatingBuildingOffset = building.Model.TileBounds.Location.ToVector3Xy() * SharedGlobals.TileSize;
 		}
 		else
 		{
