@@ -12,6 +12,7 @@ using Calratec.Sound;
 using Calratec.World;
 using DorleZa.Shared.Helpers;
 using FontStashSharp.RichText;
+using Shared;
 using Shared.Text;
 using static Microsoft.Xna.Framework.Input.Keys;
 
@@ -196,7 +197,7 @@ public partial class WorldOverviewWindow : CandideWindow
         
         // Tile to pixel conversion; tile (20, 10) becomes pixel (320, 160), the unit used by both
         // CheckBounds and the marker's Position.
-        Vector2 clickPosition = tilePosition * 16;
+        Vector2 clickPosition = tilePosition * SharedGlobals.TileSize;
         if (!ExteriorWorldHandler.World.CheckBounds(clickPosition))
         {
             return true;

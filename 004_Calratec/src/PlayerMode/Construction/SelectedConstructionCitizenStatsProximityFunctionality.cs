@@ -9,6 +9,7 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Models.Constructions;
 using DorleZa.Shared.Helpers;
 using ObteRa.Toolkit;
+using Shared;
 using Shared.Data;
 using Shared.Models.Stats;
 using Shared.Text;
@@ -56,8 +57,8 @@ namespace Calratec.PlayerMode.Construction
                 if (building.Model.CitizenSlots.Count <= 0
                     || !CandideMathHelper.RectangleIntersectsCircle(
                         TileBoundsHelper.GetCenteredPositionFromTileBounds(buildingTileBounds),
-                        buildingTileBounds.Width * 16,
-                        buildingTileBounds.Height * 16,
+                        buildingTileBounds.Width * SharedGlobals.TileSize,
+                        buildingTileBounds.Height * SharedGlobals.TileSize,
                         middleWorldPos,
                         _radius))
                 {

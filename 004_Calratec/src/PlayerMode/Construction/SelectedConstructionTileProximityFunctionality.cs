@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Calratec.World;
+using Shared;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
 using Shared.Text;
@@ -54,9 +55,9 @@ namespace Calratec.PlayerMode.Construction
             // offset and can be negative.
             PrimitiveRenderer.DrawRect(
                 batch,
-                selectedConstructionLocation + _tileProximityFunctionality.TileBounds.Location.ToVector2() * 16,
-                _tileProximityFunctionality.TileBounds.Width * 16,
-                _tileProximityFunctionality.TileBounds.Height *  16,
+                selectedConstructionLocation + _tileProximityFunctionality.TileBounds.Location.ToVector2() * SharedGlobals.TileSize,
+                _tileProximityFunctionality.TileBounds.Width * SharedGlobals.TileSize,
+                _tileProximityFunctionality.TileBounds.Height *  SharedGlobals.TileSize,
                 new Color(Color.White, 0.3f));
 
             // The shared list is cleared and refilled on every draw.
@@ -72,7 +73,7 @@ namespace Calratec.PlayerMode.Construction
                 var normalState = 2;
                 var color = new Color(Color.White, 0.4f);
 
-                TileHighlightSpriteSheet.Draw(batch, tile.ToVector2() * 16, normalState, color);
+                TileHighlightSpriteSheet.Draw(batch, tile.ToVector2() * SharedGlobals.TileSize, normalState, color);
             }
 
             var textScale = FontManager.TextScale;

@@ -21,6 +21,7 @@ using Microsoft.Xna.Framework.Graphics;
 using ObteRa.Models.Logistics;
 using ObteRa.Models.Town;
 using ObteRa.Toolkit;
+using Shared;
 using Shared.Data;
 using Shared.Text;
 using System;
@@ -253,7 +254,7 @@ public class LogisticsModeManager : AbstractModeManager
     var effectiveRadiusOutputLibrary = 0.6f;
 
     // TileBounds is in tiles, so the world position is divided by the 16-pixel tile size.
-    var hoveringSelectableBuilding = building.Model.TileBounds.Contains(CursorWorldPos / 16f);
+    var hoveringSelectableBuilding = building.Model.TileBounds.Contains(CursorWorldPos / SharedGlobals.TileSize);
 
     if (hoveringSelectableBuilding && _hoveredConnection == null)
     {

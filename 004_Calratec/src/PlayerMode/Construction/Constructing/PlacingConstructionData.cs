@@ -4,6 +4,7 @@ using Calratec.Graphics;
 using Calratec.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Models.Buildings;
 using Shared.Models.Construction;
@@ -82,8 +83,8 @@ public class PlacingConstructionData
         var conditionBounds = area.TileBounds;
         // Tiles are 16 world units. Tile (3, 2) with a 2x2 footprint gives a world position of
         // (48, 32) and a center of (64, 48).
-        var worldPos = new Vector2(placingTopLeftTile.X, placingTopLeftTile.Y) * 16f;
-        var worldCenter = worldPos + (conditionBounds.Size.ToVector2() / 2f) * 16f;
+        var worldPos = new Vector2(placingTopLeftTile.X, placingTopLeftTile.Y) * SharedGlobals.TileSize;
+        var worldCenter = worldPos + (conditionBounds.Size.ToVector2() / 2f) * SharedGlobals.TileSize;
         foreach (var condition in ProximityFunctionalities)
         {
             if (!condition.IsValid(
@@ -104,8 +105,8 @@ public class PlacingConstructionData
     {
         var area = SpaceInfo.GetMainArea;
         var conditionBounds = area.TileBounds;
-        var worldPos = new Vector2(placingTopLeftTile.X, placingTopLeftTile.Y) * 16f;
-        var worldCenter = worldPos + (conditionBounds.Size.ToVector2() / 2f) * 16f;
+        var worldPos = new Vector2(placingTopLeftTile.X, placingTopLeftTile.Y) * SharedGlobals.TileSize;
+        var worldCenter = worldPos + (conditionBounds.Size.ToVector2() / 2f) * SharedGlobals.TileSize;
         foreach (var condition in ProximityFunctionalities)
         {
             condition.DrawInWorldUi(
