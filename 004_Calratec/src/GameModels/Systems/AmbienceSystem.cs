@@ -16,6 +16,7 @@ using ObteRa.Database;
 using ObteRa.Models.Worlds;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Analytics;
 using Shared.Interfaces;
 using MathF = System.MathF;
@@ -311,7 +312,7 @@ namespace Calratec.GameModels.Systems
 				if (ExteriorWorldHandler.World == null) return;
 				// Camera bounds are scaled by 1/16 into biome-grid cells, e.g. a camera box at
 				// x=320 wide 640 becomes cells 20 to 60.
-				RectangleF cameraBox = Globals.Game.Camera.HitBox * 0.0625f;
+				RectangleF cameraBox = Globals.Game.Camera.HitBox * SharedGlobals.InverseTileSize;
 
 				int left = Math.Clamp((int)cameraBox.X, 0, ExteriorWorldHandler.World.WorldSize.X);
 				int top = Math.Clamp((int)cameraBox.Y, 0, ExteriorWorldHandler.World.WorldSize.Y);

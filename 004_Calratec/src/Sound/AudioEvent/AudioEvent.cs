@@ -3,6 +3,7 @@ using Calratec.Toolkit;
 using Calratec.World;
 using DorleZa.Shared.Serialization.Attributes;
 using Microsoft.Xna.Framework;
+using Shared;
 
 namespace Calratec.Sound.AudioEvent;
 
@@ -141,8 +142,8 @@ public abstract class AudioEvent
     public virtual Vector2 GetPosition()
     {
         return new Vector2(
-            EventAttributes.position.x / 0.0625f,
-            (EventAttributes.position.y + EventAttributes.position.z) / 0.0625f
+            EventAttributes.position.x / SharedGlobals.InverseTileSize,
+            (EventAttributes.position.y + EventAttributes.position.z) / SharedGlobals.InverseTileSize
         );
     }
 
