@@ -15,6 +15,7 @@ using DorleZa.Shared.Graphics;
 using ObteRa.Database;
 using Calratec.Graphics;
 using Calratec.Graphics.Fonts;
+using Shared;
 using Shared.Data;
 using Shared.Text;
 using ObteRa.Data.DataModels;
@@ -283,7 +284,7 @@ public class WorldMap
     {
         PrimitiveRenderer.DrawRect(batch, position, size.X, size.Y, new Color(0f, 0f, 0f, 0.5f));
         
-        var tileCenterPos = Globals.Game.Player.Position2 / 16f;
+        var tileCenterPos = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 
         DrawExteriorMap(batch, position, size, scale, tileCenterPos, opacity);
     }
@@ -299,7 +300,7 @@ public class WorldMap
         var finalElementScale = GetElementScale(scale);
         var centerScale = new Vector2(finalElementScale) / 2f;
 
-        var tileCenterPos = Globals.Game.Player.Position2 / 16f;
+        var tileCenterPos = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
         var transform = GetTilePosToScreenPosTransform(position, size, tileCenterPos, scale);
         
         var originPosition = Vector2.Transform(Vector2.Zero, transform);
@@ -315,7 +316,7 @@ public class WorldMap
                 continue;
             }
             
-            var markerTileCenterPos = worldMapMarker.Position / 16f;
+            var markerTileCenterPos = worldMapMarker.Position / SharedGlobals.TileSize;
             // The transform already includes the position offset.
             var position2 = Vector2.Transform(markerTileCenterPos, transform);
 
@@ -434,7 +435,7 @@ public class WorldMap
             
             // Dungeon and boss positions are in world pixels. Dividing by 16 gives tile units, the
             // same as the player position.
-            var position2 = dungeonLocation.EntrancePosition.ToVector2() / 16f;
+            var position2 = dungeonLocation.EntrancePosition.ToVector2() / SharedGlobals.TileSize;
 
             var color = Color.White;
             
@@ -514,7 +515,7 @@ public class WorldMap
             
             var m = new ImmediateMapMarker
             {
-                TilePosition = bossLocation.IconLocation / 16f,
+                TilePosition = bossLocation.IconLocation / SharedGlobals.TileSize,
                 IconId = boss.IconId,
                 Color = color,
                 IconFlag = IconFlag.Small,
@@ -544,7 +545,7 @@ public class WorldMap
 
             mapMarkers.Add(new ImmediateMapMarker
             {
-                TilePosition = bossFight.CurrentBossLocation / 16f,
+                TilePosition = bossFight.CurrentBossLocation / SharedGlobals.TileSize,
                 IconId = boss.IconId,
                 IconFlag = IconFlag.Small,
                 HoverText = boss.Name.GetTranslation(),
@@ -559,7 +560,7 @@ public class WorldMap
                 mapMarkers.Add(new ImmediateMapMarker
                 {
                     Id = worldMapMarker.Id,
-                    TilePosition = position2.ToScreenSpace() / 16f,
+                    TilePosition = position2.ToScreenSpace() / SharedGlobals.TileSize,
                     IconId = worldMapMarker.IconId,
                     IconFlag = worldMapMarker.IconFlag ?? IconFlag.Small,
                     HoverText = worldMapMarker.Name,
@@ -641,7 +642,7 @@ public class WorldMap
                     playerPos = Globals.Game.Player.Position;
                 }
                 
-                drawPos = Vector2.Transform(playerPos.ToScreenSpace() / 16, transform);
+                drawPos = Vector2.Transform(playerPos.ToScreenSpace() / SharedGlobals.TileSize, transform);
             }
             else
             {
@@ -659,7 +660,7 @@ public class WorldMap
                     continue;
                 }
                 
-                drawPos = Vector2.Transform(realPos.ToScreenSpace() / 16, transform);
+                drawPos = Vector2.Transform(realPos.ToScreenSpace() / SharedGlobals.TileSize, transform);
             }
 
             var name = player.Character.Name;
@@ -684,7 +685,7 @@ public class WorldMap
 
                 if (currentWorldId == GameState.OutsideWorldId)
                 {
-                    drawPos = Vector2.Transform(Globals.Game.Player.Position2 / 16, transform);
+                    drawPos = Vector2.Transform(Globals.Game.Player.Position2 / SharedGlobals.TileSize, transform);
                 }
                 
                 batch.DrawCircle(drawPos, 3, 8, ColorPaletteHelper.WhiteOrange, 3, 0);
