@@ -15,6 +15,7 @@ using ObteRa.Toolkit;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Shared;
 using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Text;
@@ -48,12 +49,12 @@ public static class ConstructionSitesSystem
     {
         var centerPos = (constructionSite.AreaTopLeft + constructionSite.AreaBottomRight).ToVector3Xy() / 2f;
         // Half a tile, so each particle starts at its tile's center rather than its corner.
-        var offset = 16 * new Vector3(0.5f, 0.5f, 0f);
+        var offset = SharedGlobals.TileSize * new Vector3(0.5f, 0.5f, 0f);
         for (var xx = constructionSite.TileBounds.Left; xx < constructionSite.TileBounds.Right; xx++)
         for (var yy = constructionSite.TileBounds.Top; yy < constructionSite.TileBounds.Bottom; yy++)
         {
             // Jitter of up to 4 units keeps the puffs from lining up on the grid.
-            var worldPos = new Vector3(xx, yy, 0f) * 16 + offset + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
+            var worldPos = new Vector3(xx, yy, 0f) * SharedGlobals.TileSize + offset + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
             // Velocity is computed before the height shift, so it stays in the ground plane. A
             // particle exactly at the center would normalize a zero vector.
             var velocity = Vector3.Normalize(worldPos - centerPos) * 1f;
@@ -70,12 +71,12 @@ public static class ConstructionSitesSystem
     public static void ConstructionBuiltVfx(Rectangle area)
     {
         var centerPos = area.Location.ToVector2().ToVector3Xy() + area.Size.ToVector2().ToVector3Xy() / 2f;
-        centerPos *= 16;
-        var offset = 16 * new Vector3(0.5f, 0.5f, 0f);
+        centerPos *= SharedGlobals.TileSize;
+        var offset = SharedGlobals.TileSize * new Vector3(0.5f, 0.5f, 0f);
         for (var xx = area.Left; xx < area.Right; xx++)
         for (var yy = area.Top; yy < area.Bottom; yy++)
         {
-            var worldPos = new Vector3(xx, yy, 0f) * 16 + offset + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
+            var worldPos = new Vector3(xx, yy, 0f) * SharedGlobals.TileSize + offset + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
             var velocity = Vector3.Normalize(worldPos - centerPos) * 1f;
             worldPos.Z += 32;
             worldPos.Y += 32;
@@ -89,13 +90,13 @@ public static class ConstructionSitesSystem
     public static void ConstructionBuiltVfx(Vector3 centerPos, float radius = 16f)
     {
         // The cast applies before the division, so fractional radii are truncated first.
-        int size = 1 + (int)radius / 16;
+        int size = 1 + (int)radius / SharedGlobals.TileSize;
         for (var xx = 0; xx < size; xx++)
         for (var yy = 0; yy < size; yy++)
         {
             // With xx = yy = 0 and no jitter, worldPos equals centerPos and the normalized
             // velocity is undefined.
-            var worldPos = centerPos + new Vector3(xx, yy, 0f) * 16 + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
+            var worldPos = centerPos + new Vector3(xx, yy, 0f) * SharedGlobals.TileSize + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
             var velocity = Vector3.Normalize(worldPos - centerPos) * 1f;
             worldPos.Z += 32;
             worldPos.Y += 32;
@@ -104,7 +105,7 @@ public static class ConstructionSitesSystem
         for (var xx = 1; xx < size; xx++)
         for (var yy = 1; yy < size; yy++)
         {
-            var worldPos = centerPos + new Vector3(-xx, -yy, 0f) * 16 + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
+            var worldPos = centerPos + new Vector3(-xx, -yy, 0f) * SharedGlobals.TileSize + Globals.ParticleRandom.NextVector2().ToVector3Xy() * 4f;
             var velocity = Vector3.Normalize(worldPos - centerPos) * 1f;
             worldPos.Z += 32;
             worldPos.Y += 32;
@@ -120,14 +121,14 @@ public static class ConstructionSitesSystem
     public static void ConstructionBuiltVerticalVfx(Rectangle area)
     {
         var areaCen = area.Location.ToVector2().ToVector3Xy() + area.Size.ToVector2().ToVector3Xy() / 2f;
-        areaCen *= 16;
-        var halfWorldTileOffset = 16 * new Vector3(0.5f, 0.5f, 0f);
+        areaCen *= SharedGlobals.TileSize;
+        var halfWorldTileOffset = SharedGlobals.TileSize * new Vector3(0.5f, 0.5f, 0f);
         for (var xx = area.Left; xx < area.Right; xx++)
         for (var yy = 0; yy < area.Height; yy++)
         {
             // Jitter is applied in X and Z, so particles spread across the vertical face instead
             // of into depth.
-            var worldPos = new Vector3(xx, area.Bottom, yy) * 16 + halfWorldTileOffset + Globals.ParticleRandom.NextVector2().ToVector3Xz() * 4f;
+            var worldPos = new Vector3(xx, area.Bottom, yy) * SharedGlobals.TileSize + halfWorldTileOffset + Globals.ParticleRandom.NextVector2().ToVector3Xz() * 4f;
             var velocity = Vector3.Normalize(worldPos - areaCen) * 1f;
             worldPos.Z += 32;
             worldPos.Y += 16;
@@ -247,7 +248,7 @@ public static class ConstructionSitesSystem
     public static void DrawInWorldTileOverlayForConstructionUnderMouse(SpriteBatch batch, Vector2 worldPosition)
     {
         // Converts world units to tiles to compare against TileBounds.
-        worldPosition /= 16;
+        worldPosition /= SharedGlobals.TileSize;
         foreach (var site in GameState.ConstructionSites.Values)
         {
             if (!site.TileBounds.Contains(worldPosition)) 
@@ -279,7 +280,7 @@ public static class ConstructionSitesSystem
                         
             ClientWorldTileHelper.TileHighlightSpriteSheet.Draw(
                 batch, 
-                topLeftWorldPosition + new Vector2(xx, yy) * 16, 
+                topLeftWorldPosition + new Vector2(xx, yy) * SharedGlobals.TileSize, 
                 valid,
                 new Color(Color.White, 0.5f));
         }
@@ -314,7 +315,7 @@ public static class ConstructionSitesSystem
     /// </summary>
     public static void DrawConstructionSitesUi(UiRenderContext renderContext, Vector2 worldPosition, Vector2 cursorWindowPosition, bool drawOnlyIfMouseInside)
     {
-        worldPosition /= 16;
+        worldPosition /= SharedGlobals.TileSize;
         foreach (var site in GameState.ConstructionSites.Values)
         {
             if (!DeferredRenderer.TileScreenArea.Intersects(site.TileBounds))
