@@ -13,6 +13,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using DorleZa.Shared.Models.Particle;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Combat.Projectiles;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Position = Shared.Combat.Projectiles.Position;
@@ -129,7 +130,7 @@ public class ClientProjectileSystem : ProjectileSystem
 					case CollisionCircle or CollisionRectangle:
 					{
 						// Tiles are 16 world units, so a position of (40, 20) maps to tile (2, 1).
-						var tile = (position.ToVector2() / 16).ToPoint();
+						var tile = (position.ToVector2() / SharedGlobals.TileSize).ToPoint();
 						TryHarvestTile(tile);
 						
 						List<(Vector3 Offset, CollisionShape Shape)>? extras = collision.ExtraCollisions;
@@ -139,7 +140,7 @@ public class ClientProjectileSystem : ProjectileSystem
 							// here.
 							foreach ((Vector3 offset, CollisionShape _) in extras)
 							{
-								tile = ((position + offset).ToVector2() / 16).ToPoint();
+								tile = ((position + offset).ToVector2() / SharedGlobals.TileSize).ToPoint();
 								TryHarvestTile(tile);
 							}
 						}
@@ -159,7 +160,7 @@ public class ClientProjectileSystem : ProjectileSystem
 						{
 							for (int y = tileRect.Top; y < tileRect.Bottom; y++)
 							{
-								var worldPos = new Vector2(x + 0.5f, y + 0.5f) * 16;
+								var worldPos = new Vector2(x + 0.5f, y + 0.5f) * SharedGlobals.TileSize;
 								Vector2 localPos = worldPos - position.ToVector2();
 								if (LinearAlgebra.PointInPolygon(localPos, polygon.Points) ||
 								    LinearAlgebra.PointInPolygon(localPos + new Vector2(4,-4), polygon.Points) ||
