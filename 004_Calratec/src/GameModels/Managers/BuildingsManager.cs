@@ -369,11 +369,11 @@ public static class BuildingsManager {
                 // Width=3 give (10 + 1.5) * 16 = 184. The float division keeps half tiles for odd
                 // sizes.
                 SoundPlayer.Play3DEventOneShot("event:/buildings/building_built",
-                    new Vector3((msg.BuildingInstance.TileBounds.X + msg.BuildingInstance.TileBounds.Width / 2f), (msg.BuildingInstance.TileBounds.Y + msg.BuildingInstance.TileBounds.Height / 2f), 0) * 16);
+                    new Vector3((msg.BuildingInstance.TileBounds.X + msg.BuildingInstance.TileBounds.Width / 2f), (msg.BuildingInstance.TileBounds.Y + msg.BuildingInstance.TileBounds.Height / 2f), 0) * SharedGlobals.TileSize);
             }
             else {
                 SoundPlayer.Play3DEventOneShot("event:/buildings/infrastructure_built",
-                    new Vector3((msg.BuildingInstance.TileBounds.X + msg.BuildingInstance.TileBounds.Width / 2f), (msg.BuildingInstance.TileBounds.Y + msg.BuildingInstance.TileBounds.Height / 2f), 0) * 16);
+                    new Vector3((msg.BuildingInstance.TileBounds.X + msg.BuildingInstance.TileBounds.Width / 2f), (msg.BuildingInstance.TileBounds.Y + msg.BuildingInstance.TileBounds.Height / 2f), 0) * SharedGlobals.TileSize);
             }
         }
         

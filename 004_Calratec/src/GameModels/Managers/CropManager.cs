@@ -73,7 +73,7 @@ public static class CropManager
 		CropService.Send_TryRemoveCrop(point);
 		// Removed locally without waiting for the server reply.
 		CropController.RemoveCrop(point);
-		ConstructionSitesSystem.ConstructionBuiltVfx(point.ToVector3Xy() * 16, 8);
-		SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", point.ToVector3Xy() * 16f);
+		ConstructionSitesSystem.ConstructionBuiltVfx(point.ToVector3Xy() * SharedGlobals.TileSize, 8);
+		SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", point.ToVector3Xy() * SharedGlobals.TileSize);
 	}
 }

@@ -35,7 +35,7 @@ public static class DecorationsManager
 		{
 			// The sound only plays for known construction ids; the decoration is still spawned
 			// either way.
-			SoundPlayer.Play3DEventOneShot("event:/buildings/infrastructure_built", new Vector3(rec.X + rec.Width/2f, rec.Y + rec.Height/2f, 0) * 16f);
+			SoundPlayer.Play3DEventOneShot("event:/buildings/infrastructure_built", new Vector3(rec.X + rec.Width/2f, rec.Y + rec.Height/2f, 0) * SharedGlobals.TileSize);
 		}
 
 		DecorationsController.DecorationSpawned(msg.DecorationInstance);

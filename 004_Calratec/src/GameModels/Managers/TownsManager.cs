@@ -7,6 +7,7 @@ using DorleZa.Shared.Models;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Town;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Data;
 using Shared.Models.Construction;
 using System;
@@ -29,7 +30,7 @@ namespace Calratec.GameModels.Managers
         {
             // World units are converted to tiles at 16 per tile, so (40, 70) becomes tile (2.5,
             // 4.375).
-            var tileCoord = worldPosition / 16;
+            var tileCoord = worldPosition / SharedGlobals.TileSize;
             foreach (var clientTown in GameState.Towns.Values)
             {
                 if (clientTown.Model.TileBounds.Contains(tileCoord))

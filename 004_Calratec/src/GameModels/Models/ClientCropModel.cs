@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using ObteRa.Data.DataModels;
 using Calratec.Data;
 using DorleZa.Shared.Graphics;
+using Shared;
 
 namespace Calratec.GameModels.Models;
 
@@ -43,7 +44,7 @@ public class ClientCropModel
     /// Tiles are 16 pixels; the crop sits at the tile centre plus PixelOffset, so tile (2,3) gives
     /// (40,56) before the offset.
     /// </summary>
-    public Vector2 WorldPosition => (TilePosition.ToVector2() + new Vector2(0.5f, 0.5f)) * 16 + PixelOffset;
+    public Vector2 WorldPosition => (TilePosition.ToVector2() + new Vector2(0.5f, 0.5f)) * SharedGlobals.TileSize + PixelOffset;
 
     /// <summary>
     /// Subtracting one stage's time keeps any surplus for the next stage; Stage is not bounded

@@ -10,6 +10,7 @@ using DorleZa.Shared.Helpers;
 using ObteRa.EventBus;
 using ObteRa.MessageModels.Constructions;
 using Microsoft.Xna.Framework;
+using Shared;
 using Shared.Data;
 
 namespace Calratec.GameModels.Services
@@ -115,7 +116,7 @@ namespace Calratec.GameModels.Services
 			SoundPlayer.Play3DEventOneShot("event:/buildings/create_construction_site",
 				new Vector3(
 					msg.TilePosition.X + msg.TileWidth / 2f,
-					msg.TilePosition.Y + msg.TileHeight / 2f, 0) * 16);
+					msg.TilePosition.Y + msg.TileHeight / 2f, 0) * SharedGlobals.TileSize);
 			
 			// The sound has already played before this lookup, so it plays even when the id is
 			// unknown.

@@ -2,6 +2,7 @@ using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Models;
 using Calratec.GameModels.Models;
 using Calratec.World;
+using Shared;
 
 namespace Calratec.GameModels.Systems;
 
@@ -12,7 +13,7 @@ public static class CropSystem
 		// Animates only crops within the camera view plus a one-tile margin. The view is converted
 		// to tile units to match the crop keys.
 		var rec = Globals.Game.Camera.HitBox;
-		rec *= 1f / 16f;
+		rec *= SharedGlobals.InverseTileSize;
 		rec.Inflate(1, 1, 1, 1);
 		foreach (var (pos, crop) in GameState.Crops)
 		{
