@@ -17,6 +17,7 @@ using Calratec.World;
 
 using Microsoft.Xna.Framework.Graphics;
 
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Entity.Components;
@@ -43,7 +44,7 @@ namespace Calratec.Multiplayer
             // The view area is the camera center grown by half the view size in tiles times 16
             // pixels on each side.
             var center = new RectangleF(Globals.Game.Camera.CurrentPositionCenter);
-            center.HalfInflate(size.X * 16, size.Y * 16);
+            center.HalfInflate(size.X * SharedGlobals.TileSize, size.Y * SharedGlobals.TileSize);
             GameState.PlayerViewArea = center;
 
             // rectangle which all offscreen entities exist in
