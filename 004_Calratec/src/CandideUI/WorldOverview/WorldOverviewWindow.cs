@@ -50,7 +50,7 @@ public partial class WorldOverviewWindow : CandideWindow
         {
             // Convert the outside position from pixels to tiles, at 16 pixels per tile; a position
             // of (320, 160) centres the map on tile (20, 10).
-            _map.WoldTileCenterPos = pos.ToVector2() / 16f;
+            _map.WoldTileCenterPos = pos.ToVector2() / SharedGlobals.TileSize;
         }
         else
         {

@@ -5,6 +5,7 @@ using Calratec.GameModels.Helpers;
 using Calratec.GameModels.Models.Constructions;
 using DorleZa.Shared.Graphics;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Models.Construction;
 
@@ -95,7 +96,7 @@ public class HighlightedBuilding
             {
                 int frame = 1;
                 // Tiles are 16 pixels; tile (3,2) draws at (48,32), drawn at 65% alpha.
-                ClientWorldTileHelper.TileHighlightSpriteSheet.Draw(batch, (tileBounds.Location.ToVector2() + new Microsoft.Xna.Framework.Vector2(x, y)) * 16f, frame, new Microsoft.Xna.Framework.Color(Microsoft.Xna.Framework.Color.White, 0.65f), 1f, 1f, 1f);
+                ClientWorldTileHelper.TileHighlightSpriteSheet.Draw(batch, (tileBounds.Location.ToVector2() + new Microsoft.Xna.Framework.Vector2(x, y)) * SharedGlobals.TileSize, frame, new Microsoft.Xna.Framework.Color(Microsoft.Xna.Framework.Color.White, 0.65f), 1f, 1f, 1f);
             }
         }
     }

@@ -13,6 +13,7 @@ using Calratec.Toolkit;
 using DorleZa.Shared.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Shared;
 using Shared.Data;
 using Shared.Data.Decorations;
 using Shared.Models.Buildings;
@@ -185,7 +186,7 @@ public class PlacingConstruction
                     // Passing null for structure leaves the tile's structure as is and only resets
                     // the ground.
                     WorldTileService.SendFillRectangle(new Rectangle(point, new Point(1, 1)), GroundType.VariableGround, null);
-                    SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", point.ToVector3Xy() * 16f, 1f, 1f);
+                    SoundPlayer.Play3DEventOneShot("event:/buildings/construction_remove", point.ToVector3Xy() * SharedGlobals.TileSize, 1f, 1f);
                     return true;
                 };
                 CursorIconFrame = 2;

@@ -45,7 +45,7 @@ namespace Calratec.PlayerMode.Construction
             Vector2 middleWorldPos)
         {
             // World position is turned into tile coordinates, e.g. (40, 72) becomes tile (2, 4).
-            _startTile = (selectedConstructionLocation / 16).ToPoint();
+            _startTile = (selectedConstructionLocation / SharedGlobals.TileSize).ToPoint();
             _buildingPlot.Width = tileWidth;
             _buildingPlot.Height = tileHeight;
             _buildingPlot.X = _startTile.X;

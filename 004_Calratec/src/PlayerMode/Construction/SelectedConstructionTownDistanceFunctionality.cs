@@ -4,6 +4,7 @@ using Calratec.GameModels;
 using DorleZa.Shared.Graphics;
 using System;
 using System.Text;
+using Shared;
 using Shared.Data;
 using Shared.Models.Construction;
 using Shared.Text;
@@ -29,7 +30,7 @@ namespace Calratec.PlayerMode.Construction
         public bool IsValid(int tileWidth, int tileHeight, Vector2 selectedConstructionLocation, Vector2 middleWorldPos)
         {
             // Distances are measured in tiles, from the construction's middle.
-            var location = middleWorldPos / 16;
+            var location = middleWorldPos / SharedGlobals.TileSize;
             var withinReach = false;
             var tooFarResult = 0;
             // ReSharper disable once LoopCanBePartlyConvertedToQuery

@@ -15,6 +15,7 @@ using Calratec.GameModels.Managers;
 using Calratec.Graphics;
 using Calratec.Input;
 using Calratec.PlayerMode.Construction;
+using Shared;
 using Shared.Data;
 using Shared.Data.Furniture;
 using Calratec.Sound;
@@ -1466,7 +1467,7 @@ public class FurnitureModeManager : AbstractModeManager
         // gets Z 40.
         for (firstFloorTileHeight = 0; firstFloorTileHeight < 128; firstFloorTileHeight++)
         {
-            var floorPos = (startPos / 16).ToPoint();
+            var floorPos = (startPos / SharedGlobals.TileSize).ToPoint();
             if (interiorTiles[floorPos.X, floorPos.Y] != InteriorTile.Wall)
             {
                 break;
@@ -1515,7 +1516,7 @@ public class FurnitureModeManager : AbstractModeManager
                 for (int y = gridRect.Y; y < bottom; y++)
                 {
                     var grid = new RectangleF(new Vector2(x, y), Vector2.One);
-                    grid *= 16;
+                    grid *= SharedGlobals.TileSize;
                     if (debug)
                     {
                         VisualDebug.Rectangle(grid, Color.White, 0.25f);
@@ -1565,7 +1566,7 @@ public class FurnitureModeManager : AbstractModeManager
                 for (int y = gridRect.Y; y < bottom; y++)
                 {
                     var grid = new RectangleF(new Vector2(x, y), Vector2.One);
-                    grid *= 16;
+                    grid *= SharedGlobals.TileSize;
                     if (debug)
                     {
                         VisualDebug.Rectangle(grid, Color.White, 0.25f);

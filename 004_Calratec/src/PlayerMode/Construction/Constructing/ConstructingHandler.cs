@@ -7,6 +7,7 @@ using ObteRa.Models.Town;
 using System;
 using Calratec.GameModels;
 using Calratec.GameModels.Systems;
+using Shared;
 using Shared.Data;
 using Shared.Entity;
 using Shared.Models.Construction;
@@ -120,8 +121,8 @@ namespace Calratec.PlayerMode.Construction.Constructing
             var buildingPlot = PlacingConstruction.SpaceInfo.GetMainArea.TileBounds;
             // The top-left tile centres the footprint on the cursor and rounds to the nearest
             // tile. Example: cursor x 80, width 3 gives 80/16 + 0.5 - 1.5 = 4.
-            PlacingTopLeftTile = new Point((int)(constructionPosition.X / 16 + 0.5f - buildingPlot.Width / 2f),
-                (int)(constructionPosition.Y / 16 + 0.5f - buildingPlot.Height / 2f));
+            PlacingTopLeftTile = new Point((int)(constructionPosition.X / SharedGlobals.TileSize + 0.5f - buildingPlot.Width / 2f),
+                (int)(constructionPosition.Y / SharedGlobals.TileSize + 0.5f - buildingPlot.Height / 2f));
 
             var constructionData = ConstructionDataBase.GetConstructionOrMissing(PlacingConstruction.ConstructionId);
             PlacingBiomeCategory =
