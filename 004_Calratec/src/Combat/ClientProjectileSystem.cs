@@ -154,7 +154,7 @@ public class ClientProjectileSystem : ProjectileSystem
 						// centre or any point 4 units diagonally from the centre lies inside the
 						// polygon. The corner points catch tiles that the polygon only partly
 						// covers.
-						Rectangle tileRect = rect.ToGridRectangle(16f);
+						Rectangle tileRect = rect.ToGridRectangle(SharedGlobals.TileSize);
 
 						for (int x = tileRect.Left; x < tileRect.Right; x++)
 						{

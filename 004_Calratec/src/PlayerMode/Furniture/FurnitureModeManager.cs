@@ -1502,7 +1502,7 @@ public class FurnitureModeManager : AbstractModeManager
                 VisualDebug.Rectangle(area, Color.Blue, 0.25f);
             }
 
-            var gridRect = area.ToGridRectangle(16f);
+            var gridRect = area.ToGridRectangle(SharedGlobals.TileSize);
             // Any part outside the tile grid counts as not fitting.
             if (gridRect.X < 0) return true;
             if (gridRect.Y < 0) return true;
@@ -1553,7 +1553,7 @@ public class FurnitureModeManager : AbstractModeManager
                 VisualDebug.Rectangle(area, Color.Blue, 0.25f);
             }
 
-            var gridRect = area.ToGridRectangle(16f);
+            var gridRect = area.ToGridRectangle(SharedGlobals.TileSize);
             if (gridRect.X < 0) return true;
             if (gridRect.Y < 0) return true;
             var right = gridRect.Right;
