@@ -340,14 +340,14 @@ public class MinervasOwlBossController : EntityControllerBase
 		_headAnimationStateMachine.Update(Entity, Entity.Fdt);
 		_owlAnimationStateMachine.Update(Entity, Entity.Fdt);
 		int state = base.State;
-		// States 5 and 7 pull nearby particles toward the owl's floor point.
+		// The Rush and WingFlapCharge states pull nearby particles toward the owl's floor point.
 		if (state == States.Rush || state == States.WingFlapCharge)
 		{
 			ParticleSystem.Suck(new Vector3(Entity.Position.X, Entity.Position.Y, Entity.FloorHeight));
 		}
 		if (state == States.RushCharge || state == States.Rush)
 		{
-			// While in states 4 or 5, a wing-flap sound repeats every 0.7s.
+			// While in RushCharge or Rush, a wing-flap sound repeats every 0.7s.
 			_wingFlapTimer -= Entity.Fdt;
 			if (_wingFlapTimer <= 0f)
 			{
@@ -356,7 +356,7 @@ public class MinervasOwlBossController : EntityControllerBase
 			}
 		}
 		_clawTimer += Entity.Fdt;
-		// Heavy footsteps play at most every 0.5s, and only while moving in the walk state, 16.
+		// Heavy footsteps play at most every 0.5s, and only while moving in the Walking state.
 		if (Entity.Velocity.Length() > 0f && base.State == States.Walking && _clawTimer >= 0.5f)
 		{
 			_clawTimer = 0f;
@@ -367,7 +367,7 @@ public class MinervasOwlBossController : EntityControllerBase
 	public void SetSpacFlip()
 	{
 		_headAnimationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
-		// During the head charge and peck states (13, 1, 2), the flip and offsets stay as they
+		// During the ThunderCharge, PeckCharge and Peck states, the flip and offsets stay as they
 		// were, so the head does not turn mid-attack. The head is also forced to direction 4.
 		if (State != States.ThunderCharge && State != States.PeckCharge && State != States.Peck)
 		{
@@ -434,7 +434,7 @@ public class MinervasOwlBossController : EntityControllerBase
 
 	public override OnKilledBehaviour OnKilled(EntityKillInfo info)
 	{
-		// The owl plays its own death sound when entering state 20, so the default kill sound is
+		// The owl plays its own death sound when entering DeathAnimation, so the default kill sound is
 		// replaced.
 		return OnKilledBehaviour.PlayedCustomSound;
 	}
