@@ -890,7 +890,7 @@ public partial class CandideEngine : GameScene
 		{
 			switch (parallax.RenderingMode)
 			{
-				// Only rendering modes 1 and 2 are drawn as overlayers; every other mode is
+				// Only the Free and Foreground rendering modes are drawn as overlayers; every other mode is
 				// skipped.
 				case ParallaxScrolling.ParallaxMode.Free:
 				case ParallaxScrolling.ParallaxMode.Foreground:
