@@ -466,7 +466,7 @@ namespace Calratec.World.AutoTile
         }
 
         /// <summary>
-        /// Ground type 0 uses row 0 with a flower threshold of 0.25. Wood uses row 1 with 0.45 and
+        /// Grass uses row 0 with a flower threshold of 0.25. Wood uses row 1 with 0.45 and
         /// loses 0.1 of density. Every other ground is skipped. Each blue noise point then places a
         /// plant if density - value &gt;= 0.25 and the variation noise is at or below a per-point
         /// random in ±0.5. It places a flower if density - value clears the row threshold and the
