@@ -212,7 +212,7 @@ public sealed class TestClient : IDisposable
         bool compressed = (type & RiptideServer.CompressedFlag) != 0;
         var messageType = (MessageType)(type & 127);
         ushort id = messageType is MessageType.GetResponse or MessageType.GetResponseError ? reader.ReadUInt16() : (ushort)0;
-        // The entities' motion ("ei", type 7) is written compactly, not serialized: kept as its moving entities.
+        // The entities' motion ("ei", a Raw message) is written compactly, not serialized: kept as its moving entities.
         string? key = messageType is MessageType.Message or MessageType.Raw ? reader.ReadString() : null;
         if (messageType == MessageType.GetResponseError)
         {
