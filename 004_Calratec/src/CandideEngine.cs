@@ -1599,11 +1599,11 @@ public partial class CandideEngine : GameScene
 		{
 			if (LocalHostServerManager.StartedServer)
 			{
-				int worldWidth = GameState.WorldTiles.GetLength(0);
-				int worldHeight = GameState.WorldTiles.GetLength(1);
-				for (int i = 0; i < worldWidth; i++)
+				int worldTilesWidth = GameState.WorldTiles.GetLength(0);
+				int worldTilesHeight = GameState.WorldTiles.GetLength(1);
+				for (int i = 0; i < worldTilesWidth; i++)
 				{
-					for (int j = 0; j < worldHeight; j++)
+					for (int j = 0; j < worldTilesHeight; j++)
 					{
 						// Copies the local server's tiles and heights into the client state, then
 						// redraws the whole map.
