@@ -1954,11 +1954,11 @@ public partial class CandideEngine : GameScene
 				return "Could not find raid data with id '" + raidId + "'";
 			}
 
-			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
+			Vector2 playerTilePosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (town.Model.TileBounds.Contains(playerPosition))
+				if (town.Model.TileBounds.Contains(playerTilePosition))
 				{
 					RaidsService.Send_CheatSpawnRaid(town.Model.Id, raidId);
 					return "Sent request to spawn a raid with data id '" + raidId + "' targeting '" + town.Model.GetLocalizedName() + "'";
@@ -1969,10 +1969,10 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_arrive", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
+			Vector2 playerTilePosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (town.Model.TileBounds.Contains(playerPosition))
+				if (town.Model.TileBounds.Contains(playerTilePosition))
 				{
 					RaidsService.Send_CheatArriveRaid(town.Model.Id);
 					return "Sent request to make a raid targeting '" + town.Model.GetLocalizedName() + "' arrive";
@@ -1983,10 +1983,10 @@ public partial class CandideEngine : GameScene
 
         Terminal.AddCommand("raid_beat", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
+			Vector2 playerTilePosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (town.Model.TileBounds.Contains(playerPosition))
+				if (town.Model.TileBounds.Contains(playerTilePosition))
 				{
 					RaidsService.Send_CheatBeatRaid(town.Model.Id);
 					return "Sent request to beat a raid targeting '" + town.Model.GetLocalizedName() + "'";
@@ -1997,10 +1997,10 @@ public partial class CandideEngine : GameScene
 		
 		Terminal.AddCommand("raid_fail", delegate
 		{
-			Vector2 playerPosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
+			Vector2 playerTilePosition = Globals.Game.Player.Position2 / SharedGlobals.TileSize;
 			foreach (ClientTownModel town in GameState.Towns.Values)
 			{
-				if (town.Model.TileBounds.Contains(playerPosition))
+				if (town.Model.TileBounds.Contains(playerTilePosition))
 				{
 					RaidsService.Send_CheatFailRaid(town.Model.Id);
 					return "Sent request to fail a raid targeting '" + town.Model.GetLocalizedName() + "'";
