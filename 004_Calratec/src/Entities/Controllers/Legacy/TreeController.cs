@@ -189,9 +189,9 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
                 {
                     if (eos != null)
                     {
-                        if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityOnStub))
+                        if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityToPut))
                         {
-                            TryPutEntityOnStub(entityOnStub);
+                            TryPutEntityOnStub(entityToPut);
                         }
                     }
 
@@ -213,9 +213,9 @@ public class TreeController : VariableTextureControllerBase, IActionInProgressCo
                             // through Walking first, then the state stays Walking unless the named
                             // entity can be placed.
                             OnServerSetState(EntityState.Walking);
-                            if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityOnStub))
+                            if (Calratec.GameModels.GameState.Entities.TryGetValue(eos.Value, out var entityToPut))
                             {
-                                if (!TryPutEntityOnStub(entityOnStub))
+                                if (!TryPutEntityOnStub(entityToPut))
                                 {
                                     return;
                                 }

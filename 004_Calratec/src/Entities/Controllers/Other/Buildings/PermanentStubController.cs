@@ -99,9 +99,9 @@ public class PermanentStubController : AbstractController, IActionInProgressCont
                     EntityOnStubId = Parameters.GetGuidOrNull(EntityOnStubKey);
                 if (EntityOnStub is null)
                 {
-                    if (EntityOnStubId.HasValue && GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityOnStub))
+                    if (EntityOnStubId.HasValue && GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityToPut))
                     {
-                        TryPutEntityOnStub(entityOnStub);
+                        TryPutEntityOnStub(entityToPut);
                     }
 
                     if (EntityOnStub is null)
@@ -113,9 +113,9 @@ public class PermanentStubController : AbstractController, IActionInProgressCont
                 else if (EntityOnStubId.HasValue && EntityOnStub.Id != EntityOnStubId.Value)
                 {
                     OnServerSetState(-1);
-                    if (GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityOnStub))
+                    if (GameState.Entities.TryGetValue(EntityOnStubId.Value, out var entityToPut))
                     {
-                        if (!TryPutEntityOnStub(entityOnStub))
+                        if (!TryPutEntityOnStub(entityToPut))
                         {
                             return;
                         }
