@@ -79,6 +79,28 @@ public class SerializationTests
     }
 
     [Fact]
+    public void AFloat128KeyIsReadWholeSoTheValuesAfterItReadBack()
+    {
+        using var stream = new MemoryStream();
+        using (var writer = new BinaryWriter(stream, System.Text.Encoding.UTF8, true))
+        {
+            writer.Write(CandideFormat.Header);
+            writer.Write(CandideFormat.Dictionary); // its keys, then its values
+            writer.Write7BitEncodedInt(1);
+            writer.Write(CandideFormat.Float128);
+            writer.Write(new byte[16]);
+            writer.Write7BitEncodedInt(1);
+            writer.Write(CandideFormat.Int32);
+            writer.Write(7);
+        }
+
+        stream.Position = 0;
+        var copy = new CandideDeserializer(null!, null!).Deserialize<Dictionary<double, int>>(CandideReflection.Instance, stream);
+
+        Assert.Equal(7, copy[0.0]);
+    }
+
+    [Fact]
     public void CloneCopiesTheGraphDeeply()
     {
         var source = new Sample { Numbers = [1, 2], Child = new Part { Name = "a" } };
