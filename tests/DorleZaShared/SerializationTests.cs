@@ -101,6 +101,25 @@ public class SerializationTests
     }
 
     [Fact]
+    public void AnElementOfATypeNoLongerFoundIsPassedOverAndTheNextReadsBack()
+    {
+        using var stream = new MemoryStream();
+        using (new CandideSerializer().Serialize(CandideReflection.Instance, stream, new List<object> { new Part { Name = "door" }, 7 }, true))
+        {
+        }
+
+        // As a class renamed since the stream was written.
+        var bytes = stream.ToArray();
+        var name = System.Text.Encoding.UTF8.GetBytes("SerializationTests+Part");
+        var at = bytes.AsSpan().IndexOf(name);
+        bytes[at + name.Length - 3] = (byte)'x';
+
+        var copy = new CandideDeserializer(null!, null!).Deserialize<List<object>>(CandideReflection.Instance, new MemoryStream(bytes));
+
+        Assert.Equal([null, 7], copy);
+    }
+
+    [Fact]
     public void CloneCopiesTheGraphDeeply()
     {
         var source = new Sample { Numbers = [1, 2], Child = new Part { Name = "a" } };

@@ -37,6 +37,8 @@ namespace DorleZa.Shared.Serialization.Serializers
                     if (subType == null)
                     {
                         WarningHelper.Warning($"Unable to find type '{runtimeType}' in assembly '{assembly}' while deserializing interface");
+                        // Read with no type, so the element's data is passed over and not left for the next read.
+                        typeHandler.Read(reflection, deserializer, null);
                         return null;
                     }
                     else
