@@ -1,4 +1,5 @@
 using Shared.Combat;
+using Shared.Combat.Projectiles;
 using Shared.Helpers;
 using Shared.Models.Items;
 using Shared.Models.Stats;
@@ -62,5 +63,16 @@ public class CombatRulesTests(SharedDataFixture _)
         // The axe's power for the bare hand's swing time (0.6).
         var axe = new ItemInstanceModel("axe:flint") { Id = Guid.NewGuid() };
         Assert.Equal(6, Swing(axe, ToolDamageResult.ToolDamageOutcome.Success).TotalDamageTaken, 0.001f);
+    }
+
+    [Fact]
+    public void AProjectileWhoseSoundIsTakenOffStillMoves()
+    {
+        var mask = ProjectileMask.Position | ProjectileMask.Velocity | ProjectileMask.AudioEvent;
+
+        mask.RemoveFlag(ProjectileMask.AudioEvent);
+
+        Assert.True(mask.HasFlags(ProjectileMask.Movable));
+        Assert.False(mask.HasFlags(ProjectileMask.AudioEvent));
     }
 }

@@ -36,8 +36,7 @@ public struct Cast
 }
 
 /// <summary>
-/// Emitter, AudioEvent and OnRemoveAudio also set the Position bit, so checking one of them also
-/// requires a position.
+/// Each component has its own bit, so removing one leaves the others, Position among them, set.
 /// </summary>
 [Flags]
 public enum ProjectileMask : short
@@ -51,12 +50,12 @@ public enum ProjectileMask : short
     Animated = 1 << 5,
     Area = 1 << 6,
     Damage = 1 << 7,
-    Emitter = 1 << 8 | Position,
+    Emitter = 1 << 8,
     Lightsource = 1 << 9,
     MeshTransform = 1 << 10,
     Attachable = 1 << 11,
-    AudioEvent = 1 << 12 | Position,
-    OnRemoveAudio = 1 << 13 | Position,
+    AudioEvent = 1 << 12,
+    OnRemoveAudio = 1 << 13,
     /// <summary>
     /// Composite masks used to test several required components at once.
     /// </summary>
