@@ -9,12 +9,8 @@ public static class AuraIds
     public const string Stun = "aura:general:system_stunned";
     
     public const string SatyrBossEnraged = "aura:boss:satyr_boss:enraged";
-    /// <summary>
-    /// The names and values of these two constants are crossed, so check the string, not the name,
-    /// before using either one.
-    /// </summary>
-    public const string SatyrBossTargetedSkull = "aura:boss:satyr_boss:targeted_circle";
-    public const string SatyrBossTargetedCircle = "aura:boss:satyr_boss:targeted_skull";
+    public const string SatyrBossTargetedSkull = "aura:boss:satyr_boss:targeted_skull";
+    public const string SatyrBossTargetedCircle = "aura:boss:satyr_boss:targeted_circle";
     public const string SlowHeal = "aura:slow_heal";
     public const string SlowHealPotion = "aura:slow_heal:potion";
     public const string PhoenixFeatherProtection = "aura:item:phoenix_feather";

@@ -1,3 +1,4 @@
+using Shared;
 using Shared.Combat.Spells.Parameters;
 using Shared.Data;
 using Shared.Models.Buildings;
@@ -33,6 +34,16 @@ public class SharedDataSetupTests(SharedDataFixture _)
         // An offering of items asks for an item of the data by its id (the bones' asked for "bone").
         Assert.All(OfferingDataBase.OfferingDataMap.Values.Where(offering => offering.RequirementType == OfferingRequirementType.Items),
             offering => Assert.NotNull(ItemDataBase.GetItemDataOrNull(offering.RequirementId)));
+    }
+
+    [Fact]
+    public void EachSatyrBossMarkerShowsTheMarkerItIsNamedFor()
+    {
+        Assert.Equal("aura_display_satyr_boss_targeted_skull", AuraDataBase.GetAuraOrMissing("aura:boss:satyr_boss:targeted_skull").AuraDisplayId);
+        Assert.Equal("satyr_boss_targeted_circle", AuraDataBase.GetAuraOrMissing("aura:boss:satyr_boss:targeted_circle").InstanceTypeId);
+        // The boss's own names for them show the same.
+        Assert.Equal("aura_display_satyr_boss_targeted_skull", AuraDataBase.GetAuraOrMissing(AuraIds.SatyrBossTargetedSkull).AuraDisplayId);
+        Assert.Equal("aura_display_satyr_boss_targeted_circle", AuraDataBase.GetAuraOrMissing(AuraIds.SatyrBossTargetedCircle).AuraDisplayId);
     }
 
     [Fact]

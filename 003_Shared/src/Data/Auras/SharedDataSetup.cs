@@ -997,11 +997,10 @@ public partial class SharedDataSetup
         // This is a marker aura built from SimpleAuraArgs, which carries no stat changes, so it
         // only exists to be shown through its AuraDisplayId. DoNotSave is true here and on the
         // entry below, and on no other boss aura in this method. IsBuff is false, unlike the other
-        // boss auras. Its Id and its display and instance ids are crossed with the entry below, so
-        // read the two together before editing either one.
+        // boss auras.
         auras.Add(new EntityAuraInfo()
         {
-            Id = "aura:boss:satyr_boss:targeted_skull",
+            Id = "aura:boss:satyr_boss:targeted_circle",
             GetStateArgs = _ => new SimpleAuraArgs(),
             AuraDisplayId = "aura_display_satyr_boss_targeted_circle",
             AuraTypeId = "auratype:simple_aura",
@@ -1011,17 +1010,11 @@ public partial class SharedDataSetup
             DoNotSave = true,
         });
 
-        // This entry pairs the Id ending "targeted_circle" with AuraDisplayId and InstanceTypeId
-        // ending "satyr_boss_targeted_skull". The entry above pairs "targeted_skull" with the
-        // circle display and instance ids in the same way. Each of the two Ids is matched with the
-        // other name's display and instance ids. Anything that looks these auras up by Id, by
-        // display id or by instance id has to follow that pairing as written. If one side is
-        // renamed to line the names up, the other side has to be renamed too, or the two markers
-        // will show each other's display. Like its twin, it carries DoNotSave, has no stats and
-        // reports IsBuff as false.
+        // The skull marker, the twin of the circle marker above. Like its twin, it carries
+        // DoNotSave, has no stats and reports IsBuff as false.
         auras.Add(new EntityAuraInfo()
         {
-            Id = "aura:boss:satyr_boss:targeted_circle",
+            Id = "aura:boss:satyr_boss:targeted_skull",
             GetStateArgs = _ => new SimpleAuraArgs(),
             AuraDisplayId = "aura_display_satyr_boss_targeted_skull",
             AuraTypeId = "auratype:simple_aura",
