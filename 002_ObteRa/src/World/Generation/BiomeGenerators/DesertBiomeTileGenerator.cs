@@ -134,7 +134,7 @@ namespace ObteRa.World.Generation.BiomeGenerators
         {
             var WorldGenerator = WorldGeneratorContext.WorldGenerator;
             var width = (uint)WorldGenerator.Width;
-            var height = (uint)WorldGenerator.Width;
+            var height = (uint)WorldGenerator.Height;
 
             var minimumSize = 40;
 
