@@ -47,6 +47,25 @@ public class WorldGenerationTests
     }
 
     [Fact]
+    public void AGenerationWhoseDataCannotBeLoadedEndsAsACrashOfItsOwnThread()
+    {
+        // With no content folder the maps cannot be looked for.
+        string contentPath = ServerDataSetup.ContentPath;
+        ServerDataSetup.ContentPath = null!;
+        try
+        {
+            var manager = new WorldGenerationManager();
+            manager.StartGenerating(WorldGenerationManager.CreateGameConfig(new Point(64, 64)), null!);
+            manager.GeneratorThread.Join();
+            Assert.True(WorldGeneratorContext.WorldGeneratorCrash);
+        }
+        finally
+        {
+            ServerDataSetup.ContentPath = contentPath;
+        }
+    }
+
+    [Fact]
     public void ANewWorldHoldsItsBiomeAndPlacesOfInterestWithTheDungeonsTheyLeadInto()
     {
         var manager = new WorldGenerationManager();

@@ -59,13 +59,13 @@ namespace ObteRa.World.Generation
         private void StartGenerateNewGameState()
         {
             var serverDataSetup = new Data.ServerDataSetups.ServerDataSetup();
-            // Data setup runs on the generator thread itself, before the try, so a failure here is
-            // not caught or flagged as a crash.
-            serverDataSetup.SetupDataFileLoading();
-            serverDataSetup.Setup();
             
             try
             {
+                // Data setup runs on the generator thread itself, inside the try, so a failure here
+                // is flagged as a crash like one of the generation.
+                serverDataSetup.SetupDataFileLoading();
+                serverDataSetup.Setup();
                 ServerGameSetup.SetupNewGameState(ServerGameState.Config);
             }
             catch (WorldGeneratorStopException)
