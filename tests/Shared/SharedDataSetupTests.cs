@@ -47,6 +47,23 @@ public class SharedDataSetupTests(SharedDataFixture _)
     }
 
     [Fact]
+    public void ClearingTheSharedDataEmptiesTheCitizenRequestsForTheReload()
+    {
+        Assert.NotEmpty(CitizenRequestDataBase.DataMap);
+        SharedDataSetup.ClearSharedDataBases();
+        try
+        {
+            Assert.Empty(CitizenRequestDataBase.DataMap);
+        }
+        finally
+        {
+            // Reloaded as the debug window's "All Shared" does.
+            SharedDataSetup.Setup();
+            global::ObteRa.Data.ServerDataSetups.ServerDataSetup.SetupQuestHandlers();
+        }
+    }
+
+    [Fact]
     public void EachBuildingTypeHasAConstructionOfItsFirstLevel()
     {
         var built = ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Building && construction.UpgradeLevel == 0)

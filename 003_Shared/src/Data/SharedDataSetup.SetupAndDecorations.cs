@@ -157,10 +157,9 @@ public partial class SharedDataSetup
 	}
 
 	/// <summary>
-	/// Clears every database that Setup fills, except CitizenRequestDataBase, which Setup fills but
-	/// this method leaves untouched. Most databases are cleared through their public map directly;
-	/// TileDataBase, ConstructionDataBase and FurnitureDataBase go through their own Clear method.
-	/// Calling Setup again without clearing first would add the same ids a second time.
+	/// Clears every database that Setup fills. Most databases are cleared through their public map
+	/// directly; TileDataBase, ConstructionDataBase and FurnitureDataBase go through their own Clear
+	/// method. Calling Setup again without clearing first would add the same ids a second time.
 	/// </summary>
 	public static void ClearSharedDataBases()
 	{
@@ -178,6 +177,7 @@ public partial class SharedDataSetup
 		ConstructionsGroupDataBase.ConstructionsGroupDataMap.Clear();
 		ItemDataBase.DataMap.Clear();
 		ShopDataBase.ShopDataMap.Clear();
+		CitizenRequestDataBase.DataMap.Clear();
 		WorldOrdinancesDataBase.DataMap.Clear();
 		BlessingsDataBase.DataMap.Clear();
 		OfferingDataBase.OfferingDataMap.Clear();
