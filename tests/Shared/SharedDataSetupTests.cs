@@ -64,6 +64,13 @@ public class SharedDataSetupTests(SharedDataFixture _)
     }
 
     [Fact]
+    public void TheSwordBleedFavoursSpellPutsABleedOnWhatItHits()
+    {
+        var args = Assert.IsType<InstantSingleTargetSpellArgs>(SpellDataBase.GetSpellOrMissing("favour:sword_bleed").SpellTypeArgs);
+        Assert.Equal(AuraStatusTypeIds.Bleed, AuraDataBase.GetAuraOrMissing(args.ApplyAura!.AuraId).AuraStatusTypeId);
+    }
+
+    [Fact]
     public void EachBuildingTypeHasAConstructionOfItsFirstLevel()
     {
         var built = ConstructionDataBase.DataMap.Values.Where(construction => construction.Type == ConstructionType.Building && construction.UpgradeLevel == 0)

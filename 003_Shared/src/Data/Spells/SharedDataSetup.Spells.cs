@@ -847,7 +847,7 @@ namespace Shared.Data.Spells
                 SpellTypeId = "spelltype:instant_single_target",
                 SpellTypeArgs = new InstantSingleTargetSpellArgs()
                 {
-                    ApplyAura = new SpellApplyAuraContext() { AuraId = "aura:general:bow_slow" }
+                    ApplyAura = new SpellApplyAuraContext() { AuraId = "aura:general:deep_wounds" }
                 },
                 CanHit = ProjectileHitFlags.NoSharedFaction,
             });
