@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Database;
 using ObteRa.MessageModels.Crops;
+using ObteRa.Models;
 using Shared.Models;
 using Shared.Models.Items;
 using Tests.ObteRa;
@@ -51,5 +52,13 @@ public class CropClearingTests
         {
             (GameState.WorldTiles, GameState.BiomeIds, GameState.TileHeights) = world;
         }
+    }
+
+    [Fact]
+    public void AWateredTilesTimestampHoldsTheSecondsIntoTheDayLateInTheEveningToo()
+    {
+        // day 10 (2 of 4) at 20:00:01, the seconds into the day with the low two bits cleared
+        Assert.Equal(72000u | 2, new FarmlandStatusModel(DateTime.MinValue.AddDays(10).AddSeconds(72001)).Timestamp);
+        Assert.Equal(3600u | 2, new FarmlandStatusModel(DateTime.MinValue.AddDays(10).AddSeconds(3601)).Timestamp);
     }
 }
