@@ -1,9 +1,18 @@
+using System.Runtime.CompilerServices;
+using Calratec;
+using Calratec.Database;
 using Calratec.Database.Doodad;
 using Calratec.Entities.Bridge;
+using Calratec.Entities.Controllers;
 using Calratec.Entities.Controllers.Creatures;
 using Calratec.GameModels;
+using Calratec.Sound;
+using DorleZa.Shared;
 using DorleZa.Shared.Helpers;
+using DorleZa.Shared.Models.SpritesAnimationCollections;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using ObteRa.Entities;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
@@ -118,4 +127,65 @@ public class CreatureSpellTests
             GameState.EntitySystem = system;
         }
     }
+
+    [Fact]
+    public void ALavaConstructsSpinSoundRampsDownAndStopsWhenTheServerSetsItIdleAfterTheSpin()
+    {
+        EntityTemplateTests.LoadDoodads();
+        // The sound engine (the FMOD stand-in) started on the build's banks, as the game starts it,
+        // and the construct's animations (the database's need a graphics device to be read).
+        var content = Globals.ContentManager;
+        Globals.ContentManager = new ContentManager(new GameServiceContainer(), "Content");
+        SoundPlayer.Initialize();
+        Globals.ContentManager = content;
+        SpacDataBase.AddSpacs([Animations("lava_construct_upper_animations", "dormant", "wake_up", "idle", "attack", "walk", "start_spin", "spin", "stop_spin", "aoe_start", "aoe_windup", "aoe_attack"),
+            Animations("lava_construct_lower_animations", "idle", "walk", "attack", "aoe_start", "aoe_windup", "aoe_attack")]);
+        int SpinSounds()
+        {
+            EventDescriptionCache.GetValidated("event:/creature/lava construct/lava_construct_spin_attack_looping").getInstanceList(out var instances);
+            return instances.Length;
+        }
+        int before = SpinSounds();
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        try
+        {
+            var construct = DoodadDatabaseManager.SpawnDoodad(EntityIds.LavaConstruct, new EntitySystem(8) { Bridge = ClientEntitySystemBridge.Instance }, ignoreControllers: true)!;
+            construct.MaskRef.SetFlag(Component.Controller);
+            var controller = new LavaConstructController();
+            construct.Controller = controller;
+            controller.AttachEntity(construct, new Parameters());
+            controller.EntityInitialize();
+            construct.Fdt = 1 / 60f;
+
+            // It spins, stops spinning, and the server sets it idle before the 2.2 s ramp down is over.
+            controller.OnServerSetState((int)EnemyState.CastingSpell_Two);
+            controller.Update(new GameTime());
+            Assert.Equal(before + 1, SpinSounds());
+            controller.ReceiveEntityAnimationMessage((byte)SharedEntityAnimation.SpellAttackFinished);
+            controller.Update(new GameTime());
+            controller.OnServerSetState((int)EnemyState.Idle);
+            for (int frame = 0; frame < 3 * 60; frame++)
+                controller.Update(new GameTime());
+
+            Assert.Equal(before, SpinSounds());
+        }
+        finally
+        {
+            Content.DefaultTexture = null;
+        }
+    }
+
+    /// <summary>
+    /// A collection of blank animations in eight directions, of one frame of 6 ticks.
+    /// </summary>
+    private static SpacData Animations(string name, params string[] animations) => new()
+    {
+        Name = name,
+        Directions = 8,
+        SpritesAnimations = [.. animations.Select(animation => new SpacDirectionsAnimationData
+        {
+            AnimationName = animation,
+            SpritesAnimations = [.. Enumerable.Range(0, 8).Select(_ => new SpacAnimationData { Frames = [new SpacFrameData { Sprites = [], VfxTriggers = [], TickLength = 6 }] })],
+        })],
+    };
 }

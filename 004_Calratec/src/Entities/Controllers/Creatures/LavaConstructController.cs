@@ -217,9 +217,11 @@ public class LavaConstructController : AbstractController
         _idleLoopAudio?.SetPosition(Entity.Position);
         _idleLoopAudio?.Update(Entity.Fdt);
 
-        // Manage looping spin audio and sync with animation state
+        // Manage looping spin audio and sync with animation state. While idle, a loop that the
+        // charge-up started before any charge is kept; one still ramping down after a spin goes on
+        // ramping down.
         if (State is (int)EnemyState.CastingSpell_One or (int)EnemyState.CastingSpell_Two ||
-            (_spinLoopAudio?.HasStoppedPlaying() == false && State == (int)EnemyState.Idle))
+            (_spinLoopAudio?.HasStoppedPlaying() == false && State == (int)EnemyState.Idle && _chargeTimer == 0f))
         {
             if (_spinLoopAudio == null)
             {
