@@ -1,10 +1,13 @@
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Calratec;
 using Calratec.Database;
 using Calratec.Database.Doodad;
+using Calratec.Entities.Animations;
 using Calratec.Entities.Bridge;
 using Calratec.Entities.Controllers;
 using Calratec.Entities.Controllers.Creatures;
+using Calratec.Entities.Controllers.Other.BehaviorMachine;
 using Calratec.GameModels;
 using Calratec.Sound;
 using DorleZa.Shared;
@@ -173,6 +176,28 @@ public class CreatureSpellTests
         {
             Content.DefaultTexture = null;
         }
+    }
+
+    [Fact]
+    public void AMedusaSetToSlitherBeforeItsWhipIsOverPlaysTheWhipOutAndSlithers()
+    {
+        SpacDataBase.AddSpacs([Animations("medusa_new_animations", "idle", "slither", "petrify", "whip", "summon")]);
+        var medusa = new EntitySystem(8).NewEntityWrapper()!;
+        var controller = new MedusaController();
+        controller.AttachEntity(medusa, new Parameters());
+        controller.EntityInitialize();
+        medusa.Fdt = 1 / 60f;
+        var animations = (EntitySpacAnimationStateMachine)typeof(MedusaController).GetField("_animationStateMachine", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(controller)!;
+
+        // It whips, and the server has it slither (not yet moved) before the whip's 0.1 s is over.
+        controller.OnServerSetState(3);
+        controller.Update(new GameTime());
+        Assert.Equal("whip", animations.CurrentState.StateName);
+        controller.OnServerSetState(1);
+        for (int frame = 0; frame < 30; frame++)
+            controller.Update(new GameTime());
+
+        Assert.Equal("slither", animations.CurrentState.StateName);
     }
 
     /// <summary>

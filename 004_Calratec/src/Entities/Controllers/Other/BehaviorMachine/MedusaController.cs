@@ -60,13 +60,15 @@ public class MedusaController : AbstractController
     {
         var state = _animationStateMachine.CurrentState;
 
-        if (State == 1)
+        // The scales are set only once the animation of the state is current, so an animation still
+        // playing out (a whip set to slither) keeps its own speed.
+        if (State == 1 && state.StateName == "slither")
         {
             // Slither speed drives playback: 76.92 units per second of walking gives a time scale
             // of 1.
             state.TimeScale = Entity.DistanceWalked / Entity.Fdt / 76.92f;
         }
-        else if (State == 3)
+        else if (State == 3 && state.StateName == "whip")
         {
             // The whip (State 3) always plays at 1.4 times speed.
             state.TimeScale = 1.40f;
