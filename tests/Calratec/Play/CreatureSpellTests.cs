@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Calratec;
@@ -8,6 +9,7 @@ using Calratec.Entities.Bridge;
 using Calratec.Entities.Controllers;
 using Calratec.Entities.Controllers.Creatures;
 using Calratec.Entities.Controllers.Other.BehaviorMachine;
+using Calratec.Entities.Controllers.RobotBossController;
 using Calratec.GameModels;
 using Calratec.Sound;
 using DorleZa.Shared;
@@ -20,9 +22,12 @@ using ObteRa.Entities;
 using ObteRa.MessageModels;
 using ObteRa.MessageModels.Entities;
 using ObteRa.MessageModels.Players;
+using ObteRa.MessageModels.RobotBoss;
 using ObteRa.MessageModels.Spell;
+using ObteRa.Server;
 using Shared;
 using Shared.Entity;
+using Shared.Entity.Base;
 using Shared.Combat;
 using Shared.Entity.Components;
 using Tests.ObteRa;
@@ -198,6 +203,44 @@ public class CreatureSpellTests
             controller.Update(new GameTime());
 
         Assert.Equal("slither", animations.CurrentState.StateName);
+    }
+
+    [Fact]
+    public void ARobotBossSyncSentByItsControllerReachesTheServer()
+    {
+        using var server = new TestServer();
+        using var ann = new PlayClient(server, "Ann");
+        var synced = new ConcurrentQueue<SyncRobotBossMessage>();
+        Action<SyncRobotBossMessage> handler = synced.Enqueue;
+        BaseServer.Instance.NetworkEventBusManager.SubscribeUnsubscribable("robot-boss-sync", handler);
+        try
+        {
+            // The boss with its head and fists, each with its controller.
+            var system = new EntitySystem(8);
+            T Part<T>(T controller, Vector3 position) where T : AbstractController
+            {
+                var entity = system.NewEntityWrapper()!;
+                entity.Position = position;
+                controller.AttachEntity(entity, new Parameters());
+                controller.EntityInitialize();
+                return controller;
+            }
+            var boss = new RobotBossController { State = 2 };
+            boss.AttachEntity(system.NewEntityWrapper()!, new Parameters());
+            boss.Head = Part(new RobotBossHeadController(), new Vector3(0, 0, 32));
+            boss.LeftFist = Part(new RobotBossFistController(), new Vector3(96, 0, 0));
+            boss.RightFist = Part(new RobotBossFistController(), new Vector3(-96, 0, 0));
+
+            boss.SendSync();
+
+            PlayClient.Pump(() => !synced.IsEmpty);
+            synced.TryDequeue(out var sync);
+            Assert.Equal((2, new Vector3(96, 0, 0)), (sync!.State, sync.LeftFist.Position));
+        }
+        finally
+        {
+            BaseServer.Instance.NetworkEventBusManager.Unsubscribe("robot-boss-sync", handler);
+        }
     }
 
     /// <summary>

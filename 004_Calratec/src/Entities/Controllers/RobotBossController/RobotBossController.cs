@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
+using Calratec.GameModels.Services;
 using DorleZa.Shared.Helpers;
 using DorleZa.Shared.Serialization.Attributes;
 using ObteRa.Entities.ControllerSets.RobotBoss;
@@ -448,6 +449,8 @@ public partial class RobotBossController : AbstractController
         message.SpawnTimer = SpawnTimer;
         message.StartPosition = StartPosition;
         message.TransitionStage = TransitionStage;
+
+        RobotBossService.SendSyncRobotBossMessage(message);
     }
 
     public void SetUpBodyParts()
