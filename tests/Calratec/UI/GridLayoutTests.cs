@@ -1,11 +1,13 @@
 using System.Runtime.CompilerServices;
 using Calratec.CandideUI;
+using Calratec.CandideUI.Components;
 using Calratec.CandideUI.Components.Buttons;
 using Calratec.CandideUI.Components.Holder;
 using Calratec.CandideUI.Containers;
 using Calratec.CandideUI.SkillsAndFavourUi;
 using Calratec.CandideUI.UserControls;
 using Calratec.GameModels;
+using Calratec.Graphics.Fonts;
 using Calratec.Multiplayer.Models;
 using DorleZa.Shared;
 using Microsoft.Xna.Framework;
@@ -33,6 +35,18 @@ public class GridLayoutTests
         page.AddChild(new TakesWhatIsOffered());
 
         Assert.Equal(100, page.Measure(new Vector2(200, 100)).Y);
+    }
+
+    /// <summary>A label given a bigger text style after its layout takes the room of the new font (it kept the old size).</summary>
+    [Fact]
+    public void ALabelGivenAnotherTextStyleIsMeasuredInItsNewFont()
+    {
+        FontManager.Initialize();
+        var label = new CandideTextLabel { Text = "Settings" };
+        var main = label.Measure(new Vector2(500, 100));
+
+        label.TextStyle = CandideTextStyle.Title;
+        Assert.True(label.Measure(new Vector2(500, 100)).Y > main.Y);
     }
 
     [Fact]

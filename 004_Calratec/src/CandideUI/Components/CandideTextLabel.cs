@@ -32,11 +32,12 @@ public class CandideTextLabel : CandideUiElement
         get => _textStyle;
         set
         {
-            // The style only picks a font, so an unchanged value skips the font lookup.
+            // The style picks the font, so a new one is measured again (which also looks up the
+            // font); an unchanged value skips both.
             if (value == _textStyle)
                 return;
             _textStyle = value;
-            InvalidateStyle();
+            InvalidateMeasure();
         }
     }
 
