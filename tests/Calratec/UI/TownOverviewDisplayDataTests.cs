@@ -3,6 +3,7 @@ using Calratec.GameModels;
 using Calratec.GameModels.Controllers;
 using Calratec.GameModels.Models;
 using Calratec.GameModels.Models.Constructions;
+using ObteRa.MessageModels.Citizens;
 using ObteRa.MessageModels.Towns;
 using ObteRa.Models.Buildings;
 using ObteRa.Models.Town;
@@ -38,6 +39,28 @@ public class TownOverviewDisplayDataTests
             Assert.Equal([ann], overview.Citizens.Keys);
             Assert.Same(annNow, overview.Citizens[ann]);
             Assert.Equal((1, 2), (overview.TotalCitizens, overview.TotalCitizenSlots));
+        }
+        finally
+        {
+            GameState.Buildings.Remove(house.Id);
+        }
+    }
+
+    /// <summary>
+    /// A citizen's new home reaches the house's slot even when the client holds no town of that id
+    /// (the slot stayed empty).
+    /// </summary>
+    [Fact]
+    public void AnAssignmentChangeFillsTheSlotOfAHouseWhoseTownTheClientDoesNotHold()
+    {
+        var house = new BuildingInstanceModel { Id = Guid.NewGuid() };
+        var slot = new CitizenSlotModel { Id = Guid.NewGuid() };
+        GameState.Buildings[house.Id] = new Building(house, [slot]);
+        var ann = new CitizenTownOverviewData { Id = Guid.NewGuid(), HomeBuildingId = house.Id, CitizenSlotId = slot.Id };
+        try
+        {
+            TownsController.CitizenAssignmentsChangeForTown(new CitizenAssignmentsChangeForTownMessage { TownId = Guid.NewGuid(), CitizenUpdates = new() { [ann.Id] = ann } });
+            Assert.Equal(ann.Id, GameState.Buildings[house.Id].CitizenSlots[0].CitizenId);
         }
         finally
         {

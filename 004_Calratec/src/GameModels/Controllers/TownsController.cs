@@ -111,10 +111,10 @@ public static class TownsController
         if (msg == null) return;
         if (msg.CitizenUpdates.Count == 0) return;
         // Assignments are pushed to buildings before the event so listeners read updated
-        // buildings.
-        if(!GameState.TryGetTown(msg.TownId, out var town)) return;
-
+        // buildings; only the event needs the town.
         BuildingsController.UpdateCitizenAssignments(msg.CitizenUpdates.Values);
+
+        if(!GameState.TryGetTown(msg.TownId, out var town)) return;
 
         InvokeTownsChanged(town, msg.CitizenUpdates);
     }
