@@ -270,7 +270,7 @@ public class FurnitureModeManager : AbstractModeManager
 
         // If the rotated footprint collides, the piece is picked up and handed to placing mode
         // with the new rotation, returning to selection after it is set down.
-        UpdateSelectedPlacingStyle(furnitureId, rotationIndex, alternateIndex, styleIndex, silent: false);
+        UpdateSelectedPlacingStyle(furnitureId, SelectedFurnitureRotationIndex, SelectedFurnitureAlternateIndex, SelectedFurnitureStyleIndex, silent: false);
 
         FurnitureManager.PickupFurniture(entity.Id);
 
