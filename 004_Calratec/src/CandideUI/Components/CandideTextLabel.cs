@@ -134,10 +134,15 @@ public class CandideTextLabel : CandideUiElement
 
     protected RichTextLayout _autoEllipsisText;
 
-    private readonly RichTextLayout _errorText = new()
+    protected readonly RichTextLayout _errorText = new()
     {
         SupportsCommands = false
     };
+
+    /// <summary>
+    /// Set by a measure whose text failed to lay out, so the error text is drawn in its place.
+    /// </summary>
+    protected bool _measureFailed;
 
     /// <summary>
     /// Shared by every label: "i_" names an icon, "k_" names a player key action drawn as its
@@ -248,8 +253,8 @@ public class CandideTextLabel : CandideUiElement
         }
 
         // _autoEllipsisText is only set by InternalMeasure, so a shortening method needs a measure
-        // pass before the first draw.
-        var toDraw = _autoEllipsisMethod == AutoEllipsisMethod.None ? _richText : _autoEllipsisText;
+        // pass before the first draw; a text that failed to lay out draws its error text.
+        var toDraw = _measureFailed ? _errorText : _autoEllipsisMethod == AutoEllipsisMethod.None ? _richText : _autoEllipsisText;
 
         // While disabled, colour commands inside the text are ignored so the whole text uses
         // DisabledTextColor.
@@ -265,8 +270,8 @@ public class CandideTextLabel : CandideUiElement
         else if (TextAlign == TextHorizontalAlignment.Right)
             xPos += actualBounds.Width;
 
-        // The highlight is sized from the full text, not the shortened layout.
-        var stringMeasure = _richText.Measure(null);
+        // The highlight is sized from the full text (or the error text), not the shortened layout.
+        var stringMeasure = (_measureFailed ? _errorText : _richText).Measure(null);
 
         var offset = Vector2.Zero;
 
@@ -329,6 +334,7 @@ public class CandideTextLabel : CandideUiElement
         var height = availableSize.Y;
 
         Vector2 measure;
+        _measureFailed = false;
 
         // A layout error is shown as an error message sized in the same font, instead of ending
         // the layout pass.
@@ -342,6 +348,7 @@ public class CandideTextLabel : CandideUiElement
             }
             catch (Exception exception)
             {
+                _measureFailed = true;
                 _errorText.Font = _richText.Font;
                 _errorText.Text = BuildRtlError(exception);
                 measure = _errorText.Measure(_wrap ? (int)width : null).ToVector2();
@@ -355,6 +362,7 @@ public class CandideTextLabel : CandideUiElement
             }
             catch (Exception exception)
             {
+                _measureFailed = true;
                 _errorText.Font = _richText.Font;
                 _errorText.Text = BuildRtlError(exception);
                 measure = _errorText.Measure(_wrap ? (int)width : null).ToVector2();

@@ -55,7 +55,7 @@ public class TranslationCenteredTextLayout : CandideTextLabel
             useColorCommands = false;
         }
 
-        var layout = _autoEllipsisMethod == AutoEllipsisMethod.None ? _richText : _autoEllipsisText;
+        var layout = _measureFailed ? _errorText : _autoEllipsisMethod == AutoEllipsisMethod.None ? _richText : _autoEllipsisText;
         layout.IgnoreColorCommand = !useColorCommands;
 
         var actualBounds = ActualBounds;
@@ -69,7 +69,7 @@ public class TranslationCenteredTextLayout : CandideTextLabel
             x += actualBounds.Width;
         }
 
-        var measure = _richText.Measure(null);
+        var measure = (_measureFailed ? _errorText : _richText).Measure(null);
         var squishOffset = Vector2.Zero;
 
         int y;
