@@ -8,8 +8,12 @@ namespace Calratec.Sound.AudioEvent;
 /// </summary>
 internal class SemaphoricAudioEvent2D : AudioEvent
 {
-    public SemaphoricAudioEvent2D(AudioEventArgs args) : base(args)
+    public SemaphoricAudioEvent2D(AudioEventArgs args) : base(new AudioEventArgs(args.EventName, false, args.Volume, args.Pitch))
     {
+        // The instance is made here whatever args.Play says; only the first increment starts it.
+        SoundPlayer.Errcheck(EventDescriptionCache.GetValidated(EventName).createInstance(out EventInstance));
+        EventInstance.setVolume(Volume);
+        EventInstance.setPitch(Pitch);
     }
     
     public void IncrementSemaphore()
