@@ -57,4 +57,16 @@ public class AmbienceFadeTests
             Assert.True(loop.HasStoppedPlaying());
         }
     }
+
+    /// <summary>
+    /// The shared null sound asked to play if stopped does nothing (it looked up its placeholder
+    /// name and threw).
+    /// </summary>
+    [Fact]
+    public void TheSharedNullSoundAskedToPlayIfStoppedStaysSilent()
+    {
+        AudioEvent.Null.PlayIfStopped();
+        AudioEvent.Null.PlayIfStopped(new FmodParameter("stoploop", 0));
+        Assert.False(AudioEvent.Null.Playing);
+    }
 }

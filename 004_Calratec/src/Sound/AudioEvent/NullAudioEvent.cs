@@ -28,6 +28,14 @@ public class NullAudioEvent : AudioEvent
         
     }
 
+    public override void PlayIfStopped()
+    {
+    }
+
+    public override void PlayIfStopped(FmodParameter fmodParameter)
+    {
+    }
+
     public override void SetPosition(Vector3 position)
     {
     }
