@@ -1641,6 +1641,7 @@ public class FurnitureModeManager : AbstractModeManager
         SelectedFurnitureIsPlacable = Desktop.FurnitureWindow.FurnitureControl.FurnitureListView.CanSelectOption((selectedFurnitureId, rotation, alternate, style));
 
         _goBackToSelectingAfterPlacing = false;
+        _groupPlacingPickedUpPosition = null;
         Desktop.FurnitureWindow.StyleControl.FurnitureListView.SetUpRotationAndStyleView(selectedFurnitureId, SelectedFurnitureRotationIndex, SelectedFurnitureAlternateIndex, SelectedFurnitureStyleIndex, blackOutOptions: !SelectedFurnitureIsPlacable);
     }
 
