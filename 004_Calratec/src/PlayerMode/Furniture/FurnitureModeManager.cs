@@ -1642,6 +1642,7 @@ public class FurnitureModeManager : AbstractModeManager
 
         _goBackToSelectingAfterPlacing = false;
         _groupPlacingPickedUpPosition = null;
+        GroupPlacing.Clear();
         Desktop.FurnitureWindow.StyleControl.FurnitureListView.SetUpRotationAndStyleView(selectedFurnitureId, SelectedFurnitureRotationIndex, SelectedFurnitureAlternateIndex, SelectedFurnitureStyleIndex, blackOutOptions: !SelectedFurnitureIsPlacable);
     }
 
