@@ -1,10 +1,14 @@
 using Tests.Shared;
+using DorleZa.Shared.Collision;
 using DorleZa.Shared.Helpers;
+using Microsoft.Xna.Framework;
 using ObteRa;
 using ObteRa.Entities.ControllerSets.PuzzleMechanics;
 using ObteRa.Models.Worlds;
 using ObteRa.ServerManagers;
+using Shared;
 using Shared.Entity;
+using Shared.Entity.Components;
 
 namespace Tests.ObteRa;
 
@@ -52,6 +56,39 @@ public class WorldFlagTests
         for (int i = 0; i < 20; i++)
         {
             Assert.All(puzzle.GenerateSolution(10), cell => Assert.True(cell.X is >= 0 and < 8 && cell.Y is >= 0 and < 3, cell.ToString()));
+        }
+    }
+
+    [Fact]
+    public void AStepOnAPathMemoryPuzzlesPlatformPastTheThirtySecondLightsItsOwnBitOfTheActiveMask()
+    {
+        var world = new WorldModel { Id = Guid.NewGuid() };
+        ServerGameState.Worlds[world.Id] = world;
+        var system = new EntitySystem(2) { WorldId = world.Id };
+        var puzzle = new ServerPathMemoryPuzzleController();
+        puzzle.AttachEntity(system.NewEntityWrapper()!, new Parameters(new Dictionary<string, string>()));
+        try
+        {
+            // The default 6x6 board at the origin; the path starts at platform 32, column 2 of
+            // the last row, whose tile is centred on (36, 90).
+            puzzle.EntityInitialize();
+            puzzle.WorldLoad();
+            puzzle.Solution = [puzzle.Board[32], puzzle.Board[33]];
+            puzzle.State = ServerPathMemoryPuzzleController.States.PuzzleActive;
+            EntityWrapper player = system.NewEntityWrapper()!;
+            player.SetFlag(Component.Collision);
+            player.BaseGuid = EntityIds.PlayerBaseEntityGuid;
+            player.Shape = new CollisionCircle(6);
+            player.Position = new Vector3(36, 90, 0);
+            system.Initialize();
+
+            puzzle.Update(new GameTime());
+
+            Assert.Equal((1L << 32).ToString(), puzzle.Parameters.Dictionary["a"]);
+        }
+        finally
+        {
+            ServerGameState.Worlds.Remove(world.Id);
         }
     }
 }

@@ -369,14 +369,14 @@ public class ServerPathMemoryPuzzleController : AbstractController
 
     private void UpdateState()
     {
-        int newState = 0;
+        long newState = 0;
         int index = 0;
         foreach (SequencePuzzlePlatform plat in _platforms)
         {
             if (plat.IsActive)
             {
-                // One bit per platform, so more than 31 platforms overflow an int.
-                newState += 1 << index;
+                // One bit per platform; a long holds the bits of up to 64 platforms.
+                newState += 1L << index;
                 
             }
             index++;
