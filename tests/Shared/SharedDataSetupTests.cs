@@ -1,3 +1,4 @@
+using ObteRa.Database;
 using Shared;
 using Shared.Combat.Spells.Parameters;
 using Shared.Data;
@@ -34,6 +35,14 @@ public class SharedDataSetupTests(SharedDataFixture _)
         // An offering of items asks for an item of the data by its id (the bones' asked for "bone").
         Assert.All(OfferingDataBase.OfferingDataMap.Values.Where(offering => offering.RequirementType == OfferingRequirementType.Items),
             offering => Assert.NotNull(ItemDataBase.GetItemDataOrNull(offering.RequirementId)));
+    }
+
+    [Fact]
+    public void AGrapeLeftUnwateredGrowsInTwiceItsWateredTime()
+    {
+        // As wheat and the mushrooms do: the grape's was 200 times, more than five days of play.
+        var grape = CropDataBase.GetCropOrNull("crop:grape")!;
+        Assert.Equal(grape.WetGrowthTime * 2, grape.DryGrowthTime);
     }
 
     [Fact]

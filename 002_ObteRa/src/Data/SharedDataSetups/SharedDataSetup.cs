@@ -140,14 +140,13 @@ public partial class SharedDataSetup
             })
         });
         
-        // DryGrowthTime of 8000 minutes is about 133 hours. That is 200 times the 40-minute
-        // WetGrowthTime, while every other entry in this method keeps dry within 2 times wet
-        // (wheat 40/20, pepper 120/90). Changing either value moves that gap.
+        // Watering halves grape's time, 80 dry against 40 wet minutes, as for the mushrooms; like
+        // every other entry in this method, dry stays within 2 times wet.
         Crops.Add(new CropData
         {
             Id = "crop:grape",
             DisplayId = "crop_display:grape",
-            DryGrowthTime = TimeSpan.FromMinutes(8000),
+            DryGrowthTime = TimeSpan.FromMinutes(80),
             WetGrowthTime = TimeSpan.FromMinutes(40),
             StageCount = 8,
             AllowedBiomeCategories = ["plains", "desert", "swamp"],
