@@ -5,8 +5,11 @@ using Calratec.GameModels;
 using Calratec.Input;
 using Calratec.Multiplayer.Models;
 using DorleZa.Shared;
+using DorleZa.Shared.Collision;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using ObteRa.World;
+using Shared;
 using Shared.Combat;
 using Shared.Entity;
 using Shared.Helpers;
@@ -42,6 +45,46 @@ public class PlayerStateTests
         finally
         {
             (InputManager.MouseActive, InputManager.NewMouseState, Globals.Game, Content.DefaultTexture) = (true, new MouseDataState(false), null, null);
+        }
+    }
+
+    /// <summary>
+    /// A player who steps over the void and back onto the ground beside its last safe point
+    /// starts its next fall's timer afresh (it ran on from the first, so a short second step over
+    /// the void counted as a long fall and put the player back).
+    /// </summary>
+    [Fact]
+    public void AShortStepOverTheVoidAfterComingBackBesideTheLastSafePointLeavesThePlayerWhereItIs()
+    {
+        var controller = KeyBindsTests.StartStandardMode();
+        try
+        {
+            var system = new EntitySystem(1);
+            // On flat ground, with no terrain loaded.
+            system.WorldHandler = new ServerWorldHandlerBridge(system);
+            system.CollisionGroup.Initialize(system);
+            var player = controller.Entity = system.NewEntityWrapper()!;
+            (player.Fdt, player.StandingOnEntityId, player.Shape, player.Position) = (1 / 60f, -1, new CollisionCircle(6), new Vector3(32, 32, 0));
+            void OverTheVoid(int frames)
+            {
+                player.FloorHeight = -SharedGlobals.TileSize;
+                for (int frame = 0; frame < frames; frame++)
+                    controller.UpdatePlayerResetTimer();
+                player.FloorHeight = player.Position.Z;
+            }
+            controller.UpdateSafeResetPoints();
+
+            // Half a second over the void, back a unit from the safe point, then a fifth of a second.
+            OverTheVoid(30);
+            player.Position += Vector3.UnitX;
+            controller.UpdateSafeResetPoints();
+            OverTheVoid(12);
+
+            Assert.Equal(new Vector3(33, 32, 0), player.Position);
+        }
+        finally
+        {
+            (Globals.Game, Content.DefaultTexture) = (null, null);
         }
     }
 

@@ -406,8 +406,8 @@ public partial class PlayerController : PlayerAnimationController
     }
 
     /// <summary>
-    /// Called each frame while falling. After more than 0.6 s without a new safe point, the player
-    /// takes true damage and is moved back.
+    /// Called each frame while falling. After more than 0.6 s off safe ground, the player takes
+    /// true damage and is moved back.
     /// </summary>
     public void UpdatePlayerResetTimer()
     {
@@ -438,13 +438,14 @@ public partial class PlayerController : PlayerAnimationController
 
         if (Entity.FloorHeight <= -SharedGlobals.TileSize) return; //void
         
+        // Touching solid ground restarts the fall timer used by UpdatePlayerResetTimer.
+        ResetTimer = 0;
+
         // Records a point only after moving at least 2 units from the last one, so standing still
         // does not fill all 16 slots with the same spot.
         if (LastSafeResetPoint != null && Vector3.Distance(LastSafeResetPoint.Value, Entity.Position) < 2) return;
 
         LastSafeResetPoint = Entity.Position;
-        // Touching solid ground restarts the fall timer used by UpdatePlayerResetTimer.
-        ResetTimer = 0;
 
         SafeResetPoints[SafeResetPointIndex] = Entity.Position;
         // The pre-increment stores into the field and the modulo result is then assigned to it
