@@ -206,6 +206,36 @@ public class CreatureSpellTests
     }
 
     [Fact]
+    public void AMasterEngineerSetToWalkBeforeItsAttackIsOverPlaysTheAttackOutAndWalks()
+    {
+        SpacDataBase.AddSpacs([Animations("engineer_animations", "idle", "walk", "attack")]);
+        Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
+        try
+        {
+            var engineer = new EntitySystem(8).NewEntityWrapper()!;
+            var controller = new MasterEngineerController();
+            controller.AttachEntity(engineer, new Parameters());
+            controller.EntityInitialize();
+            engineer.Fdt = 1 / 60f;
+            var animations = (EntitySpacAnimationStateMachine)typeof(MasterEngineerController).GetField("_animationStateMachine", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(controller)!;
+
+            // It attacks, and the server has it walk (not yet moved) before the attack's 0.1 s is over.
+            controller.OnServerSetState(2);
+            controller.Update(new GameTime());
+            Assert.Equal("attack", animations.CurrentState.StateName);
+            controller.OnServerSetState(1);
+            for (int frame = 0; frame < 30; frame++)
+                controller.Update(new GameTime());
+
+            Assert.Equal("walk", animations.CurrentState.StateName);
+        }
+        finally
+        {
+            Content.DefaultTexture = null;
+        }
+    }
+
+    [Fact]
     public void ARobotBossSyncSentByItsControllerReachesTheServer()
     {
         using var server = new TestServer();

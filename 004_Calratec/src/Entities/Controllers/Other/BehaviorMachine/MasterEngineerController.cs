@@ -62,7 +62,7 @@ public class MasterEngineerController : AbstractController
     {
         // Walk speed drives playback: moving 54 units per second gives a time scale of 1, and 27
         // units per second gives 0.5. This overrides the 0.7 set on the state.
-        if (State == 1) _animationStateMachine.CurrentState.TimeScale = Entity.DistanceWalked / Entity.Fdt / 54f;
+        if (State == 1 && _animationStateMachine.CurrentState.StateName == "walk") _animationStateMachine.CurrentState.TimeScale = Entity.DistanceWalked / Entity.Fdt / 54f;
         _animationStateMachine.CurrentDirection = Entity.Direction.DirectionTo8IntDirection();
         _animationStateMachine.Update(Entity, Entity.Fdt);
     }
