@@ -92,7 +92,7 @@ public class ShootingState(PlayerController playerController, PlayerStateMachine
         
         PlayerActionService.SendFireHandCrossbow();
         Controller.OnFireHandCrossbow();
-        Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Bow, Controller.WeaponAttackState.Item.BaseDataId));
+        Controller.OnAttackCast(new OnAttackCastArgs(WeaponTypeEnum.Crossbow, Controller.WeaponAttackState.Item.BaseDataId));
     }
 
     public override void OnLeave()
