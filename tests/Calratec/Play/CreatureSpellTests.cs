@@ -187,22 +187,8 @@ public class CreatureSpellTests
     public void AMedusaSetToSlitherBeforeItsWhipIsOverPlaysTheWhipOutAndSlithers()
     {
         SpacDataBase.AddSpacs([Animations("medusa_new_animations", "idle", "slither", "petrify", "whip", "summon")]);
-        var medusa = new EntitySystem(8).NewEntityWrapper()!;
-        var controller = new MedusaController();
-        controller.AttachEntity(medusa, new Parameters());
-        controller.EntityInitialize();
-        medusa.Fdt = 1 / 60f;
-        var animations = (EntitySpacAnimationStateMachine)typeof(MedusaController).GetField("_animationStateMachine", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(controller)!;
-
         // It whips, and the server has it slither (not yet moved) before the whip's 0.1 s is over.
-        controller.OnServerSetState(3);
-        controller.Update(new GameTime());
-        Assert.Equal("whip", animations.CurrentState.StateName);
-        controller.OnServerSetState(1);
-        for (int frame = 0; frame < 30; frame++)
-            controller.Update(new GameTime());
-
-        Assert.Equal("slither", animations.CurrentState.StateName);
+        AssertAnAnimationCutShortPlaysOutAndTheNextFollows(new MedusaController(), 3, "whip", 1, "slither");
     }
 
     [Fact]
@@ -212,27 +198,35 @@ public class CreatureSpellTests
         Content.DefaultTexture = (Texture2D)RuntimeHelpers.GetUninitializedObject(typeof(Texture2D));
         try
         {
-            var engineer = new EntitySystem(8).NewEntityWrapper()!;
-            var controller = new MasterEngineerController();
-            controller.AttachEntity(engineer, new Parameters());
-            controller.EntityInitialize();
-            engineer.Fdt = 1 / 60f;
-            var animations = (EntitySpacAnimationStateMachine)typeof(MasterEngineerController).GetField("_animationStateMachine", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(controller)!;
-
             // It attacks, and the server has it walk (not yet moved) before the attack's 0.1 s is over.
-            controller.OnServerSetState(2);
-            controller.Update(new GameTime());
-            Assert.Equal("attack", animations.CurrentState.StateName);
-            controller.OnServerSetState(1);
-            for (int frame = 0; frame < 30; frame++)
-                controller.Update(new GameTime());
-
-            Assert.Equal("walk", animations.CurrentState.StateName);
+            AssertAnAnimationCutShortPlaysOutAndTheNextFollows(new MasterEngineerController(), 2, "attack", 1, "walk");
         }
         finally
         {
             Content.DefaultTexture = null;
         }
+    }
+
+    /// <summary>
+    /// The server sets the controller's state, then the next one before that state's animation is
+    /// over; half a second later the next state's animation plays.
+    /// </summary>
+    private static void AssertAnAnimationCutShortPlaysOutAndTheNextFollows(AbstractController controller, int state, string animation, int nextState, string nextAnimation)
+    {
+        var entity = new EntitySystem(8).NewEntityWrapper()!;
+        controller.AttachEntity(entity, new Parameters());
+        controller.EntityInitialize();
+        entity.Fdt = 1 / 60f;
+        var animations = (EntitySpacAnimationStateMachine)controller.GetType().GetField("_animationStateMachine", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(controller)!;
+
+        controller.OnServerSetState(state);
+        controller.Update(new GameTime());
+        Assert.Equal(animation, animations.CurrentState.StateName);
+        controller.OnServerSetState(nextState);
+        for (int frame = 0; frame < 30; frame++)
+            controller.Update(new GameTime());
+
+        Assert.Equal(nextAnimation, animations.CurrentState.StateName);
     }
 
     [Fact]
